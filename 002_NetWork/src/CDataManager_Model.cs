@@ -32,7 +32,7 @@ public partial class CDataManager
 		if (m_ModelFileList.ContainsKey(Id) == false)
 			return false;
 
-		if (Gender == ECHARACTER_GENDER.MALE)
+		if (Gender == ECHARACTER_GENDER.ECHARACTER_GENDER_NORMAL)
 		{
 			SModelFileList Model = m_ModelFileList[Id];
 			return Model.BasePartsActive01==0 ? false : true;
@@ -52,7 +52,7 @@ public partial class CDataManager
 		SModelFileList Model;
 		if (m_ModelFileList.TryGetValue(Id, out Model) == true)
 		{
-			if (Gender == ECHARACTER_GENDER.MALE)
+			if (Gender == ECHARACTER_GENDER.ECHARACTER_GENDER_NORMAL)
 			{
 				if (String.IsNullOrEmpty(Model.BundleName01))
 					return null;
@@ -81,7 +81,7 @@ public partial class CDataManager
 		SModelFileList Model;
 		if (m_ModelFileList.TryGetValue(ModelFileId, out Model) == true)
 		{
-			if (Gender == ECHARACTER_GENDER.MALE)
+			if (Gender == ECHARACTER_GENDER.ECHARACTER_GENDER_NORMAL)
 			{
 				if (String.IsNullOrEmpty(Model.BundleName01))
 				{
@@ -144,7 +144,7 @@ public partial class CDataManager
         SModelFileList Model;
         if (m_ModelFileList.TryGetValue(modelId, out Model))
         {
-            if (Gender == ECHARACTER_GENDER.MALE)
+            if (Gender == ECHARACTER_GENDER.ECHARACTER_GENDER_NORMAL)
                 return Model.FilePath01;
             else
                 return Model.FilePath02;
@@ -179,7 +179,7 @@ public partial class CDataManager
 
 		if (m_ModelFileList.TryGetValue(Id, out Model) == true)
 		{
-			if (Gender == ECHARACTER_GENDER.MALE)
+			if (Gender == ECHARACTER_GENDER.ECHARACTER_GENDER_NORMAL)
 			{
 				if (Extension) return String.Format("{0}.unity3d", Model.FilePath01); 
 				return Model.FilePath01;

@@ -91,7 +91,7 @@ public class GooglePG : MonoBehaviour
         switch (GlobalLocal.Loacle)
         {
             case ELOCAL.Korea_Test:
-            case ELOCAL.Korea_ELVELIA:
+            case ELOCAL.Korea_ENP:
                 switch (id)
                 {
                     case 0: // 레벨 10 이상

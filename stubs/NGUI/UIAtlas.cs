@@ -1,0 +1,18 @@
+// Stand-in for NGUI's UIAtlas: the object an atlas prefab carries. With no textures it only
+// holds the names of the sprites it offers.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIAtlas : MonoBehaviour
+{
+    [SerializeField] List<string> mSprites = new List<string>();
+
+    /// <summary>
+    /// Names of the sprites in this atlas.
+    /// </summary>
+    public List<string> spriteList
+    {
+        get { return mSprites; }
+        set { mSprites = value ?? new List<string>(); }
+    }
+}

@@ -1,0 +1,126 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
+using NetWork.Tcp;
+using Xunit;
+
+// The game's TCP framing through the first commit's CSocket, against a loopback listener.
+public class SocketTests
+{
+    class Client : CSocket
+    {
+        public readonly ManualResetEventSlim Connected = new ManualResetEventSlim();
+        public readonly ManualResetEventSlim Received = new ManualResetEventSlim();
+        public readonly ManualResetEventSlim Closed = new ManualResetEventSlim();
+        public bool ConnectResult;
+        public byte[] Body;
+
+        protected override void OnConnect(bool bConnected) { ConnectResult = bConnected; Connected.Set(); }
+        protected override bool OnRecv(byte[] Data, int DataSize)
+        {
+            Body = new byte[DataSize];
+            Buffer.BlockCopy(Data, 0, Body, 0, DataSize);
+            Received.Set();
+            return true;
+        }
+        protected override void OnClose() { Closed.Set(); }
+    }
+
+    static readonly int HeaderSize = Marshal.SizeOf(typeof(TCP_HEADER));
+
+    static byte[] Frame(byte[] Body, uint Seq, bool BreakCrc)
+    {
+        byte[] Packed = new byte[Body.Length + 4];
+        int PackSize = Packed.Length;
+        Assert.True(Compression.CLHA.Compress(Body, Body.Length, Packed, 0, ref PackSize));
+        TCP_HEADER Header = new TCP_HEADER();
+        Header.Ver = CPacket.TCP_PACKET_HEADER_VER;
+        Header.Size = (uint)(HeaderSize + PackSize);
+        Header.Seq = Seq;
+        Header.Crc = (ushort)(Encryption.CCRC.CRC16(Packed, PackSize) ^ (BreakCrc ? 1 : 0));
+        byte[] Frame = new byte[HeaderSize + PackSize];
+        Buffer.BlockCopy(CPacket.PacketToBytes(Header), 0, Frame, 0, HeaderSize);
+        Buffer.BlockCopy(Packed, 0, Frame, HeaderSize, PackSize);
+        return Frame;
+    }
+
+    static byte[] ReadExactly(NetworkStream Stream, int Size)
+    {
+        byte[] Data = new byte[Size];
+        for (int Got = 0; Got < Size;)
+        {
+            int n = Stream.Read(Data, Got, Size - Got);
+            Assert.True(n > 0, "peer closed");
+            Got += n;
+        }
+        return Data;
+    }
+
+    [Fact]
+    public void PacketsCrossWithCrcAndSequenceAndABrokenOneCloses()
+    {
+        TcpListener Listener = new TcpListener(IPAddress.Loopback, 0);
+        Listener.Start();
+        Client Sock = new Client();
+        Assert.True(Sock.Connect((ushort)((IPEndPoint)Listener.LocalEndpoint).Port, "127.0.0.1"));
+        using (TcpClient Peer = Listener.AcceptTcpClient())
+        {
+            Assert.True(Sock.Connected.Wait(5000) && Sock.ConnectResult);
+            NetworkStream Stream = Peer.GetStream();
+            Stream.ReadTimeout = 5000;
+
+            // Client to server: header fields, CRC over the packed body, sequence from 1.
+            byte[] Body = Encoding.UTF8.GetBytes(new string('a', 300) + "REQ_LOGIN");
+            Assert.True(Sock.Send(Body, Body.Length));
+            Assert.True(Sock.Send(Body, 10));
+            for (uint Seq = 1; Seq <= 2; ++Seq)
+            {
+                TCP_HEADER Header = CPacket.BytesToStruct<TCP_HEADER>(ReadExactly(Stream, HeaderSize));
+                Assert.Equal(CPacket.TCP_PACKET_HEADER_VER, Header.Ver);
+                Assert.Equal(Seq, Header.Seq);
+                byte[] Packed = ReadExactly(Stream, (int)Header.Size - HeaderSize);
+                Assert.Equal(Header.Crc, Encryption.CCRC.CRC16(Packed, Packed.Length));
+                byte[] Plain = new byte[1024];
+                int PlainSize = Plain.Length;
+                Assert.True(Compression.CLHA.Decompress(Packed, Packed.Length, Plain, 0, ref PlainSize));
+                Assert.Equal(Seq == 1 ? Body.Length : 10, PlainSize);
+                Assert.Equal(Encoding.UTF8.GetString(Body, 0, PlainSize), Encoding.UTF8.GetString(Plain, 0, PlainSize));
+            }
+
+            // Server to client: a good frame reaches OnRecv as its packed body.
+            byte[] Answer = Encoding.UTF8.GetBytes("ANS_LOGIN");
+            byte[] Good = Frame(Answer, 1, false);
+            Stream.Write(Good, 0, Good.Length);
+            Assert.True(Sock.Received.Wait(5000));
+            Assert.Equal(Good.Length - HeaderSize, Sock.Body.Length);
+            Assert.False(Sock.Closed.IsSet);
+
+            // A frame whose CRC does not match closes the connection.
+            byte[] Bad = Frame(Answer, 2, true);
+            Stream.Write(Bad, 0, Bad.Length);
+            Assert.True(Sock.Closed.Wait(5000));
+        }
+        Listener.Stop();
+    }
+
+    [Fact]
+    public void AFrameOutOfSequenceCloses()
+    {
+        TcpListener Listener = new TcpListener(IPAddress.Loopback, 0);
+        Listener.Start();
+        Client Sock = new Client();
+        Sock.Connect((ushort)((IPEndPoint)Listener.LocalEndpoint).Port, "127.0.0.1");
+        using (TcpClient Peer = Listener.AcceptTcpClient())
+        {
+            Assert.True(Sock.Connected.Wait(5000));
+            byte[] Skipped = Frame(new byte[] { 1, 2, 3 }, 2, false);
+            Peer.GetStream().Write(Skipped, 0, Skipped.Length);
+            Assert.True(Sock.Closed.Wait(5000));
+            Assert.False(Sock.Received.IsSet);
+        }
+        Listener.Stop();
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Test helper: the repo's folders, the data bundles built from data/ the way the editor would,
+// and a fresh engine scene with the game's own GameManager parts on it.
+static class World
+{
+    public static readonly string Root = Path.GetFullPath(Path.Combine(Here(), "..", ".."));
+    static string s_Bundles;
+
+    static string Here([CallerFilePath] string File = "") { return Path.GetDirectoryName(File); }
+
+    public static string Bundles
+    {
+        get
+        {
+            if (s_Bundles == null)
+            {
+                string Dir = Path.Combine(Path.GetTempPath(), "game-tests-bundles-" + Environment.ProcessId);
+                BundleBuild.Build(Path.Combine(Root, "data"), Dir);
+                s_Bundles = Dir;
+            }
+            return s_Bundles;
+        }
+    }
+
+    /// <summary>An empty scene holding the GameManager object with the asset bundle manager.</summary>
+    public static GameObject NewScene()
+    {
+        EngineHost.Reset();
+        EngineHost.ResourcesRoot = Path.Combine(Root, "Resources");
+        EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-persistent-" + Environment.ProcessId);
+        GlobalLocal.Loacle = ELOCAL.SouthEastAsia_Test;
+        GlobalValue.URLDownload = new Uri(Bundles).AbsoluteUri;
+        GameObject GameMgr = new GameObject("GameManager");
+        GameMgr.AddComponent<CAssetBundleManager>();
+        return GameMgr;
+    }
+
+    /// <summary>A new scene with every data table and the dynamic texts loaded.</summary>
+    public static GameObject LoadedScene()
+    {
+        GameObject GameMgr = NewScene();
+        bool bLoaded = false;
+        IGlobal.DataMgr.LoadAsset(() => bLoaded = true);
+        Assert.True(EngineHost.RunUntil(() => bLoaded, 300));
+        IGlobal.DataMgr.LoadAssetDynamicText_All();
+        Assert.True(EngineHost.RunUntil(() => IGlobal.DataMgr.GetInterFaceText(1) == "OK", 300));
+        return GameMgr;
+    }
+}
