@@ -41,17 +41,19 @@ public class UIButton : MonoBehaviour
     {
         if (mInitDone)
             return;
+
+        // A button built in code may get its widget after Awake; the colours are then taken on
+        // first use.
+        UIWidget widget = FindWidget();
+        if (widget == null)
+            return;
         mInitDone = true;
 
-        UIWidget widget = FindWidget();
-        if (widget != null)
-        {
-            mStartingColor = widget.color;
-            mDefaultColor = widget.color;
-            UISprite sprite = widget as UISprite;
-            if (sprite != null && string.IsNullOrEmpty(mNormalSprite))
-                mNormalSprite = sprite.spriteName;
-        }
+        mStartingColor = widget.color;
+        mDefaultColor = widget.color;
+        UISprite sprite = widget as UISprite;
+        if (sprite != null && string.IsNullOrEmpty(mNormalSprite))
+            mNormalSprite = sprite.spriteName;
     }
 
     UIWidget FindWidget()

@@ -33,6 +33,7 @@ static class World
     public static GameObject NewScene()
     {
         EngineHost.Reset();
+        Plugins.Device.Reset();
         EngineHost.ResourcesRoot = Path.Combine(Root, "Resources");
         EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-persistent-" + Environment.ProcessId);
         GlobalLocal.Loacle = ELOCAL.SouthEastAsia_Test;
