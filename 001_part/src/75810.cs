@@ -39,7 +39,7 @@ public class CPurchasingGuidanceWindow : CWindow
             if (!isOpenPopup)
             {
                 isOpenPopup = true;
-                Global.WindowMgr.AddDisplayWindow( EWINDOW_ID.POPUP_PURCHASINGGUIDANCE, this);
+                Global.WindowMgr.AddDisplayWindow( EWINDOW_ID.ID_PURCHASINGGUIDANCE_WINDOW, this);
             }
         }
         else
@@ -59,7 +59,7 @@ public class CPurchasingGuidanceWindow : CWindow
             Global.NoticePopupMgr.ShowFirstPopup();
             isOpenPopup = false;
         }
-        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.POPUP_PURCHASINGGUIDANCE);
+        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.ID_PURCHASINGGUIDANCE_WINDOW);
         return true;
     }
 
@@ -72,7 +72,7 @@ public class CPurchasingGuidanceWindow : CWindow
     {
         SetActiveWindow(false);
         Global.NoticePopupMgr.ShowFirstPopup();
-		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.POPUP_PURCHASINGGUIDANCE);
+		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.ID_PURCHASINGGUIDANCE_WINDOW);
     }
 
     public void ShowGuidance(ushort GuidanceID)
@@ -124,11 +124,11 @@ public class CPurchasingGuidanceWindow : CWindow
 
     private CHeroMenuWindow ShowHeroWin()
     {
-        CHeroMenuWindow pWin = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO);
+        CHeroMenuWindow pWin = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 
         // Falls back to creating the hero window when it is not already active.
         if (null == pWin )
-            pWin = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO);
+            pWin = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 
         if (null == pWin)
             return null;
@@ -148,7 +148,7 @@ public class CPurchasingGuidanceWindow : CWindow
             pWin.OnShowCashShopbyCategoryPosition((ECASHSHOP_CATEGORY_TYPE)nGuidance[0].ShopCatergoryID, nGuidance[0].CashProductID);
         }
 
-        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.POPUP_PURCHASINGGUIDANCE);
+        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.ID_PURCHASINGGUIDANCE_WINDOW);
     }
 
     public void OnBtnBuyCenter()
@@ -160,7 +160,7 @@ public class CPurchasingGuidanceWindow : CWindow
             pWin.OnShowCashShopbyCategoryPosition((ECASHSHOP_CATEGORY_TYPE)nGuidance[1].ShopCatergoryID, nGuidance[1].CashProductID);
         }
 
-        Global.WindowMgr.DestroyDynamicWindow( EWINDOW_ID.POPUP_PURCHASINGGUIDANCE);
+        Global.WindowMgr.DestroyDynamicWindow( EWINDOW_ID.ID_PURCHASINGGUIDANCE_WINDOW);
     }
 
     public void OnBtnBuyRight()
@@ -171,7 +171,7 @@ public class CPurchasingGuidanceWindow : CWindow
         {
             pWin.OnShowCashShopbyCategoryPosition((ECASHSHOP_CATEGORY_TYPE)nGuidance[2].ShopCatergoryID, nGuidance[2].CashProductID);
         }
-        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.POPUP_PURCHASINGGUIDANCE);
+        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.ID_PURCHASINGGUIDANCE_WINDOW);
     }
 
     public void OnTodayOnOff()

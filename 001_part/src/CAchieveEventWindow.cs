@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using Module.Log;
-using ProtoBuf;
 
 public class CAchieveEventWindow : CWindow
 {
@@ -39,7 +37,7 @@ public class CAchieveEventWindow : CWindow
     {
         m_EventId = EventId;
         m_Grid.ClearItem(false);
-        SAchieveEventInfo? evnetInfo = Global.AchieveMgr.Get_Event_AchieveEventInfo(EventId);
+        PacketDataDef.ACHIEVEEVENT_INFO? evnetInfo = Global.AchieveMgr.Get_Event_AchieveEventInfo(EventId);
         if (evnetInfo.HasValue)
         {
             List<PacketDataDef.ACHIEVEEVENTPROCESS_INFO> ProcessList = Global.AchieveMgr.Get_Event_AchieveEventProcess(EventId);

@@ -25,6 +25,8 @@ public class CAchieveHeroListCell : UIReuseScrollViewCell
     public CButtonControl m_RecvBtnControl;
 
     public UISprite[] m_RecvBack;
+    // Row states, in the order of the m_RecvBack backgrounds.
+    private enum ESTATE { Run, Move, Recv, Complete }
     private ESTATE m_eState;
 
 
@@ -55,7 +57,7 @@ public class CAchieveHeroListCell : UIReuseScrollViewCell
         {
             // Data stores the slot index, which OnRwdClick uses to look up the reward again.
             m_AchieveRwdIcons[i].Data = i;
-            m_AchieveRwdIcons[i].SetSound(9003, UIABPlaySound.Trigger.onClick);
+            m_AchieveRwdIcons[i].SetSound(9003, UIABPlaySound.Trigger.OnClick);
         }
 
 
@@ -91,15 +93,13 @@ public class CAchieveHeroListCell : UIReuseScrollViewCell
     {
         List<SAchieveReward> RewardList = IGlobal.DataMgr.GetAchieveRewardList(m_ProcessData.Value.RewardId);
 
-        // With no reward list the icons are left as they were.
-        if (RewardList == null)
-            return;
-
-        for (int i = 0; i < RewardList.Count; i++)
+        // Icons without a reward are emptied, so a reused row shows no stale reward.
+        for (int i = 0; i < m_AchieveRwdIcons.Length; i++)
         {
-            if (i >= m_AchieveRwdIcons.Length)
+            if (RewardList == null || i >= RewardList.Count)
             {
-                break;
+                m_AchieveRwdIcons[i].Reset();
+                continue;
             }
 
             m_AchieveRwdIcons[i].SetIcon((EPROPERTY_TYPE)RewardList[i].Type, RewardList[i].ItemId, RewardList[i].Amount);

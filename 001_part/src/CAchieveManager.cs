@@ -258,10 +258,10 @@ public class CAchieveManager
 
                 //이벤트 업적의 업적 진행 목록을 돌린다.
                 List<PacketDataDef.ACHIEVEEVENTPROCESS_INFO> ProcessList = Global.AchieveMgr.Get_Event_AchieveEventProcess(info.EventIdx);
-                // A missing stage list, an unknown process or an unknown achievement ends the
-                // whole pass with return, so nothing collected for earlier events is applied.
+                // An event without a stage list is skipped; a stage with an unknown process or
+                // achievement is skipped too. The other events are still applied.
                 if (ProcessList == null)
-                    return;
+                    continue;
 
                 bool bComplete = false;
                 for (int i = 0; i < ProcessList.Count; i++)
@@ -269,11 +269,11 @@ public class CAchieveManager
                     PacketDataDef.ACHIEVEEVENTPROCESS_INFO ProcessInfo = ProcessList[i];
                     SAchieveProcess? Process = IGlobal.DataMgr.GetAchieveProcess(ProcessInfo.ProcessId);
                     if (Process == null)
-                        return;
+                        continue;
 
                     PacketDataDef.ACHIEVE_INFO? Achieve = Global.AchieveMgr.GetAchieve(ProcessInfo.AchieveId);
                     if (Achieve == null)
-                        return;
+                        continue;
 
                     // Only the stage at the event's current index can complete the event. A
                     // negative Process counts as index 0.
@@ -324,10 +324,11 @@ public class CAchieveManager
     // 업적 완료
     public void UpdateRecvStanbyProcessAlarm()
     {
-        // Default and special alarms are cleared first and then rebuilt from the current list, so
-        // finished or claimed ones disappear. Event alarms are not cleared here.
+        // Default, special and event alarms are cleared first and then rebuilt from the current
+        // list, so finished or claimed ones disappear and none is added twice.
         Global.NoticeMgr.DeleteNoticeAlarm(ENoticeAlarmType.ACHIEVE, ENoticeAlarmSubType.ACHIEVE_DEFAULT, true);
         Global.NoticeMgr.DeleteNoticeAlarm(ENoticeAlarmType.ACHIEVE, ENoticeAlarmSubType.ACHIEVE_SPECIAL, true);
+        Global.NoticeMgr.DeleteNoticeAlarm(ENoticeAlarmType.ACHIEVE, ENoticeAlarmSubType.ACHIEVE_EVENT, true);
 
         Dictionary<ushort, PacketDataDef.ACHIEVE_INFO>.Enumerator iter = this.m_AchieveList.GetEnumerator();
 
@@ -413,7 +414,7 @@ public class CAchieveManager
                 continue;
 
             // Event-category achievements are left out, so they never light the general indicator.
-            if (Defdata.Value.Category == (uint)EACHIEVE_UPDATECATEGORY.EVENT)
+            if (Defdata.Value.Category == (uint)EACHIEVE_CATEGORY.EVENT)
                 continue;
 
             SAchieveProcess? Processdata = null;                       
@@ -477,7 +478,7 @@ public class CAchieveManager
             if (iAchieveAttrib != Defdata.Value.Attrib)
                 continue;
  
-            if (Defdata.Value.Category == (uint)EACHIEVE_UPDATECATEGORY.EVENT)
+            if (Defdata.Value.Category == (uint)EACHIEVE_CATEGORY.EVENT)
                 continue;
 
             if (Defdata.Value.Group == Group)
@@ -527,7 +528,7 @@ public class CAchieveManager
             if (iAchieveAttrib != Defdata.Value.Attrib)
                 continue;
 
-            if (Defdata.Value.Category == (uint)EACHIEVE_UPDATECATEGORY.EVENT)
+            if (Defdata.Value.Category == (uint)EACHIEVE_CATEGORY.EVENT)
                 continue;
 
             if (Defdata.Value.Group == Group)
@@ -828,7 +829,7 @@ public class CAchieveManager
 
             default:
               {
-                    CAchieveWindow AchieveWindow = Global.WindowMgr.GetActiveWindow<CAchieveWindow>(EWINDOW_ID.ACHEIVE);
+                    CAchieveWindow AchieveWindow = Global.WindowMgr.GetActiveWindow<CAchieveWindow>(EWINDOW_ID.AchieveWindow);
                     if (null != AchieveWindow && AchieveWindow.IsActive())
                     {
                         // Refreshes just the given achievement row. The overload without
@@ -836,7 +837,7 @@ public class CAchieveManager
                         AchieveWindow.UpdateWindow(iAchieveIdx);
                         AchieveWindow.SetNewSprite();
                     }
-                    CEventAchieveWindow eEventAchieveWindow = Global.WindowMgr.GetActiveWindow<CEventAchieveWindow>(EWINDOW_ID.EVENT_ACHIEVE);
+                    CEventAchieveWindow eEventAchieveWindow = Global.WindowMgr.GetActiveWindow<CEventAchieveWindow>(EWINDOW_ID.ID_EVENTACHIEVE_WINDOW);
                     if (null != eEventAchieveWindow && eEventAchieveWindow.IsActive())
                     {
                         eEventAchieveWindow.UpdateWindow();
@@ -857,14 +858,14 @@ public class CAchieveManager
     /// </summary>
     public void UpdateUI()
     {    
-        CAchieveWindow AchieveWindow = Global.WindowMgr.GetActiveWindow<CAchieveWindow>(EWINDOW_ID.ACHEIVE);
+        CAchieveWindow AchieveWindow = Global.WindowMgr.GetActiveWindow<CAchieveWindow>(EWINDOW_ID.AchieveWindow);
         if (null != AchieveWindow && AchieveWindow.IsActive())
         {
             AchieveWindow.UpdateWindow();
             AchieveWindow.SetNewSprite();
         }
                
-       CEventAchieveWindow eEventAchieveWindow = Global.WindowMgr.GetActiveWindow<CEventAchieveWindow>(EWINDOW_ID.EVENT_ACHIEVE);
+       CEventAchieveWindow eEventAchieveWindow = Global.WindowMgr.GetActiveWindow<CEventAchieveWindow>(EWINDOW_ID.ID_EVENTACHIEVE_WINDOW);
         if (null != eEventAchieveWindow && eEventAchieveWindow.IsActive())
         {
             eEventAchieveWindow.UpdateWindow();
@@ -928,7 +929,7 @@ public class CAchieveManager
         else if ((DefData.Value.Attrib & (int)EACHIEVE_ATTRIB.ACHIEVE_NO_NOTICE) == 0) // 기본 업적!
         {
             // Event-category achievements raise no default notice.
-            if (DefData.Value.Category != (uint)EACHIEVE_UPDATECATEGORY.EVENT)
+            if (DefData.Value.Category != (uint)EACHIEVE_CATEGORY.EVENT)
             {
                 Global.NoticeMgr.AddNoticeAlarm(ENoticeAlarmType.ACHIEVE, ENoticeAlarmSubType.ACHIEVE_DEFAULT, text, DefData.Value.Group, 0.0f, true);
                 Global.NoticeMgr.AddNotic((uint)ENOTICE_TABLE.ACHIEVE_DONE, text);
@@ -967,7 +968,7 @@ public class CAchieveManager
         }
         else if ((DefData.Value.Attrib & (int)EACHIEVE_ATTRIB.ACHIEVE_NO_NOTICE) == 0) // 기본 업적!
         {
-            if (DefData.Value.Category != (uint)EACHIEVE_UPDATECATEGORY.EVENT)
+            if (DefData.Value.Category != (uint)EACHIEVE_CATEGORY.EVENT)
             {
                 Global.NoticeMgr.AddNoticeAlarm(ENoticeAlarmType.ACHIEVE, ENoticeAlarmSubType.ACHIEVE_DEFAULT, text, DefData.Value.Group, 0.0f, true);
                 Global.NoticeMgr.AddNotic((uint)ENOTICE_TABLE.ACHIEVE_DONE, text);
@@ -992,10 +993,9 @@ public class CAchieveManager
             if (info != null)
             {
                 List<PacketDataDef.ACHIEVEEVENTPROCESS_INFO> ProcessList = Global.AchieveMgr.Get_Event_AchieveEventProcess(info.Value.EventIdx);
-                // A stage list missing for any one event returns false for all events, including
-                // those not yet checked.
+                // An event without a stage list has nothing to claim; the others are still checked.
                 if (ProcessList == null)
-                    return false;
+                    continue;
 
                 for (int i = 0; i < ProcessList.Count; i++)
                 {
@@ -1019,7 +1019,7 @@ public class CAchieveManager
                         m_IsNode = (Process != null && Process.Value.NextProcessId != 0) ? true : false
                     };
 
-                    if ((int)NodeData.GetState() == (int)(CAchieveEventCellData.NODESTATE.RECV))
+                    if ((int)NodeData.GetState() == (int)(CAchieveEventCellData.ESTATE.Recv))
                         return true;
 
                     // node
@@ -1035,7 +1035,7 @@ public class CAchieveManager
                             m_IsNode = true
                         };
 
-                        if ((int)NodeData.GetState() == (int)(CAchieveEventCellData.NODESTATE.RECV))
+                        if ((int)NodeData.GetState() == (int)(CAchieveEventCellData.ESTATE.Recv))
                             return true;
 
                         // The walk ends at a step with NextProcessId 0 or one that has no
@@ -1078,7 +1078,7 @@ public class CAchieveManager
                     m_IsNode = (Process != null && Process.Value.NextProcessId != 0) ? true : false
                 };
 
-                if ((int)NodeData.GetState() == (int)(CAchieveEventCellData.NODESTATE.RECV))
+                if ((int)NodeData.GetState() == (int)(CAchieveEventCellData.ESTATE.Recv))
                     return true;
 
                 // node
@@ -1094,7 +1094,7 @@ public class CAchieveManager
                         m_IsNode = true
                     };
 
-                    if ((int)NodeData.GetState() == (int)(CAchieveEventCellData.NODESTATE.RECV))
+                    if ((int)NodeData.GetState() == (int)(CAchieveEventCellData.ESTATE.Recv))
                         return true;
 
                     Process = IGlobal.DataMgr.GetAchieveProcess(Process.Value.NextProcessId);

@@ -57,9 +57,10 @@ public class CAchieveWindow : CWindow
 		// j counts only the tabs that are shown, so each shown tab and its marker take the next
 		// free slot.
 		int j = 0;
-		List<SAchieveDEF> listAchieveDef = Global.DataMgr.GetAchieveDataByGroup((ushort)ACHIEVE_GROUP.ACHIEVE_GRP_NORMAL,0);
-		// Toggle 0 is shown or hidden by the normal group, toggle 1 by the week group and toggle 2
-		// by the daily group. The markers at the same indices follow the same mapping.
+		List<SAchieveDEF> listAchieveDef = Global.DataMgr.GetAchieveDataByGroup((ushort)ACHIEVE_GROUP.ACHIEVE_GRP_DAILY,0);
+		// Toggle 0 (daily) is shown or hidden by the daily group, toggle 1 by the week group and
+		// toggle 2 (hero) by the normal group. The markers at the same indices follow the same
+		// mapping.
 		GlobalUtill.GameObjectActive(m_Toggle[0].gameObject, (listAchieveDef == null || listAchieveDef.Count == 0) ? false : true);
 		if (listAchieveDef != null && listAchieveDef.Count > 0)
 		{
@@ -75,7 +76,7 @@ public class CAchieveWindow : CWindow
 			m_NewSpirte[1].transform.localPosition = m_NewSpirtePos[j++];
 		}
 		
-		listAchieveDef = Global.DataMgr.GetAchieveDataByGroup((ushort)ACHIEVE_GROUP.ACHIEVE_GRP_DAILY,0);
+		listAchieveDef = Global.DataMgr.GetAchieveDataByGroup((ushort)ACHIEVE_GROUP.ACHIEVE_GRP_NORMAL,0);
 		GlobalUtill.GameObjectActive(m_Toggle[2].gameObject, (listAchieveDef == null || listAchieveDef.Count == 0) ? false : true);
 		if (listAchieveDef != null && listAchieveDef.Count > 0)
 		{
@@ -285,7 +286,7 @@ public class CAchieveWindow : CWindow
 		{
 			if(null == m_DailyExchangeParticle)
 			{
-				UnityEngine.Object ResObjFX = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.RESOURCE_EFFECT,"FX_Light_Achieve");
+				UnityEngine.Object ResObjFX = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.ERESOURCE_PATH_PREFABS,"FX_Light_Achieve");
 				if (null != ResObjFX)
 				{
 					m_DailyExchangeParticle = GameObject.Instantiate(ResObjFX);
@@ -499,7 +500,7 @@ public class CAchieveWindow : CWindow
 			}
 			// Hidden achievements are dropped once they are complete on their last step with
 			// nothing left to claim. Until then they are listed like the others.
-			if((achieveList[i].Attrib & (uint)ACHIEVE_ATTRIBUTE.ACHIEVE_ATTRIB_HIDE) != 0)
+			if((achieveList[i].Attrib & (uint)EACHIEVE_ATTRIB.ACHIEVE_ATTRIB_HIDE) != 0)
 			{
 				if(achieveData.m_AchieveCurExp >= Process.Value.Progress)
 				{
@@ -582,7 +583,7 @@ public class CAchieveWindow : CWindow
 				else
 					achieveData.m_bRecvUpdate = (AchieveInfoDef.Value.Progress >= Process.Value.Progress) ? (byte)1 : (byte)0;							
 			}
-			if((achieveList[i].Attrib & (uint)ACHIEVE_ATTRIBUTE.ACHIEVE_ATTRIB_HIDE) != 0)
+			if((achieveList[i].Attrib & (uint)EACHIEVE_ATTRIB.ACHIEVE_ATTRIB_HIDE) != 0)
 			{
 				if(achieveData.m_AchieveCurExp >= Process.Value.Progress)
 				{

@@ -62,7 +62,7 @@ public class CAlchemyListCell : UIReuseScrollViewCell
             return;
         }
 
-        CAlchemyWindow window = Global.WindowMgr.GetActiveWindow<CAlchemyWindow>(EWINDOW_ID.ALCHEMY);
+        CAlchemyWindow window = Global.WindowMgr.GetActiveWindow<CAlchemyWindow>(EWINDOW_ID.EWID_ALCHEMY);
 
         // The highlight shows only when the open alchemy window's item is this recipe's
         // ingredient.
@@ -117,7 +117,7 @@ public class CAlchemyListCell : UIReuseScrollViewCell
 
     public void OnClick()
     {
-        CAlchemyWindow window = Global.WindowMgr.GetActiveWindow<CAlchemyWindow>(EWINDOW_ID.ALCHEMY);
+        CAlchemyWindow window = Global.WindowMgr.GetActiveWindow<CAlchemyWindow>(EWINDOW_ID.EWID_ALCHEMY);
 
         // Selecting requires the window to be active and enough ingredients owned; a found item is
         // passed to the window.

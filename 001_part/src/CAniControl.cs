@@ -209,9 +209,9 @@ public class CAniControl : MonoBehaviour
                     {
                         switch ((ECHARACTER_CLASS)m_Model.BaseObject.ObjectInfo.m_Class)
                         {
-                            case ECHARACTER_CLASS.CLASS_FIGHTER: return ECommonAnimationID.Idle11;
-                            case ECHARACTER_CLASS.CLASS_ARCHER: return ECommonAnimationID.Idle12;
-                            case ECHARACTER_CLASS.CLASS_MAGICIAN: return ECommonAnimationID.Idle13;
+                            case ECHARACTER_CLASS.ECHARACTER_CLASS_FIGHTER: return ECommonAnimationID.Idle11;
+                            case ECHARACTER_CLASS.ECHARACTER_CLASS_RANGER: return ECommonAnimationID.Idle12;
+                            case ECHARACTER_CLASS.ECHARACTER_CLASS_MAGICIAN: return ECommonAnimationID.Idle13;
                         }
                     }
                 }
@@ -224,7 +224,7 @@ public class CAniControl : MonoBehaviour
                     {
                         switch ((ECHARACTER_CLASS)m_Model.BaseObject.ObjectInfo.m_Class)
                         {
-                            case ECHARACTER_CLASS.CLASS_FIGHTER:
+                            case ECHARACTER_CLASS.ECHARACTER_CLASS_FIGHTER:
                                 {
                                     // A transformed player runs with the Run2x clip of its class
                                     // instead of Run1x.
@@ -233,14 +233,14 @@ public class CAniControl : MonoBehaviour
                                     else
                                         return ECommonAnimationID.Run11;
                                 }
-                            case ECHARACTER_CLASS.CLASS_ARCHER:
+                            case ECHARACTER_CLASS.ECHARACTER_CLASS_RANGER:
                                 {
                                     if (m_Model.BaseObject.ObjectState.IsTransform)
                                         return ECommonAnimationID.Run22;
                                     else
                                         return ECommonAnimationID.Run12;
                                 }
-                            case ECHARACTER_CLASS.CLASS_MAGICIAN:
+                            case ECHARACTER_CLASS.ECHARACTER_CLASS_MAGICIAN:
                                 {
                                     if (m_Model.BaseObject.ObjectState.IsTransform)
                                         return ECommonAnimationID.Run23;
@@ -259,9 +259,9 @@ public class CAniControl : MonoBehaviour
                     {
                         switch ((ECHARACTER_CLASS)m_Model.BaseObject.ObjectInfo.m_Class)
                         {
-                            case ECHARACTER_CLASS.CLASS_FIGHTER: return ECommonAnimationID.Die11;
-                            case ECHARACTER_CLASS.CLASS_ARCHER: return ECommonAnimationID.Die12;
-                            case ECHARACTER_CLASS.CLASS_MAGICIAN: return ECommonAnimationID.Die13;
+                            case ECHARACTER_CLASS.ECHARACTER_CLASS_FIGHTER: return ECommonAnimationID.Die11;
+                            case ECHARACTER_CLASS.ECHARACTER_CLASS_RANGER: return ECommonAnimationID.Die12;
+                            case ECHARACTER_CLASS.ECHARACTER_CLASS_MAGICIAN: return ECommonAnimationID.Die13;
                         }
                     }
                 }
@@ -277,9 +277,9 @@ public class CAniControl : MonoBehaviour
                     {
                         switch ((ECHARACTER_CLASS)m_Model.BaseObject.ObjectInfo.m_Class)
                         {
-                            case ECHARACTER_CLASS.CLASS_FIGHTER: return ECommonAnimationID.Hit11;
-                            case ECHARACTER_CLASS.CLASS_ARCHER: return ECommonAnimationID.Hit12;
-                            case ECHARACTER_CLASS.CLASS_MAGICIAN: return ECommonAnimationID.Hit13;
+                            case ECHARACTER_CLASS.ECHARACTER_CLASS_FIGHTER: return ECommonAnimationID.Hit11;
+                            case ECHARACTER_CLASS.ECHARACTER_CLASS_RANGER: return ECommonAnimationID.Hit12;
+                            case ECHARACTER_CLASS.ECHARACTER_CLASS_MAGICIAN: return ECommonAnimationID.Hit13;
                         }
                     }
                 }
@@ -1022,8 +1022,8 @@ public class CAniControl : MonoBehaviour
             {
                 switch (m_Model.BaseObject.ObjectIdentity.m_Type)
                 {
-                    case EOBJECT_TYPE.OBJECT_PLAYER:
-                    case EOBJECT_TYPE.OBJECT_USER:
+                    case EOBJECT_TYPE.OBJECT_HERO:
+                    case EOBJECT_TYPE.OBJECT_TYPE_CHARACTER:
                         CrossFade(ECommonAnimationID.Stun11);
                         break;
                     case EOBJECT_TYPE.OBJECT_MONSTER:

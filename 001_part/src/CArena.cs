@@ -318,13 +318,14 @@ public class CArena
 
     /// <summary>
     /// Turns target search back on and reopens the arena window's matching view after returning to
-    /// the session. Global.CurrentCamera is used here without a null check.
+    /// the session; the camera part is skipped when the scene has no field camera.
     /// </summary>
     public void EndLoadSession()
     {
         m_IsArena = false;
-        Global.CurrentCamera.TargetSearch = true;
-        CHeroMenuWindow heroMenuWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.HEROMENU);
+        if (Global.CurrentCamera != null)
+            Global.CurrentCamera.TargetSearch = true;
+        CHeroMenuWindow heroMenuWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
         if (heroMenuWindow == null)
         {
             return;
@@ -347,7 +348,7 @@ public class CArena
     {
         m_IsArena = true;
         Global.WindowMgr.HideBaseWindow();
-        Global.WindowMgr.ShowWindow(EWINDOW_ID.HERO_STATE);
+        Global.WindowMgr.ShowWindow(EWINDOW_ID.WINDOW_HERO_STATE);
         Global.HERO.InputMoveStop = true;
     }
     public void BeginState()

@@ -111,7 +111,7 @@ public class CArenaRewardCell : UIReuseScrollViewCell
             {
                 // Experience rewards have no definition, so a fixed point sprite and interface
                 // text 13 are used as the name.
-                m_Icon.SetBackSprite(EICON_SPRITE_ID.POINT_EXP);
+                m_Icon.SetBackSprite(EICON_SPRITE_ID.EICON_SPRITE_ID_EXP_LARGE);
                 sb.AppendFormat(IGlobal.DataMgr.GetInterFaceText(746), IGlobal.DataMgr.GetInterFaceText(13),
                     m_Data.m_IndunReward.MinAmount);
                 m_NameLabel.text = sb.ToString();

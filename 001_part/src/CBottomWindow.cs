@@ -161,7 +161,7 @@ public class CBottomWindow : CWindow
 
             switch (Global.GameMgr.m_Option.AccountType)
             {
-                case EACCOUNT_TYPE.ACCOUNT_TYPE_GPGS:
+                case EACCOUNT_TYPE.GOOGLE_PLAY_GAMES:
                     {
                         m_GPGSBtn.gameObject.SetActive(true); ;
                         if (m_GPGBtnSiderBar.activeSelf)
@@ -249,10 +249,10 @@ public class CBottomWindow : CWindow
                 GlobalUtill.GameObjectActive(m_AutoMove.gameObject, false);                
             }
 
-            CItem Item = Global.ItemMgr.FindItem(EQUIP_SLOT.PET);
+            CItem Item = Global.ItemMgr.FindItem((ushort)EITEM_EQUIP.EQUIP_SLOT_PET);
             if (Item != null) 
             {
-                if (Item.ItemDef.Value.Type == (ushort)ENPC_MENU_TYPE.PET) 
+                if (Item.ItemDef.Value.Type == (ushort)EITEM_TYPE.ITEM_TYPE_PET) 
                 {
                     // The revive button shows only while the pet's life time is above zero.
                     GlobalUtill.GameObjectActive(m_PetReviveBtn.gameObject, Item.GetLifeTime() > 0 ? true : false);
@@ -683,7 +683,7 @@ public class CBottomWindow : CWindow
             Global.InDungeonMgr.Pvp.PvpInputTime = Time.time;
         }
 
-		CLeftQuestWindow window = Global.WindowMgr.GetActiveWindow<CLeftQuestWindow>( EWINDOW_ID.LEFT_QUEST );
+		CLeftQuestWindow window = Global.WindowMgr.GetActiveWindow<CLeftQuestWindow>( EWINDOW_ID.WINDOW_LEFT_QUEST );
 		if( null != window) 
 		{
 			window.AllSelectSpriteOff();
@@ -739,7 +739,7 @@ public class CBottomWindow : CWindow
             if (isPopupOpen) 
             {
                 isPopupOpen = false;
-                Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.BOTTOM);
+                Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.WINDOW_BOTTOM);
             }
             return;
         }
@@ -757,7 +757,7 @@ public class CBottomWindow : CWindow
                     if (isPopupOpen == false) 
                     {
                         isPopupOpen = true;
-                        Global.WindowMgr.AddDisplayPopup(EWINDOW_ID.BOTTOM, this);
+                        Global.WindowMgr.AddDisplayPopup(EWINDOW_ID.WINDOW_BOTTOM, this);
                     }
                     m_PotionNotice.SetActive(true);
                 }
@@ -779,7 +779,7 @@ public class CBottomWindow : CWindow
                     if (isPopupOpen) 
                     {
                         isPopupOpen = false;
-                        Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.BOTTOM);
+                        Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.WINDOW_BOTTOM);
                     }
                 }
 				// If the timer is not stopped here, a notice left open because re-open is blocked
@@ -806,7 +806,7 @@ public class CBottomWindow : CWindow
             if (isPopupOpen) 
             {
                 isPopupOpen = false;
-                Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.BOTTOM);
+                Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.WINDOW_BOTTOM);
             }
 		}
 	}
@@ -842,7 +842,7 @@ public class CBottomWindow : CWindow
             if (isPopupOpen)
             {
                 isPopupOpen = false;
-                Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.BOTTOM);
+                Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.WINDOW_BOTTOM);
             }
         }
         else 
@@ -857,7 +857,7 @@ public class CBottomWindow : CWindow
             if (isPopupOpen == false) 
             {
                 isPopupOpen = true;
-                Global.WindowMgr.AddDisplayPopup(EWINDOW_ID.BOTTOM, this);
+                Global.WindowMgr.AddDisplayPopup(EWINDOW_ID.WINDOW_BOTTOM, this);
             }
         }        
 	}
@@ -866,7 +866,7 @@ public class CBottomWindow : CWindow
     {
 		// VIP players open the quick shop directly. Everyone else is walked to the potion NPC,
 		// which cannot happen during living contents or inside a dungeon.
-		if( Global.VipMgr.GetVipType () == EVIP_TYPE.VIP_ENABLE) {
+		if( Global.VipMgr.IsVip() ) {
 			// A shop id of 0 means no quick-shop NPC function was found, and nothing is requested.
 			ushort shopId = Global.DataMgr.GetNpcFuncByType ((ushort)ENPC_MENU_TYPE.SHOP, (uint)ENPC_SHOP_TYPE.QUICK);
 			if (shopId != 0) {
@@ -933,7 +933,7 @@ public class CBottomWindow : CWindow
         {
             if (Global.HERO.ObjectInfo.m_FieldId == 1000)
             {
-                Global.SkillMgr.TargetSearch_Type(Global.HERO, EOBJECT_TYPE.NPC);
+                Global.SkillMgr.TargetSearch_Type(Global.HERO, EOBJECT_TYPE.OBJECT_NPC);
                 CBaseObject Target = Global.HERO.GetTarget();
                 if (Target != null)
                 {
@@ -1158,7 +1158,7 @@ public class CBottomWindow : CWindow
 
         switch (curStep)
         {
-            case EGUIDE_STEP.GUIDE_STEP_114:
+            case EGUIDE_STEP.ELEVENTH_COMPLETE_3:
                 {
                     go = m_TransformBtn.gameObject;
                     widget = m_TransformBtn.transform.GetComponentInChildren<UIWidget>();
@@ -1180,7 +1180,7 @@ public class CBottomWindow : CWindow
     {
         switch (curStep)
         {
-            case EGUIDE_STEP.GUIDE_STEP_115:
+            case EGUIDE_STEP.ELEVENTH_COMPLETE_4:
                 {
                     UIButton button = m_TransformBtn;
                     if (button != null)
@@ -1199,10 +1199,10 @@ public class CBottomWindow : CWindow
 
     public void OnPetReviveBtn()
     {
-        CItem PetItem = Global.ItemMgr.FindItem(EQUIP_SLOT.PET);
+        CItem PetItem = Global.ItemMgr.FindItem((ushort)EITEM_EQUIP.EQUIP_SLOT_PET);
         if (PetItem == null) 
             return;
-        if (PetItem.ItemDef.Value.Type != (ushort)ENPC_MENU_TYPE.PET) 
+        if (PetItem.ItemDef.Value.Type != (ushort)EITEM_TYPE.ITEM_TYPE_PET) 
             return;
 
         if (PetItem.IsLock() == true)
@@ -1319,12 +1319,12 @@ public class CBottomWindow : CWindow
         if (Global.HERO.Vehicle.IsVehicle)
         {
             if (!Global.NetworkMgr.IsNetLock(ENET_LOCK.STATE))
-                Global.NetworkMgr.ReqChangeState(EOBJECT_STATE.CLIENT);
+                Global.NetworkMgr.ReqChangeState(EOBJECT_STATE.STATE_NONE);
         }
         else
         {
             if (!Global.NetworkMgr.IsNetLock(ENET_LOCK.STATE))
-                Global.NetworkMgr.ReqChangeState(EOBJECT_STATE.VEHICLE);
+                Global.NetworkMgr.ReqChangeState(EOBJECT_STATE.STATE_RIDING);
         }
 
 

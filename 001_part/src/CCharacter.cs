@@ -234,13 +234,13 @@ public class CCharacter : CBaseObject
 		}
 		else if (ObjectState.IsLivingContents == true)
 		{
-			if (m_EquipItemInfo[EITEM_EQUIP.EQUIP_WEAPON] != null)
+			if (m_EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_RWEAPON] != null)
 			{
-				SItemDEF? ItemDef = m_EquipItemInfo[EITEM_EQUIP.EQUIP_WEAPON].Def;
+				SItemDEF? ItemDef = m_EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_RWEAPON].Def;
 				if (ItemDef.HasValue)
 				{
 					// 낚시, 채광 상태일 경우
-					uint ModelID = m_EquipItemInfo[EITEM_EQUIP.EQUIP_WEAPON].Def.Value.ModelId;
+					uint ModelID = m_EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_RWEAPON].Def.Value.ModelId;
 					// 10 and 11 are the two living-content codes handled; any other code starts no
 					// activity.
 					switch (ObjectState.m_CreateLivingContents)
@@ -314,10 +314,10 @@ public class CCharacter : CBaseObject
 	public override void CalcLoadModelCnt()
 	{
 		// 장비 로드 횟수 계산
-		for (int i = (int)EITEM_EQUIP.EQUIP_COSTUME_SHOES; i >= (int)EITEM_EQUIP.EQUIP_COSTUME_HAIR; --i)
+		for (int i = (int)EITEM_EQUIP.EQUIP_SLOT_COS_LWEAPON; i >= (int)EITEM_EQUIP.EQUIP_SLOT_COS_HEAD; --i)
 		{
 			// 외피 보여지게 안하는 부위 제외
-			if (i == (int)EITEM_EQUIP.EQUIP_COSTUME_HAIR && ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_ONLY_COSTUME_HAIR) == true)
+			if (i == (int)EITEM_EQUIP.EQUIP_SLOT_COS_HEAD && ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_ONLY_COSTUME_HAIR) == true)
 			{
 				continue;
 			}
@@ -335,7 +335,7 @@ public class CCharacter : CBaseObject
 				{
 					//------------------------------------------
 					// 외피를 안보이게 했을 경우
-					int Index = i - (int)EITEM_EQUIP.EQUIP_COSTUME_HAIR;
+					int Index = i - (int)EITEM_EQUIP.EQUIP_SLOT_COS_HEAD;
 					if (m_EquipItemInfo.IsLoadModelCnt(Index) == true)
 					{
 						Unit.LoadModelCnt++;
@@ -344,7 +344,7 @@ public class CCharacter : CBaseObject
 			}
 			else
 			{
-				int Index = i - (int)EITEM_EQUIP.EQUIP_COSTUME_HAIR;
+				int Index = i - (int)EITEM_EQUIP.EQUIP_SLOT_COS_HEAD;
 				// 모델이 없을 경우에도 로드횟수를 증가해야 컴바인로직에서 제대로 로드됬는지 체크 할 수 있음
 				if (m_EquipItemInfo.IsLoadModelCnt(Index) == true)
 				{
@@ -365,10 +365,10 @@ public class CCharacter : CBaseObject
 			switch ((EITEM_EQUIP)Pos)
 			{
 				// 외피 보여지지 않게 처리 해야 하는 것들
-			case EITEM_EQUIP.EQUIP_HAIR:
+			case EITEM_EQUIP.EQUIP_SLOT_HEAD:
 			// The base hair and the costume hair are both skipped while the only-costume-hair-off
 			// option is set.
-			case EITEM_EQUIP.EQUIP_COSTUME_HAIR:
+			case EITEM_EQUIP.EQUIP_SLOT_COS_HEAD:
 				if (ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_ONLY_COSTUME_HAIR) == true)
 				{
 					continue;
@@ -380,7 +380,7 @@ public class CCharacter : CBaseObject
 			{
 				// The true and false flags passed here are forwarded to ItemMgr unchanged;
 				// ItemRemove decides whether the old part is removed first.
-				Global.ItemMgr.EquipItem(this, m_EquipItemInfo[(EITEM_EQUIP)Pos].Enhance, m_EquipItemInfo[(EITEM_EQUIP)Pos].Def, true, false, ItemRemove);
+				Global.ItemMgr.EquipItem(this, m_EquipItemInfo[(EITEM_EQUIP)Pos].Enhance, m_EquipItemInfo[(EITEM_EQUIP)Pos].Def, true, false, ItemRemove, false);
 			}
 		}
 	}
@@ -612,12 +612,12 @@ public class CCharacter : CBaseObject
 		EITEM_EQUIP Index;
 		switch (Pos)
 		{
-		case EITEM_EQUIP.EQUIP_HAIR: Index = EITEM_EQUIP.EQUIP_COSTUME_HAIR; break;
-		case EITEM_EQUIP.EQUIP_BODY: Index = EITEM_EQUIP.EQUIP_COSTUME_BODY; break;
-		case EITEM_EQUIP.EQUIP_REAR_WEAPON: Index = EITEM_EQUIP.EQUIP_COSTUME_REAR_WEAPON; break;
-		case EITEM_EQUIP.EQUIP_HAND: Index = EITEM_EQUIP.EQUIP_COSTUME_HAND; break;
-		case EITEM_EQUIP.EQUIP_SHOES: Index = EITEM_EQUIP.EQUIP_COSTUME_SHOES; break;
-		case EITEM_EQUIP.EQUIP_TOOL_RIGHT_LEFT: Index = EITEM_EQUIP.EQUIP_COSTUME_TOOL_RIGHT_LEFT; break;
+		case EITEM_EQUIP.EQUIP_SLOT_HEAD: Index = EITEM_EQUIP.EQUIP_SLOT_COS_HEAD; break;
+		case EITEM_EQUIP.EQUIP_SLOT_BODY: Index = EITEM_EQUIP.EQUIP_SLOT_COS_BODY; break;
+		case EITEM_EQUIP.EQUIP_SLOT_LWEAPON: Index = EITEM_EQUIP.EQUIP_SLOT_COS_LWEAPON; break;
+		case EITEM_EQUIP.EQUIP_SLOT_HAND: Index = EITEM_EQUIP.EQUIP_SLOT_COS_HAND; break;
+		case EITEM_EQUIP.EQUIP_SLOT_LEG: Index = EITEM_EQUIP.EQUIP_SLOT_COS_LEG; break;
+		case EITEM_EQUIP.EQUIP_SLOT_RWEAPON: Index = EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON; break;
 		default:
 			return true;
 		}
@@ -635,7 +635,7 @@ public class CCharacter : CBaseObject
 			//------------------------------------------
 
 			// 후방무기 외 적용 안함
-			if(Index != EITEM_EQUIP.EQUIP_COSTUME_TOOL_RIGHT_LEFT)
+			if(Index != EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON)
 				return false;
 
 			// For the tool weapon, the costume copies the base item's enhance level so that the
@@ -679,7 +679,7 @@ public class CCharacter : CBaseObject
 		{
 		// For the tool slot, removing the base weapon clears the enhance effect that had been
 		// copied onto the costume tool.
-		case EITEM_EQUIP.EQUIP_TOOL_RIGHT_LEFT:
+		case EITEM_EQUIP.EQUIP_SLOT_RWEAPON:
 			{
 				if (bEquipment == true)
 				{
@@ -693,7 +693,7 @@ public class CCharacter : CBaseObject
 
 				//------------------------------
 				// 강화 우무기의 역할이 후방무기에 있으니 후방무기를 참고해서 강화이펙트 제거 함
-				Index = EITEM_EQUIP.EQUIP_COSTUME_TOOL_RIGHT_LEFT;
+				Index = EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON;
 				if (m_UnitControl != null && EquipItemInfo.IsEquipment(Index) == true)
 				{
 					SItemDEF? Def = EquipItemInfo[Index].Def;
@@ -708,12 +708,12 @@ public class CCharacter : CBaseObject
 				}
 			}
 			return;
-		case EITEM_EQUIP.EQUIP_COSTUME_HAIR: Index = EITEM_EQUIP.EQUIP_HAIR; break;
-		case EITEM_EQUIP.EQUIP_COSTUME_BODY: Index = EITEM_EQUIP.EQUIP_BODY; break;
-		case EITEM_EQUIP.EQUIP_COSTUME_TOOL_RIGHT_LEFT: Index = EITEM_EQUIP.EQUIP_TOOL_RIGHT_LEFT; break;
-		case EITEM_EQUIP.EQUIP_COSTUME_REAR_WEAPON: Index = EITEM_EQUIP.EQUIP_REAR_WEAPON; break;
-		case EITEM_EQUIP.EQUIP_COSTUME_HAND: Index = EITEM_EQUIP.EQUIP_HAND; break;
-		case EITEM_EQUIP.EQUIP_COSTUME_SHOES: Index = EITEM_EQUIP.EQUIP_SHOES; break;
+		case EITEM_EQUIP.EQUIP_SLOT_COS_HEAD: Index = EITEM_EQUIP.EQUIP_SLOT_HEAD; break;
+		case EITEM_EQUIP.EQUIP_SLOT_COS_BODY: Index = EITEM_EQUIP.EQUIP_SLOT_BODY; break;
+		case EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON: Index = EITEM_EQUIP.EQUIP_SLOT_RWEAPON; break;
+		case EITEM_EQUIP.EQUIP_SLOT_COS_LWEAPON: Index = EITEM_EQUIP.EQUIP_SLOT_LWEAPON; break;
+		case EITEM_EQUIP.EQUIP_SLOT_COS_HAND: Index = EITEM_EQUIP.EQUIP_SLOT_HAND; break;
+		case EITEM_EQUIP.EQUIP_SLOT_COS_LEG: Index = EITEM_EQUIP.EQUIP_SLOT_LEG; break;
 		default:
 			return;
 		}
@@ -735,7 +735,7 @@ public class CCharacter : CBaseObject
 
 			if(m_UnitControl != null && EquipItemInfo.IsEquipment(Index) == true)
 			{
-				if(Index == EITEM_EQUIP.EQUIP_HAIR)
+				if(Index == EITEM_EQUIP.EQUIP_SLOT_HEAD)
 				{
 					if(ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_ONLY_COSTUME_HAIR) == true)
 					{
@@ -774,31 +774,31 @@ public class CCharacter : CBaseObject
 	{
 		switch(Pos)
 		{
-		case EITEM_EQUIP.EQUIP_COSTUME_HAIR:
+		case EITEM_EQUIP.EQUIP_SLOT_COS_HEAD:
 			if(ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_HAIR) == true)
 			{
 				return true;
 			}
 			return false;
-		case EITEM_EQUIP.EQUIP_COSTUME_BODY:
+		case EITEM_EQUIP.EQUIP_SLOT_COS_BODY:
 			if(ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_BODY) == true)
 			{
 				return true;
 			}
 			return false;
-		case EITEM_EQUIP.EQUIP_COSTUME_HAND:
+		case EITEM_EQUIP.EQUIP_SLOT_COS_HAND:
 			if(ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_HAND) == true)
 			{
 				return true;
 			}
 			return false;
-		case EITEM_EQUIP.EQUIP_COSTUME_SHOES:
+		case EITEM_EQUIP.EQUIP_SLOT_COS_LEG:
 			if(ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_SHOES) == true)
 			{
 				return true;
 			}
 			return false;
-		case EITEM_EQUIP.EQUIP_COSTUME_TOOL_RIGHT_LEFT:
+		case EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON:
 			if(ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_REAR_WEAPON) == true)
 			{
 				return true;
@@ -822,11 +822,11 @@ public class CCharacter : CBaseObject
 
 		// The costume tool always takes the base tool's enhance level, replacing whatever level
 		// was passed in.
-		if (Type == EITEM_EQUIP.EQUIP_COSTUME_TOOL_RIGHT_LEFT)
+		if (Type == EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON)
 		{
-			if (m_EquipItemInfo[EITEM_EQUIP.EQUIP_TOOL_RIGHT_LEFT] != null)
+			if (m_EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_RWEAPON] != null)
 			{
-				Enhance = m_EquipItemInfo[EITEM_EQUIP.EQUIP_TOOL_RIGHT_LEFT].Enhance;
+				Enhance = m_EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_RWEAPON].Enhance;
 			}
 		}
 
@@ -839,7 +839,7 @@ public class CCharacter : CBaseObject
 			{
 				//-------------------------------------------
 				// 모델이 없는 장비 장착시....
-				if (Type == EITEM_EQUIP.EQUIP_PET)
+				if (Type == EITEM_EQUIP.EQUIP_SLOT_PET)
 				{
 					// 탈것
 					Vehicle.SetVehicle(ItemDef);
@@ -970,7 +970,7 @@ public class CCharacter : CBaseObject
 	// ItemRemoveEquip
 	public override void ItemRemoveEquip(EITEM_EQUIP Type, bool Async, bool CheckCoustume = true)
 	{
-		if (Type == EITEM_EQUIP.EQUIP_PET)
+		if (Type == EITEM_EQUIP.EQUIP_SLOT_PET)
 		{
 			// 탈것 탈것해제
 			Vehicle.SetVehicle(null);
@@ -1278,10 +1278,10 @@ public class CCharacter : CBaseObject
 				// key as well.
 				switch (Index)
 				{
-				case EITEM_EQUIP.EQUIP_TOOL_RIGHT_LEFT:
-				case EITEM_EQUIP.EQUIP_REAR_WEAPON:
-				case EITEM_EQUIP.EQUIP_COSTUME_TOOL_RIGHT_LEFT:
-				case EITEM_EQUIP.EQUIP_COSTUME_REAR_WEAPON:
+				case EITEM_EQUIP.EQUIP_SLOT_RWEAPON:
+				case EITEM_EQUIP.EQUIP_SLOT_LWEAPON:
+				case EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON:
+				case EITEM_EQUIP.EQUIP_SLOT_COS_LWEAPON:
 					ParentsGender = ECHARACTER_GENDER.ECHARACTER_GENDER_NORMAL;
 					break;
 				}
@@ -1396,10 +1396,10 @@ public class CCharacter : CBaseObject
 		switch (Type)
 		{
 		case ECHAR_PARTS.hair:
-			PartsInfo = GetPartsInfo(EITEM_EQUIP.EQUIP_COSTUME_HAIR);
+			PartsInfo = GetPartsInfo(EITEM_EQUIP.EQUIP_SLOT_COS_HEAD);
 			if (PartsInfo == null)
 			{
-				PartsInfo = GetPartsInfo(EITEM_EQUIP.EQUIP_HAIR);
+				PartsInfo = GetPartsInfo(EITEM_EQUIP.EQUIP_SLOT_HEAD);
 			}
 
 			// The face visibility follows the hair visibility.
@@ -1410,17 +1410,17 @@ public class CCharacter : CBaseObject
 			}
 			break;
 		case ECHAR_PARTS.hand:
-			PartsInfo = GetPartsInfo(EITEM_EQUIP.EQUIP_COSTUME_HAND);
+			PartsInfo = GetPartsInfo(EITEM_EQUIP.EQUIP_SLOT_COS_HAND);
 			if (PartsInfo == null)
 			{
-				PartsInfo = GetPartsInfo(EITEM_EQUIP.EQUIP_HAND);
+				PartsInfo = GetPartsInfo(EITEM_EQUIP.EQUIP_SLOT_HAND);
 			}
 			break;
 		case ECHAR_PARTS.body:
-			PartsInfo = GetPartsInfo(EITEM_EQUIP.EQUIP_COSTUME_BODY);
+			PartsInfo = GetPartsInfo(EITEM_EQUIP.EQUIP_SLOT_COS_BODY);
 			if (PartsInfo == null)
 			{
-				PartsInfo = GetPartsInfo(EITEM_EQUIP.EQUIP_BODY);
+				PartsInfo = GetPartsInfo(EITEM_EQUIP.EQUIP_SLOT_BODY);
 			}
 			// The wing visibility follows the body visibility.
 			if (Wing != null)
@@ -1429,17 +1429,17 @@ public class CCharacter : CBaseObject
 			}
 			break;
 		case ECHAR_PARTS.foot:
-			PartsInfo = GetPartsInfo(EITEM_EQUIP.EQUIP_COSTUME_SHOES);
+			PartsInfo = GetPartsInfo(EITEM_EQUIP.EQUIP_SLOT_COS_LEG);
 			if (PartsInfo == null)
 			{
-				PartsInfo = GetPartsInfo(EITEM_EQUIP.EQUIP_SHOES);
+				PartsInfo = GetPartsInfo(EITEM_EQUIP.EQUIP_SLOT_LEG);
 			}	
 			break;	
 		case ECHAR_PARTS.R_Weapon_Dummy:
-			PartsInfo = GetPartsInfo(EITEM_EQUIP.EQUIP_COSTUME_TOOL_RIGHT_LEFT);
+			PartsInfo = GetPartsInfo(EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON);
 			if (PartsInfo == null)
 			{
-				PartsInfo = GetPartsInfo(EITEM_EQUIP.EQUIP_TOOL_RIGHT_LEFT);
+				PartsInfo = GetPartsInfo(EITEM_EQUIP.EQUIP_SLOT_RWEAPON);
 			}
 			break;
 		case ECHAR_PARTS.foot_Dummy:
@@ -1516,12 +1516,12 @@ public class CCharacter : CBaseObject
 
 		// 장착 위치는 왼쪽에 강제로 고정 시킴
 		// 강화 타입 부분이기 때문에 A, B 타입이 없어서 고정시킴
-		CEquipItemInfo.CItemInfo EquipInfo = EquipItemInfo[EITEM_EQUIP.EQUIP_COSTUME_TOOL_RIGHT_LEFT];
+		CEquipItemInfo.CItemInfo EquipInfo = EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON];
 		// The tool replaces the visible weapon: the costume weapon is used when it has a model,
 		// the base weapon otherwise.
 		if (EquipInfo == null || EquipInfo.PartsInfo == null)
 		{
-			EquipInfo = EquipItemInfo[EITEM_EQUIP.EQUIP_TOOL_RIGHT_LEFT];		
+			EquipInfo = EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_RWEAPON];		
 		}
 
 		if (EquipInfo == null)
@@ -1589,10 +1589,10 @@ public class CCharacter : CBaseObject
 		if (bEquipActive == true)
 		{
 			// 기본 장비 모델보이게 처리
-			CEquipItemInfo.CItemInfo EquipInfo = EquipItemInfo[EITEM_EQUIP.EQUIP_COSTUME_TOOL_RIGHT_LEFT];
+			CEquipItemInfo.CItemInfo EquipInfo = EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON];
 			if (EquipInfo == null || EquipInfo.PartsInfo == null)
 			{
-				EquipInfo = EquipItemInfo[EITEM_EQUIP.EQUIP_TOOL_RIGHT_LEFT];
+				EquipInfo = EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_RWEAPON];
 			}
 
 			if (EquipInfo != null && EquipInfo.PartsInfo != null)
@@ -1643,10 +1643,10 @@ public class CCharacter : CBaseObject
 			if (bEquipActive == true)
 			{
 				// 기본 장비 모델보이게 처리
-				CEquipItemInfo.CItemInfo EquipInfo = EquipItemInfo[EITEM_EQUIP.EQUIP_COSTUME_TOOL_RIGHT_LEFT];
+				CEquipItemInfo.CItemInfo EquipInfo = EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON];
 				if (EquipInfo == null || EquipInfo.PartsInfo == null)
 				{
-					EquipInfo = EquipItemInfo[EITEM_EQUIP.EQUIP_TOOL_RIGHT_LEFT];
+					EquipInfo = EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_RWEAPON];
 				}
 
 				if (EquipInfo != null && EquipInfo.PartsInfo != null)
@@ -1992,7 +1992,7 @@ public class CCharacter : CBaseObject
 		else
 		{
 			// 죽은 상태와 스턴 상태를 동시에 걸었다면
-			if ( m_UnitControl && m_UnitControl.m_AniContorl && m_UnitControl.m_AniContorl.PlayAnimationID == ECommonAnimationID.Stun11
+			if ( m_UnitControl && m_UnitControl.m_AniContorl && m_UnitControl.m_AniContorl.PlayAnimationID == (uint)ECommonAnimationID.Stun11
 			&&	!ObjectState.IsDie
 			&&	!ObjectState.IsAttack )
 			{

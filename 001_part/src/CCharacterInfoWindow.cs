@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using UI;
 
 public class CCharacterInfoWindow : CWindow
 {
@@ -111,7 +110,7 @@ public class CCharacterInfoWindow : CWindow
 			if(!isOpenPopup)
 			{
 				isOpenPopup = true;
-				Global.WindowMgr.AddDisplayPopup(EWINDOW_ID.CHARACTERINFO, this);
+				Global.WindowMgr.AddDisplayPopup(EWINDOW_ID.CharacterInfoWindow, this);
 			}
 		}
 		else
@@ -119,7 +118,7 @@ public class CCharacterInfoWindow : CWindow
 			// 메인씬으로 나가는 때기도 함
 			if (isOpenPopup) {
 				isOpenPopup = false;
-				Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.CHARACTERINFO);
+				Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.CharacterInfoWindow);
 			}
 		}
 	}
@@ -161,9 +160,9 @@ public class CCharacterInfoWindow : CWindow
 
 			// The shared view model was used for the other character, so the player's own hero
 			// window rebuilds its model and equipment.
-			if (true == Global.WindowMgr.IsActiveWindow(EWINDOW_ID.CHARACTER))
+			if (true == Global.WindowMgr.IsActiveWindow(EWINDOW_ID.WINDOW_HERO_MENU))
 			{
-				CHeroMenuWindow HeroWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.CHARACTER);
+				CHeroMenuWindow HeroWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 				if (HeroWindow) {
 					HeroWindow.SetModel();
 					HeroWindow.UpdateEquipment(true);

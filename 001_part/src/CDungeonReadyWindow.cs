@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Shared;
 using System;
 
 /// <summary>
@@ -69,10 +68,10 @@ public class CDungeonReadyWindow : CWindow
 	{
 		if( CRevivalWindow.IsOpen() == true)
 		{
-			CRevivalWindow Rec = Global.WindowMgr.GetActiveWindow<CRevivalWindow>(EWINDOW_ID.REVIVAL);
+			CRevivalWindow Rec = Global.WindowMgr.GetActiveWindow<CRevivalWindow>(EWINDOW_ID.RevivalWindow);
 			if( Rec == null || Rec.IsActive() == false)
 			{
-				Global.WindowMgr.GetDynamicWindow<CRevivalWindow>(EWINDOW_ID.REVIVAL);
+				Global.WindowMgr.GetDynamicWindow<CRevivalWindow>(EWINDOW_ID.RevivalWindow);
 			}
 		}
 	}
@@ -150,7 +149,7 @@ public class CDungeonReadyWindow : CWindow
 		m_CancelButton.SetEnabled(false, true);
 
 		// The window stays alive after ready; only the countdown or cancel destroys it.
-		Global.WindowMgr.PopDisplayStack();
+		Global.WindowMgr.PopDisplayStack(false);
 	}
 
 	public void OnCancel()
@@ -159,7 +158,7 @@ public class CDungeonReadyWindow : CWindow
 
 		Reset();
 
-		Global.WindowMgr.PopDisplayStack();
+		Global.WindowMgr.PopDisplayStack(false);
 
 		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.LOGINDUNGEON);
 	}

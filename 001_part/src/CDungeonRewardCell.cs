@@ -63,7 +63,7 @@ public class CDungeonRewardCell : UIReuseScrollViewCell
             // Experience has no definition row; a fixed sprite and interface text 13 are used
             // instead.
             case EINDUN_REWARDTYPE.EXP:      // 경험치
-                m_RewardIcon.SetBackSprite(EICON_SPRITE_ID.ICON_SPRITE_EXP);
+                m_RewardIcon.SetBackSprite(EICON_SPRITE_ID.EICON_SPRITE_ID_EXP_LARGE);
                 m_RewardLabel.text = IGlobal.DataMgr.GetInterFaceText(13);
                 break;
         }

@@ -28,6 +28,19 @@ public class CEffectManager
             return m_EffParent;
         }
     }
+    /// <summary>
+    /// The CEffect of an instantiated effect prefab. An effect file that is a blank art
+    /// placeholder (only a Transform, as the engine stand-in loads art) stands for an effect
+    /// prefab, so it gets the CEffect the authored prefab carries.
+    /// </summary>
+    public static CEffect EffectOf(GameObject clone)
+    {
+        CEffect eff = clone.GetComponent<CEffect>();
+        if (eff == null && clone.GetComponents<Component>().Length == 1)
+            eff = clone.AddComponent<CEffect>();
+        return eff;
+    }
+
     public void ClearSceneData()
     {
         // Nothing has been spawned under the root yet, so there is nothing to end.
@@ -226,7 +239,7 @@ public class CEffectManager
             // with a single instance.
             CheckEffectDynamicPool(FL.Value.FilePath, (int)FileID, false, 1, () =>
             {
-                GameObject clone = Global.DynamicPoolMgr.Spawn(FL.Value.FileName);
+                GameObject clone = Global.DynamicPoolMgr.Spawn(FL.Value.FilePath);
                 // Spawn can return null even after the pool reports that it is ready, and the
                 // caller then receives null.
                 if (clone == null)
@@ -257,7 +270,7 @@ public class CEffectManager
                 GameObject clone = UnityEngine.Object.Instantiate(obj) as GameObject;
                 clone.transform.parent = Parents;
                 if (Complete != null)
-                    Complete(clone.GetComponent<CEffect>());
+                    Complete(EffectOf(clone));
             };
             IGlobal.AssetBundleMgr.LoadCache(FL.Value.AssetName, LoadFinishedCB);
         }
@@ -281,7 +294,7 @@ public class CEffectManager
         {
             CheckEffectDynamicPool(FL.Value.FilePath, (int)FileID, false, 1, () =>
             {
-                GameObject clone = Global.DynamicPoolMgr.Spawn(FL.Value.FileName);
+                GameObject clone = Global.DynamicPoolMgr.Spawn(FL.Value.FilePath);
                 if (clone == null)
                 {
                     if (Complete != null)
@@ -306,7 +319,7 @@ public class CEffectManager
                 GameObject clone = UnityEngine.Object.Instantiate(obj) as GameObject;
                 clone.transform.parent = Parents;
                 if (Complete != null)
-                    Complete(clone.GetComponent<CEffect>(), Data);
+                    Complete(EffectOf(clone), Data);
             };
             IGlobal.AssetBundleMgr.LoadCache(FL.Value.AssetName, LoadFinishedCB);
         }
@@ -339,7 +352,7 @@ public class CEffectManager
                         Complete(null);
                     return;
                 }
-                GameObject clone = Global.DynamicPoolMgr.Spawn(FL.Value.FileName);
+                GameObject clone = Global.DynamicPoolMgr.Spawn(FL.Value.FilePath);
                 if (clone == null)
                 {
                     if (Complete != null)
@@ -381,7 +394,7 @@ public class CEffectManager
                     return;
                 }
                 GameObject clone = UnityEngine.Object.Instantiate(obj) as GameObject;
-                CEffect eff = clone.GetComponent<CEffect>();
+                CEffect eff = EffectOf(clone);
                 if (eff == null)
                 {
                     if (Complete != null)
@@ -421,7 +434,7 @@ public class CEffectManager
                         Complete(null);
                     return;
                 }
-                GameObject clone = Global.DynamicPoolMgr.Spawn(FL.Value.FileName);
+                GameObject clone = Global.DynamicPoolMgr.Spawn(FL.Value.FilePath);
                 if (clone == null)
                 {
                     if (Complete != null)
@@ -480,7 +493,7 @@ public class CEffectManager
                     return;
                 }
                 GameObject clone = UnityEngine.Object.Instantiate(obj) as GameObject;
-                CEffect eff = clone.GetComponent<CEffect>();
+                CEffect eff = EffectOf(clone);
                 if (eff == null)
                 {
                     if (Complete != null)
@@ -538,7 +551,7 @@ public class CEffectManager
                         Complete(null);
                     return;
                 }
-                GameObject clone = Global.DynamicPoolMgr.Spawn(FL.Value.FileName);
+                GameObject clone = Global.DynamicPoolMgr.Spawn(FL.Value.FilePath);
                 if (clone == null)
                 {
                     // A null spawn here is logged, because the pool is expected to be initialised
@@ -579,7 +592,7 @@ public class CEffectManager
                     return;
                 }
                 GameObject clone = UnityEngine.Object.Instantiate(obj) as GameObject;
-                CEffect eff = clone.GetComponent<CEffect>();
+                CEffect eff = EffectOf(clone);
                 if (eff == null)
                 {
                     Debug.LogWarning("Effect==null " + FL.Value.FilePath);
@@ -621,7 +634,7 @@ public class CEffectManager
                         Complete(null);
                     return;
                 }
-                GameObject clone = Global.DynamicPoolMgr.Spawn(FL.Value.FileName);
+                GameObject clone = Global.DynamicPoolMgr.Spawn(FL.Value.FilePath);
                 if (clone == null)
                 {
                     if (Complete != null)
@@ -680,7 +693,7 @@ public class CEffectManager
                     return;
                 }
                 GameObject clone = UnityEngine.Object.Instantiate(obj) as GameObject;
-                CEffect eff = clone.GetComponent<CEffect>();
+                CEffect eff = EffectOf(clone);
                 if (eff == null)
                 {
                     if (Complete != null)
@@ -735,7 +748,7 @@ public class CEffectManager
                         Complete(null);
                     return;
                 }
-                GameObject clone = Global.DynamicPoolMgr.Spawn(FL.Value.FileName);
+                GameObject clone = Global.DynamicPoolMgr.Spawn(FL.Value.FilePath);
                 if (clone == null)
                 {
                     if (Complete != null)
@@ -798,7 +811,7 @@ public class CEffectManager
                     return;
                 }
                 GameObject clone = UnityEngine.Object.Instantiate(obj) as GameObject;
-                CEffect eff = clone.GetComponent<CEffect>();
+                CEffect eff = EffectOf(clone);
                 if (eff == null)
                 {
                     if (Complete != null)
@@ -855,7 +868,7 @@ public class CEffectManager
         {
             CheckEffectDynamicPool(FL.Value.FilePath, (int)FileID, false, 1, () =>
             {
-                GameObject clone = Global.DynamicPoolMgr.Spawn(FL.Value.FileName);
+                GameObject clone = Global.DynamicPoolMgr.Spawn(FL.Value.FilePath);
                 if (clone == null)
                 {
                     if (Complete != null)
@@ -889,7 +902,7 @@ public class CEffectManager
                     return;
                 }
                 GameObject clone = UnityEngine.Object.Instantiate(obj) as GameObject;
-                CEffect eff = clone.GetComponent<CEffect>();
+                CEffect eff = EffectOf(clone);
                 if (eff == null)
                 {
                     if (Complete != null)
@@ -923,7 +936,7 @@ public class CEffectManager
         {
             CheckEffectDynamicPool(FL.Value.FilePath, (int)FileID, false, 1, () =>
             {
-                GameObject clone = Global.DynamicPoolMgr.Spawn(FL.Value.FileName);
+                GameObject clone = Global.DynamicPoolMgr.Spawn(FL.Value.FilePath);
                 if (clone == null)
                 {
                     if (Complete != null)
@@ -978,7 +991,7 @@ public class CEffectManager
                     return;
                 }
                 GameObject clone = UnityEngine.Object.Instantiate(obj) as GameObject;
-                CEffect eff = clone.GetComponent<CEffect>();
+                CEffect eff = EffectOf(clone);
                 if (eff == null)
                 {
                     if (Complete != null)
@@ -1020,7 +1033,7 @@ public class CEffectManager
         {
             CheckEffectDynamicPool(FL.Value.FilePath, (int)FileID, false, 1, () =>
             {
-                GameObject clone = Global.DynamicPoolMgr.Spawn(FL.Value.FileName);
+                GameObject clone = Global.DynamicPoolMgr.Spawn(FL.Value.FilePath);
                 if (clone == null)
                 {
                     if (Complete != null)
@@ -1108,13 +1121,13 @@ public class CEffectManager
                         SceneWaitCnt = 30;
                         switch (Global.GameMgr.m_Option.DevieMemoryLevel)
                         {
-                            case EDEVICE_MEMORY_LEVEL.Low:
+                            case EDEVICE_MEMORY_LEVEL.LOW_SIZE:
                                 SceneWaitCnt = 30;
                                 break;
-                            case EDEVICE_MEMORY_LEVEL.General:
+                            case EDEVICE_MEMORY_LEVEL.NORMAL_SIZE:
                                 SceneWaitCnt = 35;
                                 break;
-                            case EDEVICE_MEMORY_LEVEL.High:
+                            case EDEVICE_MEMORY_LEVEL.HIGH_SIZE:
                                 SceneWaitCnt = 50;
                                 break;
                         }
@@ -1202,13 +1215,13 @@ public class CEffectManager
 
             switch (Global.GameMgr.m_Option.DevieMemoryLevel)
             {
-                case EDEVICE_MEMORY_LEVEL.Low:
+                case EDEVICE_MEMORY_LEVEL.LOW_SIZE:
                     Max = 20;
                     break;
-                case EDEVICE_MEMORY_LEVEL.General:
+                case EDEVICE_MEMORY_LEVEL.NORMAL_SIZE:
                     Max = 30;
                     break;
-                case EDEVICE_MEMORY_LEVEL.High:
+                case EDEVICE_MEMORY_LEVEL.HIGH_SIZE:
                     Max = 35;
                     break;
             }
@@ -1221,15 +1234,15 @@ public class CEffectManager
 
             switch (Global.GameMgr.m_Option.DevieMemoryLevel)
             {
-                case EDEVICE_MEMORY_LEVEL.Low:
+                case EDEVICE_MEMORY_LEVEL.LOW_SIZE:
                     Min = 5;
                     Max = 10;
                     break;
-                case EDEVICE_MEMORY_LEVEL.General:
+                case EDEVICE_MEMORY_LEVEL.NORMAL_SIZE:
                     Min = 5;
                     Max = 10;
                     break;
-                case EDEVICE_MEMORY_LEVEL.High:
+                case EDEVICE_MEMORY_LEVEL.HIGH_SIZE:
                     Min = 10;
                     Max = 15;
                     break;
@@ -1243,15 +1256,15 @@ public class CEffectManager
 
             switch (Global.GameMgr.m_Option.DevieMemoryLevel)
             {
-                case EDEVICE_MEMORY_LEVEL.Low:
+                case EDEVICE_MEMORY_LEVEL.LOW_SIZE:
                     Min = 5;
                     Max = 5;
                     break;
-                case EDEVICE_MEMORY_LEVEL.General:
+                case EDEVICE_MEMORY_LEVEL.NORMAL_SIZE:
                     Min = 5;
                     Max = 5;
                     break;
-                case EDEVICE_MEMORY_LEVEL.High:
+                case EDEVICE_MEMORY_LEVEL.HIGH_SIZE:
                     Min = 5;
                     Max = 10;
                     break;
@@ -1266,13 +1279,13 @@ public class CEffectManager
 
             switch (Global.GameMgr.m_Option.DevieMemoryLevel)
             {
-                case EDEVICE_MEMORY_LEVEL.Low:
+                case EDEVICE_MEMORY_LEVEL.LOW_SIZE:
                     Max = 5;
                     break;
-                case EDEVICE_MEMORY_LEVEL.General:
+                case EDEVICE_MEMORY_LEVEL.NORMAL_SIZE:
                     Max = 5;
                     break;
-                case EDEVICE_MEMORY_LEVEL.High:
+                case EDEVICE_MEMORY_LEVEL.HIGH_SIZE:
                     Max = 10;
                     break;
             }
@@ -1284,13 +1297,13 @@ public class CEffectManager
 
             switch (Global.GameMgr.m_Option.DevieMemoryLevel)
             {
-                case EDEVICE_MEMORY_LEVEL.Low:
+                case EDEVICE_MEMORY_LEVEL.LOW_SIZE:
                     Max = 5;
                     break;
-                case EDEVICE_MEMORY_LEVEL.General:
+                case EDEVICE_MEMORY_LEVEL.NORMAL_SIZE:
                     Max = 5;
                     break;
-                case EDEVICE_MEMORY_LEVEL.High:
+                case EDEVICE_MEMORY_LEVEL.HIGH_SIZE:
                     Max = 10;
                     break;
             }
@@ -1322,7 +1335,7 @@ public class CEffectManager
 
             switch (Global.GameMgr.m_Option.DevieMemoryLevel)
             {
-                case EDEVICE_MEMORY_LEVEL.Low:
+                case EDEVICE_MEMORY_LEVEL.LOW_SIZE:
                     if (Global.GameMgr.m_Option.EffectOtherUser)
                     {
                         Msg = 20;
@@ -1332,7 +1345,7 @@ public class CEffectManager
                         Msg = 10;
                     }
                     break;
-                case EDEVICE_MEMORY_LEVEL.General:
+                case EDEVICE_MEMORY_LEVEL.NORMAL_SIZE:
                     if (Global.GameMgr.m_Option.EffectOtherUser)
                     {
                         Msg = 30;
@@ -1342,7 +1355,7 @@ public class CEffectManager
                         Msg = 10;
                     }
                     break;
-                case EDEVICE_MEMORY_LEVEL.High:
+                case EDEVICE_MEMORY_LEVEL.HIGH_SIZE:
                     if (Global.GameMgr.m_Option.EffectOtherUser)
                     {
                         Msg = 35;
@@ -1361,8 +1374,8 @@ public class CEffectManager
             Msg = 5;
             switch (Global.GameMgr.m_Option.DevieMemoryLevel)
             {
-                case EDEVICE_MEMORY_LEVEL.Low:
-                case EDEVICE_MEMORY_LEVEL.General:
+                case EDEVICE_MEMORY_LEVEL.LOW_SIZE:
+                case EDEVICE_MEMORY_LEVEL.NORMAL_SIZE:
                     if (Global.GameMgr.m_Option.EffectOtherUser)
                     {
                         Msg = 10;
@@ -1372,7 +1385,7 @@ public class CEffectManager
                         Msg = 5;
                     }
                     break;
-                case EDEVICE_MEMORY_LEVEL.High:
+                case EDEVICE_MEMORY_LEVEL.HIGH_SIZE:
                     if (Global.GameMgr.m_Option.EffectOtherUser)
                     {
                         Msg = 15;
@@ -1402,13 +1415,13 @@ public class CEffectManager
             Msg = 5;
             switch (Global.GameMgr.m_Option.DevieMemoryLevel)
             {
-                case EDEVICE_MEMORY_LEVEL.Low:
+                case EDEVICE_MEMORY_LEVEL.LOW_SIZE:
                     Msg = 5;
                     break;
-                case EDEVICE_MEMORY_LEVEL.General:
+                case EDEVICE_MEMORY_LEVEL.NORMAL_SIZE:
                     Msg = 5;
                     break;
-                case EDEVICE_MEMORY_LEVEL.High:
+                case EDEVICE_MEMORY_LEVEL.HIGH_SIZE:
                     Msg = 10;
                     break;
             }
@@ -1436,13 +1449,13 @@ public class CEffectManager
             Msg = 5;
             switch (Global.GameMgr.m_Option.DevieMemoryLevel)
             {
-                case EDEVICE_MEMORY_LEVEL.Low:
+                case EDEVICE_MEMORY_LEVEL.LOW_SIZE:
                     Msg = 5;
                     break;
-                case EDEVICE_MEMORY_LEVEL.General:
+                case EDEVICE_MEMORY_LEVEL.NORMAL_SIZE:
                     Msg = 10;
                     break;
-                case EDEVICE_MEMORY_LEVEL.High:
+                case EDEVICE_MEMORY_LEVEL.HIGH_SIZE:
                     Msg = 10;
                     break;
             }
@@ -1456,7 +1469,7 @@ public class CEffectManager
                 Msg = 8;
                 switch (Global.GameMgr.m_Option.DevieMemoryLevel)
                 {
-                    case EDEVICE_MEMORY_LEVEL.Low:
+                    case EDEVICE_MEMORY_LEVEL.LOW_SIZE:
                         // Both options off gives 0. Own effects only gives 1. Any case with other
                         // users' effects shown gives 8. For example, Effect false with
                         // EffectOtherUser true gives 8.
@@ -1484,8 +1497,8 @@ public class CEffectManager
                             Msg = 0;
                         }
                         break;
-                    case EDEVICE_MEMORY_LEVEL.General:
-                    case EDEVICE_MEMORY_LEVEL.High:
+                    case EDEVICE_MEMORY_LEVEL.NORMAL_SIZE:
+                    case EDEVICE_MEMORY_LEVEL.HIGH_SIZE:
                         // Same table as for Low memory, but any case with other users' effects
                         // shown gives 16 instead of 8.
                         if (Global.GameMgr.m_Option.Effect == false && Global.GameMgr.m_Option.EffectOtherUser == false)
@@ -1519,7 +1532,7 @@ public class CEffectManager
                 Msg = 5;
                 switch (Global.GameMgr.m_Option.DevieMemoryLevel)
                 {
-                    case EDEVICE_MEMORY_LEVEL.Low:
+                    case EDEVICE_MEMORY_LEVEL.LOW_SIZE:
                         // Same option table as the listed files, with 5 in place of 8 when other
                         // users' effects are shown.
                         if (Global.GameMgr.m_Option.Effect == false && Global.GameMgr.m_Option.EffectOtherUser == false)
@@ -1546,8 +1559,8 @@ public class CEffectManager
                             Msg = 0;
                         }
                         break;
-                    case EDEVICE_MEMORY_LEVEL.General:
-                    case EDEVICE_MEMORY_LEVEL.High:
+                    case EDEVICE_MEMORY_LEVEL.NORMAL_SIZE:
+                    case EDEVICE_MEMORY_LEVEL.HIGH_SIZE:
                         // General and High memory use 10 when other users' effects are shown.
                         if (Global.GameMgr.m_Option.Effect == false && Global.GameMgr.m_Option.EffectOtherUser == false)
                         {
@@ -1589,7 +1602,7 @@ public class CEffectManager
             Msg = 5;
             switch (Global.GameMgr.m_Option.DevieMemoryLevel)
             {
-                case EDEVICE_MEMORY_LEVEL.Low:
+                case EDEVICE_MEMORY_LEVEL.LOW_SIZE:
                     if (Global.GameMgr.m_Option.EffectMonster)
                     {
                         Msg = 5;
@@ -1599,7 +1612,7 @@ public class CEffectManager
                         Msg = 0;
                     }
                     break;
-                case EDEVICE_MEMORY_LEVEL.General:
+                case EDEVICE_MEMORY_LEVEL.NORMAL_SIZE:
                     if (Global.GameMgr.m_Option.EffectMonster)
                     {
                         Msg = 5;
@@ -1609,7 +1622,7 @@ public class CEffectManager
                         Msg = 0;
                     }
                     break;
-                case EDEVICE_MEMORY_LEVEL.High:
+                case EDEVICE_MEMORY_LEVEL.HIGH_SIZE:
                     if (Global.GameMgr.m_Option.EffectMonster)
                     {
                         Msg = 15;
@@ -1627,13 +1640,13 @@ public class CEffectManager
             Msg = 3;
             switch (Global.GameMgr.m_Option.DevieMemoryLevel)
             {
-                case EDEVICE_MEMORY_LEVEL.Low:
+                case EDEVICE_MEMORY_LEVEL.LOW_SIZE:
                     Msg = 3;
                     break;
-                case EDEVICE_MEMORY_LEVEL.General:
+                case EDEVICE_MEMORY_LEVEL.NORMAL_SIZE:
                     Msg = 6;
                     break;
-                case EDEVICE_MEMORY_LEVEL.High:
+                case EDEVICE_MEMORY_LEVEL.HIGH_SIZE:
                     Msg = 6;
                     break;
             }

@@ -400,7 +400,7 @@ public class CEventManager
     /// </summary>
     public void Update_ServerEvent()
     {
-        CHeroStateWindow Wnd = Global.WindowMgr.GetActiveWindow<CHeroStateWindow>(EWINDOW_ID.HERO_STATE);
+        CHeroStateWindow Wnd = Global.WindowMgr.GetActiveWindow<CHeroStateWindow>(EWINDOW_ID.WINDOW_HERO_STATE);
         if (Wnd == null) { return; }
 
         bool bVisible = true;

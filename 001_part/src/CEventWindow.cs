@@ -39,7 +39,7 @@ public class CEventWindow : CWindow
         {
             // On close, the bottom bar's attendance button is refreshed so it reflects any rewards
             // claimed here.
-            CBottomWindow BottomWin = Global.WindowMgr.GetActiveWindow<CBottomWindow>(CWindow.EWINDOW_ID.BOTTOM);
+            CBottomWindow BottomWin = Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.WINDOW_BOTTOM);
             if (BottomWin != null)
             {
                 BottomWin.UpdateAttendBtnState();
@@ -51,7 +51,7 @@ public class CEventWindow : CWindow
     private void SetTab()
     {
         // Tabs are rebuilt from current manager state on every open.
-        m_TabGrid.ClearItem(Main:false);
+        m_TabGrid.ClearItem(false);
 
         // 출석 이벤트
         SetAddTab(EEVENT_WIN_TYPE.ATTENDANCE);
@@ -109,7 +109,7 @@ public class CEventWindow : CWindow
             case EEVENT_WIN_TYPE.ACHIEVE:           Temp.m_New = Global.AchieveMgr.IsAchieveEventRecv((uint)Temp.m_Data); break;
         }
 
-        m_TabGrid.AddItem(Temp);
+        m_TabGrid.AddItem(Temp, false);
     }
     // 이벤트 탭 정렬 규칙 
     private int EventBtnSort(IReuseCellData x, IReuseCellData y)
@@ -117,11 +117,10 @@ public class CEventWindow : CWindow
         var LhsTemp = x as CEventTabCellData;
         var RhsTemp = y as CEventTabCellData;
 
-        // Any tab whose m_New is set sorts ahead, even when both tabs are new. That comparer is
-        // not symmetric, so the order among several new tabs depends on how the sort visits them.
-        if (LhsTemp.m_New == true)
-            return -1;
-        else if (LhsTemp.m_New == RhsTemp.m_New)
+        // New tabs sort ahead of the others; tabs alike in that sort by type.
+        if (LhsTemp.m_New != RhsTemp.m_New)
+            return LhsTemp.m_New ? -1 : 1;
+        else
         {
             if (LhsTemp.m_Type < RhsTemp.m_Type)
                 return -1;
@@ -279,7 +278,7 @@ public class CEventWindow : CWindow
     }
     private bool IsGiftEventCashBuy()
     {
-        if (Global.EventMgr.GetGiftEventInfo((uint)EGIFTEVENT.GiftEvent_Cash_Buy) != null)
+        if (Global.EventMgr.GetGiftEventInfo((ushort)EGIFTEVENT.GiftEvent_Cash_Buy) != null)
             return true;
         return false;
     }
@@ -329,7 +328,7 @@ public class CEventWindow : CWindow
     {
         ClearEvent();
 
-        var Info = Global.EventMgr.GetGiftEventInfo((uint)EGIFTEVENT.GiftEvent_Cash_Buy);
+        var Info = Global.EventMgr.GetGiftEventInfo((ushort)EGIFTEVENT.GiftEvent_Cash_Buy);
         if (Info != null)
         {
             GlobalUtill.GameObjectActive(m_ViewEvent, true);
@@ -429,7 +428,7 @@ public class CEventWindow : CWindow
 
     public void OnClickGiftEventCashBuy()
     {
-        var HeroMenu = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(CWindow.EWINDOW_ID.HEROMENU);
+        var HeroMenu = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
         if (HeroMenu != null)
         {
             if (!HeroMenu.IsActive())
@@ -440,7 +439,7 @@ public class CEventWindow : CWindow
     }
     public void OnClickGiftEventCashBuyDouble()
     {
-        var HeroMenu = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(CWindow.EWINDOW_ID.HEROMENU);
+        var HeroMenu = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
         if (HeroMenu != null)
         {
             if (!HeroMenu.IsActive())

@@ -57,12 +57,12 @@ public class CExtractWindow : CWindow
     {
         if (Item == null) return;
         if (Item.ItemDef == null) return;
-        if ((Item.ItemDef.Value.Attrib & (uint)ITEM_ATTRIB.ITEM_ATTRIB_EXTRACT) == 0) return;
+        if ((Item.ItemDef.Value.Attrib & (uint)EITEM_ATTRIB.ITEM_ATTRIB_EXTRACT) == 0) return;
 
         // An item with any options is refused with message 2499 before reaching SetExtractItem.
         if (0 < Item.GetOptionCount())
         {
-            Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(2499), EMSG_BOX_STYLE.OK, this, null);
+            Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(2499), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this, null);
             return;
         }
 
@@ -73,7 +73,7 @@ public class CExtractWindow : CWindow
     {
         if (Item == null) return;
         if (Item.ItemDef == null) return;
-        if ((Item.ItemDef.Value.Attrib & (uint)ITEM_ATTRIB.ITEM_ATTRIB_EXTRACT) == 0) return;
+        if ((Item.ItemDef.Value.Attrib & (uint)EITEM_ATTRIB.ITEM_ATTRIB_EXTRACT) == 0) return;
         // Placing an item already in a slot is ignored rather than re-locking it.
         if (IsSlot(Item.m_SlotPos)) return;
 
@@ -140,7 +140,7 @@ public class CExtractWindow : CWindow
 
     public void UpdateResult()
     {
-        var DirectorWin = Global.WindowMgr.GetDynamicWindow<CDirectorWindow>(CWindow.EWINDOW_ID.DIRECTOR);
+        var DirectorWin = Global.WindowMgr.GetDynamicWindow<CDirectorWindow>(EWINDOW_ID.DIRECTOR);
 
         Vector3 sVec = new Vector3(40, -30, 0);
 
@@ -152,7 +152,7 @@ public class CExtractWindow : CWindow
                 return;
         });      
 
-        IGlobal.SoundAction.PlaySFX((uint)SOUND_EFFECT.OTHER_03);
+        IGlobal.SoundAction.PlaySFX("OTHER_03");
 
         ShowResult();
     }

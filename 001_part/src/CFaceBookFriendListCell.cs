@@ -140,7 +140,7 @@ public class CFaceBookFriendListCell : UIReuseScrollViewCell
                     // its button on refresh.
                     Global.FriendMgr.AddSocialInvite(m_Data.m_InviteId, SendUserID);
                     Global.WindowMgr.WaitingWindow.Play(true, true, false, null);
-                    Global.NetworkMgr.ReqInsertSocialFriend(EACCOUNT_TYPE.ACCOUNT_FACEBOOK, SendUserID);
+                    Global.NetworkMgr.ReqInsertSocialFriend(EACCOUNT_TYPE.FACEBOOK, SendUserID);
                 }
 		    });
         }
@@ -160,7 +160,7 @@ public class CFaceBookFriendListCell : UIReuseScrollViewCell
         }
 
         Global.WindowMgr.WaitingWindow.Play(true, true, false, null);
-        Global.NetworkMgr.ReqRecvSocialFriendReward(EACCOUNT_TYPE.ACCOUNT_FACEBOOK, m_Data.m_Id);
+        Global.NetworkMgr.ReqRecvSocialFriendReward(EACCOUNT_TYPE.FACEBOOK, m_Data.m_Id);
     }
 
 }

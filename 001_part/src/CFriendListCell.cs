@@ -68,7 +68,7 @@ public class CFriendListCell : UIReuseScrollViewCell
     public void OnBtnClick()
     {
         // 팝업 메뉴창 띄우기...
-        CPopUpMenuWindow win = Global.WindowMgr.GetDynamicWindow<CPopUpMenuWindow>(EWINDOW_ID.POPUP_MENU);
+        CPopUpMenuWindow win = Global.WindowMgr.GetDynamicWindow<CPopUpMenuWindow>(EWINDOW_ID.POPUP_POPUPMENU);
         // Popup is placed 120 right and 45 up of the default spot relative to the button.
         Vector2 Offset = new Vector2();
         Offset.x = 120.0f;
@@ -88,13 +88,13 @@ public class CFriendListCell : UIReuseScrollViewCell
         {
             switch ((ECHARACTER_CLASS)m_Data.m_Class)
             {
-            case ECHARACTER_CLASS.CHARACTER_CLASS_WARRIOR:
+            case ECHARACTER_CLASS.ECHARACTER_CLASS_FIGHTER:
                 IGlobal.DataMgr.SetAtlasSprite(100, m_ClassSprite);
                 break;
-            case ECHARACTER_CLASS.CHARACTER_CLASS_WIZARD:
+            case ECHARACTER_CLASS.ECHARACTER_CLASS_MAGICIAN:
                 IGlobal.DataMgr.SetAtlasSprite(101, m_ClassSprite);
                 break;
-            case ECHARACTER_CLASS.CHARACTER_CLASS_ARCHER:
+            case ECHARACTER_CLASS.ECHARACTER_CLASS_RANGER:
                 IGlobal.DataMgr.SetAtlasSprite(102, m_ClassSprite);
                 break;
             }
@@ -195,7 +195,7 @@ public class CFriendListCell : UIReuseScrollViewCell
     void Whisper()
     {
         // 메신져 창에서 친구 목록 - 대화방으로 대화창 오픈
-        CChatWindow pWin = Global.WindowMgr.GetDynamicWindow<CChatWindow>(EWINDOW_ID.CHAT);
+        CChatWindow pWin = Global.WindowMgr.GetDynamicWindow<CChatWindow>(EWINDOW_ID.const_eWindow_Chat);
         if (null != pWin)
         {
             if (false == pWin.IsActive())
@@ -205,14 +205,14 @@ public class CFriendListCell : UIReuseScrollViewCell
 
             // The hero menu is closed so the chat window opened for the whisper is not hidden
             // behind it.
-            CHeroMenuWindow heroMenu = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.HERO_MENU);
+            CHeroMenuWindow heroMenu = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
             if (null != heroMenu &&
                 heroMenu.IsActive())
             {
                 heroMenu.OnClose();
             }
 
-            pWin.SetChatWin(ECAHTWIN_SIZE_TYPE.MID);
+            pWin.SetChatWin(CChatWindow.ECAHTWIN_SIZE_TYPE.eCHATWIN_SIZE_BIG);
             pWin.SetBigMode(EChatTab.EChatTab_Whisper,true);
             pWin.SetWhisperInput(m_Data.m_CharName);
             
@@ -239,7 +239,7 @@ public class CFriendListCell : UIReuseScrollViewCell
         Global.FriendMgr.DeleteBlock(m_Data.m_Idx);
         // Reloads the messenger list only when it is open, so the removed block disappears at
         // once.
-        CMessengerWindow pWin = Global.WindowMgr.GetActiveWindow<CMessengerWindow>(EWINDOW_ID.EVENT_FRIENDLIST);
+        CMessengerWindow pWin = Global.WindowMgr.GetActiveWindow<CMessengerWindow>(EWINDOW_ID.MessengerWindow);
         if( null != pWin && pWin.IsActive())
         {
             pWin.LoadList();

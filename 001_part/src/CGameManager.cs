@@ -78,12 +78,12 @@ public class CGameManager : MonoBehaviour
         {
             switch( GlobalLocal.SelectLanguage )
             {
-                case ELANGUAGE_TYPE.CN: return DownView + "/cn/story.html";
-                case ELANGUAGE_TYPE.EN: return DownView + "/en/story.html";
-                case ELANGUAGE_TYPE.ID: return DownView + "/id/story.html";
-                case ELANGUAGE_TYPE.KR: return DownView + "/en/story.html";
-                case ELANGUAGE_TYPE.TH: return DownView + "/th/story.html";
-                case ELANGUAGE_TYPE.VN: return DownView + "/vn/story.html";
+                case ELANGUAGE_TYPE.chn: return DownView + "/cn/story.html";
+                case ELANGUAGE_TYPE.eng: return DownView + "/en/story.html";
+                case ELANGUAGE_TYPE.idn: return DownView + "/id/story.html";
+                case ELANGUAGE_TYPE.kor: return DownView + "/en/story.html";
+                case ELANGUAGE_TYPE.tha: return DownView + "/th/story.html";
+                case ELANGUAGE_TYPE.vnm: return DownView + "/vn/story.html";
                 default: return DownView + "/en/story.html";
             }
         }
@@ -108,12 +108,12 @@ public class CGameManager : MonoBehaviour
         {
             switch( GlobalLocal.SelectLanguage )
             {
-                case ELANGUAGE_TYPE.CN: return URL + "/cn/notice.html";
-                case ELANGUAGE_TYPE.EN: return URL + "/en/notice.html";
-                case ELANGUAGE_TYPE.ID: return URL + "/id/notice.html";
-                case ELANGUAGE_TYPE.KR: return URL + "/en/notice.html";
-                case ELANGUAGE_TYPE.TH: return URL + "/th/notice.html";
-                case ELANGUAGE_TYPE.VN: return URL + "/vn/notice.html";
+                case ELANGUAGE_TYPE.chn: return URL + "/cn/notice.html";
+                case ELANGUAGE_TYPE.eng: return URL + "/en/notice.html";
+                case ELANGUAGE_TYPE.idn: return URL + "/id/notice.html";
+                case ELANGUAGE_TYPE.kor: return URL + "/en/notice.html";
+                case ELANGUAGE_TYPE.tha: return URL + "/th/notice.html";
+                case ELANGUAGE_TYPE.vnm: return URL + "/vn/notice.html";
                 default: return URL + "/en/notice.html";
             }
         }
@@ -146,8 +146,8 @@ public class CGameManager : MonoBehaviour
         // GlobalLocal.InitPlugins is set. Start repeats the same check for InitStart.
         switch(Global.GameMgr.m_StoreType)
         {
-            case EPAYMENT_STORE.ANDROID_TSTORE:
-            case EPAYMENT_STORE.IPHONE_LIVE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_APPLE:
             {
                 if( GlobalLocal.InitPlugins )
                 {
@@ -252,8 +252,8 @@ public class CGameManager : MonoBehaviour
 
         switch (m_StoreType)
         {
-            case EPAYMENT_STORE.ANDROID_TSTORE:
-            case EPAYMENT_STORE.IPHONE_LIVE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_APPLE:
             {
                 if( GlobalLocal.InitPlugins )
                 {
@@ -282,7 +282,7 @@ public class CGameManager : MonoBehaviour
 
         switch (Global.GameMgr.m_StoreType)
         {
-        case EPAYMENT_STORE.ANDROID_TSTORE: { Global.IgawMgr.EndSession(); } break;
+        case EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE: { Global.IgawMgr.EndSession(); } break;
         default: break;
         }
         
@@ -300,7 +300,7 @@ public class CGameManager : MonoBehaviour
     {
         switch( Global.GameMgr.m_StoreType )
         {
-            case EPAYMENT_STORE.ANDROID_TSTORE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE:
             {
                 if( pauseStatus )
                 {
@@ -421,7 +421,7 @@ public class CGameManager : MonoBehaviour
                     }
                     else
                     {
-                        CGuideWindow Guide = Global.WindowMgr.GetDynamicWindow<CGuideWindow>( EWINDOW_ID.ID_GUIDE_WINDOW );
+                        CGuideWindow Guide = Global.WindowMgr.GetDynamicWindow<CGuideWindow>( EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM );
                         if( Guide != null )
                         {
                             Guide.OnSkipGuide();
@@ -462,7 +462,7 @@ public class CGameManager : MonoBehaviour
 								else
 									Text = IGlobal.DataMgr.GetInterFaceText( 744 );
 
-								CMsgBox ExitDungeon = Global.WindowMgr.CreateMsgBox( Text, EMSG_BOX_STYLE.STYLE_YESNO, Global.WindowMgr.GetMsgBoxDefWindow(), delegate( bool bResult )
+								CMsgBox ExitDungeon = Global.WindowMgr.CreateMsgBox( Text, EMSG_BOX_STYLE.EMSG_BOX_STYLE_YESNO, Global.WindowMgr.GetMsgBoxDefWindow(), delegate( bool bResult )
 								{
 									if( bResult == true )
 									{
@@ -473,7 +473,7 @@ public class CGameManager : MonoBehaviour
 										// Declining reopens the guide window, but only while guide
 										// data still exists.
 										if(Global.GameMgr.m_GuideData != null)
-											Global.WindowMgr.ActiveWindow(EWINDOW_ID.ID_GUIDE_WINDOW,false);
+											Global.WindowMgr.ActiveWindow(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM,false);
 									}
 								} );
 							}
@@ -547,7 +547,7 @@ public class CGameManager : MonoBehaviour
                         // Quit prompt for the login-side scenes when neither the server select
                         // window nor the login window is open. The flag is cleared after either
                         // answer.
-                        CMsgBox ExitBox = Global.WindowMgr.CreateMsgBox( IGlobal.DataMgr.GetInterFaceText( 103 ), EMSG_BOX_STYLE.STYLE_YESNO, Global.WindowMgr.GetMsgBoxDefWindow(), delegate(bool bResult)
+                        CMsgBox ExitBox = Global.WindowMgr.CreateMsgBox( IGlobal.DataMgr.GetInterFaceText( 103 ), EMSG_BOX_STYLE.EMSG_BOX_STYLE_YESNO, Global.WindowMgr.GetMsgBoxDefWindow(), delegate(bool bResult)
                         {
                             if( Global.WindowMgr.WaitingWindow != null )
                             {
@@ -595,7 +595,7 @@ public class CGameManager : MonoBehaviour
                 }
 
                 m_bExit = true;
-                CMsgBox pMsgBox = Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetPatchText(103), EMSG_BOX_STYLE.STYLE_YESNO, Global.WindowMgr.GetMsgBoxDefWindow(), delegate(bool bResult)
+                CMsgBox pMsgBox = Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetPatchText(103), EMSG_BOX_STYLE.EMSG_BOX_STYLE_YESNO, Global.WindowMgr.GetMsgBoxDefWindow(), delegate(bool bResult)
                 {
                     if (Global.WindowMgr.WaitingWindow != null)
                     {
@@ -724,7 +724,7 @@ public class CGameManager : MonoBehaviour
 
 			AdviceReset();
 			m_Option.SaveDataUseGCM(true, false);
-            m_Option.SaveDataAccountType( EACCOUNT_TYPE.EACCOUNT_TYPE_NONE, false );
+            m_Option.SaveDataAccountType( EACCOUNT_TYPE.NONE, false );
 			// Only this last save passes true.
 			m_Option.SaveDataUseGCMRegID(null, true);
         }
@@ -865,7 +865,7 @@ public class CGameManager : MonoBehaviour
         m_GuideData.Reset();
         if( Global.WindowMgr != null )
         {
-            CGuideWindow window = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.ID_GUIDE_WINDOW);
+            CGuideWindow window = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM);
             if( window != null )
             {
                 window.Reset();
@@ -960,10 +960,10 @@ public class CGameManager : MonoBehaviour
         }
 
         // 가이드 초기화
-        CGuideWindow Guide = Global.WindowMgr.GetActiveWindow<CGuideWindow>( EWINDOW_ID.ID_GUIDE_WINDOW );
+        CGuideWindow Guide = Global.WindowMgr.GetActiveWindow<CGuideWindow>( EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM );
         if( Guide != null )
         {
-            Global.WindowMgr.DestroyDynamicWindow( EWINDOW_ID.ID_GUIDE_WINDOW );
+            Global.WindowMgr.DestroyDynamicWindow( EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM );
         }
 
         Global.WindowMgr.HideWindowAll( null );
@@ -1008,8 +1008,8 @@ public class CGameManager : MonoBehaviour
 
         switch( Global.GameMgr.m_StoreType )
         {
-            case EPAYMENT_STORE.ANDROID_TSTORE:
-            case EPAYMENT_STORE.IPHONE_LIVE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_APPLE:
             {
                 Global.IgawMgr.FirstLoginInGame = true;
             }
@@ -1036,19 +1036,19 @@ public class CGameManager : MonoBehaviour
 
     public void SetNightPush()
     {
-        CMsgBox NightPushMsgBox = Global.WindowMgr.CreateMsgBox( IGlobal.DataMgr.GetInterFaceText( 12083 ), EMSG_BOX_STYLE.STYLE_YESNO, null, delegate( bool br )
+        CMsgBox NightPushMsgBox = Global.WindowMgr.CreateMsgBox( IGlobal.DataMgr.GetInterFaceText( 12083 ), EMSG_BOX_STYLE.EMSG_BOX_STYLE_YESNO, null, delegate( bool br )
         {
             if( true == br )
             {
                 // 2 means yes and 1 means no. The choice is saved along with the current UseGCM
                 // value.
                 Global.GameMgr.m_Option.NightPush = 2;
-                Global.WindowMgr.CreateMsgBox( IGlobal.DataMgr.GetInterFaceText( 12084 ), EMSG_BOX_STYLE.STYLE_NORMAL, null, null);
+                Global.WindowMgr.CreateMsgBox( IGlobal.DataMgr.GetInterFaceText( 12084 ), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, null);
             }
             else                    //No
             {
                 Global.GameMgr.m_Option.NightPush = 1;
-                Global.WindowMgr.CreateMsgBox( IGlobal.DataMgr.GetInterFaceText( 12085 ), EMSG_BOX_STYLE.STYLE_NORMAL, null, null);
+                Global.WindowMgr.CreateMsgBox( IGlobal.DataMgr.GetInterFaceText( 12085 ), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, null);
             }
             Global.GameMgr.m_Option.SaveDataUseGCM( Global.GameMgr.m_Option.UseGCM, true );
         });

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Text;
-using AccountDef;
 
 //---------------------------------------------------------------
 public class CGameOptionWindow : CWindow
@@ -170,7 +169,7 @@ public class CGameOptionWindow : CWindow
 			{
 				m_ChangeViewTimeNetwork = false;
 				Global.GameMgr.m_Option.SaveViewTimeNetwork();
-				CRightTopWIndow rt = Global.WindowMgr.GetActiveWindow<CRightTopWIndow>(EWINDOW_ID.RIGHTTOP);
+				CRightTopWIndow rt = Global.WindowMgr.GetActiveWindow<CRightTopWIndow>(EWINDOW_ID.WINDOW_ID_RIGHTTOPMENU);
 				if(rt != null)
 				{
 					rt.EnableViewTimeNetwork();
@@ -307,7 +306,7 @@ public class CGameOptionWindow : CWindow
 			{
 				m_ChangeViewTimeNetwork = false;
 				Global.GameMgr.m_Option.SaveViewTimeNetwork();
-				CRightTopWIndow rt = Global.WindowMgr.GetActiveWindow<CRightTopWIndow>(EWINDOW_ID.RIGHTTOP);
+				CRightTopWIndow rt = Global.WindowMgr.GetActiveWindow<CRightTopWIndow>(EWINDOW_ID.WINDOW_ID_RIGHTTOPMENU);
 				if (rt != null)
 				{
 					rt.EnableViewTimeNetwork();
@@ -1308,7 +1307,7 @@ public class CGameOptionWindow : CWindow
 					m_OpenGraphicQualityMsgBox = true;
 
 					Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12058),
-												EMSG_BOX_STYLE.OK, this,
+												EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this,
 												delegate(bool bResult)
 												{
 													m_OpenGraphicQualityMsgBox = false;
@@ -1320,7 +1319,7 @@ public class CGameOptionWindow : CWindow
 	//-------------------------------------------
 	public void OnSelectLanguage()
 	{
-		CLanguageSelectWindow cWindow = Global.WindowMgr.GetDynamicWindow<CLanguageSelectWindow>(EWINDOW_ID.LAUNGUAGE_SELECT);
+		CLanguageSelectWindow cWindow = Global.WindowMgr.GetDynamicWindow<CLanguageSelectWindow>(EWINDOW_ID.Window_Language);
 
 		if (cWindow != null)
 			cWindow.SetCloseBtn(true);
@@ -1333,7 +1332,7 @@ public class CGameOptionWindow : CWindow
 		{
 			Global.WindowMgr.LoginWindow.SetMainCameraDepth(true);
 		}
-		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.GAMEOPTION);
+		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.GameOptionWindow);
 	}
 	//-------------------------------------------
 	void AccountInfo()
@@ -1618,7 +1617,7 @@ public class CGameOptionWindow : CWindow
 		if (Global.GameMgr.m_Option.AccountType != EACCOUNT_TYPE.GUEST)
 			return;
 
-		Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12048), EMSG_BOX_STYLE.YESNO,
+		Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12048), EMSG_BOX_STYLE.EMSG_BOX_STYLE_YESNO,
 			this, new MsgBoxEvent(ChangeAccountProcess));
 	}
 	//----------------------------------------------------
@@ -1627,7 +1626,7 @@ public class CGameOptionWindow : CWindow
 		if (Rtn == false)
 			return;
 
-		CSelectLoginWindow login = Global.WindowMgr.GetDynamicWindow<CSelectLoginWindow>(EWINDOW_ID.SELECTLOGIN);
+		CSelectLoginWindow login = Global.WindowMgr.GetDynamicWindow<CSelectLoginWindow>(EWINDOW_ID.ID_SELECTLOGIN_WINDOW);
 		if (login != null)
 		{
 			// The login window is told to sign out first and to hide its login button. The sign-in
@@ -1655,7 +1654,7 @@ public class CGameOptionWindow : CWindow
 		}
 		else
 		{
-			Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12089), EMSG_BOX_STYLE.OK,
+			Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12089), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK,
 				this, (MsgBoxEvent)null);
 		}
 	}
@@ -1691,17 +1690,17 @@ public class CGameOptionWindow : CWindow
 			return;
 		}
 
-		CWebNoticeWindow win = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.WEBNOTICE);
+		CWebNoticeWindow win = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.ID_NOTICE_WINDOW);
 		if(win != null)
 		{
-			string Url = GlobalLocal.GetServiceUrl(GlobalLocal.ESERVICE_TYPE.GAME_MENU, Global.HERO.ObjectIdentity.m_Name, Global.HERO.ObjectIdentity.m_Idx, GlobalValue.EMail);
+			string Url = GlobalLocal.GetServiceUrl(GlobalLocal.ESERVICE_TYPE.SERVICE_HELP, Global.HERO.ObjectIdentity.m_Name, Global.HERO.ObjectIdentity.m_Idx, GlobalValue.EMail);
 			win.Init(EWEB_TYPE.POPUP_WEB, IGlobal.DataMgr.GetInterFaceText(791), Url);
 		}
 	}
 	//------------------------------------------------------
 	public void OnCafe()
 	{
-		CWebNoticeWindow win = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.WEBNOTICE);
+		CWebNoticeWindow win = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.ID_NOTICE_WINDOW);
 		if (win != null)
 		{
 			win.Init(EWEB_TYPE.POPUP_WEB, IGlobal.DataMgr.GetInterFaceText(792), IGlobal.DataMgr.GetInterFaceText(13000));
@@ -1710,7 +1709,7 @@ public class CGameOptionWindow : CWindow
 	//------------------------------------------------------
 	public void OnNotice()
 	{
-		CWebNoticeWindow win = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.WEBNOTICE);
+		CWebNoticeWindow win = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.ID_NOTICE_WINDOW);
 		if (win != null)
 		{
 			win.Init(EWEB_TYPE.POPUP_WEB, IGlobal.DataMgr.GetInterFaceText(790), IGlobal.DataMgr.GetInterFaceText(13001));
@@ -1719,7 +1718,7 @@ public class CGameOptionWindow : CWindow
 	//------------------------------------------------------
 	public void OnFacebook()
 	{
-		CWebNoticeWindow win = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.WEBNOTICE);
+		CWebNoticeWindow win = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.ID_NOTICE_WINDOW);
 		if (win != null)
 		{
 			win.Init(EWEB_TYPE.POPUP_WEB, IGlobal.DataMgr.GetInterFaceText(794), IGlobal.DataMgr.GetInterFaceText(13100));
@@ -1738,7 +1737,7 @@ public class CGameOptionWindow : CWindow
 		switch (Global.GameMgr.m_Option.AccountType)
 		{
 			case EACCOUNT_TYPE.GUEST:
-				Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(14901), EMSG_BOX_STYLE.YESNO, null,
+				Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(14901), EMSG_BOX_STYLE.EMSG_BOX_STYLE_YESNO, null,
 								(bool b) =>
 								{
 									if (b == true)
@@ -1821,7 +1820,7 @@ public class CGameOptionWindow : CWindow
 			Global.GameMgr.m_AdviceData.ReSet();
 
 		// After deletion the app quits as soon as the message box is closed.
-		Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12046), EMSG_BOX_STYLE.OK, this,
+		Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12046), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this,
 			delegate(bool bSucess)
 			{
 				Global.GameMgr.AppliactionQuit();
@@ -1859,7 +1858,7 @@ public class CGameOptionWindow : CWindow
 	//------------------------------------------------------
 	public void OnNightPushAlramON()
 	{
-		Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12084), EMSG_BOX_STYLE.OK, this, (MsgBoxEvent)null);
+		Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12084), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this, (MsgBoxEvent)null);
 		// The night push choice is saved at once, together with the current push setting.
 		Global.GameMgr.m_Option.NightPush = 2;
 		Global.GameMgr.m_Option.SaveDataUseGCM(Global.GameMgr.m_Option.UseGCM, true);
@@ -1867,7 +1866,7 @@ public class CGameOptionWindow : CWindow
 	//------------------------------------------------------
 	public void OnNightPushAlramOFF()
 	{
-		Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12085), EMSG_BOX_STYLE.OK, this, (MsgBoxEvent)null);
+		Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12085), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this, (MsgBoxEvent)null);
 		Global.GameMgr.m_Option.NightPush = 1;
 		Global.GameMgr.m_Option.SaveDataUseGCM(Global.GameMgr.m_Option.UseGCM, true);
 	}
@@ -1918,20 +1917,12 @@ public class CGameOptionWindow : CWindow
 		uint uiDesc = 0;
 		switch(Global.GameMgr.m_StoreType)
 		{
-			case EPAYMENT_STORE.ANDROID:
-				uiDesc = 12072;
-				break;
-
-			case EPAYMENT_STORE.GOOGLE:
+			case EPAYMENT_STORE.EPAYMENT_STORE_GOOGLE:
 				uiDesc = 12073;
 				break;
 
-			case EPAYMENT_STORE.ONE:
+			case EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE:
 				uiDesc = 12074;
-				break;
-
-			case EPAYMENT_STORE.TSTORE:
-				uiDesc = 12148;		// 티스토어
 				break;
 
 			default:
@@ -1954,10 +1945,10 @@ public class CGameOptionWindow : CWindow
 			return;
 		}
 
-		CWebNoticeWindow win = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.WEBNOTICE);
+		CWebNoticeWindow win = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.ID_NOTICE_WINDOW);
 		if(win != null)
 		{
-			string Url = GlobalLocal.GetServiceUrl(GlobalLocal.ESERVICE_TYPE.PAYMENT, Global.HERO.ObjectIdentity.m_Name, Global.HERO.ObjectIdentity.m_Idx, GlobalValue.EMail);
+			string Url = GlobalLocal.GetServiceUrl(GlobalLocal.ESERVICE_TYPE.SERVICE_PAYMENT, Global.HERO.ObjectIdentity.m_Name, Global.HERO.ObjectIdentity.m_Idx, GlobalValue.EMail);
 			win.Init(EWEB_TYPE.POPUP_WEB, IGlobal.DataMgr.GetInterFaceText(791), Url);
 		}
 	}
@@ -2084,9 +2075,9 @@ public class CGameOptionWindow : CWindow
         m_bReqWithdrawState = false;
 
         // On the T store, the user is also offered the payment service center page.
-        if (Global.GameMgr != null && Global.GameMgr.m_StoreType == EPAYMENT_STORE.TSTORE)
+        if (Global.GameMgr != null && Global.GameMgr.m_StoreType == EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE)
         {
-            Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12152), EMSG_BOX_STYLE.YESNO, this, (bool bResult) =>
+            Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12152), EMSG_BOX_STYLE.EMSG_BOX_STYLE_YESNO, this, (bool bResult) =>
             {
                 if (bResult)
                     OnServiceCenterPayment();
@@ -2105,7 +2096,7 @@ public class CGameOptionWindow : CWindow
         // withdraw state.
         if (bCharacter == 0)
         {
-            CMsgBox box = Global.WindowMgr.CreateMsgBox(string.Format(IGlobal.DataMgr.GetInterFaceText(12120)), EMSG_BOX_STYLE.YESNO, this, (bool bResult) =>
+            CMsgBox box = Global.WindowMgr.CreateMsgBox(string.Format(IGlobal.DataMgr.GetInterFaceText(12120)), EMSG_BOX_STYLE.EMSG_BOX_STYLE_YESNO, this, (bool bResult) =>
             {
                 if (bResult)
                     OnServiceCenterforPayMent();
@@ -2117,13 +2108,13 @@ public class CGameOptionWindow : CWindow
     //------------------------------------------------------
     public void SetWithdrawErrMsg(string szCharacterName)
     {
-        Global.WindowMgr.CreateMsgBox(string.Format(IGlobal.DataMgr.GetInterFaceText(12121), szCharacterName), EMSG_BOX_STYLE.OK, this, (MsgBoxEvent)null);
+        Global.WindowMgr.CreateMsgBox(string.Format(IGlobal.DataMgr.GetInterFaceText(12121), szCharacterName), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this, (MsgBoxEvent)null);
         m_bReqWithdrawState = false;
     }
     //------------------------------------------------------
     public void WithdrawComplete()
     {
-        Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12125), EMSG_BOX_STYLE.OK, this);
+        Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12125), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this);
     }
     //------------------------------------------------------
     void OnServiceCenterforPayMent()
@@ -2133,10 +2124,10 @@ public class CGameOptionWindow : CWindow
             return;
         }
 
-        CWebNoticeWindow win = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.WEBNOTICE);
+        CWebNoticeWindow win = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.ID_NOTICE_WINDOW);
         if (win != null)
         {
-            string Url = GlobalLocal.GetServiceUrl(GlobalLocal.ESERVICE_TYPE.BILLING, Global.HERO.ObjectIdentity.m_Name, Global.HERO.ObjectIdentity.m_Idx, GlobalValue.EMail);
+            string Url = GlobalLocal.GetServiceUrl(GlobalLocal.ESERVICE_TYPE.SERVICE_PAYMENT_CANCEL, Global.HERO.ObjectIdentity.m_Name, Global.HERO.ObjectIdentity.m_Idx, GlobalValue.EMail);
             win.Init(EWEB_TYPE.POPUP_WEB, string.Format(IGlobal.DataMgr.GetInterFaceText(12115), Global.HERO.ObjectIdentity.m_Name), Url);
         }
     }

@@ -293,7 +293,7 @@ public class CGuideWindow : CWindow
             Global.GameMgr.m_GuideData.SaveCompleteGuide(guide.Value.Id);
         }
 
-        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.WINDOW_GUIDE );
+        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM );
         Global.GameMgr.m_GuideData = null;
     }
     /// <summary>
@@ -402,7 +402,7 @@ public class CGuideWindow : CWindow
             }
             else
             {
-                List<CQuest> kQuestList = Global.QuestMgr.GetQuestList(EQUEST_TYPE.QUEST_TYPE_MAIN);
+                List<CQuest> kQuestList = Global.QuestMgr.GetQuestList(EQUEST_TYPE.EQUEST_TYPE_MAIN);
 
                 // While a main quest is in progress, guide 1 is used when its start quest is
                 // already in the list. Otherwise the guide comes from the highest main quest id.
@@ -479,7 +479,7 @@ public class CGuideWindow : CWindow
                     // picks the guide. The outer loop stops after that first match.
                     for (int i = 0; i < kList.Count; ++i)
                     {
-                        if (kList[i].QuestDef.Value.Type == (byte)EQUEST_TYPE.QUEST_TYPE_MAIN)
+                        if (kList[i].QuestDef.Value.Type == (byte)EQUEST_TYPE.EQUEST_TYPE_MAIN)
                         {
                             foreach (KeyValuePair<ushort, SGuideDef> item in IGlobal.DataMgr.GetGuideDef())
                             {
@@ -592,7 +592,7 @@ public class CGuideWindow : CWindow
     /// </summary>
     void CheckQuest()
     {
-        List<CQuest> kQuestList = Global.QuestMgr.GetQuestList(EQUEST_TYPE.QUEST_TYPE_MAIN);
+        List<CQuest> kQuestList = Global.QuestMgr.GetQuestList(EQUEST_TYPE.EQUEST_TYPE_MAIN);
 
         if (kQuestList.Count != 0)
         {
@@ -614,7 +614,7 @@ public class CGuideWindow : CWindow
                         
             for (int i = 0; i < kList.Count; ++i)
             {
-                if (kList[i].QuestDef.Value.Type == (byte)EQUEST_TYPE.QUEST_TYPE_MAIN)
+                if (kList[i].QuestDef.Value.Type == (byte)EQUEST_TYPE.EQUEST_TYPE_MAIN)
                 {
                     m_CurWillRecvMainQuest = kList[i].QuestDef;
                     break;
@@ -685,7 +685,7 @@ public class CGuideWindow : CWindow
     {
         CBottomWindow bottom = Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.WINDOW_BOTTOM);
 
-        byte SlotCount = bottom.GetSetQuickSlotCnt();
+        int SlotCount = bottom.GetSetQuickSlotCnt();
 
         if (SlotCount >= 3) { return false; }
 
@@ -711,7 +711,7 @@ public class CGuideWindow : CWindow
 
         if (item != null)
         {
-            CEquipItemInfo.CItemInfo equip_item = Global.HERO.EquipItemInfo[EITEM_EQUIP.IT_EQUIP_WEAPON];            
+            CEquipItemInfo.CItemInfo equip_item = Global.HERO.EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_RWEAPON];            
 
             if (equip_item != null)
             {
@@ -732,7 +732,7 @@ public class CGuideWindow : CWindow
             }
             else
             {
-                CItem con_item = Global.ItemMgr.Find_Inven_ItemEquipType(EITEM_TYPE.IT_EQUIP_CONTACT);
+                CItem con_item = Global.ItemMgr.Find_Inven_ItemEquipType(EITEM_TYPE.ITEM_TYPE_WEAPON);
 
                 if (con_item != null)
                 {
@@ -1481,7 +1481,7 @@ public class CGuideWindow : CWindow
     /// </summary>
     public void OnSkipGuide()
     {
-        Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12157), EMSG_BOX_STYLE.MSG_BOX_OK_CANCEL, this,
+        Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12157), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OKCANCEL, this,
             delegate(bool bResult)
             {
                 if (bResult == true)
@@ -1497,7 +1497,7 @@ public class CGuideWindow : CWindow
 
                     StopDectectQuestProcess();
 
-                    Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.WINDOW_GUIDE );
+                    Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM );
 
                     Global.GameMgr.SkipGuide();
                 }
@@ -1589,7 +1589,7 @@ public class CGuideWindow : CWindow
         SetActiveNPCTalkBase(false);
         SetActiveGuideBtn(false);
 
-        CRightTopWIndow RightTopWindow = Global.WindowMgr.GetActiveWindow<CRightTopWIndow>(EWINDOW_ID.WINDOW_TOP_RIGHT);
+        CRightTopWIndow RightTopWindow = Global.WindowMgr.GetActiveWindow<CRightTopWIndow>(EWINDOW_ID.WINDOW_ID_RIGHTTOPMENU);
 
         GameObject CopyGameObject;
         UIWidget CopyWidget;
@@ -1615,7 +1615,7 @@ public class CGuideWindow : CWindow
     {
         m_PopupBlockArea.DestroyCopyGameObject();
 
-        CRightTopWIndow RightTopWindow = Global.WindowMgr.GetActiveWindow<CRightTopWIndow>(EWINDOW_ID.WINDOW_TOP_RIGHT);
+        CRightTopWIndow RightTopWindow = Global.WindowMgr.GetActiveWindow<CRightTopWIndow>(EWINDOW_ID.WINDOW_ID_RIGHTTOPMENU);
         RightTopWindow.DisableGuide();
     }
 
@@ -1709,7 +1709,7 @@ public class CGuideWindow : CWindow
         UIWidget CopyWidget;
         GameObject CopyGameObject;
 
-        CInventoryWindow InventoryWindow = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.WINDOW_INVEN);
+        CInventoryWindow InventoryWindow = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.EWID_INVENTORY);
         if (InventoryWindow.EnableGuide(m_CurStep, m_NextGuideDef.Value.ItemId, this, "OnNextStep", out CopyGameObject, out CopyWidget, out m_BackupInventorySlotButton) == true)
         {
             GameObject newObject = SetPosArrowAndCopyGameObjectFromPopupOverlay(CopyGameObject, CopyWidget, true);
@@ -1723,7 +1723,7 @@ public class CGuideWindow : CWindow
 			        {
 			        case EGUIDE_STEP.FOURTH_COMPLETE_8:
 				        {
-                            CEquipItemInfo.CItemInfo equip_item = Global.HERO.EquipItemInfo[EITEM_EQUIP.IT_EQUIP_WEAPON];            
+                            CEquipItemInfo.CItemInfo equip_item = Global.HERO.EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_RWEAPON];            
 
                             if (equip_item != null)
                             {
@@ -1731,7 +1731,7 @@ public class CGuideWindow : CWindow
                             }
                             else
                             {
-                                kCopyItem = Global.ItemMgr.Find_Inven_ItemEquipType(EITEM_TYPE.IT_EQUIP_CONTACT);
+                                kCopyItem = Global.ItemMgr.Find_Inven_ItemEquipType(EITEM_TYPE.ITEM_TYPE_WEAPON);
 
                                 // When no weapon is equipped and no item of type IT_EQUIP_CONTACT
                                 // exists, this returns before the SetPosArrow at the end.
@@ -1788,7 +1788,7 @@ public class CGuideWindow : CWindow
                     return 0;
                 }               
             case EGUIDE_TYPE.ITEM_ENHANCED:
-                CEquipItemInfo.CItemInfo equip_item = Global.HERO.EquipItemInfo[EITEM_EQUIP.IT_EQUIP_WEAPON];
+                CEquipItemInfo.CItemInfo equip_item = Global.HERO.EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_RWEAPON];
 
                 if (equip_item != null)
                 {
@@ -1796,7 +1796,7 @@ public class CGuideWindow : CWindow
                 }
                 else
                 {
-                    CItem con_item = Global.ItemMgr.Find_Inven_ItemEquipType(EITEM_TYPE.IT_EQUIP_CONTACT);
+                    CItem con_item = Global.ItemMgr.Find_Inven_ItemEquipType(EITEM_TYPE.ITEM_TYPE_WEAPON);
 
                     if (con_item == null)
                     {
@@ -2069,7 +2069,7 @@ public class CGuideWindow : CWindow
                 break;
             case EGUIDE_STEP.FIRST_COMPLETE_6:
                 {
-                    CInventoryWindow InventoryWindow = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.WINDOW_INVEN);
+                    CInventoryWindow InventoryWindow = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.EWID_INVENTORY);
                     InventoryWindow.DisableGuide(m_CurStep, ref m_BackupInventorySlotButton);
                     InventoryWindow.GuideClickItem(m_NextGuideDef.Value.ItemId);
 
@@ -2188,7 +2188,7 @@ public class CGuideWindow : CWindow
                 break;
             case EGUIDE_STEP.SECOND_COMPLETE_6:
                 {
-                    CInventoryWindow InventoryWindow = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.WINDOW_INVEN);
+                    CInventoryWindow InventoryWindow = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.EWID_INVENTORY);
                     InventoryWindow.DisableGuide(m_CurStep, ref m_BackupInventorySlotButton);
                     InventoryWindow.GuideClickItem(m_NextGuideDef.Value.ItemId);
 
@@ -2518,7 +2518,7 @@ public class CGuideWindow : CWindow
                     UIWidget CopyWidget;
                     GameObject CopyGameObject;
 
-                    CInventoryWindow InvenWin = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.WINDOW_INVEN);
+                    CInventoryWindow InvenWin = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.EWID_INVENTORY);
                     if (InvenWin.EnableGuide(m_CurStep, m_NextGuideDef.Value.ItemId, this, "OnNextStep", out CopyGameObject, out CopyWidget, out m_BackupInventorySlotButton) == true)
                     {
                         // The inventory accepted the guide, and FOURTH_COMPLETE_8 follows
@@ -2544,7 +2544,7 @@ public class CGuideWindow : CWindow
                     GameObject CopyGameObject;
 
                     CItem Temp_item = null;
-                    CEquipItemInfo.CItemInfo equip_item = Global.HERO.EquipItemInfo[EITEM_EQUIP.IT_EQUIP_WEAPON];
+                    CEquipItemInfo.CItemInfo equip_item = Global.HERO.EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_RWEAPON];
 
                     if (equip_item != null)
                     {
@@ -2552,10 +2552,10 @@ public class CGuideWindow : CWindow
                     }
                     else
                     {
-                        Temp_item = Global.ItemMgr.Find_Inven_ItemEquipType(EITEM_TYPE.IT_EQUIP_CONTACT);
+                        Temp_item = Global.ItemMgr.Find_Inven_ItemEquipType(EITEM_TYPE.ITEM_TYPE_WEAPON);
                     }
                     
-                    CInventoryWindow InvenWin = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.WINDOW_INVEN);
+                    CInventoryWindow InvenWin = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.EWID_INVENTORY);
                     // Temp_item is used without a null check, so it needs a weapon equipped or an
                     // IT_EQUIP_CONTACT item in the inventory.
                     if (InvenWin.EnableGuide(m_CurStep, Temp_item.ItemDef.Value.Id, this, "OnNextStep", out CopyGameObject, out CopyWidget, out m_BackupInventorySlotButton) == true)
@@ -2581,7 +2581,7 @@ public class CGuideWindow : CWindow
                 break;
             case EGUIDE_STEP.FOURTH_COMPLETE_9:
                 {
-                    CInventoryWindow InvenWin = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.WINDOW_INVEN);
+                    CInventoryWindow InvenWin = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.EWID_INVENTORY);
                     InvenWin.DisableGuide(m_CurStep, ref m_BackupInventorySlotButton );
                     InvenWin.GuideClickItem(GetNeedItemId());
 
@@ -2597,7 +2597,7 @@ public class CGuideWindow : CWindow
 
                     CopyWidget = null;
                     GameObject CopyGameObject;
-                    ItemWorkshopWindow.EnableGuide(m_CurStep, this, "OnNextStep", out CopyWidget, out CopyGameObject);
+                    ItemWorkshopWindow.EnableGuide(m_CurStep, this, "OnNextStep", out CopyGameObject, out CopyWidget);
 
                     SetPosArrowAndCopyGameObjectFromPopup(CopyGameObject, CopyWidget, true);
                     SetPosArrow(CopyWidget, true);
@@ -2706,7 +2706,7 @@ public class CGuideWindow : CWindow
                     UIWidget CopyWidget;
                     GameObject CopyGameObject;
 
-                    CInventoryWindow InvenWin = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.WINDOW_INVEN);
+                    CInventoryWindow InvenWin = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.EWID_INVENTORY);
                     if (InvenWin.EnableGuide(m_CurStep, m_NextGuideDef.Value.ItemId, this, "OnNextStep", out CopyGameObject, out CopyWidget, out m_BackupInventorySlotButton) == true)
                     {
                         NextStep(true);
@@ -2731,7 +2731,7 @@ public class CGuideWindow : CWindow
                 break;
             case EGUIDE_STEP.FIFTH_COMPLETE_8:
                 {
-                    CInventoryWindow InvenWin = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.WINDOW_INVEN);
+                    CInventoryWindow InvenWin = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.EWID_INVENTORY);
                     InvenWin.DisableGuide(m_CurStep, ref m_BackupInventorySlotButton );
                     InvenWin.GuideClickItem(GetNeedItemId());
 
@@ -2744,7 +2744,7 @@ public class CGuideWindow : CWindow
 
                     CopyWidget = null;
                     GameObject CopyGameObject;
-                    ItemWorkshopWindow.EnableGuide(m_CurStep, this, "OnNextStep", out CopyWidget, out CopyGameObject);
+                    ItemWorkshopWindow.EnableGuide(m_CurStep, this, "OnNextStep", out CopyGameObject, out CopyWidget);
 
                     SetPosArrowAndCopyGameObjectFromPopup(CopyGameObject, CopyWidget, true);
                     SetPosArrow(CopyWidget, true);
@@ -3884,7 +3884,7 @@ public class CGuideWindow : CWindow
     //Btn Event Function
     public void OnHomeBtn()
     {
-        CRightTopWIndow RightTopWindow = Global.WindowMgr.GetActiveWindow<CRightTopWIndow>(EWINDOW_ID.WINDOW_TOP_RIGHT);
+        CRightTopWIndow RightTopWindow = Global.WindowMgr.GetActiveWindow<CRightTopWIndow>(EWINDOW_ID.WINDOW_ID_RIGHTTOPMENU);
         RightTopWindow.DisableGuide();
 
         NextStep();

@@ -2,11 +2,6 @@ using UnityEngine;
 
 using System;
 
-using IG.Config;
-using IG.Asset;
-using IG.Resource;
-using IG.Data;
-using IG.Network.Protocol;
 
 
 public class CHero : CCharacter
@@ -235,14 +230,14 @@ public class CHero : CCharacter
 
     public override void CalcLoadModelCnt()
     {
-        // Walks equip slots from 21 down to WING, counting how many equipment models will load. A
-        // slot with no model, or one the option flag hides, falls back to its base slot at i - 16
-        // (for example, slot 21 falls back to slot 5).
-        for (int i = 21; i >= (int)EITEM_EQUIP.WING; i--)
+        // Walks the costume slots down to the costume head, counting how many equipment models will
+        // load. A slot with no model, or one the option flag hides, falls back to its base slot
+        // (the costume slot minus EQUIP_SLOT_COS_HEAD).
+        for (int i = (int)EITEM_EQUIP.EQUIP_SLOT_COS_LWEAPON; i >= (int)EITEM_EQUIP.EQUIP_SLOT_COS_HEAD; i--)
         {
             // With ALTERNATIVE_RIDING set, the wing slot adds nothing to the count, matching
             // EquipItems, which also skips WING under that flag.
-            if (i == (int)EITEM_EQUIP.WING && Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.ALTERNATIVE_RIDING))
+            if (i == (int)EITEM_EQUIP.EQUIP_SLOT_COS_HEAD && Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_ONLY_COSTUME_HAIR))
             {
                 continue;
             }
@@ -257,7 +252,7 @@ public class CHero : CCharacter
                     // instead of this slot's. When it is off, this slot's own model is counted.
                     if (Global.HERO.ObjectState.IsCharacterOptionFlag(eOption) == true)
                     {
-                        ushort Slot = (ushort)(i - 16);
+                        ushort Slot = (ushort)(i - (int)EITEM_EQUIP.EQUIP_SLOT_COS_HEAD);
                         pItem = Global.ItemMgr.FindItem(Slot);
                         if (pItem != null)
                         {
@@ -277,7 +272,7 @@ public class CHero : CCharacter
                 }
             }
 
-            ushort BaseSlot = (ushort)(i - 16);
+            ushort BaseSlot = (ushort)(i - (int)EITEM_EQUIP.EQUIP_SLOT_COS_HEAD);
             pItem = Global.ItemMgr.FindItem(BaseSlot);
             if (pItem != null)
             {
@@ -294,57 +289,57 @@ public class CHero : CCharacter
         // Walks slots from 31 down to WEAPON. Inside the switch, "continue" moves on to the next
         // slot of the for loop, so the slot is left unequipped. "break" leaves only the switch and
         // goes on to equip.
-        for (int i = 31; i >= (int)EITEM_EQUIP.WEAPON; i--)
+        for (int i = (int)EITEM_EQUIP.EQUIP_SLOT_END - 1; i >= (int)EITEM_EQUIP.EQUIP_SLOT_HEAD; i--)
         {
             switch ((EITEM_EQUIP)i)
             {
-                case EITEM_EQUIP.WEAPON:
+                case EITEM_EQUIP.EQUIP_SLOT_HEAD:
                     {
-                        if (Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.ALTERNATIVE_RIDING))
+                        if (Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_ONLY_COSTUME_HAIR))
                         {
                             continue;
                         }
                     }
                     break;
-                case EITEM_EQUIP.WING:
+                case EITEM_EQUIP.EQUIP_SLOT_COS_HEAD:
                     {
-                        if (Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.ALTERNATIVE_RIDING))
+                        if (Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_ONLY_COSTUME_HAIR))
                         {
                             continue;
                         }
-                        if (Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.UNIQUE_RIDING))
-                        {
-                            continue;
-                        }
-                    }
-                    break;
-                case EITEM_EQUIP.FENCERS:
-                    {
-                        if (Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.RELATIVELY_RIDING))
+                        if (Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_HAIR))
                         {
                             continue;
                         }
                     }
                     break;
-                case EITEM_EQUIP.WING2:
+                case EITEM_EQUIP.EQUIP_SLOT_COS_BODY:
                     {
-                        if (Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.VISION_RIDING))
+                        if (Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_BODY))
                         {
                             continue;
                         }
                     }
                     break;
-                case EITEM_EQUIP.CONBAT:
+                case EITEM_EQUIP.EQUIP_SLOT_COS_LEG:
                     {
-                        if (Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.SADDLE_RIDING))
+                        if (Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_SHOES))
                         {
                             continue;
                         }
                     }
                     break;
-                case EITEM_EQUIP.FISHINGROD:
+                case EITEM_EQUIP.EQUIP_SLOT_COS_HAND:
                     {
-                        if (Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.PAIR1_EQUIPT))
+                        if (Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_HAND))
+                        {
+                            continue;
+                        }
+                    }
+                    break;
+                case EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON:
+                    {
+                        if (Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_REAR_WEAPON))
                         {
                             continue;
                         }
@@ -990,7 +985,7 @@ public class CHero : CCharacter
             switch(BaseObject.ObjectIdentity.m_Type)
             {
                 case EOBJECT_TYPE.OBJECT_HERO:
-                case EOBJECT_TYPE.OBJECT_OTHER:
+                case EOBJECT_TYPE.OBJECT_TYPE_CHARACTER:
                     {
                         BaseObject.Unit.SetShadow(false);
                     }
@@ -1038,7 +1033,7 @@ public class CHero : CCharacter
 
                     Vector3 Scale = BaseObject.Unit.GetDefultScale();
 
-                    if(BaseObject.ObjectState.IsTransform && (BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_HERO || BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_OTHER))
+                    if(BaseObject.ObjectState.IsTransform && (BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_HERO || BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_TYPE_CHARACTER))
                     {
                         // The ring is sized relative to the unit's default scale and then enlarged
                         // by 80%. For example, a size of 2 with a default scale of 1 gives 2 + 1.6
@@ -1088,7 +1083,7 @@ public class CHero : CCharacter
 
                 Vector3 Scale = BaseObject.Unit.GetDefultScale();
 
-                if (BaseObject.ObjectState.IsTransform && (BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_HERO || BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_OTHER))
+                if (BaseObject.ObjectState.IsTransform && (BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_HERO || BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_TYPE_CHARACTER))
                 {
                     Scale.x = m_CharacterDef.Value.Size / Scale.x;
                     Scale.x = Scale.x + (Scale.x * 0.8f);
@@ -1149,7 +1144,7 @@ public class CHero : CCharacter
 
             if (Global.SceneMgr.IsPvpMap())
             {
-                if (m_FixedTarget.GetObjectType() == EOBJECT_TYPE.OBJECT_OTHER)
+                if (m_FixedTarget.GetObjectType() == EOBJECT_TYPE.OBJECT_TYPE_CHARACTER)
                 {
                     if (Global.SkillMgr.CheckPvpState(this, m_FixedTarget) == false)
                     {
@@ -1259,7 +1254,7 @@ public class CHero : CCharacter
     {
         if (BaseObject != null)
         {
-            if (BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_OTHER ||
+            if (BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_TYPE_CHARACTER ||
                 BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_MONSTER)
             {
                 FollowTargetClear();
@@ -1709,7 +1704,7 @@ public class CHero : CCharacter
                     ushort EmptySlot;
                     if (Global.ItemMgr.EmptySlot_Inven(pDropItem.Value.ItemId, (uint)pDropItem.Value.Amount, out EmptySlot) == false)
                     {
-                        Global.NoticeMgr.AddPopUpNotice(Global.DataMgr.GetErrorText((short)ERROR_TEXT_INDEX.USE_ITEM_INVEN_FULL));
+                        Global.NoticeMgr.AddPopUpNotice(Global.DataMgr.GetErrorText((short)EResultCode.RESULT_ERROR_NOT_ENOUGH_INVENTORY));
                         return true;
                     }
                 }
@@ -1831,7 +1826,7 @@ public class CHero : CCharacter
         if (CRevivalWindow.IsOpen())
         {
             // 오토유지
-            CRevivalWindow RevivalWindow = Global.WindowMgr.GetDynamicWindow<CRevivalWindow>(EWINDOW_ID.REVIVAL);
+            CRevivalWindow RevivalWindow = Global.WindowMgr.GetDynamicWindow<CRevivalWindow>(EWINDOW_ID.RevivalWindow);
             if (RevivalWindow != null)
             {
                 RevivalWindow.IsAutoHero = ObjectState.IsAutoHunting;
@@ -1906,7 +1901,7 @@ public class CHero : CCharacter
 
                 // The effect's asset bundle is unloaded once the instance exists, since the effect
                 // is created only once.
-                IGlobal.AssetBundleMgr.RemoveBundle(IGlobal.DataMgr.GetFileListPath((uint)59));
+                IGlobal.AssetBundleMgr.UnloadBundle(IGlobal.DataMgr.GetFileListPath((uint)59));
             }
         }); 
     }
@@ -1915,7 +1910,7 @@ public class CHero : CCharacter
     {
         base.SetRestric(Restric);
 
-        CBottomWindow pkBottomWindow = Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.BOTTOM);
+        CBottomWindow pkBottomWindow = Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.WINDOW_BOTTOM);
 
         if(pkBottomWindow != null)
         {

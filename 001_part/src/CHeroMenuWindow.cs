@@ -145,7 +145,7 @@ public class CHeroMenuWindow : CWindow
             if (false == isOpenPopup)
             {
                 isOpenPopup = true;
-                Global.WindowMgr.AddDisplayWindow(EWINDOW_ID.HERO_MENU, this);
+                Global.WindowMgr.AddDisplayWindow(EWINDOW_ID.WINDOW_HERO_MENU, this);
             }
         }
         else
@@ -153,7 +153,7 @@ public class CHeroMenuWindow : CWindow
             if (isOpenPopup)
             {
                 isOpenPopup = false;
-                Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.HERO_MENU);
+                Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.WINDOW_HERO_MENU);
             }
         }
     }
@@ -175,10 +175,10 @@ public class CHeroMenuWindow : CWindow
         {
             Global.MiniMap.EnableCamera(false);
 
-            EWINDOW_ID[] IDs = new EWINDOW_ID[] { EWINDOW_ID.HERO_MENU, EWINDOW_ID.DIALOG, EWINDOW_ID.DUNGEON,  EWINDOW_ID.USERLIST };
+            EWINDOW_ID[] IDs = new EWINDOW_ID[] { EWINDOW_ID.WINDOW_HERO_MENU, EWINDOW_ID.DIALOG, EWINDOW_ID.DungeonWindow,  EWINDOW_ID.USERLIST };
 
 			Global.WindowMgr.HideSystemWindowbyArray(IDs);
-			Global.WindowMgr.HideWindow(EWINDOW_ID.MAIN);
+			Global.WindowMgr.HideWindow(EWINDOW_ID.NOTICELIST);
             Global.ContentsMgr.CheckContentsLimit(false);
 			UpdateGearScore();
 
@@ -201,7 +201,7 @@ public class CHeroMenuWindow : CWindow
 
             m_bShowStore = false;
 
-			Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.INVENTORY);
+			Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.EWID_INVENTORY);
 			Clear();
 
 			m_Type = EHEROMENUWIN_TYPE.MAIN;
@@ -210,7 +210,7 @@ public class CHeroMenuWindow : CWindow
 			// the hero is still in a dungeon.
 			if (Global.InDungeonMgr.IsInDun)
 			{
-				CDungeonWindow win = Global.WindowMgr.GetActiveWindow<CDungeonWindow>(EWINDOW_ID.DUNGEON);
+				CDungeonWindow win = Global.WindowMgr.GetActiveWindow<CDungeonWindow>(EWINDOW_ID.DungeonWindow);
 				if (null != win)
 				{
 					win.SetActiveWindow(true);
@@ -219,7 +219,7 @@ public class CHeroMenuWindow : CWindow
 
 			if (Global.NoticeMgr.IsShowNoticeAlarms())
 			{
-				Global.WindowMgr.ShowWindow(EWINDOW_ID.MAIN, true);
+				Global.WindowMgr.ShowWindow(EWINDOW_ID.NOTICELIST, true);
 				Global.NoticeMgr.UpdateNoticeAlarm();
 
 			}
@@ -403,7 +403,7 @@ public class CHeroMenuWindow : CWindow
 
                 if (bChange)
                 {
-                    CWingWindow WingWin = Global.WindowMgr.GetActiveWindow<CWingWindow>(EWINDOW_ID.WING);
+                    CWingWindow WingWin = Global.WindowMgr.GetActiveWindow<CWingWindow>(EWINDOW_ID.WINDOW_WING);
                     if (null != WingWin)
                     {
                         if (WingWin.IsActive())
@@ -413,10 +413,10 @@ public class CHeroMenuWindow : CWindow
                             // wing.
                             switch (WingWin.WingTab)
                             {
-                                case EWING_TAB_KIND.WING:
+                                case EWING_TAB_KIND.WING_NORMAL:
                                     Global.ViewCharacter.AddWing(Global.HERO.Wing.State, WingGrade, 0, WingAsync);
                                     break;
-                                case EWING_TAB_KIND.COSTUME:
+                                case EWING_TAB_KIND.WING_COSTUME:
                                     Global.ViewCharacter.AddWing(Global.HERO.Wing.State, WingGrade, WingCostumeID, WingAsync);
                                     break;
                             }
@@ -478,73 +478,73 @@ public class CHeroMenuWindow : CWindow
         {
             // When the COSTUME_HEAD option flag is set, the plain head item is loaded; otherwise
             // the head costume is preferred and the plain head is the fallback.
-            if (Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.COSTUME_HEAD))
+            if (Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_HAIR))
             {
-                if (Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.HEAD] != null)
+                if (Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.EQUIP_SLOT_HEAD] != null)
                 {
-                    Global.ViewCharacter.ItemEquip(Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.HEAD]);
+                    Global.ViewCharacter.ItemEquip(Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.EQUIP_SLOT_HEAD]);
                     // An item with PartsInfo has its current model removed before reloading, so
                     // the part is not attached twice.
-                    if (Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.HEAD].PartsInfo != null)
+                    if (Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.EQUIP_SLOT_HEAD].PartsInfo != null)
                     {
-                        Global.HERO.ItemRemoveEquipModel(EITEM_EQUIP.HEAD);
-                        Global.HERO.ItemEquipLoadModel(EITEM_EQUIP.HEAD);
+                        Global.HERO.ItemRemoveEquipModel(EITEM_EQUIP.EQUIP_SLOT_HEAD);
+                        Global.HERO.ItemEquipLoadModel(EITEM_EQUIP.EQUIP_SLOT_HEAD);
                     }
                     else
                     {
-                        Global.HERO.ItemEquipLoadModel(EITEM_EQUIP.HEAD);
+                        Global.HERO.ItemEquipLoadModel(EITEM_EQUIP.EQUIP_SLOT_HEAD);
                     }
                 }
             }
             else
             {
-                if (Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.HEADCOSTUME] != null)
+                if (Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.EQUIP_SLOT_COS_HEAD] != null)
                 {
-                    Global.ViewCharacter.ItemEquip(Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.HEADCOSTUME]);
-                    if (Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.HEADCOSTUME].PartsInfo != null)
+                    Global.ViewCharacter.ItemEquip(Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.EQUIP_SLOT_COS_HEAD]);
+                    if (Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.EQUIP_SLOT_COS_HEAD].PartsInfo != null)
                     {
-                        Global.HERO.ItemRemoveEquipModel(EITEM_EQUIP.HEADCOSTUME);
-                        Global.HERO.ItemEquipLoadModel(EITEM_EQUIP.HEADCOSTUME);
+                        Global.HERO.ItemRemoveEquipModel(EITEM_EQUIP.EQUIP_SLOT_COS_HEAD);
+                        Global.HERO.ItemEquipLoadModel(EITEM_EQUIP.EQUIP_SLOT_COS_HEAD);
                     }
                     else
                     {
-                        Global.HERO.ItemEquipLoadModel(EITEM_EQUIP.HEADCOSTUME);
+                        Global.HERO.ItemEquipLoadModel(EITEM_EQUIP.EQUIP_SLOT_COS_HEAD);
                     }
                 }
-                else if (Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.HEAD] != null)
+                else if (Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.EQUIP_SLOT_HEAD] != null)
                 {
-                    Global.ViewCharacter.ItemEquip(Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.HEAD]);
-                    if (Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.HEAD].PartsInfo != null)
+                    Global.ViewCharacter.ItemEquip(Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.EQUIP_SLOT_HEAD]);
+                    if (Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.EQUIP_SLOT_HEAD].PartsInfo != null)
                     {
-                        Global.HERO.ItemRemoveEquipModel(EITEM_EQUIP.HEAD);
-                        Global.HERO.ItemEquipLoadModel(EITEM_EQUIP.HEAD);
+                        Global.HERO.ItemRemoveEquipModel(EITEM_EQUIP.EQUIP_SLOT_HEAD);
+                        Global.HERO.ItemEquipLoadModel(EITEM_EQUIP.EQUIP_SLOT_HEAD);
                     }
                     else
                     {
-                        Global.HERO.ItemEquipLoadModel(EITEM_EQUIP.HEAD);
+                        Global.HERO.ItemEquipLoadModel(EITEM_EQUIP.EQUIP_SLOT_HEAD);
                     }
                 }
             }
         }
         else
         {
-            if (Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.HEADCOSTUME] != null)
+            if (Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.EQUIP_SLOT_COS_HEAD] != null)
             {
-                Global.ViewCharacter.RemoveEquipmentModel(EITEM_EQUIP.HEADCOSTUME);
+                Global.ViewCharacter.RemoveEquipmentModel(EITEM_EQUIP.EQUIP_SLOT_COS_HEAD);
 
-                if (Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.HEADCOSTUME].PartsInfo != null)
+                if (Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.EQUIP_SLOT_COS_HEAD].PartsInfo != null)
                 {
-                    Global.HERO.ItemRemoveEquipModel(EITEM_EQUIP.HEADCOSTUME);
+                    Global.HERO.ItemRemoveEquipModel(EITEM_EQUIP.EQUIP_SLOT_COS_HEAD);
                 }
             }
 
-            if (Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.HEAD] != null)
+            if (Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.EQUIP_SLOT_HEAD] != null)
             {
-                Global.ViewCharacter.RemoveEquipmentModel(EITEM_EQUIP.HEAD);
+                Global.ViewCharacter.RemoveEquipmentModel(EITEM_EQUIP.EQUIP_SLOT_HEAD);
 
-                if (Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.HEAD].PartsInfo != null)
+                if (Global.HERO.EquipItemInfo.ItemInfo[(int)EITEM_EQUIP.EQUIP_SLOT_HEAD].PartsInfo != null)
                 {
-                    Global.HERO.ItemRemoveEquipModel(EITEM_EQUIP.HEAD);
+                    Global.HERO.ItemRemoveEquipModel(EITEM_EQUIP.EQUIP_SLOT_HEAD);
                 }
             }
         }
@@ -559,25 +559,25 @@ public class CHeroMenuWindow : CWindow
         EITEM_EQUIP NormalType;
         switch (ChangeChaOptionNoFlag)
         {
-            case ECHARACTER_OPTION.COSTUME_HEAD:
-                CostumeType = EITEM_EQUIP.HEADCOSTUME;
-                NormalType = EITEM_EQUIP.HEAD;
+            case ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_HAIR:
+                CostumeType = EITEM_EQUIP.EQUIP_SLOT_COS_HEAD;
+                NormalType = EITEM_EQUIP.EQUIP_SLOT_HEAD;
                 break;
-            case ECHARACTER_OPTION.COSTUME_FACE:
-                CostumeType = EITEM_EQUIP.FACECOSTUME;
-                NormalType = EITEM_EQUIP.FACE;
+            case ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_BODY:
+                CostumeType = EITEM_EQUIP.EQUIP_SLOT_COS_BODY;
+                NormalType = EITEM_EQUIP.EQUIP_SLOT_BODY;
                 break;
-            case ECHARACTER_OPTION.COSTUME_WEAPON:
-                CostumeType = EITEM_EQUIP.WEAPONCOSTUME;
-                NormalType = EITEM_EQUIP.WEAPON;
+            case ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_REAR_WEAPON:
+                CostumeType = EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON;
+                NormalType = EITEM_EQUIP.EQUIP_SLOT_RWEAPON;
                 break;
-            case ECHARACTER_OPTION.COSTUME_SHIELD:
-                CostumeType = EITEM_EQUIP.SHIELDCOSTUME;
-                NormalType = EITEM_EQUIP.SHIELD;
+            case ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_HAND:
+                CostumeType = EITEM_EQUIP.EQUIP_SLOT_COS_HAND;
+                NormalType = EITEM_EQUIP.EQUIP_SLOT_HAND;
                 break;
-            case ECHARACTER_OPTION.COSTUME_BACK:
-                CostumeType = EITEM_EQUIP.BACKCOSTUME;
-                NormalType = EITEM_EQUIP.BACK;
+            case ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_SHOES:
+                CostumeType = EITEM_EQUIP.EQUIP_SLOT_COS_LEG;
+                NormalType = EITEM_EQUIP.EQUIP_SLOT_LEG;
                 break;
             default:
                 UnityEngine.Debug.LogWarning("Out of Range");
@@ -973,7 +973,7 @@ public class CHeroMenuWindow : CWindow
 		GlobalUtill.GameObjectActive(m_MainBack, false);
 		GlobalUtill.GameObjectActive(m_MainMenuBts, true);
 
-		CInventoryWindow InventoryWin = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.INVENTORY);
+		CInventoryWindow InventoryWin = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.EWID_INVENTORY);
 		if(null != InventoryWin)
 		{
 			if(InventoryWin.IsActive())
@@ -982,31 +982,31 @@ public class CHeroMenuWindow : CWindow
 			}
 		}
 
-		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.WING);
-		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.TERRITORY);
-		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.TRANSFORM);
+		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.WINDOW_WING);
+		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.TerritoryWindow);
+		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.TransformWindow);
 		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.MAILBOX);
-		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.SKILL_LEARN);
-		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.ASTRA);
-		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.ACHIEVE);
+		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.WINDOW_SKILL_LEARN);
+		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.WINDOW_ASTRA);
+		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.AchieveWindow);
 		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.QUEST);
-		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.RANK);
-		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.MONSTERCOLLECT);
+		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.RankWindow);
+		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.WINDOW_MONSTER_COLLECT);
 		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.MAKING);
-		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.ALCHEMY);
-		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.DUNGEON_ENTER);
-		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.HERO_STATUS);
-		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.NPC_STORE);
-		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.REFORGE);
+		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.EWID_ALCHEMY);
+		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.WINDOW_DUNGEON_ENTER);
+		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.HeroStatusWindow);
+		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.EWID_NPC_STORE);
+		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.TERRITORY_SKILL);
-		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.EQUIPMENT);
+		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.EquipmentWindow);
 		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.GUILD_WIN);
-		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.GAMEOPTION);
-		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.MESSENGER);
+		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.GameOptionWindow);
+		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.MessengerWindow);
 		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.ARENA);
 		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.SHOP);
 		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.EVENT);
-		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.WAREHOUSE);
+		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.EWID_WAREHOUSE);
 		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.PIECE_OPEN);
 		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.PET_INVENTORY);
 		Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.ITEM_MARKET);
@@ -1061,7 +1061,7 @@ public class CHeroMenuWindow : CWindow
 
     private void ShowSkillToMain()
     {
-        CSkilllearnWindow SkillLearnWin = Global.WindowMgr.GetActiveWindow<CSkilllearnWindow>(EWINDOW_ID.SKILL_LEARN);
+        CSkilllearnWindow SkillLearnWin = Global.WindowMgr.GetActiveWindow<CSkilllearnWindow>(EWINDOW_ID.WINDOW_SKILL_LEARN);
 
         if(null != SkillLearnWin)
         {
@@ -1140,7 +1140,7 @@ public class CHeroMenuWindow : CWindow
 
                 if (null != Global.GameMgr.m_GuideData)
                 {
-                    Global.WindowMgr.ActiveWindow(EWINDOW_ID.GUIDE, true);
+                    Global.WindowMgr.ActiveWindow(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM, true);
                 }
                 return false;
             }
@@ -1148,10 +1148,10 @@ public class CHeroMenuWindow : CWindow
             switch (m_Type)
             {
                 case EHEROMENUWIN_TYPE.NPC_STORE:
-                    BackCallBack(EWINDOW_ID.NPC_STORE, BeforeType);
+                    BackCallBack(EWINDOW_ID.EWID_NPC_STORE, BeforeType);
                     break;
                 case EHEROMENUWIN_TYPE.WAREHOUSE:
-                    BackCallBack(EWINDOW_ID.WAREHOUSE, BeforeType);
+                    BackCallBack(EWINDOW_ID.EWID_WAREHOUSE, BeforeType);
                     break;
                 default:
                     OnShowMain();
@@ -1168,7 +1168,7 @@ public class CHeroMenuWindow : CWindow
 
                 if (null != Global.GameMgr.m_GuideData)
                 {
-                    Global.WindowMgr.ActiveWindow(EWINDOW_ID.GUIDE, true);
+                    Global.WindowMgr.ActiveWindow(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM, true);
                 }
                 return false;
             }
@@ -1194,16 +1194,16 @@ public class CHeroMenuWindow : CWindow
                     case EHEROMENUWIN_TYPE.POLISHING:
                     case EHEROMENUWIN_TYPE.DECOMPOSE:
                     case EHEROMENUWIN_TYPE.DESCENT:
-                        BackCallBack(EWINDOW_ID.REFORGE, BeforeType);
+                        BackCallBack(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP, BeforeType);
                         break;
                     case EHEROMENUWIN_TYPE.ARENA:
                         BackCallBack(EWINDOW_ID.ARENA, BeforeType);
                         break;
                     case EHEROMENUWIN_TYPE.DUNGEON_ENTER:
-                        BackCallBack(EWINDOW_ID.DUNGEON_ENTER, BeforeType);
+                        BackCallBack(EWINDOW_ID.WINDOW_DUNGEON_ENTER, BeforeType);
 						break;
 					case EHEROMENUWIN_TYPE.TERRITORY:
-						BackCallBack(EWINDOW_ID.TERRITORY, BeforeType);
+						BackCallBack(EWINDOW_ID.TerritoryWindow, BeforeType);
 						break;
 					default:
                         OnShowMain();
@@ -1236,7 +1236,7 @@ public class CHeroMenuWindow : CWindow
 
                 if (null != Global.GameMgr.m_GuideData)
                 {
-                    Global.WindowMgr.ActiveWindow(EWINDOW_ID.GUIDE, true);
+                    Global.WindowMgr.ActiveWindow(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM, true);
                 }
 			}
 			else
@@ -1245,10 +1245,10 @@ public class CHeroMenuWindow : CWindow
 				{
 				case EHEROMENUWIN_TYPE.NPC_STORE:
 				case EHEROMENUWIN_TYPE.GUILD_STORE:
-					BackCallBack(EWINDOW_ID.NPC_STORE, BeforeType);
+					BackCallBack(EWINDOW_ID.EWID_NPC_STORE, BeforeType);
 					break;
 				case EHEROMENUWIN_TYPE.WAREHOUSE:
-					BackCallBack(EWINDOW_ID.WAREHOUSE, BeforeType);
+					BackCallBack(EWINDOW_ID.EWID_WAREHOUSE, BeforeType);
 					break;
 				default:
 					OnShowMain();
@@ -1264,7 +1264,7 @@ public class CHeroMenuWindow : CWindow
 
                 if (null != Global.GameMgr.m_GuideData)
                 {
-                    Global.WindowMgr.ActiveWindow(EWINDOW_ID.GUIDE, true);
+                    Global.WindowMgr.ActiveWindow(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM, true);
                 }
 			}
 			else
@@ -1274,7 +1274,7 @@ public class CHeroMenuWindow : CWindow
 					if(isOpenPopup)
 					{
 						isOpenPopup = false;
-						Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.NONE);
+						Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.ID_NONE);
 					}
 
 					return;
@@ -1289,16 +1289,16 @@ public class CHeroMenuWindow : CWindow
 				case EHEROMENUWIN_TYPE.DECOMPOSE:
 				case EHEROMENUWIN_TYPE.REFORGE:
 				case EHEROMENUWIN_TYPE.DESCENT:
-					BackCallBack(EWINDOW_ID.REFORGE, BeforeType);
+					BackCallBack(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP, BeforeType);
 					break;
 				case EHEROMENUWIN_TYPE.ARENA:
 					BackCallBack(EWINDOW_ID.ARENA, BeforeType);
 					break;
 				case EHEROMENUWIN_TYPE.DUNGEON_ENTER:
-					BackCallBack(EWINDOW_ID.DUNGEON_ENTER, BeforeType);
+					BackCallBack(EWINDOW_ID.WINDOW_DUNGEON_ENTER, BeforeType);
 					break;
 				case EHEROMENUWIN_TYPE.TERRITORY:
-					BackCallBack(EWINDOW_ID.TERRITORY, BeforeType);
+					BackCallBack(EWINDOW_ID.TerritoryWindow, BeforeType);
 					break;
 				default:
 					OnShowMain();
@@ -1357,14 +1357,14 @@ public class CHeroMenuWindow : CWindow
 
         ShowModel(m_LeftTop2.transform, m_RightBottom2.transform, ModelUpateEquip);
 
-        CEquipmentWindow EquipmentWin = Global.WindowMgr.GetDynamicWindow<CEquipmentWindow>(EWINDOW_ID.EQUIPMENT);
+        CEquipmentWindow EquipmentWin = Global.WindowMgr.GetDynamicWindow<CEquipmentWindow>(EWINDOW_ID.EquipmentWindow);
         if (null == EquipmentWin)
         {
 			UnityEngine.Debug.LogError("EquipmentWindow == null");
             return;
         }
 
-		CInventoryWindow InventoryWin = Global.WindowMgr.GetDynamicWindow<CInventoryWindow>(EWINDOW_ID.INVENTORY);
+		CInventoryWindow InventoryWin = Global.WindowMgr.GetDynamicWindow<CInventoryWindow>(EWINDOW_ID.EWID_INVENTORY);
 		if(null == InventoryWin)
 		{
 			UnityEngine.Debug.LogError("InventoryWindow == null");
@@ -1372,7 +1372,7 @@ public class CHeroMenuWindow : CWindow
 		}
 		InventoryWin.SetActiveWindow(true, EINVENTORY_MODE.ALL);
 
-		CHeroStatusWindow HeroStatusWin = Global.WindowMgr.GetDynamicWindow<CHeroStatusWindow>(EWINDOW_ID.HERO_STATUS);
+		CHeroStatusWindow HeroStatusWin = Global.WindowMgr.GetDynamicWindow<CHeroStatusWindow>(EWINDOW_ID.HeroStatusWindow);
 		if(null == HeroStatusWin)
 		{
 			UnityEngine.Debug.LogError("HeroStatusWindow == null");
@@ -1401,7 +1401,7 @@ public class CHeroMenuWindow : CWindow
 
         m_SkillPoint.gameObject.SetActive(true);
 
-		CSkilllearnWindow SkillLearnWin = Global.WindowMgr.GetDynamicWindow<CSkilllearnWindow>(EWINDOW_ID.SKILL_LEARN);
+		CSkilllearnWindow SkillLearnWin = Global.WindowMgr.GetDynamicWindow<CSkilllearnWindow>(EWINDOW_ID.WINDOW_SKILL_LEARN);
 		if(null == SkillLearnWin)
 		{
 			UnityEngine.Debug.LogError("SkilllearnWindow == null");
@@ -1426,7 +1426,7 @@ public class CHeroMenuWindow : CWindow
 
 		m_Type = EHEROMENUWIN_TYPE.ENHANCED;
 
-		CItemWorkshopWindow ReforgeWin = Global.WindowMgr.GetDynamicWindow<CItemWorkshopWindow>(EWINDOW_ID.REFORGE);
+		CItemWorkshopWindow ReforgeWin = Global.WindowMgr.GetDynamicWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 		if(null == ReforgeWin)
 		{
 			return;
@@ -1457,7 +1457,7 @@ public class CHeroMenuWindow : CWindow
 
         m_Type = EHEROMENUWIN_TYPE.REFORGE;
 
-        CItemWorkshopWindow ReforgeWin = Global.WindowMgr.GetDynamicWindow<CItemWorkshopWindow>(EWINDOW_ID.REFORGE);
+        CItemWorkshopWindow ReforgeWin = Global.WindowMgr.GetDynamicWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
         if (null == ReforgeWin)
         {
             return;
@@ -1488,7 +1488,7 @@ public class CHeroMenuWindow : CWindow
 
 		m_Type = EHEROMENUWIN_TYPE.CRAFT;
 
-		CItemWorkshopWindow ReforgeWin = Global.WindowMgr.GetDynamicWindow<CItemWorkshopWindow>(EWINDOW_ID.REFORGE);
+		CItemWorkshopWindow ReforgeWin = Global.WindowMgr.GetDynamicWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 		if(null == ReforgeWin)
 		{
 			return;
@@ -1519,7 +1519,7 @@ public class CHeroMenuWindow : CWindow
 
 		m_Type = EHEROMENUWIN_TYPE.POLISHING;
 
-		CItemWorkshopWindow ReforgeWin = Global.WindowMgr.GetDynamicWindow<CItemWorkshopWindow>(EWINDOW_ID.REFORGE);
+		CItemWorkshopWindow ReforgeWin = Global.WindowMgr.GetDynamicWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 		if(null == ReforgeWin)
 		{
 			return;
@@ -1550,7 +1550,7 @@ public class CHeroMenuWindow : CWindow
 
         m_Type = EHEROMENUWIN_TYPE.DECOMPOSE;
 
-        CItemWorkshopWindow ReforgeWin = Global.WindowMgr.GetDynamicWindow<CItemWorkshopWindow>(EWINDOW_ID.REFORGE);
+        CItemWorkshopWindow ReforgeWin = Global.WindowMgr.GetDynamicWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
         if(null == ReforgeWin)
         {
             return;
@@ -1581,7 +1581,7 @@ public class CHeroMenuWindow : CWindow
 
         m_Type = EHEROMENUWIN_TYPE.DESCENT;
 
-        CItemWorkshopWindow ReforgeWin = Global.WindowMgr.GetDynamicWindow<CItemWorkshopWindow>(EWINDOW_ID.REFORGE);
+        CItemWorkshopWindow ReforgeWin = Global.WindowMgr.GetDynamicWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
         if (null == ReforgeWin)
         {
             return;
@@ -1628,7 +1628,7 @@ public class CHeroMenuWindow : CWindow
 
 		SetMainBack(true);
 
-		CRankWindow RankWin = Global.WindowMgr.GetDynamicWindow<CRankWindow>(EWINDOW_ID.RANK);
+		CRankWindow RankWin = Global.WindowMgr.GetDynamicWindow<CRankWindow>(EWINDOW_ID.RankWindow);
 
 		if (null == RankWin)
 		{
@@ -1656,7 +1656,7 @@ public class CHeroMenuWindow : CWindow
 
         SetMainBack(true);
 
-		CMonsterCollectWindow QuestWin = Global.WindowMgr.GetDynamicWindow<CMonsterCollectWindow>(EWINDOW_ID.MONSTERCOLLECT);
+		CMonsterCollectWindow QuestWin = Global.WindowMgr.GetDynamicWindow<CMonsterCollectWindow>(EWINDOW_ID.WINDOW_MONSTER_COLLECT);
 
         if (QuestWin == null)
         {
@@ -1724,7 +1724,7 @@ public class CHeroMenuWindow : CWindow
 
 		m_Type = EHEROMENUWIN_TYPE.CRAFT_COSTUME;
 
-		CItemWorkshopWindow ReforgeWin = Global.WindowMgr.GetDynamicWindow<CItemWorkshopWindow>(EWINDOW_ID.REFORGE);
+		CItemWorkshopWindow ReforgeWin = Global.WindowMgr.GetDynamicWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 		if(null == ReforgeWin)
 		{
 			return;
@@ -1755,7 +1755,7 @@ public class CHeroMenuWindow : CWindow
 
 		m_Type = EHEROMENUWIN_TYPE.EXTRACT;
 
-		CItemWorkshopWindow ReforgeWin = Global.WindowMgr.GetDynamicWindow<CItemWorkshopWindow>(EWINDOW_ID.REFORGE);
+		CItemWorkshopWindow ReforgeWin = Global.WindowMgr.GetDynamicWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 		if(null == ReforgeWin)
 		{
 			return;
@@ -1826,7 +1826,7 @@ public class CHeroMenuWindow : CWindow
 
         SetMainBack(true);
 
-		CAchieveWindow AchieveWin = Global.WindowMgr.GetDynamicWindow<CAchieveWindow>(EWINDOW_ID.ACHIEVE);
+		CAchieveWindow AchieveWin = Global.WindowMgr.GetDynamicWindow<CAchieveWindow>(EWINDOW_ID.AchieveWindow);
 		if(null == AchieveWin)
 		{
 			UnityEngine.Debug.LogError("AchieveWindow == null");
@@ -1950,7 +1950,7 @@ public class CHeroMenuWindow : CWindow
 
 		SetMainBack(true);
 
-		CDungeonEnterWindow DungeonEnterWin = Global.WindowMgr.GetDynamicWindow<CDungeonEnterWindow>(EWINDOW_ID.DUNGEON_ENTER);
+		CDungeonEnterWindow DungeonEnterWin = Global.WindowMgr.GetDynamicWindow<CDungeonEnterWindow>(EWINDOW_ID.WINDOW_DUNGEON_ENTER);
 		if(null == DungeonEnterWin)
 		{
 			UnityEngine.Debug.LogError("DungeonEnterWindow == null");
@@ -1978,7 +1978,7 @@ public class CHeroMenuWindow : CWindow
 
         this.SetMainBack(true);
         
-		CInventoryWindow InvenWin = Global.WindowMgr.GetDynamicWindow<CInventoryWindow>(EWINDOW_ID.INVENTORY);
+		CInventoryWindow InvenWin = Global.WindowMgr.GetDynamicWindow<CInventoryWindow>(EWINDOW_ID.EWID_INVENTORY);
 		if(null == InvenWin)
 		{
 			UnityEngine.Debug.LogError("InventoryWindow == null");
@@ -1986,7 +1986,7 @@ public class CHeroMenuWindow : CWindow
 		}
 		InvenWin.SetActiveWindow(true, EINVENTORY_MODE.ALL);
 
-		CNpcStoreWindow StoreWin = Global.WindowMgr.GetDynamicWindow<CNpcStoreWindow>(EWINDOW_ID.NPC_STORE);
+		CNpcStoreWindow StoreWin = Global.WindowMgr.GetDynamicWindow<CNpcStoreWindow>(EWINDOW_ID.EWID_NPC_STORE);
 		if(null == StoreWin)
 		{
 			UnityEngine.Debug.LogError("NpcStoreWindow == null");
@@ -2022,7 +2022,7 @@ public class CHeroMenuWindow : CWindow
 
         this.SetMainBack(true);
 
-		CInventoryWindow InvenWin = Global.WindowMgr.GetDynamicWindow<CInventoryWindow>(EWINDOW_ID.INVENTORY);
+		CInventoryWindow InvenWin = Global.WindowMgr.GetDynamicWindow<CInventoryWindow>(EWINDOW_ID.EWID_INVENTORY);
 		if(null == InvenWin)
 		{
 			UnityEngine.Debug.LogError("InventoryWindow == null");
@@ -2030,7 +2030,7 @@ public class CHeroMenuWindow : CWindow
 		}
 		InvenWin.SetActiveWindow(true, EINVENTORY_MODE.POTION);
 
-		CWarehouseWindow WarehouseWin = Global.WindowMgr.GetDynamicWindow<CWarehouseWindow>(EWINDOW_ID.WAREHOUSE);
+		CWarehouseWindow WarehouseWin = Global.WindowMgr.GetDynamicWindow<CWarehouseWindow>(EWINDOW_ID.EWID_WAREHOUSE);
 		if(null == WarehouseWin)
 		{
 			UnityEngine.Debug.LogError("WarehouseWindow == null");
@@ -2058,7 +2058,7 @@ public class CHeroMenuWindow : CWindow
 
 		SetMainBack(true);
 		
-		CTransformWindow TransformWindow = Global.WindowMgr.GetDynamicWindow<CTransformWindow>(EWINDOW_ID.TRANSFORM);
+		CTransformWindow TransformWindow = Global.WindowMgr.GetDynamicWindow<CTransformWindow>(EWINDOW_ID.TransformWindow);
 		if(null == TransformWindow)
 		{
 			UnityEngine.Debug.LogError("TransformWindow == null");
@@ -2107,7 +2107,7 @@ public class CHeroMenuWindow : CWindow
 
 		SetMainBack(true);
 
-		CDungeonEnterWindow DungeonEnterWin = Global.WindowMgr.GetDynamicWindow<CDungeonEnterWindow>(EWINDOW_ID.DUNGEON_ENTER);
+		CDungeonEnterWindow DungeonEnterWin = Global.WindowMgr.GetDynamicWindow<CDungeonEnterWindow>(EWINDOW_ID.WINDOW_DUNGEON_ENTER);
 		if(null == DungeonEnterWin)
 		{
 			UnityEngine.Debug.LogError("DungeonEnterWindow == null");
@@ -2173,7 +2173,7 @@ public class CHeroMenuWindow : CWindow
 
     private void SkillToClose()
     {
-        CSkilllearnWindow SkillLearnWin = Global.WindowMgr.GetActiveWindow<CSkilllearnWindow>(EWINDOW_ID.SKILL_LEARN);
+        CSkilllearnWindow SkillLearnWin = Global.WindowMgr.GetActiveWindow<CSkilllearnWindow>(EWINDOW_ID.WINDOW_SKILL_LEARN);
 
         if (null != SkillLearnWin)
         {
@@ -2218,8 +2218,8 @@ public class CHeroMenuWindow : CWindow
 
         if (null != Global.GameMgr.m_GuideData)
         {
-            Global.WindowMgr.ActiveWindow(EWINDOW_ID.GUIDE, true);
-            CGuideWindow window = Global.WindowMgr.GetDynamicWindow<CGuideWindow>(EWINDOW_ID.GUIDE);
+            Global.WindowMgr.ActiveWindow(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM, true);
+            CGuideWindow window = Global.WindowMgr.GetDynamicWindow<CGuideWindow>(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM);
             window.UpdateState();
         }
     }
@@ -2243,7 +2243,7 @@ public class CHeroMenuWindow : CWindow
 
         SetMainBack(true);
 
-		CWingWindow WingWin = Global.WindowMgr.GetDynamicWindow<CWingWindow>(EWINDOW_ID.WING);
+		CWingWindow WingWin = Global.WindowMgr.GetDynamicWindow<CWingWindow>(EWINDOW_ID.WINDOW_WING);
 		if(null == WingWin)
 		{
 			UnityEngine.Debug.LogError("CWingWindow == null");
@@ -2268,7 +2268,7 @@ public class CHeroMenuWindow : CWindow
 
         SetMainBack(true);
 		
-		CAstraWindow AstraWin = Global.WindowMgr.GetDynamicWindow<CAstraWindow>(EWINDOW_ID.ASTRA);
+		CAstraWindow AstraWin = Global.WindowMgr.GetDynamicWindow<CAstraWindow>(EWINDOW_ID.WINDOW_ASTRA);
 		if(null == AstraWin)
 		{
 			UnityEngine.Debug.LogError("AstraWindow == null");
@@ -2318,7 +2318,7 @@ public class CHeroMenuWindow : CWindow
 
 		SetMainBack(true);
 
-		CTerritoryWindow TerritoryWin = Global.WindowMgr.GetDynamicWindow<CTerritoryWindow>(EWINDOW_ID.TERRITORY);
+		CTerritoryWindow TerritoryWin = Global.WindowMgr.GetDynamicWindow<CTerritoryWindow>(EWINDOW_ID.TerritoryWindow);
 		if(null == TerritoryWin)
 		{
 			UnityEngine.Debug.LogError("TerritoryWin == null");
@@ -2376,7 +2376,7 @@ public class CHeroMenuWindow : CWindow
 		
 		SetMainBack(true);
 
-		CInventoryWindow InvenWin = Global.WindowMgr.GetDynamicWindow<CInventoryWindow>(EWINDOW_ID.INVENTORY);
+		CInventoryWindow InvenWin = Global.WindowMgr.GetDynamicWindow<CInventoryWindow>(EWINDOW_ID.EWID_INVENTORY);
 		if(null == InvenWin)
 		{
 			UnityEngine.Debug.LogError("InventoryWindow == null");
@@ -2384,7 +2384,7 @@ public class CHeroMenuWindow : CWindow
 		}
 		InvenWin.SetActiveWindow(true, EINVENTORY_MODE.PART_ALCHEMY);
 
-		CAlchemyWindow AlchemyWindow = Global.WindowMgr.GetDynamicWindow<CAlchemyWindow>(EWINDOW_ID.ALCHEMY);
+		CAlchemyWindow AlchemyWindow = Global.WindowMgr.GetDynamicWindow<CAlchemyWindow>(EWINDOW_ID.EWID_ALCHEMY);
 		if(null == AlchemyWindow)
 		{
 			UnityEngine.Debug.LogError("AlchemyWindow == null");
@@ -2483,7 +2483,7 @@ public class CHeroMenuWindow : CWindow
         
         SetMainBack(true);
 
-		CGameOptionWindow OptionWin = Global.WindowMgr.GetDynamicWindow<CGameOptionWindow>(EWINDOW_ID.GAMEOPTION);
+		CGameOptionWindow OptionWin = Global.WindowMgr.GetDynamicWindow<CGameOptionWindow>(EWINDOW_ID.GameOptionWindow);
 		if(null == OptionWin)
 		{
 			UnityEngine.Debug.LogError("GameOptionWindow == null");
@@ -2501,7 +2501,7 @@ public class CHeroMenuWindow : CWindow
         SetMainBack(true);
 
         Global.WindowMgr.WindowSelct = select;
-        CGameOptionWindow OptionWin = Global.WindowMgr.GetDynamicWindow<CGameOptionWindow>(EWINDOW_ID.GAMEOPTION);
+        CGameOptionWindow OptionWin = Global.WindowMgr.GetDynamicWindow<CGameOptionWindow>(EWINDOW_ID.GameOptionWindow);
         if (null == OptionWin)
         {
             UnityEngine.Debug.LogError("GameOptionWindow == null");
@@ -2520,7 +2520,7 @@ public class CHeroMenuWindow : CWindow
         
         SetMainBack(true);
 
-		CMessengerWindow MessengerWindow = Global.WindowMgr.GetDynamicWindow<CMessengerWindow>(EWINDOW_ID.MESSENGER);
+		CMessengerWindow MessengerWindow = Global.WindowMgr.GetDynamicWindow<CMessengerWindow>(EWINDOW_ID.MessengerWindow);
 		if(null == MessengerWindow)
 		{
 			UnityEngine.Debug.LogError("MeessengerWindow == null");
@@ -2745,7 +2745,7 @@ public class CHeroMenuWindow : CWindow
 		}
 		else
 		{
-			Object Res = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.WINDOW, "FX_Light_MainBtn");
+			Object Res = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.ERESOURCE_PATH_WINDOWS, "FX_Light_MainBtn");
 			if(Res != null)
 			{
 				GameObject obj = GameObject.Instantiate(Res) as GameObject;
@@ -3038,8 +3038,8 @@ public class CHeroMenuWindow : CWindow
 
 		switch(step)
 		{
-		case EGUIDE_STEP.HEROMENU_BAG_BUTTON_REACTION:
-		case EGUIDE_STEP.HEROMENU_BAG:
+		case EGUIDE_STEP.FIRST_COMPLETE_4:
+		case EGUIDE_STEP.SECOND_COMPLETE_4:
         {
 			UIButton button = FindButton("WindowBack/MainMenuBtns/Btns/BagButton", out widget);
 			if(button != null)
@@ -3052,11 +3052,11 @@ public class CHeroMenuWindow : CWindow
 			
 			return false;
 		}
-        case EGUIDE_STEP.HEROMENU_BAG_QUEST_CLOSE_ITEMNOTICE:
-        case EGUIDE_STEP.HEROMENU_BAG_CLOSE:
-		case EGUIDE_STEP.HEROMENU_BAG_RUNECLOSE:
-		case EGUIDE_STEP.HEROMENU_ENHANCED_EXPLAIN:
-		case EGUIDE_STEP.HEROMENU_CRAFT_END:
+        case EGUIDE_STEP.FIRST_COMPLETE_7:
+        case EGUIDE_STEP.SECOND_COMPLETE_7:
+        case EGUIDE_STEP.THIRD_COMPLETE_12:
+        case EGUIDE_STEP.FOURTH_COMPLETE_10:
+        case EGUIDE_STEP.FIFTH_COMPLETE_9:
 		{
 			UIButton button = FindButton("WindowBack/Top/CloseButton", out widget);
 			if(button != null)
@@ -3069,7 +3069,7 @@ public class CHeroMenuWindow : CWindow
 			
 			return false;
 		}
-		case EGUIDE_STEP.HEROMENU_SKILL_LEARN_TAB:
+		case EGUIDE_STEP.THIRD_COMPLETE_4:
 		{
 			UIButton button = FindButton("WindowBack/MainMenuBtns/Btns/SkillButton", out widget);
 			if(button != null)
@@ -3082,7 +3082,7 @@ public class CHeroMenuWindow : CWindow
 			
 			return false;
 		}
-		case EGUIDE_STEP.HEROMENU_CONTENTS_CHALLENGE:
+		case EGUIDE_STEP.EIGHTH_COMPLETE_4:
 		{
 			UIButton button = FindButton("WindowBack/MainMenuBtns/Btns/ChallengeButton", out widget);
 			if(button != null)
@@ -3095,7 +3095,7 @@ public class CHeroMenuWindow : CWindow
 			
 			return false;
 		}
-		case EGUIDE_STEP.HEROMENU_CONTENTS_DUNGEON:
+		case EGUIDE_STEP.SEVENTH_COMPLETE_4:
 		{
 			UIButton button = FindButton("WindowBack/MainMenuBtns/Btns/DungeonButton", out widget);
 			if(button != null)
@@ -3108,7 +3108,7 @@ public class CHeroMenuWindow : CWindow
 			
 			return false;
 		}
-		case EGUIDE_STEP.HEROMENU_SUMMON_WING:
+		case EGUIDE_STEP.UITUTORIAL_4:
 		{
 			OnSummonButton();
 			UIButton button = FindButton("WindowBack/MainMenuBtns/Btns/Summon/WingButton", out widget);
@@ -3122,7 +3122,7 @@ public class CHeroMenuWindow : CWindow
 			
 			return false;
 		}
-		case EGUIDE_STEP.HEROMENU_SUMMON_ASTRA:
+		case EGUIDE_STEP.NINTH_COMPLETE_4:
 		{
 			OnSummonButton();
 			UIButton button = FindButton("WindowBack/MainMenuBtns/Btns/Summon/AstraButton", out widget);
@@ -3136,7 +3136,7 @@ public class CHeroMenuWindow : CWindow
 			
 			return false;
 		}
-		case EGUIDE_STEP.HEROMENU_MAGIC_COLLECTION:
+		case EGUIDE_STEP.SIXTH_COMPLETE_4:
 		{
 			UIButton button = FindButton("WindowBack/MainMenuBtns/Btns/CollectionButton", out widget);
 			if(button != null)
@@ -3149,7 +3149,7 @@ public class CHeroMenuWindow : CWindow
 			
 			return false;
 		}
-		case EGUIDE_STEP.HEROMENU_ENHANCED_TAB:
+		case EGUIDE_STEP.FOURTH_COMPLETE_4:
 		{
 			OnBlacksmithButton();
 			UIButton button = FindButton("WindowBack/MainMenuBtns/Btns/Blacksmith/EnhancedButton", out widget);
@@ -3162,7 +3162,7 @@ public class CHeroMenuWindow : CWindow
 			}
 			return false;
 		}
-		case EGUIDE_STEP.HEROMENU_COMPOSE_TAB:
+		case EGUIDE_STEP.FIFTH_COMPLETE_4:
 		{
 			OnBlacksmithButton();
 			UIButton button = FindButton("WindowBack/MainMenuBtns/Btns/Blacksmith/DecomposeButton", out widget);
@@ -3175,7 +3175,7 @@ public class CHeroMenuWindow : CWindow
 			}
 			return false;
 		}
-		case EGUIDE_STEP.HEROMENU_CRAFT:
+		case EGUIDE_STEP.TENTH_COMPLETE_4:
 		{
 			OnBlacksmithButton();
 			UIButton button = FindButton("WindowBack/MainMenuBtns/Btns/Blacksmith/CraftButton", out widget);
@@ -3188,7 +3188,7 @@ public class CHeroMenuWindow : CWindow
 			}
 			return false;
 		}
-        case EGUIDE_STEP.HEROMENU_MAGIC_MONSTERTRACE:
+        case EGUIDE_STEP.THIRTEENTH_COMPLETE_4:
         {
             OnMissionButton();
             UIButton button = FindButton("WindowBack/MainMenuBtns/Btns/Mission/MonsterCollectButton", out widget);
@@ -3202,7 +3202,7 @@ public class CHeroMenuWindow : CWindow
 
             return false;
         }
-        case EGUIDE_STEP.HEROMENU_PETINVENTORY:
+        case EGUIDE_STEP.FOURTEENTH_COMPLETE_4:
         {
             OnSummonButton();
             UIButton button = FindButton("WindowBack/MainMenuBtns/Btns/Summon/PetButton", out widget);
@@ -3216,7 +3216,7 @@ public class CHeroMenuWindow : CWindow
 
             return false;
         }
-		case EGUIDE_STEP.HEROMENU_DESCENT_TAB:
+		case EGUIDE_STEP.FIFTEENTH_COMPLETE_4:
 		{
 			OnBlacksmithButton();
 			UIButton button = FindButton("WindowBack/MainMenuBtns/Btns/Blacksmith/DescentButton", out widget);
@@ -3242,52 +3242,52 @@ public class CHeroMenuWindow : CWindow
 
 		switch(step)
 		{
-        case EGUIDE_STEP.HEROMENU_BAG_BUTTON_REACTION_CLOSE:
-		case EGUIDE_STEP.HEROMENU_BAG_CLOSE:
+        case EGUIDE_STEP.FIRST_COMPLETE_5:
+        case EGUIDE_STEP.SECOND_COMPLETE_5:
             button = FindButton("WindowBack/MainMenuBtns/Btns/BagButton");
 			break;
-		case EGUIDE_STEP.HEROMENU_BAG_EQUIPMENT_CLOSE:
-        case EGUIDE_STEP.HEROMENU_BAG_QUEST_CLOSE:
-        case EGUIDE_STEP.HEROMENU_MAGIC_COLLECTION_CLOSE:
-        case EGUIDE_STEP.HEROMENU_BAG_RUNE_CARD_CLOSE:
-		case EGUIDE_STEP.HEROMENU_ENHANCED_EXPLAIN_CLOSE:
-        case EGUIDE_STEP.HEROMENU_CRAFT_END_CLOSE:
+		case EGUIDE_STEP.FIRST_COMPLETE_8:
+		case EGUIDE_STEP.SECOND_COMPLETE_8:
+		case EGUIDE_STEP.THIRD_COMPLETE_13:
+		case EGUIDE_STEP.FOURTH_COMPLETE_11:
+		case EGUIDE_STEP.FIFTH_COMPLETE_10:
+		case EGUIDE_STEP.SIXTH_COMPLETE_6:
             button = FindButton("WindowBack/Top/CloseButton");
 			break;
-		case EGUIDE_STEP.HEROMENU_SKILL_LEARN_TAB_REMOVE:
+		case EGUIDE_STEP.THIRD_COMPLETE_5:
             button = FindButton("WindowBack/MainMenuBtns/Btns/SkillButton");
 			break;
-        case EGUIDE_STEP.HEROMENU_CONTENTS_CHALLENGE_REMOVE:
+        case EGUIDE_STEP.EIGHTH_COMPLETE_5:
             button = FindButton("WindowBack/MainMenuBtns/Btns/ChallengeButton");
 			break;
-		case EGUIDE_STEP.HEROMENU_CONTENTS_DUNGEON_REMOVE:
+		case EGUIDE_STEP.SEVENTH_COMPLETE_5:
             button = FindButton("WindowBack/MainMenuBtns/Btns/DungeonButton");
 			break;
-		case EGUIDE_STEP.HEROMENU_SUMMON_ASTRA_REMOVE:
+		case EGUIDE_STEP.NINTH_COMPLETE_5:
             button = FindButton("WindowBack/MainMenuBtns/Btns/Summon/AstraButton");
 			break;
-		case EGUIDE_STEP.HEROMENU_SUMMON_WING_REMOVE:
+		case EGUIDE_STEP.UITUTORIAL_5:
             button = FindButton("WindowBack/MainMenuBtns/Btns/Summon/WingButton");
 			break;
-		case EGUIDE_STEP.HEROMENU_ENHANCED_TAB_REMOVE:
+		case EGUIDE_STEP.FOURTH_COMPLETE_6:
             button = FindButton("WindowBack/MainMenuBtns/Btns/Blacksmith/EnhancedButton");
 			break;
-		case EGUIDE_STEP.HEROMENU_COMPOSE_TAB_REMOVE:
+		case EGUIDE_STEP.FIFTH_COMPLETE_5:
             button = FindButton("WindowBack/MainMenuBtns/Btns/Blacksmith/DecomposeButton");
 			break;
-		case EGUIDE_STEP.HEROMENU_CRAFT_REMOVE:
+		case EGUIDE_STEP.TENTH_COMPLETE_5:
             button = FindButton("WindowBack/MainMenuBtns/Btns/Blacksmith/CraftButton");
 			break;
-		case EGUIDE_STEP.HEROMENU_MAGIC_COLLECTION_REMOVE:
+		case EGUIDE_STEP.SIXTH_COMPLETE_5:
             button = FindButton("WindowBack/MainMenuBtns/Btns/CollectionButton");
 			break;
-        case EGUIDE_STEP.HEROMENU_MAGIC_MONSTERTRACE_REMOVE:
+        case EGUIDE_STEP.THIRTEENTH_COMPLETE_5:
             button = FindButton("WindowBack/MainMenuBtns/Btns/Mission/MonsterCollectButton");
             break;
-        case EGUIDE_STEP.HEROMENU_PETINVENTORY_REMOVE:
+        case EGUIDE_STEP.FOURTEENTH_COMPLETE_5:
             button = FindButton("WindowBack/MainMenuBtns/Btns/Summon/PetButton");
             break;
-		case EGUIDE_STEP.HEROMENU_DESCENT_TAB_REMOVE:
+		case EGUIDE_STEP.FIFTEENTH_COMPLETE_5:
 			button = FindButton("WindowBack/MainMenuBtns/Btns/Blacksmith/DescentButton");
 			break;
 		default:

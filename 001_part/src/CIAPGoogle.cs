@@ -50,14 +50,14 @@ public class CIAPGoogle
             {
                 Global.NetworkMgr.ReqCancelPaymentPurchase(_payload);
                 Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12081),
-                    EMSG_BOX_STYLE.E_OK);
+                    EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
                 return;
             }
             if (json == "error")
             {
                 Global.NetworkMgr.ReqCancelPaymentPurchase(_payload);
                 Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12145),
-                  EMSG_BOX_STYLE.E_OK);
+                  EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
                 return;
             }
             SPurchase purchase = new SPurchase(json);
@@ -72,13 +72,13 @@ public class CIAPGoogle
                 case EIABHELPER_ERROR.IABHELPER_ITEM_ALREADY_OWNED:
                     Global.NetworkMgr.ReqCancelPaymentPurchase(_payload);
                     Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12068),
-                        EMSG_BOX_STYLE.E_OK_CANCEL,
+                        EMSG_BOX_STYLE.EMSG_BOX_STYLE_OKCANCEL,
                         null,
                         (bool bResult) =>
                         {
                             if (bResult)
                             {
-                                CHeroMenuWindow pWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.HEROMENU);
+                                CHeroMenuWindow pWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
                                 if (pWindow != null)
                                     pWindow.ShowGameOption(EWINDOW_SELECT.GameOptionRestore);
                             }
@@ -90,14 +90,14 @@ public class CIAPGoogle
                 case EIABHELPER_ERROR.IABHELPER_UNKNOWN_PURCHASE_RESPONSE:
                     Global.NetworkMgr.ReqCancelPaymentPurchase(_payload);
                     Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12062),
-                                             EMSG_BOX_STYLE.E_OK);
+                                             EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
                     return;
 
                 //취소한 항목
                 case EIABHELPER_ERROR.IABHELPER_USER_CANCELLED:
                     Global.NetworkMgr.ReqCancelPaymentPurchase(_payload);
                     Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12061),
-                                             EMSG_BOX_STYLE.E_OK);
+                                             EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
                     return;
 
                 //일반적 오류메시지 - 6018 , WebView - Support Message 호출 및 Browser OPEN - 테스트나 일반적이지 않은 결제에서 발생.
@@ -105,13 +105,13 @@ public class CIAPGoogle
                     string message = string.Format(IGlobal.DataMgr.GetInterFaceText(12063), purchase.Response);
                     Global.NetworkMgr.ReqCancelPaymentPurchase(_payload);
                     Global.WindowMgr.CreateMsgBox(message,
-                             EMSG_BOX_STYLE.E_OK_CANCEL,
+                             EMSG_BOX_STYLE.EMSG_BOX_STYLE_OKCANCEL,
                              null,
                              (bool bResult) =>
                              {
                                  if (bResult)
                                  {
-                                     CWebNoticeWindow pWindow = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.WEBNOTICE);
+                                     CWebNoticeWindow pWindow = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.ID_NOTICE_WINDOW);
                                      if (pWindow != null)
                                          pWindow.Init(EWEB_TYPE.URL, IGlobal.DataMgr.GetInterFaceText(791), IGlobal.DataMgr.GetInterFaceText(13200));
                                  }
@@ -143,7 +143,7 @@ public class CIAPGoogle
                 // Error codes are shown through the absolute value of their short form, so a
                 // negative code such as -6008 looks up text 6008.
                 Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetErrorText(System.Math.Abs((short)errorCode)),
-                EMSG_BOX_STYLE.E_OK);
+                EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
 
             Global.WindowMgr.WaitingWindow.Stop(0f);
             return;
@@ -160,17 +160,17 @@ public class CIAPGoogle
                 if (errorCode == EERROR_CODE.BILLING_RESPONSE_RESULT_OK)
                 {
                     Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12060),
-                        EMSG_BOX_STYLE.E_OK);
+                        EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
                 }
                 else if (errorCode == EERROR_CODE.IABHELPER_USER_CANCELLED)
                 {
                     Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12067),
-                        EMSG_BOX_STYLE.E_OK);
+                        EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
                 }
                 else if (errorCode == EERROR_CODE.IABHELPER_BAD_RESPONSE)
                 {
                     Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetErrorText(System.Math.Abs((short)errorCode)),
-                             EMSG_BOX_STYLE.E_OK);     
+                             EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);     
                 }
             }
             else
@@ -179,7 +179,7 @@ public class CIAPGoogle
                 if (errorCode == EERROR_CODE.IABHELPER_BAD_RESPONSE)
                 {
                     Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetErrorText(System.Math.Abs((short)errorCode)),
-                            EMSG_BOX_STYLE.E_OK);
+                            EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
                 }
             }
             Global.WindowMgr.WaitingWindow.Stop(0f);
@@ -206,7 +206,7 @@ public class CIAPGoogle
             //일치하는 정보가 없을때..
             if (string.IsNullOrEmpty(json))
             {
-                Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12067), EMSG_BOX_STYLE.E_OK);
+                Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12067), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
                 return;
             }
             //있을시 서버에 전달

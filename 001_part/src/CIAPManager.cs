@@ -29,7 +29,7 @@ public class CIAPManager
         // nothing is created for them.
         switch (Global.GameMgr.m_StoreType)
         {
-            case EPAYMENT_STORE.GOOGLE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_GOOGLE:
                 // On a repeat call an initialized handler reports "0" straight away instead of
                 // sending the init check to the server again.
                 if (m_Google != null)
@@ -49,13 +49,13 @@ public class CIAPManager
                 m_Google.Init(idx, val, callback);
                 break;
 
-            case EPAYMENT_STORE.ONE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE:
                 break;
 
-            case EPAYMENT_STORE.CULTURE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_CULTURELAND:
                 break;
 
-            case EPAYMENT_STORE.APPLE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_APPLE:
                 break;
 
             default:
@@ -82,19 +82,19 @@ public class CIAPManager
 
         switch (Global.GameMgr.m_StoreType)
         {
-            case EPAYMENT_STORE.GOOGLE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_GOOGLE:
                 RequestPaymentGoogle(SeverProductID);
                 break;
 
-            case EPAYMENT_STORE.ONE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE:
                 RequestPaymentOne(SeverProductID);
                 break;
 
-            case EPAYMENT_STORE.CULTURE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_CULTURELAND:
                 RequestPaymentCulture(SeverProductID);
                 break;
 
-            case EPAYMENT_STORE.APPLE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_APPLE:
                 RequestPaymentApple(SeverProductID);
                 break;
 
@@ -113,7 +113,7 @@ public class CIAPManager
             Global.WindowMgr.WaitingWindow.Stop(0f);
 
             Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12145),
-                EMSG_BOX_STYLE.E_OK);
+                EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
             return;
         }
 
@@ -121,10 +121,8 @@ public class CIAPManager
         // waiting and logs.
         switch (GlobalValue.Loacle)
         {
-            case ELOCAL.KOREA:
-            case ELOCAL.KOREA_OPEN:
-            case ELOCAL.KOREA_TEST:
-            case ELOCAL.KOREA_QA:
+            case ELOCAL.Korea_ENP:
+            case ELOCAL.Korea_Test:
 
                 if (m_Google == null) { Debug.LogWarning("m_Google == null"); Global.WindowMgr.WaitingWindow.Stop(0f); return; }
                 Global.NetworkMgr.ReqPaymentPayload(SeverProductID);
@@ -142,14 +140,13 @@ public class CIAPManager
         {
             Global.WindowMgr.WaitingWindow.Stop(0f);
             Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12146),
-                EMSG_BOX_STYLE.E_OK);
+                EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
             return;
         }
 
         switch (GlobalValue.Loacle)
         {
-            case ELOCAL.KOREA:
-            case ELOCAL.KOREA_OPEN:
+            case ELOCAL.Korea_ENP:
                 break;
             default:
                 Global.WindowMgr.WaitingWindow.Stop(0f);
@@ -164,14 +161,13 @@ public class CIAPManager
         {
             Global.WindowMgr.WaitingWindow.Stop(0f);
             Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12147),
-                EMSG_BOX_STYLE.E_OK);
+                EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
             return;
         }
 
         switch (GlobalValue.Loacle)
         {
-            case ELOCAL.KOREA:
-            case ELOCAL.KOREA_OPEN:
+            case ELOCAL.Korea_ENP:
                 break;
             default:
                 Global.WindowMgr.WaitingWindow.Stop(0f);
@@ -197,13 +193,13 @@ public class CIAPManager
 
         switch (Global.GameMgr.m_StoreType)
         {
-            case EPAYMENT_STORE.GOOGLE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_GOOGLE:
                 // This relies on m_szSku set by ReqPaymentPayload and on m_Google not being null.
                 m_Google.AnsPaymentPayload(m_szSku, payload);
                 break;
-            case EPAYMENT_STORE.ONE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE:
                 break;
-            case EPAYMENT_STORE.CULTURE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_CULTURELAND:
                 break;
         }
     }
@@ -212,13 +208,13 @@ public class CIAPManager
     {
         switch (Global.GameMgr.m_StoreType)
         {
-            case EPAYMENT_STORE.GOOGLE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_GOOGLE:
                 if (m_Google == null) { Debug.LogWarning("Google == null"); return; }
                 m_Google.AnsPaymentPurchaseProduct(errorCode);
                 break;
-            case EPAYMENT_STORE.ONE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE:
                 break;
-            case EPAYMENT_STORE.CULTURE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_CULTURELAND:
                 break;
             default:
                 {
@@ -232,15 +228,15 @@ public class CIAPManager
     {
         switch (Global.GameMgr.m_StoreType)
         {
-            case EPAYMENT_STORE.GOOGLE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_GOOGLE:
                 if (m_Google == null) { Debug.LogWarning("m_Google == null"); return; }
                 m_Google.PaymentRestore();
                 break;
 
-            case EPAYMENT_STORE.ONE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE:
                 break;
 
-            case EPAYMENT_STORE.CULTURE:
+            case EPAYMENT_STORE.EPAYMENT_STORE_CULTURELAND:
                 break;
             default:
                 {

@@ -55,13 +55,13 @@ public class CIAPOne
             {
                 Global.WindowMgr.WaitingWindow.Stop(0f);
                 Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12068),
-                    EMSG_BOX_STYLE.E_OK_CANCEL,
+                    EMSG_BOX_STYLE.EMSG_BOX_STYLE_OKCANCEL,
                     null,
                     (bool bResult) =>
                     {
                         if (bResult)
                         {
-                            CHeroMenuWindow pWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.HEROMENU);
+                            CHeroMenuWindow pWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
                             if (pWindow != null)
                                 pWindow.ShowGameOption(EWINDOW_SELECT.GameOptionRestore);
                         }
@@ -123,7 +123,7 @@ public class CIAPOne
                         m_Payloader.Save();
                         Global.WindowMgr.WaitingWindow.Play(true, true, false, null);
                         Global.NetworkMgr.ReqCancelPaymentPurchase(payload);
-                        Global.WindowMgr.CreateMsgBox(msgText, EMSG_BOX_STYLE.E_OK);
+                        Global.WindowMgr.CreateMsgBox(msgText, EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
                         return;
                     }
                 }
@@ -133,7 +133,7 @@ public class CIAPOne
                     m_Payloader.Save();
                     Global.WindowMgr.WaitingWindow.Play(true, true, false, null);
                     Global.NetworkMgr.ReqCancelPaymentPurchase(payload);
-                    Global.WindowMgr.CreateMsgBox("error result is null", EMSG_BOX_STYLE.E_OK);
+                    Global.WindowMgr.CreateMsgBox("error result is null", EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
                     return;
                 }
             }
@@ -143,7 +143,7 @@ public class CIAPOne
                 m_Payloader.Save();
                 Global.WindowMgr.WaitingWindow.Play(true, true, false, null);
                 Global.NetworkMgr.ReqCancelPaymentPurchase(payload);
-                Global.WindowMgr.CreateMsgBox("error JSON Parser", EMSG_BOX_STYLE.E_OK);
+                Global.WindowMgr.CreateMsgBox("error JSON Parser", EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
                 return;
             }
 
@@ -170,17 +170,17 @@ public class CIAPOne
         {
             case EERROR_CODE.BILLING_RESPONSE_RESULT_OK:
                 Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12060),
-                                EMSG_BOX_STYLE.E_OK);
+                                EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
                 break;
 
             case EERROR_CODE.IABHELPER_USER_CANCELLED:
                 Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12067),
-                                EMSG_BOX_STYLE.E_OK);
+                                EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
                 break;
 
             default:
                 Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetErrorText(System.Math.Abs((short)errorCode)),
-                                EMSG_BOX_STYLE.E_OK);
+                                EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
                 break;
         }
         Global.WindowMgr.WaitingWindow.Stop(0f);
@@ -223,6 +223,6 @@ public class CIAPOne
                 Global.NetworkMgr.ReqPaymentPurchaseProduct(data.Value.txId, data.Value.receipt, data.Value.txId, m_SelectPayload);
                 return;
         }
-        Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12067), EMSG_BOX_STYLE.E_OK);
+        Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12067), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
     }
 }

@@ -9,7 +9,7 @@ public class CIAPTeltalio
         if (Global.HERO == null)
             return;
 
-        CWebNoticeWindow pWindow = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.WEBNOTICE);
+        CWebNoticeWindow pWindow = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.ID_NOTICE_WINDOW);
         // The page receives the hero index and name unencoded in the query string, so a name with
         // reserved URL characters changes the query.
         string url = string.Format("https://www.teltalio.mobi/payment/irism/server_.php?cidx={0}&nickname={1}",
@@ -17,6 +17,6 @@ public class CIAPTeltalio
                                     Global.HERO.ObjectIdentity.m_Name);
 
         if (pWindow != null)
-            pWindow.Init((EWEB_TYPE)EURL_TYPE.CULTURE, "Teltalio", url);
+            pWindow.Init(EWEB_TYPE.CULTURE, "Teltalio", url);
     }
 }

@@ -71,7 +71,7 @@ public class CInfluence
                                 eff.EffectEnd(false);
                                 return;
                             }
-                            if (m_BaseObjcet.Unit.DestroyModel)
+                            if (m_BaseObjcet.Unit.IsDestroyModel)
                             {
                                 eff.EffectEnd(false);
                                 return;
@@ -87,7 +87,7 @@ public class CInfluence
                                 {
                                     switch (m_BaseObjcet.ObjectIdentity.m_Type)
                                     {
-                                        case EOBJECT_TYPE.MONSTER:
+                                        case EOBJECT_TYPE.OBJECT_MONSTER:
                                         case EOBJECT_TYPE.MY_UNIT:
                                             //적.아군의 경우 model 이랑 이펙트의 스케일을 맞추도록한다. - 언급하진 않았지만 현재 추가 되는 이펙트는 머리위에 표시되는 이펙트 이므로.
                                             scale *= 0.5f;
@@ -104,7 +104,7 @@ public class CInfluence
                             {
                                 switch (m_BaseObjcet.ObjectIdentity.m_Type)
                                 {
-                                    case EOBJECT_TYPE.MONSTER:
+                                    case EOBJECT_TYPE.OBJECT_MONSTER:
                                     case EOBJECT_TYPE.MY_UNIT:
                                         Center = 1.5f;
                                         break;

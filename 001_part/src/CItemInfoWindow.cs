@@ -128,7 +128,7 @@ public class CItemInfoWindow : CWindow
 	{
 		if (bActive)
 		{
-			Global.WindowMgr.AddDisplayPopup(EWINDOW_ID.ITEM_INFO, this);
+			Global.WindowMgr.AddDisplayPopup(EWINDOW_ID.WINDOW_ITEM_INFO, this);
 		}
 		else
 		{
@@ -155,7 +155,7 @@ public class CItemInfoWindow : CWindow
                 }
             }
 
-            Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.ITEM_INFO);
+            Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.WINDOW_ITEM_INFO);
         }
 
         // Each show or hide restores the depth recorded in InitWindow, dropping any raise made by
@@ -440,14 +440,14 @@ public class CItemInfoWindow : CWindow
 		widget = null;
 		switch( step )
 		{
-			case EGUIDE_STEP.STEP_20_MAINQUEST_ACCEPT_MESSAGEBOX_YES_BUTTON:
+			case EGUIDE_STEP.FIRST_COMPLETE_6:
 			{
 				widget = CToolTip.m_TipButtons[3].GetComponentInChildren<UIWidget>();
 				EventDelegate OnGuide = new EventDelegate(target, FunctionName);
 				CToolTip.m_TipButtons[3].m_Button.onClick.Add(OnGuide);
 			}
 			break;
-			case EGUIDE_STEP.STEP_28_SELECT_TOOLTIP_MERCHANT_BUY_BUTTON:
+			case EGUIDE_STEP.SECOND_COMPLETE_6:
 			{
 				widget = CToolTip.m_TipButtons[1].GetComponentInChildren<UIWidget>();
 				EventDelegate OnGuide = new EventDelegate(target, FunctionName);
@@ -459,8 +459,8 @@ public class CItemInfoWindow : CWindow
 				}
 			}
 			break;
-		case EGUIDE_STEP.STEP_52_MAINQUEST_ACCEPT_MESSAGEBOX_YES_BUTTON:
-		case EGUIDE_STEP.STEP_59_MAINQUEST_ACCEPT_MESSAGEBOX_YES_BUTTON:
+		case EGUIDE_STEP.FOURTH_COMPLETE_9:
+		case EGUIDE_STEP.FIFTH_COMPLETE_8:
 			{
 				widget = CToolTip.GetComponent<UIWidget>();
 			}

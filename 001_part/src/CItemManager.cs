@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;              // Vector3
 
 using PacketDataDef;
-using MessageBodyDef;
 
 // 아이템 매니져
 public class CItemManager
@@ -205,19 +204,19 @@ public class CItemManager
 
         switch (Global.HERO.ObjectInfo.m_Class)
         {
-            case (int)ECHARACTER_CLASS.CHARGEN_CLASS_BA_WARRIOR:
+            case (int)ECHARACTER_CLASS.ECHARACTER_CLASS_FIGHTER:
                 {
                     CharType = EITEM_SUBTYPE.ITEM_SUBTYPE_WEAPON_SWORD;
                 }
                 break;
 
-            case (int)ECHARACTER_CLASS.CHARGEN_CLASS_BA_PRIESTESS:
+            case (int)ECHARACTER_CLASS.ECHARACTER_CLASS_MAGICIAN:
                 {
                     CharType = EITEM_SUBTYPE.ITEM_SUBTYPE_WEAPON_STAFF;
                 }
                 break;
 
-            case (int)ECHARACTER_CLASS.CHARGEN_CLASS_BA_THIEFESS:
+            case (int)ECHARACTER_CLASS.ECHARACTER_CLASS_RANGER:
                 {
                     CharType = EITEM_SUBTYPE.ITEM_SUBTYPE_WEAPON_BOW;
                 }
@@ -782,7 +781,7 @@ public class CItemManager
     public void UIReset(bool bUpdateViewModel = false, bool bWingAsync = true)
     {
         // 착용/인벤토리 윈도우 중놈 활성화 되있는거 받아옴
-        CEquipmentWindow Equip = Global.WindowMgr.GetActiveWindow<CEquipmentWindow>(EWINDOW_ID.EQUIPMENT);
+        CEquipmentWindow Equip = Global.WindowMgr.GetActiveWindow<CEquipmentWindow>(EWINDOW_ID.EquipmentWindow);
         if (null != Equip)
         {
             if (Equip.IsActive() == true)
@@ -792,7 +791,7 @@ public class CItemManager
         }
 
         // 인벤토리 윈도우 중놈 활성화 되있는거 받아옴
-        CInventoryWindow Inven = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.INVENTORY);
+        CInventoryWindow Inven = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.EWID_INVENTORY);
         if (null != Inven)
         {
             if (Inven.IsActive() == true)
@@ -802,7 +801,7 @@ public class CItemManager
         }
 
         //창고 윈도우
-        CWarehouseWindow Warehouse = Global.WindowMgr.GetActiveWindow<CWarehouseWindow>(EWINDOW_ID.WAREHOUSE);
+        CWarehouseWindow Warehouse = Global.WindowMgr.GetActiveWindow<CWarehouseWindow>(EWINDOW_ID.EWID_WAREHOUSE);
         if (null != Warehouse)
         {
             if (Warehouse.IsActive() == true)
@@ -812,7 +811,7 @@ public class CItemManager
         }
 
         //펫창
-        CPetWindow Pet = Global.WindowMgr.GetActiveWindow<CPetWindow>(EWINDOW_ID.PET);
+        CPetWindow Pet = Global.WindowMgr.GetActiveWindow<CPetWindow>(EWINDOW_ID.PET_INVENTORY);
         if (null != Pet)
         {
             if (Pet.IsActive() == true)
@@ -822,7 +821,7 @@ public class CItemManager
         }
 
         //주인공 ui
-        CHeroMenuWindow MenuWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.HEROMENU);
+        CHeroMenuWindow MenuWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
         if (MenuWindow != null && MenuWindow.IsActive() == true)
         {
             MenuWindow.UIReset(bUpdateViewModel, bWingAsync);
@@ -837,7 +836,7 @@ public class CItemManager
     public void UpdateUIAccordingToRestric()
     {
         // 인벤토리 윈도우를 가져온다
-        CInventoryWindow InventoryWindow = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.INVENTORY);
+        CInventoryWindow InventoryWindow = Global.WindowMgr.GetActiveWindow<CInventoryWindow>(EWINDOW_ID.EWID_INVENTORY);
 
         // 인벤토리 윈도우가 열려있다며
         if (InventoryWindow != null && InventoryWindow.IsActive() == true)
@@ -877,7 +876,7 @@ public class CItemManager
             }
 
             // 스킨
-            if (BaseObject.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.BACKWORD) == true)
+            if (BaseObject.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_ONLY_COSTUME_HAIR) == true)
             {
                 if (GetCharParts(Type) != ECHAR_PARTS.hair)
                 {
@@ -920,8 +919,8 @@ public class CItemManager
         if (null == BaseObject) return;
         if (false == Def.HasValue) return;
 
-        if (BaseObject.GetObjectType() == EOBJECT_TYPE.NPC) return;
-        if (BaseObject.GetObjectType() == EOBJECT_TYPE.MONSTER) return;
+        if (BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_NPC) return;
+        if (BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_MONSTER) return;
 
         if (null == BaseObject.EquipItemInfo[Type])
         {
@@ -1052,13 +1051,13 @@ public class CItemManager
         {
             // Fails silently when the net lock is set, the item is null or has no definition, or
             // the item is locked. The later checks show a notice.
-            Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText(Math.Abs((int)EResultCode.RESULT_WARNING_ITEM_DONT_USEITEM)));
+            Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText((uint)Math.Abs((int)EResultCode.RESULT_WARNING_ITEM_DONT_USEITEM)));
             return false;
         }
 
         if (true == IsItemGroupCoolTime(Item.ItemDef.Value.GroupId))
         {
-            Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText(Math.Abs((int)EResultCode.RESULT_WARNING_ITEM_DONT_USEITEM_COOLING)));
+            Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText((uint)Math.Abs((int)EResultCode.RESULT_WARNING_ITEM_DONT_USEITEM_COOLING)));
             return false;
         }
 
@@ -1069,7 +1068,7 @@ public class CItemManager
             {
                 if (Item.ItemLimit.Value.Class != Global.HERO.ObjectInfo.m_Class)
                 {
-                    Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText(Math.Abs((int)EResultCode.RESULT_WARNING_ITEM_EQUIP)));  // #번 아이템을 착용하여 주세요
+                    Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText((uint)Math.Abs((int)EResultCode.RESULT_WARNING_ITEM_EQUIP)));  // #번 아이템을 착용하여 주세요
                     return false;
                 }
             }
@@ -1078,7 +1077,7 @@ public class CItemManager
             {
                 if (Global.HERO.ObjectInfo.m_Lev < Item.ItemLimit.Value.MinLev)
                 {
-                    Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText(Math.Abs((int)EResultCode.RESULT_ERROR_NOT_USE_ITEM_BY_LEVEL)));  // 사용 할 수 있는 레벨이 아닙니다
+                    Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText((uint)Math.Abs((int)EResultCode.RESULT_ERROR_NOT_USE_ITEM_BY_LEVEL)));  // 사용 할 수 있는 레벨이 아닙니다
                     return false;
                 }
             }
@@ -1096,7 +1095,7 @@ public class CItemManager
             {
                 if (Item.ItemLimit.Value.Equip != (int)EquipPos)
                 {
-                    Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText(Math.Abs((int)EResultCode.RESULT_WARNING_ITEM_EQUIP)));
+                    Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText((uint)Math.Abs((int)EResultCode.RESULT_WARNING_ITEM_EQUIP)));
                     return false;
                 }
             }
@@ -1106,7 +1105,7 @@ public class CItemManager
         {
             if (EmptySlotCount_Inven() < Amount)
             {
-                Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText(Math.Abs((int)EResultCode.RESULT_ERROR_NOT_ENOUGH_INVENTORY)));
+                Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText((uint)Math.Abs((int)EResultCode.RESULT_ERROR_NOT_ENOUGH_INVENTORY)));
                 return false;
             }
         }
@@ -1137,7 +1136,7 @@ public class CItemManager
                         // All bits of the attribute must be set for the dungeon to block the item.
                         if ((IndunDef.Value.Attrib & FAttrib) == FAttrib)
                         {
-                            Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText(Math.Abs((int)EResultCode.RESULT_ERROR_NOT_USE_ITEM_IN_DUN)));
+                            Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText((uint)Math.Abs((int)EResultCode.RESULT_ERROR_NOT_USE_ITEM_IN_DUN)));
                             return false;
                         }
                     }
@@ -1183,7 +1182,7 @@ public class CItemManager
     }
 
     // 아이템 사용
-    public bool ItemUse(ushort SlotPos, ushort Count, bool bNotic)
+    public bool ItemUse(ushort SlotPos, ushort Count = 1, bool bNotic = true)
     {
         CItem Item = FindItem(SlotPos);
         if (null == Item) return false;
@@ -1287,7 +1286,7 @@ public class CItemManager
                     {
                         if (Global.HERO != null)
                         {
-                            CBaseObjectStatus Status = Global.HERO.ObjectStatus;
+                            CObjectStatus Status = Global.HERO.ObjectStatus;
                             if (Status != null)
                             {
                                 // A recovery potion is refused only when both HP and MP are full.
@@ -1342,7 +1341,7 @@ public class CItemManager
                     // opened.
                     if (Global.ItemMgr.TryItemBoxUseCount(Item) > Global.ItemMgr.EmptySlotCount_Inven())
                     {
-                        Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText(Math.Abs((int)EResultCode.RESULT_ERROR_NOT_ENOUGH_INVENTORY)));
+                        Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText((uint)Math.Abs((int)EResultCode.RESULT_ERROR_NOT_ENOUGH_INVENTORY)));
                         return false;
                     }
 
@@ -1428,7 +1427,7 @@ public class CItemManager
 
             if (false == Result)
             {
-                Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText(Math.Abs((int)EResultCode.RESULT_ERROR_NOT_ENOUGH_INVENTORY)));
+                Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText((uint)Math.Abs((int)EResultCode.RESULT_ERROR_NOT_ENOUGH_INVENTORY)));
                 // 자리가 없다
                 return false;
             }
@@ -1507,7 +1506,7 @@ public class CItemManager
         uint ObjectId = 0;
         switch (Type)
         {
-            case EPROPERTY_TYPE.PROPERTY_ITEM:
+            case EPROPERTY_TYPE.ITEM:
                 {
                     SItemDEF? Def = IGlobal.DataMgr.GetItemDef(ItemId);
                     if (false == Def.HasValue)
@@ -1516,7 +1515,7 @@ public class CItemManager
                     ObjectId = Def.Value.DropObjId;
                 }
                 break;
-            case EPROPERTY_TYPE.PROPERTY_POINT:
+            case EPROPERTY_TYPE.POINT:
                 {
                     SPointDEF? Def = IGlobal.DataMgr.GetPointDef((EPOINT_TYPE)ItemId);
                     if (false == Def.HasValue)
@@ -1525,7 +1524,7 @@ public class CItemManager
                     ObjectId = Def.Value.DropObjId;
                 }
                 break;
-            case EPROPERTY_TYPE.PROPERTY_BOOTY:
+            case EPROPERTY_TYPE.BOOTY:
                 {
                     SBootyDEF? Def = IGlobal.DataMgr.GetBootyDef(ItemId);
                     if (false == Def.HasValue)
@@ -1614,7 +1613,7 @@ public class CItemManager
                             SDropItem? _DropItem = Global.ItemMgr.GetDropItem((uint)_Effect.GetCallBackRtn());
                             if (true == _DropItem.HasValue)
                             {
-                                if (DropItem.Type == (int)EPROPERTY_TYPE.PROPERTY_ITEM)
+                                if (DropItem.Type == (int)EPROPERTY_TYPE.ITEM)
                                 {
                                     // 인벤이 꼭차있는지 미리 검사해서
                                     ushort EmptySlot;
@@ -1622,7 +1621,7 @@ public class CItemManager
                                     // the collider is enabled again so the player can retry later.
                                     if (false == EmptySlot_Inven(_DropItem.Value.ItemId, (uint)_DropItem.Value.Amount, out EmptySlot))
                                     {
-                                        Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText(Math.Abs((int)EResultCode.RESULT_ERROR_NOT_ENOUGH_INVENTORY)));
+                                        Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText((uint)Math.Abs((int)EResultCode.RESULT_ERROR_NOT_ENOUGH_INVENTORY)));
                                         MoveObject.EnableCollider(true);
                                         return;
                                     }
@@ -1825,8 +1824,8 @@ public class CItemManager
     public bool IsEquipWeapon(CBaseObject BaseObject, ushort Weapon)
     {
         if (null == BaseObject) return false;
-        if (BaseObject.GetObjectType() == EOBJECT_TYPE.NPC) return false;
-        if (BaseObject.GetObjectType() == EOBJECT_TYPE.MONSTER) return false;
+        if (BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_NPC) return false;
+        if (BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_MONSTER) return false;
 
         // A requirement of 0 means no weapon is needed, so the result is true. At or above
         // ITEM_CLASS_ATTRIB_ALL any weapon satisfies it. Below that, the bits select sword, staff
@@ -1872,8 +1871,8 @@ public class CItemManager
     public bool IsEquipWeapon(CBaseObject BaseObject)
     {
         if (null == BaseObject) return false;
-        if (BaseObject.GetObjectType() == EOBJECT_TYPE.NPC) return false;
-        if (BaseObject.GetObjectType() == EOBJECT_TYPE.MONSTER) return false;
+        if (BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_NPC) return false;
+        if (BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_MONSTER) return false;
 
         if (null == BaseObject.EquipItemInfo) return false;
 
@@ -1892,8 +1891,8 @@ public class CItemManager
     public bool IsEquipCostumeWeapon(CBaseObject BaseObject)
     {
         if (null == BaseObject) return false;
-        if (BaseObject.GetObjectType() == EOBJECT_TYPE.NPC) return false;
-        if (BaseObject.GetObjectType() == EOBJECT_TYPE.MONSTER) return false;
+        if (BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_NPC) return false;
+        if (BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_MONSTER) return false;
 
         for (int i = (int)EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON; i <= (int)EITEM_EQUIP.EQUIP_SLOT_COS_LWEAPON; i++)
         {
@@ -2040,29 +2039,29 @@ public class CItemManager
             float Ability = 0.0f;
             switch (Type)
             {
-                case EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER_PHYSIC:
-                    Ability = AbilityList[Type] * (AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_UPGRADE_STAT_ATTACK_POWER_PHYSIC_RATIO] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER_PHYSIC];
+                case EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYATT:
+                    Ability = AbilityList[Type] * (AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYATTRATE] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYATT];
                     break;
-                case EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER_MAGIC:
-                    Ability = AbilityList[Type] * (AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_UPGRADE_STAT_ATTACK_POWER_MAGIC_RATIO] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER_MAGIC];
+                case EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAGATT:
+                    Ability = AbilityList[Type] * (AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAGATTRATE] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAGATT];
                     break;
-                case EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER_PHYSIC:
-                    Ability = AbilityList[Type] * (AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_UPGRADE_STAT_DEFEND_POWER_PHYSIC_RATIO] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER_PHYSIC];
+                case EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYDEF:
+                    Ability = AbilityList[Type] * (AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYDEFRATE] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYDEF];
                     break;
-                case EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER_MAGIC:
-                    Ability = AbilityList[Type] * (AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_UPGRADE_STAT_ATTACK_POWER_MAGIC_RATIO] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER_MAGIC];
+                case EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAGDEF:
+                    Ability = AbilityList[Type] * (AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAGDEFRATE] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAGDEF];
                     break;
-                case EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_HP:
-                    Ability = AbilityList[Type] * (AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_REAL_HP] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_HP];
+                case EITEMABILITY_TYPE.ITEMABILITY_TYPE_BEGIN:
+                    Ability = AbilityList[Type] * (AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAXHPRATE] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_BEGIN];
                     break;
-            	case EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_MP:
-                    Ability = AbilityList[Type] * (AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_REAL_MP] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_MP];
+            	case EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAXMP:
+                    Ability = AbilityList[Type] * (AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAXMPRATE] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAXMP];
                     break;
-                case EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER:
-                    Ability = AbilityList[Type] * (AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_UPGRADE_STAT_ATTACK_POWER_RATIO] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER];
+                case EITEMABILITY_TYPE.ITEMABILITY_TYPE_ATTACK:
+                    Ability = AbilityList[Type] * (AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_ATTACKRATE] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_ATTACK];
                     break;
-                case EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER:
-                    Ability = AbilityList[Type] * (AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_UPGRADE_STAT_DEFEND_POWER_RATIO] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER];
+                case EITEMABILITY_TYPE.ITEMABILITY_TYPE_DEFENSE:
+                    Ability = AbilityList[Type] * (AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_DEFENSERATE] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_DEFENSE];
                     break;
                 default:
                     // Other types use the percentage only, with no flat part, and a zero value
@@ -2083,29 +2082,29 @@ public class CItemManager
         {
             switch (Type)
             {
-                case EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER_PHYSIC:
-                    Ability = Ability * (AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_UPGRADE_STAT_ATTACK_POWER_PHYSIC_RATIO] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER_PHYSIC];
+                case EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYATT:
+                    Ability = Ability * (AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYATTRATE] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYATT];
                     break;
-                case EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER_MAGIC:
-                    Ability = Ability * (AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_UPGRADE_STAT_ATTACK_POWER_MAGIC_RATIO] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER_MAGIC];
+                case EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAGATT:
+                    Ability = Ability * (AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAGATTRATE] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAGATT];
                     break;
-                case EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER_PHYSIC:
-                    Ability = Ability * (AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_UPGRADE_STAT_DEFEND_POWER_PHYSIC_RATIO] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER_PHYSIC];
+                case EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYDEF:
+                    Ability = Ability * (AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYDEFRATE] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYDEF];
                     break;
-                case EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER_MAGIC:
-                    Ability = Ability * (AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_UPGRADE_STAT_ATTACK_POWER_MAGIC_RATIO] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER_MAGIC];
+                case EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAGDEF:
+                    Ability = Ability * (AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAGDEFRATE] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAGDEF];
                     break;
-                case EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_HP:
-                    Ability = Ability * (AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_REAL_HP] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_HP];
+                case EITEMABILITY_TYPE.ITEMABILITY_TYPE_BEGIN:
+                    Ability = Ability * (AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAXHPRATE] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_BEGIN];
                     break;
-                case EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_MP:
-                    Ability = Ability * (AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_REAL_MP] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_MP];
+                case EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAXMP:
+                    Ability = Ability * (AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAXMPRATE] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAXMP];
                     break;
-                case EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER:
-                    Ability = Ability * (AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_UPGRADE_STAT_ATTACK_POWER_RATIO] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER];
+                case EITEMABILITY_TYPE.ITEMABILITY_TYPE_ATTACK:
+                    Ability = Ability * (AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_ATTACKRATE] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_ATTACK];
                     break;
-                case EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER:
-                    Ability = Ability * (AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_UPGRADE_STAT_DEFEND_POWER_RATIO] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER];
+                case EITEMABILITY_TYPE.ITEMABILITY_TYPE_DEFENSE:
+                    Ability = Ability * (AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_DEFENSERATE] / 100.0f) + AbilityBase[EITEMABILITY_TYPE.ITEMABILITY_TYPE_DEFENSE];
                     break;
                 default:
                     // Same rules as the dictionary overload, but applied to a single value that
@@ -2125,24 +2124,24 @@ public class CItemManager
     {
         if (null == Item) return 0.0f;
 
-        float AdditionalAttackPower = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER);
-        float AdditionalDefendPower = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER);
+        float AdditionalAttackPower = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_ATTACK);
+        float AdditionalDefendPower = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_DEFENSE);
 
-        float PhyAttackPower = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER_PHYSIC) + AdditionalAttackPower;
-        float MagAttackPower = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER_MAGIC) + AdditionalAttackPower;
+        float PhyAttackPower = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYATT) + AdditionalAttackPower;
+        float MagAttackPower = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAGATT) + AdditionalAttackPower;
 
-        float PhyDefendPower = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER_PHYSIC) + AdditionalDefendPower;
-        float MagDefendPower = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER_MAGIC) + AdditionalDefendPower;
-        float HP = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_HP);
+        float PhyDefendPower = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYDEF) + AdditionalDefendPower;
+        float MagDefendPower = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAGDEF) + AdditionalDefendPower;
+        float HP = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_BEGIN);
 
-        float PVPPower = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_PVP_ATTACK);
-        float PVPDefend = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_PVP_DEFEND);
+        float PVPPower = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_OBJECTDAMAGE);
+        float PVPDefend = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_OBJECTDAMAGEBLOCK);
 
-        float Speed = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_MOVE_SPEED);
+        float Speed = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_MOVESPEED);
         
-        float CriticalPower2 = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_CRI);
+        float CriticalPower2 = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_CRITICAL);
 
-        float HitPower = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ACC);
+        float HitPower = Item.GetItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_HIT);
 
         // 캐릭터 정보..
         if (false == ItemOwner.HasValue) return 0.0f;
@@ -2166,23 +2165,23 @@ public class CItemManager
     {
         if (null == Item) return 0.0f;
 
-        float AdditionalAttackPower = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER);
-        float AdditionalDefendPower = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER);
+        float AdditionalAttackPower = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEMABILITY_TYPE_ATTACK);
+        float AdditionalDefendPower = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEMABILITY_TYPE_DEFENSE);
 
-        float PhyAttackPower = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER_PHYSIC) + AdditionalAttackPower;
-        float MagAttackPower = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER_MAGIC) + AdditionalAttackPower;
-        float PhyDefendPower = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER_PHYSIC) + AdditionalDefendPower;
-        float MagDefendPower = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER_MAGIC) + AdditionalDefendPower;
-        float HP = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_HP);
+        float PhyAttackPower = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYATT) + AdditionalAttackPower;
+        float MagAttackPower = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAGATT) + AdditionalAttackPower;
+        float PhyDefendPower = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYDEF) + AdditionalDefendPower;
+        float MagDefendPower = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAGDEF) + AdditionalDefendPower;
+        float HP = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEMABILITY_TYPE_BEGIN);
 
-        float PVPPower = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_PVP_ATTACK);
-        float PVPDefend = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_PVP_DEFEND);
+        float PVPPower = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEMABILITY_TYPE_OBJECTDAMAGE);
+        float PVPDefend = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEMABILITY_TYPE_OBJECTDAMAGEBLOCK);
 
-        float Speed = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_MOVE_SPEED);
+        float Speed = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEMABILITY_TYPE_MOVESPEED);
 
-        float CriticalPower2 = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_CRI);
+        float CriticalPower2 = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEMABILITY_TYPE_CRITICAL);
 
-        float HitPower = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ACC);
+        float HitPower = Item.GetItemAllAbility_Default(EITEMABILITY_TYPE.ITEMABILITY_TYPE_HIT);
 
         // 캐릭터 정보..
         if (false == ItemOwner.HasValue) return 0.0f;
@@ -2211,23 +2210,23 @@ public class CItemManager
 
         EITEM_REFORGE_TYPE ReforgeType = EITEM_REFORGE_TYPE.ITEM_REFORGE_TYPE_ITEM;
 
-        float AdditionalAttackPower = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER, Ability, null, ReforgeType, null, null, null);
-        float AdditionalDefendPower = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER, Ability, null, ReforgeType, null, null, null);
+        float AdditionalAttackPower = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_ATTACK, Ability, null, ReforgeType, null, null, null);
+        float AdditionalDefendPower = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_DEFENSE, Ability, null, ReforgeType, null, null, null);
 
-        float PhyAttackPower = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER_PHYSIC, Ability, null, ReforgeType, null, null, null) + AdditionalAttackPower;
-        float MagAttackPower = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_ATTACK_POWER_MAGIC, Ability, null, ReforgeType, null, null, null) + AdditionalAttackPower;
-        float PhyDefendPower = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER_PHYSIC, Ability, null, ReforgeType, null, null, null) + AdditionalDefendPower;
-        float MagDefendPower = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_DEFEND_POWER_MAGIC, Ability, null, ReforgeType, null, null, null) + AdditionalDefendPower;
-        float HP = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ADD_STAT_HP, Ability, null, ReforgeType, null, null, null);
+        float PhyAttackPower = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYATT, Ability, null, ReforgeType, null, null, null) + AdditionalAttackPower;
+        float MagAttackPower = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAGATT, Ability, null, ReforgeType, null, null, null) + AdditionalAttackPower;
+        float PhyDefendPower = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYDEF, Ability, null, ReforgeType, null, null, null) + AdditionalDefendPower;
+        float MagDefendPower = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_MAGDEF, Ability, null, ReforgeType, null, null, null) + AdditionalDefendPower;
+        float HP = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_BEGIN, Ability, null, ReforgeType, null, null, null);
 
-        float PVPPower = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_PVP_ATTACK, Ability, null, ReforgeType, null, null, null);        
-        float PVPDefend = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_PVP_DEFEND, Ability, null, ReforgeType, null, null, null);
+        float PVPPower = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_OBJECTDAMAGE, Ability, null, ReforgeType, null, null, null);        
+        float PVPDefend = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_OBJECTDAMAGEBLOCK, Ability, null, ReforgeType, null, null, null);
 
-        float Speed = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_MOVE_SPEED, Ability, null, ReforgeType, null, null, null);
+        float Speed = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_MOVESPEED, Ability, null, ReforgeType, null, null, null);
 
-        float CriticalPower2 = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_CRI, Ability, null, ReforgeType, null, null, null);
+        float CriticalPower2 = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_CRITICAL, Ability, null, ReforgeType, null, null, null);
 
-        float HitPower = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_ACC, Ability, null, ReforgeType, null, null, null);
+        float HitPower = this.Calculate_ItemAllAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_HIT, Ability, null, ReforgeType, null, null, null);
 
         // 캐릭터 정보..
         if (false == ItemOwner.HasValue) return 0.0f;
@@ -2267,7 +2266,7 @@ public class CItemManager
         if (null == BaseObject)
             return;
 
-        BaseObject.WingRemoveEquip();
+        BaseObject.WingRemoveEquip(false);
     }
 
 
@@ -2389,7 +2388,7 @@ public class CItemManager
 
     public void ShowToolTipDef(SItemDEF? Def, SItemOwner? ItemOwner, bool bCloseCollider = false, int Depth = 0)
     {
-        CItemInfoWindow Window = Global.WindowMgr.GetDynamicWindow<CItemInfoWindow>(EWINDOW_ID.ITEMINFO);
+        CItemInfoWindow Window = Global.WindowMgr.GetDynamicWindow<CItemInfoWindow>(EWINDOW_ID.WINDOW_ITEM_INFO);
         if (null != Window)
         {
             if (Window.IsActive() == false)
@@ -2417,7 +2416,7 @@ public class CItemManager
 
     public void ShowToolTip(CItem Item, SItemOwner? ItemOwner, EITEM_TOOL_TIP_TYPE Type, bool bCloseCollider = false, int Depth = 0)
     {
-        CItemInfoWindow Window = Global.WindowMgr.GetDynamicWindow<CItemInfoWindow>(EWINDOW_ID.ITEMINFO);
+        CItemInfoWindow Window = Global.WindowMgr.GetDynamicWindow<CItemInfoWindow>(EWINDOW_ID.WINDOW_ITEM_INFO);
         if (null != Window)
         {
             if (Window.IsActive() == false)
@@ -2445,7 +2444,7 @@ public class CItemManager
 
     public void ShowToolTipView(CItem Item, SItemOwner? ItemOwner, CItemInfoWindow.EType Type, bool bCloseCollider = false, int Depth = 0)
     {
-        CItemInfoWindow Window = Global.WindowMgr.GetDynamicWindow<CItemInfoWindow>(EWINDOW_ID.ITEMINFO);
+        CItemInfoWindow Window = Global.WindowMgr.GetDynamicWindow<CItemInfoWindow>(EWINDOW_ID.WINDOW_ITEM_INFO);
         if (null != Window)
         {
             if (Window.IsActive() == false)
@@ -2467,7 +2466,7 @@ public class CItemManager
     {
         switch (Type)
         {
-            case EPROPERTY_TYPE.PROPERTY_ITEM:
+            case EPROPERTY_TYPE.ITEM:
                 {
                     SItemDEF? Def = IGlobal.DataMgr.GetItemDef(Id);
                     if (true == Def.HasValue)
@@ -2477,7 +2476,7 @@ public class CItemManager
                 }
                 break;
 
-            case EPROPERTY_TYPE.PROPERTY_POINT:
+            case EPROPERTY_TYPE.POINT:
                 SPointDEF? PointDef = IGlobal.DataMgr.GetPointDef((EPOINT_TYPE)Id);
                 // Currency tooltips also show the given amount.
                 if (null != PointDef)
@@ -2486,7 +2485,7 @@ public class CItemManager
                 }
                 break;
 
-            case EPROPERTY_TYPE.PROPERTY_BOOTY:
+            case EPROPERTY_TYPE.BOOTY:
                 {
                     SBootyDEF? Def = IGlobal.DataMgr.GetBootyDef(Id);
                     if (true == Def.HasValue)
@@ -2500,7 +2499,7 @@ public class CItemManager
 
     public void HideToolTip()
     {
-        CItemInfoWindow Window = Global.WindowMgr.GetActiveWindow<CItemInfoWindow>(EWINDOW_ID.ITEMINFO);
+        CItemInfoWindow Window = Global.WindowMgr.GetActiveWindow<CItemInfoWindow>(EWINDOW_ID.WINDOW_ITEM_INFO);
         if (null != Window)
         {
             Window.Close();
@@ -2529,7 +2528,7 @@ public class CItemManager
         ushort NeedSlotCount = 0;
         for (int i = 0; i < ProductItemData.Count; i++)
         {
-            if (ProductItemData[i].Type == (byte)EPROPERTY_TYPE.PROPERTY_ITEM)
+            if (ProductItemData[i].Type == (byte)EPROPERTY_TYPE.ITEM)
             {
                 ushort EmptySlot;
                 if (false == EmptySlot_Inven(ProductItemData[i].Id, ProductItemData[i].Amount, out EmptySlot))
@@ -2541,7 +2540,7 @@ public class CItemManager
 
         if (NeedSlotCount > Global.ItemMgr.EmptySlotCount_Inven())
         {
-            Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText(Math.Abs((int)EResultCode.RESULT_ERROR_NOT_ENOUGH_INVENTORY)));
+            Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText((uint)Math.Abs((int)EResultCode.RESULT_ERROR_NOT_ENOUGH_INVENTORY)));
             return false;
         }
 
@@ -2588,7 +2587,7 @@ public class CItemManager
                 }
                 else
                 {
-                    AddAmount = ItemInfo[i].Amount;
+                    AddAmount = (short)ItemInfo[i].Amount;
                     Item = Global.ItemMgr.CreatItem(ItemInfo[i]);
                     Def = (null != Item) ? Item.ItemDef : null;
                 }
@@ -2606,7 +2605,7 @@ public class CItemManager
                         ItemBoxData = new CMsgItemBoxDataMake();
                     }
 
-                    ItemBoxData.Insert(EMSGITEMBOX_TYPE.EMSGITEMBOX_ITEM, ItemInfo[i].ItemId, AddAmount, Item.GetReforgeLev());
+                    ItemBoxData.Insert(EMSGITEMBOX_TYPE.EMSGITEMBOX_TYPE_ITEM, ItemInfo[i].ItemId, AddAmount, Item.GetReforgeLev());
                 }
                 else if (0 > AddAmount) // 차감되는 아이템일 경우..창출윈도우에 쓸수 있음..
                 {
@@ -2646,7 +2645,7 @@ public class CItemManager
                         ItemBoxData = new CMsgItemBoxDataMake();
                     }
 
-                    ItemBoxData.Insert(EMSGITEMBOX_TYPE.EMSGITEMBOX_POINT, PointInfo[i].Type, AddAmount, 0);
+                    ItemBoxData.Insert(EMSGITEMBOX_TYPE.EMSGITEMBOX_TYPE_POINT, PointInfo[i].Type, AddAmount, 0);
                 }
             }        
         }
@@ -2666,12 +2665,13 @@ public class CItemManager
                         ItemBoxData = new CMsgItemBoxDataMake();
                     }
 
-                    ItemBoxData.Insert(EMSGITEMBOX_TYPE.EMSGITEMBOX_BOOTY, BootyInfo[i].BootyId, AddAmount, 0);
+                    ItemBoxData.Insert(EMSGITEMBOX_TYPE.EMSGITEMBOX_TYPE_BOOTY, BootyInfo[i].BootyId, AddAmount, 0);
                 }
             }
         }
 
-        if (true == bShowMagBox)
+        // Nothing gained leaves ItemBoxData null: no box then.
+        if (true == bShowMagBox && null != ItemBoxData)
         {
             string str = "";
             if (0 != NameId)
@@ -2683,7 +2683,7 @@ public class CItemManager
                 str = IGlobal.DataMgr.GetInterFaceText((uint)EInterface.iText_Mag_Item_Message_Nomal);
             }
 
-            CWindow Parent = Global.WindowMgr.GetActiveWindow<CWindow>(EWINDOW_ID.HEROMENU);
+            CWindow Parent = Global.WindowMgr.GetActiveWindow<CWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
             // With the effect, the box opens only after the effect finishes.
             if (BoxEff)
             {
@@ -2742,7 +2742,7 @@ public class CItemManager
                 }
                 else
                 {
-                    AddAmount = ItemInfo[i].Amount;
+                    AddAmount = (short)ItemInfo[i].Amount;
                     Item = Global.ItemMgr.CreatItem(ItemInfo[i]);
                 }
 
@@ -2753,7 +2753,7 @@ public class CItemManager
                         Global.NoticeMgr.AddMsgNotice_Item(Item.ItemDef, (ushort)AddAmount, Item.m_SlotPos, (i == ItemInfo.Length - 1) ? true : false);
                     }
 
-                    ItemBoxData.Insert(EMSGITEMBOX_TYPE.EMSGITEMBOX_ITEM, ItemInfo[i].ItemId, AddAmount, Item.GetReforgeLev());
+                    ItemBoxData.Insert(EMSGITEMBOX_TYPE.EMSGITEMBOX_TYPE_ITEM, ItemInfo[i].ItemId, AddAmount, Item.GetReforgeLev());
                 }
             }
             Global.ItemMgr.UIReset();
@@ -2767,14 +2767,14 @@ public class CItemManager
                 Global.HERO.Money.SetCurrency((EPOINT_TYPE)PointInfo[i].Type, PointInfo[i].Balance);
                 if(0 < AddAmount)
                 {
-                    ItemBoxData.Insert(EMSGITEMBOX_TYPE.EMSGITEMBOX_POINT, PointInfo[i].Type, AddAmount);
+                    ItemBoxData.Insert(EMSGITEMBOX_TYPE.EMSGITEMBOX_TYPE_POINT, PointInfo[i].Type, AddAmount);
                 }
             }        
         }
 
         if(true == bShowMagBox)
         {
-            CWindow Parent = Global.WindowMgr.GetActiveWindow<CWindow>(EWINDOW_ID.HEROMENU);
+            CWindow Parent = Global.WindowMgr.GetActiveWindow<CWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
             // Get is null when nothing was gained, so no box is shown.
             if (null != ItemBoxData.Get())
             {
@@ -2821,7 +2821,7 @@ public class CItemManager
             }
             else
             {
-                AddAmount = ItemInfo.Value.Amount;
+                AddAmount = (short)ItemInfo.Value.Amount;
                 Item = Global.ItemMgr.CreatItem(ItemInfo.Value);
             }
 
@@ -2832,7 +2832,7 @@ public class CItemManager
                     Global.NoticeMgr.AddMsgNotice_Item(Item.ItemDef, (ushort)AddAmount, Item.m_SlotPos, true);
                 }
 
-                ItemBoxData.Insert(EMSGITEMBOX_TYPE.EMSGITEMBOX_ITEM, ItemInfo.Value.ItemId, AddAmount, Item.GetReforgeLev());
+                ItemBoxData.Insert(EMSGITEMBOX_TYPE.EMSGITEMBOX_TYPE_ITEM, ItemInfo.Value.ItemId, AddAmount, Item.GetReforgeLev());
             }
 
             Global.ItemMgr.UIReset();
@@ -2844,14 +2844,14 @@ public class CItemManager
             Global.HERO.Money.SetCurrency((EPOINT_TYPE)PointInfo.Value.Type, PointInfo.Value.Balance);
             if (0 < iAddAmount)
             {
-                ItemBoxData.Insert(EMSGITEMBOX_TYPE.EMSGITEMBOX_POINT, PointInfo.Value.Type, iAddAmount);
+                ItemBoxData.Insert(EMSGITEMBOX_TYPE.EMSGITEMBOX_TYPE_POINT, PointInfo.Value.Type, iAddAmount);
             }
 
         }
 
         if (true == bShowMagBox)
         {
-            CWindow Parent = Global.WindowMgr.GetActiveWindow<CWindow>(EWINDOW_ID.HEROMENU);
+            CWindow Parent = Global.WindowMgr.GetActiveWindow<CWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
             if (null != ItemBoxData.Get())
             {
                 Global.WindowMgr.CreateMsgItemBox(ShowMagBoxText, Parent, ItemBoxData.Get());
@@ -3001,7 +3001,7 @@ public class CItemManager
     {
         switch (Type)
         {
-            case EPROPERTY_TYPE.PROPERTY_ITEM:
+            case EPROPERTY_TYPE.ITEM:
                 {
                     SItemDEF? Def = IGlobal.DataMgr.GetItemDef(Id);
                     if (null != Def)
@@ -3010,7 +3010,7 @@ public class CItemManager
                     }
                 }
                 break;
-            case EPROPERTY_TYPE.PROPERTY_POINT:
+            case EPROPERTY_TYPE.POINT:
                 {
                     if (null != IGlobal.DataMgr.GetPointDef((EPOINT_TYPE)Id))
                     {
@@ -3018,7 +3018,7 @@ public class CItemManager
                     }
                 }
                 break;
-            case EPROPERTY_TYPE.PROPERTY_BOOTY:
+            case EPROPERTY_TYPE.BOOTY:
                 {
                     SBootyDEF? Def = IGlobal.DataMgr.GetBootyDef(Id);
                     if (null != Def)

@@ -393,7 +393,7 @@ public class CItemMarketSellCell : UIReuseScrollViewCell
 				{
 					// Same fee rule as the history row: at least 1, otherwise floor of price times
 					// rate percent. Here the market entry is looked up by the item definition id.
-					int refundPrice = m_Data.m_Info.Price - Mathf.Max(1, Mathf.FloorToInt(m_Data.m_Info.Price * (mktInfo.Value.BuyFreeRate * 0.01f)));
+					long refundPrice = m_Data.m_Info.Price - Mathf.Max(1, Mathf.FloorToInt(m_Data.m_Info.Price * (mktInfo.Value.BuyFreeRate * 0.01f)));
 					m_PriceLabel.text = string.Format("{0:n0}", refundPrice);
 				}
 				break;
@@ -420,7 +420,7 @@ public class CItemMarketSellCell : UIReuseScrollViewCell
 
 		// Cancel, expiry pickup and sale collection all send the same request; only the
 		// confirmation text differs.
-		Global.WindowMgr.CreateMsgBox(szMessage, EMSG_BOX_STYLE.Box_OKCANCEL, m_Data.m_Win, delegate(bool b)
+		Global.WindowMgr.CreateMsgBox(szMessage, EMSG_BOX_STYLE.EMSG_BOX_STYLE_OKCANCEL, m_Data.m_Win, delegate(bool b)
 		{
 			if (b == true)
 			{

@@ -106,10 +106,10 @@ public class CItemMarketManager
 				// returns null.
 				switch( (EITEM_TYPE)Def.Value.Type )
 				{
-					case EITEM_TYPE.WEAPON:
-					case EITEM_TYPE.ARMOR:
-					case EITEM_TYPE.POLISHING:
-					case EITEM_TYPE.COLLECT:
+					case EITEM_TYPE.ITEM_TYPE_WEAPON:
+					case EITEM_TYPE.ITEM_TYPE_ARMOR:
+					case EITEM_TYPE.ITEM_TYPE_RUNE:
+					case EITEM_TYPE.ITEM_TYPE_COLLECT:
 						IsGradeAdd = true;
 					break;
 				}
@@ -181,6 +181,8 @@ public class CItemMarketManager
 
 	public void AnsItemListInMarket( PacketDataDef.MARKETITEM_INFO[] ItemInfo )
 	{
+		Global.WindowMgr.WaitingWindow.Stop();
+
 		if( IsSellList == true )
 		{
 			IsSellList = false;
@@ -318,7 +320,7 @@ public class CItemMarketManager
 	}
 
 	//구매된 물품 정보
-	public void AnsReqBuyItemInMarket( ulong Idx )
+	public void AnsBuyItemInMarket( ulong Idx )
 	{
 		Global.WindowMgr.WaitingWindow.Stop();
 
@@ -405,6 +407,8 @@ public class CItemMarketManager
 
 	public void AnsItemLogListInMarket( PacketDataDef.MARKETITEMLOG_INFO[] ItemInfo )
 	{
+		Global.WindowMgr.WaitingWindow.Stop();
+
 		if( ItemInfo == null )
 			IsLogEndPage = true;
 

@@ -188,7 +188,6 @@ public class CItemMarketToolTip : CWindow
 
                         GlobalUtill.GameObjectActive(m_Ok.gameObject, true);
                         m_Ok.SetText(1704);
-                        m_Ok.Key = EBtnControlKey.key_4;
 
                         SB.Clear();
                         // Stackable items, where Amount is greater than 1, get an extra notice
@@ -509,9 +508,9 @@ public class CItemMarketToolTip : CWindow
         switch (Grade)
         {
             case EITEM_GRADE.ITEM_GRADE_COMMON: StrID = 480; break;
-            case EITEM_GRADE.ITEM_GRADE_SUPERIOR: StrID = 481; break;
+            case EITEM_GRADE.ITEM_GRADE_RARE: StrID = 481; break;
             case EITEM_GRADE.ITEM_GRADE_UNIQUE: StrID = 482; break;
-            case EITEM_GRADE.ITEM_GRADE_LEGENDARY: StrID = 483; break;
+            case EITEM_GRADE.ITEM_GRADE_SUPREMACY: StrID = 483; break;
             default: return string.Empty;
         }
         return IGlobal.DataMgr.GetInterFaceText(StrID);
@@ -843,7 +842,7 @@ public class CItemMarketToolTip : CWindow
                     m_Commission,
                     CCurrencyManager.GetPointName((EPOINT_TYPE)MarketDef.Value.PriceId)
                     );
-                Global.WindowMgr.CreateMsgBox(sText2, EMSG_BOX_STYLE.key_0, this,
+                Global.WindowMgr.CreateMsgBox(sText2, EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this,
                     (b) => {
                         if (b == true)
                         {
@@ -873,7 +872,7 @@ public class CItemMarketToolTip : CWindow
             return false;
         }
 
-        if (m_Item.ItemDef.Value.SpanType == (int)EITEM_SPAN.Endurance)
+        if (m_Item.ItemDef.Value.SpanType == (int)EITEM_SPAN_TYPE.SPAN_TYPE_ENDURANCE)
         {
             Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetInterFaceText(1726));
             return false;
@@ -888,7 +887,7 @@ public class CItemMarketToolTip : CWindow
         // Equality already blocks a new listing.
         if(Global.ItemMarketMgr.MaxItemCount <=  Global.ItemMarketMgr.ItemCount)
         {
-            Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText((short)CUICommand.Result.INVALID_ITEMMARKET_MAXMARKETCOUNT.Inverse()));
+            Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText((short)EResultCode.RESULT_ERROR_ITEMMARKET_MAXMARKETCOUNT));
             return false;
         }
         return true;

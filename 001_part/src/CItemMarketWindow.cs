@@ -101,7 +101,7 @@ public class CItemMarketWindow : CWindow
         {
             if (m_InventoryWindow == null)
             {
-                m_InventoryWindow = Global.WindowMgr.GetDynamicWindow<CInventoryWindow>(EWINDOW_ID.Inventory, false);
+                m_InventoryWindow = Global.WindowMgr.GetDynamicWindow<CInventoryWindow>(EWINDOW_ID.EWID_INVENTORY, false);
             }
             SetTab(ETabType.buy);
         }
@@ -178,9 +178,9 @@ public class CItemMarketWindow : CWindow
 
         // 아이템 획득 설정
         SetItemType(true);
-        SetItemSubType(EITEM_TYPE.WEAPON, true);
-        SetSearchItem(EITEM_SUBTYPE.ALL, 1000);
-        SetGrade(EITEM_TYPE.WEAPON, EITEM_SUBTYPE.ALL);
+        SetItemSubType(EITEM_TYPE.ITEM_TYPE_WEAPON, true);
+        SetSearchItem(EITEM_SUBTYPE.ITEM_SUBTYPE_NONE, 1000);
+        SetGrade(EITEM_TYPE.ITEM_TYPE_WEAPON, EITEM_SUBTYPE.ITEM_SUBTYPE_NONE);
     }
 
     void SetSell()
@@ -332,9 +332,9 @@ public class CItemMarketWindow : CWindow
         m_Popup_Grade.AddItem("All", (ushort)1000);
         switch (Type)
         {
-            case EITEM_TYPE._3D_PROPS:
-            case EITEM_TYPE.WEAPON:
-            case EITEM_TYPE.EQUIP:
+            case EITEM_TYPE.ITEM_TYPE_3D_PROPS:
+            case EITEM_TYPE.ITEM_TYPE_WEAPON:
+            case EITEM_TYPE.ITEM_TYPE_EQUIP:
                 for (int i = 0; i < TypeList.Count; ++i)
                 {
                     // A grade outside the four listed keeps TextIDX 0 and is still added with that
@@ -342,16 +342,16 @@ public class CItemMarketWindow : CWindow
                     uint TextIDX = 0;
                     switch ((EITEM_GRADE)TypeList[i])
                     {
-                        case EITEM_GRADE.COMMON:
+                        case EITEM_GRADE.ITEM_GRADE_COMMON:
                             TextIDX = 480;
                             break;
-                        case EITEM_GRADE.MAGIC:
+                        case EITEM_GRADE.ITEM_GRADE_RARE:
                             TextIDX = 481;
                             break;
-                        case EITEM_GRADE.RARE:
+                        case EITEM_GRADE.ITEM_GRADE_UNIQUE:
                             TextIDX = 482;
                             break;
-                        case EITEM_GRADE.UNIQUE:
+                        case EITEM_GRADE.ITEM_GRADE_SUPREMACY:
                             TextIDX = 483;
                             break;
                     }
@@ -359,7 +359,7 @@ public class CItemMarketWindow : CWindow
                     m_Popup_Grade.AddItem(text, TypeList[i]);
                 }
                 break;
-            case EITEM_TYPE.JEWEL:
+            case EITEM_TYPE.ITEM_TYPE_ACC:
                 for (int i = 0; i < TypeList.Count; ++i)
                 {
                     // Jewel grades are shown one-based, so stored grade 0 is displayed as 1.

@@ -1,5 +1,4 @@
 using System;
-using PROTOCOL.GAME.ITEM;
 using PacketDataDef;
 
 /// <summary>
@@ -28,7 +27,7 @@ public class CItemSelectWindow : CWindow
             if (isOpenPopup == false)
             {
                 isOpenPopup = true;
-                Global.WindowMgr.AddDisplayPopup(EWINDOW_ID.ItemSelect, null);
+                Global.WindowMgr.AddDisplayPopup(EWINDOW_ID.eWINDOW_ID_ITEM_SELECT, null);
             }
         }
         else
@@ -36,7 +35,7 @@ public class CItemSelectWindow : CWindow
             if (isOpenPopup == true)
             {
                 isOpenPopup = false;
-                Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.ItemSelect);
+                Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.eWINDOW_ID_ITEM_SELECT);
             }
         }
     }
@@ -73,9 +72,9 @@ public class CItemSelectWindow : CWindow
         if (isOpenPopup == true)
         {
             isOpenPopup = false;
-            Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.ItemSelect);
+            Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.eWINDOW_ID_ITEM_SELECT);
         }
-        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.ItemSelect);
+        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.eWINDOW_ID_ITEM_SELECT);
     }
 
     public void SetCallBack(Action<object> CallBack)
@@ -120,8 +119,8 @@ public class CItemSelectWindow : CWindow
         if (isOpenPopup == true)
         {
             isOpenPopup = false;
-            Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.ItemSelect);
+            Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.eWINDOW_ID_ITEM_SELECT);
         }
-        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.ItemSelect);
+        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.eWINDOW_ID_ITEM_SELECT);
     }
 }

@@ -3,8 +3,6 @@ using System.Collections;
 using System;
 using System.Text;
 using System.Collections.Generic;
-using IndunSvrProtocol;
-using DataStruct;
 
 /// <summary>
 /// Tooltip window for one item. It is filled either from a live CItem (with buttons) or from a bare
@@ -197,7 +195,7 @@ public class CItemToolTip : CWindow
 
 	//-------------------------------------------------
 
-	public void SetItemToolTip(SItemDEF? Def, SItemOwner? ItemOwner, EITEM_TOOL_TIP_TYPE Type, bool bCompare)
+	public void SetItemToolTip(SItemDEF? Def, SItemOwner? ItemOwner, EITEM_TOOL_TIP_TYPE Type, bool bCompare = false)
 	{
 		// Definition-only view: m_Item stays null after Clear, so nothing here may touch m_Item.
 		Clear();
@@ -213,7 +211,7 @@ public class CItemToolTip : CWindow
 
 	//-------------------------------------------------
 
-	public void SetItemToolTip(CItem Item, SItemOwner? ItemOwner, EITEM_TOOL_TIP_TYPE Type, bool bCompare)
+	public void SetItemToolTip(CItem Item, SItemOwner? ItemOwner, EITEM_TOOL_TIP_TYPE Type, bool bCompare = false)
 	{
 		// Passes false when the same item is shown again, so its inventory highlight is kept.
 		Clear(m_Item != Item);
@@ -246,11 +244,11 @@ public class CItemToolTip : CWindow
 		{
 			switch((EITEM_TYPE)Item.ItemDef.Value.Type)
 			{
-			case EITEM_TYPE.EWT_WEAPON:	
-			case EITEM_TYPE.EWT_WEAR:	
-			case EITEM_TYPE.EWT_ACC:	
-			case EITEM_TYPE.EWT_COSTUME:
-			case EITEM_TYPE.EWT_MON_EQUIP:
+			case EITEM_TYPE.ITEM_TYPE_WEAPON:	
+			case EITEM_TYPE.ITEM_TYPE_ARMOR:	
+			case EITEM_TYPE.ITEM_TYPE_ACC:	
+			case EITEM_TYPE.ITEM_TYPE_EQUIP_COSTUME:
+			case EITEM_TYPE.ITEM_TYPE_PET:
 			{
 				m_Tap.gameObject.SetActive(true);
 
@@ -259,7 +257,7 @@ public class CItemToolTip : CWindow
 				// area. Nothing else fills it for equipment.
 				ResetTab(Item.ItemDef);
 			}break;
-			case EITEM_TYPE.EWT_AVATAR:
+			case EITEM_TYPE.ITEM_TYPE_AVATAR:
 			{
 				m_Tap.gameObject.SetActive(false);
 
@@ -290,11 +288,11 @@ public class CItemToolTip : CWindow
 		{
 			switch((EITEM_TYPE)Def.Value.Type)
 			{
-			case EITEM_TYPE.EWT_WEAPON:
-			case EITEM_TYPE.EWT_WEAR:
-			case EITEM_TYPE.EWT_ACC:
-			case EITEM_TYPE.EWT_COSTUME:
-			case EITEM_TYPE.EWT_MON_EQUIP:
+			case EITEM_TYPE.ITEM_TYPE_WEAPON:
+			case EITEM_TYPE.ITEM_TYPE_ARMOR:
+			case EITEM_TYPE.ITEM_TYPE_ACC:
+			case EITEM_TYPE.ITEM_TYPE_EQUIP_COSTUME:
+			case EITEM_TYPE.ITEM_TYPE_PET:
 			{
 				m_Tap.gameObject.SetActive(true);
 
@@ -302,7 +300,7 @@ public class CItemToolTip : CWindow
 				// SetBaseAbility(Def) hides the tab bar again right after it was shown here.
 				SetBaseAbility(Def);
 			}break;
-			case EITEM_TYPE.EWT_AVATAR:
+			case EITEM_TYPE.ITEM_TYPE_AVATAR:
 			{
 				m_Tap.gameObject.SetActive(false);
 
@@ -334,7 +332,7 @@ public class CItemToolTip : CWindow
 		// has already hidden it for every other item.
 		if(Item.ItemReforgeDef != null)
 		{
-			if( Item.ItemDef.Value.SubType == ((ushort)ITEM_SUB_TYPE.EMON_RING) )
+			if( Item.ItemDef.Value.SubType == ((ushort)EITEM_SUBTYPE.EMON_RING) )
 			{
 				m_ReforgeEXP.gameObject.SetActive(true);
 
@@ -380,7 +378,7 @@ public class CItemToolTip : CWindow
 			EITEM_TYPE tempType = (EITEM_TYPE)Def.Value.Type;
 			// Grade text is shown only for weapon, wear, accessory and monster equipment. Costumes
 			// and other types get no grade line.
-			if( tempType == EITEM_TYPE.EWT_WEAPON || tempType == EITEM_TYPE.EWT_WEAR || tempType == EITEM_TYPE.EWT_ACC || tempType == EITEM_TYPE.EWT_MON_EQUIP )
+			if( tempType == EITEM_TYPE.ITEM_TYPE_WEAPON || tempType == EITEM_TYPE.ITEM_TYPE_ARMOR || tempType == EITEM_TYPE.ITEM_TYPE_ACC || tempType == EITEM_TYPE.ITEM_TYPE_PET )
 			{
 				m_ItemGrade.text = SetItemGrade((EITEM_GRADE)Def.Value.Grade);
 			}
@@ -533,10 +531,10 @@ public class CItemToolTip : CWindow
 		uint Id = 0;
 		switch(Grade)
 		{
-		case EITEM_GRADE.EITEM_GRADE_NORMAL:		Id = 480;	break;
-		case EITEM_GRADE.EITEM_GRADE_ADVANCED:		Id = 481;	break;
-		case EITEM_GRADE.EITEM_GRADE_RARITY:		Id = 482;	break;
-		case EITEM_GRADE.EITEM_GRADE_EPIC:			Id = 483;	break;
+		case EITEM_GRADE.ITEM_GRADE_COMMON:		Id = 480;	break;
+		case EITEM_GRADE.ITEM_GRADE_RARE:		Id = 481;	break;
+		case EITEM_GRADE.ITEM_GRADE_UNIQUE:		Id = 482;	break;
+		case EITEM_GRADE.ITEM_GRADE_SUPREMACY:			Id = 483;	break;
 		default:										return string.Empty;
 		}
 		return IGlobal.DataMgr.GetInterFaceText(Id);
@@ -676,7 +674,7 @@ public class CItemToolTip : CWindow
 		m_Socket.SetActive(bAbilityExist);
 
 		// Costumes never show the last socket label, even when it was just filled.
-		if(m_Item.ItemDef.Value.Type == (int)EITEM_TYPE.EWT_COSTUME && m_SocketLabel[m_SocketLabel.Length - 1].gameObject.activeSelf)
+		if(m_Item.ItemDef.Value.Type == (int)EITEM_TYPE.ITEM_TYPE_EQUIP_COSTUME && m_SocketLabel[m_SocketLabel.Length - 1].gameObject.activeSelf)
 		{
 			m_SocketLabel[m_SocketLabel.Length - 1].gameObject.SetActive(false);
 		}
@@ -897,7 +895,7 @@ public class CItemToolTip : CWindow
 	{
 		m_Buttons.gameObject.SetActive(true);
 
-		if( Def.Value.Type == (int)EITEM_TYPE.EWT_COSTUME )
+		if( Def.Value.Type == (int)EITEM_TYPE.ITEM_TYPE_EQUIP_COSTUME )
 		{
 			// 코스튬 제조
 			if( 0 < m_Item.ItemDef.Value.CraftId )
@@ -914,7 +912,7 @@ public class CItemToolTip : CWindow
 				m_TipButtons[(int)ETOOLTIP_BTN.EBTN_3].m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_ON_EQUIP_POLISHING;
 			}
 		}
-		else if( Item.ItemDef.Value.Type == (int)EITEM_TYPE.EWT_MON_BADGE )
+		else if( Item.ItemDef.Value.Type == (int)EITEM_TYPE.ITEM_TYPE_PET_BADGE )
 		{
 			m_TipButtons[(int)ETOOLTIP_BTN.EBTN_1].gameObject.SetActive(true);
 			m_TipButtons[(int)ETOOLTIP_BTN.EBTN_1].SetText(IGlobal.DataMgr.GetInterFaceText(863));
@@ -926,14 +924,14 @@ public class CItemToolTip : CWindow
 			m_TipButtons[(int)ETOOLTIP_BTN.EBTN_1].SetText(IGlobal.DataMgr.GetInterFaceText(863));
 			m_TipButtons[(int)ETOOLTIP_BTN.EBTN_1].m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_ON_USE_EQUIP_LEVELUP;
 			// 반지 강화
-			if( m_Item.ItemDef.Value.SubType == (ushort)ITEM_SUB_TYPE.EMON_RING )
+			if( m_Item.ItemDef.Value.SubType == (ushort)EITEM_SUBTYPE.EMON_RING )
 			{
 				m_TipButtons[(int)ETOOLTIP_BTN.EBTN_2].gameObject.SetActive(true);
 				m_TipButtons[(int)ETOOLTIP_BTN.EBTN_2].SetText(IGlobal.DataMgr.GetInterFaceText(300));
 				m_TipButtons[(int)ETOOLTIP_BTN.EBTN_2].m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_ON_EQUIP_MON_RING_REFORGE;
 			}
 			// 일반 아이템 분해
-			else if( m_Item.ItemDef.Value.SubType != (ushort)ITEM_SUB_TYPE.EMON_LEVITATIONSTONE )
+			else if( m_Item.ItemDef.Value.SubType != (ushort)EITEM_SUBTYPE.EMON_LEVITATIONSTONE )
 			{
 				m_TipButtons[(int)ETOOLTIP_BTN.EBTN_2].gameObject.SetActive(true);
 				m_TipButtons[(int)ETOOLTIP_BTN.EBTN_2].SetText(IGlobal.DataMgr.GetInterFaceText(202));
@@ -954,18 +952,18 @@ public class CItemToolTip : CWindow
 
 		switch((EITEM_TYPE)Def.Value.Type)
 		{
-		case EITEM_TYPE.EWT_ITEM_BAG:
+		case EITEM_TYPE.ITEM_TYPE_ITEM_BAG:
 		{
 			m_Delete.gameObject.SetActive(true);
 			m_Delete.m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_EXIT_SHORTCUT;
 		}break;
-		case EITEM_TYPE.EWT_AVATAR:
+		case EITEM_TYPE.ITEM_TYPE_AVATAR:
 		{
 			m_Delete.gameObject.SetActive(true);
 			m_Delete.m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_EXIT_SHORTCUT;
-			if( m_Item.ItemDef.Value.SubType == (ushort)ITEM_SUB_TYPE.EMOD	||
-				m_Item.ItemDef.Value.SubType == (ushort)ITEM_SUB_TYPE.EMON	||
-				m_Item.ItemDef.Value.SubType == (ushort)ITEM_SUB_TYPE.EDROP )
+			if( m_Item.ItemDef.Value.SubType == (ushort)EITEM_SUBTYPE.EMOD	||
+				m_Item.ItemDef.Value.SubType == (ushort)EITEM_SUBTYPE.EMON	||
+				m_Item.ItemDef.Value.SubType == (ushort)EITEM_SUBTYPE.EDROP )
 			{
 				SItemAlchemy? Alchemy = IGlobal.DataMgr.GetItemAlchemy(Item.ItemDef.Value.Id);
 				if( Alchemy.HasValue )
@@ -980,7 +978,7 @@ public class CItemToolTip : CWindow
 					}
 				}
 
-				if(m_Item.ItemDef.Value.SubType == (ushort)ITEM_SUB_TYPE.EMON)
+				if(m_Item.ItemDef.Value.SubType == (ushort)EITEM_SUBTYPE.EMON)
 				{
 					m_TipButtons[(int)ETOOLTIP_BTN.EBTN_2].gameObject.SetActive(true);
 					// Definition id 10000 gets a different slot-2 action from every other monster
@@ -997,16 +995,16 @@ public class CItemToolTip : CWindow
 					}
 				}
 			}
-			if( m_Item.ItemDef.Value.SubType == (ushort)ITEM_SUB_TYPE.EMOD )
+			if( m_Item.ItemDef.Value.SubType == (ushort)EITEM_SUBTYPE.EMOD )
 			{
 				m_TipButtons[(int)ETOOLTIP_BTN.EBTN_4].gameObject.SetActive(true);
 				m_TipButtons[(int)ETOOLTIP_BTN.EBTN_4].SetText(IGlobal.DataMgr.GetInterFaceText(113));
 				m_TipButtons[(int)ETOOLTIP_BTN.EBTN_4].m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_ON_USE_AVATAR_CRAFT;
 			}
 		}break;
-		case EITEM_TYPE.EWT_WEAPON:
-		case EITEM_TYPE.EWT_WEAR:
-		case EITEM_TYPE.EWT_ACC:
+		case EITEM_TYPE.ITEM_TYPE_WEAPON:
+		case EITEM_TYPE.ITEM_TYPE_ARMOR:
+		case EITEM_TYPE.ITEM_TYPE_ACC:
 		{
 			m_TipButtons[(int)ETOOLTIP_BTN.EBTN_1].gameObject.SetActive(true);
 			m_TipButtons[(int)ETOOLTIP_BTN.EBTN_1].SetText(IGlobal.DataMgr.GetInterFaceText(863));
@@ -1028,7 +1026,7 @@ public class CItemToolTip : CWindow
 			m_Delete.gameObject.SetActive(true);
 			m_Delete.m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_EXIT_SHORTCUT;			
 		}break;
-		case EITEM_TYPE.EWT_SPECIAL:
+		case EITEM_TYPE.ITEM_TYPE_SPECIAL:
 		{
 			m_Delete.gameObject.SetActive(true);
 			m_Delete.m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_EXIT_SHORTCUT;
@@ -1042,7 +1040,7 @@ public class CItemToolTip : CWindow
 			m_TipButtons[(int)ETOOLTIP_BTN.EBTN_4].SetText(IGlobal.DataMgr.GetInterFaceText(114));
 			m_TipButtons[(int)ETOOLTIP_BTN.EBTN_4].m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_USE;
 		}break;
-		case EITEM_TYPE.EWT_MON_BADGE:
+		case EITEM_TYPE.ITEM_TYPE_PET_BADGE:
 		{
 			m_Delete.gameObject.SetActive(true);
 			m_Delete.m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_EXIT_SHORTCUT;
@@ -1053,7 +1051,7 @@ public class CItemToolTip : CWindow
 			m_TipButtons[(int)ETOOLTIP_BTN.EBTN_4].SetText(IGlobal.DataMgr.GetInterFaceText(114));
 			m_TipButtons[(int)ETOOLTIP_BTN.EBTN_4].m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_USE;
 		}break;
-		case EITEM_TYPE.EWT_COSTUME:
+		case EITEM_TYPE.ITEM_TYPE_EQUIP_COSTUME:
 		{
 			// 코스튬 제조
 			if( 0 < m_Item.ItemDef.Value.CraftId )
@@ -1076,9 +1074,9 @@ public class CItemToolTip : CWindow
 			m_Delete.gameObject.SetActive(true);
 			m_Delete.m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_EXIT_SHORTCUT;			
 		}break;
-		case EITEM_TYPE.EWT_TOGGLE:
+		case EITEM_TYPE.ITEM_TYPE_TOGGLE:
 		{
-			if( Def.Value.SubType == (uint)ERESULT_TYPE.ERESULT_ENHANCE_EVO )
+			if( Def.Value.SubType == (uint)EITEM_SUBTYPE.ITEM_SUBTYPE_ENHANCE_EVO )
 			{
 				m_Delete.gameObject.SetActive(true);
 				m_Delete.m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_EXIT_SHORTCUT;
@@ -1100,7 +1098,7 @@ public class CItemToolTip : CWindow
 				m_TipButtons[(int)ETOOLTIP_BTN.EBTN_4].SetText(IGlobal.DataMgr.GetInterFaceText(113));
 				m_TipButtons[(int)ETOOLTIP_BTN.EBTN_4].m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_USE;
 			}
-			else if( Def.Value.SubType == (uint)ERESULT_TYPE.ERESULT_UNABLED || Def.Value.SubType == (uint)ERESULT_TYPE.ERESULT_TRANSFORM )
+			else if( Def.Value.SubType == (uint)EITEM_SUBTYPE.ITEM_SUBTYPE_UNABLED || Def.Value.SubType == (uint)EITEM_SUBTYPE.ITEM_SUBTYPE_TRANSFORM )
 			{
 				m_Delete.gameObject.SetActive(true);
 				m_Delete.m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_EXIT_SHORTCUT;
@@ -1115,7 +1113,7 @@ public class CItemToolTip : CWindow
 					m_TipButtons[(int)ETOOLTIP_BTN.EBTN_2].m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_USE_COUNT;
 				}
 			}
-			else if (Def.Value.SubType == (uint)ERESULT_TYPE.ERESULT_SHOT_TIME || Def.Value.SubType == (uint)ERESULT_TYPE.ERESULT_PRECISION_POTION || Def.Value.SubType == (uint)ERESULT_TYPE.ERESULT_PRECISION_MAGICCHIP)
+			else if (Def.Value.SubType == (uint)EITEM_SUBTYPE.ITEM_SUBTYPE_SHOT_TIME || Def.Value.SubType == (uint)EITEM_SUBTYPE.ITEM_SUBTYPE_PRECISION_POTION || Def.Value.SubType == (uint)EITEM_SUBTYPE.ITEM_SUBTYPE_PRECISION_MAGICCHIP)
 			{
 				m_Delete.gameObject.SetActive(true);
 				m_Delete.m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_EXIT_SHORTCUT;
@@ -1141,7 +1139,7 @@ public class CItemToolTip : CWindow
 				m_Delete.m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_EXIT_SHORTCUT;
 			}
 		}break;
-		case EITEM_TYPE.EWT_ITEM_BOX:
+		case EITEM_TYPE.ITEM_TYPE_QICKUSE:
 		{
 			m_Delete.gameObject.SetActive(true);
 			m_Delete.m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_EXIT_SHORTCUT;
@@ -1155,7 +1153,7 @@ public class CItemToolTip : CWindow
 				m_TipButtons[(int)ETOOLTIP_BTN.EBTN_2].m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_USE_COUNT;
 			}
 		}break;
-		case EITEM_TYPE.EWT_CHARACTER_CHANGE:
+		case EITEM_TYPE.ITEM_TYPE_CHARACTER_CHANGE:
 		{
 			// Sub types 1001 to 1004 each map to their own use action. Any other sub type gets no
 			// buttons at all.
@@ -1201,8 +1199,8 @@ public class CItemToolTip : CWindow
 	{
 		switch(Type)
 		{
-		case EITEM_TOOL_TIP_TYPE.ETT_EQUIP:	SetButton_EQUIP(Def, Item, Type);	break;
-		case EITEM_TOOL_TIP_TYPE.ETT_USE:	SetButton_USE(Def, Item, Type);		break;
+		case EITEM_TOOL_TIP_TYPE.ITEM_TIP_COMPARE:	SetButton_EQUIP(Def, Item, Type);	break;
+		case EITEM_TOOL_TIP_TYPE.ITEM_TIP_BASIC:	SetButton_USE(Def, Item, Type);		break;
 		case EITEM_TOOL_TIP_TYPE.ETT_SOLD:
 		{
 			m_Buttons.gameObject.SetActive(true);
@@ -1254,11 +1252,11 @@ public class CItemToolTip : CWindow
 					bool bExist = false;
 					switch((EITEM_TYPE)Item.ItemDef.Value.Type)
 					{
-					case EITEM_TYPE.EWT_WEAPON:	bExist = true;	break;
-					case EITEM_TYPE.EWT_WEAR:	bExist = true;	break;
-					case EITEM_TYPE.EWT_ACC:
+					case EITEM_TYPE.ITEM_TYPE_WEAPON:	bExist = true;	break;
+					case EITEM_TYPE.ITEM_TYPE_ARMOR:	bExist = true;	break;
+					case EITEM_TYPE.ITEM_TYPE_ACC:
 					{
-						if( m_Item.ItemDef.Value.SubType == (ushort)ITEM_SUB_TYPE.EMON_RING)
+						if( m_Item.ItemDef.Value.SubType == (ushort)EITEM_SUBTYPE.EMON_RING)
 						{
 							bExist = false;
 						}
@@ -1361,13 +1359,13 @@ public class CItemToolTip : CWindow
 		{
 			switch((EITEM_TYPE)m_Item.ItemDef.Value.Type)
 			{
-			case EITEM_TYPE.EWT_ITEM_BOX:
+			case EITEM_TYPE.ITEM_TYPE_QICKUSE:
 			{
 				// Box items are refused up front when the boxes to open need more free inventory
 				// slots than are empty.
 				if( Global.ItemMgr.TryItemBoxUseCount(m_Item) > Global.ItemMgr.EmptySlotCount_Inven() )
 				{
-					Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText(System.Math.Abs((short)ERROR.ERROR_FULLINVENTORY)));
+					Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText(System.Math.Abs((short)EResultCode.RESULT_ERROR_NOT_ENOUGH_INVENTORY)));
 					return;
 				}
 				// The number box is capped at the current stack size.
@@ -1381,7 +1379,7 @@ public class CItemToolTip : CWindow
 				});
 				break;
 			}
-			case EITEM_TYPE.EWT_TOGGLE:
+			case EITEM_TYPE.ITEM_TYPE_TOGGLE:
 			{
 				ushort Max = (ushort)m_Item.GetItemCount();
 				Global.WindowMgr.CreateNumberBox(IGlobal.DataMgr.GetInterFaceText(795), m_Item.ItemDef, Max, this, (bool bResult, ushort Number, object ReturnObject) =>
@@ -1401,29 +1399,33 @@ public class CItemToolTip : CWindow
 			{
 				if(bResult)
 				{
-					bool bRemove = true;
+					System.Action Remove = () =>
+					{
+						if(Global.ItemMgr.ItemRemove(m_Item))
+						{
+							m_ItemInfoWindow.Close();
+						}
+					};
 					// An item with options or enhancement asks a second question before it is
-					// removed. Options take precedence over enhancement.
+					// removed (the removal waits for that answer). Options take precedence over
+					// enhancement.
 					if(0 < m_Item.GetOptionCount())
 					{
 						Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(2494), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OKCANCEL, this, (bool bOptionCheckResult) =>
 						{
-							bRemove = bOptionCheckResult;
+							if(bOptionCheckResult) Remove();
 						});
 					}
 					else if(0 < m_Item.GetEnhanced())
 					{
 						Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(2495), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OKCANCEL, this, (bool bOptionCheckResult) =>
 						{
-							bRemove = bOptionCheckResult;
+							if(bOptionCheckResult) Remove();
 						});
 					}
-					if(bRemove)
+					else
 					{
-						if(Global.ItemMgr.ItemRemove(m_Item))
-						{
-							m_ItemInfoWindow.Close();
-						}
+						Remove();
 					}
 				}
 			});
@@ -1442,14 +1444,14 @@ public class CItemToolTip : CWindow
 		}break;
 		case EBUTTON_FUNC.EBUTTON_FUNC_ON_EQUIP_PAIRING:
 		{
-			CItemWorkshopWindow ItemWorkshopWindow = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.EWID_ITEM_WORKSHOP);
+			CItemWorkshopWindow ItemWorkshopWindow = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 			ItemWorkshopWindow.SetItem(m_Item);
 	
 			m_ItemInfoWindow.Close();
 		}break;
 		case EBUTTON_FUNC.EBUTTON_FUNC_ON_USE_AVATAR_CRAFT:
 		{
-			CHeroMenuWindow HeroWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.EWID_HERO_MENU);
+			CHeroMenuWindow HeroWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 			if(null != HeroWindow && HeroWindow.IsActive())
 			{
 				HeroWindow.OnShowCraft();
@@ -1457,13 +1459,13 @@ public class CItemToolTip : CWindow
 		}break;
 		case EBUTTON_FUNC.EBUTTON_FUNC_ON_EQUIP_CRAFT:
 		{
-			CHeroMenuWindow HeroWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.EWID_HERO_MENU);
+			CHeroMenuWindow HeroWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 			if(null != HeroWindow && HeroWindow.IsActive())
 			{
 				HeroWindow.OnShowCraftCostume();
 			}
 
-			CItemWorkshopWindow ItemWorkshopWindow = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.EWID_ITEM_WORKSHOP);
+			CItemWorkshopWindow ItemWorkshopWindow = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 			if(null != ItemWorkshopWindow && ItemWorkshopWindow.IsActive() && ItemWorkshopWindow.m_CraftCostumeWindow.IsActive())
 			{
 				ItemWorkshopWindow.m_CraftCostumeWindow.SetToolTipAction(m_Item);
@@ -1471,36 +1473,36 @@ public class CItemToolTip : CWindow
 		}break;
 		case EBUTTON_FUNC.EBUTTON_FUNC_CRAFT_ATTACH:
 		{
-			CItemWorkshopWindow ItemWorkshopWindow = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.EWID_ITEM_WORKSHOP);
+			CItemWorkshopWindow ItemWorkshopWindow = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 			ItemWorkshopWindow.Craft.ToolTipAttach(ref m_Item);
 		}break;
 		case EBUTTON_FUNC.EBUTTON_FUNC_CRAFT_DETACH:
 		{
 			m_ItemInfoWindow.Close();
-			CItemWorkshopWindow ItemWorkshopWindow = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.EWID_ITEM_WORKSHOP);
+			CItemWorkshopWindow ItemWorkshopWindow = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 			ItemWorkshopWindow.Craft.ToolTipDetach(ref m_Item);
 		}break;
 		case EBUTTON_FUNC.EBUTTON_FUNC_COSKIT_ATTACH:
 		{
 			m_ItemInfoWindow.Close();
-			CItemWorkshopWindow ItemWorkshopWindow = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.EWID_ITEM_WORKSHOP);
+			CItemWorkshopWindow ItemWorkshopWindow = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 			ItemWorkshopWindow.CraftCos.ToolTipAttach(ref m_Item);
 		}break;
 		case EBUTTON_FUNC.EBUTTON_FUNC_COSKIT_DETACH:
 		{
 			m_ItemInfoWindow.Close();
-			CItemWorkshopWindow ItemWorkshopWindow = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.EWID_ITEM_WORKSHOP);
+			CItemWorkshopWindow ItemWorkshopWindow = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 			ItemWorkshopWindow.CraftCos.ToolTipDetach(ref m_Item);
 		}break;
 		case EBUTTON_FUNC.EBUTTON_FUNC_ON_EQUIP_POLISHING:
 		{
-			CHeroMenuWindow HeroWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.EWID_HERO_MENU);
+			CHeroMenuWindow HeroWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 			if( null != HeroWindow && HeroWindow.IsActive())
 			{
 				HeroWindow.OnShowPolishing();
 			}
 
-			CItemWorkshopWindow ItemWorkshopWindow = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.EWID_ITEM_WORKSHOP);
+			CItemWorkshopWindow ItemWorkshopWindow = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 			if(null != ItemWorkshopWindow && ItemWorkshopWindow.IsActive() && ItemWorkshopWindow.Polishing.IsActive())
 			{
 				ItemWorkshopWindow.Polishing.SetItem(m_Item);
@@ -1518,7 +1520,7 @@ public class CItemToolTip : CWindow
 			// instead of being sent again.
 			if(Global.SlotMgr.IsQuitSlotItem(EQUICK_SLOT.EQUICK_SLOT_PET, m_Item.m_ItemDefID))
 			{
-				Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText((short)ERROR.ERROR_ALEADY_REGISTERED_ITEM));
+				Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText((short)EResultCode.RESULT_ERROR_ALREADY_REGISTERED_ITEM));
 				break;
 			}
 
@@ -1533,7 +1535,7 @@ public class CItemToolTip : CWindow
 			m_ItemInfoWindow.Close();
 			if (Global.SlotMgr.IsQuitSlotItem(EQUICK_SLOT.EQUICK_SLOT_SHOTITEM, m_Item.m_ItemDefID))
 			{
-				Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText((short)ERROR.ERROR_ALEADY_REGISTERED_ITEM));
+				Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText((short)EResultCode.RESULT_ERROR_ALREADY_REGISTERED_ITEM));
 				break;
 			}
 
@@ -1572,7 +1574,7 @@ public class CItemToolTip : CWindow
 		case EBUTTON_FUNC.EBUTTON_FUNC_ON_USE_AVATAR_ALCHEMY:
 		{			
 			m_ItemInfoWindow.Close();
-			CHeroMenuWindow HeroMenuWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.EWID_HERO_MENU);
+			CHeroMenuWindow HeroMenuWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 			if(null != HeroMenuWindow && HeroMenuWindow.IsActive())
 			{
 				HeroMenuWindow.OnShowAlchemy();
@@ -1585,17 +1587,17 @@ public class CItemToolTip : CWindow
 		}break;
 		case EBUTTON_FUNC.EBUTTON_FUNC_ON_USE_EQUIP_ENHANCED:
 		{
-			CHeroMenuWindow HeroMenuWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.EWID_HERO_MENU);
+			CHeroMenuWindow HeroMenuWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 			if(HeroMenuWindow == null)					return;
 			if(HeroMenuWindow.IsActive() == false)		return;
 			HeroMenuWindow.OnShowDecompose();
-			CItemWorkshopWindow Workshop = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.EWID_ITEM_WORKSHOP);
+			CItemWorkshopWindow Workshop = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 			if(Workshop == null)						return;
 			Workshop.SetItem(m_Item);
 		}break;
 		case EBUTTON_FUNC.EBUTTON_FUNC_DESCENT_DEVOURVE_ATTACH:
 		{
-			CItemWorkshopWindow Workshop = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.EWID_ITEM_WORKSHOP);
+			CItemWorkshopWindow Workshop = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 			if(Workshop != null && Workshop.Descent.IsActive() && Workshop.Descent.IsDescentItem(m_Item) == false)
 			{
 				Workshop.Descent.SetDescentItem(m_Item);
@@ -1603,7 +1605,7 @@ public class CItemToolTip : CWindow
 		}break;
 		case EBUTTON_FUNC.EBUTTON_FUNC_DESCENT_MATERIAL_ATTACH:
 		{
-			CItemWorkshopWindow Workshop = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.EWID_ITEM_WORKSHOP);
+			CItemWorkshopWindow Workshop = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 			if(Workshop != null && Workshop.Descent.IsActive() && Workshop.Descent.IsMaterialItem(m_Item) == false)
 			{
 				Workshop.Descent.SetMaterialItem(m_Item);
@@ -1611,18 +1613,18 @@ public class CItemToolTip : CWindow
 		}break;
 		case EBUTTON_FUNC.EBUTTON_FUNC_ON_USE_PET_DECOMPOSE:
 		{
-			CHeroMenuWindow HeroMenuWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.EWID_HERO_MENU);
+			CHeroMenuWindow HeroMenuWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 			if(HeroMenuWindow == null)					return;
 			if(HeroMenuWindow.IsActive() == false)		return;
 			HeroMenuWindow.OnShowEnhanced();
-			CItemWorkshopWindow Workshop = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.EWID_ITEM_WORKSHOP);
+			CItemWorkshopWindow Workshop = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 			if(Workshop == null)						return;
 			Workshop.SetItem(m_Item);
 		}
 		break;
 		case EBUTTON_FUNC.EBUTTON_FUNC_ON_USE_PET_TROUS:
 		{
-			CHeroMenuWindow HeroMenuWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.EWID_HERO_MENU);
+			CHeroMenuWindow HeroMenuWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 			if(HeroMenuWindow == null)					return;
 			if(HeroMenuWindow.IsActive() == false)		return;
 			HeroMenuWindow.OnShowWing();
@@ -1630,11 +1632,11 @@ public class CItemToolTip : CWindow
 		break;
 		case EBUTTON_FUNC.EBUTTON_FUNC_ON_USE_EQUIP_DECOMPOSE :
 		{
-			CHeroMenuWindow HeroMenuWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.EWID_HERO_MENU);
+			CHeroMenuWindow HeroMenuWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 			if(HeroMenuWindow == null)					return;
 			if(HeroMenuWindow.IsActive() == false)		return;
 			HeroMenuWindow.OnShowExtract();
-			CItemWorkshopWindow Workshop = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.EWID_ITEM_WORKSHOP);
+			CItemWorkshopWindow Workshop = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 			if(Workshop == null)						return;
 			Workshop.SetItem(m_Item);
 		}
@@ -1683,10 +1685,10 @@ public class CItemToolTip : CWindow
 		}break;
 		case EBUTTON_FUNC.EBUTTON_FUNC_ON_EQUIP_MON_RING_SMELTING:
 		{
-			CHeroMenuWindow HeroMenuWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.EWID_HERO_MENU);
+			CHeroMenuWindow HeroMenuWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 			if(HeroMenuWindow == null)					return;
 			if(HeroMenuWindow.IsActive() == false)		return;
-			CItemWorkshopWindow Workshop = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.EWID_ITEM_WORKSHOP);
+			CItemWorkshopWindow Workshop = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 			if(Workshop == null)						return;
 			if(Workshop.Reforge.IsActive() == false)	return;
 			Workshop.Reforge.SetItem(m_Item);
@@ -1694,11 +1696,11 @@ public class CItemToolTip : CWindow
 		}break;
 		case EBUTTON_FUNC.EBUTTON_FUNC_ON_EQUIP_MON_RING_REFORGE:
 		{
-			CHeroMenuWindow HeroMenuWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.EWID_HERO_MENU);
+			CHeroMenuWindow HeroMenuWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 			if(HeroMenuWindow == null)					return;
 			if(HeroMenuWindow.IsActive() == false)		return;
 			HeroMenuWindow.OnShowReforge();
-			CItemWorkshopWindow Workshop = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.EWID_ITEM_WORKSHOP);
+			CItemWorkshopWindow Workshop = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 			if(Workshop == null)						return;
 			if(Workshop.Reforge.IsActive() == false)	return;
 			Workshop.Reforge.SetItem(m_Item);
@@ -1880,7 +1882,7 @@ public class CItemToolTip : CWindow
 			
 			// Character-change items can append a second countdown during the VIP event, in the
 			// same unit format.
-			if( m_Item.ItemDef.Value.Type == (int)EITEM_TYPE.EWT_CHARACTER_CHANGE && Global.EventMgr.IsVipEvent() )
+			if( m_Item.ItemDef.Value.Type == (int)EITEM_TYPE.ITEM_TYPE_CHARACTER_CHANGE && Global.EventMgr.IsVipEvent() )
 			{
 				float fLeftMaxTime = Global.EventMgr.IsVipRecvItemTime();
 				if( 0.0f < fLeftMaxTime )

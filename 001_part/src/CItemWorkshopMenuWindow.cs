@@ -10,11 +10,11 @@ public class CItemWorkshopMenuWindow : CWindow
     CItem m_Item;
 
     /// <summary>
-    /// Pops the display stack with EWINDOW_ID.NONE when destroyed.
+    /// Pops the display stack with EWINDOW_ID.ID_NONE when destroyed.
     /// </summary>
     void OnDestroy()
 	{
-        Global.WindowMgr.PopDisplayStack( false, EWINDOW_ID.NONE );
+        Global.WindowMgr.PopDisplayStack( false, EWINDOW_ID.ID_NONE );
 	}
 	
 	protected override void InitWindow()
@@ -32,12 +32,12 @@ public class CItemWorkshopMenuWindow : CWindow
             // menu again adds no duplicate stack entry.
             if(this.gameObject.activeSelf != true)
             {
-                Global.WindowMgr.AddDisplayPopup(EWINDOW_ID.ITEM_WORKSHOP_MENU);
+                Global.WindowMgr.AddDisplayPopup(EWINDOW_ID.EWID_ITEM_WORKSHOP_MENU);
             }
 		}
 		else
 		{
-            Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.ITEM_WORKSHOP_MENU);
+            Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.EWID_ITEM_WORKSHOP_MENU);
 		}
 		base.SetActiveWindow( bActive );
 	}
@@ -53,7 +53,7 @@ public class CItemWorkshopMenuWindow : CWindow
     /// </summary>
     public void OnSetEnhanced()
     {
-        CHeroMenuWindow hmw = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>( EWINDOW_ID.HERO_MENU );
+        CHeroMenuWindow hmw = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>( EWINDOW_ID.WINDOW_HERO_MENU );
         
         if( hmw == null )
         {
@@ -67,7 +67,7 @@ public class CItemWorkshopMenuWindow : CWindow
         
         hmw.OnShowEnhanced();
 
-        CItemWorkshopWindow IW = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>( EWINDOW_ID.ITEM_WORKSHOP );
+        CItemWorkshopWindow IW = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>( EWINDOW_ID.WINDOW_ITEM_WORK_SHOP );
         
         if( IW == null )
         {
@@ -80,7 +80,7 @@ public class CItemWorkshopMenuWindow : CWindow
 
     public void OnSetCraft()
     {
-        CHeroMenuWindow hmw = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>( EWINDOW_ID.HERO_MENU );
+        CHeroMenuWindow hmw = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>( EWINDOW_ID.WINDOW_HERO_MENU );
         
         if( hmw == null )
         {
@@ -94,7 +94,7 @@ public class CItemWorkshopMenuWindow : CWindow
         
         hmw.OnShowCraft();
 
-        CItemWorkshopWindow IW = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>( EWINDOW_ID.ITEM_WORKSHOP );
+        CItemWorkshopWindow IW = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>( EWINDOW_ID.WINDOW_ITEM_WORK_SHOP );
         
         if( IW == null )
         {
@@ -107,7 +107,7 @@ public class CItemWorkshopMenuWindow : CWindow
 
     public void OnSetPolishing()
     {
-        CHeroMenuWindow hmw = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>( EWINDOW_ID.HERO_MENU );
+        CHeroMenuWindow hmw = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>( EWINDOW_ID.WINDOW_HERO_MENU );
         
         if( hmw == null )
         {
@@ -121,7 +121,7 @@ public class CItemWorkshopMenuWindow : CWindow
         
         hmw.OnShowPolishing();
 
-        CItemWorkshopWindow IW = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>( EWINDOW_ID.ITEM_WORKSHOP );
+        CItemWorkshopWindow IW = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>( EWINDOW_ID.WINDOW_ITEM_WORK_SHOP );
         
         if( IW == null )
         {
@@ -139,11 +139,11 @@ public class CItemWorkshopMenuWindow : CWindow
     {
         if( IsSelectItemEquipment() == true )
         {
-            Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(907), EMSG_BOX_STYLE.OK, this, null);
+            Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(907), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this, null);
             return;
         }
 
-        CHeroMenuWindow hmw = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>( EWINDOW_ID.HERO_MENU );
+        CHeroMenuWindow hmw = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>( EWINDOW_ID.WINDOW_HERO_MENU );
         
         if( hmw == null )
         {
@@ -157,7 +157,7 @@ public class CItemWorkshopMenuWindow : CWindow
         
         hmw.OnShowDecompose();
 
-        CItemWorkshopWindow IW = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>( EWINDOW_ID.ITEM_WORKSHOP );
+        CItemWorkshopWindow IW = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>( EWINDOW_ID.WINDOW_ITEM_WORK_SHOP );
         
         if( IW == null )
         {
@@ -174,7 +174,7 @@ public class CItemWorkshopMenuWindow : CWindow
     /// </summary>
     public void OnSetDescent()
     {
-        CHeroMenuWindow hmw = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.HERO_MENU);
+        CHeroMenuWindow hmw = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 
         if (hmw == null)
         {
@@ -188,7 +188,7 @@ public class CItemWorkshopMenuWindow : CWindow
 
         hmw.OnShowDescent();
 
-        CItemWorkshopWindow IW = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.ITEM_WORKSHOP);
+        CItemWorkshopWindow IW = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 
         if (IW == null)
         {
@@ -202,7 +202,7 @@ public class CItemWorkshopMenuWindow : CWindow
 
     public void OnSetReforge()
     {
-        CHeroMenuWindow hmw = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.HERO_MENU);
+        CHeroMenuWindow hmw = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 
         if (hmw == null)
         {
@@ -216,7 +216,7 @@ public class CItemWorkshopMenuWindow : CWindow
 
         hmw.OnShowReforge();
 
-        CItemWorkshopWindow IW = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.ITEM_WORKSHOP);
+        CItemWorkshopWindow IW = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 
         if (IW == null)
         {
@@ -240,7 +240,7 @@ public class CItemWorkshopMenuWindow : CWindow
             
         // Equipped items have slot positions in the range from SLOT_HERO_MIN up to but not
         // including SLOT_HERO_MAX.
-        if( m_Item.m_SlotPos >= (int)EEQUIPMENT.SLOT_HERO_MIN && m_Item.m_SlotPos < (int)EEQUIPMENT.SLOT_HERO_MAX )
+        if( m_Item.m_SlotPos >= (int)EITEM_EQUIP.EQUIP_SLOT_HEAD && m_Item.m_SlotPos < (int)EITEM_EQUIP.EQUIP_SLOT_END )
         {
             return true;
         }

@@ -16,7 +16,7 @@ public class CLanguageSelectCell : UIReuseScrollViewCell
 
 	public void OnButtonClick()
 	{
-		CLanguageSelectWindow win = Global.WindowMgr.GetDynamicWindow((int)EWINDOW_ID.Window_Language) as CLanguageSelectWindow;
+		CLanguageSelectWindow win = Global.WindowMgr.GetDynamicWindow<CLanguageSelectWindow>(EWINDOW_ID.Window_Language);
 		if (null != win)
 		{
 			string szMsg = null;
@@ -33,7 +33,7 @@ public class CLanguageSelectCell : UIReuseScrollViewCell
 			}
 
 			// The language is applied only after the player confirms with OK.
-			Global.WindowMgr.CreateMsgBox(szMsg, EMSG_BOX_STYLE.Box_OKCANCEL, win, delegate(bool b)
+			Global.WindowMgr.CreateMsgBox(szMsg, EMSG_BOX_STYLE.EMSG_BOX_STYLE_OKCANCEL, win, delegate(bool b)
 			{
 				if (b == true)
 				{

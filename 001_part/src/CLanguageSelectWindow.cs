@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using PROTOCOL;
 using System.Xml.Serialization;
 
 /// <summary>
@@ -32,7 +31,7 @@ public class CLanguageSelectWindow : CWindow
         if (bActive == true)
         {
             AddData();
-            Global.WindowMgr.AddDisplayPopup(EWINDOW_ID.Language, null);
+            Global.WindowMgr.AddDisplayPopup(EWINDOW_ID.Window_Language, null);
         }
     }
 
@@ -72,14 +71,14 @@ public class CLanguageSelectWindow : CWindow
     {
         // The popup is popped from the stack before the callback runs and before the window is
         // destroyed.
-        Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.Language);
+        Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.Window_Language);
 
         if (m_CallBack != null)
         {
             m_CallBack.Invoke(false);
         }
 
-        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.Language);
+        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.Window_Language);
     }
 
     public void SetCallBack(Action<bool> CallBack)
@@ -92,7 +91,7 @@ public class CLanguageSelectWindow : CWindow
     /// </summary>
     public void SetLanguage(ELANGUAGE_TYPE Type)
     {
-        Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.Language);
+        Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.Window_Language);
 
         Global.GameMgr.m_Option.Language = (int)Type;
         Global.GameMgr.m_Option.SaveLanguage();
@@ -109,7 +108,7 @@ public class CLanguageSelectWindow : CWindow
             Global.GameMgr.BackToLogin(true);
 
             // 설정창 닫기
-            Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.Config);
+            Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.GameOptionWindow);
         }
         else
         {
@@ -120,6 +119,6 @@ public class CLanguageSelectWindow : CWindow
             }
         }
 
-        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.Language);
+        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.Window_Language);
     }
 }

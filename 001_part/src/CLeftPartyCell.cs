@@ -70,7 +70,7 @@ public class CLeftPartyCell : UIReuseScrollViewCell
 
     public void OnBtnClick()
     {
-        CPopUpMenuWindow Win = Global.WindowMgr.GetDynamicWindow((int)EWINDOW_ID.POPUPMENU) as CPopUpMenuWindow;
+        CPopUpMenuWindow Win = Global.WindowMgr.GetDynamicWindow<CPopUpMenuWindow>(EWINDOW_ID.POPUP_POPUPMENU);
 
         SPopUpMenuBtn[] MenuList;
         // Non-leaders, and everyone during PvP, get only the character-info entry; the leader also
@@ -119,8 +119,8 @@ public class CLeftPartyCell : UIReuseScrollViewCell
             szMsg = string.Format(IGlobal.DataMgr.GetInterFaceText(675), m_Data.m_PartyData.szName);
         }
 
-        CLeftPartyWindow win = Global.WindowMgr.GetActiveWindow((int)EWINDOW_ID.WINDOW_LEFTPARTY) as CLeftPartyWindow;
-        Global.WindowMgr.CreateMsgBox(szMsg, EMSG_BOX_STYLE.Box_OKCANCEL, win, delegate(bool bResult)
+        CLeftPartyWindow win = Global.WindowMgr.GetActiveWindow<CLeftPartyWindow>(EWINDOW_ID.WINDOW_LEFTPARTY);
+        Global.WindowMgr.CreateMsgBox(szMsg, EMSG_BOX_STYLE.EMSG_BOX_STYLE_OKCANCEL, win, delegate(bool bResult)
         {
             if (bResult == true)
             {
@@ -140,7 +140,7 @@ public class CLeftPartyCell : UIReuseScrollViewCell
     }
     public void SetWhisper()
     {
-		CChatWindow chatWin_ = Global.WindowMgr.GetDynamicWindow((int)EWINDOW_ID.CHAT) as CChatWindow;
+		CChatWindow chatWin_ = Global.WindowMgr.GetDynamicWindow<CChatWindow>(EWINDOW_ID.const_eWindow_Chat);
 		if (null != chatWin_ )
 		{	
 			if(false == chatWin_.IsActive())
@@ -149,14 +149,14 @@ public class CLeftPartyCell : UIReuseScrollViewCell
 			}
             // The hero menu is closed before the chat window switches to the big whisper tab with
             // the member's name filled in.
-            CHeroMenuWindow heroMenuWindow_ = Global.WindowMgr.GetActiveWindow((int)EWINDOW_ID.HERO_MENU) as CHeroMenuWindow;
+            CHeroMenuWindow heroMenuWindow_ = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 	        if (null != heroMenuWindow_ && heroMenuWindow_.IsActive() == true)
 	        {
 		       heroMenuWindow_.OnClose();
 	        }
 			
-			chatWin_.SetChatWin(ECAHTWIN_SIZE_TYPE.ECAHTWIN_BIG);
-			chatWin_.SetBigMode(EChatTab.WHISPER);
+			chatWin_.SetChatWin(CChatWindow.ECAHTWIN_SIZE_TYPE.eCHATWIN_SIZE_BIG);
+			chatWin_.SetBigMode(EChatTab.EChatTab_Whisper);
 			chatWin_.SetWhisperInput(m_Data.m_PartyData.szName);
         }
     }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using fogs.proto.msg;
 using System.Collections.Generic;
 using System;
 
@@ -20,12 +19,12 @@ public class CLivingContentsManager
 
 	private CBaseObject m_BaseObject;
     /// <summary>
-    /// Indexed by (int)EType, so slot 0 belongs to EType.None and slot 1 to Fishing. EType.Mine is
-    /// 2 and has no slot in these start, casting and end tables.
+    /// Indexed by (int)EType: slot 0 belongs to EType.None, 1 to Fishing, 2 to Mine. The clip
+    /// table has only the living-contents clips named fishing_*, so mining plays them too.
     /// </summary>
-    private ECommonAnimationID[] m_StratAni = new ECommonAnimationID[]{ ECommonAnimationID.None, ECommonAnimationID.fishing_attack};
-    private ECommonAnimationID[] m_CastingAni = new ECommonAnimationID[]{ ECommonAnimationID.None, ECommonAnimationID.fishing_skill00};
-    private ECommonAnimationID[] m_EndAni = new ECommonAnimationID[]{ ECommonAnimationID.None, ECommonAnimationID.fishing_skill03};
+    private ECommonAnimationID[] m_StratAni = new ECommonAnimationID[]{ ECommonAnimationID.None, ECommonAnimationID.fishing_attack, ECommonAnimationID.fishing_attack};
+    private ECommonAnimationID[] m_CastingAni = new ECommonAnimationID[]{ ECommonAnimationID.None, ECommonAnimationID.fishing_skill00, ECommonAnimationID.fishing_skill00};
+    private ECommonAnimationID[] m_EndAni = new ECommonAnimationID[]{ ECommonAnimationID.None, ECommonAnimationID.fishing_skill03, ECommonAnimationID.fishing_skill03};
     /// <summary>
     /// Indexed by (int)EResult: 0 is None, 1 is Failure, 2 is Success. New EResult values need a
     /// matching entry here.
@@ -120,7 +119,7 @@ public class CLivingContentsManager
 		long Count = 0;
 		switch ((EPROPERTY_TYPE)BaitDef.Value.ItemType) 
 		{
-		case EPROPERTY_TYPE.eITEM:
+		case EPROPERTY_TYPE.ITEM:
 			{
 				SItemDEF? ItemDef = IGlobal.DataMgr.GetItemDef(BaitDef.Value.ItemId);
 				if (ItemDef.HasValue == false)
@@ -128,7 +127,7 @@ public class CLivingContentsManager
 				Count = Global.ItemMgr.GetItemCount_Inven(BaitDef.Value.ItemId);
 			}
 			break;
-		case EPROPERTY_TYPE.eBOOTY:
+		case EPROPERTY_TYPE.BOOTY:
 			{
 				SBootyDEF? BootyDef = IGlobal.DataMgr.GetBootyDef(BaitDef.Value.ItemId);
 				if(BootyDef.HasValue == false)
@@ -151,7 +150,7 @@ public class CLivingContentsManager
 	/// </summary>
 	private bool  SetLivingSkilIItem(EType Type)
 	{
-		CItem Item = Global.ItemMgr.FindItem((int)EEQUIP_POS.eLIVING_CONTENTS);
+		CItem Item = Global.ItemMgr.FindItem((ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS);
 		if(Item == null)
 		{			
 			switch(Type)
@@ -187,7 +186,7 @@ public class CLivingContentsManager
     /// </summary>
     public void SetLivingContents(Vector3 Pos, EType Type)
 	{
-		if (m_BaseObject.GetObjectType() != EOBJECT_TYPE.eOBJECT_TYPE_CHARACTER)
+		if (m_BaseObject.GetObjectType() != EOBJECT_TYPE.OBJECT_HERO)
 			return;
 		if ( CheckSkill() == false ) 
 		{
@@ -202,14 +201,14 @@ public class CLivingContentsManager
 		switch(Type)
 		{
 		case EType.Fishing:
-			if(m_LivingContentDef.Value.State != (int)ECHARACTERSTATE.eSTATE_FISHING)
+			if(m_LivingContentDef.Value.State != (int)EOBJECT_STATE.STATE_FISHING)
 			{
 				Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetInterFaceText(1191));
 				return;
 			}
 			break;
 		case EType.Mine:
-			if(m_LivingContentDef.Value.State != (int)ECHARACTERSTATE.eSTATE_MINING)
+			if(m_LivingContentDef.Value.State != (int)EOBJECT_STATE.STATE_MINING)
 			{
 				Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetInterFaceText(1192));
 				return;
@@ -238,7 +237,7 @@ public class CLivingContentsManager
 				long Count = 0;
 				switch ((EPROPERTY_TYPE)item.ItemType) 
 				{
-				case EPROPERTY_TYPE.eITEM:
+				case EPROPERTY_TYPE.ITEM:
 					{
 						SItemDEF? ItemDef = IGlobal.DataMgr.GetItemDef(item.ItemId);
 						if (ItemDef.HasValue == false)
@@ -246,7 +245,7 @@ public class CLivingContentsManager
 						Count = Global.ItemMgr.GetItemCount_Inven(item.ItemId);
 					}
 					break;
-				case EPROPERTY_TYPE.eBOOTY:
+				case EPROPERTY_TYPE.BOOTY:
 					{
 						SBootyDEF? BootyDef = IGlobal.DataMgr.GetBootyDef(item.ItemId);
 						if(BootyDef.HasValue == false)
@@ -297,13 +296,13 @@ public class CLivingContentsManager
 	/// With bMsg true it asks the player to confirm, and m_MsgBox keeps a second box from opening.
 	/// Local cleanup runs right after the end request, without waiting for a reply.
 	/// </summary>
-	public void ReqEndLivingContents(bool bMsg)
+	public void ReqEndLivingContents(bool bMsg = true)
 	{
 		if(bMsg == true)
 		{
 			if(m_MsgBox != null)
 				return;
-			m_MsgBox = Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(1196), EMSG_BOX_STYLE.eMSG_BOX_STYLE_YESNO, null, (bool bMsgBox)=> 
+			m_MsgBox = Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(1196), EMSG_BOX_STYLE.EMSG_BOX_STYLE_YESNO, null, (bool bMsgBox)=> 
 			{
 				if(bMsgBox == true)
 				{
@@ -336,9 +335,9 @@ public class CLivingContentsManager
 	public void StartLivingContents()
 	{
 
-		if(m_BaseObject.GetObjectType() != EOBJECT_TYPE.eOBJECT_TYPE_CHARACTER)
+		if(m_BaseObject.GetObjectType() != EOBJECT_TYPE.OBJECT_HERO)
 			return;
-		CItem Item = Global.ItemMgr.FindItem((int)EEQUIP_POS.eLIVING_CONTENTS);
+		CItem Item = Global.ItemMgr.FindItem((ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS);
 		if(Item == null)
 			return;
 
@@ -357,8 +356,8 @@ public class CLivingContentsManager
 		m_BaseObject.ObjectState.IsLivingContents = true;
 
 
-		if(m_BaseObject.GetObjectType() == EOBJECT_TYPE.eOBJECT_TYPE_MONSTER ||
-		   m_BaseObject.GetObjectType() == EOBJECT_TYPE.eOBJECT_TYPE_CHARACTER)
+		if(m_BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_TYPE_CHARACTER ||
+		   m_BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_HERO)
 		{
 			CCharacter Character = ((CCharacter)m_BaseObject);
 			if(Character!=null && Character.Vehicle.IsVehicle == true)
@@ -402,8 +401,8 @@ public class CLivingContentsManager
 
 	void CastingLivingContents()
 	{
-		if(m_BaseObject.GetObjectType() == EOBJECT_TYPE.eOBJECT_TYPE_MONSTER ||
-		   m_BaseObject.GetObjectType() == EOBJECT_TYPE.eOBJECT_TYPE_CHARACTER)
+		if(m_BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_TYPE_CHARACTER ||
+		   m_BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_HERO)
 		{
 			CCharacter Character = ((CCharacter)m_BaseObject);
 			if(Character!=null && Character.Vehicle.IsVehicle == true)
@@ -426,7 +425,7 @@ public class CLivingContentsManager
 		if (Result == EResult.None)
         {
 			EventClear();
-			if (m_BaseObject.GetObjectType() == EOBJECT_TYPE.eOBJECT_TYPE_CHARACTER) 
+			if (m_BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_HERO) 
 			{
 				UpdateUI(false, true);
 			}
@@ -457,8 +456,8 @@ public class CLivingContentsManager
 
 		if (m_BaseObject.Unit && m_BaseObject.Unit.m_AniContorl) 
 		{
-			if(m_BaseObject.GetObjectType() == EOBJECT_TYPE.eOBJECT_TYPE_MONSTER ||
-			   m_BaseObject.GetObjectType() == EOBJECT_TYPE.eOBJECT_TYPE_CHARACTER)
+			if(m_BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_TYPE_CHARACTER ||
+			   m_BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_HERO)
 			{
 				CCharacter Character = ((CCharacter)m_BaseObject);
 				if(Character!=null && Character.Vehicle.IsVehicle == true)
@@ -485,8 +484,8 @@ public class CLivingContentsManager
 		{
 			if (m_BaseObject.Unit != null) 
 			{
-				if(m_BaseObject.GetObjectType() == EOBJECT_TYPE.eOBJECT_TYPE_MONSTER ||
-				   m_BaseObject.GetObjectType() == EOBJECT_TYPE.eOBJECT_TYPE_CHARACTER)
+				if(m_BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_TYPE_CHARACTER ||
+				   m_BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_HERO)
 				{
 					CCharacter Character = ((CCharacter)m_BaseObject);
 					if(Character!=null && Character.Vehicle.IsVehicle == true)
@@ -494,14 +493,14 @@ public class CLivingContentsManager
 						Character.Vehicle.VehicleEnd();
 					}
 				}
-                if (m_BaseObject.GetObjectType() == EOBJECT_TYPE.eOBJECT_TYPE_CHARACTER)
+                if (m_BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_HERO)
                     m_BaseObject.Unit.LookAt(Vector3.back);
 
                 m_BaseObject.Unit.m_AniContorl.Play(m_ResultAni[(int)m_Result], WrapMode.Once, true);
 				m_BaseObject.Unit.m_AniContorl.SetAniEndEvent((uint)m_ResultAni[(int)m_Result], ResultLivingContentsAniEndEvent, null);
 			}
 		
-			if (m_BaseObject.GetObjectType() == EOBJECT_TYPE.eOBJECT_TYPE_CHARACTER) 
+			if (m_BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_HERO) 
 			{
 				ShowDropItem();
 			}
@@ -512,7 +511,7 @@ public class CLivingContentsManager
 		if (m_Result == EResult.None) 
 		{
 			m_BaseObject.ObjectState.IsLivingContents = false;
-			if (m_BaseObject.GetObjectType() == EOBJECT_TYPE.eOBJECT_TYPE_CHARACTER) 
+			if (m_BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_HERO) 
 			{
 				UpdateUI(false, true);
 			}
@@ -540,7 +539,7 @@ public class CLivingContentsManager
 			return;
 		}
 
-		if (m_BaseObject.GetObjectType() == EOBJECT_TYPE.eOBJECT_TYPE_CHARACTER && m_bLoop == true)
+		if (m_BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_HERO && m_bLoop == true)
 		{
 			if (SetLivingSkilIItem(m_Type)) 
 			{
@@ -557,7 +556,7 @@ public class CLivingContentsManager
 				m_bLoop = false;
 				return;
 			}
-			if (m_BaseObject.GetObjectType() == EOBJECT_TYPE.eOBJECT_TYPE_CHARACTER) 
+			if (m_BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_HERO) 
 			{
 				UpdateUI(false, true);
 			}
@@ -600,14 +599,14 @@ public class CLivingContentsManager
 				SMsgItemBoxData item = m_ItemBoxData.Get()[i];
 				switch (item.Type) 
 				{
-				case EMSGITEMBOX_TYPE.eMSGITEMBOX_TYPE_ITEM:
+				case EMSGITEMBOX_TYPE.EMSGITEMBOX_TYPE_ITEM:
 				{
 					SItemDEF? ItemDef = IGlobal.DataMgr.GetItemDef(item.Id);
 					if(ItemDef.HasValue)
 						Global.NoticeMgr.AddMsgNotice_Item(ItemDef, (ushort)item.Count, (ushort)ENOTICE_TYPE.COLL_ITEM, i == m_ItemBoxData.Get().Count-1?true:false);
 				}
 				break;
-				case EMSGITEMBOX_TYPE.eMSGITEMBOX_TYPE_BOOTY:
+				case EMSGITEMBOX_TYPE.EMSGITEMBOX_TYPE_BOOTY:
 					{
 						SBootyDEF? BootyDef = IGlobal.DataMgr.GetBootyDef(item.Id);
 						if(BootyDef.HasValue)
@@ -645,7 +644,7 @@ public class CLivingContentsManager
 			long Count = 0;
 			switch ((EPROPERTY_TYPE)item.ItemType) 
 			{
-			case EPROPERTY_TYPE.eITEM:
+			case EPROPERTY_TYPE.ITEM:
 				{
 					SItemDEF? ItemDef = IGlobal.DataMgr.GetItemDef(item.ItemId);
 					if (ItemDef.HasValue == false)
@@ -653,7 +652,7 @@ public class CLivingContentsManager
 					Count = Global.ItemMgr.GetItemCount_Inven(item.ItemId);
 				}
 				break;
-			case EPROPERTY_TYPE.eBOOTY:
+			case EPROPERTY_TYPE.BOOTY:
 				{
 					SBootyDEF? BootyDef = IGlobal.DataMgr.GetBootyDef(item.ItemId);
 					if(BootyDef.HasValue == false)
@@ -718,7 +717,7 @@ public class CLivingContentsManager
 		{
 			switch ((EPROPERTY_TYPE)m_LivingContentsBait.Value.ItemType) 
 			{
-			case EPROPERTY_TYPE.eITEM:
+			case EPROPERTY_TYPE.ITEM:
 				{
 					SItemDEF? ItemDef = IGlobal.DataMgr.GetItemDef(m_LivingContentsBait.Value.ItemId);
 					if(ItemDef.HasValue)
@@ -731,7 +730,7 @@ public class CLivingContentsManager
 					}  
 				}
 				break;
-			case EPROPERTY_TYPE.eBOOTY:
+			case EPROPERTY_TYPE.BOOTY:
 				{
 					SBootyDEF? BootyDef = IGlobal.DataMgr.GetBootyDef(m_LivingContentsBait.Value.ItemId);
 					if(BootyDef.HasValue)

@@ -65,7 +65,7 @@ public class CLoginWindow : CWindow
         if(m_Patch != null)
             m_LabelVersion.text = GlobalLocal.GetBuildVer(Global.GameMgr.m_StoreType, m_Patch.m_ConnectPatchServerType, m_Patch.m_AppVersion, BuildNumber.Version, m_Patch.m_InspectionPass);
         else
-            m_LabelVersion.text = GlobalLocal.GetBuildVer(Global.GameMgr.m_StoreType, 0, 0, BuildNumber.Version);
+            m_LabelVersion.text = GlobalLocal.GetBuildVer(Global.GameMgr.m_StoreType, 0, 0, BuildNumber.Version, false);
         StartLogo();
     }
 
@@ -92,15 +92,6 @@ public class CLoginWindow : CWindow
         }
         switch ((ELOCAL)GlobalLocal.Loacle)
         {
-            case ELOCAL.SPAIN:
-            case ELOCAL.FRENCH:
-            case ELOCAL.GERMAN:
-            case ELOCAL.ITALY:
-                GlobalUtill.GameObjectActive(m_Logo2[(int)EGAME_LOGO.CN].gameObject, true);
-                m_Logo2[(int)EGAME_LOGO.NEW].transform.localPosition = new Vector3(380, 0, 0);
-                m_Logo2[(int)EGAME_LOGO.CN].transform.localPosition = Vector3.zero;
-                GlobalUtill.GameObjectActive(m_Logo2[(int)EGAME_LOGO.SCS].gameObject, true);
-                break;
             default:
                 GlobalUtill.GameObjectActive(m_Logo2[(int)EGAME_LOGO.CN].gameObject, true);
                 break;
@@ -115,13 +106,13 @@ public class CLoginWindow : CWindow
                 m_Logo2Back.gameObject.SetActive(false);
                 InitGame();
                 break;
-            case ELOGO_TYPE.CN:
+            case ELOGO_TYPE.CompanyOnly:
                 m_Logo1Back.gameObject.SetActive(false);
                 m_Logo2Back.gameObject.SetActive(true);
                 StartCoroutine("Co_UpdateInput");
                 break;
 
-            case ELOGO_TYPE.SYNOTRA:
+            case ELOGO_TYPE.GoogleLogo:
                 m_Logo1Back.gameObject.SetActive(true);
                 m_Logo2Back.gameObject.SetActive(true);
                 StartCoroutine("Co_UpdateInput");
@@ -135,7 +126,7 @@ public class CLoginWindow : CWindow
         yield return new WaitForSeconds(3.0f);
         switch (GlobalLocal.LogoType)
         {
-            case ELOGO_TYPE.CN: 
+            case ELOGO_TYPE.CompanyOnly: 
                 {
                     for (int i = 0; i < m_Logo2.Length; i++)
                     {
@@ -156,7 +147,7 @@ public class CLoginWindow : CWindow
                     InitGame();
                 }
                 break;
-            case ELOGO_TYPE.SYNOTRA:
+            case ELOGO_TYPE.GoogleLogo:
                 {
                     m_Logo1.enabled = true;
                     m_Logo1Back.enabled = true;
@@ -193,7 +184,7 @@ public class CLoginWindow : CWindow
     {
         if (GlobalLocal.UseSelectLanguage && GlobalLocal.IsNotSelect)
         {
-            CLanguageSelectWindow win = Global.WindowMgr.GetDynamicWindow<CLanguageSelectWindow>(EWINDOW_ID.LANGUAGESELECT);
+            CLanguageSelectWindow win = Global.WindowMgr.GetDynamicWindow<CLanguageSelectWindow>(EWINDOW_ID.Window_Language);
 
             // Patching starts only after the language choice callback; if the window cannot be
             // created, InitPatch is never called.
@@ -223,7 +214,7 @@ public class CLoginWindow : CWindow
 
     public void EnableWebNoticeGUI(bool bStart = true)
     {
-        CWebNoticeWindow win = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.WEBNOTICE);
+        CWebNoticeWindow win = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.ID_NOTICE_WINDOW);
 
         if (win != null)
         {
@@ -233,12 +224,6 @@ public class CLoginWindow : CWindow
 
             switch ((ELOCAL)GlobalLocal.Loacle)
             {
-                case ELOCAL.SPAIN:
-                case ELOCAL.FRENCH:
-                case ELOCAL.GERMAN:
-                case ELOCAL.ITALY:
-                    win.Init(Type, IGlobal.DataMgr.GetPatchText(200), Global.GameMgr.URLFromLocal);
-                    break;
                 default:
                     win.Init(Type, IGlobal.DataMgr.GetPatchText(200), Global.GameMgr.URL);
                     break;
@@ -296,11 +281,6 @@ public class CLoginWindow : CWindow
                     {
                         switch((ELOCAL)GlobalLocal.Loacle)
                         {
-                            case ELOCAL.SPAIN:
-                            case ELOCAL.FRENCH:
-                            case ELOCAL.GERMAN:
-                            case ELOCAL.ITALY:
-                                break;
                             default:
                                 if (GlobalLocal.IsOpenFirstTOSWin)
                                     Global.WindowMgr.GetDynamicWindow<CTOSWindow>(EWINDOW_ID.TOS);
@@ -329,7 +309,7 @@ public class CLoginWindow : CWindow
         {
             Global.WindowMgr.WaitingWindow.Stop();
 
-            Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetPatchText(10006), EMSG_BOX_STYLE.CONFIRM, null, (bool bResult) =>
+            Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetPatchText(10006), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, (bool bResult) =>
                 {
                     Global.GameMgr.AppliactionQuit();
                 });
@@ -404,17 +384,11 @@ public class CLoginWindow : CWindow
 
         if (bActive)
         {
-            win = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.WEBNOTICE);
+            win = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.ID_NOTICE_WINDOW);
             if (win != null && bActive)
             {
                 switch ((ELOCAL)GlobalLocal.Loacle)
                 {
-                    case ELOCAL.SPAIN:
-                    case ELOCAL.FRENCH:
-                    case ELOCAL.GERMAN:
-                    case ELOCAL.ITALY:
-                        win.Init(EWEB_TYPE.PATCH_UPDATE, null, Global.GameMgr.DownViewFromLocal);
-                        break;
                     default:
                         win.Init(EWEB_TYPE.PATCH_UPDATE, null, Global.GameMgr.DownView);
                         break;
@@ -422,7 +396,7 @@ public class CLoginWindow : CWindow
             }
         } else 
         {
-            win = Global.WindowMgr.GetActiveWindow<CWebNoticeWindow>(EWINDOW_ID.WEBNOTICE);
+            win = Global.WindowMgr.GetActiveWindow<CWebNoticeWindow>(EWINDOW_ID.ID_NOTICE_WINDOW);
             if (win != null)
             {
                 win.CloseWebView();
@@ -444,7 +418,7 @@ public class CLoginWindow : CWindow
         // sign-in.
         SetLoginBtnLock(true);
 
-        CSelectLoginWindow win = Global.WindowMgr.GetDynamicWindow<CSelectLoginWindow>(EWINDOW_ID.SELECTLOGIN);
+        CSelectLoginWindow win = Global.WindowMgr.GetDynamicWindow<CSelectLoginWindow>(EWINDOW_ID.ID_SELECTLOGIN_WINDOW);
         if (win != null)
         {
             win.SetSignInCallBack(EntryServerConnect);
@@ -479,7 +453,7 @@ public class CLoginWindow : CWindow
         // The chosen account type is saved only when it changed, so the next start signs in with
         // it automatically.
         if (Global.GameMgr.m_Option.AccountType != Type)
-            Global.GameMgr.m_Option.SaveDataAccountType(Type);
+            Global.GameMgr.m_Option.SaveDataAccountType(Type, true);
 
         // An existing login lock means a connect is already under way; returning here leaves the
         // button hidden.

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using CrossNetCSharp;
 
 public class CMakingWindow : CWindow
 {
@@ -85,7 +84,7 @@ public class CMakingWindow : CWindow
 
 		// The helmet shows when the HEAD character option flag is not set, so the flag and this
 		// toggle have opposite meanings.
-		m_bHelmet = !Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.HEAD);
+		m_bHelmet = !Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_ONLY_COSTUME_HAIR);
 		m_VisibleHeadToggle.value = m_bHelmet;
 
 		GlobalUtill.GameObjectActive(m_Filter, false);
@@ -473,14 +472,14 @@ public class CMakingWindow : CWindow
 		{
 			// Booty results return before the big icon and the count input are set, so those keep
 			// whatever Clear left in them.
-			case EPROPERTY_TYPE.PROPERTY_BOOTY: return;
-			case EPROPERTY_TYPE.PROPERTY_ITEM: ItemDef = IGlobal.DataMgr.GetItemDef(ItemMaking.Value.ItemId);break;
+			case EPROPERTY_TYPE.BOOTY: return;
+			case EPROPERTY_TYPE.ITEM: ItemDef = IGlobal.DataMgr.GetItemDef(ItemMaking.Value.ItemId);break;
 		}
 		if (ItemDef != null)
 		{
 			if (ItemDef.Value.ModelId != 0)
 			{
-				if (ItemDef.Value.Type == (ushort)EITEM_TYPE.VEHICLE)
+				if (ItemDef.Value.Type == (ushort)EITEM_TYPE.ITEM_TYPE_VEHICLE)
 				{
 					ViewModel(true);
 					Global.ViewCharacter.SetVehicle(ItemDef);
@@ -574,7 +573,7 @@ public class CMakingWindow : CWindow
 
 			switch ((EPROPERTY_TYPE)Recipe[i].Type)
 			{
-				case EPROPERTY_TYPE.PROPERTY_ITEM:
+				case EPROPERTY_TYPE.ITEM:
 					SItemDEF? ItemDef = IGlobal.DataMgr.GetItemDef(Recipe[i].ItemId);
 					if (ItemDef != null)
 					{
@@ -595,7 +594,7 @@ public class CMakingWindow : CWindow
 					}
 				break;
 
-				case EPROPERTY_TYPE.PROPERTY_BOOTY:
+				case EPROPERTY_TYPE.BOOTY:
 					SBootyDEF? BootyDef = IGlobal.DataMgr.GetBootyDef(Recipe[i].ItemId);
 					if (BootyDef != null)
 					{
@@ -683,7 +682,7 @@ public class CMakingWindow : CWindow
 		{
 			switch ((EPROPERTY_TYPE)Recipe[i].Type)
 			{
-				case EPROPERTY_TYPE.PROPERTY_BOOTY:
+				case EPROPERTY_TYPE.BOOTY:
 					SBootyDEF? BootyDef = IGlobal.DataMgr.GetBootyDef(Recipe[i].ItemId);
 					if (BootyDef != null)
 					{
@@ -701,7 +700,7 @@ public class CMakingWindow : CWindow
 					}
 				break;
 
-				case EPROPERTY_TYPE.PROPERTY_ITEM:
+				case EPROPERTY_TYPE.ITEM:
 					SItemDEF? ItemDef = IGlobal.DataMgr.GetItemDef(Recipe[i].ItemId);
 					if (ItemDef != null)
 					{
@@ -813,7 +812,7 @@ public class CMakingWindow : CWindow
 
 		if (0 >= m_MakeCount)
 		{
-			Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText(System.Math.Abs((short) ELocalError.ZEN_IS_0)));
+			Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText(System.Math.Abs((short) EResultCode.RESULT_ERROR_MAKE_COUNT_ZERO)));
 			return false;
 		}
 
@@ -821,7 +820,7 @@ public class CMakingWindow : CWindow
 		{
 			switch ((EPROPERTY_TYPE)Recipe[i].Type)
 			{
-				case EPROPERTY_TYPE.PROPERTY_BOOTY:
+				case EPROPERTY_TYPE.BOOTY:
 					SBootyDEF? BootyDef = IGlobal.DataMgr.GetBootyDef(Recipe[i].ItemId);
 					if (BootyDef == null)
 					{
@@ -831,12 +830,12 @@ public class CMakingWindow : CWindow
 					short Count = Global.BootyMgr.GetBooty(BootyDef.Value.Id) == null ? (short) 0 : (short) Global.BootyMgr.GetBooty(BootyDef.Value.Id).GetAmount();
 					if (Count < Recipe[i].Amount * m_MakeCount)
 					{
-						Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText(System.Math.Abs((short) ELocalError.ZEN_IS_0)));
+						Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText(System.Math.Abs((short) EResultCode.RESULT_ERROR_MAKE_COUNT_ZERO)));
 						return false;
 					}
 				break;
 
-				case EPROPERTY_TYPE.PROPERTY_ITEM:
+				case EPROPERTY_TYPE.ITEM:
 					SItemDEF? ItemDef = IGlobal.DataMgr.GetItemDef(Recipe[i].ItemId);
 					if (ItemDef == null)
 					{
@@ -846,7 +845,7 @@ public class CMakingWindow : CWindow
 					ulong Count2 = Global.ItemMgr.GetItemCount_Inven(ItemDef.Value.Id);
 					if ((long)Count2 < Recipe[i].Amount * m_MakeCount)
 					{
-						Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText(System.Math.Abs((short) ELocalError.ZEN_IS_0)));
+						Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText(System.Math.Abs((short) EResultCode.RESULT_ERROR_MAKE_COUNT_ZERO)));
 						return false;
 					}
 				break;
@@ -964,7 +963,7 @@ public class CMakingWindow : CWindow
 	private void							ViewModel(bool bActvie)
 	{
 		// Does nothing, m_ViewModel included, when the hero menu window is not active.
-		CHeroMenuWindow HeroMenu = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.HEROMENU);
+		CHeroMenuWindow HeroMenu = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 		if (HeroMenu == null)
 		{
 			return;
@@ -973,7 +972,7 @@ public class CMakingWindow : CWindow
 		m_ViewModel = bActvie;
 		if (bActvie)
 		{
-			HeroMenu.ShowModel(HeroMenu.m_LeftTop4.transform, HeroMenu.m_RightBottom4.transform);
+			HeroMenu.ShowModel(HeroMenu.m_LeftTop4.transform, HeroMenu.m_RightBottom4.transform, false);
 			Global.ViewCharacter.SetModelZoom(70f);
 			GlobalUtill.GameObjectActive(m_ModelUI, true);
 			GlobalUtill.GameObjectActive(m_BigItemInfoPos, false);
@@ -999,8 +998,8 @@ public class CMakingWindow : CWindow
 		SItemDEF? ItemDef = null;
 		switch ((EPROPERTY_TYPE)ItemMaking.Value.Type)
 		{
-			case EPROPERTY_TYPE.PROPERTY_BOOTY: return;
-			case EPROPERTY_TYPE.PROPERTY_ITEM: ItemDef = IGlobal.DataMgr.GetItemDef(ItemMaking.Value.ItemId); break;
+			case EPROPERTY_TYPE.BOOTY: return;
+			case EPROPERTY_TYPE.ITEM: ItemDef = IGlobal.DataMgr.GetItemDef(ItemMaking.Value.ItemId); break;
 		}
 		if (ItemDef == null)
 		{
@@ -1060,7 +1059,7 @@ public class CMakingWindow : CWindow
 			m_ItemInfo[Limit.Value.Equip].PartsInfo = null;
 
 			// Previewing a helmet turns helmet visibility on so the item can be seen.
-			if (Limit.Value.Equip == (byte)EITEM_EQUIP.EQUIP_HELMET)
+			if (Limit.Value.Equip == (byte)EITEM_EQUIP.EQUIP_SLOT_HEAD)
 			{
 				m_bHelmet = true;
 				m_VisibleHeadToggle.value = m_bHelmet;
@@ -1108,7 +1107,7 @@ public class CMakingWindow : CWindow
 		m_bHelmet = !m_bHelmet;
 		Global.ViewCharacter.RemoveEquipmentAll();
 		// EQUIP_ARMOR is passed as the focus slot when helmet visibility is toggled.
-		Global.ViewCharacter.ItemEquip(m_ItemInfo, m_bHelmet, EITEM_EQUIP.EQUIP_ARMOR);
+		Global.ViewCharacter.ItemEquip(m_ItemInfo, m_bHelmet, EITEM_EQUIP.EQUIP_SLOT_BODY);
 		WingUpdate();
 
 		m_VisibleHeadToggle.value = m_bHelmet;
@@ -1142,7 +1141,7 @@ public class CMakingWindow : CWindow
 
 				if (check)
 				{
-					CWingWindow Ui = Global.WindowMgr.GetActiveWindow<CWingWindow>(EWINDOW_ID.WING);
+					CWingWindow Ui = Global.WindowMgr.GetActiveWindow<CWingWindow>(EWINDOW_ID.WINDOW_WING);
 					if (null != Ui)
 					{
 						if (Ui.IsActive())

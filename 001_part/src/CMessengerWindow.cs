@@ -58,7 +58,7 @@ public class CMessengerWindow : CWindow
 		m_Grid.InitData();
 		m_FaceBookFriendGrid.InitData();
 		m_FaceBookInviteGrid.InitData();
-		m_ListType = EFRIEND_LIST_TYPE.FRIEND;
+		m_ListType = EFRIEND_LIST_TYPE.EFRIEND_LIST_TYPE_COMMON;
 
 		GlobalUtill.GameObjectActive(m_FriendListBack, true);
 		GlobalUtill.GameObjectActive(m_FaceBookBack, false);
@@ -91,7 +91,7 @@ public class CMessengerWindow : CWindow
 	public void Clear()
 	{
 		m_Grid.ClearItem();
-		m_ListType = EFRIEND_LIST_TYPE.FRIEND;
+		m_ListType = EFRIEND_LIST_TYPE.EFRIEND_LIST_TYPE_COMMON;
 	}
 
 	#region Event
@@ -106,7 +106,7 @@ public class CMessengerWindow : CWindow
 		// Always true here, since the null case already returned above.
 		if ( UIToggle.current != null )
 		{
-			m_ListType = EFRIEND_LIST_TYPE.FRIEND;
+			m_ListType = EFRIEND_LIST_TYPE.EFRIEND_LIST_TYPE_COMMON;
 			
 			GlobalUtill.GameObjectActive(m_FriendListBack, true);
 			GlobalUtill.GameObjectActive(m_FaceBookBack, false);
@@ -125,7 +125,7 @@ public class CMessengerWindow : CWindow
 
 		if ( UIToggle.current != null )
 		{
-			m_ListType = EFRIEND_LIST_TYPE.NOBLE;
+			m_ListType = EFRIEND_LIST_TYPE.EFRIEND_LIST_TYPE_BLOCK;
 			
 			GlobalUtill.GameObjectActive(m_FriendListBack, true);
 			GlobalUtill.GameObjectActive(m_FaceBookBack, false);
@@ -194,7 +194,7 @@ public class CMessengerWindow : CWindow
 
 	public void UseBtn()
 	{
-		if ( m_ListType == EFRIEND_LIST_TYPE.FRIEND )
+		if ( m_ListType == EFRIEND_LIST_TYPE.EFRIEND_LIST_TYPE_COMMON )
 		{
 			Global.WindowMgr.CreateMsgBoxEdit(IGlobal.DataMgr.GetInterFaceText(3033), this, (bool b, string Name) => {
 				if ( b )
@@ -208,7 +208,7 @@ public class CMessengerWindow : CWindow
 					}
 
 					// Checked again because the tab may have changed while the edit box was open.
-					if ( m_ListType == EFRIEND_LIST_TYPE.FRIEND )
+					if ( m_ListType == EFRIEND_LIST_TYPE.EFRIEND_LIST_TYPE_COMMON )
 					{
 						Global.NoticeMgr.AddPopUpNotice(string.Format(IGlobal.DataMgr.GetInterFaceText(686), Name));
 						Global.NetworkMgr.ReqInsertFriend(Name);
@@ -239,14 +239,14 @@ public class CMessengerWindow : CWindow
 
 		switch ( m_ListType )
 		{
-		case EFRIEND_LIST_TYPE.FRIEND:
+		case EFRIEND_LIST_TYPE.EFRIEND_LIST_TYPE_COMMON:
 			LoadFriendList();
 			m_FriendCountLabel.gameObject.SetActive(true);
 			// The cap of 50 is fixed in this text; with 12 friends it reads "12/50".
 			m_FriendCountLabel.text = string.Format("{0}/50", m_Grid.MaxCellData);
 			m_UseBtn.SetActive(true);
 			break;
-		case EFRIEND_LIST_TYPE.NOBLE:
+		case EFRIEND_LIST_TYPE.EFRIEND_LIST_TYPE_BLOCK:
 			LoadBlockList();
 			m_BlockListToolTipLabel.gameObject.SetActive(true);
 			m_UseBtn.SetActive(false); 
@@ -520,9 +520,9 @@ public class CMessengerWindow : CWindow
 
 					if(bRtn == true)
 					{
-						if(Global.GameMgr.m_Option.IsSocialLinkChange(EACCOUNT_TYPE.ACCOUNT_FACEBOOK, Global.FacebookMgr.GetUserID) == true)
+						if(Global.GameMgr.m_Option.IsSocialLinkChange(EACCOUNT_TYPE.FACEBOOK, Global.FacebookMgr.GetUserID) == true)
 						{
-							Global.NetworkMgr.ReqUpdateSocialLink(EACCOUNT_TYPE.ACCOUNT_FACEBOOK, Global.FacebookMgr.GetUserID);
+							Global.NetworkMgr.ReqUpdateSocialLink(EACCOUNT_TYPE.FACEBOOK, Global.FacebookMgr.GetUserID);
 						}
 						else
 						{
@@ -546,7 +546,7 @@ public class CMessengerWindow : CWindow
 
 	void SetFacebookBtn()
 	{
-		if(Global.GameMgr.m_Option.AccountType == EACCOUNT_TYPE.ACCOUNT_FACEBOOK)
+		if(Global.GameMgr.m_Option.AccountType == EACCOUNT_TYPE.FACEBOOK)
 		{
 			GlobalUtill.GameObjectActive(m_FaceBookLoginBtn.gameObject, false);
 		}
@@ -576,7 +576,7 @@ public class CMessengerWindow : CWindow
 	{
 		if(Global.FacebookMgr.IsLogin == false)
 		{
-			Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(19008), EMSG_BOX_STYLE.BOX_2BTN,this, 
+			Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(19008), EMSG_BOX_STYLE.EMSG_BOX_STYLE_YESNO,this, 
 			                                      delegate(bool b) {
 														if( b == true )
 														{
@@ -591,7 +591,7 @@ public class CMessengerWindow : CWindow
 																		// answers the link update.
 																		Global.WindowMgr.WaitingWindow.Play(true, true, false, null);
 
-																		Global.NetworkMgr.ReqUpdateSocialLink(EACCOUNT_TYPE.ACCOUNT_FACEBOOK, Global.FacebookMgr.GetUserID);
+																		Global.NetworkMgr.ReqUpdateSocialLink(EACCOUNT_TYPE.FACEBOOK, Global.FacebookMgr.GetUserID);
 																	}
                                                                 });
 														
@@ -602,7 +602,7 @@ public class CMessengerWindow : CWindow
 		{
 			Global.WindowMgr.WaitingWindow.Play(true, true, false, null);
 			
-			Global.NetworkMgr.ReqUpdateSocialLink(EACCOUNT_TYPE.ACCOUNT_FACEBOOK, Global.FacebookMgr.GetUserID);
+			Global.NetworkMgr.ReqUpdateSocialLink(EACCOUNT_TYPE.FACEBOOK, Global.FacebookMgr.GetUserID);
 		}
 	}
 

@@ -127,7 +127,7 @@ public class CMissionInfo : MonoBehaviour
             return;
 
         // The reward list depends on the hero's class; without a hero the icon is left as it was.
-        System.Collections.Generic.List<SQuestReward> RewardList = IGlobal.DataMgr.GetQuestRewardList(Def.Value.PostRewardId, (short)Global.HERO.ObjectInfo.m_Class);
+        System.Collections.Generic.List<SQuestReward> RewardList = IGlobal.DataMgr.GetQuestRewardList(Def.Value.PostRewardId, (ushort)Global.HERO.ObjectInfo.m_Class);
         if (RewardList == null)
         {
             GlobalUtill.GameObjectActive(m_Icon.gameObject, false);
@@ -143,17 +143,17 @@ public class CMissionInfo : MonoBehaviour
         // Only the first reward is shown, even if the list holds more.
         switch ((EQUEST_REWARDTYPE)RewardList[0].Type)
         {
-            case EQUEST_REWARDTYPE.EXP:
-                m_Icon.SetBackSprite(EICON_SPRITE_ID.EXP_HELMET);
+            case EQUEST_REWARDTYPE.EQUEST_REWARDTYPE_EXP:
+                m_Icon.SetBackSprite(EICON_SPRITE_ID.EICON_SPRITE_ID_EXP_LARGE);
                 m_Icon.SetCount(RewardList[0].Value);
                 GlobalUtill.GameObjectActive(m_Icon.gameObject, true);
                 break;
-            case EQUEST_REWARDTYPE.CURRNECY:
+            case EQUEST_REWARDTYPE.EQUEST_REWARDTYPE_POINT:
                 m_Icon.SetPointSprite((EPOINT_TYPE)RewardList[0].ObjectId);
                 m_Icon.SetCount(RewardList[0].Value);
                 GlobalUtill.GameObjectActive(m_Icon.gameObject, true);
                 break;
-            case EQUEST_REWARDTYPE.ITEM:
+            case EQUEST_REWARDTYPE.EQUEST_REWARDTYPE_ITEM:
                 SItemDEF? ItemDef = IGlobal.DataMgr.GetItemDef(RewardList[0].ObjectId);
                 if (ItemDef.HasValue)
                 {
@@ -162,7 +162,7 @@ public class CMissionInfo : MonoBehaviour
                 // For item and booty, the icon is shown even when the definition lookup fails.
                 GlobalUtill.GameObjectActive(m_Icon.gameObject, true);
                 break;
-            case EQUEST_REWARDTYPE.BOOTY:
+            case EQUEST_REWARDTYPE.EQUEST_REWARDTYPE_BOOTY:
                 SBootyDEF? BootyDef = IGlobal.DataMgr.GetBootyDef(RewardList[0].ObjectId);
                 if (BootyDef.HasValue)
                 {
@@ -207,22 +207,22 @@ public class CMissionInfo : MonoBehaviour
             
             switch ((EQUEST_REWARDTYPE)Data.Type)
             {
-                case EQUEST_REWARDTYPE.EXP:
+                case EQUEST_REWARDTYPE.EQUEST_REWARDTYPE_EXP:
                     CCurrencyManager.ShowToolTipExp(Data.Value);
                     break;
                     
-                case EQUEST_REWARDTYPE.CURRNECY:
+                case EQUEST_REWARDTYPE.EQUEST_REWARDTYPE_POINT:
                     CCurrencyManager.ShowToolTip((EPOINT_TYPE)Data.ObjectId, Data.Value);
                     break;
                     
-                case EQUEST_REWARDTYPE.ITEM:
+                case EQUEST_REWARDTYPE.EQUEST_REWARDTYPE_ITEM:
                     SItemDEF? ItemDef = IGlobal.DataMgr.GetItemDef(Data.ObjectId);
                     if (ItemDef.HasValue)
                     {
                         Global.ItemMgr.ShowSimpleToolTip(ItemDef);
                     }
                     break;
-                case EQUEST_REWARDTYPE.BOOTY:
+                case EQUEST_REWARDTYPE.EQUEST_REWARDTYPE_BOOTY:
                     SBootyDEF? BootyDef = IGlobal.DataMgr.GetBootyDef(Data.ObjectId);
                     if (BootyDef.HasValue)
                     {

@@ -44,6 +44,8 @@ public class CMissionWindow : CWindow
 
     private void SetGroup()
     {
+        // The tabs are rebuilt on every activation.
+        m_TypeGrid.ClearItem(false);
         var QuestList = IGlobal.DataMgr.GetQuestDefType(EQUEST_TYPE.EQUEST_TYPE_MAIN);
         if (QuestList == null)
         {
@@ -87,7 +89,6 @@ public class CMissionWindow : CWindow
             }
         }
 
-        // AddItem is called on every activation; nothing here clears the grid first.
         m_TypeGrid.UpdateAllCellData();
     }
 
@@ -97,7 +98,7 @@ public class CMissionWindow : CWindow
         cell.m_Group = Group;
         cell.m_Text = Text;
         cell.m_Win = this;
-        m_TypeGrid.AddItem(cell);
+        m_TypeGrid.AddItem(cell, false);
     }
 
     public ushort GetGroup()

@@ -22,7 +22,7 @@ public class CMonster : CBaseObject
 		ModelData.m_BaseObject = this;
 		m_ObjectIdentity.m_Id = ModelData.m_Id;
 		m_ObjectIdentity.m_Name = ModelData.m_Name;
-		m_ObjectIdentity.m_Type = EOBJECT_TYPE.MONSTER;
+		m_ObjectIdentity.m_Type = EOBJECT_TYPE.OBJECT_MONSTER;
 
 		// Idx 0 marks "no parent". SetParent, IsParent and the name card sliders only react when
 		// Idx matches the hero's index.
@@ -537,7 +537,7 @@ public class CMonster : CBaseObject
 		{
 			if (m_UnitControl != null && m_UnitControl.m_AniContorl != null)
 			{
-				if (m_UnitControl.m_AniContorl.PlayAnimationID == (uint)ECommonAnimationID.WALKING &&
+				if (m_UnitControl.m_AniContorl.PlayAnimationID == (uint)ECommonAnimationID.Run &&
 					this.ObjectState.IsDie == false && this.ObjectState.IsAttack == false)
 				{
 					m_UnitControl.m_AniContorl.Play(ECommonAnimationID.Idle, WrapMode.Loop);

@@ -53,7 +53,7 @@ public class CMonsterCollectWindow : CWindow
         // The collection list is loaded once per window creation and then shared by map filtering,
         // tab pages and minimum map lookup.
         IGlobal.DataMgr.GetBootyList(EBOOTY_TYPE.EBOOTY_TYPE_MONSTER_COLLECT, EBOOTY_SUBTYPE.EBOOTY_SUBTYPE_NONE,
-            ref m_BootyDefList);
+            out m_BootyDefList);
     }
 
     public override void SetActiveWindow(bool bActive)
@@ -427,7 +427,7 @@ public class CMonsterCollectWindow : CWindow
                 PointUseData == null ? 0 : PointUseData.Value.PointBalance, this, Result => {
                 switch (Result)
                 {
-                    case EMsgBox3Btn_Result.EMsgBox3Btn_Yes:
+                    case EMsgBox3Btn_Result.LEFT:
                         if (Global.HERO.ObjectState.IsAutoHunting)
                         {
                             Global.HERO.AutoManager.StopAutoHunting();
@@ -457,7 +457,7 @@ public class CMonsterCollectWindow : CWindow
                                 }
                             });
                         break;
-                    case EMsgBox3Btn_Result.EMsgBox3Btn_Cancel:
+                    case EMsgBox3Btn_Result.RIGHT:
                         if (Global.HERO.ObjectState.IsAutoHunting)
                         {
                             Global.HERO.AutoManager.StopAutoHunting();
@@ -505,7 +505,7 @@ public class CMonsterCollectWindow : CWindow
         switch (step)
         {
             // Step 61 adds the guide callback to the help button after its existing handlers.
-            case EGUIDE_STEP.EGUIDE_STEP_61:
+            case EGUIDE_STEP.THIRTEENTH_COMPLETE_6:
                 {
                     UIButton button = FindButton("WindowBack/Help/HelpBtn", out widget);
                     if (button != null)
@@ -526,7 +526,7 @@ public class CMonsterCollectWindow : CWindow
     {
         switch (curStep)
         {
-            case EGUIDE_STEP.EGUIDE_STEP_62:
+            case EGUIDE_STEP.THIRTEENTH_COMPLETE_7:
                 {
                     UIWidget widget;
                     UIButton button = FindButton("WindowBack/Help/HelpBtn", out widget);

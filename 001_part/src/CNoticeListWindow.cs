@@ -14,7 +14,7 @@ public class CNoticeListWindow : CWindow
 
 	public Font m_CutFont;
 	
-	private ENoticeAlarmType m_Type = ENoticeAlarmType.eNoticeType_None;
+	private ENoticeAlarmType m_Type = ENoticeAlarmType.NONE;
 	
 	bool isOpenPopup = false;
 	
@@ -288,91 +288,91 @@ public class CNoticeListWindow : CWindow
 	public void OnMail()
 	{
 		// Category buttons do nothing while the guide window is running a guide.
-		CGuideWindow Window = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.const_eWindow_Guide);
+		CGuideWindow Window = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM);
 		if(Window != null)
 		{
 			if(Window.IsGuide == true )
 				return;
 		}
 		
-		m_Type = ENoticeAlarmType.eNoticeType_Mail;
+		m_Type = ENoticeAlarmType.MAIL;
 		SetList(m_Type);
 	}
 	
 	public void OnParty()
 	{
-		CGuideWindow Window = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.const_eWindow_Guide);
+		CGuideWindow Window = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM);
 		if(Window != null)
 		{
 			if(Window.IsGuide == true )
 				return;
 		}
 		
-		m_Type = ENoticeAlarmType.eNoticeType_Party;
+		m_Type = ENoticeAlarmType.PARTY;
 		SetList(m_Type);
 	}
 	
 	public void OnGuild()
 	{
-		CGuideWindow Window = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.const_eWindow_Guide);
+		CGuideWindow Window = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM);
 		if(Window != null)
 		{
 			if(Window.IsGuide == true )
 				return;
 		}
 		
-		m_Type = ENoticeAlarmType.eNoticeType_Guild;
+		m_Type = ENoticeAlarmType.GUILD;
 		SetList(m_Type);
 	}
 	public void OnCommunity()
 	{
-		CGuideWindow Window = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.const_eWindow_Guide);
+		CGuideWindow Window = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM);
 		if(Window != null)
 		{
 			if(Window.IsGuide == true )
 				return;
 		}
 		
-		m_Type = ENoticeAlarmType.eNoticeType_Community;
+		m_Type = ENoticeAlarmType.COMMUNITY;
 		SetList(m_Type);
 	}
 	
 	public void OnInvite()
 	{
-		CGuideWindow Window = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.const_eWindow_Guide);
+		CGuideWindow Window = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM);
 		if(Window != null)
 		{
 			if(Window.IsGuide == true )
 				return;
 		}
 		
-		m_Type = ENoticeAlarmType.eNoticeType_Invite;
+		m_Type = ENoticeAlarmType.INVITE;
 		SetList(m_Type);
 	}
 	
 	public void OnSystem()
 	{
-		CGuideWindow Window = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.const_eWindow_Guide);
+		CGuideWindow Window = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM);
 		if(Window != null)
 		{
 			if(Window.IsGuide == true )
 				return;
 		}
 		
-		m_Type = ENoticeAlarmType.eNoticeType_System;
+		m_Type = ENoticeAlarmType.SYSTEM;
 		SetList(m_Type);
 	}
 
 	public void OnWhisper()
 	{
-		CGuideWindow Window = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.const_eWindow_Guide);
+		CGuideWindow Window = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM);
 		if(Window != null)
 		{
 			if(Window.IsGuide == true )
 				return;
 		}
 		
-		m_Type = ENoticeAlarmType.eNoticeType_Whisper;
+		m_Type = ENoticeAlarmType.WHISPER;
 		SetList(m_Type);
 	}
 	
@@ -380,7 +380,7 @@ public class CNoticeListWindow : CWindow
 	{
 		// Asking for the None type hides the list, unless the manager returns a non-empty list for
 		// None.
-		m_Type = ENoticeAlarmType.eNoticeType_None;
+		m_Type = ENoticeAlarmType.NONE;
 		SetList(m_Type);
 		
 		if(isOpenPopup == true)
@@ -398,7 +398,7 @@ public class CNoticeListWindow : CWindow
 			isOpenPopup = false;
 		}
 		
-		m_Type = ENoticeAlarmType.eNoticeType_None;
+		m_Type = ENoticeAlarmType.NONE;
 		SetList(m_Type);
 		
 		return true;

@@ -42,7 +42,7 @@ public class CNoticeManager {
                 activeWindow.UIReset();
                 activeWindow.SetAlarm((int)Type, m_NoticeAlarms[Type].Count);
                 if (bUIOpen) {
-                    CHeroMenuWindow window = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.HEROMENU);
+                    CHeroMenuWindow window = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
                     // The list jumps to the category tab only while the hero menu is closed, so it
                     // does not pull focus from an open menu screen.
                     if (window == null || window != null && !window.IsActive()) {
@@ -345,7 +345,7 @@ public class CNoticeManager {
     private void SetGuildSubFunction(SNoticeAlarm? AlarmData) {
         switch (AlarmData.Value.m_SubType) {
             case ENoticeAlarmSubType.GUILD_INVITED:
-                CHeroMenuWindow dynamicWindow = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.HEROMENU);
+                CHeroMenuWindow dynamicWindow = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
                 if (null != dynamicWindow) {
                     if (!dynamicWindow.IsActive()) {
                         dynamicWindow.SetActiveWindow(true);
@@ -354,13 +354,13 @@ public class CNoticeManager {
                 }
                 break;
             case ENoticeAlarmSubType.GUILD_APPLICANT:
-                CHeroMenuWindow dynamicWindow2 = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.HEROMENU);
+                CHeroMenuWindow dynamicWindow2 = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
                 if (null != dynamicWindow2) {
                     if (!dynamicWindow2.IsActive()) {
                         dynamicWindow2.SetActiveWindow(true);
                     }
                     dynamicWindow2.OnShowGuild();
-                    CGuildWindow activeWindow = Global.WindowMgr.GetActiveWindow<CGuildWindow>(EWINDOW_ID.GUILD);
+                    CGuildWindow activeWindow = Global.WindowMgr.GetActiveWindow<CGuildWindow>(EWINDOW_ID.GUILD_WIN);
                     if (null != activeWindow && activeWindow.IsActive()) {
                         activeWindow.SetToggle(1);
                     }
@@ -374,7 +374,7 @@ public class CNoticeManager {
 
     private void ActionGuildInvite(SNoticeAlarm? AlarmData) {
         PacketDef.REQ_INVITEGUILD Data = (PacketDef.REQ_INVITEGUILD)AlarmData.Value.m_Data;
-        Global.WindowMgr.CreateMsgBox(AlarmData.Value.m_NoticeMsg, EMSG_BOX_STYLE.YES_NO,null, delegate(bool bResult) {
+        Global.WindowMgr.CreateMsgBox(AlarmData.Value.m_NoticeMsg, EMSG_BOX_STYLE.EMSG_BOX_STYLE_YESNO,null, delegate(bool bResult) {
             // The answer goes to the server as a byte: 1 for yes, 0 for no.
             Global.NetworkMgr.AnsInviteGuild(Data.CharacterIdx, bResult ? ((byte)1) : ((byte)0), Data.GuildIdx);
             if (bResult) {
@@ -431,8 +431,8 @@ public class CNoticeManager {
     private void ActionCommunityDungeon(SNoticeAlarm? AlarmData) {
         // m_Data must be a boxed ushort. Unboxing it as any other type throws.
         ushort DefId = (ushort)AlarmData.Value.m_Data;
-        SIndunDEF? indunDef = IGlobal.DataMgr.GetIndunDef((uint)DefId);
-        CHeroMenuWindow dynamicWindow = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.HEROMENU);
+        SIndunDEF? indunDef = IGlobal.DataMgr.GetIndunDef(DefId);
+        CHeroMenuWindow dynamicWindow = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
         if (null == dynamicWindow) {
             return;
         }
@@ -445,7 +445,7 @@ public class CNoticeManager {
             switch ((EINDUN_TYPE)indunDef.Value.Type) {
                 case EINDUN_TYPE.NORMAL:
                     dynamicWindow.OnShowDungeon();
-                    CDungeonEnterWindow activeWindow = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.DUNGEONENTER);
+                    CDungeonEnterWindow activeWindow = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.WINDOW_DUNGEON_ENTER);
                     if (null != activeWindow && activeWindow.IsActive()) {
                         activeWindow.SetNormalTab();
                         activeWindow.SelectDungeon(indunDef);
@@ -453,7 +453,7 @@ public class CNoticeManager {
                     break;
                 case EINDUN_TYPE.HARD:
                     dynamicWindow.OnShowDungeon();
-                    CDungeonEnterWindow activeWindow2 = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.DUNGEONENTER);
+                    CDungeonEnterWindow activeWindow2 = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.WINDOW_DUNGEON_ENTER);
                     if (null != activeWindow2 && activeWindow2.IsActive()) {
                         activeWindow2.SetHardTab();
                         activeWindow2.SelectDungeon(indunDef);
@@ -461,7 +461,7 @@ public class CNoticeManager {
                     break;
                 case EINDUN_TYPE.CHAOS:
                     dynamicWindow.OnShowDungeon();
-                    CDungeonEnterWindow activeWindow3 = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.DUNGEONENTER);
+                    CDungeonEnterWindow activeWindow3 = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.WINDOW_DUNGEON_ENTER);
                     if (null != activeWindow3 && activeWindow3.IsActive()) {
                         activeWindow3.SetChaosTab();
                         activeWindow3.SelectDungeon(indunDef);
@@ -469,7 +469,7 @@ public class CNoticeManager {
                     break;
                 case EINDUN_TYPE.CHALLENGE_NORMAL:
                     dynamicWindow.OnShowChallenge();
-                    CDungeonEnterWindow activeWindow4 = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.DUNGEONENTER);
+                    CDungeonEnterWindow activeWindow4 = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.WINDOW_DUNGEON_ENTER);
                     if (null != activeWindow4 && activeWindow4.IsActive()) {
                         activeWindow4.SetChallenge_NormalTab();
                         activeWindow4.SelectDungeon(indunDef);
@@ -492,16 +492,16 @@ public class CNoticeManager {
         // While matching is already in progress, the player only gets an OK box and the invite
         // alarm is left in place.
         if (Global.InDungeonMgr.IsMatching) {
-            Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(418u), EMSG_BOX_STYLE.OK, null, null);
+            Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(418u), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, null);
             return;
         }
-        Global.WindowMgr.CreateMsgBox(AlarmData.Value.m_NoticeMsg, EMSG_BOX_STYLE.YES_NO,null, delegate(bool bResult) {
+        Global.WindowMgr.CreateMsgBox(AlarmData.Value.m_NoticeMsg, EMSG_BOX_STYLE.EMSG_BOX_STYLE_YESNO,null, delegate(bool bResult) {
             if (bResult) {
                 if (Global.FriendMgr.IsBlockUser(Data.UserIdx)) {
                     Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetInterFaceText(683u));
                     return;
                 }
-                SIndunDEF? indunDef = IGlobal.DataMgr.GetIndunDef((uint)Data.FieldId);
+                SIndunDEF? indunDef = IGlobal.DataMgr.GetIndunDef((ushort)Data.FieldId);
                 if (indunDef != null) {
                     bool bPay = true;
                     // bPay starts true and is cleared only when all three checks pass: the
@@ -552,7 +552,7 @@ public class CNoticeManager {
     private void SetMailSubFunction(SNoticeAlarm? AlarmData) {
         switch (AlarmData.Value.m_SubType) {
             case ENoticeAlarmSubType.MAIL_MAIL:
-                CHeroMenuWindow dynamicWindow = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.HEROMENU);
+                CHeroMenuWindow dynamicWindow = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
                 if (null != dynamicWindow) {
                     if (!dynamicWindow.IsActive()) {
                         dynamicWindow.SetActiveWindow(true);
@@ -561,13 +561,13 @@ public class CNoticeManager {
                 }
                 break;
             case ENoticeAlarmSubType.MAIL_ACHIEVEMENT:
-                CHeroMenuWindow dynamicWindow2 = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.HEROMENU);
+                CHeroMenuWindow dynamicWindow2 = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
                 if (null != dynamicWindow2) {
                     if (!dynamicWindow2.IsActive()) {
                         dynamicWindow2.SetActiveWindow(true);
                     }
                     dynamicWindow2.OnShowAchieve();
-                    CAchieveWindow activeWindow = Global.WindowMgr.GetActiveWindow<CAchieveWindow>(EWINDOW_ID.ACHIEVE);
+                    CAchieveWindow activeWindow = Global.WindowMgr.GetActiveWindow<CAchieveWindow>(EWINDOW_ID.AchieveWindow);
                     if (activeWindow != null) {
                         // For this subtype m_Data is a boxed ushort. A value of 1 picks toggle 0;
                         // any other value picks toggle 1.
@@ -581,7 +581,7 @@ public class CNoticeManager {
                 }
                 break;
             case ENoticeAlarmSubType.MAIL_BUY:
-                CHeroMenuWindow dynamicWindow3 = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.HEROMENU);
+                CHeroMenuWindow dynamicWindow3 = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
                 if (null != dynamicWindow3) {
                     if (!dynamicWindow3.IsActive()) {
                         dynamicWindow3.SetActiveWindow(true);
@@ -590,7 +590,7 @@ public class CNoticeManager {
                 }
                 break;
             case ENoticeAlarmSubType.MAIL_EVENT:
-                CHeroMenuWindow dynamicWindow4 = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.HEROMENU);
+                CHeroMenuWindow dynamicWindow4 = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
                 if (null != dynamicWindow4) {
                     if (!dynamicWindow4.IsActive()) {
                         dynamicWindow4.SetActiveWindow(true);
@@ -615,7 +615,7 @@ public class CNoticeManager {
             case ENoticeAlarmSubType.SYSTEM_DEFAULT:
                 return;
             case ENoticeAlarmSubType.SYSTEM_SKILL:
-                CHeroMenuWindow dynamicWindow = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.HEROMENU);
+                CHeroMenuWindow dynamicWindow = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
                 if (null != dynamicWindow) {
                     if (!dynamicWindow.IsActive()) {
                         dynamicWindow.SetActiveWindow(true);
@@ -625,7 +625,7 @@ public class CNoticeManager {
                 break;
             case ENoticeAlarmSubType.SYSTEM_TRANSFORM:
             case ENoticeAlarmSubType.SYSTEM_TRANSFORM_EXPIRED:
-                CHeroMenuWindow dynamicWindow2 = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.HEROMENU);
+                CHeroMenuWindow dynamicWindow2 = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
                 if (null != dynamicWindow2) {
                     if (!dynamicWindow2.IsActive()) {
                         dynamicWindow2.SetActiveWindow(true);
@@ -634,7 +634,7 @@ public class CNoticeManager {
                 }
                 break;
             case ENoticeAlarmSubType.SYSTEM_TERRITORY:
-                CHeroMenuWindow dynamicWindow3 = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.HEROMENU);
+                CHeroMenuWindow dynamicWindow3 = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
                 if (null != dynamicWindow3) {
                     if (!dynamicWindow3.IsActive()) {
                         dynamicWindow3.SetActiveWindow(true);
@@ -643,7 +643,7 @@ public class CNoticeManager {
                 }
                 break;
             case ENoticeAlarmSubType.SYSTEM_ARENA:
-                CHeroMenuWindow dynamicWindow4 = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.HEROMENU);
+                CHeroMenuWindow dynamicWindow4 = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
                 if (null != dynamicWindow4) {
                     if (!dynamicWindow4.IsActive()) {
                         dynamicWindow4.SetActiveWindow(true);
@@ -655,7 +655,7 @@ public class CNoticeManager {
                 break;
             case ENoticeAlarmSubType.SYSTEM_ASTRAEQUIP:
             case ENoticeAlarmSubType.SYSTEM_ASTRAUPGRADE:
-                CHeroMenuWindow dynamicWindow5 = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.HEROMENU);
+                CHeroMenuWindow dynamicWindow5 = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
                 if (null != dynamicWindow5) {
                     if (!dynamicWindow5.IsActive()) {
                         dynamicWindow5.SetActiveWindow(true);
@@ -665,7 +665,7 @@ public class CNoticeManager {
                 break;
             case ENoticeAlarmSubType.SYSTEM_WINGUPGRADE:
             case ENoticeAlarmSubType.SYSTEM_WINGOPTION:
-                CHeroMenuWindow dynamicWindow6 = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.HEROMENU);
+                CHeroMenuWindow dynamicWindow6 = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
                 if (null != dynamicWindow6) {
                     if (!dynamicWindow6.IsActive()) {
                         dynamicWindow6.SetActiveWindow(true);
@@ -684,10 +684,10 @@ public class CNoticeManager {
     private void SetWhisperSubFunction(SNoticeAlarm? AlarmData) {
         switch (AlarmData.Value.m_SubType) {
             case ENoticeAlarmSubType.WHISPER_MSG:
-                CChatWindow activeWindow = Global.WindowMgr.GetActiveWindow<CChatWindow>(EWINDOW_ID.CHAT);
+                CChatWindow activeWindow = Global.WindowMgr.GetActiveWindow<CChatWindow>(EWINDOW_ID.const_eWindow_Chat);
                 if (null != activeWindow) {
-                    activeWindow.SetChatWin(ECAHTWIN_SIZE_TYPE.LARGE);
-                    activeWindow.SetBigMode(EChatTab.PRIVATE, true);
+                    activeWindow.SetChatWin(CChatWindow.ECAHTWIN_SIZE_TYPE.eCHATWIN_SIZE_BIG);
+                    activeWindow.SetBigMode(EChatTab.EChatTab_Whisper, true);
                     // `as string` gives null if m_Data is not a string, and that null is passed on
                     // to the whisper input.
                     string NickName = AlarmData.Value.m_Data as string;
@@ -734,14 +734,14 @@ public class CNoticeManager {
         if (!IsNoticeAlarms()) {
             return false;
         }
-        if (Global.WindowMgr.IsActiveWindow(EWINDOW_ID.INVENTORY)) {
+        if (Global.WindowMgr.IsActiveWindow(EWINDOW_ID.EWID_INVENTORY)) {
             return false;
         }
-        CDungeonWindow activeWindow = Global.WindowMgr.GetActiveWindow<CDungeonWindow>(EWINDOW_ID.DUNGEON);
+        CDungeonWindow activeWindow = Global.WindowMgr.GetActiveWindow<CDungeonWindow>(EWINDOW_ID.DungeonWindow);
         if (activeWindow != null && activeWindow.IsActive() && activeWindow.bShowResult) {
             return false;
         }
-        CHeroMenuWindow activeWindow2 = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.HEROMENU);
+        CHeroMenuWindow activeWindow2 = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
         // A hero menu that is active but has WinType NULL does not block the list.
         if (null != activeWindow2 && activeWindow2.IsActive() && activeWindow2.WinType != EHEROMENUWIN_TYPE.NULL) {
             return false;
@@ -755,7 +755,7 @@ public class CNoticeManager {
 
     public void AddMsgHeadLine(string str) {
         if (!string.IsNullOrEmpty(str)) {
-            CSystemMsgWindow dynamicWindow = Global.WindowMgr.GetDynamicWindow<CSystemMsgWindow>(EWINDOW_ID.SYSTEMMSG);
+            CSystemMsgWindow dynamicWindow = Global.WindowMgr.GetDynamicWindow<CSystemMsgWindow>(EWINDOW_ID.ID_SYSTEMMSG_WINDOW);
             if (dynamicWindow != null) {
                 if (!dynamicWindow.IsActive()) {
                     dynamicWindow.SetActiveWindow(true);
@@ -783,8 +783,8 @@ public class CNoticeManager {
         }
     }
 
-    public void AddMsgNotice_BootyCollect(ushort DefId, ushort Count, bool bPop) {
-        SBootyDEF? bootyDef = IGlobal.DataMgr.GetBootyDef((uint)DefId);
+    public void AddMsgNotice_BootyCollect(ushort DefId, ushort Count, bool bPop = true) {
+        SBootyDEF? bootyDef = IGlobal.DataMgr.GetBootyDef(DefId);
         if (bootyDef.HasValue) {
             CNoticeWindow activeWindow = Global.WindowMgr.GetActiveWindow<CNoticeWindow>(EWINDOW_ID.NOTICE);
             if (activeWindow != null) {
@@ -835,7 +835,7 @@ public class CNoticeManager {
     /// shown.
     /// </summary>
     public void AddMsgNotice_Exp(long Exp) {
-        if (Global.WindowMgr.IsActiveWindow(EWINDOW_ID.INVENTORY)) {
+        if (Global.WindowMgr.IsActiveWindow(EWINDOW_ID.EWID_INVENTORY)) {
             return;
         }
         if (Exp > 0L) {
@@ -850,7 +850,7 @@ public class CNoticeManager {
     }
 
     public void AddMsgNotice_Point(EPOINT_TYPE Type, long Point) {
-        if (Global.WindowMgr.IsActiveWindow(EWINDOW_ID.INVENTORY)) {
+        if (Global.WindowMgr.IsActiveWindow(EWINDOW_ID.EWID_INVENTORY)) {
             return;
         }
         // Cash changes never produce a point notice. Other point changes are shown even when Point

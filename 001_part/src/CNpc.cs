@@ -20,7 +20,7 @@ public class CNpc : CBaseObject
 		ModelData.m_BaseObject = this;
 		m_ObjectIdentity.m_Id = ModelData.m_Id;
 		m_ObjectIdentity.m_Name = ModelData.m_Name;
-		m_ObjectIdentity.m_Type = EOBJECT_TYPE.NPC;
+		m_ObjectIdentity.m_Type = EOBJECT_TYPE.OBJECT_NPC;
 	}
 
 	public override void ModelDestroy()
@@ -34,9 +34,8 @@ public class CNpc : CBaseObject
 				m_QuestStateObject[i].Effect.EffectEnd();
 				m_QuestStateObject[i].Effect = null;
 			}
-			// bCreate is set to true here and in CreateQuestEff. Once it is true, SetQuestObject
-			// only toggles the marker and never creates it again.
-			m_QuestStateObject[i].bCreate = true;
+			// The marker went with the model, so the next SetQuestObject creates it again.
+			m_QuestStateObject[i].bCreate = false;
 		}
 	}
 
@@ -91,7 +90,7 @@ public class CNpc : CBaseObject
 
 		ECommonAnimationID idle = Unit.m_AniContorl[EAnimationType.Idle];
 		Unit.m_AniContorl.Play(idle, WrapMode.Loop);//play idle
-		Unit.m_AniContorl.SetAniEndEvent((uint)idle, IdleEndEvent);
+		Unit.m_AniContorl.SetAniEndEvent((uint)idle, IdleEndEvent, null);
 	}
 	/// <summary>
 	/// When the idle animation ends, it is replayed and the handler registers itself again, so the
@@ -100,7 +99,7 @@ public class CNpc : CBaseObject
 	void IdleEndEvent(uint AniID, string AniName, EAniEventType AniEventType)
 	{
 		Unit.m_AniContorl.Play(Unit.m_AniContorl[EAnimationType.Idle], WrapMode.Loop);
-		Unit.m_AniContorl.SetAniEndEvent(AniID, IdleEndEvent);
+		Unit.m_AniContorl.SetAniEndEvent(AniID, IdleEndEvent, null);
 	}
 	public override float ObjectRadius()
 	{

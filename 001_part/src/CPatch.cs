@@ -82,31 +82,17 @@ public class CPatch : MonoBehaviour
                 return;
             }
             
-            switch (GlobalValue.Loacle)
-            {
-                case ELOCAL.LANGID_KO_IOS:
-                case ELOCAL.LANGID_GLOBAL_IOS:
-                    ServerIp = "http://patch-resources.example";
-                    break;
-
-                case ELOCAL.LANGID_TW_IOS:
-                case ELOCAL.LANGID_JP_IOS:
-                    ServerIp = "http://patch-resources.example";
-                    break;
-            }
+            // Every locale patches from the same host (the Android locales were left without one).
+            ServerIp = "http://patch-resources.example";
         }
         else
         {
             switch (GlobalValue.Loacle)
             {
-                case ELOCAL.LANGID_KO:
-                case ELOCAL.LANGID_TW:
-                case ELOCAL.LANGID_GLOBAL:
-                case ELOCAL.LANGID_JP:
-                case ELOCAL.LANGID_KO_IOS:
-                case ELOCAL.LANGID_TW_IOS:
-                case ELOCAL.LANGID_GLOBAL_IOS:
-                case ELOCAL.LANGID_JP_IOS:
+                case ELOCAL.Korea_ENP:
+                case ELOCAL.SouthEastAsia:
+                case ELOCAL.Korea_ENP_ios:
+                case ELOCAL.SouthEastAsia_ios:
                     switch (GlobalValue.ResurceLoadType)
                     {
                         // Resource.Load
@@ -185,10 +171,8 @@ public class CPatch : MonoBehaviour
             case RuntimePlatform.WindowsEditor:
                 switch (GlobalValue.Loacle)
                 {
-                    case ELOCAL.LANGID_KO:
-                    case ELOCAL.LANGID_TW:
-                    case ELOCAL.LANGID_KO_IOS:
-                    case ELOCAL.LANGID_TW_IOS:
+                    case ELOCAL.Korea_ENP:
+                    case ELOCAL.Korea_ENP_ios:
                         m_URL                   = string.Format("{0}/{1}/Android", ServerIp, StrPatchServerType);
                         m_URLPatchListFile      = string.Format("{0}/{1}/Android/PatchList{2}", ServerIp, StrPatchServerType, PatchListDownName);
 
@@ -204,10 +188,8 @@ public class CPatch : MonoBehaviour
                         GlobalValue.URLDownload = string.Format("{0}/{1}/Android/down", ServerIp, StrPatchServerType);
                         break;
 
-                    case ELOCAL.LANGID_GLOBAL:
-                    case ELOCAL.LANGID_JP:
-                    case ELOCAL.LANGID_GLOBAL_IOS:
-                    case ELOCAL.LANGID_JP_IOS:
+                    case ELOCAL.SouthEastAsia:
+                    case ELOCAL.SouthEastAsia_ios:
                         // Mode에 따라 상이
                         m_URL = string.Format("{0}/{1}/Iphone", ServerIp, StrPatchServerType);
                         m_URLPatchListFile = string.Format("{0}/{1}/Iphone/PatchList{2}", ServerIp, StrPatchServerType, PatchListDownName);
@@ -254,20 +236,16 @@ public class CPatch : MonoBehaviour
         {
             switch (GlobalValue.Loacle)
             {
-                case ELOCAL.LANGID_KO:
-                case ELOCAL.LANGID_TW:
-                case ELOCAL.LANGID_KO_IOS:
-                case ELOCAL.LANGID_TW_IOS:
+                case ELOCAL.Korea_ENP:
+                case ELOCAL.Korea_ENP_ios:
                     {
                         GlobalValue.URLDownload = ServerIp + "/Android";
                         m_URLPatchListFile      = string.Format("{0}/Android/00 Server/{1}/PatchList{2}", ServerIp, StrPatchServerType, PatchListDownName);
                     }
                     break;
 
-                case ELOCAL.LANGID_GLOBAL:
-                case ELOCAL.LANGID_JP:
-                case ELOCAL.LANGID_GLOBAL_IOS:
-                case ELOCAL.LANGID_JP_IOS:
+                case ELOCAL.SouthEastAsia:
+                case ELOCAL.SouthEastAsia_ios:
                     {
                         GlobalValue.URLDownload = ServerIp + "/Iphone";
                         m_URLPatchListFile      = string.Format("{0}/Iphone/00 Server/{1}/PatchList{2}", ServerIp, StrPatchServerType, PatchListDownName);
@@ -446,7 +424,7 @@ public class CPatch : MonoBehaviour
             case 1:
                 {
                     Global.WindowMgr.WaitingWindow.Stop(0.0f);
-                    CMsgBox MsgBox = Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetPatchText(10002), EMSG_BOX_STYLE.OK, null, (bResult) =>
+                    CMsgBox MsgBox = Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetPatchText(10002), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, (bResult) =>
                     {
                         ConnectPatch();
                     });
@@ -462,7 +440,7 @@ public class CPatch : MonoBehaviour
             case 2:
                 {
                     Global.WindowMgr.WaitingWindow.Stop(0.0f);
-                    CMsgBox MsgBox = Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetPatchText(10002), EMSG_BOX_STYLE.OK, null, (bResult) =>
+                    CMsgBox MsgBox = Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetPatchText(10002), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, (bResult) =>
                     {
                         Global.GameMgr.AppliactionQuit();
                     });
@@ -478,7 +456,7 @@ public class CPatch : MonoBehaviour
             case 3:
                 {
                     Global.WindowMgr.WaitingWindow.Stop(0.0f);
-                    CMsgBox MsgBox = Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetPatchText(10009), EMSG_BOX_STYLE.OK, null, (bResult) =>
+                    CMsgBox MsgBox = Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetPatchText(10009), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, (bResult) =>
                     {
                         ConnectPatch();
                     });
@@ -495,7 +473,7 @@ public class CPatch : MonoBehaviour
         if (m_PatchFileData.m_Inspection == true && m_InspectionPass == false)
         {
             string InspectionMsg = m_PatchFileData.m_InspectionMsg.Replace("\\n", "\n");
-            CMsgBox MsgBox = Global.WindowMgr.CreateMsgBox(InspectionMsg, EMSG_BOX_STYLE.OK, null, (bResult) =>
+            CMsgBox MsgBox = Global.WindowMgr.CreateMsgBox(InspectionMsg, EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, (bResult) =>
             {
                 Global.GameMgr.AppliactionQuit();
             });
@@ -517,7 +495,7 @@ public class CPatch : MonoBehaviour
 
             if (Global.GameMgr != null)
             {
-                if (Global.GameMgr.m_StoreType == EPAYMENT_STORE.GOOGLE)
+                if (Global.GameMgr.m_StoreType == EPAYMENT_STORE.EPAYMENT_STORE_GOOGLE)
                 {
                     string Title = IGlobal.DataMgr.GetPatchText(9999);
                     string YesText = IGlobal.DataMgr.GetPatchText(9994);
@@ -551,25 +529,21 @@ public class CPatch : MonoBehaviour
                 }
                 else
                 {
-                    CMsgBox MsgBox = Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetPatchText(9999), EMSG_BOX_STYLE.OK, null, (bResult) =>
+                    CMsgBox MsgBox = Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetPatchText(9999), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, (bResult) =>
                     {
                         if (bResult == true)
                         {
                             switch (Global.GameMgr.m_StoreType)
                             {
-                                case EPAYMENT_STORE.GOOGLE:
+                                case EPAYMENT_STORE.EPAYMENT_STORE_GOOGLE:
                                     Application.OpenURL(m_PatchFileData.m_AppURL[0]);
                                     break;
 
-                                case EPAYMENT_STORE.ONESTORE:
+                                case EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE:
                                     Application.OpenURL(m_PatchFileData.m_AppURL[1]);
                                     break;
 
-                                case EPAYMENT_STORE.NSTORE:
-                                    Application.OpenURL(m_PatchFileData.m_AppURL[0]);
-                                    break;
-
-                                case EPAYMENT_STORE.APPSTORE:
+                                case EPAYMENT_STORE.EPAYMENT_STORE_APPLE:
                                     Application.OpenURL(m_PatchFileData.m_AppURL[2]);
                                     break;
 
@@ -602,6 +576,12 @@ public class CPatch : MonoBehaviour
             {
                 Global.GameMgr.SetIPAndPort(m_PatchFileData.m_ConServerInfo);
             }
+
+            // The notice and download pages the patch list names.
+            if (m_PatchFileData.m_URL != null)
+                Global.GameMgr.URL = m_PatchFileData.m_URL;
+            if (m_PatchFileData.m_DownView != null)
+                Global.GameMgr.DownView = m_PatchFileData.m_DownView;
         }
         else
         {
@@ -727,7 +707,7 @@ public class CPatch : MonoBehaviour
     {
         if (Connect == false)
         {
-            CMsgBox MsgBox = Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetPatchText(10004), EMSG_BOX_STYLE.OK, null, (bResult) =>
+            CMsgBox MsgBox = Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetPatchText(10004), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, (bResult) =>
             {
                 ConnectAssetBundleManifest();
             });
@@ -852,7 +832,7 @@ public class CPatch : MonoBehaviour
             float Size = ((float)m_DownloadFileLength / 1048576.0f);
             string Str = string.Format(IGlobal.DataMgr.GetPatchText(10000), Size);
 
-            CMsgBox MsgBox = Global.WindowMgr.CreateMsgBox(Str, EMSG_BOX_STYLE.OK_CANCEL, null, (bResult) =>
+            CMsgBox MsgBox = Global.WindowMgr.CreateMsgBox(Str, EMSG_BOX_STYLE.EMSG_BOX_STYLE_OKCANCEL, null, (bResult) =>
             {
                 if (bResult == true)
                 {
@@ -1104,7 +1084,7 @@ public class CPatch : MonoBehaviour
     {
         if (success == false)
         {
-            CWebNoticeWindow Window = Global.WindowMgr.GetActiveWindow<CWebNoticeWindow>(EWINDOW_ID.WEB_NOTICE);
+            CWebNoticeWindow Window = Global.WindowMgr.GetActiveWindow<CWebNoticeWindow>(EWINDOW_ID.ID_NOTICE_WINDOW);
             if (Window != null && Window.IsActive())
             {
                 Window.SetVisibility(false);
@@ -1112,7 +1092,7 @@ public class CPatch : MonoBehaviour
 
             if (retry == true)
             {
-                CMsgBox MsgBox = Global.WindowMgr.CreateMsgBox(errorMsg, EMSG_BOX_STYLE.OK_CANCEL, null, (b) =>
+                CMsgBox MsgBox = Global.WindowMgr.CreateMsgBox(errorMsg, EMSG_BOX_STYLE.EMSG_BOX_STYLE_OKCANCEL, null, (b) =>
                 {
                     if (b == true)
                     {
@@ -1146,7 +1126,7 @@ public class CPatch : MonoBehaviour
             }
             else
             {
-                CMsgBox MsgBox = Global.WindowMgr.CreateMsgBox(errorMsg, EMSG_BOX_STYLE.OK, null, (b) =>
+                CMsgBox MsgBox = Global.WindowMgr.CreateMsgBox(errorMsg, EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, (b) =>
                 {
                     if (b == true)
                     {

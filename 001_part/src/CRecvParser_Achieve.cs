@@ -6,6 +6,14 @@ using ICSharpCode.SharpZipLib.Zip.Compression;
 
 public class CRecvParser_Achieve
 {
+	CRecvParser m_Parser = null;
+
+	/// <summary>Keeps the parser that dispatches to these handlers (CRecvParser_Init).</summary>
+	public void Initialize(CRecvParser Parser)
+	{
+		m_Parser = Parser;
+	}
+
 	//=====================================================================
 	[System.Diagnostics.Conditional("UNITY_EDITOR")]
 	void DisplayPacket( string MethodName, string Value )
@@ -166,7 +174,7 @@ public class CRecvParser_Achieve
 				// The last item passes true so the notice manager can tell the final entry of this
 				// reward apart from the others.
 				Global.NoticeMgr.AddMsgNotice_Item( stItemDef, (ushort) itemAmount, info.Pos, ( i == ( AnsPacket.ItemNum - 1 ) ? true : false ) );
-				cData.Insert( EMSGITEMBOX_TYPE.ITEM, info.ItemId, itemAmount );
+				cData.Insert( EMSGITEMBOX_TYPE.EMSGITEMBOX_TYPE_ITEM, info.ItemId, itemAmount );
 			}
 		}
 
@@ -183,7 +191,7 @@ public class CRecvParser_Achieve
 
 			if ( 0 < Amount )
 			{
-				cData.Insert( EMSGITEMBOX_TYPE.POINT, info.Type, Amount );
+				cData.Insert( EMSGITEMBOX_TYPE.EMSGITEMBOX_TYPE_POINT, info.Type, Amount );
 			}
 		}
 
@@ -207,7 +215,7 @@ public class CRecvParser_Achieve
 
 			if ( 0 < itemAmount )
 			{
-				cData.Insert( EMSGITEMBOX_TYPE.BOOTY, info.BootyId, itemAmount );
+				cData.Insert( EMSGITEMBOX_TYPE.EMSGITEMBOX_TYPE_BOOTY, info.BootyId, itemAmount );
 				Global.NoticeMgr.AddMsgNotice_BootyCollect( info.BootyId, (ushort) itemAmount );
 			}
 		} 
@@ -219,7 +227,7 @@ public class CRecvParser_Achieve
 			// was actually gained.
 			if ( cData.Get() != null && cData.Get().Count > 0 )
 			{
-				CWindow baseWindow = Global.WindowMgr.GetActiveWindow<CAchieveNotifyWindow>();
+				CWindow baseWindow = Global.WindowMgr.GetActiveWindow<CAchieveNotifyWindow>(EWINDOW_ID.AchieveNotifyWindow);
 				Global.WindowMgr.CreateMsgItemBox( string.Format( IGlobal.DataMgr.GetInterFaceText( 734 ), stAchieveProcess.Value.Progress ), baseWindow, cData.Get() );
 			}
 		}

@@ -4,6 +4,14 @@ using ICSharpCode.SharpZipLib.Zip.Compression;
 
 public class CRecvParser_Attendance
 {
+	CRecvParser m_Parser = null;
+
+	/// <summary>Keeps the parser that dispatches to these handlers (CRecvParser_Init).</summary>
+	public void Initialize(CRecvParser Parser)
+	{
+		m_Parser = Parser;
+	}
+
 	//=====================================================================
 	[System.Diagnostics.Conditional("UNITY_EDITOR")]
 	void DisplayPacket( string MethodName, string Value )

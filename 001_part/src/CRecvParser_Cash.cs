@@ -10,6 +10,14 @@ using PacketDataDef;
 /// </summary>
 public class CRecvParser_Cash
 {
+	CRecvParser m_Parser = null;
+
+	/// <summary>Keeps the parser that dispatches to these handlers (CRecvParser_Init).</summary>
+	public void Initialize(CRecvParser Parser)
+	{
+		m_Parser = Parser;
+	}
+
 	public CRecvParser_Cash() { }
 
 	[System.Diagnostics.Conditional("UNITY_EDITOR")]
@@ -168,7 +176,7 @@ public class CRecvParser_Cash
 			Global.WindowMgr.WaitingWindow.Stop();
 			// Unlike the list handlers, the payment handlers pass the absolute value of the
 			// negative return code to GetErrorText.
-			Global.WindowMgr.CreateMsgBox(global::Global.DataMgr.GetErrorText(Math.Abs(packet.Header.Rtn)), EMSG_BOX_STYLE.OK_STYLE);
+			Global.WindowMgr.CreateMsgBox(global::Global.DataMgr.GetErrorText(Math.Abs(packet.Header.Rtn)), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
 			Global.IAPManager.ReSetSku();
 			return true;
 		}
@@ -203,7 +211,7 @@ public class CRecvParser_Cash
 				}break;
 			default:
 				{
-					Global.WindowMgr.CreateMsgBox(global::Global.DataMgr.GetErrorText(Math.Abs(packet.Header.Rtn)), EMSG_BOX_STYLE.OK_STYLE);
+					Global.WindowMgr.CreateMsgBox(global::Global.DataMgr.GetErrorText(Math.Abs(packet.Header.Rtn)), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
 				}break;
 			}
 			
@@ -255,8 +263,8 @@ public class CRecvParser_Cash
 			{
 				switch (Global.GameMgr.m_StoreType)
 				{
-				case EPAYMENT_STORE.APPLE:
-				case EPAYMENT_STORE.GOOGLE:
+				case EPAYMENT_STORE.EPAYMENT_STORE_APPLE:
+				case EPAYMENT_STORE.EPAYMENT_STORE_GOOGLE:
 					{
 						Global.IgawMgr.Buy(cashPurchaseLog);
 					}break;
@@ -287,7 +295,7 @@ public class CRecvParser_Cash
 		Global.IAPManager.ReSetSku();
 		if(packet.Header.Rtn < 0)
 		{
-			Global.WindowMgr.CreateMsgBox(global::Global.DataMgr.GetErrorText(Math.Abs(packet.Header.Rtn)), EMSG_BOX_STYLE.OK_STYLE);
+			Global.WindowMgr.CreateMsgBox(global::Global.DataMgr.GetErrorText(Math.Abs(packet.Header.Rtn)), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
 			return true;
 		}
 
@@ -305,7 +313,7 @@ public class CRecvParser_Cash
 
 		if(packet.Header.Rtn < 0)
 		{
-			Global.WindowMgr.CreateMsgBox(global::Global.DataMgr.GetErrorText(Math.Abs(packet.Header.Rtn)), EMSG_BOX_STYLE.OK_STYLE);
+			Global.WindowMgr.CreateMsgBox(global::Global.DataMgr.GetErrorText(Math.Abs(packet.Header.Rtn)), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
 			return true;
 		}
 
@@ -320,7 +328,7 @@ public class CRecvParser_Cash
 		}
 		// The log page is ignored when the option window is not open. It has already been read, so
 		// nothing is lost from the stream.
-		CGameOptionWindow win = Global.WindowMgr.GetActiveWindow<CGameOptionWindow>(EWINDOW_ID.GAME_OPTION);
+		CGameOptionWindow win = Global.WindowMgr.GetActiveWindow<CGameOptionWindow>(EWINDOW_ID.GameOptionWindow);
 		if(null != win && win.IsActive())
 			win.AddPaymentLog(PaymentLogList, packet.PageSize);
 
@@ -338,10 +346,10 @@ public class CRecvParser_Cash
 
 		// The window is looked up before the result is checked, because the failure path also uses
 		// it to set the withdraw index back to 0.
-		CGameOptionWindow win = Global.WindowMgr.GetActiveWindow<CGameOptionWindow>(EWINDOW_ID.GAME_OPTION);
+		CGameOptionWindow win = Global.WindowMgr.GetActiveWindow<CGameOptionWindow>(EWINDOW_ID.GameOptionWindow);
 		if(packet.Header.Rtn < 0)
 		{
-			Global.WindowMgr.CreateMsgBox(global::Global.DataMgr.GetErrorText(Math.Abs(packet.Header.Rtn)), EMSG_BOX_STYLE.OK_STYLE);
+			Global.WindowMgr.CreateMsgBox(global::Global.DataMgr.GetErrorText(Math.Abs(packet.Header.Rtn)), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
 
 			if(null != win && win.IsActive())
 				win.SetWithdrawIdx(0);
@@ -429,12 +437,12 @@ public class CRecvParser_Cash
 
 		if (packet.Header.Rtn < 0)
 		{
-			Global.WindowMgr.CreateMsgBox(global::Global.DataMgr.GetErrorText(Math.Abs(packet.Header.Rtn)), EMSG_BOX_STYLE.OK_STYLE);
+			Global.WindowMgr.CreateMsgBox(global::Global.DataMgr.GetErrorText(Math.Abs(packet.Header.Rtn)), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
 			return true;
 		}
 
 		// Interface text 3950 is shown when the coupon is redeemed.
-		Global.WindowMgr.CreateMsgBox(global::Global.DataMgr.GetInterFaceText(3950), EMSG_BOX_STYLE.OK_STYLE);
+		Global.WindowMgr.CreateMsgBox(global::Global.DataMgr.GetInterFaceText(3950), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
 
 		return true;
 	}

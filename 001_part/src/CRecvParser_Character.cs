@@ -14,6 +14,14 @@ using UnityEngine;
 /// </summary>
 public class CRecvParser_Character
 {
+	CRecvParser m_Parser = null;
+
+	/// <summary>Keeps the parser that dispatches to these handlers (CRecvParser_Init).</summary>
+	public void Initialize(CRecvParser Parser)
+	{
+		m_Parser = Parser;
+	}
+
 	/// <summary>
 	/// Compiled out entirely outside the editor, and calls to it are removed with it, so argument
 	/// expressions passed to it are never evaluated in player builds.
@@ -43,7 +51,7 @@ public class CRecvParser_Character
 			// A negative Rtn is a failure. The raw code is appended to the localized text, for
 			// example "text (-5)", rather than looked up as an error string.
 			string text = string.Format("{0} ({1})", IGlobal.DataMgr.GetInterFaceText(101u), anS_INSERTCHARACTER.Header.Rtn);
-			Global.WindowMgr.CreateMsgBox(text, EMSG_BOX_STYLE.ONE_BTN, null, null);
+			Global.WindowMgr.CreateMsgBox(text, EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, null);
 			return true;
 		}
 		// The create window is destroyed only on success. The character list reply then decides
@@ -76,13 +84,13 @@ public class CRecvParser_Character
 		if (anS_DELETECHARACTER.Header.Rtn < 0)
 		{
 			string text = string.Format("{0} ({1})", IGlobal.DataMgr.GetInterFaceText(102u), IGlobal.DataMgr.GetErrorText(anS_DELETECHARACTER.Header.Rtn));
-			Global.WindowMgr.CreateMsgBox(text, EMSG_BOX_STYLE.ONE_BTN, null, null);
+			Global.WindowMgr.CreateMsgBox(text, EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, null);
 			// On failure the selection is rolled back to the previously selected character,
 			// because the UI may already have moved the selection.
 			Global.SelectMgr.RevertSelectCharacterIdx();
 			return true;
 		}
-		CSelectWindow activeWindow = Global.WindowMgr.GetActiveWindow<CSelectWindow>(EWINDOW_ID.SelectWindow);
+		CSelectWindow activeWindow = Global.WindowMgr.GetActiveWindow<CSelectWindow>(EWINDOW_ID.ID_SELECT_WINDOW);
 		if (activeWindow != null && activeWindow.IsActive())
 		{
 			activeWindow.DeleteCharacter();
@@ -141,7 +149,7 @@ public class CRecvParser_Character
 				Global.ChannelMgr.BackToLogin();
 				return true;
 			}
-			Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetErrorText(anS_SELECTCHARACTERLIST.Header.Rtn), EMSG_BOX_STYLE.ONE_BTN, null, null);
+			Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetErrorText(anS_SELECTCHARACTERLIST.Header.Rtn), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, null);
 			return true;
 		}
 		else
@@ -285,7 +293,7 @@ public class CRecvParser_Character
 				Global.InDungeonMgr.IsReqIndunInfo = false;
 				Global.SelectMgr.SetCharacters(array, array2, array3);
 				Global.SelectMgr.CreateModel(num);
-				CSelectWindow dynamicWindow = Global.WindowMgr.GetDynamicWindow<CSelectWindow>(EWINDOW_ID.SelectWindow);
+				CSelectWindow dynamicWindow = Global.WindowMgr.GetDynamicWindow<CSelectWindow>(EWINDOW_ID.ID_SELECT_WINDOW);
 				if (dynamicWindow != null)
 				{
 					dynamicWindow.SetCharacters(array);
@@ -298,7 +306,7 @@ public class CRecvParser_Character
 				Global.WindowMgr.GetDynamicWindow<CCreateWindow>(EWINDOW_ID.CreateWindow);
 				return true;
 			}
-			CSelectWindow dynamicWindow2 = Global.WindowMgr.GetDynamicWindow<CSelectWindow>(EWINDOW_ID.SelectWindow);
+			CSelectWindow dynamicWindow2 = Global.WindowMgr.GetDynamicWindow<CSelectWindow>(EWINDOW_ID.ID_SELECT_WINDOW);
 			if (dynamicWindow2 != null)
 			{
 				if (!dynamicWindow2.IsActive())
@@ -323,7 +331,7 @@ public class CRecvParser_Character
 		Global.WindowMgr.WaitingWindow.Stop(0f);
 		CPacketReader packetReader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);
 		ANS_CHARACTERINFO anS_CHARACTERINFO = packetReader.Read<ANS_CHARACTERINFO>();
-		CSelectWindow activeWindow = Global.WindowMgr.GetActiveWindow<CSelectWindow>(EWINDOW_ID.SelectWindow);
+		CSelectWindow activeWindow = Global.WindowMgr.GetActiveWindow<CSelectWindow>(EWINDOW_ID.ID_SELECT_WINDOW);
 		if (activeWindow != null)
 		{
 			// The start button is re-enabled before the result check so a failed load does not
@@ -568,7 +576,7 @@ public class CRecvParser_Character
 			}
 			else if (!Global.HERO.AutoManager.QuestMapMove && !Global.HERO.ObjectState.IsAutoMove)
 			{
-				Global.WindowMgr.ActiveWindow(EWINDOW_ID.GuideWindow, false);
+				Global.WindowMgr.ActiveWindow(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM, false);
 			}
 		}
 		// The load is ended before the waiting and loading windows are hidden, so the transition
@@ -837,7 +845,7 @@ public class CRecvParser_Character
 				Global.HERO.Unit.MoveStop();
 				Global.HERO.Unit.PathFinderUpdatePause(true);
 			}
-			CMapWindow activeWindow = Global.WindowMgr.GetActiveWindow<CMapWindow>(EWINDOW_ID.MapWindow);
+			CMapWindow activeWindow = Global.WindowMgr.GetActiveWindow<CMapWindow>(EWINDOW_ID.ID_MAP_WINDOW);
 			if (activeWindow != null && activeWindow.IsActive())
 			{
 				activeWindow.Close(true);
@@ -947,12 +955,12 @@ public class CRecvParser_Character
 		Global.HERO.ObjectStatus.AstraScore = sYN_CHARACTERGEARSCORE.AstraScore;
 		Global.HERO.ObjectStatus.ItemScore = sYN_CHARACTERGEARSCORE.ItemScore;
 		Global.HERO.ObjectStatus.WingScore = sYN_CHARACTERGEARSCORE.WingScore;
-		CHeroStateWindow activeWindow = Global.WindowMgr.GetActiveWindow<CHeroStateWindow>(EWINDOW_ID.HeroStateWindow);
+		CHeroStateWindow activeWindow = Global.WindowMgr.GetActiveWindow<CHeroStateWindow>(EWINDOW_ID.WINDOW_HERO_STATE);
 		if (activeWindow != null)
 		{
 			activeWindow.UpdateGearScore();
 		}
-		CHeroMenuWindow activeWindow2 = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.HeroMenuWindow);
+		CHeroMenuWindow activeWindow2 = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 		if (activeWindow2 != null && activeWindow2.IsActive())
 		{
 			activeWindow2.UpdateGearScore();
@@ -978,7 +986,7 @@ public class CRecvParser_Character
 		ECHARACTER_OPTION eCHARACTER_OPTION = (ECHARACTER_OPTION)anS_UPDATECHARACTEROPTION.Options;
 		Global.HERO.ObjectState.SetCharacterOption(eCHARACTER_OPTION);
 		Global.ViewCharacter.SetCharacterOption(eCHARACTER_OPTION);
-		CPetWindow activeWindow = Global.WindowMgr.GetActiveWindow<CPetWindow>(EWINDOW_ID.PetWindow);
+		CPetWindow activeWindow = Global.WindowMgr.GetActiveWindow<CPetWindow>(EWINDOW_ID.PET_INVENTORY);
 		if (activeWindow != null && activeWindow.IsActive())
 		{
 			activeWindow.SetOption();
@@ -988,15 +996,15 @@ public class CRecvParser_Character
 		{
 			activeWindow2.UpdateVisibleCharacterOption();
 		}
-		CHeroMenuWindow activeWindow3 = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.HeroMenuWindow);
+		CHeroMenuWindow activeWindow3 = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 		if (activeWindow3 != null)
 		{
 			switch (changedOption)
 			{
 			// A set COSTUMEVISIBLE flag hides the helmet model in the menu preview; a clear flag
 			// shows it.
-			case ECHARACTER_OPTION.PKOPTION_COSTUMEVISIBLE:
-				if (Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.PKOPTION_COSTUMEVISIBLE))
+			case ECHARACTER_OPTION.CHARACTER_OPTION_OFF_ONLY_COSTUME_HAIR:
+				if (Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_ONLY_COSTUME_HAIR))
 				{
 					activeWindow3.UpdateEquipmentHelmetModel(false);
 				}
@@ -1005,17 +1013,17 @@ public class CRecvParser_Character
 					activeWindow3.UpdateEquipmentHelmetModel(true);
 				}
 				break;
-			case ECHARACTER_OPTION.PKOPTION_EQUIPWEAPONVISIBLE:
+			case ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_REAR_WEAPON:
 				// Equip-weapon visibility matters only while costumes are not hidden.
-				if (!Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.PKOPTION_COSTUMEVISIBLE))
+				if (!Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_ONLY_COSTUME_HAIR))
 				{
 					activeWindow3.UpdateCostumeEquipmentModel(changedOption);
 				}
 				break;
-			case ECHARACTER_OPTION.PKOPTION_COSTUMEWEAPONVISIBLE:
-			case ECHARACTER_OPTION.PKOPTION_COSTUMEUPPERVISIBLE:
-			case ECHARACTER_OPTION.PKOPTION_COSTUMELOWERVISIBLE:
-			case ECHARACTER_OPTION.PKOPTION_COSTUMEHEADVISIBLE:
+			case ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_SHIELD:
+			case ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_HAND:
+			case ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_SHOES:
+			case ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_HAIR:
 				activeWindow3.UpdateCostumeEquipmentModel(changedOption);
 				break;
 			}
@@ -1039,17 +1047,17 @@ public class CRecvParser_Character
 			// Costume master toggle. When it is clear, the costume weapon (slot 16) is shown if
 			// present, or else the equip weapon (slot 0). When it is set, both weapon models are
 			// removed.
-			if (eCHARACTER_OPTION == ECHARACTER_OPTION.PKOPTION_COSTUMEVISIBLE)
+			if (eCHARACTER_OPTION == ECHARACTER_OPTION.CHARACTER_OPTION_OFF_ONLY_COSTUME_HAIR)
 			{
-				if (!cCharacter.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.PKOPTION_COSTUMEVISIBLE))
+				if (!cCharacter.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_ONLY_COSTUME_HAIR))
 				{
-					if (cCharacter.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.PKOPTION_EQUIPWEAPONVISIBLE))
+					if (cCharacter.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_REAR_WEAPON))
 					{
 						// With the equip-weapon flag set, the equip weapon is forced even when a
 						// costume weapon exists.
-						if (cCharacter.EquipItemInfo.IsLoadModel(EITEM_EQUIP.SLOT_COSTUME_WEAPONT))
+						if (cCharacter.EquipItemInfo.IsLoadModel(EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON))
 						{
-							cCharacter.ItemRemoveEquipModel(EITEM_EQUIP.SLOT_COSTUME_WEAPONT);
+							cCharacter.ItemRemoveEquipModel(EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON);
 						}
 						// Index 0 is the equip weapon slot and 16 the costume weapon slot here. A
 						// model that already has parts is removed and reloaded so it is rebuilt.
@@ -1057,12 +1065,12 @@ public class CRecvParser_Character
 						{
 							if (cCharacter.EquipItemInfo.ItemInfo[0].PartsInfo != null)
 							{
-								cCharacter.ItemRemoveEquipModel(EITEM_EQUIP.SLOT_EQUIP_WEAPONT);
-								cCharacter.ItemEquipLoadModel(EITEM_EQUIP.SLOT_EQUIP_WEAPONT);
+								cCharacter.ItemRemoveEquipModel(EITEM_EQUIP.EQUIP_SLOT_RWEAPON);
+								cCharacter.ItemEquipLoadModel(EITEM_EQUIP.EQUIP_SLOT_RWEAPON);
 							}
 							else
 							{
-								cCharacter.ItemEquipLoadModel(EITEM_EQUIP.SLOT_EQUIP_WEAPONT);
+								cCharacter.ItemEquipLoadModel(EITEM_EQUIP.EQUIP_SLOT_RWEAPON);
 							}
 						}
 					}
@@ -1070,36 +1078,36 @@ public class CRecvParser_Character
 					{
 						if (cCharacter.EquipItemInfo.ItemInfo[16].PartsInfo != null)
 						{
-							cCharacter.ItemRemoveEquipModel(EITEM_EQUIP.SLOT_COSTUME_WEAPONT);
-							cCharacter.ItemEquipLoadModel(EITEM_EQUIP.SLOT_COSTUME_WEAPONT);
+							cCharacter.ItemRemoveEquipModel(EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON);
+							cCharacter.ItemEquipLoadModel(EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON);
 						}
 						else
 						{
-							cCharacter.ItemEquipLoadModel(EITEM_EQUIP.SLOT_COSTUME_WEAPONT);
+							cCharacter.ItemEquipLoadModel(EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON);
 						}
 					}
 					else if (cCharacter.EquipItemInfo.ItemInfo[0] != null)
 					{
 						if (cCharacter.EquipItemInfo.ItemInfo[0].PartsInfo != null)
 						{
-							cCharacter.ItemRemoveEquipModel(EITEM_EQUIP.SLOT_EQUIP_WEAPONT);
-							cCharacter.ItemEquipLoadModel(EITEM_EQUIP.SLOT_EQUIP_WEAPONT);
+							cCharacter.ItemRemoveEquipModel(EITEM_EQUIP.EQUIP_SLOT_RWEAPON);
+							cCharacter.ItemEquipLoadModel(EITEM_EQUIP.EQUIP_SLOT_RWEAPON);
 						}
 						else
 						{
-							cCharacter.ItemEquipLoadModel(EITEM_EQUIP.SLOT_EQUIP_WEAPONT);
+							cCharacter.ItemEquipLoadModel(EITEM_EQUIP.EQUIP_SLOT_RWEAPON);
 						}
 					}
 				}
 				else
 				{
-					if (cCharacter.EquipItemInfo.IsLoadModel(EITEM_EQUIP.SLOT_COSTUME_WEAPONT))
+					if (cCharacter.EquipItemInfo.IsLoadModel(EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON))
 					{
-						cCharacter.ItemRemoveEquipModel(EITEM_EQUIP.SLOT_COSTUME_WEAPONT);
+						cCharacter.ItemRemoveEquipModel(EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON);
 					}
-					if (cCharacter.EquipItemInfo.IsLoadModel(EITEM_EQUIP.SLOT_EQUIP_WEAPONT))
+					if (cCharacter.EquipItemInfo.IsLoadModel(EITEM_EQUIP.EQUIP_SLOT_RWEAPON))
 					{
-						cCharacter.ItemRemoveEquipModel(EITEM_EQUIP.SLOT_EQUIP_WEAPONT);
+						cCharacter.ItemRemoveEquipModel(EITEM_EQUIP.EQUIP_SLOT_RWEAPON);
 					}
 				}
 			}
@@ -1111,29 +1119,29 @@ public class CRecvParser_Character
 				// equip-weapon option is ignored while costumes are hidden.
 				switch (eCHARACTER_OPTION)
 				{
-				case ECHARACTER_OPTION.PKOPTION_EQUIPWEAPONVISIBLE:
-					if (cCharacter.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.PKOPTION_COSTUMEVISIBLE))
+				case ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_REAR_WEAPON:
+					if (cCharacter.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_ONLY_COSTUME_HAIR))
 					{
 						return true;
 					}
-					costumeSlot = EITEM_EQUIP.SLOT_COSTUME_WEAPONT;
-					equipSlot = EITEM_EQUIP.SLOT_EQUIP_WEAPONT;
+					costumeSlot = EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON;
+					equipSlot = EITEM_EQUIP.EQUIP_SLOT_RWEAPON;
 					break;
-				case ECHARACTER_OPTION.PKOPTION_COSTUMEWEAPONVISIBLE:
-					costumeSlot = EITEM_EQUIP.SLOT_COSTUME_SHIELD;
-					equipSlot = EITEM_EQUIP.SLOT_EQUIP_SHIELD;
+				case ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_SHIELD:
+					costumeSlot = EITEM_EQUIP.EQUIP_SLOT_COS_LWEAPON;
+					equipSlot = EITEM_EQUIP.EQUIP_SLOT_LWEAPON;
 					break;
-				case ECHARACTER_OPTION.PKOPTION_COSTUMEUPPERVISIBLE:
-					costumeSlot = EITEM_EQUIP.SLOT_COSTUME_GAUNTLET;
-					equipSlot = EITEM_EQUIP.SLOT_EQUIP_GAUNTLET;
+				case ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_HAND:
+					costumeSlot = EITEM_EQUIP.EQUIP_SLOT_COS_HAND;
+					equipSlot = EITEM_EQUIP.EQUIP_SLOT_HAND;
 					break;
-				case ECHARACTER_OPTION.PKOPTION_COSTUMELOWERVISIBLE:
-					costumeSlot = EITEM_EQUIP.SLOT_COSTUME_BOOTS;
-					equipSlot = EITEM_EQUIP.SLOT_EQUIP_BOOTS;
+				case ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_SHOES:
+					costumeSlot = EITEM_EQUIP.EQUIP_SLOT_COS_LEG;
+					equipSlot = EITEM_EQUIP.EQUIP_SLOT_LEG;
 					break;
-				case ECHARACTER_OPTION.PKOPTION_COSTUMEHEADVISIBLE:
-					costumeSlot = EITEM_EQUIP.SLOT_COSTUME_HELMET;
-					equipSlot = EITEM_EQUIP.SLOT_EQUIP_HELMET;
+				case ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_HAIR:
+					costumeSlot = EITEM_EQUIP.EQUIP_SLOT_COS_HEAD;
+					equipSlot = EITEM_EQUIP.EQUIP_SLOT_HEAD;
 					break;
 				default:
 					UnityEngine.Debug.LogWarning("Out of Range");
@@ -1154,7 +1162,7 @@ public class CRecvParser_Character
 						cCharacter.ItemEquipLoadModel(costumeSlot);
 					}
 				}
-				else if (cCharacter.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.PKOPTION_COSTUMEVISIBLE))
+				else if (cCharacter.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_ONLY_COSTUME_HAIR))
 				{
 					if (cCharacter.EquipItemInfo.IsLoadModel(costumeSlot))
 					{
@@ -1192,9 +1200,9 @@ public class CRecvParser_Character
 			// On failure the item at position 246 is unlocked and the menu preview is restored,
 			// since the preview may show the attempted change.
 			Global.ItemMgr.SetLockItem(246, false);
-			if (Global.WindowMgr.IsActiveWindow(EWINDOW_ID.HeroMenuWindow))
+			if (Global.WindowMgr.IsActiveWindow(EWINDOW_ID.WINDOW_HERO_MENU))
 			{
-				CHeroMenuWindow activeWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.HeroMenuWindow);
+				CHeroMenuWindow activeWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 				if (activeWindow != null)
 				{
 					activeWindow.SetModel();
@@ -1209,7 +1217,7 @@ public class CRecvParser_Character
 		if (cItem != null)
 		{
 			// The usage notice is skipped for items that sit in quick slots 8 or 9.
-			if (cItem.m_ItemDefID != Global.SlotMgr.GetQuitSlotItemID(EQUICK_SLOT.QUICKSLOT_8) && cItem.m_ItemDefID != Global.SlotMgr.GetQuitSlotItemID(EQUICK_SLOT.QUICKSLOT_9))
+			if (cItem.m_ItemDefID != Global.SlotMgr.GetQuitSlotItemID(EQUICK_SLOT.QUICK_HP) && cItem.m_ItemDefID != Global.SlotMgr.GetQuitSlotItemID(EQUICK_SLOT.QUICK_SP))
 			{
 				Global.NoticeMgr.AddPopUpNotice(string.Format(IGlobal.DataMgr.GetInterFaceText(427u), IGlobal.DataMgr.GetNameText(cItem.ItemDef.Value.NameId)));
 			}
@@ -1266,9 +1274,9 @@ public class CRecvParser_Character
 					cCharacterModelControl.SetDefaultParts((ECHARACTER_RACE)Global.HERO.ObjectInfo.m_Race, (ECHARACTER_CLASS)Global.HERO.ObjectInfo.m_Class, (ECHARACTER_GENDER)Global.HERO.ObjectInfo.m_Gender, Global.HERO.ObjectInfo.m_Face, Global.HERO.ObjectInfo.m_Hair);
 					Global.HERO.EquipItems(true);
 				}
-				if (Global.WindowMgr.IsActiveWindow(EWINDOW_ID.HeroMenuWindow))
+				if (Global.WindowMgr.IsActiveWindow(EWINDOW_ID.WINDOW_HERO_MENU))
 				{
-					CHeroMenuWindow activeWindow2 = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.HeroMenuWindow);
+					CHeroMenuWindow activeWindow2 = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 					if (activeWindow2 != null)
 					{
 						activeWindow2.SetModel();
@@ -1277,7 +1285,7 @@ public class CRecvParser_Character
 					}
 				}
 			}
-			CHeroStateWindow activeWindow3 = Global.WindowMgr.GetActiveWindow<CHeroStateWindow>(EWINDOW_ID.HeroStateWindow);
+			CHeroStateWindow activeWindow3 = Global.WindowMgr.GetActiveWindow<CHeroStateWindow>(EWINDOW_ID.WINDOW_HERO_STATE);
 			if (activeWindow3 != null && activeWindow3.IsActive())
 			{
 				activeWindow3.SetHeroFace();
@@ -1575,25 +1583,25 @@ public class CRecvParser_Character
 				{
 					activeWindow2.UpdateLevelUp();
 				}
-				CLeftQuestWindow activeWindow3 = Global.WindowMgr.GetActiveWindow<CLeftQuestWindow>(EWINDOW_ID.LeftQuestWindow);
+				CLeftQuestWindow activeWindow3 = Global.WindowMgr.GetActiveWindow<CLeftQuestWindow>(EWINDOW_ID.WINDOW_LEFT_QUEST);
 				if (null != activeWindow3 && activeWindow3.IsActive())
 				{
 					activeWindow3.UpdateLeftQuest();
 				}
-				CHeroStateWindow activeWindow4 = Global.WindowMgr.GetActiveWindow<CHeroStateWindow>(EWINDOW_ID.HeroStateWindow);
+				CHeroStateWindow activeWindow4 = Global.WindowMgr.GetActiveWindow<CHeroStateWindow>(EWINDOW_ID.WINDOW_HERO_STATE);
 				if (null != activeWindow4 && activeWindow4.IsActive())
 				{
 					activeWindow4.UpdateExpBooster();
 				}
 				Global.ContentsMgr.CheckContentsLimit(true);
-				CHeroMenuWindow activeWindow5 = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.HeroMenuWindow);
+				CHeroMenuWindow activeWindow5 = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 				if (activeWindow5 != null && activeWindow5.IsActive())
 				{
 					activeWindow5.UpdateContentsLimit();
 				}
 				if (Global.GameMgr.m_GuideData != null)
 				{
-					CGuideWindow activeWindow6 = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.GuideWindow);
+					CGuideWindow activeWindow6 = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM);
 					activeWindow6.CheckEndGuideLevel();
 				}
 				Global.QuestMgr.AutoQuestReq();
@@ -1682,7 +1690,7 @@ public class CRecvParser_Character
 			sMsgItemBoxData.Id = sYN_UPDATEPOINT.Type;
 			sMsgItemBoxData.Count = num;
 			sMsgItemBoxData.RefogeLev = 0;
-			CWindow activeWindow = Global.WindowMgr.GetActiveWindow<CWindow>(EWINDOW_ID.HeroMenuWindow);
+			CWindow activeWindow = Global.WindowMgr.GetActiveWindow<CWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 			Global.WindowMgr.CreateMsgItemBox(IGlobal.DataMgr.GetInterFaceText(468u), activeWindow, sMsgItemBoxData);
 		}
 		return true;
@@ -1829,7 +1837,7 @@ public class CRecvParser_Character
 			}
 			if (Global.InDungeonMgr.Pvp.IsPvp || Global.InDungeonMgr.GuildWar.IsGuildWar || Global.InDungeonMgr.SiegeWar.IsSiegeWar)
 			{
-				CMapWindow activeWindow2 = Global.WindowMgr.GetActiveWindow<CMapWindow>(EWINDOW_ID.MapWindow);
+				CMapWindow activeWindow2 = Global.WindowMgr.GetActiveWindow<CMapWindow>(EWINDOW_ID.ID_MAP_WINDOW);
 				if (activeWindow2 != null)
 				{
 					activeWindow2.OnBtnOpenMap();
@@ -2032,7 +2040,7 @@ public class CRecvParser_Character
 			return true;
 		}
 		Global.HERO.ObjectState.PVPState = (EOBJECT_PVPSTATE)anS_CHANGEPVPSTATE.PvpState;
-		CHeroStateWindow activeWindow = Global.WindowMgr.GetActiveWindow<CHeroStateWindow>(EWINDOW_ID.HeroStateWindow);
+		CHeroStateWindow activeWindow = Global.WindowMgr.GetActiveWindow<CHeroStateWindow>(EWINDOW_ID.WINDOW_HERO_STATE);
 		if (activeWindow != null)
 		{
 			activeWindow.UpdatePkMode();
@@ -2199,7 +2207,7 @@ public class CRecvParser_Character
 		CPacketReader packetReader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);
 		REQ_INSERTFRIEND req_INSERTFRIEND = packetReader.Read<REQ_INSERTFRIEND>();
 		string text = string.Format(IGlobal.DataMgr.GetInterFaceText(3032u), req_INSERTFRIEND.FriendInfo.szName);
-		Global.NoticeMgr.AddNoticeAlarm(ENoticeAlarmType.FriendReq, ENoticeAlarmSubType.FriendReq, text, req_INSERTFRIEND, 0f, true, true);
+		Global.NoticeMgr.AddNoticeAlarm(ENoticeAlarmType.COMMUNITY, ENoticeAlarmSubType.COMMUNITY_INVITE, text, req_INSERTFRIEND, 0f, true, true);
 		return true;
 	}
 

@@ -88,7 +88,7 @@ public partial class CRecvParser
 			// and shows no message.
 			if(Packet.Header.Rtn == -1004)
 			{
-                Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetInterFaceText(95), EMSG_BOX_STYLE.EMBS_OK, null, (result) => {
+                Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetInterFaceText(95), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, (result) => {
                     Global.GameMgr.AppliactionQuit();
                 });
 			}
@@ -100,7 +100,7 @@ public partial class CRecvParser
 			{
                 // Error text is looked up by the absolute value of the negative return code, so
                 // -27 selects error text 27.
-                Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetErrorText(Math.Abs(Packet.Header.Rtn)), EMSG_BOX_STYLE.EMBS_OK, null, result =>
+                Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetErrorText(Math.Abs(Packet.Header.Rtn)), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, result =>
                 {
                     if (result)
                     {
@@ -161,7 +161,7 @@ public partial class CRecvParser
 			}
 		}
 
-		CServerSelectWindow Wnd = Global.WindowMgr.GetDynamicWindow<CServerSelectWindow>(EWINDOW_ID.EWI_SERVERSELECT);
+		CServerSelectWindow Wnd = Global.WindowMgr.GetDynamicWindow<CServerSelectWindow>(EWINDOW_ID.ID_SERVERSELECT_WINDOW);
 		if (Wnd != null)
 		{
 			Wnd.AddServerList(arrServerGroupInfo, arrCharacterInfo);
@@ -199,7 +199,7 @@ public partial class CRecvParser
 			}
 			else
 			{
-	            CChannelWindow Wnd = Global.WindowMgr.GetDynamicWindow<CChannelWindow>(EWINDOW_ID.EWI_CHANNEL);
+	            CChannelWindow Wnd = Global.WindowMgr.GetDynamicWindow<CChannelWindow>(EWINDOW_ID.EWINDOW_ID_changechannel_BASE);
 	            if (Wnd != null)
 	            {
 					if (!Wnd.IsActive())
@@ -235,7 +235,7 @@ public partial class CRecvParser
 
 			if(Packet.WaitCount != 0)
 			{
-				CServerSelectWindow Wnd = Global.WindowMgr.GetActiveWindow<CServerSelectWindow>(EWINDOW_ID.EWI_SERVERSELECT);
+				CServerSelectWindow Wnd = Global.WindowMgr.GetActiveWindow<CServerSelectWindow>(EWINDOW_ID.ID_SERVERSELECT_WINDOW);
 				if(Wnd != null && Wnd.IsActive() == true)
 				{
 					Wnd.SetWaitingLines(true, Packet.WaitCount);
@@ -243,7 +243,7 @@ public partial class CRecvParser
 			}
 			else
 			{
-				Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetErrorText(Math.Abs(Packet.Header.Rtn)), EMSG_BOX_STYLE.EMBS_OK);
+				Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetErrorText(Math.Abs(Packet.Header.Rtn)), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
 			}
 		}
 		else
@@ -254,7 +254,7 @@ public partial class CRecvParser
 			{
 				Global.WindowMgr.WaitingWindow.Stop(0.0f);
 
-				CServerSelectWindow Wnd = Global.WindowMgr.GetActiveWindow<CServerSelectWindow>(EWINDOW_ID.EWI_SERVERSELECT);
+				CServerSelectWindow Wnd = Global.WindowMgr.GetActiveWindow<CServerSelectWindow>(EWINDOW_ID.ID_SERVERSELECT_WINDOW);
 				if(Wnd != null && Wnd.IsActive() == true)
 				{
 					Wnd.SetWaitingLines(false, 0);
@@ -278,7 +278,7 @@ public partial class CRecvParser
 
 		PacketDef.SYN_ENTERSERVER Packet = Reader.Read<PacketDef.SYN_ENTERSERVER>();
 
-		CServerSelectWindow Wnd = Global.WindowMgr.GetActiveWindow<CServerSelectWindow>(EWINDOW_ID.EWI_SERVERSELECT);
+		CServerSelectWindow Wnd = Global.WindowMgr.GetActiveWindow<CServerSelectWindow>(EWINDOW_ID.ID_SERVERSELECT_WINDOW);
 		if(Wnd != null && Wnd.IsActive() == true)
 		{
 			Wnd.SetWaitingLines(true, Packet.WaitCount);
@@ -298,7 +298,7 @@ public partial class CRecvParser
 
 		if(Packet.Rtn >= 0)
 		{
-			CServerSelectWindow Wnd = Global.WindowMgr.GetActiveWindow<CServerSelectWindow>(EWINDOW_ID.EWI_SERVERSELECT);
+			CServerSelectWindow Wnd = Global.WindowMgr.GetActiveWindow<CServerSelectWindow>(EWINDOW_ID.ID_SERVERSELECT_WINDOW);
 			if(Wnd != null && Wnd.IsActive() == true)
 			{
 				// Names in this packet are also Base64-encoded UTF-16, and like the list entries
@@ -310,14 +310,14 @@ public partial class CRecvParser
 		}
 		else
 		{
-			CServerSelectWindow Wnd = Global.WindowMgr.GetActiveWindow<CServerSelectWindow>(EWINDOW_ID.EWI_SERVERSELECT);
+			CServerSelectWindow Wnd = Global.WindowMgr.GetActiveWindow<CServerSelectWindow>(EWINDOW_ID.ID_SERVERSELECT_WINDOW);
 			if(Wnd != null && Wnd.IsActive() == true)
 			{
 				Wnd.DeleteServerState(Packet.ServerInfo);
 
 				if(Wnd.IsServerList() == false)
 				{
-					Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetInterFaceText(97), EMSG_BOX_STYLE.EMBS_OK, null, (result) => {Global.GameMgr.AppliactionQuit();});
+					Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetInterFaceText(97), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, (result) => {Global.GameMgr.AppliactionQuit();});
 				}
 			}
 		}
@@ -350,7 +350,7 @@ public partial class CRecvParser
             }
             else
             {
-				Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetInterFaceText(96), EMSG_BOX_STYLE.EMBS_OK, null, (result) => { Global.GameMgr.AppliactionQuit(); });
+				Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetInterFaceText(96), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, (result) => { Global.GameMgr.AppliactionQuit(); });
             }
         }
         else
@@ -378,7 +378,7 @@ public partial class CRecvParser
 
 		if(Global.WindowMgr.LoginWindow != null)
 		{
-			Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetInterFaceText(98), EMSG_BOX_STYLE.EMBS_OK, null, (result) => {Global.GameMgr.AppliactionQuit();});
+			Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetInterFaceText(98), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, (result) => {Global.GameMgr.AppliactionQuit();});
 		}
 		else
 		{
@@ -387,7 +387,7 @@ public partial class CRecvParser
 				Global.InputMgr.SetInputStop(false);
                 Global.WindowMgr.HideWindow(EWINDOW_ID.EWI_MINIMAP);
 
-                CMsgBox CommonWnd = Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetInterFaceText(100), EMSG_BOX_STYLE.EMBS_YESNO, null, result =>
+                CMsgBox CommonWnd = Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetInterFaceText(100), EMSG_BOX_STYLE.EMSG_BOX_STYLE_YESNO, null, result =>
                 {
                     if (result == true)
                     {
@@ -435,7 +435,7 @@ public partial class CRecvParser
 		if(Packet.Header.Rtn < 0)
 		{
 			string strMessage = string.Format("{0}({1})\n{2}", Global.DataMgr.GetInterFaceText(12045), Packet.Header.Rtn, Global.DataMgr.GetErrorText(Math.Abs(Packet.Header.Rtn)));
-			Global.WindowMgr.CreateMsgBox(strMessage, EMSG_BOX_STYLE.EMBS_OK);
+			Global.WindowMgr.CreateMsgBox(strMessage, EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
 
 			return false;
 		}
@@ -486,7 +486,7 @@ public partial class CRecvParser
         {
             // On a fresh login the server-select and login windows are destroyed before the scene
             // loads.
-            Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.EWI_SERVERSELECT);
+            Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.ID_SERVERSELECT_WINDOW);
 			if(Global.WindowMgr.LoginWindow != null)
 			{
 				GameObject.Destroy(Global.WindowMgr.LoginWindow.gameObject);
@@ -527,7 +527,7 @@ public partial class CRecvParser
 		Global.WindowMgr.WaitingWindow.Stop(0.0f);
 
         // 서버 선택을 통한 로그 아웃
-		CGameOptionWindow OptWnd = Global.WindowMgr.GetActiveWindow<CGameOptionWindow>(EWINDOW_ID.EWI_GAMEOPTION);
+		CGameOptionWindow OptWnd = Global.WindowMgr.GetActiveWindow<CGameOptionWindow>(EWINDOW_ID.GameOptionWindow);
 		if(OptWnd != null)
 		{
 			if(OptWnd.IsLogOut)
@@ -555,7 +555,7 @@ public partial class CRecvParser
             // OverlapLogin is set before disconnecting so that OnClose skips its own reconnect
             // prompt.
             Global.NetworkMgr.OverlapLogin = true;
-			Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetInterFaceText((uint)(25 + Packet.Rtn)), EMSG_BOX_STYLE.EMBS_OK, null, result =>
+			Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetInterFaceText((uint)(25 + Packet.Rtn)), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, result =>
 			{
 				Global.GameMgr.AppliactionQuit();
 			});
@@ -593,7 +593,7 @@ public partial class CRecvParser
 		{
 			if(Packet.Header.Rtn == -1103)
 			{
-				Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetInterFaceText(129), EMSG_BOX_STYLE.EMBS_OK);
+				Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetInterFaceText(129), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
                 Global.NetworkMgr.NetUnLock(ENET_LOCK.LOGIN);
 
 			}
@@ -601,13 +601,13 @@ public partial class CRecvParser
 			{
 				// This branch passes the negative code directly to GetErrorText, while other
 				// handlers pass Math.Abs.
-				Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetErrorText(Packet.Header.Rtn), EMSG_BOX_STYLE.EMBS_OK);
+				Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetErrorText(Packet.Header.Rtn), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
 
 			}
 			else
 			{
 
-				Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetInterFaceText(12089), EMSG_BOX_STYLE.EMBS_OK);
+				Global.WindowMgr.CreateMsgBox(Global.DataMgr.GetInterFaceText(12089), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
 			}
 		}
 		else
@@ -637,12 +637,12 @@ public partial class CRecvParser
 		if(Packet.Header.Rtn < 0)
 		{
 			string strTemp = string.Format("{0} ({1})", Global.DataMgr.GetInterFaceText(12045), Global.DataMgr.GetErrorText(Packet.Header.Rtn));
-			Global.WindowMgr.CreateMsgBox(strTemp, EMSG_BOX_STYLE.EMBS_OK);
+			Global.WindowMgr.CreateMsgBox(strTemp, EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK);
 			return true;
 		}
 		else
 		{
-			CGameOptionWindow OptWnd = Global.WindowMgr.GetActiveWindow<CGameOptionWindow>(EWINDOW_ID.EWI_GAMEOPTION);
+			CGameOptionWindow OptWnd = Global.WindowMgr.GetActiveWindow<CGameOptionWindow>(EWINDOW_ID.GameOptionWindow);
 			if(OptWnd != null)
 			{
 				OptWnd.AnsDestoryAccount();
@@ -691,7 +691,7 @@ public partial class CRecvParser
             Global.GameMgr.m_Option.SaveSocialLink(EACCOUNT_TYPE.FACEBOOK, Global.FacebookMgr.GetUserID);
 			
 			// For MessengWindow UpdateSocialLink UI
-			CMessengerWindow Wnd = Global.WindowMgr.GetActiveWindow<CMessengerWindow>(EWINDOW_ID.EWI_MESSENGER);
+			CMessengerWindow Wnd = Global.WindowMgr.GetActiveWindow<CMessengerWindow>(EWINDOW_ID.MessengerWindow);
 			if(null != Wnd)
 			{
 				Wnd.AnsUpdateSocialLink();
@@ -747,7 +747,7 @@ public partial class CRecvParser
 
 		PacketDef.ANS_INSERTSOCIALFRIEND Packet = Reader.Read<PacketDef.ANS_INSERTSOCIALFRIEND>();
 
-		CMessengerWindow Wnd = Global.WindowMgr.GetActiveWindow<CMessengerWindow>(EWINDOW_ID.EWI_MESSENGER);
+		CMessengerWindow Wnd = Global.WindowMgr.GetActiveWindow<CMessengerWindow>(EWINDOW_ID.MessengerWindow);
 		if(null != Wnd)
 		{
 			Wnd.UpdateSocialFriendUI();
@@ -763,7 +763,7 @@ public partial class CRecvParser
 
 		PacketDef.ANS_RECVSOCIALFRIENDREWARD Packet = Reader.Read<PacketDef.ANS_RECVSOCIALFRIENDREWARD>();
 		
-		CMessengerWindow Wnd = Global.WindowMgr.GetActiveWindow<CMessengerWindow>(EWINDOW_ID.EWI_MESSENGER);
+		CMessengerWindow Wnd = Global.WindowMgr.GetActiveWindow<CMessengerWindow>(EWINDOW_ID.MessengerWindow);
 
 		// Error
 		if(Packet.Header.Rtn < 0)
@@ -835,7 +835,7 @@ public partial class CRecvParser
 
         PacketDef.SYN_EVENTCLEAR Packet = Reader.Read<PacketDef.SYN_EVENTCLEAR>();
 
-        CRightTopWIndow Wnd = Global.WindowMgr.GetActiveWindow<CRightTopWIndow>(EWINDOW_ID.EWI_RIGHTTOP);
+        CRightTopWIndow Wnd = Global.WindowMgr.GetActiveWindow<CRightTopWIndow>(EWINDOW_ID.WINDOW_ID_RIGHTTOPMENU);
         if (null != Wnd)
         {
             Wnd.RemoveEventIndun();
@@ -853,7 +853,7 @@ public partial class CRecvParser
 
         PacketDef.SYN_EVENTLIST Packet = Reader.Read<PacketDef.SYN_EVENTLIST>();
 
-        CRightTopWIndow Wnd = Global.WindowMgr.GetActiveWindow<CRightTopWIndow>(EWINDOW_ID.EWI_RIGHTTOP);
+        CRightTopWIndow Wnd = Global.WindowMgr.GetActiveWindow<CRightTopWIndow>(EWINDOW_ID.WINDOW_ID_RIGHTTOPMENU);
         if (null != Wnd)
         {
             Wnd.RemoveEventIndun();

@@ -142,7 +142,7 @@ public class CRightTopWIndow : CWindow
 	{
 		if (Global.InDungeonMgr.IsMatching)
 		{
-			CHeroMenuWindow win = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.HERO);
+			CHeroMenuWindow win = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 			if (null != win)
 			{
 				win.SetActiveWindow(true);
@@ -157,7 +157,7 @@ public class CRightTopWIndow : CWindow
 					case EINDUN_TYPE.INDUN_MAPOPEN_CHAOS:
 						{
 							win.OnShowDungeon();
-							CDungeonEnterWindow dungeonWin = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.DUNGEONENTER);
+							CDungeonEnterWindow dungeonWin = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.WINDOW_DUNGEON_ENTER);
 							if (null != dungeonWin)
 							{
 								if (IndunData.Value.Type == (int)EINDUN_TYPE.INDUN_MAPOPEN_CHAOS)
@@ -190,7 +190,7 @@ public class CRightTopWIndow : CWindow
 					case EINDUN_TYPE.BLOOD_CASTLE:
 						{
 							win.OnShowChallenge();
-							CDungeonEnterWindow win2 = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.DUNGEONENTER);
+							CDungeonEnterWindow win2 = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.WINDOW_DUNGEON_ENTER);
 							if (null != win2)
 							{
 								if (IndunData.Value.PriceType == PACKET.PRICE_TYPE.TYPE_TIME)
@@ -303,7 +303,7 @@ public class CRightTopWIndow : CWindow
 						{
 							if (IndunData.Value.LevMin <= Global.HERO.ObjectInfo.m_Lev)
 							{
-								Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(333), EMSG_BOX_STYLE.YESNO, this, (bool bResult) =>
+								Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(333), EMSG_BOX_STYLE.EMSG_BOX_STYLE_YESNO, this, (bool bResult) =>
 								{
 									if (bResult)
 									{
@@ -311,16 +311,16 @@ public class CRightTopWIndow : CWindow
 										// since it can change while the box is open.
 										if (Global.InDungeonMgr.IsInDun)
 										{
-											Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(419), EMSG_BOX_STYLE.OK, this, null);
+											Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(419), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this, null);
 										}
 										else
 										{
-											CHeroMenuWindow HeroWin = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.HERO);
+											CHeroMenuWindow HeroWin = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 											if (null != HeroWin)
 											{
 												HeroWin.SetActiveWindow(true);
 												HeroWin.OnShowChallenge();
-												CDungeonEnterWindow DungeonWin = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.DUNGEONENTER);
+												CDungeonEnterWindow DungeonWin = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.WINDOW_DUNGEON_ENTER);
 												if (DungeonWin != null)
 												{
 													DungeonWin.SetChallenge_NormalTab();
@@ -592,7 +592,7 @@ public class CRightTopWIndow : CWindow
 
 		if (Global.InDungeonMgr.IsInDun)
 		{
-			Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(419), EMSG_BOX_STYLE.OK, this, null);
+			Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(419), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this, null);
 			return;
 		}
 
@@ -605,7 +605,7 @@ public class CRightTopWIndow : CWindow
 				// so the looked-up matching data only gates whether the check runs.
 				if (Def.Value.Type != (int)EINDUN_TYPE.GUILD_WAR)
 				{
-					Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(418), EMSG_BOX_STYLE.OK, this, null);
+					Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(418), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this, null);
 					return;
 				}
 			}
@@ -617,14 +617,14 @@ public class CRightTopWIndow : CWindow
 			return;
 		}
 
-		CHeroMenuWindow HeroWin = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.HERO);
+		CHeroMenuWindow HeroWin = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 		if (null != HeroWin)
 		{
 			HeroWin.SetActiveWindow(true);
 
 			HeroWin.OnShowGuild();
 
-			CGuildWindow GuildWindow = Global.WindowMgr.GetActiveWindow<CGuildWindow>(EWINDOW_ID.GUILD);
+			CGuildWindow GuildWindow = Global.WindowMgr.GetActiveWindow<CGuildWindow>(EWINDOW_ID.GUILD_WIN);
 			if (null != GuildWindow && GuildWindow.IsActive())
 			{
 				GuildWindow.SetToggle(1);
@@ -636,7 +636,7 @@ public class CRightTopWIndow : CWindow
 	{
 		if (Global.InDungeonMgr.IsInDun)
 		{
-			Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(419), EMSG_BOX_STYLE.OK, this, null);
+			Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(419), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this, null);
 			return;
 		}
 
@@ -651,7 +651,7 @@ public class CRightTopWIndow : CWindow
 	{
 		if (Global.InDungeonMgr.IsInDun)
 		{
-			Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(419), EMSG_BOX_STYLE.OK, this, null);
+			Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(419), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this, null);
 			return;
 		}
 
@@ -662,7 +662,7 @@ public class CRightTopWIndow : CWindow
 			{
 				if (Def.Value.Type != (int)EINDUN_TYPE.PVP_MODE)
 				{
-					Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(418), EMSG_BOX_STYLE.OK, this, null);
+					Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(418), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this, null);
 					return;
 				}
 			}
@@ -678,7 +678,7 @@ public class CRightTopWIndow : CWindow
 					if(FieldData != null)
 					{
 						string str = string.Format(IGlobal.DataMgr.GetInterFaceText(274), IGlobal.DataMgr.GetNameText(FieldData.Value.NameId), Def.Value.LevMin);
-						Global.WindowMgr.CreateMsgBox(str, EMSG_BOX_STYLE.OK, this, null);
+						Global.WindowMgr.CreateMsgBox(str, EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this, null);
 					}
 					return;
 				}
@@ -691,13 +691,13 @@ public class CRightTopWIndow : CWindow
 			return;
 		}
 
-		CHeroMenuWindow HeroWin = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.HERO);
+		CHeroMenuWindow HeroWin = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 		if (null != HeroWin)
 		{
 			HeroWin.SetActiveWindow(true);
 
 			HeroWin.OnShowChallenge();
-			CDungeonEnterWindow DungeonWin = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.DUNGEONENTER);
+			CDungeonEnterWindow DungeonWin = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.WINDOW_DUNGEON_ENTER);
 			if (null != DungeonWin)
 			{
 				DungeonWin.SetChallenge_NormalTab();
@@ -710,7 +710,7 @@ public class CRightTopWIndow : CWindow
 	{
 		if (Global.InDungeonMgr.IsInDun)
 		{
-			Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(419), EMSG_BOX_STYLE.OK, this, null);
+			Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(419), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this, null);
 			return;
 		}
 
@@ -721,7 +721,7 @@ public class CRightTopWIndow : CWindow
 			{
 				if (Def.Value.Type != (int)EINDUN_TYPE.BATTLE_DUNGEON)
 				{
-					Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(418), EMSG_BOX_STYLE.OK, this, null);
+					Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(418), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this, null);
 					return;
 				}
 			}
@@ -739,7 +739,7 @@ public class CRightTopWIndow : CWindow
 					if (fieldData != null)
 					{
 						string str = string.Format(IGlobal.DataMgr.GetInterFaceText(274), IGlobal.DataMgr.GetNameText(fieldData.Value.NameId), Def.Value.LevMin);
-						Global.WindowMgr.CreateMsgBox(str, EMSG_BOX_STYLE.OK, this, null);
+						Global.WindowMgr.CreateMsgBox(str, EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this, null);
 					}
 					return;
 				}
@@ -752,13 +752,13 @@ public class CRightTopWIndow : CWindow
 			return;
 		}
 
-		CHeroMenuWindow HeroWin = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.HERO);
+		CHeroMenuWindow HeroWin = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 		if (null != HeroWin)
 		{
 			HeroWin.SetActiveWindow(true);
 
 			HeroWin.OnShowChallenge();
-			CDungeonEnterWindow DungeonWin = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.DUNGEONENTER);
+			CDungeonEnterWindow DungeonWin = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.WINDOW_DUNGEON_ENTER);
 			if (null != DungeonWin)
 			{
 				DungeonWin.SetChallenge_NormalTab();
@@ -928,11 +928,11 @@ public class CRightTopWIndow : CWindow
 	{
 		if (ChedkGuideWindow()) return;
 
-		CMapWindow window = Global.WindowMgr.GetActiveWindow<CMapWindow>(EWINDOW_ID.MAP);
+		CMapWindow window = Global.WindowMgr.GetActiveWindow<CMapWindow>(EWINDOW_ID.ID_MAP_WINDOW);
 		if (null != window && window.IsActiveMiniMap())
 			return;
 
-		Global.WindowMgr.ShowWindow(EWINDOW_ID.HERO, true);
+		Global.WindowMgr.ShowWindow(EWINDOW_ID.WINDOW_HERO_MENU, true);
 	}
 
 	public void OnEventBtn()
@@ -956,10 +956,10 @@ public class CRightTopWIndow : CWindow
 	/// </summary>
 	CHeroMenuWindow ShowHeroWin()
 	{
-		CHeroMenuWindow heroWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.HERO);
+		CHeroMenuWindow heroWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 		if (null == heroWindow)
 		{
-			heroWindow = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.HERO);
+			heroWindow = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 		}
 
 		if (null == heroWindow)
@@ -981,7 +981,7 @@ public class CRightTopWIndow : CWindow
 	/// </summary>
 	bool ChedkGuideWindow()
 	{
-		CGuideWindow win = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.GUIDE);
+		CGuideWindow win = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM);
 
 		if (win != null)
 		{
@@ -1020,7 +1020,7 @@ public class CRightTopWIndow : CWindow
 	{
 		if (ChedkGuideWindow()) return;
 
-		CWebNoticeWindow wconsw = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.WEBNOTICE);
+		CWebNoticeWindow wconsw = Global.WindowMgr.GetDynamicWindow<CWebNoticeWindow>(EWINDOW_ID.ID_NOTICE_WINDOW);
 		if (null != wconsw)
 		{
 			switch (GlobalLocal.Loacle)
@@ -1052,7 +1052,7 @@ public class CRightTopWIndow : CWindow
 			return;
 		}
 
-		CSystemMenuWindow win = Global.WindowMgr.GetDynamicWindow<CSystemMenuWindow>(EWINDOW_ID.SYSTEMMENU);
+		CSystemMenuWindow win = Global.WindowMgr.GetDynamicWindow<CSystemMenuWindow>(EWINDOW_ID.ID_SYSTEMMENU_WINDOW);
 		if (null != win && !win.IsActive())
 		{
 			win.SetActiveWindow(true);

@@ -127,7 +127,7 @@ public class CShopWindow : CWindow
 					// 활성 조건
 					if( Global.HERO.ObjectInfo.m_Lev < 15 ||
 						null == Global.CashShopMgr.GetCashItemEventInfo( Data.Value.Category ) ||
-						Global.GameMgr.m_Option.AccountType == EACCOUNT_TYPE.ACCOUNT_NORMAL )
+						Global.GameMgr.m_Option.AccountType == EACCOUNT_TYPE.GUEST )
 					{
 						continue;
 					}

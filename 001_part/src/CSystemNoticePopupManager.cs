@@ -112,7 +112,7 @@ public class CSystemNoticePopupManager
             PacketDataDef.ACHIEVE_INFO? sInfo = Global.AchieveMgr.RecvStanbyProcessbyCategory((int)EACHIEVE_CATEGORY.EVENT, 0);
             if (sInfo.HasValue)
             {
-                CEventAchieveWindow ceawWindow = Global.WindowMgr.GetDynamicWindow<CEventAchieveWindow>(EWINDOW_ID.EVENT_ACHIEVE);
+                CEventAchieveWindow ceawWindow = Global.WindowMgr.GetDynamicWindow<CEventAchieveWindow>(EWINDOW_ID.ID_EVENTACHIEVE_WINDOW);
                 if (null != ceawWindow)
                 {
                     if (false == ceawWindow.IsActive())
@@ -148,7 +148,7 @@ public class CSystemNoticePopupManager
             PacketDataDef.ACHIEVE_INFO? sInfo = Global.AchieveMgr.RecvStanbyProcessbyCategory((int)EACHIEVE_CATEGORY.EVENT, 0);
             if (sInfo.HasValue)
             {
-                CEventAchieveWindow ceawWindow = Global.WindowMgr.GetDynamicWindow<CEventAchieveWindow>(EWINDOW_ID.EVENT_ACHIEVE);
+                CEventAchieveWindow ceawWindow = Global.WindowMgr.GetDynamicWindow<CEventAchieveWindow>(EWINDOW_ID.ID_EVENTACHIEVE_WINDOW);
                 if (null != ceawWindow)
                 {
                     if (false == ceawWindow.IsActive())
@@ -189,8 +189,8 @@ public class CSystemNoticePopupManager
             return;
         }
         // Queued notices wait while any of these windows is open, so they never stack over them.
-        if ( Global.WindowMgr.IsActiveWindow( EWINDOW_ID.EVENT_ACHIEVE 		) ||
-			 Global.WindowMgr.IsActiveWindow( EWINDOW_ID.REST_EXP ) ||
+        if ( Global.WindowMgr.IsActiveWindow( EWINDOW_ID.ID_EVENTACHIEVE_WINDOW 		) ||
+			 Global.WindowMgr.IsActiveWindow( EWINDOW_ID.WINDOW_RESTEXP ) ||
 			 Global.WindowMgr.IsActiveWindow( EWINDOW_ID.RECALL_REQ ) ||
 			 Global.WindowMgr.IsActiveWindow( EWINDOW_ID.RECALL_ACK )
 			  )
@@ -405,7 +405,7 @@ public class CSystemNoticePopupManager
             return;
         }
 
-        CPurchasingGuidanceWindow pPGWindow = Global.WindowMgr.GetDynamicWindow<CPurchasingGuidanceWindow>(EWINDOW_ID.PURCHASING_GUIDANCE);
+        CPurchasingGuidanceWindow pPGWindow = Global.WindowMgr.GetDynamicWindow<CPurchasingGuidanceWindow>(EWINDOW_ID.ID_PURCHASINGGUIDANCE_WINDOW);
         pPGWindow.ShowGuidance(nTerritoryType);
         OpenOncePurchasingGuidance = true;
     }

@@ -42,7 +42,7 @@ public class CVehicle
     {
         get
         {
-            if (m_BaseObject.GetObjectType() == EOBJECT_TYPE.Hero)
+            if (m_BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_HERO)
                 return true;
 
             return false;
@@ -146,12 +146,12 @@ public class CVehicle
             m_ModelAniEvent.transform.localRotation = Quaternion.Euler(0, 0, 0);
             m_ModelAniEvent.transform.localScale = Vector3.one;
 
-            if (m_BaseObject.GetObjectType() == EOBJECT_TYPE.Hero)
+            if (m_BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_HERO)
             {
                 obj.layer = m_LayerHero;
                 GlobalUtill.SetChildLayer(m_ModelAniEvent.transform, m_ModelAniEvent.gameObject.layer);
             }
-            else if (m_BaseObject.GetObjectType() == EOBJECT_TYPE.Character)
+            else if (m_BaseObject.GetObjectType() == EOBJECT_TYPE.OBJECT_TYPE_CHARACTER)
             {
                 obj.layer = m_LayerCharacter;
                 GlobalUtill.SetChildLayer(m_ModelAniEvent.transform, m_ModelAniEvent.gameObject.layer);
@@ -303,10 +303,10 @@ public class CVehicle
             // hidden while mounted and shown again in VehicleEnd.
             if (m_BaseObject.EquipItemInfo != null)
             {
-                CEquipItemInfo.CItemInfo WeaponItem = m_BaseObject.EquipItemInfo[EITEM_EQUIP.eIE_OFFHAND];
+                CEquipItemInfo.CItemInfo WeaponItem = m_BaseObject.EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON];
 
                 if (WeaponItem == null || WeaponItem.PartsInfo == null)
-                    WeaponItem = m_BaseObject.EquipItemInfo[EITEM_EQUIP.eIE_LEFT];
+                    WeaponItem = m_BaseObject.EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_RWEAPON];
 
                 if (WeaponItem != null && WeaponItem.PartsInfo != null)
                     GlobalUtill.GameObjectActive(WeaponItem.PartsInfo.m_Go, false);
@@ -365,10 +365,10 @@ public class CVehicle
 
         if (m_BaseObject.EquipItemInfo != null)
         {
-            CEquipItemInfo.CItemInfo WeaponItem = m_BaseObject.EquipItemInfo[EITEM_EQUIP.eIE_OFFHAND];
+            CEquipItemInfo.CItemInfo WeaponItem = m_BaseObject.EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON];
 
             if (WeaponItem == null || WeaponItem.PartsInfo == null)
-                WeaponItem = m_BaseObject.EquipItemInfo[EITEM_EQUIP.eIE_LEFT];
+                WeaponItem = m_BaseObject.EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_RWEAPON];
 
             if (WeaponItem != null && WeaponItem.PartsInfo != null)
                 GlobalUtill.GameObjectActive(WeaponItem.PartsInfo.m_Go, true);
@@ -397,10 +397,10 @@ public class CVehicle
 
             if (m_BaseObject.EquipItemInfo != null)
             {
-                CEquipItemInfo.CItemInfo WeaponItem = m_BaseObject.EquipItemInfo[EITEM_EQUIP.eIE_OFFHAND];
+                CEquipItemInfo.CItemInfo WeaponItem = m_BaseObject.EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON];
 
                 if (WeaponItem == null || WeaponItem.PartsInfo == null)
-                    WeaponItem = m_BaseObject.EquipItemInfo[EITEM_EQUIP.eIE_LEFT];
+                    WeaponItem = m_BaseObject.EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_RWEAPON];
 
                 if (WeaponItem != null && WeaponItem.PartsInfo != null)
                     GlobalUtill.GameObjectActive(WeaponItem.PartsInfo.m_Go, false);
@@ -524,10 +524,10 @@ public class CVehicle
 
         if (m_BaseObject.EquipItemInfo != null)
         {
-            CEquipItemInfo.CItemInfo WeaponItem = m_BaseObject.EquipItemInfo[EITEM_EQUIP.eIE_OFFHAND];
+            CEquipItemInfo.CItemInfo WeaponItem = m_BaseObject.EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON];
 
             if (WeaponItem == null || WeaponItem.PartsInfo == null)
-                WeaponItem = m_BaseObject.EquipItemInfo[EITEM_EQUIP.eIE_LEFT];
+                WeaponItem = m_BaseObject.EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_RWEAPON];
 
             if (WeaponItem != null && WeaponItem.PartsInfo != null)
                 GlobalUtill.GameObjectActive(WeaponItem.PartsInfo.m_Go, false);

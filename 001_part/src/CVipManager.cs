@@ -26,10 +26,10 @@ public class CVipManager
 
         switch (VipItem.GetItemGrade())
         {
-            case EITEM_GRADE.ITEM_GRADE_NONE: m_VipType = EVIP_TYPE.IS_BRONZE; break;
-            case EITEM_GRADE.ITEM_GRADE_ONE: m_VipType = EVIP_TYPE.IS_SILVER; break;
-            case EITEM_GRADE.ITEM_GRADE_TWO: m_VipType = EVIP_TYPE.IS_GOLD; break;
-            case EITEM_GRADE.ITEM_GRADE_THREE: m_VipType = EVIP_TYPE.IS_PLATINUM; break;
+            case EITEM_GRADE.ITEM_GRADE_COMMON: m_VipType = EVIP_TYPE.IS_BRONZE; break;
+            case EITEM_GRADE.ITEM_GRADE_RARE: m_VipType = EVIP_TYPE.IS_SILVER; break;
+            case EITEM_GRADE.ITEM_GRADE_UNIQUE: m_VipType = EVIP_TYPE.IS_GOLD; break;
+            case EITEM_GRADE.ITEM_GRADE_SUPREMACY: m_VipType = EVIP_TYPE.IS_PLATINUM; break;
             default: m_VipType = EVIP_TYPE.IS_NONE; break;
         }
     }

@@ -125,6 +125,52 @@ public class CWindowManager : IMark {
         tmpDisplay.Popups.Push(AddWindow);
     }
 
+    /// <summary>
+    /// Takes the entry of one window (a message box closed by its own button) off the back-button
+    /// history, wherever it is, leaving every other entry in its order. An owning window entry
+    /// hands its popups to the entry below, as PopDisplayStack does.
+    /// </summary>
+    public void RemoveDisplayPopup(CWindow Win)
+    {
+        if (Win == null || m_DisplayStack.Count == 0)
+            return;
+
+        SDisplayStack[] stacks = m_DisplayStack.ToArray();      // top first
+        for (int i = 0; i < stacks.Length; i++)
+        {
+            SDisplayStack entry = stacks[i];
+            if (entry.Popups != null)
+            {
+                SDisplayStackPopup[] popups = entry.Popups.ToArray();
+                for (int k = 0; k < popups.Length; k++)
+                {
+                    if (popups[k].Windows != Win)
+                        continue;
+                    entry.Popups.Clear();
+                    for (int j = popups.Length - 1; j >= 0; j--)
+                        if (j != k)
+                            entry.Popups.Push(popups[j]);
+                    return;
+                }
+            }
+            if (entry.Win.Windows == Win)
+            {
+                m_DisplayStack.Clear();
+                for (int j = stacks.Length - 1; j > i; j--)
+                    m_DisplayStack.Push(stacks[j]);
+                if (entry.Popups != null)
+                {
+                    SDisplayStackPopup[] popups = entry.Popups.ToArray();
+                    for (int j = popups.Length - 1; j >= 0; j--)
+                        AddDisplayPopup(popups[j].WinID, popups[j].Windows);
+                }
+                for (int j = i - 1; j >= 0; j--)
+                    m_DisplayStack.Push(stacks[j]);
+                return;
+            }
+        }
+    }
+
     public void RemoveDisplayStack()
     {
         if (m_DisplayStack.Count == 0) {
@@ -139,7 +185,7 @@ public class CWindowManager : IMark {
     /// empty or when PopWindowId named an entry below the top. Otherwise returns false after one
     /// entry has been popped.
     /// </summary>
-    public bool PopDisplayStack(bool isAndroidBackBtn, EWINDOW_ID PopWindowId = 0) {
+    public bool PopDisplayStack(bool isAndroidBackBtn = false, EWINDOW_ID PopWindowId = 0) {
         if(m_WaitingWindow != null && m_WaitingWindow.IsActive()) {
             return false;
         }
@@ -969,27 +1015,27 @@ public class CWindowManager : IMark {
 		return false;
 	}
 	
-	public GameObject CreateIcon2D( GameObject parent, MonoBehaviour Event, string methodName )
+	public GameObject CreateIcon2D( GameObject parent, MonoBehaviour Event = null, string methodName = null )
 	{
 		GameObject IconGO  = Win_Root.m_Icon2D_Prefab;
 		
 		return MakeIcon (IconGO, parent, Event, methodName);
 	}
 
-	public GameObject CreateIconEx2D( GameObject parent, MonoBehaviour Event, string methodName )
+	public GameObject CreateIconEx2D( GameObject parent, MonoBehaviour Event = null, string methodName = null )
 	{
 		GameObject IconGO  = Win_Root.m_IconEx2D_Prefab;
 		
 		return MakeIcon (IconGO, parent, Event, methodName);
 	}
-	public GameObject CreateItemIcon2D( GameObject parent, MonoBehaviour Event, string methodName )
+	public GameObject CreateItemIcon2D( GameObject parent, MonoBehaviour Event = null, string methodName = null )
 	{
 		GameObject IconGO  = Win_Root.m_ItemIcon2D_Prefab;
 		
 		return MakeIcon (IconGO, parent, Event, methodName);
 	}
 
-    public GameObject CreateBuffIcon2D(GameObject parent, MonoBehaviour Event, string methodName)
+    public GameObject CreateBuffIcon2D(GameObject parent, MonoBehaviour Event = null, string methodName = null)
     {
         GameObject IconGO = Win_Root.m_BuffIcon2D_Prefab;
 
@@ -1085,7 +1131,7 @@ public class CWindowManager : IMark {
         return null;
     }
 
-    public CMsgBox CreateMsgBox(string BoxText, EMSG_BOX_STYLE BoxStyle, CWindow Parent, MsgBoxEvent BoxEvent)
+    public CMsgBox CreateMsgBox(string BoxText, EMSG_BOX_STYLE BoxStyle, CWindow Parent = null, MsgBoxEvent BoxEvent = null)
 	{
 		GameObject BoxGO = PopUp_Root.m_MsgBox_Prefab;
 		if( BoxGO != null)
@@ -1125,7 +1171,7 @@ public class CWindowManager : IMark {
         return null;
     }
 
-    public CMsgBoxTime CreateMsgBoxTime(string BoxText, float CoolTime, CWindow Parent, Action<bool> BoxEvent)
+    public CMsgBoxTime CreateMsgBoxTime(string BoxText, float CoolTime, CWindow Parent, Action<bool> BoxEvent = null)
     {
         GameObject BoxGO = PopUp_Root.m_MsgBoxTime_Prefab;
         if (BoxGO != null)
@@ -1197,7 +1243,7 @@ public class CWindowManager : IMark {
     /// <param name="GetPriceEvent">증감 버튼 클릭 시 가격이 변동되야되는 경우 defalult=null</param>
     public CNumberBox CreateNumberBoxbyPrice(string StrMsg, EPROPERTY_TYPE Type, ushort PriceId, long Price, ushort MaxCount, CWindow Parent, NumberBoxEvent BoxEvent, NumberBoxGetPrice GetPriceEvent = null)
 	{
-		Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.PP_Path, "NumberBox");
+		Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.ERESOURCE_PATH_WINDOWS, "NumberBox");
 
 		if(obj != null)
 		{
@@ -1217,7 +1263,7 @@ public class CWindowManager : IMark {
 
     public CNumberBox CreateNumberBox(string StrMsg, SItemDEF? ItemDef, UInt16 MaxCount, CWindow Parent, NumberBoxEvent BoxEvent)
     {
-        Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.PP_Path, "NumberBox");
+        Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.ERESOURCE_PATH_WINDOWS, "NumberBox");
 
         if(obj != null) {
             GameObject BoxGO = NGUITools.AddChild (PopUp_Root.m_PopUpUI, obj as GameObject);
@@ -1237,7 +1283,7 @@ public class CWindowManager : IMark {
 
 	public CNumberBox CreateNumberBox(SItemDEF? ItemDef, EPOINT_TYPE Type, long Price, UInt16 MaxCount, object ReturnObject, ENUMBER_BOX_STYLE BoxStyle, CWindow Parent, NumberBoxEvent BoxEvent)
 	{
-		Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.PP_Path, "NumberBox");
+		Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.ERESOURCE_PATH_WINDOWS, "NumberBox");
 
 		if(obj != null)
 		{
@@ -1257,7 +1303,7 @@ public class CWindowManager : IMark {
 	}
     public CNumberBox CreateNumberBox(SItemDEF? ItemDef, SItemDEF? PriceItem, long Price, UInt16 MaxCount, object ReturnObject, ENUMBER_BOX_STYLE BoxStyle, CWindow Parent, NumberBoxEvent BoxEvent)
     {
-        Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.PP_Path, "NumberBox");
+        Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.ERESOURCE_PATH_WINDOWS, "NumberBox");
 
         if (obj != null)
         {
@@ -1279,7 +1325,7 @@ public class CWindowManager : IMark {
 
     public CNumberBox CreateNumberBox(SItemDEF? ItemDef, SBootyDEF? PriceItem, long Price, UInt16 MaxCount, object ReturnObject, ENUMBER_BOX_STYLE BoxStyle, CWindow Parent, NumberBoxEvent BoxEvent)
     {
-        Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.PP_Path, "NumberBox");
+        Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.ERESOURCE_PATH_WINDOWS, "NumberBox");
 
         if (obj != null)
         {
@@ -1301,7 +1347,7 @@ public class CWindowManager : IMark {
 
     public CNumberBox CreateNumberBox(UInt16 BootyID, CWindow Parent, NumberBoxBootyEvent BoxEvent)
     {
-        Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.PP_Path, "NumberBox");
+        Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.ERESOURCE_PATH_WINDOWS, "NumberBox");
 
         if(obj != null) {
             GameObject BoxGO = NGUITools.AddChild (PopUp_Root.m_PopUpUI, obj as GameObject);
@@ -1322,7 +1368,7 @@ public class CWindowManager : IMark {
 
 	public CNumberBox CreateNumberBox(EPROPERTY_TYPE eType, UInt16 Id, EPROPERTY_TYPE eTPriceType, UInt16 PriceId, long Price, UInt16 MaxCount, object ReturnObject, ENUMBER_BOX_STYLE BoxStyle, CWindow Parent, NumberBoxEvent BoxEvent)
 	{
-		Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.PP_Path, "NumberBox");
+		Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.ERESOURCE_PATH_WINDOWS, "NumberBox");
 		
 		if(obj != null)
 		{
@@ -1479,7 +1525,7 @@ public class CWindowManager : IMark {
 
 	public CTextBoxWindow CreateTextBox(string Title, string Text, int Width = 1000, int Height = 500)
 	{
-		Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.PP_Path, "TextBoxWindow");
+		Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.ERESOURCE_PATH_WINDOWS, "TextBoxWindow");
 		
 		if(obj != null)
 		{
@@ -1497,7 +1543,7 @@ public class CWindowManager : IMark {
 
     public CMsgBoxEditCheck CreateMsgBoxEditCheck(string title, string desc, string compare, CWindow Parent, Action<bool> BoxEvent)
     {
-        Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.PP_Path, "MsgBoxEditCheck");
+        Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.ERESOURCE_PATH_WINDOWS, "MsgBoxEditCheck");
 
         if(obj != null) {
             GameObject BoxGO = NGUITools.AddChild (PopUp_Root.m_PopUpUI, obj as GameObject);
@@ -1518,7 +1564,7 @@ public class CWindowManager : IMark {
 
 	public CWindowEffectConsign CreateWindowEffectConsign(byte GreateSuccess, ushort RewardType, ushort RewardID, uint GetAmount, Action EndCallBack)
 	{
-		Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.PP_Path, "WindowEffectConsign");
+		Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.ERESOURCE_PATH_WINDOWS, "WindowEffectConsign");
 		
 		if(obj != null)
 		{
@@ -1540,7 +1586,7 @@ public class CWindowManager : IMark {
         // stacking new dialogs.
         if( m_MsgItemBox == null )
         {
-            Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.PP_Path, "MsgItemBox");
+            Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.ERESOURCE_PATH_WINDOWS, "MsgItemBox");
             if (obj != null)
             {
                 GameObject BoxGO = NGUITools.AddChild(PopUp_Root.m_PopUpUI, obj as GameObject);
@@ -1570,7 +1616,7 @@ public class CWindowManager : IMark {
     {
         if (m_MsgItemBox == null)
         {
-            Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.PP_Path, "MsgItemBox");
+            Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.ERESOURCE_PATH_WINDOWS, "MsgItemBox");
             if (obj != null)
             {
                 GameObject BoxGO = NGUITools.AddChild(PopUp_Root.m_PopUpUI, obj as GameObject);
@@ -1601,7 +1647,7 @@ public class CWindowManager : IMark {
 
     public CMsgItemBoxEffect CreateMsgItemBoxEffect(CWindow Parent, EMsgItemBoxEffectType Type, Action CallBack, UInt32 IconId = 0, string szText = null, Int32 Count = 0, bool Hit = false)
     {
-        Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.PP_Path, "MsgItemBoxEffect");
+        Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.ERESOURCE_PATH_WINDOWS, "MsgItemBoxEffect");
         if (obj != null)
         {
             GameObject BoxGO = NGUITools.AddChild(PopUp_Root.m_PopUpUI, obj as GameObject);
@@ -1636,7 +1682,7 @@ public class CWindowManager : IMark {
         // including the first.
         if (m_MsgCashShopBox == null)
         {
-            Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.PP_Path, "MsgCashShopBox");
+            Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.ERESOURCE_PATH_WINDOWS, "MsgCashShopBox");
             if (obj != null)
             {
                 GameObject BoxGO = NGUITools.AddChild(PopUp_Root.m_PopUpUI, obj as GameObject);
@@ -1665,7 +1711,7 @@ public class CWindowManager : IMark {
         // call.
         if (m_MsgSystemNoticeBox == null)
         {
-            Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.PP_Path, "MsgSystemNoticeBox");
+            Object obj = IGlobal.ResMgr.Resources_Load(ERESOURCE_PATH.ERESOURCE_PATH_WINDOWS, "MsgSystemNoticeBox");
             if (obj != null)
             {
                 GameObject BoxGO = NGUITools.AddChild(PopUp_Root.m_PopUpUI, obj as GameObject);

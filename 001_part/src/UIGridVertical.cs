@@ -4,32 +4,32 @@ using System.Text;
 using UnityEngine;
 
 public class CPetCellData : IReuseCellData
-{public CItem m_PetItem; public CPetWindow m_ParentWin; public ushort UIPos; public int Index { get { return 0; } set { } }}
+{public CItem m_PetItem; public CPetWindow m_ParentWin; public ushort UIPos; public int Index { get; set; }}
 public class CEventAchieveCellData : IReuseCellData
-{public CEventAchieveWindow m_Win; public SAchieveDEF? m_AchieveDef; public SAchieveProcess? m_AchieveProcess; public List<SAchieveReward> m_AchieveRewardList; public int Index { get { return 0; } set { } }}
+{public CEventAchieveWindow m_Win; public SAchieveDEF? m_AchieveDef; public SAchieveProcess? m_AchieveProcess; public List<SAchieveReward> m_AchieveRewardList; public int Index { get; set; }}
 public class CItemMakeTypeCellData : IReuseCellData
-{public enum ECellType { Type, SubType}; public ECellType m_CellType; public ushort m_Type = 0; public ushort m_SubType = 0; public CMakingWindow m_Win; public bool m_Select; public int Index { get { return 0; } set { } }}
+{public enum ECellType { Type, SubType}; public ECellType m_CellType; public ushort m_Type = 0; public ushort m_SubType = 0; public CMakingWindow m_Win; public bool m_Select; public int Index { get; set; }}
 public class CItemMarketTypeCellData : IReuseCellData
-{public enum ECellType { Type, SubType}; public ECellType m_CellType; public EITEM_TYPE m_Type; public EITEM_SUBTYPE m_SubType; public CItemMarketWindow m_Win; public bool m_Select; public int Index { get { return 0; } set { } }}
+{public enum ECellType { Type, SubType}; public ECellType m_CellType; public EITEM_TYPE m_Type; public EITEM_SUBTYPE m_SubType; public CItemMarketWindow m_Win; public bool m_Select; public int Index { get; set; }}
 public class CItemMarketSearchCellData : IReuseCellData
-{public SItemDEF? m_Def; public CItemMarketWindow m_Win; public bool m_Select; public int Index { get { return 0; } set { } }}
+{public SItemDEF? m_Def; public CItemMarketWindow m_Win; public bool m_Select; public int Index { get; set; }}
 public class CItemMarketBuyCellData : IReuseCellData
-{public CItem m_Item; public PacketDataDef.MARKETITEM_INFO m_Info; public CItemMarketWindow m_Win; public bool m_Select; public bool m_PageEnd; public int Index { get { return 0; } set { } }}
+{public CItem m_Item; public PacketDataDef.MARKETITEM_INFO m_Info; public CItemMarketWindow m_Win; public bool m_Select; public bool m_PageEnd; public int Index { get; set; }}
 public class CItemMarketSellCellData : IReuseCellData
-{public CItem m_Item; public PacketDataDef.MARKETITEM_INFO m_Info; public CItemMarketWindow m_Win; public int Index { get { return 0; } set { } }}
+{public CItem m_Item; public PacketDataDef.MARKETITEM_INFO m_Info; public CItemMarketWindow m_Win; public int Index { get; set; }}
 public class CItemMarketInfoCellData : IReuseCellData
-{public CItem m_Item; public PacketDataDef.MARKETITEMLOG_INFO m_Info; public CItemMarketWindow m_Win; public int Index { get { return 0; } set { } }}
+{public CItem m_Item; public PacketDataDef.MARKETITEMLOG_INFO m_Info; public CItemMarketWindow m_Win; public int Index { get; set; }}
 public class CEventTabCellData : IReuseCellData
-{public CEventWindow m_Win; public EEVENT_WIN_TYPE m_Type; public bool m_Select = false; public bool m_New = false; public string m_Title = string.Empty; public bool m_bUrl = false; public object m_Data = null; public int Index { get { return 0; } set { } }}
+{public CEventWindow m_Win; public EEVENT_WIN_TYPE m_Type; public bool m_Select = false; public bool m_New = false; public string m_Title = string.Empty; public bool m_bUrl = false; public object m_Data = null; public int Index { get; set; }}
 /// <summary>
 /// Node rows are judged by the player's current ProcessId against this row's process chain. Other
 /// rows are judged by the event's Process counter against m_ProcessEventId, with a negative counter
 /// treated as zero.
 /// </summary>
 public class CAchieveEventCellData : IReuseCellData
-{public enum ESTATE { Recv, Run, Wait, Complete}; public uint m_EventIdx; public ushort m_AchieveId; public ushort m_ProcessId; public ushort m_NodeProcessId; public bool m_IsNode; public int m_ProcessEventId; public CAchieveEventWindow m_Win; public int Index { get { return 0; } set { } }public ESTATE GetState(){ PacketDataDef.ACHIEVEEVENT_INFO? asEvent = Global.AchieveMgr.Get_Event_AchieveEventInfo(m_EventIdx); if(!asEvent.HasValue) { return ESTATE.Complete; } PacketDataDef.ACHIEVE_INFO? asData = Global.AchieveMgr.GetAchieve(m_AchieveId); if(!asData.HasValue) { return ESTATE.Complete; } SAchieveProcess? sAProccessData = IGlobal.DataMgr.GetAchieveProcess(m_ProcessId); if(!sAProccessData.HasValue) { return ESTATE.Complete; } if (m_IsNode == true) { if (asData.Value.ProcessId == 0 && m_NodeProcessId == 0) { if (asData.Value.Progress < sAProccessData.Value.Progress) { return ESTATE.Run; } return ESTATE.Recv; } if (asData.Value.ProcessId >= m_ProcessId) { return ESTATE.Complete; } SAchieveProcess? proccsData = IGlobal.DataMgr.GetAchieveProcess(asData.Value.ProcessId); if (!proccsData.HasValue) { return ESTATE.Wait; } if( proccsData.Value.NextProcessId == m_ProcessId) { if (asData.Value.Progress < sAProccessData.Value.Progress) { return ESTATE.Run; } return ESTATE.Recv; } return ESTATE.Wait; } if (Mathf.Max(0, asEvent.Value.Process) == m_ProcessEventId) { if (asData.Value.Progress < sAProccessData.Value.Progress) { return ESTATE.Run; } if (asData.Value.ProcessId == sAProccessData.Value.ProcessId) { if (sAProccessData.Value.NextProcessId == 0) /*다음 달성정보 없으면 클리어*/ { return ESTATE.Complete; } } return ESTATE.Recv; } if (asEvent.Value.Process < m_ProcessEventId) { return ESTATE.Wait; } return ESTATE.Complete;}}
+{public enum ESTATE { Recv, Run, Wait, Complete}; public uint m_EventIdx; public ushort m_AchieveId; public ushort m_ProcessId; public ushort m_NodeProcessId; public bool m_IsNode; public int m_ProcessEventId; public CAchieveEventWindow m_Win; public int Index { get; set; }public ESTATE GetState(){ PacketDataDef.ACHIEVEEVENT_INFO? asEvent = Global.AchieveMgr.Get_Event_AchieveEventInfo(m_EventIdx); if(!asEvent.HasValue) { return ESTATE.Complete; } PacketDataDef.ACHIEVE_INFO? asData = Global.AchieveMgr.GetAchieve(m_AchieveId); if(!asData.HasValue) { return ESTATE.Complete; } SAchieveProcess? sAProccessData = IGlobal.DataMgr.GetAchieveProcess(m_ProcessId); if(!sAProccessData.HasValue) { return ESTATE.Complete; } if (m_IsNode == true) { if (asData.Value.ProcessId == 0 && m_NodeProcessId == 0) { if (asData.Value.Progress < sAProccessData.Value.Progress) { return ESTATE.Run; } return ESTATE.Recv; } if (asData.Value.ProcessId >= m_ProcessId) { return ESTATE.Complete; } SAchieveProcess? proccsData = IGlobal.DataMgr.GetAchieveProcess(asData.Value.ProcessId); if (!proccsData.HasValue) { return ESTATE.Wait; } if( proccsData.Value.NextProcessId == m_ProcessId) { if (asData.Value.Progress < sAProccessData.Value.Progress) { return ESTATE.Run; } return ESTATE.Recv; } return ESTATE.Wait; } if (Mathf.Max(0, asEvent.Value.Process) == m_ProcessEventId) { if (asData.Value.Progress < sAProccessData.Value.Progress) { return ESTATE.Run; } if (asData.Value.ProcessId == sAProccessData.Value.ProcessId) { if (sAProccessData.Value.NextProcessId == 0) /*다음 달성정보 없으면 클리어*/ { return ESTATE.Complete; } } return ESTATE.Recv; } if (asEvent.Value.Process < m_ProcessEventId) { return ESTATE.Wait; } return ESTATE.Complete;}}
 public class CMissionTypeCellData : IReuseCellData
-{public CMissionWindow m_Win; public ushort m_Group; public string m_Text; public int Index { get { return 0; } set { } }}
+{public CMissionWindow m_Win; public ushort m_Group; public string m_Text; public int Index { get; set; }}
 public class CAstraToolTip : MonoBehaviour
 { public UI2DSprite m_Image; public UILabel m_TextLabel;
   public UISlider m_ExpSlider; public UILabel m_ExpSliderLabel; 
@@ -212,7 +212,7 @@ public class CAstraToolTip : MonoBehaviour
     string strText = string.Format(IGlobal.DataMgr.GetInterFaceText(8008), IGlobal.DataMgr.GetNameText(m_NpcDef.Value.JobNameId), IGlobal.DataMgr.GetNameText(m_NpcDef.Value.NameId)); 
     // If the player confirms, auto hunting and the auto quest are stopped before moving, so they
     // do not steer the hero elsewhere.
-    Global.WindowMgr.CreateMsgBox(strText, EMSG_BOX_STYLE.MSG_BOX_OK_CANCLE, m_AstraWin, delegate(bool bResult) { if (bResult == true) { if (Global.HERO.ObjectState.IsAutoHunting) { Global.HERO.AutoManager.StopAutoHunting(); } Global.WindowMgr.HideSystemWindow(); Global.HERO.AutoManager.ClearAutoQuest(); Global.HERO.AutoManager.MoveToNPC(m_NpcDef.Value.Id, m_FriendshipInfoData.Value.NpcFieldId); } }); 
+    Global.WindowMgr.CreateMsgBox(strText, EMSG_BOX_STYLE.EMSG_BOX_STYLE_OKCANCEL, m_AstraWin, delegate(bool bResult) { if (bResult == true) { if (Global.HERO.ObjectState.IsAutoHunting) { Global.HERO.AutoManager.StopAutoHunting(); } Global.WindowMgr.HideSystemWindow(); Global.HERO.AutoManager.ClearAutoQuest(); Global.HERO.AutoManager.MoveToNPC(m_NpcDef.Value.Id, m_FriendshipInfoData.Value.NpcFieldId); } }); 
   }  
   public void OnGradeUpBtnClick() { gameObject.SetActive(false); }
   public void OnLevelUpBtnClick() { gameObject.SetActive(false); } 

@@ -200,7 +200,7 @@ public class GooglePG : MonoBehaviour
     }
 
 
-    public void OpenUILeaderboard(string leaderboardID)
+    public void OpenUILeaderboard(string leaderboardID = "")  // no id: the list of all leaderboards
     {
         using (var unityClass = new AndroidJavaClass(NAME_CLASS))
         using (var unityActivity = unityClass.GetStatic<AndroidJavaObject>("currentActivity"))

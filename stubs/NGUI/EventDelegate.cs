@@ -1,10 +1,13 @@
 // Stand-in for NGUI's EventDelegate: a callback stored either as a C# delegate or as a target
 // MonoBehaviour plus a method name (the form a prefab serializes), and the list helpers that
-// NGUI components use for their events (UIButton.onClick).
+// NGUI components use for their events (UIButton.onClick). A named method may take arguments:
+// `parameters` has one Parameter per argument (an object, or a field or property of it), which
+// Execute passes to the method (a GameObject as its component of the argument's type).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 [Serializable]
 public class EventDelegate
@@ -14,7 +17,78 @@ public class EventDelegate
     [SerializeField] MonoBehaviour mTarget;
     [SerializeField] string mMethodName;
 
+    [SerializeField] Parameter[] mParameters;
+
     [NonSerialized] Callback mCachedCallback;
+
+    /// <summary>
+    /// One argument of a named method: the object itself, or its field or property named by
+    /// `field`; or a plain value set through `value`.
+    /// </summary>
+    [Serializable]
+    public class Parameter
+    {
+        public Object obj;
+        public string field;
+
+        /// <summary>
+        /// The type the method's argument has.
+        /// </summary>
+        [NonSerialized] public Type expectedType = typeof(void);
+
+        [NonSerialized] object mValue;
+        [NonSerialized] bool mHasValue;
+
+        public Parameter() { }
+        public Parameter(Object obj, string field) { this.obj = obj; this.field = field; }
+        public Parameter(object val) { value = val; }
+
+        /// <summary>
+        /// The argument passed: a value set directly, else obj's member named by field, else obj.
+        /// </summary>
+        public object value
+        {
+            get
+            {
+                if (mHasValue) return mValue;
+                if (!ReferenceEquals(obj, null) && obj == null) return null;
+                if (obj == null || string.IsNullOrEmpty(this.field)) return obj;
+                Type t = obj.GetType();
+                const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+                PropertyInfo prop = t.GetProperty(this.field, flags);
+                if (prop != null) return prop.GetValue(obj, null);
+                FieldInfo fi = t.GetField(this.field, flags);
+                if (fi != null) return fi.GetValue(obj);
+                return obj;
+            }
+            set
+            {
+                mValue = value;
+                mHasValue = true;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The arguments of the named method, one per parameter it declares (empty for a method
+    /// without parameters or a C# delegate).
+    /// </summary>
+    public Parameter[] parameters
+    {
+        get
+        {
+            if (mParameters == null)
+            {
+                MethodInfo method = mCachedCallback == null && !ReferenceEquals(mTarget, null) && !string.IsNullOrEmpty(mMethodName)
+                    ? FindMethod(mTarget.GetType(), mMethodName) : null;
+                ParameterInfo[] infos = method != null ? method.GetParameters() : new ParameterInfo[0];
+                mParameters = new Parameter[infos.Length];
+                for (int i = 0; i < infos.Length; i++)
+                    mParameters[i] = new Parameter { expectedType = infos[i].ParameterType };
+            }
+            return mParameters;
+        }
+    }
 
     public EventDelegate() { }
 
@@ -50,6 +124,7 @@ public class EventDelegate
         mCachedCallback = null;
         mTarget = target;
         mMethodName = methodName;
+        mParameters = null;
     }
 
     /// <summary>
@@ -78,20 +153,59 @@ public class EventDelegate
             Debug.LogError(string.Format("EventDelegate: {0} has no method {1}()", mTarget.GetType().Name, mMethodName));
             return false;
         }
-        method.Invoke(mTarget, null);
+        Parameter[] pars = parameters;
+        ParameterInfo[] infos = method.GetParameters();
+        object[] args = null;
+        if (infos.Length > 0)
+        {
+            args = new object[infos.Length];
+            for (int i = 0; i < infos.Length && i < pars.Length; i++)
+                args[i] = Convert(pars[i] != null ? pars[i].value : null, infos[i].ParameterType);
+        }
+        method.Invoke(mTarget, args);
         return true;
     }
 
+    /// <summary>
+    /// An argument as the method takes it: a prefab reference to an object becomes the object's
+    /// component of the wanted type, and a component reference its object when the method wants
+    /// a GameObject.
+    /// </summary>
+    static object Convert(object value, Type wanted)
+    {
+        if (value == null || wanted.IsInstanceOfType(value))
+            return value;
+        GameObject go = value as GameObject;
+        Component comp = value as Component;
+        if (go == null && comp != null)
+            go = comp.gameObject;
+        if (go == null)
+            return value;
+        if (wanted == typeof(GameObject))
+            return go;
+        if (typeof(Component).IsAssignableFrom(wanted))
+            return go.GetComponent(wanted);
+        return value;
+    }
+
+    /// <summary>
+    /// The method of that name on the type or a base type; one without parameters is preferred,
+    /// as NGUI's inspector lists those first.
+    /// </summary>
     static MethodInfo FindMethod(Type type, string name)
     {
         const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        MethodInfo withArgs = null;
         for (Type t = type; t != null; t = t.BaseType)
         {
-            MethodInfo method = t.GetMethod(name, flags, null, Type.EmptyTypes, null);
-            if (method != null)
-                return method;
+            foreach (MethodInfo method in t.GetMethods(flags))
+            {
+                if (method.Name != name) continue;
+                if (method.GetParameters().Length == 0) return method;
+                if (withArgs == null) withArgs = method;
+            }
         }
-        return null;
+        return withArgs;
     }
 
     bool SameAs(EventDelegate other)

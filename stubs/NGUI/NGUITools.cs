@@ -78,4 +78,42 @@ public static class NGUITools
         if (go != null)
             go.SetActive(state);
     }
+
+    /// <summary>
+    /// Puts every object below the transform (not the transform itself) on the layer.
+    /// </summary>
+    public static void SetChildLayer(Transform t, int layer)
+    {
+        for (int i = 0; i < t.childCount; i++)
+        {
+            Transform child = t.GetChild(i);
+            child.gameObject.layer = layer;
+            SetChildLayer(child, layer);
+        }
+    }
+
+    /// <summary>
+    /// The camera that draws the layer: the first enabled camera whose culling mask holds it,
+    /// or null.
+    /// </summary>
+    public static Camera FindCameraForLayer(int layer)
+    {
+        int layerMask = 1 << layer;
+        Camera[] cameras = Camera.allCameras;
+        for (int i = 0; i < cameras.Length; i++)
+            if ((cameras[i].cullingMask & layerMask) != 0) return cameras[i];
+        return null;
+    }
+
+    /// <summary>
+    /// Destroys the object, first taking a GameObject out of its parent so that the parent's
+    /// children no longer list it this frame, as NGUI does.
+    /// </summary>
+    public static void Destroy(Object obj)
+    {
+        if (obj == null) return;
+        GameObject go = obj as GameObject;
+        if (go != null) go.transform.parent = null;
+        Object.Destroy(obj);
+    }
 }

@@ -22,6 +22,12 @@ public class UIButton : MonoBehaviour
     /// </summary>
     public Color disabledColor = Color.grey;
 
+    /// <summary>
+    /// Whether the sprite is snapped to its pixel size when the state sprite changes; with no
+    /// renderer it is only kept for the game to read and clear.
+    /// </summary>
+    public bool pixelSnap = false;
+
     [SerializeField] string mNormalSprite = string.Empty;
 
     // The widget that shows the state: on the button's own object, else the first sprite below it.

@@ -8,6 +8,7 @@ public class UILabel : UIWidget
     static readonly Regex s_UrlTag = new Regex(@"\[url=([^\]]*)\]", RegexOptions.IgnoreCase);
 
     [SerializeField] protected string mText = string.Empty;
+    [SerializeField] protected int mFontSize = 16;
 
     Color mDefaultColor = Color.white;
     bool mDefaultColorSet = false;
@@ -32,6 +33,15 @@ public class UILabel : UIWidget
     {
         get { return mText; }
         set { mText = value ?? string.Empty; }
+    }
+
+    /// <summary>
+    /// Size of the font in pixels (the height of one line).
+    /// </summary>
+    public int fontSize
+    {
+        get { return mFontSize; }
+        set { mFontSize = Mathf.Clamp(value, 0, 256); }
     }
 
     /// <summary>

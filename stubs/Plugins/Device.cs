@@ -15,6 +15,8 @@ namespace Plugins
             GoogleSignInDevice.ResetState();
             SA.IOSNative.StoreKit.PaymentManager.ResetState();
             GameCenterManager.ResetState();
+            OneStoreBillingDevice.ResetState();
+            Facebook.Unity.FB.ResetState();
         }
     }
 }

@@ -281,10 +281,21 @@ namespace UnityEngine
 
     public sealed class AnimationClip : Object
     {
+        [SerializeField] List<AnimationEvent> m_Events = new List<AnimationEvent>();
         public float length { get; set; } = 1f;
         public float frameRate { get; set; } = 30f;
         public WrapMode wrapMode { get; set; }
         public bool legacy { get; set; } = true;
+        /// <summary>The clip's events, in time order (a copy, as in Unity).</summary>
+        public AnimationEvent[] events { get { return m_Events.ToArray(); } }
+        /// <summary>Adds an event; Animation sends it when playback passes its time.</summary>
+        public void AddEvent(AnimationEvent evt)
+        {
+            if (evt == null) return;
+            int i = m_Events.Count;
+            while (i > 0 && m_Events[i - 1].time > evt.time) i--;
+            m_Events.Insert(i, evt);
+        }
     }
 
     public class RuntimeAnimatorController : Object
@@ -336,6 +347,17 @@ namespace UnityEngine
         [SerializeField] Vector3 m_Size = Vector3.one;
         public Vector3 center { get { return m_Center; } set { m_Center = value; } }
         public Vector3 size { get { return m_Size; } set { m_Size = value; } }
+        /// <summary>World-space box: the centre through the transform, the size scaled by it (rotation ignored,
+        /// which is exact for the upright boxes the game uses).</summary>
+        public Bounds bounds
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                Vector3 world = new Vector3(Mathf.Abs(m_Size.x * s.x), Mathf.Abs(m_Size.y * s.y), Mathf.Abs(m_Size.z * s.z));
+                return new Bounds(transform.TransformPoint(m_Center), world);
+            }
+        }
     }
 
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
@@ -384,6 +406,49 @@ namespace UnityEngine
             }
         }
         public static int allCamerasCount { get { return allCameras.Length; } }
+
+        // ---- conversions: a plain fixed projection from the camera's transform and lens ----
+        // Viewport space is 0..1 across the camera's rect, z the distance in front of the camera;
+        // screen space is pixels from the bottom-left corner of the screen, z the same distance.
+
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            Transform t = transform;
+            Vector3 local = Quaternion.Inverse(t.rotation) * (position - t.position);
+            float halfH, halfW;
+            HalfSize(local.z, out halfW, out halfH);
+            return new Vector3(local.x / halfW * 0.5f + 0.5f, local.y / halfH * 0.5f + 0.5f, local.z);
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            float halfH, halfW;
+            HalfSize(position.z, out halfW, out halfH);
+            Vector3 local = new Vector3((position.x - 0.5f) * 2f * halfW, (position.y - 0.5f) * 2f * halfH, position.z);
+            Transform t = transform;
+            return t.position + t.rotation * local;
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 v = WorldToViewportPoint(position);
+            return new Vector3(Screen.width * m_Rect.x + v.x * pixelWidth, Screen.height * m_Rect.y + v.y * pixelHeight, v.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            float w = pixelWidth == 0 ? 1f : pixelWidth, h = pixelHeight == 0 ? 1f : pixelHeight;
+            Vector3 v = new Vector3((position.x - Screen.width * m_Rect.x) / w, (position.y - Screen.height * m_Rect.y) / h, position.z);
+            return ViewportToWorldPoint(v);
+        }
+
+        /// <summary>Half the width and height of the view at the given distance (never zero).</summary>
+        void HalfSize(float distance, out float halfW, out float halfH)
+        {
+            halfH = m_Orthographic ? m_OrthographicSize : Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad) * Mathf.Abs(distance);
+            if (halfH == 0f) halfH = 1e-6f;
+            halfW = halfH * aspect;
+        }
     }
 }
 

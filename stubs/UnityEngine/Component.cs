@@ -23,6 +23,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
+        public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
         public void GetComponents<T>(List<T> results) { m_GameObject.GetComponents(results); }
         public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }

@@ -407,16 +407,23 @@ namespace UnityEngine
             s_QuitSent = false;
             OpenedUrls.Clear();
             PlayedClips.Clear();
+            Screen.ResetState();
+            QualitySettings.ResetState();
+            ClickFilter = null;
         }
 
         // ---------------- host input ----------------
         /// <summary>The key reads as pressed (GetKeyDown/GetKey/GetKeyUp) during exactly the next frame.</summary>
         public static void InjectKey(KeyCode key) { Input.Inject(key); }
+        /// <summary>Set by the UI toolkit's event camera (NGUI's UICamera): whether a tap can reach the object
+        /// now (its layer is among those the camera sends events to). Null lets every tap through.</summary>
+        public static Func<GameObject, bool> ClickFilter { get; set; }
         /// <summary>Sends OnClick to the object as NGUI's camera does for a tap; false if it is missing,
-        /// inactive, or nothing on it receives OnClick.</summary>
+        /// inactive, filtered out by ClickFilter, or nothing on it receives OnClick.</summary>
         public static bool Click(GameObject go)
         {
             if (go == null || !go.activeInHierarchy) return false;
+            if (ClickFilter != null && !ClickFilter(go)) return false;
             return Messages.Deliver(go, "OnClick", null);
         }
         public static bool Click(string path) { return Click(GameObject.Find(path)); }

@@ -101,6 +101,12 @@ namespace UnityEngine
             foreach (Component c in m_Components) if (type.IsInstanceOfType(c)) return c;
             return null;
         }
+        /// <summary>The first component whose class has that name (simple or full), as Unity's string form finds it.</summary>
+        public Component GetComponent(string type)
+        {
+            foreach (Component c in m_Components) if (c.GetType().Name == type || c.GetType().FullName == type) return c;
+            return null;
+        }
         public T[] GetComponents<T>() { List<T> r = new List<T>(); GetComponents(r); return r.ToArray(); }
         public void GetComponents<T>(List<T> results)
         {

@@ -135,18 +135,57 @@ namespace UnityEngine
 
     public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
 
+    /// <summary>A screen mode: size in pixels and refresh rate.</summary>
+    public struct Resolution
+    {
+        public int width { get; set; }
+        public int height { get; set; }
+        public int refreshRate { get; set; }
+        public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
+    }
+
+    /// <summary>The screen: a 1280x720 display; SetResolution changes the size the game renders at.</summary>
     public static class Screen
     {
-        public static int width { get { return 1280; } }
-        public static int height { get { return 720; } }
+        static int s_Width = 1280, s_Height = 720;
+        public static int width { get { return s_Width; } }
+        public static int height { get { return s_Height; } }
+        /// <summary>The display's own mode.</summary>
+        public static Resolution currentResolution { get { return new Resolution { width = 1280, height = 720, refreshRate = 60 }; } }
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            if (width <= 0 || height <= 0) return;
+            s_Width = width;
+            s_Height = height;
+            fullScreen = fullscreen;
+        }
+        internal static void ResetState() { s_Width = 1280; s_Height = 720; }
         public static float dpi { get { return 320f; } }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static bool fullScreen { get; set; } = true;
     }
 
+    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Shadowmap = 3, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, DefaultHDR = 9, RHalf = 15, RFloat = 14 }
+
+    /// <summary>The quality levels of the project (Unity's default six) and the one in force.</summary>
+    public static class QualitySettings
+    {
+        static readonly string[] s_Names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
+        static int s_Level = 3;
+        public static string[] names { get { return (string[])s_Names.Clone(); } }
+        public static int GetQualityLevel() { return s_Level; }
+        internal static void ResetState() { s_Level = 3; }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges)
+        {
+            s_Level = index < 0 ? 0 : index >= s_Names.Length ? s_Names.Length - 1 : index;
+        }
+    }
+
     public static class SystemInfo
     {
+        /// <summary>No graphics device exists here, so no render texture format is supported.</summary>
+        public static bool SupportsRenderTextureFormat(RenderTextureFormat format) { return false; }
         public static string deviceUniqueIdentifier
         {
             get

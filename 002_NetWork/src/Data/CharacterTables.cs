@@ -88,6 +88,7 @@ public struct SCharacterEvent
 {
     public ushort Id;
     public byte Type;
+    public uint Attrib;             // ECHARACTEREVENT_ATTRIB bits
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
@@ -127,6 +128,7 @@ public struct SMonsterDEF
     public float AttackSpeed;
     public uint LifeTime;           // ms
     public uint HurtSoundId;
+    public uint ModelId;            // ModelList id of the monster's model
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
@@ -140,6 +142,7 @@ public struct SNpcDEF
     public byte LookAt;
     public byte FuncTrigger;
     public ushort FuncListId;
+    public uint ModelId;            // ModelList id of the NPC's model
 }
 
 // NpcFuncList: the functions of an NPC; Attrib is a bit set.

@@ -30,6 +30,7 @@ public struct SFieldModelDef
 public struct SFieldPortalDEF
 {
     public ushort SourceFieldId;
+    public ushort TargetFieldId;    // the field the portal leads to
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
@@ -55,6 +56,7 @@ public struct SRegenDataDEF
 public struct SIndunDEF
 {
     public ushort Id;
+    public uint NameId;             // name text of the dungeon
     public ushort Type;
     public ushort SubType;
     public uint Attrib;
@@ -63,6 +65,7 @@ public struct SIndunDEF
     public uint EnterLimit;         // free entries
     public byte PriceType;
     public uint Price;
+    public uint TextAtlasId;        // atlas id of the dungeon's title image
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
@@ -128,6 +131,10 @@ public struct SArenaEventDef
 public struct SArenaEventRankingReward
 {
     public ushort Id;
+    public byte Type;               // 0: a rank range, else a percent range
+    public ushort MinRank;
+    public ushort MaxRank;
+    public ushort RewardId;
 }
 
 // TerritoryDef: rows of one Type, one per Grade.

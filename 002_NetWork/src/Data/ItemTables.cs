@@ -138,6 +138,7 @@ public struct SItemDEF
     public ushort PolishingId;
     public ushort DecomposeId;
     public ushort CraftId;
+    public float CoolTime;          // seconds between two uses (0: none)
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
@@ -199,6 +200,7 @@ public struct SItemEnhance
     public ushort Id;
     public ushort Enhance;
     public ushort MaterialListId;
+    public ushort AbilityId;        // SItemAbility of this enhance level (flat adds and % ratios)
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
@@ -225,7 +227,9 @@ public struct SItemReforge
 {
     public ushort Id;
     public byte Lev;
-    public uint Exp;
+    public uint Exp;                // exp to reach the next level
+    public byte Type;               // EITEM_REFORGE_TYPE
+    public ushort AbilityId;        // SItemAbility of this level
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 1)]

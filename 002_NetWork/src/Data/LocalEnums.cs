@@ -16,6 +16,12 @@ public enum ELOCAL
 
     Oversea_Test,
     Oversea,
+
+    // builds whose in-game notice page is the local one (CGameManager.URLFromLocal)
+    CHINA_S,
+    CHINA_T,
+    HONGKONG,
+    JAPAN,
 }
 
 /// <summary>
@@ -56,6 +62,8 @@ public enum EPAYMENT_STORE
     EPAYMENT_STORE_ONESTORE,
     EPAYMENT_STORE_APPLE,
     EPAYMENT_STORE_CULTURELAND,
+    NATIONAL_SKT_SINGAPORE,         // national builds tracked through IGAWorks
+    NATIONAL_ASIAINNOAPPSTORE,
 }
 
 /// <summary>

@@ -3,6 +3,47 @@ using System.Runtime.InteropServices;
 public enum EQUEST_TYPE : byte
 {
     EQUEST_TYPE_MAIN = 1,
+    EQUEST_TYPE_SUB,
+    EQUEST_TYPE_DAILY,
+}
+
+/// <summary>State of a received quest (QUEST_INFO.State).</summary>
+public enum EQUEST_STATE : byte
+{
+    QUEST_STATE_NONE = 0,
+    QUEST_STATE_DOING,          // in progress
+    QUEST_STATE_AGENT,          // target reached, the quest agent must be clicked to finish it
+    QUEST_STATE_COMPLETE,       // finished, the reward can be claimed
+}
+
+/// <summary>What a quest step asks for (SQuestProcess.SubjectType).</summary>
+public enum EQUEST_SUBJECTTYPE : byte
+{
+    QUEST_SUBJECTTYPE_NONE = 0,
+    QUEST_SUBJECTTYPE_KILL,     // kill SubjectValue monsters
+    QUEST_SUBJECTTYPE_COLLECT,  // collect SubjectValue items
+    QUEST_SUBJECTTYPE_TALK,     // talk to an NPC
+    QUEST_SUBJECTTYPE_LEVEL,    // reach level SubjectValue
+    QUEST_SUBJECTTYPE_DUNGEON,  // clear a dungeon
+    QUEST_SUBJECTTYPE_POSITION, // reach the quest spot (FieldId, PosX, PosZ)
+    QUEST_SUBJECTTYPE_AGENT,    // click the quest agent
+}
+
+/// <summary>Reward kinds of SQuestReward.Type.</summary>
+public enum EQUEST_REWARDTYPE : byte
+{
+    EQUEST_REWARDTYPE_EXP = 1,      // ObjectId unused, Value = experience
+    EQUEST_REWARDTYPE_POINT,        // ObjectId = EPOINT_TYPE
+    EQUEST_REWARDTYPE_ITEM,         // ObjectId = item id
+    EQUEST_REWARDTYPE_BOOTY,        // ObjectId = booty id
+}
+
+/// <summary>Quest marker an NPC shows over its head.</summary>
+public enum ENPCQUEST_STATE
+{
+    NONE = 0,
+    ENPCQUEST_QUESTRECV,        // the NPC has a quest to give
+    ENPCQUEST_REWARDRECV,       // the NPC takes back a finished quest
 }
 
 /// <summary>
@@ -55,6 +96,9 @@ public struct SQuestProcess
     public ushort ProcessId;
     public byte SubjectType;
     public uint SubjectValue;
+    public ushort FieldId;          // QUEST_SUBJECTTYPE_POSITION: field of the quest spot
+    public float PosX;
+    public float PosZ;
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
@@ -221,9 +265,15 @@ public struct SInvenExpandDef
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
+// ContentsLimitDef: one row per ECONTENTS_LIMIT_TYPE. The content opens at Lev (0: always open).
+// ShowType says how a closed content is shown: 0 hidden, 1 shown locked.
 public struct SContentsLimitDef
 {
     public byte Type;
+    public ushort Lev;
+    public byte ShowType;
+    public uint TextId;             // interface text shown when a closed content is used ({0} = Lev)
+    public uint OpenTextId;         // interface text announced when it opens (0: none)
 }
 
 // FilterwordDef: Type 0 applies to every text; Filterword is a regular expression.

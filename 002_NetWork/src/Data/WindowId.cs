@@ -21,14 +21,19 @@ public enum EWINDOW_ID
     // 8..23: base UI root (the field HUD)
     EWINDOW_7 = 7,
     EWINDOW_8 = 8,
-    EWINDOW_9 = 9,                          // parent of message boxes
+    WINDOW_ID_RIGHTTOPMENU = 8,             // CRightTopWIndow
+    EWINDOW_9 = 9,
+    WINDOW_BOTTOM = 9,                      // CBottomWindow, the default parent of message boxes
     EWINDOW_10 = 10,
+    NOTICE = 10,                            // CNoticeWindow, cached hidden with the base windows
     EWINDOW_11 = 11,
+    WINDOW_LEFT_QUEST = 11,                 // CLeftQuestWindow (hidden in quick-battle mode)
     EWINDOW_12 = 12,
     ID_MAP_WINDOW = 12,                     // CMapWindow
     WINDOW_HERO_STATE = 13,
     EWINDOW_14 = 14,                        // CLoadingWindow, loaded by itself
     EWINDOW_15 = 15,
+    WINDOW_LEFTPARTY = 15,                  // CLeftPartyWindow (hidden in quick-battle mode)
     EWINDOW_16 = 16,
     TARGET = 17,
     EWINDOW_18 = 18,
@@ -43,6 +48,7 @@ public enum EWINDOW_ID
     // 26..29: popup root
     EWINDOW_25 = 25,
     EWINDOW_26 = 26,
+    POPUP_NOTICE = 26,                      // CPopUpNoticeWindow, the toasts shown with the base windows
     EWINDOW_27 = 27,
     NOTICELIST = 27,                        // CNoticeListWindow, shown with the base windows
     EWINDOW_28 = 28,
@@ -114,8 +120,9 @@ public enum EWINDOW_ID
     Window_Language = 86,
     EWID_RACE_CHG = 87,
     EWINDOW_88 = 88,
+    GAME_TOOLTIP = 88,                      // CGameToolTip (D), the short text tooltip
     EWINDOW_89 = 89,
-    POPUP_NOTICE = 90,
+    AchieveNotifyWindow = 90,               // CAchieveNotifyWindow, the achievement-complete popup
     ID_SYSTEMMSG_WINDOW = 91,
     EWINDOW_92 = 92,
     EWINDOW_93 = 93,
@@ -133,11 +140,11 @@ public enum EWINDOW_ID
     EWINDOW_100 = 100,
     EWINDOW_101 = 101,
     EWINDOW_102 = 102,
-    WINDOW_BOTTOM = 103,
-    WINDOW_ID_RIGHTTOPMENU = 104,
-    WINDOW_LEFT_QUEST = 105,
-    WINDOW_LEFTPARTY = 106,
-    NOTICE = 107,
+    EWINDOW_103 = 103,
+    EWINDOW_104 = 104,
+    EWINDOW_105 = 105,
+    EWINDOW_106 = 106,
+    EWINDOW_107 = 107,
     WINDOW_NPC = 108,
     BATTLE = 109,
     const_eWindow_PopupNotice = 110,        // open notice of CNoticeListWindow

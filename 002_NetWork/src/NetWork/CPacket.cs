@@ -102,8 +102,9 @@ namespace NetWork
     //==================================================================================
     /// <summary>
     /// The game's TCP transport over CSocket; SOCKET_BUFF_SIZE is the largest read posted at once.
+    /// The rest of the class (unpacking, connection events, time-outs) is in CTcp.cs.
     /// </summary>
-    public partial class CTcp : CSocket
+    public abstract partial class CTcp : CSocket
     {
       public const int SOCKET_BUFF_SIZE = 64 * 1024;
     }

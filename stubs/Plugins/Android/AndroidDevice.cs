@@ -1,5 +1,6 @@
 // Stand-in for the Android device side of the game's Java plug-ins: the methods the game calls on
-// the Unity activity through AndroidJavaObject.Call (Google billing, Google sign-in, Play Games)
+// the Unity activity through AndroidJavaObject.Call (Google billing, Google sign-in, Play Games,
+// ONE store billing, GCM push)
 // are registered with the engine stand-in's AndroidJavaBridge when this assembly loads. Their
 // answers go back the way the Java side sends them, by UnitySendMessage to a named GameObject, at
 // the start of the next frame.
@@ -26,6 +27,8 @@ namespace Plugins
             GoogleBillingDevice.Register();
             GoogleSignInDevice.Register();
             PlayGamesDevice.Register();
+            OneStoreBillingDevice.Register();
+            GcmDevice.Register();
         }
 
         internal static string Arg(object[] args, int index)

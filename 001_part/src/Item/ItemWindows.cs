@@ -1,0 +1,1140 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+// The item windows the item, tooltip, workshop and hero-menu code opens or refreshes, with the
+// members that code calls.
+
+/// <summary>Shared tutorial hook: the guide's handler is added to a button's onClick and removed again.</summary>
+public static class CGuideHook
+{
+    public static bool Add(UIButton Button, MonoBehaviour Target, string FunctionName, out GameObject go, out UIWidget widget)
+    {
+        go = null;
+        widget = null;
+        if (Button == null)
+            return false;
+        Button.onClick.Add(new EventDelegate(Target, FunctionName));
+        go = Button.gameObject;
+        widget = Button.GetComponentInChildren<UIWidget>();
+        return true;
+    }
+
+    /// <summary>Removes the guide's handler (added after the button's own entry).</summary>
+    public static void Remove(UIButton Button)
+    {
+        if (Button != null && Button.onClick.Count > 1)
+            Button.onClick.RemoveAt(Button.onClick.Count - 1);
+    }
+}
+
+/// <summary>
+/// The hero's bag: one icon per inventory item the current mode and tab show. A click opens the
+/// item's tooltip, or hands the item to the NPC store, alchemy or market, by mode.
+/// </summary>
+public class CInventoryWindow : CWindow
+{
+    public GameObject m_IconRoot;           // icons are made under it
+    public UILabel m_CountLabel;            // "used / size"
+
+    EINVENTORY_MODE m_Mode = EINVENTORY_MODE.ALL;
+    EINVENTORY_TAB m_Tab = EINVENTORY_TAB.EINVENTORY_TAB_ALL;
+    List<CItemIcon2D> m_Icons = new List<CItemIcon2D>();
+
+    public EINVENTORY_MODE Mode { get { return m_Mode; } }
+
+    public void SetActiveWindow(bool bActive, EINVENTORY_MODE Mode)
+    {
+        m_Mode = Mode;
+        SetActiveWindow(bActive);
+        if (bActive)
+            UIReset();
+    }
+
+    public void SetTab(EINVENTORY_TAB Tab)
+    {
+        m_Tab = Tab;
+        UIReset();
+    }
+
+    bool IsShown(CItem Item)
+    {
+        if (Item == null || Item.ItemDef.HasValue == false)
+            return false;
+        EITEM_TYPE Type = (EITEM_TYPE)Item.ItemDef.Value.Type;
+        bool bEquip = Item.ItemLimit.HasValue && Item.ItemLimit.Value.Equip < (byte)EITEM_EQUIP.EQUIP_SLOT_END;
+
+        switch (m_Mode)
+        {
+            case EINVENTORY_MODE.POTION:
+                return Item.ItemDef.Value.Price > 0;
+            case EINVENTORY_MODE.PART_ALCHEMY:
+                return IGlobal.DataMgr.GetItemAlchemy(Item.m_ItemDefID).HasValue || IsAlchemyIngredient(Item.m_ItemDefID);
+            case EINVENTORY_MODE.ITEM_MARKET:
+                return IGlobal.DataMgr.GetItemMarket(Item.m_ItemDefID).HasValue;
+        }
+
+        switch (m_Tab)
+        {
+            case EINVENTORY_TAB.EINVENTORY_TAB_EQUIP: return bEquip;
+            case EINVENTORY_TAB.EINVENTORY_TAB_USE: return bEquip == false;
+            case EINVENTORY_TAB.EINVENTORY_TAB_WING: return Type == EITEM_TYPE.ITEM_TYPE_SPECIAL;
+        }
+        return true;
+    }
+
+    static bool IsAlchemyIngredient(ushort ItemId)
+    {
+        foreach (KeyValuePair<ushort, SItemAlchemy> Pair in IGlobal.DataMgr.GetItemAlchemy())
+        {
+            if (Pair.Value.ItemId == ItemId)
+                return true;
+        }
+        return false;
+    }
+
+    /// <summary>Rebuilds the icons from the item manager's inventory slots.</summary>
+    public void UIReset()
+    {
+        for (int i = 0; i < m_Icons.Count; ++i)
+        {
+            if (m_Icons[i] != null)
+            {
+                m_Icons[i].UnBindItem();
+                Destroy(m_Icons[i].gameObject);
+            }
+        }
+        m_Icons.Clear();
+
+        int Used = 0;
+        for (ushort Slot = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS; Slot < (ushort)EITEM_SLOT_POS.SLOT_TOTAL_INVEN; ++Slot)
+        {
+            CItem Item = Global.ItemMgr.FindItem(Slot);
+            if (Item == null)
+                continue;
+            ++Used;
+            if (IsShown(Item) == false)
+                continue;
+
+            GameObject Go = Global.WindowMgr.CreateItemIcon2D(m_IconRoot != null ? m_IconRoot : gameObject, this);
+            CItemIcon2D Icon = Go.GetComponent<CItemIcon2D>();
+            Icon.BindItem(Item);
+            m_Icons.Add(Icon);
+        }
+
+        if (m_CountLabel != null)
+            m_CountLabel.text = string.Format("{0} / {1}", Used, Global.ItemMgr.InvenMaxSize - (int)EITEM_SLOT_POS.SLOT_INVEN_POS);
+        CheckStateLimit();
+    }
+
+    /// <summary>Redraws the icon of one item (count, lock).</summary>
+    public void UpdateItem(CItem Item)
+    {
+        for (int i = 0; i < m_Icons.Count; ++i)
+        {
+            if (m_Icons[i] != null && m_Icons[i].m_Item == Item)
+            {
+                m_Icons[i].BindItem(Item);
+                return;
+            }
+        }
+    }
+
+    /// <summary>Greys the items the hero cannot use (class or level).</summary>
+    public void CheckStateLimit()
+    {
+        if (Global.HERO == null)
+            return;
+        for (int i = 0; i < m_Icons.Count; ++i)
+        {
+            CItem Item = m_Icons[i].m_Item;
+            bool bUsable = true;
+            if (Item != null && Item.ItemLimit.HasValue)
+            {
+                SItemLimit Limit = Item.ItemLimit.Value;
+                if (Limit.Class > 0 && Limit.Class != (ushort)Global.HERO.ObjectInfo.m_Class) bUsable = false;
+                if (Limit.MinLev > 0 && Global.HERO.ObjectInfo.m_Lev < Limit.MinLev) bUsable = false;
+                if (Limit.MaxLev > 0 && Global.HERO.ObjectInfo.m_Lev > Limit.MaxLev) bUsable = false;
+            }
+            m_Icons[i].SetColor(bUsable ? Color.white : Color.red);
+        }
+    }
+
+    public override void OnIconClick(CBaseIcon Icon)
+    {
+        CIcon2D ItemIcon = Icon as CIcon2D;
+        if (ItemIcon == null || ItemIcon.m_Item == null)
+            return;
+        CItem Item = ItemIcon.m_Item;
+
+        switch (m_Mode)
+        {
+            case EINVENTORY_MODE.POTION:
+                Global.ItemMgr.ShowToolTip(Item, EITEM_TOOL_TIP_TYPE.ETT_SOLD);
+                return;
+            case EINVENTORY_MODE.PART_ALCHEMY:
+                {
+                    CAlchemyWindow Alchemy = Global.WindowMgr.GetActiveWindow<CAlchemyWindow>(EWINDOW_ID.EWID_ALCHEMY);
+                    if (Alchemy != null)
+                        Alchemy.SetItem(Item, true);
+                }
+                return;
+            case EINVENTORY_MODE.ITEM_MARKET:
+                {
+                    CItemMarketWindow Market = Global.WindowMgr.GetActiveWindow<CItemMarketWindow>(EWINDOW_ID.ITEM_MARKET);
+                    if (Market != null)
+                        Market.SetToolTip(CItemMarketWindow.ETabType.sell, Item, 0, null);
+                }
+                return;
+        }
+
+        bool bEquip = Item.ItemLimit.HasValue && Item.ItemLimit.Value.Equip < (byte)EITEM_EQUIP.EQUIP_SLOT_END;
+        Global.ItemMgr.ShowToolTip(Item, bEquip ? EITEM_TOOL_TIP_TYPE.ITEM_TIP_COMPARE : EITEM_TOOL_TIP_TYPE.ITEM_TIP_BASIC);
+    }
+
+    CItemIcon2D FindIcon(ushort ItemDefId)
+    {
+        for (int i = 0; i < m_Icons.Count; ++i)
+        {
+            if (m_Icons[i] != null && m_Icons[i].m_Item != null && m_Icons[i].m_Item.m_ItemDefID == ItemDefId)
+                return m_Icons[i];
+        }
+        return null;
+    }
+
+    /// <summary>Points the tutorial at the icon of that item.</summary>
+    public bool EnableGuide(EGUIDE_STEP Step, ushort ItemDefId, MonoBehaviour Target, string FunctionName, out GameObject go, out UIWidget widget, out UIButton SlotButton)
+    {
+        CItemIcon2D Icon = FindIcon(ItemDefId);
+        SlotButton = (Icon != null) ? Icon.GetComponent<UIButton>() : null;
+        return CGuideHook.Add(SlotButton, Target, FunctionName, out go, out widget);
+    }
+
+    public void DisableGuide(EGUIDE_STEP Step, ref UIButton SlotButton)
+    {
+        CGuideHook.Remove(SlotButton);
+        SlotButton = null;
+    }
+
+    /// <summary>Acts as a click on that item's icon.</summary>
+    public void GuideClickItem(ushort ItemDefId)
+    {
+        CItemIcon2D Icon = FindIcon(ItemDefId);
+        if (Icon != null)
+            OnIconClick(Icon);
+    }
+}
+
+/// <summary>The hero's worn items, one icon per equip slot.</summary>
+public class CEquipmentWindow : CWindow
+{
+    public GameObject[] m_SlotPos = new GameObject[(int)EITEM_EQUIP.EQUIP_SLOT_END];
+    CItemIcon2D[] m_Icons = new CItemIcon2D[(int)EITEM_EQUIP.EQUIP_SLOT_END];
+
+    public void UIReset()
+    {
+        for (int i = 0; i < m_Icons.Length; ++i)
+        {
+            CItem Item = Global.ItemMgr.FindItem((ushort)i);
+            if (m_Icons[i] == null && i < m_SlotPos.Length && m_SlotPos[i] != null)
+                m_Icons[i] = Global.WindowMgr.CreateItemIcon2D(m_SlotPos[i], this).GetComponent<CItemIcon2D>();
+            if (m_Icons[i] == null)
+                continue;
+            if (Item != null)
+                m_Icons[i].BindItem(Item);
+            else
+                m_Icons[i].UnBindItem();
+        }
+    }
+
+    public override void OnActive(bool bActive)
+    {
+        base.OnActive(bActive);
+        if (bActive)
+            UIReset();
+    }
+
+    public override void OnIconClick(CBaseIcon Icon)
+    {
+        CIcon2D ItemIcon = Icon as CIcon2D;
+        if (ItemIcon != null && ItemIcon.m_Item != null)
+            Global.ItemMgr.ShowToolTip(ItemIcon.m_Item, EITEM_TOOL_TIP_TYPE.ITEM_TIP_BASIC);
+    }
+
+    /// <summary>The hero's name line.</summary>
+    public UILabel m_NameLabel;
+
+    public void SetHeroName()
+    {
+        if (m_NameLabel != null && Global.HERO != null)
+            m_NameLabel.text = Global.HERO.ObjectIdentity.m_Name;
+    }
+
+    /// <summary>The costume-visibility toggles follow the hero's options.</summary>
+    public UIToggle[] m_CostumeToggle;
+
+    public void UpdateVisibleCharacterOption()
+    {
+        if (Global.HERO == null || m_CostumeToggle == null)
+            return;
+        ECHARACTER_OPTION[] Options = { ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_HAIR, ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_BODY, ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_SHOES, ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_HAND, ECHARACTER_OPTION.CHARACTER_OPTION_OFF_COSTUME_REAR_WEAPON };
+        for (int i = 0; i < m_CostumeToggle.Length && i < Options.Length; ++i)
+            m_CostumeToggle[i].value = Global.HERO.ObjectState.IsCharacterOptionFlag(Options[i]) == false;
+    }
+}
+
+/// <summary>The warehouse of an NPC: stored items; moving items in and out goes to the server.</summary>
+public class CWarehouseWindow : CWindow
+{
+    public GameObject m_IconRoot;
+    public UILabel m_CountLabel;
+    public uint NpcId;                      // the warehouse NPC
+    List<CItemIcon2D> m_Icons = new List<CItemIcon2D>();
+
+    public void UIReset()
+    {
+        for (int i = 0; i < m_Icons.Count; ++i)
+        {
+            if (m_Icons[i] != null)
+                Destroy(m_Icons[i].gameObject);
+        }
+        m_Icons.Clear();
+
+        Dictionary<long, CItem> Items = Global.ItemMgr.GetWarehouseItem();
+        foreach (KeyValuePair<long, CItem> Pair in Items)
+        {
+            CItemIcon2D Icon = Global.WindowMgr.CreateItemIcon2D(m_IconRoot != null ? m_IconRoot : gameObject, this).GetComponent<CItemIcon2D>();
+            Icon.BindItem(Pair.Value, true);
+            m_Icons.Add(Icon);
+        }
+        if (m_CountLabel != null)
+            m_CountLabel.text = string.Format("{0} / {1}", Items.Count, Global.ItemMgr.WarehouseMaxSize);
+    }
+
+    public override void OnActive(bool bActive)
+    {
+        base.OnActive(bActive);
+        if (bActive)
+            UIReset();
+    }
+
+    public override void OnIconClick(CBaseIcon Icon)
+    {
+        CIcon2D ItemIcon = Icon as CIcon2D;
+        if (ItemIcon != null && ItemIcon.m_Item != null)
+            Global.ItemMgr.ShowToolTip(ItemIcon.m_Item, EITEM_TOOL_TIP_TYPE.ITEM_TIP_BASIC);
+    }
+}
+
+/// <summary>The pet inventory: a grid of the pet slots' items.</summary>
+public class CPetWindow : CWindow
+{
+    public UIReuseGrid m_Grid;
+
+    public void UpdatePetList()
+    {
+        if (m_Grid == null)
+            return;
+        m_Grid.ClearItem(false);
+        ushort UIPos = 0;
+        for (ushort Slot = (ushort)EITEM_SLOT_POS.SLOT_PET_POS; Slot < (ushort)EITEM_SLOT_POS.SLOT_TOTAL_PET; ++Slot)
+        {
+            CItem Item = Global.ItemMgr.FindItem(Slot);
+            if (Item == null)
+                continue;
+            CPetCellData Data = new CPetCellData();
+            Data.m_PetItem = Item;
+            Data.m_ParentWin = this;
+            Data.UIPos = UIPos++;
+            m_Grid.AddItem(Data, false);
+        }
+        m_Grid.UpdateAllCellData();
+    }
+
+    public override void OnActive(bool bActive)
+    {
+        base.OnActive(bActive);
+        if (bActive)
+            UpdatePetList();
+    }
+
+    /// <summary>The hero's costume options changed: the pet list shows them.</summary>
+    public void SetOption()
+    {
+        UpdatePetList();
+    }
+}
+
+/// <summary>
+/// The NPC store (normal or guild). Items the player sells are gathered in a sell list and sold
+/// together.
+/// </summary>
+public class CNpcStoreWindow : CWindow
+{
+    public UILabel m_SellPriceLabel;
+    ENPCSTORE_TYPE m_StoreType = ENPCSTORE_TYPE.NORMAL;
+    List<CItem> m_SellList = new List<CItem>();
+
+    public ENPCSTORE_TYPE StoreType { get { return m_StoreType; } }
+    public List<CItem> SellList { get { return m_SellList; } }
+
+    uint m_NpcId;
+    ushort m_ShopId;
+    PacketDataDef.NPCSHOPITEM_INFO[] m_ShopItems;
+
+    public uint NpcId { get { return m_NpcId; } }
+    public ushort ShopId { get { return m_ShopId; } }
+    public PacketDataDef.NPCSHOPITEM_INFO[] ShopItems { get { return m_ShopItems; } }
+
+    /// <summary>The goods the shop ShopId of the NPC NpcId sells (ANS_NPC_SHOP_ITEMLIST).</summary>
+    public void SetShopItems(uint NpcId, ushort ShopId, PacketDataDef.NPCSHOPITEM_INFO[] Items)
+    {
+        m_NpcId = NpcId;
+        m_ShopId = ShopId;
+        m_ShopItems = Items ?? new PacketDataDef.NPCSHOPITEM_INFO[0];
+    }
+
+    public void SetNpcStoreType(ENPCSTORE_TYPE Type)
+    {
+        m_StoreType = Type;
+        m_SellList.Clear();
+        UpdateSellPrice();
+    }
+
+    /// <summary>Adds an item to the sell list (once); locked items cannot be sold.</summary>
+    public void AddSellItem(CItem Item)
+    {
+        if (Item == null || Item.IsLock() || m_SellList.Contains(Item))
+            return;
+        m_SellList.Add(Item);
+        UpdateSellPrice();
+    }
+
+    void UpdateSellPrice()
+    {
+        long Price = 0;
+        for (int i = 0; i < m_SellList.Count; ++i)
+        {
+            if (m_SellList[i].ItemDef.HasValue)
+                Price += (long)m_SellList[i].ItemDef.Value.Price * m_SellList[i].GetItemCount();
+        }
+        if (m_SellPriceLabel != null)
+            m_SellPriceLabel.text = string.Format("{0:n0}", Price);
+    }
+}
+
+/// <summary>Alchemy: the item put in (an ingredient) and the recipe list it belongs to.</summary>
+public class CAlchemyWindow : CWindow
+{
+    public GameObject m_ItemPos;
+    CItem m_Item;
+    CItemIcon2D m_Icon;
+
+    public CItem Item { get { return m_Item; } }
+
+    /// <summary>Puts Item in (bTooltip: it came from a tooltip button, which then closes).</summary>
+    public void SetItem(CItem Item, bool bTooltip)
+    {
+        if (m_Item != null)
+            m_Item.SetLock(false, true);
+        m_Item = Item;
+        if (m_Icon == null && m_ItemPos != null)
+            m_Icon = Global.WindowMgr.CreateItemIcon2D(m_ItemPos, this).GetComponent<CItemIcon2D>();
+        if (m_Icon != null)
+        {
+            if (Item != null) m_Icon.BindItem(Item, true);
+            else m_Icon.Reset(true);
+        }
+        if (bTooltip)
+            Global.ItemMgr.HideToolTip();
+    }
+
+    public override void OnIconClick(CBaseIcon Icon)
+    {
+        SetItem(null, false);
+    }
+}
+
+/// <summary>Race change by an item: the player picks a race, the item is used on it.</summary>
+public class CRaceChangeWindow : CWindow
+{
+    public UILabel m_ItemName;
+    CItem m_Item;
+
+    public void SetItem(CItem Item)
+    {
+        m_Item = Item;
+        if (m_ItemName != null && Item != null && Item.ItemDef.HasValue)
+            m_ItemName.text = IGlobal.DataMgr.GetNameText(Item.ItemDef.Value.NameId);
+    }
+
+    /// <summary>A race button (its index is the race).</summary>
+    public void OnSelectRace(GameObject Button)
+    {
+        if (m_Item == null || Global.HERO == null)
+            return;
+        byte Race = 0;
+        byte.TryParse(Button.name.Substring(Button.name.Length - 1), out Race);
+        Global.NetworkMgr.ReqUpdateCharacterStatus((ulong)m_Item.m_SlotPos, null, Race, 0, Global.HERO.ObjectInfo.m_Gender, 0);
+        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.EWID_RACE_CHG);
+    }
+
+    public void OnClose()
+    {
+        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.EWID_RACE_CHG);
+    }
+}
+
+/// <summary>Country select: the player picks a country; the callback gets (ok, country id).</summary>
+public class CCountrySelectWindow : CWindow
+{
+    public GameObject m_CloseBtn;
+    Action<bool, ushort> m_CallBack;
+    ushort m_Country;
+
+    public void SetCloseBtn(bool bShow)
+    {
+        if (m_CloseBtn != null)
+            m_CloseBtn.SetActive(bShow);
+    }
+
+    public void SetCallBack(Action<bool, ushort> CallBack)
+    {
+        m_CallBack = CallBack;
+    }
+
+    /// <summary>A country button (its name ends with the country id).</summary>
+    public void OnSelectCountry(GameObject Button)
+    {
+        int Start = Button.name.LastIndexOf('_') + 1;
+        ushort.TryParse(Button.name.Substring(Start), out m_Country);
+    }
+
+    public void OnOk()
+    {
+        Finish(m_Country != 0);
+    }
+
+    public void OnClose()
+    {
+        Finish(false);
+    }
+
+    void Finish(bool bOk)
+    {
+        Action<bool, ushort> CallBack = m_CallBack;
+        m_CallBack = null;
+        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.EWID_COUNTRY_SELECT);
+        if (CallBack != null)
+            CallBack(bOk, m_Country);
+    }
+}
+
+/// <summary>Effects over the UI: the work effect before a craft and the slot success effect.</summary>
+public class CDirectorWindow : CWindow
+{
+    public GameObject m_WorkEffect;
+    public GameObject m_SuccessEffect;
+
+    /// <summary>Plays the work effect over Parent, then calls End after Time seconds.</summary>
+    public void ShowWorkEffectFX2(GameObject Parent, Action End, float Time)
+    {
+        SetActiveWindow(true);
+        if (m_WorkEffect != null)
+            m_WorkEffect.SetActive(true);
+        StartCoroutine(Co_End(m_WorkEffect, End, Time));
+    }
+
+    /// <summary>Plays the success effect at Slot (offset by Offset), then calls End.</summary>
+    public void ShowSlotSuccessEffect(GameObject Parent, Transform Slot, Vector3 Offset, Action End)
+    {
+        SetActiveWindow(true);
+        if (m_SuccessEffect != null)
+        {
+            m_SuccessEffect.transform.position = Slot.position + Offset;
+            m_SuccessEffect.SetActive(true);
+        }
+        StartCoroutine(Co_End(m_SuccessEffect, End, 1f));
+    }
+
+    IEnumerator Co_End(GameObject Effect, Action End, float Time)
+    {
+        yield return new WaitForSeconds(Time);
+        if (Effect != null)
+            Effect.SetActive(false);
+        if (End != null)
+            End();
+    }
+}
+
+/// <summary>
+/// The short text tooltip (an item, point or booty description): shown for a while, or until
+/// the next one.
+/// </summary>
+public class CGameToolTip : CWindow
+{
+    public UILabel m_Text;
+    public UISprite m_Icon;
+    public float m_DefaultTime = 3f;
+
+    public static CGameToolTip Show(string Text) { return Show(Text, 0u, 0f); }
+    public static CGameToolTip Show(string Text, float Time) { return Show(Text, 0u, Time); }
+    public static CGameToolTip Show(string Text, uint IconId) { return Show(Text, IconId, 0f); }
+
+    /// <summary>bStay keeps it until it is clicked.</summary>
+    public static CGameToolTip Show(string Text, bool bStay)
+    {
+        return Show(Text, 0u, bStay ? float.MaxValue : 0f);
+    }
+
+    public static CGameToolTip Show(string Text, uint IconId, float Time)
+    {
+        CGameToolTip Tip = Global.WindowMgr.GetDynamicWindow<CGameToolTip>(EWINDOW_ID.GAME_TOOLTIP);
+        if (Tip == null)
+            return null;
+        Tip.SetText(Text, IconId, (Time > 0f) ? Time : Tip.m_DefaultTime);
+        return Tip;
+    }
+
+    void SetText(string Text, uint IconId, float Time)
+    {
+        if (m_Text != null)
+            m_Text.text = Text;
+        if (m_Icon != null)
+        {
+            m_Icon.gameObject.SetActive(IconId != 0);
+            if (IconId != 0)
+                IGlobal.DataMgr.SetAtlasSprite(IconId, m_Icon);
+        }
+        SetActiveWindow(true);
+        StopAllCoroutines();
+        if (Time < float.MaxValue)
+            StartCoroutine(Co_Hide(Time));
+    }
+
+    IEnumerator Co_Hide(float Time)
+    {
+        yield return new WaitForSeconds(Time);
+        OnClose();
+    }
+
+    public void OnClose()
+    {
+        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.GAME_TOOLTIP);
+    }
+}
+
+/// <summary>The growth-plan page of the cash shop: its products and purchase state.</summary>
+public class CGrowthPlanWindow : CWindow
+{
+    public UILabel m_StateLabel;
+    PacketDataDef.CASHSHOPITEM[] m_Items;
+
+    public void AnsCashItemList(PacketDataDef.CASHSHOPITEM[] CashItem)
+    {
+        m_Items = CashItem;
+        SetActiveWindow(true);
+        UpdateCashAchieveList();
+    }
+
+    public void CompleteBuy(uint InitTime)
+    {
+        UpdateCashAchieveList();
+    }
+
+    /// <summary>Shows how many products of the plan are on offer.</summary>
+    public void UpdateCashAchieveList()
+    {
+        if (m_StateLabel != null)
+            m_StateLabel.text = (m_Items == null) ? "0" : m_Items.Length.ToString();
+    }
+}
+
+/// <summary>Skill learning: the built-in skill panel and its confirmation.</summary>
+public class CSkilllearnWindow : CWindow
+{
+    public GameObject m_SkillBuiltIn;       // the built-in skill confirmation panel
+    public UIButton m_LearnButton;
+
+    public void OnBtnBuiltinOk()
+    {
+        if (m_SkillBuiltIn != null)
+            m_SkillBuiltIn.SetActive(false);
+    }
+
+    public bool EnableGuide(EGUIDE_STEP Step, MonoBehaviour Target, string FunctionName, out UIWidget widget, out GameObject go)
+    {
+        return CGuideHook.Add(m_LearnButton, Target, FunctionName, out go, out widget);
+    }
+}
+
+/// <summary>A workshop section (enhance, reforge, polishing, descent, ...): the item placed in it.</summary>
+public class CWorkshopPanel : CWindow
+{
+    public GameObject m_ItemPos;
+    protected CItem m_Item;
+    CItemIcon2D m_Icon;
+
+    public CItem Item { get { return m_Item; } }
+
+    public virtual void SetItem(CItem Item)
+    {
+        m_Item = Item;
+        if (m_Icon == null && m_ItemPos != null)
+            m_Icon = Global.WindowMgr.CreateItemIcon2D(m_ItemPos, this).GetComponent<CItemIcon2D>();
+        if (m_Icon != null)
+        {
+            if (Item != null) m_Icon.BindItem(Item, true);
+            else m_Icon.Reset(true);
+        }
+    }
+
+    public override void OnIconClick(CBaseIcon Icon)
+    {
+        SetItem(null);
+    }
+}
+
+/// <summary>Crafting into sockets: the craft material attached from its tooltip.</summary>
+public class CWorkshopCraftPanel : CWorkshopPanel
+{
+    CItem m_Material;
+
+    public CItem Material { get { return m_Material; } }
+
+    public void ToolTipAttach(ref CItem Item)
+    {
+        m_Material = Item;
+        Global.ItemMgr.HideToolTip();
+    }
+
+    public void ToolTipDetach(ref CItem Item)
+    {
+        if (m_Material == Item)
+            m_Material = null;
+        Global.ItemMgr.HideToolTip();
+    }
+
+    /// <summary>The costume-craft tooltip action: the item becomes the craft target.</summary>
+    public void SetToolTipAction(CItem Item)
+    {
+        SetItem(Item);
+        Global.ItemMgr.HideToolTip();
+    }
+}
+
+/// <summary>Descent: the item to raise and the material item it devours.</summary>
+public class CWorkshopDescentPanel : CWorkshopPanel
+{
+    CItem m_Material;
+
+    public bool IsDescentItem(CItem Item) { return Item != null && m_Item == Item; }
+    public bool IsMaterialItem(CItem Item) { return Item != null && m_Material == Item; }
+
+    public void SetDescentItem(CItem Item)
+    {
+        if (m_Material == Item) m_Material = null;
+        SetItem(Item);
+    }
+
+    public void SetMaterialItem(CItem Item)
+    {
+        if (m_Item == Item) SetItem(null);
+        m_Material = Item;
+    }
+}
+
+/// <summary>
+/// The item workshop: one section shown at a time (OnSet*), the item handed to it by SetItem.
+/// </summary>
+public class CItemWorkshopWindow : CWindow
+{
+    public CWorkshopPanel Enhanced;
+    public CWorkshopPanel Reforge;
+    public CWorkshopCraftPanel Craft;
+    public CWorkshopCraftPanel CraftCos;
+    public CWorkshopCraftPanel m_CraftCostumeWindow;
+    public CWorkshopPanel Polishing;
+    public CWorkshopPanel Decompose;
+    public CWorkshopDescentPanel Descent;
+    public CExtractWindow Extract;
+    public UIButton m_WorkButton;
+
+    CWindow m_Current;
+
+    void Show(CWindow Panel)
+    {
+        CWindow[] All = { Enhanced, Reforge, Craft, CraftCos, m_CraftCostumeWindow, Polishing, Decompose, Descent, Extract };
+        for (int i = 0; i < All.Length; ++i)
+        {
+            if (All[i] != null)
+                All[i].SetActiveWindow(All[i] == Panel);
+        }
+        m_Current = Panel;
+    }
+
+    public void OnSetEnhanced() { Show(Enhanced); }
+    public void OnSetReforge() { Show(Reforge); }
+    public void OnSetCraft() { Show(Craft); }
+    public void OnSetCraftCostume() { Show(m_CraftCostumeWindow != null ? m_CraftCostumeWindow : CraftCos); }
+    public void OnSetPolishing() { Show(Polishing); }
+    public void OnSetDecompose() { Show(Decompose); }
+    public void OnSetDescent() { Show(Descent); }
+    public void OnSetExtract() { Show(Extract); }
+
+    /// <summary>Hands the item to the section shown.</summary>
+    public void SetItem(CItem Item)
+    {
+        CWorkshopPanel Panel = m_Current as CWorkshopPanel;
+        if (Panel != null)
+            Panel.SetItem(Item);
+        else if (m_Current == Extract && Extract != null)
+            Extract.SetItem(Item);
+        Global.ItemMgr.HideToolTip();
+    }
+
+    public void EnableGuide(EGUIDE_STEP Step, MonoBehaviour Target, string FunctionName, out GameObject go, out UIWidget widget)
+    {
+        CGuideHook.Add(m_WorkButton, Target, FunctionName, out go, out widget);
+    }
+
+    public void DisableGuide(EGUIDE_STEP Step)
+    {
+        CGuideHook.Remove(m_WorkButton);
+    }
+}
+
+/// <summary>Wings: the tab shown (wing or wing costume).</summary>
+public class CWingWindow : CWindow
+{
+    public EWING_TAB_KIND WingTab = EWING_TAB_KIND.WING_NORMAL;
+    public UIButton m_GuideButton;
+
+    public void OnTabWing() { WingTab = EWING_TAB_KIND.WING_NORMAL; }
+    public void OnTabCostume() { WingTab = EWING_TAB_KIND.WING_COSTUME; }
+
+    public void EnableGuide(EGUIDE_STEP Step, MonoBehaviour Target, string FunctionName, out GameObject go, out UIWidget widget)
+    {
+        CGuideHook.Add(m_GuideButton, Target, FunctionName, out go, out widget);
+    }
+
+    public void DisableGuide(EGUIDE_STEP Step)
+    {
+        CGuideHook.Remove(m_GuideButton);
+    }
+}
+
+/// <summary>Level stars of the monster-collection level-up popup.</summary>
+public class CStartLevel : MonoBehaviour
+{
+    public UISprite[] m_Stars;
+    public UILabel m_Label;
+    int m_MaxLevel;
+
+    /// <summary>Shows as many star slots as the maximum level.</summary>
+    public void SetMaxLevel(int MaxLevel)
+    {
+        m_MaxLevel = MaxLevel;
+        if (m_Stars == null)
+            return;
+        for (int i = 0; i < m_Stars.Length; ++i)
+            m_Stars[i].gameObject.SetActive(i < MaxLevel);
+    }
+
+    /// <summary>Lights the stars up to Level.</summary>
+    public void SetLevel(int Level)
+    {
+        if (m_Stars != null)
+        {
+            for (int i = 0; i < m_Stars.Length; ++i)
+                m_Stars[i].enabled = i < Level;
+        }
+        if (m_Label != null)
+            m_Label.text = string.Format("{0} / {1}", Mathf.Min(Level, m_MaxLevel), m_MaxLevel);
+    }
+}
+
+/// <summary>
+/// Astra (summon) collection: a held astra can be registered (equipped) through the server.
+/// </summary>
+public class CAstraWindow : CWindow
+{
+    public GameObject m_Popup;              // the astra detail popup (CAstraToolTip)
+    public UIButton m_GuideButton;
+    ushort m_EquipId;                       // the astra registered now
+
+    public void SetEquipAstra(ushort BootyId) { m_EquipId = BootyId; }
+
+    /// <summary>An astra can be equipped when it is held and not the one equipped.</summary>
+    public bool IsTryEquip(ushort BootyId)
+    {
+        return BootyId != m_EquipId && Global.BootyMgr.GetBootyCount(BootyId) > 0;
+    }
+
+    public void TryEquipAstra(ushort BootyId)
+    {
+        if (IsTryEquip(BootyId) == false || Global.NetworkMgr.IsNetLock())
+            return;
+        Global.NetworkMgr.ReqRegisterTransform(BootyId);
+    }
+
+    public void ClosePopup()
+    {
+        if (m_Popup != null)
+            m_Popup.SetActive(false);
+    }
+
+    public void EnableGuide(EGUIDE_STEP Step, MonoBehaviour Target, string FunctionName, out GameObject go, out UIWidget widget)
+    {
+        CGuideHook.Add(m_GuideButton, Target, FunctionName, out go, out widget);
+    }
+
+    public void DisableGuide(EGUIDE_STEP Step)
+    {
+        CGuideHook.Remove(m_GuideButton);
+    }
+}
+
+/// <summary>The hero's status page of the hero menu: level, HP and MP, gear score.</summary>
+public class CHeroStatusWindow : CWindow
+{
+    public UILabel m_StatusLabel;
+
+    public override void OnActive(bool bActive)
+    {
+        base.OnActive(bActive);
+        if (bActive)
+            SetStatus();
+    }
+
+    /// <summary>Redraws the hero's values (after a level, stat or speed change).</summary>
+    public void SetStatus()
+    {
+        if (Global.HERO == null || m_StatusLabel == null)
+            return;
+        m_StatusLabel.text = string.Format("Lv {0}  HP {1}/{2}  MP {3}/{4}", Global.HERO.ObjectInfo.m_Lev,
+            Global.HERO.ObjectStatus.m_HP, Global.HERO.ObjectStatus.m_MaxHP, Global.HERO.ObjectStatus.m_MP, Global.HERO.ObjectStatus.m_MaxMP);
+    }
+}
+
+/// <summary>
+/// The ranking page: the hero's rank and the pages of ranking rows the server sends.
+/// </summary>
+public class CRankWindow : CWindow
+{
+    public UILabel m_MyRankLabel;
+    public UILabel m_RankListLabel;
+
+    public uint CurPage;
+    public uint PageSize;
+    public bool IsEndPage;
+
+    System.Collections.Generic.List<string> m_Rows = new System.Collections.Generic.List<string>();
+
+    public override void OnActive(bool bActive)
+    {
+        base.OnActive(bActive);
+        if (bActive)
+        {
+            m_Rows.Clear();
+            CurPage = 0;
+            IsEndPage = false;
+        }
+    }
+
+    public void SetMyRank(uint Rank)
+    {
+        if (m_MyRankLabel != null)
+            m_MyRankLabel.text = (Rank == 0) ? "-" : Rank.ToString();
+    }
+
+    public void AddRank(PacketDataDef.CHARACTERRANKING Info)
+    {
+        m_Rows.Add(string.Format("{0}. {1} Lv{2} {3:n0}", Info.Rank, Info.szName, Info.Lev, Info.GearScore));
+    }
+
+    public void AddRankByBattle(PacketDataDef.CHARACTERBATTLESCORERANKING Info)
+    {
+        m_Rows.Add(string.Format("{0}. {1} Lv{2} {3:n0}", Info.Rank, Info.szName, Info.Lev, Info.Score));
+    }
+
+    public void AddRankByIndun(PacketDataDef.CHARACTERINDUNCLEARRANKING Info)
+    {
+        System.TimeSpan Time = System.TimeSpan.FromSeconds(Info.ClearTime);
+        m_Rows.Add(string.Format("{0}. {1} Lv{2} {3:00}:{4:00}", Info.Rank, Info.szName, Info.Lev, (int)Time.TotalMinutes, Time.Seconds));
+    }
+
+    public void UpdateRankUI()
+    {
+        if (m_RankListLabel != null)
+            m_RankListLabel.text = string.Join("\n", m_Rows.ToArray());
+    }
+}
+
+/// <summary>The mail box page of the hero menu: the mails of Global.MailMgr, newest first.</summary>
+public class CMailBoxWindow : CWindow
+{
+    public UILabel m_MailListLabel;
+    public UILabel m_MailCountLabel;
+
+    public override void OnActive(bool bActive)
+    {
+        base.OnActive(bActive);
+        if (bActive)
+            UpdateMailList();
+    }
+
+    /// <summary>Redraws the list after the mail packets changed the mail box.</summary>
+    public void UpdateMailList()
+    {
+        System.Collections.Generic.List<CMailData> Mails = Global.MailMgr.GetMailList();
+        if (m_MailListLabel != null)
+        {
+            string[] Rows = new string[Mails.Count];
+            for (int i = 0; i < Mails.Count; ++i)
+                Rows[i] = string.Format("{0}{1} - {2}{3}", Mails[i].IsRead ? "" : "* ", Mails[i].Info.szTitle, Mails[i].Info.szSender, Mails[i].HasItem ? " [+]" : "");
+            m_MailListLabel.text = string.Join("\n", Rows);
+        }
+        if (m_MailCountLabel != null)
+            m_MailCountLabel.text = string.Format("{0} / {1}", Global.MailMgr.NewCount, Mails.Count);
+    }
+}
+
+/// <summary>The territory page of the hero menu: the hero's level decides what can be upgraded.</summary>
+public class CTerritoryWindow : CWindow
+{
+    public UILabel m_LevelLabel;
+
+    public override void OnActive(bool bActive)
+    {
+        base.OnActive(bActive);
+        if (bActive)
+            UpdateLevelUp();
+    }
+
+    /// <summary>The hero levelled up: the level shown and the upgrade marks follow.</summary>
+    public void UpdateLevelUp()
+    {
+        if (Global.HERO != null && m_LevelLabel != null)
+            m_LevelLabel.text = string.Format("Lv {0}", Global.HERO.ObjectInfo.m_Lev);
+        Global.TerritoryMgr.CheckUpgradeNew();
+    }
+}
+
+/// <summary>The transform page: the transform booty the hero holds.</summary>
+public class CTransformWindow : CWindow
+{
+    public UILabel m_TransformLabel;
+
+    public override void OnActive(bool bActive)
+    {
+        base.OnActive(bActive);
+        if (bActive)
+            UIReset();
+    }
+
+    /// <summary>Redraws the page (after a transform was registered).</summary>
+    public void UIReset()
+    {
+        if (m_TransformLabel == null || Global.HERO == null)
+            return;
+        STransformDEF? Def = Global.HERO.TransformMgr.TransformDef;
+        m_TransformLabel.text = Def.HasValue ? string.Format("{0} Lv{1}", Def.Value.Id, Def.Value.Lev) : string.Empty;
+    }
+}
+
+/// <summary>
+/// A cash-shop cell: a product group (buy button), an event product or the event purchase count.
+/// </summary>
+public class CCashShopCell : UIReuseScrollViewCell
+{
+    public UILabel m_NameLabel;
+    public UILabel m_InfoLabel;
+    public CButtonControl m_BuyBtn;
+
+    public CCashShopCellData m_Data;
+
+    public override void UpdateData(IReuseCellData CellData)
+    {
+        base.UpdateData(CellData);
+        m_Data = CellData as CCashShopCellData;
+        UpdateCell();
+    }
+
+    /// <summary>Shows the cell's product, event or count.</summary>
+    public void UpdateCell()
+    {
+        if (m_Data == null)
+            return;
+        switch (m_Data.m_eCellType)
+        {
+            case ECASHSHOP_CELL_TYPE.CST_CASH:
+                {
+                    CCashShopCellInfo Info = FirstProduct();
+                    if (Info == null || Info.ProductData.HasValue == false)
+                        return;
+                    SetText(IGlobal.DataMgr.GetNameText(Info.ProductData.Value.NameId),
+                            Info.ProductData.Value.LimitCount > 0 ? string.Format("{0} / {1}", Info.ShopItem.BuyCount, Info.ProductData.Value.LimitCount) : string.Empty);
+                }
+                break;
+            case ECASHSHOP_CELL_TYPE.CST_CASH_EVENT:
+                SetText(m_Data.m_EventInfo.HasValue ? m_Data.m_EventInfo.Value.EventId.ToString() : string.Empty, string.Empty);
+                break;
+            case ECASHSHOP_CELL_TYPE.CST_CASH_EVENT_COUNT:
+                {
+                    PacketDataDef.CASHSHOPITEMEVENT? Event = m_Data.m_Win.GetCashItemEvent();
+                    SetText(string.Empty, Event.HasValue ? string.Format("{0} / {1}", Event.Value.Count, Event.Value.MaxCount) : string.Empty);
+                }
+                break;
+        }
+    }
+
+    void SetText(string Name, string Info)
+    {
+        if (m_NameLabel != null) m_NameLabel.text = Name;
+        if (m_InfoLabel != null) m_InfoLabel.text = Info;
+    }
+
+    CCashShopCellInfo FirstProduct()
+    {
+        return (m_Data.m_Product != null && m_Data.m_Product.Count > 0) ? m_Data.m_Product[0] : null;
+    }
+
+    /// <summary>After a purchase: true when this cell holds the product (its count is redrawn).</summary>
+    public bool UpdateCashItemInfo(ushort ProductId)
+    {
+        if (m_Data == null || m_Data.m_Product == null)
+            return false;
+        for (int i = 0; i < m_Data.m_Product.Count; ++i)
+        {
+            CCashShopCellInfo Info = m_Data.m_Product[i];
+            if (Info.ShopItem.ProductId != ProductId)
+                continue;
+            Info.ShopItem.BuyCount++;
+            UpdateCell();
+            return true;
+        }
+        return false;
+    }
+
+    /// <summary>Buy: the product's store purchase starts (billing answers later).</summary>
+    public void OnBtnClick_()
+    {
+        if (m_Data == null || m_Data.m_eCellType != ECASHSHOP_CELL_TYPE.CST_CASH)
+            return;
+        CCashShopCellInfo Info = FirstProduct();
+        if (Info == null)
+            return;
+
+        ushort ProductId = Info.ShopItem.ProductId;
+        SCashPurchaseLogName? Code = IGlobal.DataMgr.GetCashPurchaslogName(ProductId);
+        string Sku = string.Empty;
+        if (Code != null)
+            Sku = Application.platform == RuntimePlatform.IPhonePlayer ? Code.Value.iOSPurchseProductName : Code.Value.AdbrixAndroidName;
+
+        Global.CashShopMgr.ReqProductId = ProductId;
+        Global.WindowMgr.WaitingWindow.Play(true, true);
+        Global.IAPManager.ReqPaymentPayload(Sku, ProductId);
+    }
+}

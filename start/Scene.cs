@@ -1,0 +1,56 @@
+// Unity's part for the first scene: the objects a build's first scene holds, with their
+// inspector values. The engine stand-in has no scene files, so the start makes them here.
+using System.IO;
+using UnityEngine;
+
+public static class Scene
+{
+    /// <summary>
+    /// Builds the login scene: the asset bundle manager and pool, the GameManager (locale, store,
+    /// server address), the UI roots, sound, textures and the patch system. Inspector values are
+    /// set while an object is inactive, so its Awake sees them, as in a loaded scene.
+    /// </summary>
+    public static CGameManager Build(ELOCAL Locale, string ServerAddr)
+    {
+        EngineHost.SetSceneName("Login");
+
+        GameObject Bundles = new GameObject("AssetBundleManager");
+        Bundles.AddComponent<CAssetBundleManager>();
+        Bundles.AddComponent<PoolManager>();
+        Object.DontDestroyOnLoad(Bundles);
+
+        GameObject Gm = new GameObject("GameManager");
+        Gm.SetActive(false);
+        CGameManager Mgr = Gm.AddComponent<CGameManager>();
+        Mgr.m_Locale = Locale;
+        Mgr.m_StoreType = EPAYMENT_STORE.EPAYMENT_STORE_GOOGLE;
+        Mgr.m_Addr = ServerAddr;
+        Gm.AddComponent<CFPS>();
+        Gm.AddComponent<CMiniDump>();
+        Gm.AddComponent<CNetTextureManager>();
+        Object.DontDestroyOnLoad(Gm);
+
+        foreach (string Root in new[] { "UI/WindowRoot", "UI/PopUpRoot", "UI/NameCardRoot" })
+        {
+            GameObject Obj = (GameObject)Object.Instantiate(Resources.Load(Root));
+            Obj.name = Path.GetFileName(Root);
+            Object.DontDestroyOnLoad(Obj);
+        }
+
+        GameObject Sound = new GameObject("Sound");
+        Sound.AddComponent<CSoundAction>();
+        Object.DontDestroyOnLoad(Sound);
+
+        GameObject Patch = new GameObject("PatchSystem");
+        Patch.SetActive(false);
+        CPatch Patcher = Patch.AddComponent<CPatch>();
+        Patcher.m_Patch = true;
+        Patcher.m_ConnectPatchServerType = (ECONNECT_PATCH_SERVER_TYPE)System.Enum.Parse(typeof(ECONNECT_PATCH_SERVER_TYPE), Locale.ToString());
+        Patcher.m_AppVersion = 1.0f;
+
+        Patch.SetActive(true);
+        Gm.SetActive(true);
+        Global.SceneMgr.CreateLoginWindow();
+        return Mgr;
+    }
+}
