@@ -8,9 +8,11 @@ public static class Scene
     /// <summary>
     /// Builds the login scene: the asset bundle manager and pool, the GameManager (locale, store,
     /// server address), the UI roots, sound, textures and the patch system. Inspector values are
-    /// set while an object is inactive, so its Awake sees them, as in a loaded scene.
+    /// set while an object is inactive, so its Awake sees them, as in a loaded scene. Without
+    /// bPatch the patch system and the login window are left out (the data then comes from
+    /// bundles the host has placed).
     /// </summary>
-    public static CGameManager Build(ELOCAL Locale, string ServerAddr)
+    public static CGameManager Build(ELOCAL Locale, string ServerAddr, bool bPatch = true)
     {
         EngineHost.SetSceneName("Login");
 
@@ -40,6 +42,12 @@ public static class Scene
         GameObject Sound = new GameObject("Sound");
         Sound.AddComponent<CSoundAction>();
         Object.DontDestroyOnLoad(Sound);
+
+        if (!bPatch)
+        {
+            Gm.SetActive(true);
+            return Mgr;
+        }
 
         GameObject Patch = new GameObject("PatchSystem");
         Patch.SetActive(false);

@@ -47,11 +47,28 @@ static class World
     public static GameObject LoadedScene()
     {
         GameObject GameMgr = NewScene();
+        LoadData();
+        return GameMgr;
+    }
+
+    /// <summary>
+    /// The first scene as the start builds it (without the patch step), with the data loaded
+    /// from the bundles built from data/.
+    /// </summary>
+    public static CGameManager GameScene()
+    {
+        NewScene();
+        CGameManager Mgr = Scene.Build(ELOCAL.SouthEastAsia_Test, "127.0.0.1:10100", false);
+        LoadData();
+        return Mgr;
+    }
+
+    static void LoadData()
+    {
         bool bLoaded = false;
         IGlobal.DataMgr.LoadAsset(() => bLoaded = true);
         Assert.True(EngineHost.RunUntil(() => bLoaded, 300));
         IGlobal.DataMgr.LoadAssetDynamicText_All();
         Assert.True(EngineHost.RunUntil(() => IGlobal.DataMgr.GetInterFaceText(1) == "OK", 300));
-        return GameMgr;
     }
 }
