@@ -17,7 +17,7 @@ public class DataTests
         Assert.Equal(1001u, Sword.Value.NameId);
         Assert.Equal(100u, Sword.Value.Price);
         Assert.Equal((ushort)99, Data.GetItemDef(2).Value.Amount);
-        Assert.Null(Data.GetItemDef(3));
+        Assert.Null(Data.GetItemDef(65000));
 
         Assert.Equal("Iron Sword", Data.GetNameText(Sword.Value.NameId));
         Assert.Equal("Quit the game?", Data.GetInterFaceText(103));

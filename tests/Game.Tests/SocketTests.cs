@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using NetWork.Tcp;
+using PacketDef;
 using Xunit;
 
 // The game's TCP framing through the first commit's CSocket, against a loopback listener.
@@ -121,6 +122,99 @@ public class SocketTests
             Assert.True(Sock.Closed.Wait(5000));
             Assert.False(Sock.Received.IsSet);
         }
+        Listener.Stop();
+    }
+
+    // The network manager (Global.NetworkMgr) hands what happens on the connection to the parser's
+    // queue (Global.RecvParser), which the game drains each frame.
+    static USERPACKET_HEADER NextQueued()
+    {
+        CBuffer Packet = null;
+        Assert.True(SpinWait.SpinUntil(() =>
+        {
+            lock (Global.RecvParser.m_PacketQueue)
+                return Global.RecvParser.m_PacketQueue.TryDequeue(out Packet);
+        }, 5000), "nothing reached the parser queue");
+        return CPacket.BytesToStruct<USERPACKET_HEADER>(Packet.Buff);
+    }
+
+    [Fact]
+    public void TheNetworkManagerPostsConnectPacketsAndCloseToTheParser()
+    {
+        World.NewScene();
+        CNetworkManager Net = Global.NetworkMgr;
+        Net.Disconnect();
+        Global.RecvParser.ClearPacket();
+
+        // A refused connection posts a failed connect.
+        TcpListener Closed = new TcpListener(IPAddress.Loopback, 0);
+        Closed.Start();
+        ushort ClosedPort = (ushort)((IPEndPoint)Closed.LocalEndpoint).Port;
+        Closed.Stop();
+        Net.Connect(ClosedPort, "127.0.0.1");
+        USERPACKET_HEADER Failed = NextQueued();
+        Assert.Equal((ushort)EPAKCETCMD.ECA_ONCONNECT, Failed.Cmd);
+        Assert.Equal(0, Failed.Rtn);
+
+        TcpListener Listener = new TcpListener(IPAddress.Loopback, 0);
+        Listener.Start();
+        Assert.True(Net.Connect((ushort)((IPEndPoint)Listener.LocalEndpoint).Port, "127.0.0.1"));
+        using (TcpClient Peer = Listener.AcceptTcpClient())
+        {
+            USERPACKET_HEADER Connected = NextQueued();
+            Assert.Equal((ushort)EPAKCETCMD.ECA_ONCONNECT, Connected.Cmd);
+            Assert.Equal(1, Connected.Rtn);
+
+            // A packet from the server reaches the queue with its command and result intact.
+            USERPACKET_HEADER Sent = new USERPACKET_HEADER(EPAKCETCMD.ANS_SERVERINFOLIST);
+            Sent.Rtn = -3;
+            byte[] Body = CPacket.PacketToBytes(Sent);
+            byte[] Data = Frame(Body, 1, false);
+            Peer.GetStream().Write(Data, 0, Data.Length);
+            USERPACKET_HEADER Got = NextQueued();
+            Assert.Equal(Sent.Cmd, Got.Cmd);
+            Assert.Equal(-3, Got.Rtn);
+
+            // The peer closing the connection posts ECA_ONCLOSE.
+            Peer.Close();
+            Assert.Equal((ushort)EPAKCETCMD.ECA_ONCLOSE, NextQueued().Cmd);
+        }
+        Listener.Stop();
+    }
+
+    [Fact]
+    public void ARequestUnderAHeldLockIsRefusedUntilItsAnswerFreesIt()
+    {
+        World.NewScene();
+        CNetworkManager Net = Global.NetworkMgr;
+        Net.Disconnect();
+        TcpListener Listener = new TcpListener(IPAddress.Loopback, 0);
+        Listener.Start();
+        Net.Connect((ushort)((IPEndPoint)Listener.LocalEndpoint).Port, "127.0.0.1");
+        using (TcpClient Peer = Listener.AcceptTcpClient())
+        {
+            Assert.True(SpinWait.SpinUntil(() => Net.IsConnected, 5000));
+            NetworkStream Stream = Peer.GetStream();
+            Stream.ReadTimeout = 5000;
+
+            Assert.True(Net.ReqServerInfoList());
+            Assert.True(Net.IsNetLock(ENET_LOCK.LOGIN));
+            Assert.False(Net.ReqServerInfoList());
+
+            // Only the first request went out.
+            TCP_HEADER Header = CPacket.BytesToStruct<TCP_HEADER>(ReadExactly(Stream, HeaderSize));
+            Assert.Equal(1u, Header.Seq);
+            byte[] Packed = ReadExactly(Stream, (int)Header.Size - HeaderSize);
+            byte[] Plain = new byte[256];
+            int PlainSize = Plain.Length;
+            Assert.True(Compression.CLHA.Decompress(Packed, Packed.Length, Plain, 0, ref PlainSize));
+            Assert.Equal((ushort)EPAKCETCMD.REQ_SERVERINFOLIST, CPacket.BytesToStruct<USERPACKET_HEADER>(Plain).Cmd);
+            Assert.False(Stream.DataAvailable);
+
+            Net.NetUnLock(ENET_LOCK.LOGIN);
+            Assert.True(Net.ReqServerInfoList());
+        }
+        Net.Disconnect();
         Listener.Stop();
     }
 }
