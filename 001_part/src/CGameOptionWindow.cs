@@ -842,6 +842,8 @@ public class CGameOptionWindow : CWindow
 		{
 			Global.GameMgr.m_Option.BGMVolume = m_BGM.value;
 			IGlobal.SoundAction.BGMVolume = m_BGM.value;
+
+			m_ChangeOption = true;
 		}
 	}
 	//-------------------------------------------

@@ -167,6 +167,13 @@ public class CVehicle
         };
 
         string ModelFile = IGlobal.DataMgr.GetModelFileName(ModelFileId);
+        if (ModelFile == null)
+        {
+            // A mount whose model file is not in the list loads nothing (as a failed load).
+            Debug.LogWarning("vehicle model file not found Id:" + ModelFileId);
+            m_ModelFileId = 0;
+            return;
+        }
 
         IGlobal.AssetBundleMgr.LoadCache(ModelFile, LoadEndCallGlobal);
     }

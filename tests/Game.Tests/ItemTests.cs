@@ -76,6 +76,8 @@ public class ItemTests
     // The hero of class 1, level 5, holding Items, as ANS_CHARACTERINFO makes it.
     static CHero Hero(params ITEM_INFO[] Items)
     {
+        Global.WindowMgr.ClearWindowID();       // windows cached by an earlier test's scene
+        new GameObject("MiniMap").AddComponent<CMiniMap>();     // the field scene's minimap
         Global.ItemMgr.Init();
         CHARACTER_INFO Info = new CHARACTER_INFO();
         Info.Id = 1;
@@ -163,6 +165,205 @@ public class ItemTests
             // While the answer is awaited nothing else is used.
             Items.SetLockItem((ushort)(Inven + 4), false);
             Assert.False(Items.ItemUse((ushort)(Inven + 4)));
+        }
+    }
+
+    [Fact]
+    public void TheTooltipShowsNameGradeAndTheButtonsOfTheItemsType()
+    {
+        World.GameScene();
+        Hero(Info(1, 1, Inven, 1), Info(2, 6, (ushort)(Inven + 1), 1));
+        CItemManager Items = Global.ItemMgr;
+
+        Items.ShowToolTip(Items.FindItem(Inven), EITEM_TOOL_TIP_TYPE.ITEM_TIP_BASIC);
+        CItemInfoWindow Window = Global.WindowMgr.GetActiveWindow<CItemInfoWindow>(EWINDOW_ID.WINDOW_ITEM_INFO);
+        Assert.NotNull(Window);
+        CItemToolTip Tip = Window.CToolTip;
+        Assert.Equal("Iron Sword", Tip.m_ItemName.text);
+        Assert.Equal("Rare", Tip.m_ItemGrade.text);
+        // A weapon: level up, enhance, equip and drop; no decompose without its attribute.
+        Assert.Equal(new[] { "Level Up", null, "Enhance", "Equip" }, Shown(Tip));
+        Assert.True(Tip.m_Delete.gameObject.activeSelf);
+
+        // A box has no grade line, and use and drop buttons.
+        Items.ShowToolTip(Items.FindItem(Inven + 1), EITEM_TOOL_TIP_TYPE.ITEM_TIP_BASIC);
+        Assert.Equal("Supply Box", Tip.m_ItemName.text);
+        Assert.Equal(string.Empty, Tip.m_ItemGrade.text);
+        Assert.Equal(new string[] { null, null, null, "Use" }, Shown(Tip));
+        Assert.True(Tip.m_Delete.gameObject.activeSelf);
+
+        // An item waiting on a request gets no buttons.
+        Items.SetLockItem(Inven, true);
+        Items.ShowToolTip(Items.FindItem(Inven), EITEM_TOOL_TIP_TYPE.ITEM_TIP_BASIC);
+        Assert.Equal("Iron Sword", Tip.m_ItemName.text);
+        Assert.False(Tip.m_Buttons.activeSelf);
+        Assert.False(Tip.m_Delete.gameObject.activeSelf);
+    }
+
+    static string[] Shown(CItemToolTip Tip)
+    {
+        string[] Texts = new string[Tip.m_TipButtons.Length];
+        for (int i = 0; i < Texts.Length; ++i)
+            if (Tip.m_Buttons.activeSelf && Tip.m_TipButtons[i].gameObject.activeSelf)
+                Texts[i] = Tip.m_TipButtons[i].m_Label.text;
+        return Texts;
+    }
+
+    static CHeroMenuWindow HeroMenu()
+    {
+        CHeroMenuWindow Menu = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
+        Assert.NotNull(Menu);
+        EngineHost.RunFrames(2);
+        return Menu;
+    }
+
+    static void Press(CWindow Window, string Path)
+    {
+        Transform Button = Window.transform.Find(Path);
+        Assert.NotNull(Button);
+        Assert.True(EngineHost.Click(Button.gameObject));
+        EngineHost.RunFrames(2);
+    }
+
+    [Fact]
+    public void TheHeroMenuOpensASubWindowByItsButtonAndShowsTheCurrencies()
+    {
+        World.GameScene();
+        CHero Me = Hero();
+        Me.Money.SetCurrency(EPOINT_TYPE.GOLD, 1500);
+        Me.Money.SetCurrency(EPOINT_TYPE.CRISTAL, 30);
+        CHeroMenuWindow Menu = HeroMenu();
+        Assert.True(EngineHost.RunUntil(() => Menu.m_Gold.GetComponent<UILabel>().text == "1,500", 300));
+        Assert.Equal("30", Menu.m_Cristal.GetComponent<UILabel>().text);
+
+        // A balance that changes while the menu is open is shown as it comes.
+        Me.Money.SetCurrency(EPOINT_TYPE.GOLD, 2500);
+        Assert.True(EngineHost.RunUntil(() => Menu.m_Gold.GetComponent<UILabel>().text == "2,500", 300));
+
+        Press(Menu, "WindowBack/MainMenuBtns/Btns/MakeButton");
+        Assert.True(Global.WindowMgr.IsActiveWindow(EWINDOW_ID.MAKING));
+    }
+
+    [Fact]
+    public void CraftingRefusesMissingMaterialsAndOtherwiseAsksForTheChosenCount()
+    {
+        World.GameScene();
+        CHero Me = Hero(Info(1, 2, Inven, 2));
+        Me.Money.SetCurrency(EPOINT_TYPE.GOLD, 1000);
+        Press(HeroMenu(), "WindowBack/MainMenuBtns/Btns/MakeButton");
+        CMakingWindow Making = Global.WindowMgr.GetActiveWindow<CMakingWindow>(EWINDOW_ID.MAKING);
+        Assert.NotNull(Making);
+        CMakeSlotData Recipe = (CMakeSlotData)Assert.Single(Making.m_MakeListGrid.DataList);
+
+        using (Server Srv = new Server())
+        {
+            // Two potions held, three needed.
+            Making.OnCellClick(Recipe);
+            Making.OnBtnMake();
+            EngineHost.RunFrames(120);
+            Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.ITEM));
+
+            // Seven held: two crafts at most, and the count goes no higher.
+            Global.ItemMgr.CreatItem(Info(2, 2, (ushort)(Inven + 1), 5));
+            Making.OnCellClick(Recipe);
+            Making.OnBtnMakeCountUp();
+            Making.OnBtnMakeCountUp();
+            Assert.Equal("2", Making.m_CountInput.value);
+            Making.OnBtnMake();
+            Assert.True(EngineHost.RunUntil(() => Global.NetworkMgr.IsNetLock(ENET_LOCK.ITEM), 300));
+            REQ_MAKINGITEM Req = Srv.Read<REQ_MAKINGITEM>(EPAKCETCMD.REQ_MAKING_ITEM);
+            Assert.Equal(1, Req.MakingId);
+            Assert.Equal(2, Req.Count);
+        }
+    }
+
+    // A server answer handed to the parser as the receive loop does: the packet, then its records.
+    static void Answer(object Packet, params object[] Records)
+    {
+        System.Collections.Generic.List<byte> Body = new System.Collections.Generic.List<byte>(CPacket.PacketToBytes(Packet));
+        foreach (object Record in Records)
+            Body.AddRange(CPacket.PacketToBytes(Record));
+        CBuffer Buffer = new CBuffer(Body.Count);
+        Body.CopyTo(Buffer.Buff);
+        Assert.True(Global.RecvParser.NetworkParser(Buffer));
+    }
+
+    static MARKETITEM_INFO Listing(ulong Idx, ushort ItemId, uint Amount, int Price)
+    {
+        MARKETITEM_INFO I = new MARKETITEM_INFO();
+        I.Idx = Idx;
+        I.ItemId = ItemId;
+        I.Amount = Amount;
+        I.PriceId = (byte)EPOINT_TYPE.DIAMOND;
+        I.Price = Price;
+        return I;
+    }
+
+    [Fact]
+    public void TheMarketListsTheSearchResultAndRefusesASaleUnderTheMinimumPrice()
+    {
+        World.GameScene();
+        Hero(Info(1, 1, Inven, 1), Info(2, 2, (ushort)(Inven + 1), 5));
+        using (Server Srv = new Server())
+        {
+            CItemMarketWindow Market = Global.WindowMgr.GetDynamicWindow<CItemMarketWindow>(EWINDOW_ID.ITEM_MARKET);
+            Assert.NotNull(Market);
+            Srv.Read<REQ_ITEMMARKET>(EPAKCETCMD.REQ_ITEMMARKET);
+
+            Global.ItemMarketMgr.ReqItemListInMarket(IGlobal.DataMgr.GetItemDef(1), 0, 0, 0, true);
+            Assert.Equal(1, Srv.Read<REQ_ITEMLISTINMARKET>(EPAKCETCMD.REQ_ITEMLIST_INMARKET).ItemId);
+            ANS_ITEMLISTINMARKET Ans = new ANS_ITEMLISTINMARKET();
+            Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ITEMLIST_INMARKET);
+            Ans.MarketItemNum = 2;
+            Answer(Ans, Listing(70, 1, 1, 300), Listing(71, 1, 1, 450));
+            Assert.Equal(2, Market.m_BuyGrid.DataList.Count);
+            CItemMarketBuyCellData First = (CItemMarketBuyCellData)Market.m_BuyGrid.DataList[0];
+            Assert.Equal(70, First.m_Item.m_IDX);
+            Assert.Equal("Iron Sword", IGlobal.DataMgr.GetNameText(First.m_Item.ItemDef.Value.NameId));
+            Assert.Equal(450, ((CItemMarketBuyCellData)Market.m_BuyGrid.DataList[1]).m_Info.Price);
+
+            // Under the minimum, over the maximum, or an item the market does not take: refused.
+            CItem Sword = Global.ItemMgr.FindItem(Inven);
+            Global.ItemMarketMgr.ReqSellItemInMarket(Sword, 99);
+            Global.ItemMarketMgr.ReqSellItemInMarket(Sword, 1001);
+            Global.ItemMarketMgr.ReqSellItemInMarket(Global.ItemMgr.FindItem(Inven + 1), 200);
+            Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.ITEM));
+            Assert.False(Sword.IsLock());
+
+            Global.ItemMarketMgr.ReqSellItemInMarket(Sword, 100);
+            REQ_SELLITEMINMARKET Sell = Srv.Read<REQ_SELLITEMINMARKET>(EPAKCETCMD.REQ_SELLITEM_INMARKET);
+            Assert.Equal(Inven, Sell.Pos);
+            Assert.Equal(100, Sell.Price);
+            Assert.True(Sword.IsLock());
+        }
+    }
+
+    [Fact]
+    public void TheCashShopBuildsItsTabsFromTheShopTable()
+    {
+        World.GameScene();
+        Hero();
+        using (Server Srv = new Server())
+        {
+            CShopWindow Shop = Global.WindowMgr.GetDynamicWindow<CShopWindow>(EWINDOW_ID.SHOP);
+            Assert.NotNull(Shop);
+            Assert.Equal(ushort.MaxValue, Srv.Read<REQ_CASHITEMEVENTLIST>(EPAKCETCMD.REQ_CASHITEMEVENTLIST).Category);
+            ANS_CASHITEMEVENTLIST Ans = new ANS_CASHITEMEVENTLIST();
+            Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_CASHITEMEVENTLIST);
+            Answer(Ans);
+
+            // One tab per row; the hidden tab (attribute 1) needs level 15 and its event.
+            Assert.True(Shop.m_ShopBtns[0].gameObject.activeSelf);
+            Assert.Equal("Sale", Shop.m_ShopBtns[0].m_Label.text);
+            Assert.True(Shop.m_ShopBtns[1].gameObject.activeSelf);
+            Assert.Equal("Avatars", Shop.m_ShopBtns[1].m_Label.text);
+            Assert.False(Shop.m_ShopBtns[2].gameObject.activeSelf);
+
+            // A tab asks for the products of its shop type and category.
+            Assert.True(EngineHost.Click(Shop.m_ShopBtns[1].gameObject));
+            REQ_CASHITEMLIST Req = Srv.Read<REQ_CASHITEMLIST>(EPAKCETCMD.REQ_CASHITEMLIST);
+            Assert.Equal((ushort)ECASHSHOP_TYPE.AVATAR, Req.ShopType);
+            Assert.Equal(5, Req.Category);
         }
     }
 }

@@ -29,8 +29,8 @@ static class World
         }
     }
 
-    /// <summary>An empty scene holding the GameManager object with the asset bundle manager.</summary>
-    public static GameObject NewScene()
+    /// <summary>A fresh engine: no objects, the repo's Resources, the data bundles as the download folder.</summary>
+    static void ResetEngine()
     {
         EngineHost.Reset();
         Plugins.Device.Reset();
@@ -38,6 +38,12 @@ static class World
         EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-persistent-" + Environment.ProcessId);
         GlobalLocal.Loacle = ELOCAL.SouthEastAsia_Test;
         GlobalValue.URLDownload = new Uri(Bundles).AbsoluteUri;
+    }
+
+    /// <summary>An empty scene holding the GameManager object with the asset bundle manager.</summary>
+    public static GameObject NewScene()
+    {
+        ResetEngine();
         GameObject GameMgr = new GameObject("GameManager");
         GameMgr.AddComponent<CAssetBundleManager>();
         return GameMgr;
@@ -57,7 +63,7 @@ static class World
     /// </summary>
     public static CGameManager GameScene()
     {
-        NewScene();
+        ResetEngine();
         CGameManager Mgr = Scene.Build(ELOCAL.SouthEastAsia_Test, "127.0.0.1:10100", false);
         LoadData();
         return Mgr;

@@ -273,6 +273,16 @@ public struct SGameOption
         DevieMemoryLevel = mb <= 1024 ? EDEVICE_MEMORY_LEVEL.LOW_SIZE : mb <= 3072 ? EDEVICE_MEMORY_LEVEL.NORMAL_SIZE : EDEVICE_MEMORY_LEVEL.HIGH_SIZE;
         CalcGraphicQuality();
         CalcScreenUserCNT();
+
+        // The saved sound options reach the sound player here, at start-up; the option window
+        // applies later changes itself.
+        if (IGlobal.SoundAction != null)
+        {
+            IGlobal.SoundAction.IsBGM = BGM;
+            IGlobal.SoundAction.IsSE = SE;
+            IGlobal.SoundAction.BGMVolume = BGMVolume;
+            IGlobal.SoundAction.SEVolume = SEVolume;
+        }
     }
 }
 
