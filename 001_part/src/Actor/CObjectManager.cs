@@ -139,6 +139,10 @@ public class CObjectManager
         if (Items != null)
             for (int i = 0; i < Items.Length; i++)
                 Global.ItemMgr.CreatItem(Items[i]);
+        // Item groups still cooling at login keep cooling for the time they have left (s).
+        if (CoolTimes != null)
+            for (int i = 0; i < CoolTimes.Length; i++)
+                Global.ItemMgr.SetItemCoolTimeGroup(0, CoolTimes[i].CoolTimeId, CoolTimes[i].LeftTime);
         if (Points != null)
             for (int i = 0; i < Points.Length; i++)
                 Hero.Money.SetCurrency((EPOINT_TYPE)Points[i].Type, Points[i].Balance);

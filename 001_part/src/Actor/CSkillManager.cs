@@ -384,6 +384,9 @@ public class CSkillIcon : CBaseIcon
     public void UnBindSkill(bool bAll = true)
     {
         m_Skill = null;
+        // An empty slot is hidden, as BindSkill(null) leaves it: the bottom bar reads the skill of
+        // every shown slot.
+        GlobalUtill.GameObjectActive(gameObject, false);
         if (bAll)
             Reset(true);
     }

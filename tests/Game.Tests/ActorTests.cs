@@ -1,0 +1,389 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.InteropServices;
+using NetWork.Tcp;
+using PacketDef;
+using PacketDataDef;
+using UnityEngine;
+using Xunit;
+
+// Actors, animation, effects, influence, territory and arena, as the first scene joins them.
+public class ActorTests
+{
+    // The network manager on a loopback listener; Read returns the next request body.
+    sealed class Server : IDisposable
+    {
+        readonly TcpListener m_Listener = new TcpListener(IPAddress.Loopback, 0);
+        readonly TcpClient m_Peer;
+        readonly NetworkStream m_Stream;
+
+        public Server()
+        {
+            m_Listener.Start();
+            Global.NetworkMgr.Connect((ushort)((IPEndPoint)m_Listener.LocalEndpoint).Port, "127.0.0.1");
+            m_Peer = m_Listener.AcceptTcpClient();
+            m_Stream = m_Peer.GetStream();
+            m_Stream.ReadTimeout = 5000;
+            Assert.True(EngineHost.RunUntil(() => Global.NetworkMgr.IsConnected, 300));
+            EngineHost.RunFrames(5);
+        }
+
+        byte[] ReadExactly(int Size)
+        {
+            byte[] Data = new byte[Size];
+            for (int Got = 0; Got < Size;)
+            {
+                int n = m_Stream.Read(Data, Got, Size - Got);
+                Assert.True(n > 0, "peer closed");
+                Got += n;
+            }
+            return Data;
+        }
+
+        public T Read<T>(EPAKCETCMD Cmd) where T : struct
+        {
+            int HeaderSize = Marshal.SizeOf(typeof(TCP_HEADER));
+            TCP_HEADER Header = CPacket.BytesToStruct<TCP_HEADER>(ReadExactly(HeaderSize));
+            byte[] Packed = ReadExactly((int)Header.Size - HeaderSize);
+            byte[] Plain = new byte[4096];
+            int PlainSize = Plain.Length;
+            Assert.True(Compression.CLHA.Decompress(Packed, Packed.Length, Plain, 0, ref PlainSize));
+            byte[] Body = new byte[PlainSize];
+            Buffer.BlockCopy(Plain, 0, Body, 0, PlainSize);
+            Assert.Equal((ushort)Cmd, CPacket.BytesToStruct<USERPACKET_HEADER>(Body).Cmd);
+            return CPacket.BytesToStruct<T>(Body);
+        }
+
+        public void Dispose()
+        {
+            Global.NetworkMgr.Disconnect();
+            m_Peer.Dispose();
+            m_Listener.Stop();
+        }
+    }
+
+    // A server packet (structs packed one after another) handed to the parser as the game does.
+    static void Receive(params object[] Parts)
+    {
+        List<byte> Bytes = new List<byte>();
+        foreach (object Part in Parts)
+            Bytes.AddRange(CPacket.PacketToBytes(Part));
+        CBuffer Buffer = new CBuffer(Bytes.Count);
+        Bytes.CopyTo(Buffer.Buff);
+        Global.RecvParser.NetworkParser(Buffer);
+    }
+
+    static CHARACTER_INFO Character(uint Id, string Name)
+    {
+        CHARACTER_INFO Info = new CHARACTER_INFO();
+        Info.Id = Id;
+        Info.szName = Name;
+        Info.Race = 1;
+        Info.Class = 1;
+        Info.Lev = 5;
+        Info.MoveSpeed = 7.5f;
+        Info.CurHp = Info.MaxHp = 100;
+        return Info;
+    }
+
+    // The hero from ANS_CHARACTERINFO's record, with its model in.
+    static CHero Hero(params ITEM_INFO[] Items)
+    {
+        Global.ItemMgr.Init();
+        Assert.True(Global.ObjectMgr.Net_CreateHero(Character(1, "Hero"), Items, null, null, null, null, null, null, null, null, null));
+        Assert.True(EngineHost.RunUntil(() => Global.HERO.Unit != null && Global.HERO.Unit.LoadModelComplete, 300));
+        return Global.HERO;
+    }
+
+    static void ChangeState(uint State)
+    {
+        ANS_CHANGESTATE Ans = new ANS_CHANGESTATE();
+        Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_CHANGE_STATE);
+        Ans.State = State;
+        Receive(Ans);
+    }
+
+    [Fact]
+    public void AnotherCharacterFromItsRecordGetsItsNameSpeedAndEquipment()
+    {
+        World.GameScene();
+        SYN_CHARACTERIN Syn = new SYN_CHARACTERIN();
+        Syn.Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_ENTER_CHARACTER);
+        Syn.CharacterInfo = Character(7, "Visitor");
+        Syn.EquipItemNum = 1;
+        EQUIPITEM_INFO Body = new EQUIPITEM_INFO();
+        Body.ItemId = 901;
+        Body.Pos = (ushort)EITEM_EQUIP.EQUIP_SLOT_BODY;
+        Body.Enhanced = 2;
+        Receive(Syn, Body);
+
+        CCharacter Other = Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, 7) as CCharacter;
+        Assert.NotNull(Other);
+        Assert.True(EngineHost.RunUntil(() => Other.Unit.LoadModelComplete, 300));
+        Assert.Equal("Visitor", Other.Unit.NameCard.Name);
+        Assert.Equal(7.5f, Other.ObjectInfo.m_MoveSpeed);
+        Assert.Equal(1.5f, Other.MoveSpeed());                  // against the class's speed of 5
+        Assert.Equal((ushort)901, Other.EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_BODY].Def.Value.Id);
+        Assert.Equal(2, Other.EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_BODY].Enhance);
+        Assert.True(EngineHost.RunUntil(() => Other.EquipItemInfo[EITEM_EQUIP.EQUIP_SLOT_BODY].PartsInfo != null, 300));
+
+        // Leaving view (SYN_EXIT_CHARACTER) forgets it and destroys its unit.
+        SYN_CHARACTEROUT Out = new SYN_CHARACTEROUT();
+        Out.Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_EXIT_CHARACTER);
+        Out.Id = 7;
+        GameObject Unit = Other.Unit.gameObject;
+        Receive(Out);
+        EngineHost.Frame();
+        Assert.Null(Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, 7));
+        Assert.True(Unit == null);
+    }
+
+    [Fact]
+    public void AnItemGroupCoolingAtLoginStillCools()
+    {
+        World.GameScene();
+        Global.ItemMgr.Init();
+        ITEM_COOLTIME_INFO Cool = new ITEM_COOLTIME_INFO();
+        Cool.CoolTimeId = 1;
+        Cool.CoolTime = 30f;
+        Cool.LeftTime = 1f;
+        Assert.True(Global.ObjectMgr.Net_CreateHero(Character(1, "Hero"), null, new[] { Cool }, null, null, null, null, null, null, null, null));
+        Assert.True(Global.ItemMgr.IsItemGroupCoolTime(1));
+        EngineHost.RunFrames(40);
+        Assert.False(Global.ItemMgr.IsItemGroupCoolTime(1));
+    }
+
+    [Fact]
+    public void TheHerosTapOnTheGroundSendsAMoveRequestAndAStopEndsIt()
+    {
+        World.GameScene();
+        CHero Me = Hero();
+        using (Server Srv = new Server())
+        {
+            UICamera.lastWorldPosition = new Vector3(6f, 0f, 8f);
+            EngineHost.InjectKey(KeyCode.Mouse0);
+            EngineHost.RunFrames(15);
+            REQ_MOVECHARACTER Move = Srv.Read<REQ_MOVECHARACTER>(EPAKCETCMD.REQ_MOVE_CHARACTER);
+            Assert.Equal(6f, Move.DestPosX, 2);
+            Assert.Equal(8f, Move.DestPosY, 2);
+            Assert.True(Me.IsMove());
+
+            Assert.True(Me.MoveStop());
+            REQ_MOVECHARACTER Stop = Srv.Read<REQ_MOVECHARACTER>(EPAKCETCMD.REQ_MOVE_CHARACTER);
+            Assert.Equal(Stop.PosX, Stop.DestPosX, 3);
+            Assert.Equal(Stop.PosY, Stop.DestPosY, 3);
+            Assert.False(Me.IsMove());
+        }
+    }
+
+    [Fact]
+    public void MovingThreeSecondsWithAMountAsksToRide()
+    {
+        World.GameScene();
+        CHero Me = Hero();
+        Me.ItemEquip(EITEM_EQUIP.EQUIP_SLOT_PET, true, true, true, 0, IGlobal.DataMgr.GetItemDef(902), false);
+        using (Server Srv = new Server())
+        {
+            UICamera.lastWorldPosition = new Vector3(90f, 0f, 0f);
+            EngineHost.InjectKey(KeyCode.Mouse0);
+            EngineHost.RunFrames(60);                            // two seconds on foot
+            Srv.Read<REQ_MOVECHARACTER>(EPAKCETCMD.REQ_MOVE_CHARACTER);
+            Assert.True(Me.IsMove());
+            Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.STATE));
+            Assert.True(EngineHost.RunUntil(() => Global.NetworkMgr.IsNetLock(ENET_LOCK.STATE), 45));
+            Assert.Equal((uint)EOBJECT_STATE.STATE_RIDING, Srv.Read<REQ_CHANGESTATE>(EPAKCETCMD.REQ_CHANGE_STATE).State);
+        }
+    }
+
+    [Fact]
+    public void AMonstersHpUpdateReachesItsNameCard()
+    {
+        World.GameScene();
+        CMonster Monster = Global.ObjectMgr.Net_CreateMonster(30, 1, Vector3.zero, Vector3.forward, 100, 100, 0f, 0f, 0f, 0, new PARENT_INFO(), 0f);
+        Assert.True(EngineHost.RunUntil(() => Monster.Unit.LoadModelComplete, 300));
+
+        SYN_UPDATEMONSTERHP Syn = new SYN_UPDATEMONSTERHP();
+        Syn.Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_UPDATE_MONSTER_HP);
+        Syn.Id = 30;
+        Syn.CurHp = 50;
+        Syn.MaxHp = 200;
+        Receive(Syn);
+        Assert.Equal(0.25f, Monster.Unit.NameCard.Hp);
+    }
+
+    [Fact]
+    public void AnNpcsQuestStateShowsTheQuestMarker()
+    {
+        World.GameScene();
+        Hero();
+        CNpc Npc = Global.ObjectMgr.Net_CreateNpc(40, 1, new Vector3(3f, 0f, 3f), Vector3.forward);
+        Assert.True(EngineHost.RunUntil(() => Npc.Unit.LoadModelComplete, 300));
+
+        Global.ObjectMgr.UpdateNpcQuestMark();
+        Assert.True(EngineHost.RunUntil(() => Marker(Npc) != null && Marker(Npc).activeSelf, 300));
+        Assert.Same(Npc.Unit.transform, Marker(Npc).transform.parent);
+    }
+
+    // The quest-giver marker effect hanging under the NPC's unit.
+    static GameObject Marker(CNpc Npc)
+    {
+        foreach (CEffect Eff in Npc.Unit.GetComponentsInChildren<CEffect>(true))
+            return Eff.gameObject;
+        return null;
+    }
+
+    [Fact]
+    public void AMountRidesOnState20AndDismountsOn0()
+    {
+        World.GameScene();
+        CHero Me = Hero();
+        Me.ItemEquip(EITEM_EQUIP.EQUIP_SLOT_PET, true, true, true, 0, IGlobal.DataMgr.GetItemDef(902), false);
+        Assert.True(Me.Vehicle.IsSetVehicle);
+        Assert.False(Me.Vehicle.IsVehicle);
+
+        ChangeState(20);
+        Assert.True(Me.Vehicle.IsVehicle);
+        ChangeState(0);
+        Assert.False(Me.Vehicle.IsVehicle);
+
+        // Without a mount equipped, state 20 rides nothing.
+        Me.ItemRemoveEquip(EITEM_EQUIP.EQUIP_SLOT_PET, false);
+        ChangeState(20);
+        Assert.False(Me.Vehicle.IsVehicle);
+
+        // A mount whose model file is not in the list is equipped without loading anything.
+        Me.ItemEquip(EITEM_EQUIP.EQUIP_SLOT_PET, true, true, true, 0, IGlobal.DataMgr.GetItemDef(903), false);
+        Assert.True(Me.Vehicle.IsSetVehicle);
+    }
+
+    [Fact]
+    public void AnAnimationsEndEventCallsBack()
+    {
+        World.GameScene();
+        CHero Me = Hero();
+        CAniControl Ani = Me.Unit.m_AniContorl;
+        List<EAniEventType> Events = new List<EAniEventType>();
+        Ani.Play(3);                                            // its callbacks are set after Play
+        Ani.SetAniEndEvent(3, (Id, Name, Type) => Events.Add(Type), null);
+        Assert.True(EngineHost.RunUntil(() => Events.Count > 0, 300));
+        Assert.Equal(EAniEventType.Complete, Events[0]);
+
+        Assert.Single(Events);
+
+        // Another animation played first cancels the end event waiting.
+        List<EAniEventType> Old = new List<EAniEventType>();
+        Ani.Play(3);
+        Ani.SetAniEndEvent(3, (Id, Name, Type) => Old.Add(Type), null);
+        Ani.Play(1);
+        EngineHost.RunFrames(60);
+        Assert.Equal(new[] { EAniEventType.Cancel }, Old.ToArray());
+    }
+
+    [Fact]
+    public void AnEffectIsCreatedUnderItsParentAndEnded()
+    {
+        World.GameScene();
+        GameObject Parent = new GameObject("Parent");
+        CEffect Made = null;
+        bool Done = false;
+        Global.EffectMgr.CreateEffect(5101, Parent.transform, (CEffect Eff) => { Made = Eff; Done = true; });
+        Assert.True(EngineHost.RunUntil(() => Done, 300));
+        Assert.NotNull(Made);
+        Assert.Same(Parent.transform, Made.transform.parent);
+
+        Made.EffectEnd();
+        Assert.False(Made.gameObject.activeSelf);
+
+        // An unknown file id answers null.
+        bool Unknown = false;
+        Global.EffectMgr.CreateEffect(65000, Parent.transform, (CEffect Eff) => Unknown = Eff == null);
+        Assert.True(Unknown);
+    }
+
+    [Fact]
+    public void AnInfluenceIsAddedTicksDownAndIsRemoved()
+    {
+        World.GameScene();
+        CHero Me = Hero();
+        CInfluenceInfo Info = Global.InfluenceMgr.AddInfluence(Me, 1, 1000f, 5f);
+        Assert.NotNull(Info);
+        Assert.Same(Info, Me.ObjectInfluence.GetInfluenceInfo(1));
+        Assert.True(EngineHost.RunUntil(() => Info.m_InfluenceEffect != null, 10));   // its effect hangs on the hero
+        EngineHost.RunFrames(6);
+        Assert.InRange(Info.m_ApplyTime, 0.01f, 0.85f);
+        CEffect Eff = Info.m_InfluenceEffect;
+        Assert.True(Eff.transform.IsChildOf(Me.Unit.transform));
+        Assert.True(EngineHost.RunUntil(() => Me.ObjectInfluence.GetInfluenceInfo(1) == null, 300));
+        Assert.True(Eff == null);                                // ended with it
+
+        // An unknown influence is not added; one without time lasts until deleted.
+        Assert.Null(Global.InfluenceMgr.AddInfluence(Me, 999, 1000f, 0f));
+        Global.InfluenceMgr.AddInfluence(Me, 1, 0f, 5f);
+        EngineHost.RunFrames(60);
+        Assert.NotNull(Me.ObjectInfluence.GetInfluenceInfo(1));
+        Global.InfluenceMgr.DelInfluence(Me, 1);
+        Assert.Null(Me.ObjectInfluence.GetInfluenceInfo(1));
+    }
+
+    [Fact]
+    public void TheTerritoryManagerSaysWhenAnUpgradeIsPossible()
+    {
+        World.GameScene();
+        Hero(new ITEM_INFO { Idx = 1, ItemId = 2, Pos = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS, Amount = 40 });
+
+        ANS_TERRITORYLIST Ans = new ANS_TERRITORYLIST();
+        Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_TERRITORYLIST);
+        Ans.TerritoryNum = 1;
+        CHARACTER_TERRITORY Land = new CHARACTER_TERRITORY();
+        Land.Type = 0;
+        Land.Grade = 1;
+        Receive(Ans, Land);
+        Assert.True(Global.TerritoryMgr.IsUpGrade(0));          // level 5 and 40 of the 30 items
+        Assert.True(Global.TerritoryMgr.IsUpGrade());
+
+        Land.State = 1;                                          // an upgrade under way
+        Global.TerritoryMgr.Set(Land);
+        Assert.False(Global.TerritoryMgr.IsUpGrade(0));
+        Land.State = 0;
+        Land.Grade = 2;                                          // the next grade needs level 50
+        Global.TerritoryMgr.Set(Land);
+        Assert.False(Global.TerritoryMgr.IsUpGrade(0));
+        Land.Grade = 3;                                          // the top grade
+        Global.TerritoryMgr.Set(Land);
+        Assert.False(Global.TerritoryMgr.IsUpGrade(0));
+        Assert.False(Global.TerritoryMgr.IsUpGrade(10));
+    }
+
+    [Fact]
+    public void TheArenaKeepsItsRankingPages()
+    {
+        World.GameScene();
+        CArena Arena = Global.InDungeonMgr.Arena;
+        using (Server Srv = new Server())
+        {
+            ANS_ARENAEVENTRANKING Ans = new ANS_ARENAEVENTRANKING();
+            Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ARENAEVENTRANKING);
+            Ans.ArenaId = Arena.ArenaId;
+            Ans.Page = 1;
+            Ans.RankNum = 0;
+            Receive(Ans);
+            Assert.Equal(1, Arena.CurPage);
+            Assert.False(Arena.IsMaxPage);
+
+            Arena.ReqPage(20);                                  // the page shown is not full yet
+            Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.INDUNGEON));
+            Arena.ReqPage(40);
+            Assert.Equal(2, Srv.Read<REQ_ARENAEVENTRANKING>(EPAKCETCMD.REQ_ARENAEVENTRANKING).Page);
+
+            Ans.Page = 2;
+            Ans.bMaxPage = 1;
+            Receive(Ans);
+            Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.INDUNGEON));
+            Assert.Equal(2, Arena.CurPage);
+            Arena.ReqPage(60);             // no page after the last
+            Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.INDUNGEON));
+        }
+    }
+}
