@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
@@ -32,7 +33,16 @@ static class World
     /// <summary>A fresh engine: no objects, the repo's Resources, the data bundles as the download folder.</summary>
     static void ResetEngine()
     {
+        if (Global.NetworkMgr != null)
+            Global.NetworkMgr.Disconnect();
         EngineHost.Reset();
+        // Global's managers live as long as the process; a new scene here stands for a new run of
+        // the program, so they start again too (the data tables in IGlobal.DataMgr stay loaded).
+        foreach (FieldInfo Field in typeof(Global).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+        {
+            if (Field.DeclaringType == typeof(Global) && !Field.IsLiteral && !Field.IsInitOnly)
+                Field.SetValue(null, Field.FieldType.IsValueType ? Activator.CreateInstance(Field.FieldType) : null);
+        }
         Plugins.Device.Reset();
         EngineHost.ResourcesRoot = Path.Combine(Root, "Resources");
         EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-persistent-" + Environment.ProcessId);
