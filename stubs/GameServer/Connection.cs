@@ -30,6 +30,8 @@ namespace GameServer
         public Character Character;
         /// <summary>True once the character entered the map (others see it).</summary>
         public bool InMap;
+        /// <summary>True once the lists that follow the first map entry (achievements, quests, attendance, friends) went out.</summary>
+        public bool ListsSent;
         /// <summary>1 while the application is in the background (SYN_APPLICATIONSTATE).</summary>
         public byte AppState;
 
@@ -105,16 +107,25 @@ namespace GameServer
                         break;
                     TCP_HEADER Header = CPacket.BytesToStruct<TCP_HEADER>(Head);
                     if (Header.Ver != CPacket.TCP_PACKET_HEADER_VER || Header.Size <= HeaderSize || Header.Size > CTcp.SOCKET_BUFF_SIZE * 2)
+                    {
+                        m_Server.Log("client " + Id + ": bad frame header");
                         break;
+                    }
                     int BodySize = (int)Header.Size - HeaderSize;
                     byte[] Body = new byte[BodySize];
                     if (!ReadExactly(Body, BodySize))
                         break;
                     if (Header.Crc != Encryption.CCRC.CRC16(Body, BodySize) || Header.Seq != ++m_RecvSeq)
+                    {
+                        m_Server.Log("client " + Id + ": bad frame (crc or seq " + Header.Seq + ", expected " + m_RecvSeq + ")");
                         break;
+                    }
                     int Size = Unpack.Length;
                     if (!Compression.CLHA.Decompress(Body, BodySize, Unpack, 0, ref Size) || Size < 4)
+                    {
+                        m_Server.Log("client " + Id + ": body does not unpack");
                         break;
+                    }
                     byte[] Packet = new byte[Size];
                     Buffer.BlockCopy(Unpack, 0, Packet, 0, Size);
                     m_Server.OnPacket(this, Packet);

@@ -142,7 +142,6 @@ public class CAccountManager
     {
         AccLog("Session connected");
         Global.WindowMgr.WaitingWindow.Play(true, true);
-        Global.NetworkMgr.NetLock(ENET_LOCK.LOGIN);
         Global.NetworkMgr.ReqLogin(GlobalValue.AccountID, Global.GameMgr.m_Token);
     }
 }

@@ -164,9 +164,9 @@ namespace NetWork
               }
               m_Sock = new Socket(m_Family, SocketType.Stream, ProtocolType.Tcp);
             }
-            // The handle is passed as state so callbacks from an earlier, replaced socket can be
-            // recognised and ignored.
-            m_Sock.BeginConnect(EndPoint, new AsyncCallback(ConnectComplete), m_Sock.Handle);
+            // The socket itself is passed as state so callbacks from an earlier, replaced socket
+            // can be recognised and ignored (a new socket may reuse the old handle value).
+            m_Sock.BeginConnect(EndPoint, new AsyncCallback(ConnectComplete), m_Sock);
           }
         } catch(SocketException E) {
           m_LastError = E.Message;
@@ -180,10 +180,9 @@ namespace NetWork
       {
         bool bConnected = false;
         try {
-          IntPtr hIOCP = (IntPtr)ar.AsyncState;
-          // A mismatched handle means this completion belongs to a socket that was closed and
+          // Another socket means this completion belongs to a socket that was closed and
           // replaced; it is dropped without closing the new one.
-          if (m_Sock.Handle != hIOCP) {
+          if (!ReferenceEquals(m_Sock, ar.AsyncState)) {
             return;
           }
           m_Sock.EndConnect(ar);
@@ -202,7 +201,7 @@ namespace NetWork
         try {
           // Expand guarantees SOCKET_BUFF_SIZE free bytes past Offset before the read is posted.
           m_Recv.Expand(CTcp.SOCKET_BUFF_SIZE);
-          m_Sock.BeginReceive(m_Recv.Buff, m_Recv.Offset, CTcp.SOCKET_BUFF_SIZE, SocketFlags.None, new AsyncCallback(RecvComplete), m_Sock.Handle);
+          m_Sock.BeginReceive(m_Recv.Buff, m_Recv.Offset, CTcp.SOCKET_BUFF_SIZE, SocketFlags.None, new AsyncCallback(RecvComplete), m_Sock);
         } catch(SocketException E) {
           m_LastError = E.Message;
         }
@@ -212,8 +211,7 @@ namespace NetWork
       {
         int DataSize = 0;
         try {
-          IntPtr hIOCP = (IntPtr)ar.AsyncState;
-          if (m_Sock.Handle != hIOCP) {
+          if (!ReferenceEquals(m_Sock, ar.AsyncState)) {
             return;
           }
           DataSize = m_Sock.EndReceive(ar);
@@ -291,7 +289,7 @@ namespace NetWork
       protected void SendPost()
       {
         try {
-          m_Sock.BeginSend(m_SendPost.Buff, 0, m_SendPost.Offset, SocketFlags.None, new AsyncCallback(SendComplete), m_Sock.Handle);
+          m_Sock.BeginSend(m_SendPost.Buff, 0, m_SendPost.Offset, SocketFlags.None, new AsyncCallback(SendComplete), m_Sock);
         } catch(SocketException E) {
           m_LastError = E.Message;
         }
@@ -345,10 +343,8 @@ namespace NetWork
       void SendComplete(IAsyncResult ar)
       {
         int     DataSize = 0;
-        IntPtr  hIOCP    = IntPtr.Zero;
         try {
-          hIOCP = (IntPtr)ar.AsyncState;
-          if (m_Sock.Handle != hIOCP) {
+          if (!ReferenceEquals(m_Sock, ar.AsyncState)) {
             return;
           }
           DataSize = m_Sock.EndSend(ar);

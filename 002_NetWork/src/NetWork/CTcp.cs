@@ -47,8 +47,8 @@ namespace NetWork
       /// <summary>
       /// Starts a connect attempt; its end arrives as ECA_ONCONNECT. A closed socket keeps its
       /// handle value and cannot connect again, so an earlier connection's socket is replaced by a
-      /// fresh one first. The fresh one is made before the old one is released, so it cannot get
-      /// the old handle value, and late callbacks of the old socket see the mismatch and return.
+      /// fresh one first; late callbacks of the old socket see that it is no longer m_Sock and
+      /// return.
       /// </summary>
       public override bool Connect(ushort Port, string Ip)
       {

@@ -1,0 +1,204 @@
+// Stands in for the game's server: the server stand-in's achievement, quest, attendance and
+// character-event answers, and the lists it pushes when a character enters the map.
+using System;
+using System.Collections.Generic;
+using PacketDataDef;
+using PacketDef;
+
+namespace GameServer
+{
+    public partial class Server
+    {
+        public const int QUEST_GOAL = 3;
+        public const long QUEST_REWARD_GOLD = 500;
+        public const long ATTEND_REWARD_GOLD = 100;
+
+        void RegisterContent()
+        {
+            On(EPAKCETCMD.REQ_ACHIEVELIST, (C, P) => SendAchieveList(C));
+            On(EPAKCETCMD.REQ_ACHIEVEEVENTLIST, (C, P) =>
+            {
+                // no achievement events run on the stand-in
+                Send(C, new ANS_ACHIEVEEVENTLIST { Header = H(EPAKCETCMD.ANS_ACHIEVEEVENTLIST, C.Character == null ? ERR_FAIL : (short)0) });
+            });
+            On(EPAKCETCMD.REQ_REWARDACHIEVE, RewardAchieve);
+            On(EPAKCETCMD.REQ_ADDQUEST, AddQuest);
+            On(EPAKCETCMD.REQ_QUESTPROCESS, QuestProcess);
+            On(EPAKCETCMD.REQ_QUESTREWARD, QuestReward);
+            On(EPAKCETCMD.REQ_ATTEND, (C, P) => SendAttendList(C));
+            On(EPAKCETCMD.REQ_ATTENDREWARD, AttendReward);
+            On(EPAKCETCMD.REQ_CHARACTEREVENT, (C, P) =>
+            {
+                REQ_CHARACTEREVENT Req = Read<REQ_CHARACTEREVENT>(P);
+                Send(C, new ANS_CHARACTEREVENT { Header = H(EPAKCETCMD.ANS_CHARACTEREVENT, C.Character == null ? ERR_FAIL : ERR_NOT_FOUND), EventId = Req.EventId });
+            });
+        }
+
+        /// <summary>What the client gets after entering the map: achievements, quests, attendance, friends.</summary>
+        void SendEnterLists(Connection C)
+        {
+            SendAchieveList(C);
+            Character Ch = C.Character;
+            List<QUEST_INFO> Quests = new List<QUEST_INFO>(Ch.Quests.Values);
+            List<COMPLETEQUEST_INFO> Done = Ch.CompletedQuests.ConvertAll(q => new COMPLETEQUEST_INFO { QuestId = q });
+            Send(C, new ANS_QUESTLIST { Header = H(EPAKCETCMD.ANS_QUESTLIST), QuestNum = (ushort)Quests.Count, CompleteQuestNum = (ushort)Done.Count }, Quests, Done);
+            if (!Ch.Attend.ContainsKey(1))
+                Ch.Attend[1] = new ATTEND_INFO { Id = 1, Attend = 1, Recv = 0 };
+            SendAttendList(C);
+            SendFriendList(C);
+        }
+
+        void SendAchieveList(Connection C)
+        {
+            Character Ch = C.Character;
+            if (Ch == null)
+            {
+                Send(C, new ANS_ACHIEVELIST { Header = H(EPAKCETCMD.ANS_ACHIEVELIST, ERR_FAIL) });
+                return;
+            }
+            List<ACHIEVE_INFO> L = new List<ACHIEVE_INFO>(Ch.Achieves.Values);
+            Send(C, new ANS_ACHIEVELIST { Header = H(EPAKCETCMD.ANS_ACHIEVELIST), InitTime = 0, InitWeekDay = 1, AchieveNum = (ushort)L.Count }, L);
+        }
+
+        void SendAttendList(Connection C)
+        {
+            Character Ch = C.Character;
+            List<ATTEND_INFO> L = Ch == null ? new List<ATTEND_INFO>() : new List<ATTEND_INFO>(Ch.Attend.Values);
+            Send(C, new ANS_ATTENDLIST { Header = H(EPAKCETCMD.ANS_ATTEND, Ch == null ? ERR_FAIL : (short)0), AttendInfoNum = (byte)L.Count }, L);
+        }
+
+        /// <summary>
+        /// REQ_REWARDACHIEVE: the step ProcessId must be the next unclaimed step of AchieveId and its
+        /// Progress reached; its SAchieveReward rows are paid (Type 1 item, 2 currency, 3 booty) and
+        /// the step is recorded as claimed.
+        /// </summary>
+        void RewardAchieve(Connection C, byte[] P)
+        {
+            REQ_REWARDACHIEVE Req = Read<REQ_REWARDACHIEVE>(P);
+            Character Ch = C.Character;
+            ANS_REWARDACHIEVE Ans = new ANS_REWARDACHIEVE { AchieveId = Req.AchieveId, ProcessId = Req.ProcessId };
+            ACHIEVE_INFO Info;
+            AchieveDef Def = State.AchieveDefs.Find(a => a.AchieveId == Req.AchieveId);
+            short Rtn = 0;
+            Dictionary<string, string> Step = null;
+            if (Ch == null || Def == null || !Ch.Achieves.TryGetValue(Req.AchieveId, out Info)) { Rtn = ERR_NOT_FOUND; Info = default(ACHIEVE_INFO); }
+            else
+            {
+                long Next = Info.ProcessId == 0 ? Def.FirstProcessId : Table.Num(State.AchieveProcess.Find("ProcessId", Info.ProcessId), "NextProcessId");
+                Step = Next == 0 ? null : State.AchieveProcess.Find("ProcessId", Next);
+                if (Step == null || Next != Req.ProcessId) Rtn = ERR_FAIL;
+                else if (Info.Progress < Table.Num(Step, "Progress")) Rtn = ERR_NOT_ENOUGH;
+            }
+            if (Rtn < 0)
+            {
+                Ans.Header = H(EPAKCETCMD.ANS_REWARDACHIEVE, Rtn);
+                Send(C, Ans);
+                return;
+            }
+            List<ITEM_INFO> Items = new List<ITEM_INFO>();
+            List<POINT_INFO> Points = new List<POINT_INFO>();
+            List<BOOTY_INFO> Booty = new List<BOOTY_INFO>();
+            long RewardId = Table.Num(Step, "RewardId");
+            foreach (Dictionary<string, string> R in State.AchieveReward.Rows)
+            {
+                if (Table.Num(R, "RewardId") != RewardId)
+                    continue;
+                Pay(Ch, (int)Table.Num(R, "Type"), (ushort)Table.Num(R, "ItemId"), Table.Num(R, "Amount"), Items, Points, Booty);
+            }
+            Info.ProcessId = Req.ProcessId;
+            Ch.Achieves[Req.AchieveId] = Info;
+            Ans.Header = H(EPAKCETCMD.ANS_REWARDACHIEVE);
+            Ans.ItemNum = (ushort)Items.Count; Ans.PointNum = (ushort)Points.Count; Ans.BootyNum = (ushort)Booty.Count;
+            Send(C, Ans, Items, Points, Booty);
+        }
+
+        /// <summary>Gives a reward: Type 1 an item, 2 a currency (Id = EPOINT_TYPE), 3 a booty; the changed records are added to the lists.</summary>
+        void Pay(Character Ch, int Type, ushort Id, long Amount, List<ITEM_INFO> Items, List<POINT_INFO> Points, List<BOOTY_INFO> Booty)
+        {
+            switch (Type)
+            {
+                case 1:
+                    List<Item> Got = State.AddItem(Ch, Id, (uint)Math.Max(1, Amount));
+                    if (Got != null) foreach (Item I in Got) Items.Add(I.Info());
+                    break;
+                case 2:
+                    Ch.Points[Id] = Ch.Point(Id) + Amount;
+                    Points.RemoveAll(p => p.Type == Id);
+                    Points.Add(Ch.PointInfo(Id));
+                    break;
+                case 3:
+                    BOOTY_INFO B;
+                    if (!Ch.Booty.TryGetValue(Id, out B)) B = new BOOTY_INFO { BootyId = Id, Lev = 1 };
+                    B.Amount = (short)Math.Min(short.MaxValue, B.Amount + Amount);
+                    Ch.Booty[Id] = B;
+                    Booty.Add(B);
+                    break;
+            }
+        }
+
+        void AddQuest(Connection C, byte[] P)
+        {
+            REQ_ADDQUEST Req = Read<REQ_ADDQUEST>(P);
+            Character Ch = C.Character;
+            short Rtn = Ch == null || Req.QuestId == 0 ? ERR_FAIL : (Ch.Quests.ContainsKey(Req.QuestId) || Ch.CompletedQuests.Contains(Req.QuestId) ? ERR_EXISTS : (short)0);
+            QUEST_INFO Q = new QUEST_INFO { QuestId = Req.QuestId, State = 1, Progress = 0 };
+            if (Rtn == 0) Ch.Quests[Req.QuestId] = Q;
+            Send(C, new ANS_ADDQUEST { Header = H(EPAKCETCMD.ANS_ADDQUEST, Rtn), QuestInfo = Q });
+        }
+
+        /// <summary>REQ_QUESTPROCESS: one step of the quest done; at QUEST_GOAL steps it is complete (State 2).</summary>
+        void QuestProcess(Connection C, byte[] P)
+        {
+            REQ_QUESTPROCESS Req = Read<REQ_QUESTPROCESS>(P);
+            Character Ch = C.Character;
+            QUEST_INFO Q;
+            if (Ch == null || !Ch.Quests.TryGetValue(Req.Id, out Q))
+            {
+                Send(C, new ANS_QUESTPROCESS { Header = H(EPAKCETCMD.ANS_QUESTPROCESS, ERR_NOT_FOUND), QuestInfo = new QUEST_INFO { QuestId = Req.Id } });
+                return;
+            }
+            if (Q.Progress < QUEST_GOAL) Q.Progress++;
+            if (Q.Progress >= QUEST_GOAL) Q.State = 2;
+            Ch.Quests[Req.Id] = Q;
+            Send(C, new ANS_QUESTPROCESS { Header = H(EPAKCETCMD.ANS_QUESTPROCESS), QuestInfo = Q });
+        }
+
+        void QuestReward(Connection C, byte[] P)
+        {
+            REQ_QUESTREWARD Req = Read<REQ_QUESTREWARD>(P);
+            Character Ch = C.Character;
+            QUEST_INFO Q;
+            if (Ch == null || !Ch.Quests.TryGetValue(Req.QuestId, out Q) || Q.State != 2)
+            {
+                Send(C, new ANS_QUESTREWARD { Header = H(EPAKCETCMD.ANS_QUESTREWARD, Ch == null || !Ch.Quests.ContainsKey(Req.QuestId) ? ERR_NOT_FOUND : ERR_NOT_ENOUGH), QuestId = Req.QuestId });
+                return;
+            }
+            Ch.Quests.Remove(Req.QuestId);
+            Ch.CompletedQuests.Add(Req.QuestId);
+            List<ITEM_INFO> Items = new List<ITEM_INFO>();
+            List<POINT_INFO> Points = new List<POINT_INFO>();
+            List<BOOTY_INFO> Booty = new List<BOOTY_INFO>();
+            Pay(Ch, 2, (ushort)EPOINT_TYPE.GOLD, QUEST_REWARD_GOLD, Items, Points, Booty);
+            Send(C, new ANS_QUESTREWARD { Header = H(EPAKCETCMD.ANS_QUESTREWARD), QuestId = Req.QuestId, ItemNum = 0, PointNum = (ushort)Points.Count, BootyNum = 0 }, Points);
+        }
+
+        /// <summary>REQ_ATTENDREWARD: the day's attendance reward (ATTEND_REWARD_GOLD x days) once per day.</summary>
+        void AttendReward(Connection C, byte[] P)
+        {
+            REQ_ATTENDREWARD Req = Read<REQ_ATTENDREWARD>(P);
+            Character Ch = C.Character;
+            ATTEND_INFO A;
+            if (Ch == null || !Ch.Attend.TryGetValue(Req.Id, out A) || A.Recv != 0)
+            {
+                Send(C, new ANS_ATTENDREWARD { Header = H(EPAKCETCMD.ANS_ATTENDREWARD, Ch == null || !Ch.Attend.ContainsKey(Req.Id) ? ERR_NOT_FOUND : ERR_EXISTS), Id = Req.Id });
+                return;
+            }
+            A.Recv = 1;
+            Ch.Attend[Req.Id] = A;
+            ushort Gold = (ushort)EPOINT_TYPE.GOLD;
+            Ch.Points[Gold] = Ch.Point(Gold) + ATTEND_REWARD_GOLD * A.Attend;
+            Send(C, new ANS_ATTENDREWARD { Header = H(EPAKCETCMD.ANS_ATTENDREWARD), Id = Req.Id, Attend = A.Attend });
+            Send(C, new SYN_UPDATEPOINT { Header = H(EPAKCETCMD.SYN_UPDATE_POINT), Type = Gold, Balance = Ch.Point(Gold) });
+        }
+    }
+}

@@ -1,0 +1,327 @@
+// Stands in for the game's server: the server stand-in's item answers (equip, use, move between
+// inventory and warehouse, remove, boxes, making, extracting, life time, booty, gifts, NPC shop).
+using System;
+using System.Collections.Generic;
+using PacketDataDef;
+using PacketDef;
+
+namespace GameServer
+{
+    public partial class Server
+    {
+        void RegisterItems()
+        {
+            On(EPAKCETCMD.REQ_EQUIP_ITEM, EquipItem);
+            On(EPAKCETCMD.REQ_MOVE_ITEM, MoveItem);
+            On(EPAKCETCMD.REQ_USE_ITEM, UseItem);
+            On(EPAKCETCMD.REQ_USEBOX_ITEM, UseBoxItem);
+            On(EPAKCETCMD.REQ_REMOVE_ITEM, RemoveItem);
+            On(EPAKCETCMD.REQ_PICK_ITEM, (C, P) =>
+            {
+                // nothing is ever dropped here, so there is nothing to pick up
+                REQ_PICKITEM Req = Read<REQ_PICKITEM>(P);
+                Send(C, new ANS_PICKITEM { Header = H(EPAKCETCMD.ANS_PICK_ITEM, ERR_NOT_FOUND), Id = Req.Id });
+            });
+            On(EPAKCETCMD.REQ_EXTRACTING_ITEM, ExtractingItem);
+            On(EPAKCETCMD.REQ_MAKING_ITEM, MakingItem);
+            On(EPAKCETCMD.REQ_UPDATE_ITEM_LIFETIME, UpdateItemLifeTime);
+            On(EPAKCETCMD.REQ_LEVELUPBOOTY, LevelUpBooty);
+            On(EPAKCETCMD.REQ_GIFTLIST, (C, P) =>
+            {
+                // the stand-in keeps no gifts: the list is empty
+                Send(C, new ANS_GIFTLIST { Header = H(EPAKCETCMD.ANS_GIFTLIST, C.Character == null ? ERR_FAIL : (short)0), GiftNum = 0 });
+            });
+            On(EPAKCETCMD.REQ_NPC_SHOP_ITEMLIST, NpcShopItemList);
+            On(EPAKCETCMD.REQ_NPC_TALK, (C, P) =>
+            {
+                REQ_NPCTALK Req = Read<REQ_NPCTALK>(P);
+                Send(C, new ANS_NPCTALK { Header = H(EPAKCETCMD.ANS_NPC_TALK, C.Character == null ? ERR_FAIL : (short)0), Id = Req.Id });
+            });
+        }
+
+        static bool IsEquipPos(ushort Pos) { return Pos < (ushort)EITEM_EQUIP.EQUIP_SLOT_END; }
+
+        bool IsBagPos(Character Ch, ushort Pos)
+        {
+            return Pos >= (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS && Pos < (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS + Ch.InvenMaxSize;
+        }
+
+        bool FitsSlot(Item I, ushort Pos)
+        {
+            if (I == null || !IsEquipPos(Pos))
+                return true;
+            return State.EquipSlotOf(I.ItemId) == Pos;
+        }
+
+        /// <summary>REQ_EQUIP_ITEM: the items in SrcPos and DestPos swap (put on, take off, or change); the map sees the change.</summary>
+        void EquipItem(Connection C, byte[] P)
+        {
+            REQ_EQUIPITEM Req = Read<REQ_EQUIPITEM>(P);
+            Character Ch = C.Character;
+            ANS_EQUIPITEM Ans = new ANS_EQUIPITEM { SrcPos = Req.SrcPos, DestPos = Req.DestPos };
+            short Rtn = 0;
+            if (Ch == null) Rtn = ERR_FAIL;
+            else
+            {
+                bool SrcOk = IsEquipPos(Req.SrcPos) || IsBagPos(Ch, Req.SrcPos);
+                bool DestOk = IsEquipPos(Req.DestPos) || IsBagPos(Ch, Req.DestPos);
+                Item Src = Ch.ItemAt(Req.SrcPos), Dest = Ch.ItemAt(Req.DestPos);
+                if (!SrcOk || !DestOk || Req.SrcPos == Req.DestPos || (Src == null && Dest == null)) Rtn = ERR_FAIL;
+                else if (!IsEquipPos(Req.SrcPos) && !IsEquipPos(Req.DestPos)) Rtn = ERR_FAIL; // not an equip move
+                else if (!FitsSlot(Src, Req.DestPos) || !FitsSlot(Dest, Req.SrcPos)) Rtn = ERR_FAIL;
+                else
+                {
+                    Ch.Items.Remove(Req.SrcPos);
+                    Ch.Items.Remove(Req.DestPos);
+                    if (Src != null) { Src.Pos = Req.DestPos; Ch.Items[Src.Pos] = Src; }
+                    if (Dest != null) { Dest.Pos = Req.SrcPos; Ch.Items[Dest.Pos] = Dest; }
+                }
+            }
+            Ans.Header = H(EPAKCETCMD.ANS_EQUIP_ITEM, Rtn);
+            Send(C, Ans);
+            if (Rtn < 0)
+                return;
+            foreach (ushort Pos in new[] { Req.SrcPos, Req.DestPos })
+            {
+                if (!IsEquipPos(Pos))
+                    continue;
+                Item Now = Ch.ItemAt(Pos);
+                EQUIPITEM_INFO E = new EQUIPITEM_INFO { Pos = Pos, ItemId = Now == null ? (ushort)0 : Now.ItemId, Enhanced = Now == null ? (byte)0 : Now.Enhanced };
+                if (C.InMap)
+                    SendToMap(C, Pack(new SYN_EQUIPITEM { Header = H(EPAKCETCMD.SYN_EQUIP_ITEM), Id = Ch.Id, EquipInfo = E }), false);
+            }
+        }
+
+        /// <summary>REQ_MOVE_ITEM: Type 1 puts the bag slot Idx into the warehouse, Type 0 takes the warehouse item Idx out.</summary>
+        void MoveItem(Connection C, byte[] P)
+        {
+            REQ_MOVEITEM Req = Read<REQ_MOVEITEM>(P);
+            Character Ch = C.Character;
+            ANS_MOVEITEM Ans = new ANS_MOVEITEM { Type = Req.Type };
+            List<ITEM_INFO> Bag = new List<ITEM_INFO>(), House = new List<ITEM_INFO>();
+            short Rtn = 0;
+            if (Ch == null) Rtn = ERR_FAIL;
+            else if (Req.Type == 1)
+            {
+                Item I = Req.Idx <= ushort.MaxValue ? Ch.ItemAt((ushort)Req.Idx) : null;
+                if (I == null || !IsBagPos(Ch, I.Pos)) Rtn = ERR_NOT_FOUND;
+                else if (Ch.Warehouse.Count >= Ch.WareHouseMaxSize) Rtn = ERR_FULL;
+                else
+                {
+                    Ch.Items.Remove(I.Pos);
+                    ITEM_INFO Gone = I.Info(); Gone.Amount = 0;
+                    Bag.Add(Gone);
+                    I.Pos = (ushort)Ch.Warehouse.Count;
+                    Ch.Warehouse.Add(I);
+                    House.Add(I.Info());
+                }
+            }
+            else
+            {
+                Item I = Ch.Warehouse.Find(x => x.Idx == (long)Req.Idx);
+                ushort Slot = State.FreeSlot(Ch);
+                if (I == null) Rtn = ERR_NOT_FOUND;
+                else if (Slot == 0) Rtn = ERR_FULL;
+                else
+                {
+                    Ch.Warehouse.Remove(I);
+                    ITEM_INFO Gone = I.Info(); Gone.Amount = 0;
+                    House.Add(Gone);
+                    I.Pos = Slot;
+                    Ch.Items[Slot] = I;
+                    Bag.Add(I.Info());
+                }
+            }
+            Ans.Header = H(EPAKCETCMD.ANS_MOVE_ITEM, Rtn);
+            Ans.ItemNum = (ushort)Bag.Count;
+            Ans.WarehouseItemNum = (ushort)House.Count;
+            Send(C, Ans, Bag, House);
+        }
+
+        /// <summary>Takes Amount from the bag item in Pos; null (and nothing changes) when there is not enough.</summary>
+        Item TakeFromSlot(Character Ch, ushort Pos, uint Amount)
+        {
+            Item I = Ch.ItemAt(Pos);
+            if (I == null || !IsBagPos(Ch, Pos) || I.Amount < Amount)
+                return null;
+            I.Amount -= Amount;
+            if (I.Amount == 0)
+                Ch.Items.Remove(Pos);
+            return I;
+        }
+
+        /// <summary>REQ_USE_ITEM: one use (or Amount) of the item is spent; a potion restores HP (and MP) by its price.</summary>
+        void UseItem(Connection C, byte[] P)
+        {
+            REQ_USEITEM Req = Read<REQ_USEITEM>(P);
+            Character Ch = C.Character;
+            uint Amount = Math.Max(1u, Req.Amount);
+            Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
+            ANS_USEITEM Ans = new ANS_USEITEM();
+            if (I == null || IsEquipPos(Req.Pos) || State.EquipSlotOf(I.ItemId) >= 0 || TakeFromSlot(Ch, Req.Pos, Amount) == null)
+            {
+                Ans.Header = H(EPAKCETCMD.ANS_USE_ITEM, I == null ? ERR_NOT_FOUND : ERR_FAIL);
+                Send(C, Ans);
+                return;
+            }
+            Ans.Header = H(EPAKCETCMD.ANS_USE_ITEM);
+            Ans.ItemInfo = I.Info();
+            Send(C, Ans);
+            if ((EITEM_TYPE)State.Row(I.ItemId).Type == EITEM_TYPE.ITEM_TYPE_POTION)
+            {
+                Ch.Hp = Math.Min(Ch.MaxHp, Ch.Hp + Math.Max(10, State.Row(I.ItemId).Price) * (int)Amount);
+                SYN_CHARACTERHP Hp = new SYN_CHARACTERHP { Header = H(EPAKCETCMD.SYN_UPDATE_CHARACTER_HP), Id = Ch.Id, CurHp = Ch.Hp, MaxHp = Ch.MaxHp };
+                if (C.InMap) SendToMap(C, Pack(Hp), true); else Send(C, Hp);
+            }
+        }
+
+        /// <summary>REQ_USEBOX_ITEM: a box (SItemBox row) is opened Amount times; each gives one of every item of its GroupId.</summary>
+        void UseBoxItem(Connection C, byte[] P)
+        {
+            REQ_USEBOXITEM Req = Read<REQ_USEBOXITEM>(P);
+            Character Ch = C.Character;
+            uint Amount = Math.Max(1u, Req.Amount);
+            Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
+            Dictionary<string, string> Box = I == null ? null : State.ItemBox.Find("BoxId", I.ItemId);
+            if (I == null || Box == null || I.Amount < Amount)
+            {
+                Send(C, new ANS_USEBOXITEM { Header = H(EPAKCETCMD.ANS_USEBOX_ITEM, I == null ? ERR_NOT_FOUND : ERR_FAIL) });
+                return;
+            }
+            TakeFromSlot(Ch, Req.Pos, Amount);
+            List<ITEM_INFO> Got = new List<ITEM_INFO> { I.Info() };
+            long Group = Table.Num(Box, "GroupId");
+            foreach (ItemRow Row in new List<ItemRow>(State.ItemTable.Values))
+            {
+                if (Row.GroupId != Group || Group == 0)
+                    continue;
+                List<Item> Changed = State.AddItem(Ch, Row.Id, Amount);
+                if (Changed != null) foreach (Item X in Changed) Got.Add(X.Info());
+            }
+            Send(C, new ANS_USEBOXITEM { Header = H(EPAKCETCMD.ANS_USEBOX_ITEM), ItemNum = (ushort)Got.Count }, Got);
+        }
+
+        void RemoveItem(Connection C, byte[] P)
+        {
+            REQ_REMOVEITEM Req = Read<REQ_REMOVEITEM>(P);
+            Character Ch = C.Character;
+            Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
+            if (I == null || !IsBagPos(Ch, Req.Pos))
+            {
+                Send(C, new ANS_REMOVEITEM { Header = H(EPAKCETCMD.ANS_REMOVE_ITEM, ERR_NOT_FOUND), Pos = Req.Pos });
+                return;
+            }
+            Ch.Items.Remove(Req.Pos);
+            Send(C, new ANS_REMOVEITEM { Header = H(EPAKCETCMD.ANS_REMOVE_ITEM), Idx = I.Idx, Pos = Req.Pos });
+        }
+
+        /// <summary>REQ_EXTRACTING_ITEM: a worn-type item in the bag is broken down for half its price in gold.</summary>
+        void ExtractingItem(Connection C, byte[] P)
+        {
+            REQ_EXTRACTINGITEM Req = Read<REQ_EXTRACTINGITEM>(P);
+            Character Ch = C.Character;
+            Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
+            if (I == null || !IsBagPos(Ch, Req.Pos) || State.EquipSlotOf(I.ItemId) < 0)
+            {
+                Send(C, new ANS_EXTRACTINGITEM { Header = H(EPAKCETCMD.ANS_EXTRACTING_ITEM, I == null ? ERR_NOT_FOUND : ERR_FAIL) });
+                return;
+            }
+            Ch.Items.Remove(Req.Pos);
+            ITEM_INFO Gone = I.Info(); Gone.Amount = 0;
+            ushort Gold = (ushort)EPOINT_TYPE.GOLD;
+            Ch.Points[Gold] = Ch.Point(Gold) + Math.Max(1, State.Row(I.ItemId).Price / 2) * I.Amount;
+            Send(C, new ANS_EXTRACTINGITEM { Header = H(EPAKCETCMD.ANS_EXTRACTING_ITEM), ItemNum = 1, PointNum = 1 }, Gone, Ch.PointInfo(Gold));
+        }
+
+        /// <summary>REQ_MAKING_ITEM: Count times the SItemMaking recipe: its Price in PriceType is paid, its ItemId made.</summary>
+        void MakingItem(Connection C, byte[] P)
+        {
+            REQ_MAKINGITEM Req = Read<REQ_MAKINGITEM>(P);
+            Character Ch = C.Character;
+            Dictionary<string, string> Recipe = State.ItemMaking.Find("Id", Req.MakingId);
+            ANS_MAKINGITEM Ans = new ANS_MAKINGITEM { MakingId = Req.MakingId, Count = Req.Count };
+            if (Ch == null || Recipe == null || Req.Count == 0)
+            {
+                Ans.Header = H(EPAKCETCMD.ANS_MAKING_ITEM, Recipe == null ? ERR_NOT_FOUND : ERR_FAIL);
+                Send(C, Ans);
+                return;
+            }
+            ushort PriceType = (ushort)Table.Num(Recipe, "PriceType", (long)EPOINT_TYPE.GOLD);
+            long Cost = Table.Num(Recipe, "Price") * Req.Count;
+            if (Ch.Point(PriceType) < Cost)
+            {
+                Ans.Header = H(EPAKCETCMD.ANS_MAKING_ITEM, ERR_NOT_ENOUGH);
+                Send(C, Ans);
+                return;
+            }
+            List<Item> Made = State.AddItem(Ch, (ushort)Table.Num(Recipe, "ItemId"), Req.Count);
+            if (Made == null)
+            {
+                Ans.Header = H(EPAKCETCMD.ANS_MAKING_ITEM, ERR_FULL);
+                Send(C, Ans);
+                return;
+            }
+            Ch.Points[PriceType] = Ch.Point(PriceType) - Cost;
+            List<ITEM_INFO> Items = Made.ConvertAll(x => x.Info());
+            Ans.Header = H(EPAKCETCMD.ANS_MAKING_ITEM);
+            Ans.ItemNum = (ushort)Items.Count;
+            Ans.PointNum = 1;
+            Send(C, Ans, Items, Ch.PointInfo(PriceType));
+        }
+
+        public const long LIFETIME_PRICE = 10;
+        public const uint LIFETIME_SECONDS = 30 * 24 * 3600;
+
+        /// <summary>REQ_UPDATE_ITEM_LIFETIME: a timed item gets 30 more days for LIFETIME_PRICE diamonds.</summary>
+        void UpdateItemLifeTime(Connection C, byte[] P)
+        {
+            REQ_UPDATEITEMLIFETIME Req = Read<REQ_UPDATEITEMLIFETIME>(P);
+            Character Ch = C.Character;
+            Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
+            ushort Dia = (ushort)EPOINT_TYPE.DIAMOND;
+            short Rtn = I == null ? ERR_NOT_FOUND : (I.LifeTime == 0 ? ERR_FAIL : (Ch.Point(Dia) < LIFETIME_PRICE ? ERR_NOT_ENOUGH : (short)0));
+            if (Rtn < 0)
+            {
+                Send(C, new ANS_UPDATEITEMLIFETIME { Header = H(EPAKCETCMD.ANS_UPDATE_ITEM_LIFETIME, Rtn) });
+                return;
+            }
+            Ch.Points[Dia] = Ch.Point(Dia) - LIFETIME_PRICE;
+            I.LifeTime += LIFETIME_SECONDS;
+            Send(C, new ANS_UPDATEITEMLIFETIME { Header = H(EPAKCETCMD.ANS_UPDATE_ITEM_LIFETIME), ItemInfo = I.Info(), PointNum = 1 }, Ch.PointInfo(Dia));
+        }
+
+        /// <summary>REQ_LEVELUPBOOTY: a held booty goes up a level for 100 x level of the price currency.</summary>
+        void LevelUpBooty(Connection C, byte[] P)
+        {
+            REQ_LEVELUPBOOTY Req = Read<REQ_LEVELUPBOOTY>(P);
+            Character Ch = C.Character;
+            BOOTY_INFO B;
+            ushort PriceType = Req.PriceType == 0 ? (ushort)EPOINT_TYPE.GOLD : (ushort)EPOINT_TYPE.DIAMOND;
+            if (Ch == null || !Ch.Booty.TryGetValue(Req.BootyId, out B))
+            {
+                Send(C, new ANS_LEVELUPBOOTY { Header = H(EPAKCETCMD.ANS_LEVELUPBOOTY, ERR_NOT_FOUND) });
+                return;
+            }
+            long Cost = 100L * Math.Max((byte)1, B.Lev);
+            if (Ch.Point(PriceType) < Cost)
+            {
+                Send(C, new ANS_LEVELUPBOOTY { Header = H(EPAKCETCMD.ANS_LEVELUPBOOTY, ERR_NOT_ENOUGH), BootyInfo = B });
+                return;
+            }
+            Ch.Points[PriceType] = Ch.Point(PriceType) - Cost;
+            B.Lev++;
+            Ch.Booty[Req.BootyId] = B;
+            Send(C, new ANS_LEVELUPBOOTY { Header = H(EPAKCETCMD.ANS_LEVELUPBOOTY), BootyInfo = B, PointNum = 1 }, Ch.PointInfo(PriceType));
+        }
+
+        /// <summary>REQ_NPC_SHOP_ITEMLIST: the shop sells every item of the table for its price in gold.</summary>
+        void NpcShopItemList(Connection C, byte[] P)
+        {
+            REQ_NPCSHOPITEMLIST Req = Read<REQ_NPCSHOPITEMLIST>(P);
+            List<NPCSHOPITEM_INFO> Goods = new List<NPCSHOPITEM_INFO>();
+            foreach (ItemRow R in State.ItemTable.Values)
+                Goods.Add(new NPCSHOPITEM_INFO { ItemId = R.Id, Amount = 1, PriceType = (ushort)EPOINT_TYPE.GOLD, Price = Math.Max(1, R.Price) });
+            Send(C, new ANS_NPCSHOPITEMLIST { Header = H(EPAKCETCMD.ANS_NPC_SHOP_ITEMLIST, C.Character == null ? ERR_FAIL : (short)0), NpcId = Req.NpcId, ShopId = Req.ShopId, ItemNum = (ushort)Goods.Count }, Goods);
+        }
+    }
+}

@@ -1,0 +1,389 @@
+// Stands in for the game's server: the server stand-in's remaining answers (character options,
+// status change, rest exp, currencies, transform, revive, state, quick slots, viewing another
+// character, living contents, skills, rankings, party, guild and dungeon requests).
+using System;
+using System.Collections.Generic;
+using PacketDataDef;
+using PacketDef;
+
+namespace GameServer
+{
+    public partial class Server
+    {
+        public const long EXCHANGE_RATE = 100;      // gold per diamond
+        public const long CHARGE_PRICE = 10;        // diamonds for a full action-point charge
+        public const long ACTION_POINT_MAX = 100;
+        public const int TRANSFORM_TP = 100;
+        public const int RANKING_PAGE = 20;
+        public const int PARTY_MAX = 4;
+
+        void RegisterOther()
+        {
+            On(EPAKCETCMD.REQ_UPDATE_CHARACTER_OPTION, (C, P) =>
+            {
+                REQ_UPDATECHARACTEROPTION Req = Read<REQ_UPDATECHARACTEROPTION>(P);
+                if (C.Character == null) { Send(C, new ANS_UPDATECHARACTEROPTION { Header = H(EPAKCETCMD.ANS_UPDATE_CHARACTER_OPTION, ERR_FAIL) }); return; }
+                C.Character.Options = Req.Options;
+                Send(C, new ANS_UPDATECHARACTEROPTION { Header = H(EPAKCETCMD.ANS_UPDATE_CHARACTER_OPTION), Options = Req.Options });
+                if (C.InMap) SendToMap(C, Pack(new SYN_UPDATECHARACTEROPTION { Header = H(EPAKCETCMD.SYN_UPDATE_CHARACTER_OPTION), Id = C.Character.Id, Options = Req.Options }), false);
+            });
+            On(EPAKCETCMD.REQ_UPDATE_CHARACTER_STATUS, UpdateCharacterStatus);
+            On(EPAKCETCMD.REQ_GET_CHARACTER_RESTEXP, CharacterRestExp);
+            On(EPAKCETCMD.REQ_EXCHANGEPOINT, ExchangePoint);
+            On(EPAKCETCMD.REQ_CHARGEPOINT, ChargePoint);
+            On(EPAKCETCMD.REQ_USEPOINT, UsePoint);
+            On(EPAKCETCMD.REQ_TRANSFORM, Transform);
+            On(EPAKCETCMD.REQ_REGISTERTRANSFORM, (C, P) =>
+            {
+                REQ_REGISTERTRANSFORM Req = Read<REQ_REGISTERTRANSFORM>(P);
+                if (C.Character != null) C.Character.RegisterTransformId = Req.TransformId;
+                Send(C, new ANS_REGISTERTRANSFORM { Header = H(EPAKCETCMD.ANS_REGISTERTRANSFORM, C.Character == null ? ERR_FAIL : (short)0), TransformId = Req.TransformId });
+            });
+            On(EPAKCETCMD.REQ_REVIVE, Revive);
+            On(EPAKCETCMD.REQ_CHANGE_STATE, (C, P) =>
+            {
+                REQ_CHANGESTATE Req = Read<REQ_CHANGESTATE>(P);
+                if (C.Character == null) { Send(C, new ANS_CHANGESTATE { Header = H(EPAKCETCMD.ANS_CHANGE_STATE, ERR_FAIL) }); return; }
+                C.Character.State = Req.State;
+                Send(C, new ANS_CHANGESTATE { Header = H(EPAKCETCMD.ANS_CHANGE_STATE), State = Req.State });
+                if (C.InMap) SendToMap(C, Pack(new SYN_CHANGESTATE { Header = H(EPAKCETCMD.SYN_CHANGE_STATE), Id = C.Character.Id, State = Req.State }), false);
+            });
+            On(EPAKCETCMD.REQ_CHANGE_PVPSTATE, (C, P) =>
+            {
+                REQ_CHANGEPVPSTATE Req = Read<REQ_CHANGEPVPSTATE>(P);
+                if (C.Character == null) { Send(C, new ANS_CHANGEPVPSTATE { Header = H(EPAKCETCMD.ANS_CHANGE_PVPSTATE, ERR_FAIL) }); return; }
+                C.Character.PvpState = Req.PvpState;
+                Send(C, new ANS_CHANGEPVPSTATE { Header = H(EPAKCETCMD.ANS_CHANGE_PVPSTATE), PvpState = Req.PvpState });
+                if (C.InMap) SendToMap(C, Pack(new SYN_CHANGEPVPSTATE { Header = H(EPAKCETCMD.SYN_CHANGE_PVPSTATE), Id = C.Character.Id, PvpState = Req.PvpState }), false);
+            });
+            On(EPAKCETCMD.REQ_REGISTER_QUICKSLOT, (C, P) =>
+            {
+                REQ_REGISTERQUICKSLOT Req = Read<REQ_REGISTERQUICKSLOT>(P);
+                if (C.Character == null) { Send(C, new ANS_REGISTERQUICKSLOT { Header = H(EPAKCETCMD.ANS_REGISTER_QUICKSLOT, ERR_FAIL) }); return; }
+                if (Req.QuickSlotInfo.Id == 0) C.Character.QuickSlots.Remove(Req.QuickSlotInfo.Pos);
+                else C.Character.QuickSlots[Req.QuickSlotInfo.Pos] = Req.QuickSlotInfo.Id;
+                Send(C, new ANS_REGISTERQUICKSLOT { Header = H(EPAKCETCMD.ANS_REGISTER_QUICKSLOT), QuickSlotInfo = Req.QuickSlotInfo });
+            });
+            On(EPAKCETCMD.REQ_REGISTER_QUICKSLOT_LIST, (C, P) =>
+            {
+                REQ_REGISTERQUICKSLOTLIST Req = Read<REQ_REGISTERQUICKSLOTLIST>(P);
+                if (C.Character == null) { Send(C, new ANS_REGISTERQUICKSLOTLIST { Header = H(EPAKCETCMD.ANS_REGISTER_QUICKSLOT_LIST, ERR_FAIL) }); return; }
+                int Off = System.Runtime.InteropServices.Marshal.SizeOf(typeof(REQ_REGISTERQUICKSLOTLIST));
+                int Size = System.Runtime.InteropServices.Marshal.SizeOf(typeof(QUICKSLOT_INFO));
+                C.Character.QuickSlots.Clear();
+                for (int i = 0; i < Req.QuickSlotNum && Off + Size <= P.Length; ++i, Off += Size)
+                {
+                    QUICKSLOT_INFO Q = NetWork.Tcp.CPacket.BytesToStruct<QUICKSLOT_INFO>(P, Off);
+                    if (Q.Id != 0) C.Character.QuickSlots[Q.Pos] = Q.Id;
+                }
+                Send(C, new ANS_REGISTERQUICKSLOTLIST { Header = H(EPAKCETCMD.ANS_REGISTER_QUICKSLOT_LIST) });
+            });
+            On(EPAKCETCMD.REQ_VIEWCHARACTERINFO, ViewCharacterInfo);
+            On(EPAKCETCMD.REQ_START_CHARACTERLIVINGCONTENTS, StartLivingContents);
+            On(EPAKCETCMD.REQ_END_CHARACTERLIVINGCONTENTS, EndLivingContents);
+            On(EPAKCETCMD.REQ_USE_SKILL, (C, P) =>
+            {
+                // skills learnt are none here (ANS_CHARACTERINFO sends no SKILL_INFO), so no skill can be used
+                REQ_USESKILL Req = Read<REQ_USESKILL>(P);
+                Send(C, new ANS_USESKILL { Header = H(EPAKCETCMD.ANS_USE_SKILL, ERR_NOT_FOUND), SkillId = Req.SkillId });
+            });
+            On(EPAKCETCMD.REQ_CHARACTERRANKINGLIST, CharacterRankingList);
+            On(EPAKCETCMD.REQ_CHARACTERINDUNRANKINGLIST, (C, P) =>
+            {
+                // no dungeon was ever cleared on the stand-in: the ranking is empty
+                REQ_CHARACTERINDUNRANKINGLIST Req = Read<REQ_CHARACTERINDUNRANKINGLIST>(P);
+                Send(C, new ANS_CHARACTERINDUNRANKINGLIST { Header = H(EPAKCETCMD.ANS_CHARACTERINDUNRANKINGLIST, C.Character == null ? ERR_FAIL : (short)0), RankingType = Req.RankingType, Page = Req.Page, PageSize = RANKING_PAGE });
+            });
+            On(EPAKCETCMD.REQ_JOINPARTY, JoinParty);
+            On(EPAKCETCMD.ANS_JOINPARTY, AnswerParty);
+            On(EPAKCETCMD.REQ_QUITPARTY, QuitParty);
+            On(EPAKCETCMD.REQ_INVITEGUILD, (C, P) =>
+            {
+                // guilds are not kept by the stand-in: the inviter is in none
+                REQ_INVITEGUILD Req = Read<REQ_INVITEGUILD>(P);
+                Send(C, new ANS_INVITEGUILD { Header = H(EPAKCETCMD.ANS_INVITEGUILD, ERR_NOT_FOUND), CharacterIdx = Req.CharacterIdx });
+            });
+            On(EPAKCETCMD.ANS_INVITEGUILD, (C, P) => { /* no guild invitation is ever sent, so there is nothing to answer */ });
+            // dungeons, arenas and the matching events are not run by the stand-in; their requests
+            // get the ERR_UNSUPPORTED answer of Unsupported (REQ_X -> ANS_X).
+        }
+
+        void UpdateCharacterStatus(Connection C, byte[] P)
+        {
+            REQ_UPDATECHARACTERSTATUS Req = Read<REQ_UPDATECHARACTERSTATUS>(P);
+            Character Ch = C.Character;
+            Item Ticket = Ch == null || Req.Pos > ushort.MaxValue ? null : Ch.ItemAt((ushort)Req.Pos);
+            string Name = (Req.szName ?? "").Trim();
+            short Rtn = Ticket == null ? ERR_NOT_FOUND
+                : (Name.Length > 0 && !string.Equals(Name, Ch.Name, StringComparison.OrdinalIgnoreCase) && State.FindByName(Name) != null ? ERR_EXISTS
+                : (Name.Length == 1 || Name.Length > 12 ? ERR_FAIL : (short)0));
+            if (Rtn < 0)
+            {
+                Send(C, new ANS_UPDATECHARACTERSTATUS { Header = H(EPAKCETCMD.ANS_UPDATE_CHARACTER_STATUS, Rtn) });
+                return;
+            }
+            TakeFromSlot(Ch, Ticket.Pos, 1);
+            if (Name.Length > 0) Ch.Name = Name;
+            if (Req.Race != 0) Ch.Race = Req.Race;
+            Ch.Hair = Req.Hair; Ch.Gender = Req.Gender; Ch.Country = Req.Country;
+            Send(C, new ANS_UPDATECHARACTERSTATUS { Header = H(EPAKCETCMD.ANS_UPDATE_CHARACTER_STATUS), ItemInfo = Ticket.Info(), szName = Ch.Name, Race = (byte)Ch.Race, Hair = Ch.Hair, Gender = Ch.Gender, Country = Ch.Country });
+            if (C.InMap)
+                SendToMap(C, Pack(new SYN_UPDATECHARACTERSTATUS { Header = H(EPAKCETCMD.SYN_UPDATE_CHARACTER_STATUS), Id = Ch.Id, Idx = Ch.Idx, szName = Ch.Name, Race = (byte)Ch.Race, Hair = Ch.Hair, Gender = Ch.Gender, Country = Ch.Country }), false);
+        }
+
+        /// <summary>REQ_GET_CHARACTER_RESTEXP: the stored rest exp becomes exp (Type 1: doubled for diamonds at one per 100 exp).</summary>
+        void CharacterRestExp(Connection C, byte[] P)
+        {
+            REQ_CHARACTERRESTEXP Req = Read<REQ_CHARACTERRESTEXP>(P);
+            Character Ch = C.Character;
+            ushort Dia = (ushort)EPOINT_TYPE.DIAMOND;
+            long Price = Req.Type == 1 ? Math.Max(1, (long)(Ch == null ? 0 : Ch.RestExp) / 100) : 0;
+            short Rtn = Ch == null || Ch.RestExp == 0 ? ERR_NOT_FOUND : (Ch.Point(Dia) < Price ? ERR_NOT_ENOUGH : (short)0);
+            if (Rtn < 0)
+            {
+                Send(C, new ANS_CHARACTERRESTEXP { Header = H(EPAKCETCMD.ANS_GET_CHARACTER_RESTEXP, Rtn), PointType = Dia });
+                return;
+            }
+            ulong Exp = Ch.RestExp * (Req.Type == 1 ? 2UL : 1UL);
+            Ch.RestExp = 0;
+            Ch.Points[Dia] = Ch.Point(Dia) - Price;
+            Ch.Exp += (long)Exp;
+            Send(C, new ANS_CHARACTERRESTEXP { Header = H(EPAKCETCMD.ANS_GET_CHARACTER_RESTEXP), Exp = Exp, PointType = Dia, PointBalance = Ch.Point(Dia) });
+            Send(C, new SYN_CHARACTEREXP { Header = H(EPAKCETCMD.SYN_UPDATE_CHARACTER_EXP), Id = Ch.Id, Exp = (long)Exp, CurExp = Ch.Exp });
+        }
+
+        /// <summary>REQ_EXCHANGEPOINT: Amount of Type (gold) bought with diamonds at EXCHANGE_RATE gold each.</summary>
+        void ExchangePoint(Connection C, byte[] P)
+        {
+            REQ_EXCHANGEPOINT Req = Read<REQ_EXCHANGEPOINT>(P);
+            Character Ch = C.Character;
+            ushort Dia = (ushort)EPOINT_TYPE.DIAMOND;
+            long Cost = (Req.Amount + EXCHANGE_RATE - 1) / EXCHANGE_RATE;
+            short Rtn = Ch == null || Req.Amount <= 0 || Req.Type == Dia ? ERR_FAIL : (Ch.Point(Dia) < Cost ? ERR_NOT_ENOUGH : (short)0);
+            if (Rtn == 0)
+            {
+                Ch.Points[Dia] = Ch.Point(Dia) - Cost;
+                Ch.Points[Req.Type] = Ch.Point(Req.Type) + Req.Amount;
+            }
+            Send(C, new ANS_EXCHANGEPOINT { Header = H(EPAKCETCMD.ANS_EXCHANGEPOINT, Rtn), Type = Req.Type, Balance = Ch == null ? 0 : Ch.Point(Req.Type), ExchangeType = Dia, ExchangeBalance = Ch == null ? 0 : Ch.Point(Dia) });
+        }
+
+        /// <summary>REQ_CHARGEPOINT: the action points are filled up for CHARGE_PRICE diamonds.</summary>
+        void ChargePoint(Connection C, byte[] P)
+        {
+            REQ_CHARGEPOINT Req = Read<REQ_CHARGEPOINT>(P);
+            Character Ch = C.Character;
+            ushort Dia = (ushort)EPOINT_TYPE.DIAMOND;
+            short Rtn = Ch == null || Req.Type != (ushort)EPOINT_TYPE.ACTION_POINT ? ERR_FAIL
+                : (Ch.Point(Req.Type) >= ACTION_POINT_MAX ? ERR_FULL : (Ch.Point(Dia) < CHARGE_PRICE ? ERR_NOT_ENOUGH : (short)0));
+            if (Rtn == 0)
+            {
+                Ch.Points[Dia] = Ch.Point(Dia) - CHARGE_PRICE;
+                Ch.Points[Req.Type] = ACTION_POINT_MAX;
+            }
+            Send(C, new ANS_CHARGEPOINT { Header = H(EPAKCETCMD.ANS_CHARGEPOINT, Rtn), Type = Req.Type, Balance = Ch == null ? 0 : Ch.Point(Req.Type), PriceType = Dia, PriceBalance = Ch == null ? 0 : Ch.Point(Dia) });
+        }
+
+        void UsePoint(Connection C, byte[] P)
+        {
+            REQ_USEPOINT Req = Read<REQ_USEPOINT>(P);
+            Character Ch = C.Character;
+            short Rtn = Ch == null || Req.Amount <= 0 ? ERR_FAIL : (Ch.Point(Req.Type) < Req.Amount ? ERR_NOT_ENOUGH : (short)0);
+            if (Rtn == 0) Ch.Points[Req.Type] = Ch.Point(Req.Type) - Req.Amount;
+            Send(C, new ANS_USEPOINT { Header = H(EPAKCETCMD.ANS_USEPOINT, Rtn), Type = Req.Type, Balance = Ch == null ? 0 : Ch.Point(Req.Type) });
+        }
+
+        /// <summary>REQ_TRANSFORM: into the registered transform, when the TP gauge is full; the map sees it.</summary>
+        void Transform(Connection C, byte[] P)
+        {
+            Character Ch = C.Character;
+            short Rtn = Ch == null || Ch.RegisterTransformId == 0 ? ERR_NOT_FOUND : (Ch.Tp < TRANSFORM_TP ? ERR_NOT_ENOUGH : (short)0);
+            if (Rtn < 0)
+            {
+                Send(C, new ANS_TRANSFORM { Header = H(EPAKCETCMD.ANS_TRANSFORM, Rtn), CurTp = Ch == null ? 0 : Ch.Tp, MaxTp = TRANSFORM_TP });
+                return;
+            }
+            Ch.Tp = 0;
+            Ch.TransformId = Ch.RegisterTransformId;
+            Send(C, new ANS_TRANSFORM { Header = H(EPAKCETCMD.ANS_TRANSFORM), TransformId = Ch.TransformId, TransformLev = 1, TransformTime = 30f, CurTp = 0, MaxTp = TRANSFORM_TP });
+            if (C.InMap) SendToMap(C, Pack(new SYN_TRANSFORM { Header = H(EPAKCETCMD.SYN_TRANSFORM), Id = Ch.Id, TransformId = Ch.TransformId, TransformLev = 1 }), false);
+        }
+
+        /// <summary>REQ_REVIVE: back at the field's start point with full HP and MP; the map sees it.</summary>
+        void Revive(Connection C, byte[] P)
+        {
+            Character Ch = C.Character;
+            if (Ch == null)
+            {
+                Send(C, new ANS_REVIVE { Header = H(EPAKCETCMD.ANS_REVIVE, ERR_FAIL) });
+                return;
+            }
+            Ch.PosX = 10f; Ch.PosY = 10f; Ch.Hp = Ch.MaxHp; Ch.Mp = Ch.MaxMp;
+            Send(C, new ANS_REVIVE { Header = H(EPAKCETCMD.ANS_REVIVE), FieldId = Ch.FieldId, PosX = Ch.PosX, PosY = Ch.PosY, CurHp = Ch.Hp, CurMp = Ch.Mp });
+            if (C.InMap) SendToMap(C, Pack(new SYN_REVIVE { Header = H(EPAKCETCMD.SYN_REVIVE), Id = Ch.Id, PosX = Ch.PosX, PosY = Ch.PosY, CurHp = Ch.Hp, CurMp = Ch.Mp }), false);
+        }
+
+        /// <summary>REQ_VIEWCHARACTERINFO: another character's card and worn items (bCharacter 0: no such character).</summary>
+        void ViewCharacterInfo(Connection C, byte[] P)
+        {
+            REQ_VIEWCHARACTERINFO Req = Read<REQ_VIEWCHARACTERINFO>(P);
+            Character Ch;
+            if (C.Character == null || !State.Characters.TryGetValue(Req.CharacterIdx, out Ch))
+            {
+                Send(C, new ANS_VIEWCHARACTERINFO { Header = H(EPAKCETCMD.ANS_VIEWCHARACTERINFO, C.Character == null ? ERR_FAIL : (short)0), bCharacter = 0 });
+                return;
+            }
+            VIEWCHARACTER_INFO V = new VIEWCHARACTER_INFO { Idx = Ch.Idx, szName = Ch.Name, Race = Ch.Race, Class = Ch.Class, Gender = Ch.Gender, Hair = Ch.Hair, Country = Ch.Country, Lev = Ch.Lev, GearScore = Ch.GearScore, Options = Ch.Options, szGuildName = "" };
+            List<ITEM_INFO> Worn = new List<ITEM_INFO>();
+            foreach (Item I in Ch.Items.Values) if (IsEquipPos(I.Pos)) Worn.Add(I.Info());
+            Send(C, new ANS_VIEWCHARACTERINFO { Header = H(EPAKCETCMD.ANS_VIEWCHARACTERINFO), bCharacter = 1, EquipItemNum = (byte)Worn.Count }, V, Worn);
+        }
+
+        void StartLivingContents(Connection C, byte[] P)
+        {
+            REQ_STARTCHARACTERLIVINGCONTENTS Req = Read<REQ_STARTCHARACTERLIVINGCONTENTS>(P);
+            Character Ch = C.Character;
+            bool bTool = false;
+            if (Ch != null) foreach (Item I in Ch.Items.Values) if (I.ItemId == Req.ItemId) bTool = true;
+            short Rtn = Ch == null || !bTool ? ERR_NOT_FOUND : (Ch.LivingItemId != 0 ? ERR_EXISTS : (short)0);
+            if (Rtn == 0) { Ch.LivingItemId = Req.ItemId; Ch.LivingSince = DateTime.UtcNow; }
+            Send(C, new ANS_STARTCHARACTERLIVINGCONTENTS { Header = H(EPAKCETCMD.ANS_START_CHARACTERLIVINGCONTENTS, Rtn) });
+            if (Rtn == 0 && C.InMap)
+                SendToMap(C, Pack(new SYN_STARTCHARACTERLIVINGCONTENTS { Header = H(EPAKCETCMD.SYN_START_CHARACTERLIVINGCONTENTS), Id = Ch.Id, ItemId = Req.ItemId, PosX = Req.PosX, PosY = Req.PosY }), false);
+        }
+
+        /// <summary>REQ_END_CHARACTERLIVINGCONTENTS: the gathering ends; it pays 10 gold per second spent (at most 600).</summary>
+        void EndLivingContents(Connection C, byte[] P)
+        {
+            Character Ch = C.Character;
+            if (Ch == null || Ch.LivingItemId == 0)
+            {
+                Send(C, new ANS_ENDCHARACTERLIVINGCONTENTS { Header = H(EPAKCETCMD.ANS_END_CHARACTERLIVINGCONTENTS, ERR_NOT_FOUND) });
+                return;
+            }
+            long Gold = Math.Min(600, 10 * (long)(DateTime.UtcNow - Ch.LivingSince).TotalSeconds);
+            Ch.LivingItemId = 0;
+            ushort G = (ushort)EPOINT_TYPE.GOLD;
+            Ch.Points[G] = Ch.Point(G) + Gold;
+            Send(C, new ANS_ENDCHARACTERLIVINGCONTENTS { Header = H(EPAKCETCMD.ANS_END_CHARACTERLIVINGCONTENTS), PointNum = 1 }, Ch.PointInfo(G));
+            if (C.InMap) SendToMap(C, Pack(new SYN_ENDCHARACTERLIVINGCONTENTS { Header = H(EPAKCETCMD.SYN_END_CHARACTERLIVINGCONTENTS), Id = Ch.Id, Rtn = 0 }), false);
+        }
+
+        /// <summary>REQ_CHARACTERRANKINGLIST: every character by level then exp (Value = exp), a page of RANKING_PAGE; Rank is the asker's.</summary>
+        void CharacterRankingList(Connection C, byte[] P)
+        {
+            REQ_CHARACTERRANKINGLIST Req = Read<REQ_CHARACTERRANKINGLIST>(P);
+            List<Character> All = new List<Character>(State.Characters.Values);
+            All.Sort((a, b) => a.Lev != b.Lev ? b.Lev.CompareTo(a.Lev) : (a.Exp != b.Exp ? b.Exp.CompareTo(a.Exp) : a.Idx.CompareTo(b.Idx)));
+            List<CHARACTERRANKING> Page = new List<CHARACTERRANKING>();
+            for (int i = (int)Req.Page * RANKING_PAGE; i < All.Count && Page.Count < RANKING_PAGE; ++i)
+            {
+                Character X = All[i];
+                Page.Add(new CHARACTERRANKING { Rank = (uint)(i + 1), Idx = X.Idx, szName = X.Name, Race = X.Race, Class = X.Class, Lev = X.Lev, GearScore = X.GearScore, Value = X.Exp });
+            }
+            uint Mine = C.Character == null ? 0 : (uint)(All.IndexOf(C.Character) + 1);
+            Send(C, new ANS_CHARACTERRANKINGLIST { Header = H(EPAKCETCMD.ANS_CHARACTERRANKINGLIST, C.Character == null ? ERR_FAIL : (short)0), RankingType = Req.RankingType, Page = Req.Page, PageSize = RANKING_PAGE, Rank = Mine, RankingNum = (uint)Page.Count }, Page);
+        }
+
+        List<Character> PartyOf(ulong Owner)
+        {
+            List<Character> L = new List<Character>();
+            if (Owner == 0) return L;
+            foreach (Character X in State.Characters.Values) if (X.PartyOwner == Owner) L.Add(X);
+            L.Sort((a, b) => (a.Idx == Owner ? 0 : 1).CompareTo(b.Idx == Owner ? 0 : 1));
+            return L;
+        }
+
+        void SendParty(ulong Owner)
+        {
+            List<Character> Members = PartyOf(Owner);
+            List<PARTYMEMBER_INFO> Infos = Members.ConvertAll(m => m.PartyInfo(IsOnline(m.Idx)));
+            foreach (Character M in Members)
+            {
+                Connection O = ConnectionOf(M.Idx);
+                if (O != null) Send(O, new SYN_PARTYMEMBER { Header = H(EPAKCETCMD.SYN_PARTYMEMBER), OwnerIdx = Owner, MemberNum = (byte)Infos.Count }, Infos);
+            }
+        }
+
+        /// <summary>REQ_JOINPARTY: the invited character, when online and in no party, is asked (REQ_JOINPARTY pushed with the inviter's row).</summary>
+        void JoinParty(Connection C, byte[] P)
+        {
+            REQ_JOINPARTY Req = Read<REQ_JOINPARTY>(P);
+            Character Ch = C.Character;
+            Character Target = null;
+            Connection To = null;
+            short Rtn = Ch == null || !State.Characters.TryGetValue(Req.CharacterIdx, out Target) || Target == Ch ? ERR_NOT_FOUND : (short)0;
+            if (Rtn == 0)
+            {
+                To = ConnectionOf(Target.Idx);
+                if (To == null || !To.InMap) Rtn = ERR_FAIL;
+                else if (Target.PartyOwner != 0) Rtn = ERR_EXISTS;
+                else if (Ch.PartyOwner != 0 && (Ch.PartyOwner != Ch.Idx || PartyOf(Ch.Idx).Count >= PARTY_MAX)) Rtn = ERR_FULL;
+            }
+            else Target = null;
+            if (Rtn < 0)
+            {
+                Send(C, new ANS_JOINPARTY { Header = H(EPAKCETCMD.ANS_JOINPARTY, Rtn), MemberInfo = Req.MemberInfo });
+                return;
+            }
+            if (!Ch.PartyAsked.Contains(Target.Idx)) Ch.PartyAsked.Add(Target.Idx);
+            Send(To, new REQ_JOINPARTY { Header = H(EPAKCETCMD.REQ_JOINPARTY), CharacterIdx = Ch.Idx, MemberInfo = Ch.PartyInfo(true) });
+        }
+
+        /// <summary>ANS_JOINPARTY from the invited: on yes the inviter leads a party with it, and all members get the list.</summary>
+        void AnswerParty(Connection C, byte[] P)
+        {
+            ANS_JOINPARTY Ans = Read<ANS_JOINPARTY>(P);
+            Character Ch = C.Character;
+            Character Inviter;
+            if (Ch == null || !State.Characters.TryGetValue(Ans.MemberInfo.Idx, out Inviter) || !Inviter.PartyAsked.Remove(Ch.Idx))
+                return; // nobody invited it: nothing to answer
+            Connection From = ConnectionOf(Inviter.Idx);
+            if (Ans.bAccept == 0 || Ch.PartyOwner != 0)
+            {
+                if (From != null) Send(From, new ANS_JOINPARTY { Header = H(EPAKCETCMD.ANS_JOINPARTY), MemberInfo = Ch.PartyInfo(true), bAccept = 0 });
+                return;
+            }
+            if (Inviter.PartyOwner == 0) Inviter.PartyOwner = Inviter.Idx;
+            Ch.PartyOwner = Inviter.PartyOwner;
+            if (From != null) Send(From, new ANS_JOINPARTY { Header = H(EPAKCETCMD.ANS_JOINPARTY), MemberInfo = Ch.PartyInfo(true), bAccept = 1 });
+            SendParty(Inviter.PartyOwner);
+        }
+
+        /// <summary>REQ_QUITPARTY: a member leaves (or the leader removes one); a party of one ends.</summary>
+        void QuitParty(Connection C, byte[] P)
+        {
+            REQ_QUITPARTY Req = Read<REQ_QUITPARTY>(P);
+            Character Ch = C.Character;
+            Character Who;
+            if (Ch == null || Ch.PartyOwner == 0 || !State.Characters.TryGetValue(Req.CharacterIdx, out Who) || Who.PartyOwner != Ch.PartyOwner || (Who != Ch && Ch.PartyOwner != Ch.Idx))
+            {
+                Send(C, new ANS_QUITPARTY { Header = H(EPAKCETCMD.ANS_QUITPARTY, ERR_NOT_FOUND), CharacterIdx = Req.CharacterIdx });
+                return;
+            }
+            ulong Owner = Ch.PartyOwner;
+            List<Character> Before = PartyOf(Owner);
+            Who.PartyOwner = 0;
+            List<Character> Left = PartyOf(Owner);
+            if (Who.Idx == Owner && Left.Count > 0)
+            {
+                ulong NewOwner = Left[0].Idx;
+                foreach (Character M in Left) M.PartyOwner = NewOwner;
+                Owner = NewOwner;
+            }
+            if (Left.Count == 1)
+            {
+                // a party of one is over: the last member gets the empty list
+                Left[0].PartyOwner = 0;
+                Connection Last = ConnectionOf(Left[0].Idx);
+                if (Last != null) Send(Last, new SYN_PARTYMEMBER { Header = H(EPAKCETCMD.SYN_PARTYMEMBER), OwnerIdx = 0, MemberNum = 0 });
+            }
+            foreach (Character M in Before)
+            {
+                Connection O = ConnectionOf(M.Idx);
+                if (O != null) Send(O, new ANS_QUITPARTY { Header = H(EPAKCETCMD.ANS_QUITPARTY), CharacterIdx = Who.Idx });
+            }
+            if (Left.Count > 1) SendParty(Owner);
+        }
+    }
+}

@@ -1,0 +1,512 @@
+// Stands in for the game's server: the plain in-memory state of the server stand-in (accounts,
+// characters, inventory with slots, currencies, achievements, market listings, friends).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using PacketDataDef;
+
+namespace GameServer
+{
+    public class Account
+    {
+        public ulong Idx;
+        public string Uid;
+        public byte AccountType;
+        public string Token;
+        public List<Character> Characters = new List<Character>();
+        /// <summary>The SNS link (REQ_UPDATESOCIALLINK) and the SNS friends added (USER_SOCIALFRIENDINFO by uid).</summary>
+        public byte SocialSId;
+        public string SocialUId;
+        public Dictionary<string, USER_SOCIALFRIENDINFO> SocialFriends = new Dictionary<string, USER_SOCIALFRIENDINFO>();
+    }
+
+    public class Item
+    {
+        public long Idx;
+        public ushort ItemId;
+        public ushort Pos;
+        public uint Amount;
+        public byte Enhanced;
+        public byte Lev;
+        /// <summary>Seconds left for a timed item (0: not timed).</summary>
+        public uint LifeTime;
+
+        public ITEM_INFO Info()
+        {
+            ITEM_INFO I = new ITEM_INFO();
+            I.Idx = Idx; I.ItemId = ItemId; I.Pos = Pos; I.Amount = Amount; I.Enhanced = Enhanced; I.Lev = Lev;
+            I.Durability = 100; I.LifeTime = LifeTime;
+            return I;
+        }
+    }
+
+    public class Character
+    {
+        public uint Id;
+        public ulong Idx;
+        public Account Owner;
+        public string Name;
+        public ushort Race, Class;
+        public byte Gender, Hair, Country;
+        public ushort Lev = 1;
+        public long Exp;
+        public ushort FieldId = 1;
+        public float PosX = 10f, PosY = 10f, DirX = 0f, DirY = 1f;
+        public int Hp = 100, Mp = 50, Tp = 0;
+        public float MoveSpeed = 5f;
+        public uint State;
+        public byte PvpState;
+        public uint Options;
+        public ushort TransformId;
+        public ushort RegisterTransformId;
+        public ushort InvenMaxSize = 48;
+        public ushort WareHouseMaxSize = 20;
+        public ulong RestExp;
+        public Dictionary<ushort, Item> Items = new Dictionary<ushort, Item>();
+        public List<Item> Warehouse = new List<Item>();
+        public Dictionary<ushort, long> Points = new Dictionary<ushort, long>();
+        public Dictionary<ushort, BOOTY_INFO> Booty = new Dictionary<ushort, BOOTY_INFO>();
+        /// <summary>Achievement progress by AchieveId: the process step reached and its progress.</summary>
+        public Dictionary<ushort, ACHIEVE_INFO> Achieves = new Dictionary<ushort, ACHIEVE_INFO>();
+        public Dictionary<byte, ushort> QuickSlots = new Dictionary<byte, ushort>();
+        public Dictionary<ushort, QUEST_INFO> Quests = new Dictionary<ushort, QUEST_INFO>();
+        public List<ushort> CompletedQuests = new List<ushort>();
+        public Dictionary<ushort, ATTEND_INFO> Attend = new Dictionary<ushort, ATTEND_INFO>();
+        public Dictionary<ushort, ushort> CashBuyCount = new Dictionary<ushort, ushort>();
+        public List<ulong> Friends = new List<ulong>();
+        /// <summary>Characters that asked to become this one's friend and wait for its answer.</summary>
+        public List<ulong> FriendAsks = new List<ulong>();
+        public List<string> UsedCoupons = new List<string>();
+        /// <summary>The party's leader (0: in no party) and the invitations this character sent and waits on.</summary>
+        public ulong PartyOwner;
+        public List<ulong> PartyAsked = new List<ulong>();
+        /// <summary>The living-contents tool in use (0: none) and since when.</summary>
+        public ushort LivingItemId;
+        public DateTime LivingSince;
+
+        public long Point(ushort Type)
+        {
+            long V;
+            return Points.TryGetValue(Type, out V) ? V : 0;
+        }
+
+        public POINT_INFO PointInfo(ushort Type)
+        {
+            POINT_INFO P = new POINT_INFO();
+            P.Type = Type;
+            P.Balance = Point(Type);
+            return P;
+        }
+
+        public Item ItemAt(ushort Pos)
+        {
+            Item I;
+            return Items.TryGetValue(Pos, out I) ? I : null;
+        }
+
+        public int MaxHp { get { return 100 + Lev * 20; } }
+        public int MaxMp { get { return 50 + Lev * 10; } }
+        public long MaxExp { get { return 100L * Lev * Lev; } }
+        public uint GearScore
+        {
+            get
+            {
+                uint Score = (uint)Lev * 10;
+                foreach (Item I in Items.Values)
+                    if (I.Pos < (ushort)EITEM_EQUIP.EQUIP_SLOT_END)
+                        Score += 20u + I.Enhanced * 5u;
+                return Score;
+            }
+        }
+
+        public CHARACTER_INFO Info()
+        {
+            CHARACTER_INFO C = new CHARACTER_INFO();
+            C.Id = Id; C.Idx = Idx; C.szName = Name; C.Race = Race; C.Class = Class; C.Gender = Gender;
+            C.Hair = Hair; C.Country = Country; C.Lev = Lev; C.Exp = Exp; C.MaxExp = MaxExp; C.FieldId = FieldId;
+            C.PosX = PosX; C.PosY = PosY; C.DirX = DirX; C.DirY = DirY;
+            C.CurHp = Math.Min(Hp, MaxHp); C.MaxHp = MaxHp; C.CurMp = Math.Min(Mp, MaxMp); C.MaxMp = MaxMp;
+            C.CurTp = Tp; C.MaxTp = 100; C.MoveSpeed = MoveSpeed; C.AttackSpeed = 1f; C.Size = 1f;
+            C.State = State; C.PvpState = PvpState; C.Options = Options; C.TransformId = TransformId;
+            C.RegisterTransformId = RegisterTransformId; C.GearScore = GearScore;
+            return C;
+        }
+
+        public CHARACTERLIST_INFO ListInfo()
+        {
+            CHARACTERLIST_INFO C = new CHARACTERLIST_INFO();
+            C.Idx = Idx; C.szName = Name; C.Race = Race; C.Class = Class; C.Gender = Gender; C.Hair = Hair;
+            C.Lev = Lev; C.FieldId = FieldId; C.GearScore = GearScore;
+            return C;
+        }
+
+        public List<EQUIPITEM_INFO> EquipInfos()
+        {
+            List<EQUIPITEM_INFO> L = new List<EQUIPITEM_INFO>();
+            foreach (Item I in Items.Values)
+            {
+                if (I.Pos >= (ushort)EITEM_EQUIP.EQUIP_SLOT_END)
+                    continue;
+                EQUIPITEM_INFO E = new EQUIPITEM_INFO();
+                E.ItemId = I.ItemId; E.Pos = I.Pos; E.Enhanced = I.Enhanced;
+                L.Add(E);
+            }
+            return L;
+        }
+
+        public PARTYMEMBER_INFO PartyInfo(bool bConnect)
+        {
+            PARTYMEMBER_INFO P = new PARTYMEMBER_INFO();
+            P.Idx = Idx; P.Id = Id; P.szName = Name; P.Race = Race; P.Class = Class; P.Gender = Gender; P.Country = Country;
+            P.Lev = Lev; P.GearScore = GearScore; P.CurHp = Math.Min(Hp, MaxHp); P.MaxHp = MaxHp; P.FieldId = FieldId;
+            P.bConnect = (byte)(bConnect ? 1 : 0); P.bLeader = (byte)(PartyOwner == Idx ? 1 : 0);
+            return P;
+        }
+
+        public FRIEND_INFO FriendInfo(bool bConnect)
+        {
+            FRIEND_INFO F = new FRIEND_INFO();
+            F.Idx = Idx; F.szName = Name; F.Race = (byte)Race; F.Class = (byte)Class; F.Gender = Gender;
+            F.Lev = Lev; F.GearScore = GearScore; F.bConnect = (byte)(bConnect ? 1 : 0);
+            return F;
+        }
+    }
+
+    /// <summary>An item put up for sale in the market.</summary>
+    public class Listing
+    {
+        public ulong Idx;
+        public ulong SellerIdx;
+        public Item Item;
+        public long Price;
+        public DateTime RegDt;
+        /// <summary>0 on sale, 1 sold (the seller may collect the pay), 2 collected.</summary>
+        public byte State;
+        public ulong BuyerIdx;
+    }
+
+    public class MarketLog
+    {
+        public ulong Idx;
+        public ulong CharacterIdx;
+        public Listing Listing;
+        /// <summary>1 sold (the seller's log), 2 bought (the buyer's log).</summary>
+        public byte State;
+    }
+
+    /// <summary>A store order: issued with a payload, then paid (delivered) or cancelled.</summary>
+    public class Order
+    {
+        public ulong Idx;
+        public ulong CharacterIdx;
+        public ushort ProductId;
+        public string Payload;
+        /// <summary>0 waiting for the store, 1 paid and delivered, 2 cancelled.</summary>
+        public byte State;
+        public DateTime RegDt;
+    }
+
+    /// <summary>A row of the item table the server needs: what kind of item, how many stack, its price.</summary>
+    public struct ItemRow
+    {
+        public ushort Id;
+        public ushort Type;
+        public ushort SubType;
+        public uint Stack;
+        public int Price;
+        /// <summary>The equip slot its SItemLimit row names, or -1.</summary>
+        public int LimitEquip;
+        /// <summary>The box group it belongs to (SItemBox.GroupId; 0: none).</summary>
+        public ushort GroupId;
+    }
+
+    /// <summary>A product of the cash shop: price in a currency and what it gives.</summary>
+    public class Product
+    {
+        public ushort ProductId;
+        public ushort Category;
+        public ushort PriceType;
+        public long Price;
+        public ushort ItemId;
+        public uint Amount;
+        public ushort MaxBuy;
+    }
+
+    /// <summary>An achievement: its steps are SAchieveProcess rows (Progress to reach, RewardId to pay).</summary>
+    public class AchieveDef
+    {
+        public ushort AchieveId;
+        /// <summary>The first step (SAchieveProcess); each step names the next.</summary>
+        public ushort FirstProcessId;
+    }
+
+    /// <summary>Everything the server stand-in knows; every handler runs under Server.Lock.</summary>
+    public class ServerState
+    {
+        public readonly Dictionary<string, Account> AccountsByUid = new Dictionary<string, Account>();
+        public readonly Dictionary<ulong, Character> Characters = new Dictionary<ulong, Character>();
+        public readonly Dictionary<ulong, Listing> Market = new Dictionary<ulong, Listing>();
+        public readonly Dictionary<ushort, ItemRow> ItemTable = new Dictionary<ushort, ItemRow>();
+        public readonly List<Product> Products = new List<Product>();
+        public readonly List<AchieveDef> AchieveDefs = new List<AchieveDef>();
+        /// <summary>The server groups shown at the server select (Idx, name).</summary>
+        public readonly List<KeyValuePair<ushort, string>> ServerGroups = new List<KeyValuePair<ushort, string>>();
+        public readonly List<string> Coupons = new List<string>();
+        /// <summary>Market history (MARKETITEMLOG_INFO): sales and purchases by character.</summary>
+        public readonly List<MarketLog> MarketLogs = new List<MarketLog>();
+        /// <summary>Store orders by payload (REQ_PAYMENT_PAYLOAD), in order.</summary>
+        public readonly List<Order> Orders = new List<Order>();
+        ulong m_NextOrder = 1;
+        public ulong NewOrderIdx() { return m_NextOrder++; }
+
+        ulong m_NextAccount = 1000;
+        ulong m_NextCharacter = 5000;
+        uint m_NextId = 100;
+        long m_NextItem = 90000;
+        ulong m_NextListing = 1;
+
+        public ulong NewAccountIdx() { return ++m_NextAccount; }
+        public ulong NewCharacterIdx() { return ++m_NextCharacter; }
+        public uint NewObjectId() { return ++m_NextId; }
+        public long NewItemIdx() { return ++m_NextItem; }
+        public ulong NewListingIdx() { return m_NextListing++; }
+
+        public ServerState(string DataDir)
+        {
+            ServerGroups.Add(new KeyValuePair<ushort, string>(1, "Loopback"));
+            ServerGroups.Add(new KeyValuePair<ushort, string>(2, "Loopback 2"));
+            LoadItems(DataDir);
+            // the cash shop: a product per SCashShopDef row (its Id and Category), priced in diamonds
+            List<ushort> Goods = new List<ushort>(ItemTable.Keys);
+            int n = 0;
+            foreach (Dictionary<string, string> Row in CashShop.Rows)
+            {
+                ushort Id = (ushort)Table.Num(Row, "Id");
+                Products.Add(new Product { ProductId = Id, Category = (ushort)Table.Num(Row, "Category"), PriceType = (ushort)EPOINT_TYPE.DIAMOND, Price = 100 * (n + 1), ItemId = Goods.Count == 0 ? (ushort)1 : Goods[n % Goods.Count], Amount = 1, MaxBuy = (ushort)((Table.Num(Row, "Attrib") & 1) != 0 ? 1 : 0) });
+                n++;
+            }
+            if (Products.Count == 0)
+            {
+                Products.Add(new Product { ProductId = 1, Category = 1, PriceType = (ushort)EPOINT_TYPE.DIAMOND, Price = 100, ItemId = FirstItemOfType(13, 3), Amount = 1 });
+                Products.Add(new Product { ProductId = 2, Category = 1, PriceType = (ushort)EPOINT_TYPE.DIAMOND, Price = 300, ItemId = FirstItemOfType(1, 1), Amount = 1, MaxBuy = 1 });
+            }
+            // achievements: SAchieveDEF rows, else two of our own
+            foreach (Dictionary<string, string> Row in AchieveDef.Rows)
+                AchieveDefs.Add(new AchieveDef { AchieveId = (ushort)Table.Num(Row, "Id"), FirstProcessId = (ushort)Table.Num(Row, "ProcessId") });
+            if (AchieveDefs.Count == 0)
+            {
+                AchieveDefs.Add(new AchieveDef { AchieveId = 1, FirstProcessId = 11 });
+                AchieveProcess.Rows.Add(new Dictionary<string, string> { { "ProcessId", "11" }, { "NextProcessId", "0" }, { "Progress", "1" }, { "RewardId", "1" } });
+                AchieveReward.Rows.Add(new Dictionary<string, string> { { "RewardId", "1" }, { "Type", "2" }, { "ItemId", "1" }, { "Amount", "1000" } });
+            }
+            Coupons.Add("WELCOME");
+        }
+
+        public Table AchieveDef, AchieveProcess, AchieveReward, CashShop, ItemMaking, ItemBox;
+
+        void LoadTables(string DataDir)
+        {
+            AchieveDef = Table.Load(DataDir, "achievedef");
+            AchieveProcess = Table.Load(DataDir, "achieveprocess");
+            AchieveReward = Table.Load(DataDir, "achievereward");
+            CashShop = Table.Load(DataDir, "cashshopdef");
+            ItemMaking = Table.Load(DataDir, "itemmaking");
+            ItemBox = Table.Load(DataDir, "itembox");
+            Table Limits = Table.Load(DataDir, "itemlimit");
+            Table Items = Table.Load(DataDir, "itemdef");
+            foreach (Dictionary<string, string> Row in Items.Rows)
+            {
+                ItemRow R = new ItemRow();
+                R.Id = (ushort)Table.Num(Row, "Id");
+                R.Type = (ushort)Table.Num(Row, "Type");
+                R.SubType = (ushort)Table.Num(Row, "SubType");
+                R.Stack = (uint)Math.Max(1, Table.Num(Row, "Amount", 1));
+                R.Price = (int)Table.Num(Row, "Price");
+                R.GroupId = (ushort)Table.Num(Row, "GroupId");
+                long LimitId = Table.Num(Row, "LimitId");
+                Dictionary<string, string> L = LimitId == 0 ? null : Limits.Find("Id", LimitId);
+                R.LimitEquip = L == null ? -1 : (int)Table.Num(L, "Equip", -1);
+                if (R.Id != 0)
+                    ItemTable[R.Id] = R;
+            }
+        }
+
+        void LoadItems(string DataDir)
+        {
+            LoadTables(DataDir);
+            if (ItemTable.Count > 0)
+                return;
+            string Path_ = DataDir == null ? null : Path.Combine(DataDir, "datafile_sea", "itemdef.tsv");
+            if (Path_ != null && File.Exists(Path_))
+            {
+                string[] Lines = File.ReadAllLines(Path_);
+                if (Lines.Length > 2)
+                {
+                    string[] Names = Lines[1].Split('\t');
+                    int iId = Array.IndexOf(Names, "Id"), iType = Array.IndexOf(Names, "Type"), iSub = Array.IndexOf(Names, "SubType");
+                    int iAmount = Array.IndexOf(Names, "Amount"), iPrice = Array.IndexOf(Names, "Price");
+                    for (int i = 2; i < Lines.Length; ++i)
+                    {
+                        string[] F = Lines[i].Split('\t');
+                        ushort Id;
+                        if (F.Length <= iId || !ushort.TryParse(F[iId], out Id))
+                            continue;
+                        ItemRow R = new ItemRow();
+                        R.Id = Id;
+                        R.Type = Get(F, iType);
+                        R.SubType = Get(F, iSub);
+                        R.Stack = Math.Max(1u, (uint)Get(F, iAmount));
+                        R.Price = Get(F, iPrice);
+                        ItemTable[Id] = R;
+                    }
+                }
+            }
+            if (ItemTable.Count == 0)
+            {
+                ItemTable[1] = new ItemRow { Id = 1, Type = 1, SubType = 1, Stack = 1, Price = 100 };
+                ItemTable[2] = new ItemRow { Id = 2, Type = 3, SubType = 1, Stack = 99, Price = 10 };
+                ItemTable[3] = new ItemRow { Id = 3, Type = 13, SubType = 0, Stack = 10, Price = 5 };
+            }
+        }
+
+        static ushort Get(string[] F, int i)
+        {
+            ushort V;
+            return (i >= 0 && i < F.Length && ushort.TryParse(F[i], out V)) ? V : (ushort)0;
+        }
+
+        ushort FirstItemOfType(ushort Type, ushort Fallback)
+        {
+            foreach (ItemRow R in ItemTable.Values)
+                if (R.Type == Type)
+                    return R.Id;
+            return ItemTable.ContainsKey(Fallback) ? Fallback : (ushort)1;
+        }
+
+        public ItemRow Row(ushort ItemId)
+        {
+            ItemRow R;
+            if (ItemTable.TryGetValue(ItemId, out R))
+                return R;
+            return new ItemRow { Id = ItemId, Stack = 1 };
+        }
+
+        /// <summary>Equip slot an item of this table type goes to, or -1 when it cannot be worn.</summary>
+        public int EquipSlotOf(ushort ItemId)
+        {
+            ItemRow Def = Row(ItemId);
+            if (Def.LimitEquip >= 0 && Def.LimitEquip < (int)EITEM_EQUIP.EQUIP_SLOT_END && Def.Type >= 1 && Def.Type <= 11)
+                return Def.LimitEquip;
+            switch ((EITEM_TYPE)Def.Type)
+            {
+                case EITEM_TYPE.ITEM_TYPE_WEAPON: return (int)EITEM_EQUIP.EQUIP_SLOT_RWEAPON;
+                case EITEM_TYPE.ITEM_TYPE_ARMOR: return (int)EITEM_EQUIP.EQUIP_SLOT_BODY;
+                case EITEM_TYPE.ITEM_TYPE_SHIELD: return (int)EITEM_EQUIP.EQUIP_SLOT_LWEAPON;
+            }
+            return -1;
+        }
+
+        /// <summary>A new character with its starting kit: a weapon worn, some items and currencies.</summary>
+        public Character CreateCharacter(Account Owner, string Name, ushort Race, ushort Class, byte Gender, byte Hair)
+        {
+            Character C = new Character();
+            C.Idx = NewCharacterIdx();
+            C.Id = NewObjectId();
+            C.Owner = Owner;
+            C.Name = Name; C.Race = Race; C.Class = Class; C.Gender = Gender; C.Hair = Hair;
+            C.Points[(ushort)EPOINT_TYPE.GOLD] = 10000;
+            C.Points[(ushort)EPOINT_TYPE.DIAMOND] = 1000;
+            C.Points[(ushort)EPOINT_TYPE.ACTION_POINT] = 100;
+            // the starting kit: one of each item of the table (up to 12), and a weapon worn
+            int Kit = 0;
+            foreach (ItemRow R in ItemTable.Values)
+            {
+                if (Kit++ >= 12)
+                    break;
+                AddItem(C, R.Id, Math.Min(R.Stack, 5u));
+            }
+            foreach (ItemRow R in ItemTable.Values)
+            {
+                if (EquipSlotOf(R.Id) == (int)EITEM_EQUIP.EQUIP_SLOT_RWEAPON)
+                {
+                    Item W = NewItem(R.Id, 1);
+                    W.Pos = (ushort)EITEM_EQUIP.EQUIP_SLOT_RWEAPON;
+                    C.Items[W.Pos] = W;
+                    break;
+                }
+            }
+            // achievements: none claimed; the first one's first step is reached, so its reward waits
+            bool bFirst = true;
+            foreach (AchieveDef A in AchieveDefs)
+            {
+                ACHIEVE_INFO I = new ACHIEVE_INFO();
+                I.AchieveId = A.AchieveId;
+                I.ProcessId = 0;
+                I.Progress = bFirst ? (uint)Table.Num(AchieveProcess.Find("ProcessId", A.FirstProcessId), "Progress") : 0;
+                bFirst = false;
+                C.Achieves[A.AchieveId] = I;
+            }
+            Characters[C.Idx] = C;
+            Owner.Characters.Add(C);
+            return C;
+        }
+
+        public Item NewItem(ushort ItemId, uint Amount)
+        {
+            Item I = new Item();
+            I.Idx = NewItemIdx();
+            I.ItemId = ItemId;
+            I.Amount = Amount;
+            return I;
+        }
+
+        public ushort FreeSlot(Character C)
+        {
+            for (ushort p = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS; p < (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS + C.InvenMaxSize; ++p)
+                if (!C.Items.ContainsKey(p))
+                    return p;
+            return 0;
+        }
+
+        /// <summary>Puts Amount of ItemId into the bag (stacking first); returns the slots changed, null when it does not fit.</summary>
+        public List<Item> AddItem(Character C, ushort ItemId, uint Amount)
+        {
+            List<Item> Changed = new List<Item>();
+            uint Stack = Row(ItemId).Stack;
+            if (Stack > 1)
+            {
+                foreach (Item I in C.Items.Values)
+                {
+                    if (Amount == 0)
+                        break;
+                    if (I.ItemId != ItemId || I.Pos < (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS || I.Amount >= Stack)
+                        continue;
+                    uint Add = Math.Min(Amount, Stack - I.Amount);
+                    I.Amount += Add;
+                    Amount -= Add;
+                    Changed.Add(I);
+                }
+            }
+            while (Amount > 0)
+            {
+                ushort Slot = FreeSlot(C);
+                if (Slot == 0)
+                    return Changed.Count == 0 ? null : Changed;
+                Item I = NewItem(ItemId, Math.Min(Amount, Stack));
+                I.Pos = Slot;
+                Amount -= I.Amount;
+                C.Items[Slot] = I;
+                Changed.Add(I);
+            }
+            return Changed;
+        }
+
+        public Character FindByName(string Name)
+        {
+            foreach (Character C in Characters.Values)
+                if (string.Equals(C.Name, Name, StringComparison.OrdinalIgnoreCase))
+                    return C;
+            return null;
+        }
+    }
+}
