@@ -49,6 +49,8 @@ public static class Scene
             return Mgr;
         }
 
+        // A patched build loads its assets from the bundle cache (a build setting in GlobalValue).
+        GlobalValue.ResurceLoadType = ERESOURCE_LOAD_TYPE.ASSET_BUNDLE_CACHE;
         GameObject Patch = new GameObject("PatchSystem");
         Patch.SetActive(false);
         CPatch Patcher = Patch.AddComponent<CPatch>();
