@@ -91,12 +91,26 @@ public class CSceneManager
             return;
         }
 
+        // A hero just loaded may still wait for its model, which StartLoadLevel and the map entry use: the field waits for it.
+        if (Global.HERO != null && (Global.HERO.Unit == null || !Global.HERO.Unit.LoadModelComplete))
+        {
+            Global.GameMgr.StartCoroutine(CO_WaitHeroModel(Id, bReload));
+            return;
+        }
+
         if (!bReload && m_LoadingFieldID == Id)
             return;
 
         m_LoadingFieldID = Id;
         Global.GameMgr.StartLoadLevel();
         SceneManager.LoadScene(FIELD_SCENE + Id);
+    }
+
+    System.Collections.IEnumerator CO_WaitHeroModel(ushort Id, bool bReload)
+    {
+        while (Global.HERO != null && (Global.HERO.Unit == null || !Global.HERO.Unit.LoadModelComplete))
+            yield return null;
+        LoadLevel_Scene(Id, bReload);
     }
 
     void OnSceneLoaded(Scene scene, LoadSceneMode mode)

@@ -192,7 +192,7 @@ namespace NetWork
         if (bConnected) {
           RecvPost();
         } else {
-          Close();
+          CloseIf(ar.AsyncState);
         }
       }
       //----------------------------------------------------------------------------------
@@ -214,7 +214,7 @@ namespace NetWork
           if (!ReferenceEquals(m_Sock, ar.AsyncState)) {
             return;
           }
-          DataSize = m_Sock.EndReceive(ar);
+          DataSize = ((Socket)ar.AsyncState).EndReceive(ar);
         } catch(SocketException E) {
           m_LastError = E.Message;
         }
@@ -279,10 +279,24 @@ namespace NetWork
           if (bProc) {
             RecvPost();
           } else {
-            Close();
+            CloseIf(ar.AsyncState);
           }
         } else {
-          Close();
+          CloseIf(ar.AsyncState);
+        }
+      }
+      //----------------------------------------------------------------------------------
+      /// <summary>
+      /// Closes only while Sock is still the connection's socket: the check and the close hold the
+      /// socket lock, so a late callback of a socket that Connect has just replaced (a server move)
+      /// cannot close the new connection.
+      /// </summary>
+      void CloseIf(object Sock)
+      {
+        lock (m_SockLock) {
+          if (ReferenceEquals(m_Sock, Sock)) {
+            Close();
+          }
         }
       }
       //----------------------------------------------------------------------------------
@@ -347,7 +361,7 @@ namespace NetWork
           if (!ReferenceEquals(m_Sock, ar.AsyncState)) {
             return;
           }
-          DataSize = m_Sock.EndSend(ar);
+          DataSize = ((Socket)ar.AsyncState).EndSend(ar);
         } catch(SocketException E) {
           m_LastError = E.Message;
         }
@@ -376,7 +390,7 @@ namespace NetWork
           bNext = false;
         }
         if (!bNext) {
-          Close();
+          CloseIf(ar.AsyncState);
         }
       }
     }

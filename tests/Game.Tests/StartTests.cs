@@ -1,0 +1,100 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Issue 9: the first scene as the start builds it, with the patch step, against the game server
+// stand-in in-process (patch host, entry and session servers on free loopback ports).
+public class StartTests
+{
+    const string POPUP = "PopUpRoot/m_PopUpUI/";
+    const string MAIN = "WindowRoot/m_MainUIRoot/";
+    const string BASE = "WindowRoot/m_BaseUIRoot/";
+    const string SYSTEM = "WindowRoot/m_SystemUIRoot/";
+
+    static bool Wait(Func<bool> Cond) { return EngineHost.RunUntil(Cond, 3000); }
+    static bool Shown(string Path) { return Wait(() => GameObject.Find(Path) != null); }
+
+    /// <summary>A fresh engine and program (as World does for its scenes), a first start with nothing downloaded, the scene the start builds, then the patch up to the login button.</summary>
+    static void Start(GameServer.Server S, string Run)
+    {
+        if (Global.NetworkMgr != null)
+            Global.NetworkMgr.Disconnect();
+        EngineHost.Reset();
+        // IGlobal too (World keeps its data loaded): with the data loaded CPatch takes the start for a return to the login and skips the patch
+        foreach (Type Holder in new[] { typeof(Global), typeof(IGlobal) })
+            foreach (FieldInfo Field in Holder.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (Field.DeclaringType == Holder && !Field.IsLiteral && !Field.IsInitOnly)
+                    Field.SetValue(null, Field.FieldType.IsValueType ? Activator.CreateInstance(Field.FieldType) : null);
+        Plugins.Device.Reset();
+
+        EngineHost.PersistentDataPath = Path.Combine(Run, "persistent");
+        EngineHost.TemporaryCachePath = Path.Combine(Run, "cache");
+        EngineHost.ResourcesRoot = Path.Combine(World.Root, "Resources");
+        EngineHost.MapHost(GameServer.PatchHost.PATCH_HOST, "127.0.0.1:" + S.HttpPort);
+        PlayerPrefs.SetInt("Language", (int)ELANGUAGE_TYPE.eng);
+        Scene.Build(ELOCAL.SouthEastAsia_Test, "127.0.0.1:" + S.TcpPort, true);
+
+        // patch: the download size prompt, then the data load and the web notice
+        Assert.True(Shown(POPUP + "MsgBox/m_YesButton"));
+        EngineHost.Click(POPUP + "MsgBox/m_YesButton");
+        Assert.True(Shown(MAIN + "ID_NOTICE_WINDOW/m_CloseBtn"));
+        EngineHost.Click(MAIN + "ID_NOTICE_WINDOW/m_CloseBtn");
+        Assert.True(Wait(() => Global.WindowMgr.LoginWindow != null && Global.WindowMgr.LoginWindow.m_Login.activeSelf));
+        Assert.StartsWith("http://" + GameServer.PatchHost.PATCH_HOST + "/", GlobalValue.URLDownload);
+        Assert.NotNull(IGlobal.DataMgr.GetCharacterDef(1, 1));
+        // the texts of the dynamic data bundle are read a few frames after the login button shows
+        Assert.True(Wait(() => IGlobal.DataMgr.GetInterFaceText(1) == "OK"));
+    }
+
+    [Fact]
+    public void PatchLoginCreateAndEnterTheWorld_BackKeyAsksToQuit()
+    {
+        GameServer.Server S = GameServer.Server.Start(0, 0, Path.Combine(World.Root, "data"));
+        string Run = Path.Combine(Path.GetTempPath(), "game-tests-start-" + Environment.ProcessId);
+        if (Directory.Exists(Run)) Directory.Delete(Run, true);
+        try
+        {
+            Start(S, Run);
+            // the back key at the login window asks to quit; No stays
+            EngineHost.InjectKey(KeyCode.Escape);
+            Assert.True(Shown(POPUP + "MsgBox/m_NoButton"));
+            Assert.Equal(IGlobal.DataMgr.GetInterFaceText(103), GameObject.Find(POPUP + "MsgBox/m_TextLabel").GetComponent<UILabel>().text);
+            EngineHost.Click(POPUP + "MsgBox/m_NoButton");
+            Assert.True(Wait(() => GameObject.Find(POPUP + "MsgBox") == null));
+            Assert.False(EngineHost.QuitRequested);
+
+            EngineHost.Click(MAIN + "EWINDOW_1/m_Login/StartBtn");
+            Assert.True(Shown(MAIN + "ID_SELECTLOGIN_WINDOW/m_UI/m_GuestBtn"));
+            EngineHost.Click(MAIN + "ID_SELECTLOGIN_WINDOW/m_UI/m_GuestBtn");
+
+            Assert.True(Shown(MAIN + "ID_SERVERSELECT_WINDOW/m_Grid/Server1"));
+            EngineHost.Click(SYSTEM + "TOS/m_AgreeBtn");
+            EngineHost.RunFrames(2);
+            EngineHost.Click(MAIN + "ID_SERVERSELECT_WINDOW/m_Grid/Server1");
+            EngineHost.Click(MAIN + "ID_SERVERSELECT_WINDOW/m_EnterBtn");
+
+            Assert.True(Shown(SYSTEM + "CreateWindow/m_NameInput"));
+            GameObject.Find(SYSTEM + "CreateWindow/m_NameInput").GetComponent<UIInput>().value = "Starter";
+            EngineHost.Click(SYSTEM + "CreateWindow/m_ClassBtn[0]");
+            EngineHost.Click(SYSTEM + "CreateWindow/m_CreateBtn");
+            Assert.True(Shown(SYSTEM + "ID_SELECT_WINDOW/m_Grid/Character0"));
+            EngineHost.Click(SYSTEM + "ID_SELECT_WINDOW/m_Grid/Character0");
+            EngineHost.Click(SYSTEM + "ID_SELECT_WINDOW/m_StartBtn");
+
+            Assert.True(Wait(() => Global.HERO != null && Global.SceneMgr.IsGameScene() && GameObject.Find(MAIN + "EWINDOW_14") == null));
+            Assert.Equal("Starter", Global.HERO.ObjectIdentity.m_Name);
+            // the base HUD: bottom bar, right-top menu, notice list
+            Assert.True(Wait(() => GameObject.Find(BASE + "EWINDOW_9") != null && GameObject.Find(BASE + "EWINDOW_8") != null && GameObject.Find(POPUP + "EWINDOW_27") != null));
+            Assert.NotNull(GameObject.Find(BASE + "EWINDOW_9").GetComponent<CBottomWindow>());
+            Assert.NotNull(GameObject.Find(BASE + "EWINDOW_8").GetComponent<CRightTopWIndow>());
+            Assert.NotNull(GameObject.Find(POPUP + "EWINDOW_27").GetComponent<CNoticeListWindow>());
+        }
+        finally
+        {
+            S.Stop();
+            if (Directory.Exists(Run)) Directory.Delete(Run, true);
+        }
+    }
+}
