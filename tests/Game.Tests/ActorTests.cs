@@ -12,69 +12,6 @@ using Xunit;
 // Actors, animation, effects, influence, territory and arena, as the first scene joins them.
 public class ActorTests
 {
-    // The network manager on a loopback listener; Read returns the next request body.
-    sealed class Server : IDisposable
-    {
-        readonly TcpListener m_Listener = new TcpListener(IPAddress.Loopback, 0);
-        readonly TcpClient m_Peer;
-        readonly NetworkStream m_Stream;
-
-        public Server()
-        {
-            m_Listener.Start();
-            Global.NetworkMgr.Connect((ushort)((IPEndPoint)m_Listener.LocalEndpoint).Port, "127.0.0.1");
-            m_Peer = m_Listener.AcceptTcpClient();
-            m_Stream = m_Peer.GetStream();
-            m_Stream.ReadTimeout = 5000;
-            Assert.True(EngineHost.RunUntil(() => Global.NetworkMgr.IsConnected, 300));
-            EngineHost.RunFrames(5);
-        }
-
-        byte[] ReadExactly(int Size)
-        {
-            byte[] Data = new byte[Size];
-            for (int Got = 0; Got < Size;)
-            {
-                int n = m_Stream.Read(Data, Got, Size - Got);
-                Assert.True(n > 0, "peer closed");
-                Got += n;
-            }
-            return Data;
-        }
-
-        public T Read<T>(EPAKCETCMD Cmd) where T : struct
-        {
-            int HeaderSize = Marshal.SizeOf(typeof(TCP_HEADER));
-            TCP_HEADER Header = CPacket.BytesToStruct<TCP_HEADER>(ReadExactly(HeaderSize));
-            byte[] Packed = ReadExactly((int)Header.Size - HeaderSize);
-            byte[] Plain = new byte[4096];
-            int PlainSize = Plain.Length;
-            Assert.True(Compression.CLHA.Decompress(Packed, Packed.Length, Plain, 0, ref PlainSize));
-            byte[] Body = new byte[PlainSize];
-            Buffer.BlockCopy(Plain, 0, Body, 0, PlainSize);
-            Assert.Equal((ushort)Cmd, CPacket.BytesToStruct<USERPACKET_HEADER>(Body).Cmd);
-            return CPacket.BytesToStruct<T>(Body);
-        }
-
-        public void Dispose()
-        {
-            Global.NetworkMgr.Disconnect();
-            m_Peer.Dispose();
-            m_Listener.Stop();
-        }
-    }
-
-    // A server packet (structs packed one after another) handed to the parser as the game does.
-    static void Receive(params object[] Parts)
-    {
-        List<byte> Bytes = new List<byte>();
-        foreach (object Part in Parts)
-            Bytes.AddRange(CPacket.PacketToBytes(Part));
-        CBuffer Buffer = new CBuffer(Bytes.Count);
-        Bytes.CopyTo(Buffer.Buff);
-        Global.RecvParser.NetworkParser(Buffer);
-    }
-
     static CHARACTER_INFO Character(uint Id, string Name)
     {
         CHARACTER_INFO Info = new CHARACTER_INFO();
@@ -102,7 +39,7 @@ public class ActorTests
         ANS_CHANGESTATE Ans = new ANS_CHANGESTATE();
         Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_CHANGE_STATE);
         Ans.State = State;
-        Receive(Ans);
+        World.Answer(Ans);
     }
 
     [Fact]
@@ -117,7 +54,7 @@ public class ActorTests
         Body.ItemId = 901;
         Body.Pos = (ushort)EITEM_EQUIP.EQUIP_SLOT_BODY;
         Body.Enhanced = 2;
-        Receive(Syn, Body);
+        World.Answer(Syn, Body);
 
         CCharacter Other = Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, 7) as CCharacter;
         Assert.NotNull(Other);
@@ -134,7 +71,7 @@ public class ActorTests
         Out.Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_EXIT_CHARACTER);
         Out.Id = 7;
         GameObject Unit = Other.Unit.gameObject;
-        Receive(Out);
+        World.Answer(Out);
         EngineHost.Frame();
         Assert.Null(Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, 7));
         Assert.True(Unit == null);
@@ -160,7 +97,7 @@ public class ActorTests
     {
         World.GameScene();
         CHero Me = Hero();
-        using (Server Srv = new Server())
+        using (World.Peer Srv = new World.Peer())
         {
             UICamera.lastWorldPosition = new Vector3(6f, 0f, 8f);
             EngineHost.InjectKey(KeyCode.Mouse0);
@@ -184,7 +121,7 @@ public class ActorTests
         World.GameScene();
         CHero Me = Hero();
         Me.ItemEquip(EITEM_EQUIP.EQUIP_SLOT_PET, true, true, true, 0, IGlobal.DataMgr.GetItemDef(902), false);
-        using (Server Srv = new Server())
+        using (World.Peer Srv = new World.Peer())
         {
             UICamera.lastWorldPosition = new Vector3(90f, 0f, 0f);
             EngineHost.InjectKey(KeyCode.Mouse0);
@@ -209,7 +146,7 @@ public class ActorTests
         Syn.Id = 30;
         Syn.CurHp = 50;
         Syn.MaxHp = 200;
-        Receive(Syn);
+        World.Answer(Syn);
         Assert.Equal(0.25f, Monster.Unit.NameCard.Hp);
     }
 
@@ -339,7 +276,7 @@ public class ActorTests
         CHARACTER_TERRITORY Land = new CHARACTER_TERRITORY();
         Land.Type = 0;
         Land.Grade = 1;
-        Receive(Ans, Land);
+        World.Answer(Ans, Land);
         Assert.True(Global.TerritoryMgr.IsUpGrade(0));          // level 5 and 40 of the 30 items
         Assert.True(Global.TerritoryMgr.IsUpGrade());
 
@@ -361,14 +298,14 @@ public class ActorTests
     {
         World.GameScene();
         CArena Arena = Global.InDungeonMgr.Arena;
-        using (Server Srv = new Server())
+        using (World.Peer Srv = new World.Peer())
         {
             ANS_ARENAEVENTRANKING Ans = new ANS_ARENAEVENTRANKING();
             Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ARENAEVENTRANKING);
             Ans.ArenaId = Arena.ArenaId;
             Ans.Page = 1;
             Ans.RankNum = 0;
-            Receive(Ans);
+            World.Answer(Ans);
             Assert.Equal(1, Arena.CurPage);
             Assert.False(Arena.IsMaxPage);
 
@@ -379,7 +316,7 @@ public class ActorTests
 
             Ans.Page = 2;
             Ans.bMaxPage = 1;
-            Receive(Ans);
+            World.Answer(Ans);
             Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.INDUNGEON));
             Assert.Equal(2, Arena.CurPage);
             Arena.ReqPage(60);             // no page after the last

@@ -13,76 +13,6 @@ using Xunit;
 // joins them.
 public class ContentTests
 {
-    // The network manager on a loopback listener; Read returns the next request body.
-    sealed class Server : IDisposable
-    {
-        readonly TcpListener m_Listener = new TcpListener(IPAddress.Loopback, 0);
-        readonly TcpClient m_Peer;
-        readonly NetworkStream m_Stream;
-
-        public Server()
-        {
-            m_Listener.Start();
-            Global.NetworkMgr.Connect((ushort)((IPEndPoint)m_Listener.LocalEndpoint).Port, "127.0.0.1");
-            m_Peer = m_Listener.AcceptTcpClient();
-            m_Stream = m_Peer.GetStream();
-            m_Stream.ReadTimeout = 5000;
-            Assert.True(EngineHost.RunUntil(() => Global.NetworkMgr.IsConnected, 300));
-            EngineHost.RunFrames(5);    // the connect answer (it frees the net locks) is handled
-        }
-
-        byte[] ReadExactly(int Size)
-        {
-            byte[] Data = new byte[Size];
-            for (int Got = 0; Got < Size;)
-            {
-                int n = m_Stream.Read(Data, Got, Size - Got);
-                Assert.True(n > 0, "peer closed");
-                Got += n;
-            }
-            return Data;
-        }
-
-        public T Read<T>(EPAKCETCMD Cmd) where T : struct
-        {
-            int HeaderSize = Marshal.SizeOf(typeof(TCP_HEADER));
-            TCP_HEADER Header = CPacket.BytesToStruct<TCP_HEADER>(ReadExactly(HeaderSize));
-            byte[] Packed = ReadExactly((int)Header.Size - HeaderSize);
-            byte[] Plain = new byte[4096];
-            int PlainSize = Plain.Length;
-            Assert.True(Compression.CLHA.Decompress(Packed, Packed.Length, Plain, 0, ref PlainSize));
-            byte[] Body = new byte[PlainSize];
-            Buffer.BlockCopy(Plain, 0, Body, 0, PlainSize);
-            Assert.Equal((ushort)Cmd, CPacket.BytesToStruct<USERPACKET_HEADER>(Body).Cmd);
-            return CPacket.BytesToStruct<T>(Body);
-        }
-
-        /// <summary>True when nothing more has been sent.</summary>
-        public bool Quiet()
-        {
-            EngineHost.RunFrames(3);
-            return m_Peer.Available == 0;
-        }
-
-        public void Dispose()
-        {
-            Global.NetworkMgr.Disconnect();
-            m_Peer.Dispose();
-            m_Listener.Stop();
-        }
-    }
-
-    // A server answer handed to the parser as the receive loop does: the packet struct, then records.
-    static void Answer(object Packet, params object[] Records)
-    {
-        List<byte> Body = new List<byte>(CPacket.PacketToBytes(Packet));
-        foreach (object Record in Records)
-            Body.AddRange(CPacket.PacketToBytes(Record));
-        CBuffer Buffer = new CBuffer(Body.Count);
-        Body.CopyTo(Buffer.Buff);
-        Assert.True(Global.RecvParser.NetworkParser(Buffer));
-    }
-
     // The first scene; the window manager and the content managers are static, so what an earlier
     // scene left in them is dropped first (as a new login does).
     static void Scene()
@@ -136,7 +66,7 @@ public class ContentTests
         List.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ACHIEVELIST);
         List.InitTime = 3600;
         List.AchieveNum = (ushort)Records.Length;
-        Answer(List, Array.ConvertAll(Records, r => (object)r));
+        World.Answer(List, Array.ConvertAll(Records, r => (object)r));
     }
 
     // Growth achievements of data/: 1 (steps 10 then 20), 2 (5), 3 (100), 4 (1); 5 is combat.
@@ -172,7 +102,7 @@ public class ContentTests
         List.AchieveNum = 3;
         List.AchieveEventNum = 2;
         List.AchieveEventProcessNum = 2;
-        Answer(List, Record(7, 71, 3), Record(8, 81, 1), Record(6, 0, 1),
+        World.Answer(List, Record(7, 71, 3), Record(8, 81, 1), Record(6, 0, 1),
                new ACHIEVEEVENT_INFO() { EventIdx = 10, Banner = 1 }, new ACHIEVEEVENT_INFO() { EventIdx = 9, Banner = 2 },
                new ACHIEVEEVENTPROCESS_INFO() { EventIdx = 9, AchieveId = 8, ProcessId = 81 },
                new ACHIEVEEVENTPROCESS_INFO() { EventIdx = 9, AchieveId = 6, ProcessId = 61 });
@@ -180,7 +110,7 @@ public class ContentTests
         Assert.False(Global.AchieveMgr.IsAchieveEventRecv(10));
 
         SYN_ACHIEVEINIT Init = new SYN_ACHIEVEINIT() { Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_ACHIEVEINIT), InitTime = 86400, InitWeekDay = -1 };
-        Answer(Init);
+        World.Answer(Init);
         Assert.Equal(Record(7, 0, 0), Global.AchieveMgr.GetAchieve(7).Value);
         Assert.Equal(1, Global.AchieveMgr.Get_Event_AchieveEventInfo(9).Value.Process);
         Assert.Equal(Record(8, 0, 0), Global.AchieveMgr.GetAchieve(8).Value);
@@ -227,7 +157,7 @@ public class ContentTests
         Hero();
         AchieveList(Record(1, 11, 20), Record(2, 0, 1));
         CAchieveWindow Win = HeroTab();
-        using (Server Srv = new Server())
+        using (World.Peer Srv = new World.Peer())
         {
             Assert.True(EngineHost.Click("m_HeroAhcieve_Grid/Cell0/m_RecvBtnControl"));
             REQ_REWARDACHIEVE Req = Srv.Read<REQ_REWARDACHIEVE>(EPAKCETCMD.REQ_REWARDACHIEVE);
@@ -243,7 +173,7 @@ public class ContentTests
         // The answer frees the lock, records the claimed step with the reward in the bag, and the
         // finished row goes last.
         ANS_REWARDACHIEVE Ans = new ANS_REWARDACHIEVE() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_REWARDACHIEVE), AchieveId = 1, ProcessId = 12, ItemNum = 1 };
-        Answer(Ans, Item(9, 1, Inven, 1));
+        World.Answer(Ans, Item(9, 1, Inven, 1));
         Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.ACHIEVE));
         Assert.Equal(Record(1, 12, 20), Global.AchieveMgr.GetAchieve(1).Value);
         Assert.Equal((ushort)1, Global.ItemMgr.FindItem(Inven).m_ItemDefID);
@@ -266,11 +196,11 @@ public class ContentTests
         // The month book has nothing to claim today, the week book has; event 7 (achievement 6,
         // stages 1 then 2) has its first stage reached.
         ANS_ATTENDLIST Attend = new ANS_ATTENDLIST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ATTEND), AttendInfoNum = 2 };
-        Answer(Attend, new ATTEND_INFO() { Id = 1, Attend = 1, Recv = 0 }, new ATTEND_INFO() { Id = 2, Attend = 1, Recv = 1 });
+        World.Answer(Attend, new ATTEND_INFO() { Id = 1, Attend = 1, Recv = 0 }, new ATTEND_INFO() { Id = 2, Attend = 1, Recv = 1 });
         ANS_ACHIEVELIST List = new ANS_ACHIEVELIST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ACHIEVELIST) };
         List.AchieveEventNum = 1;
         List.AchieveEventProcessNum = 1;
-        Answer(List, new ACHIEVEEVENT_INFO() { EventIdx = 7, Process = 1, Banner = 3 },
+        World.Answer(List, new ACHIEVEEVENT_INFO() { EventIdx = 7, Process = 1, Banner = 3 },
                      new ACHIEVEEVENTPROCESS_INFO() { EventIdx = 7, AchieveId = 6, ProcessId = 61 });
 
         CEventWindow Win = Global.WindowMgr.GetDynamicWindow<CEventWindow>(EWINDOW_ID.EVENT);
@@ -297,7 +227,7 @@ public class ContentTests
         Hero();
         // Giver 10: 101 rewarded, 102 in progress at 2 of 5, 103 not received; giver 20: 201.
         ANS_QUESTLIST Quests = new ANS_QUESTLIST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_QUESTLIST), QuestNum = 1, CompleteQuestNum = 1 };
-        Answer(Quests, new QUEST_INFO() { QuestId = 102, State = (byte)EQUEST_STATE.QUEST_STATE_DOING, Progress = 2 },
+        World.Answer(Quests, new QUEST_INFO() { QuestId = 102, State = (byte)EQUEST_STATE.QUEST_STATE_DOING, Progress = 2 },
                        new COMPLETEQUEST_INFO() { QuestId = 101 });
 
         CMissionWindow Win = Global.WindowMgr.GetDynamicWindow<CMissionWindow>(EWINDOW_ID.MISSION);
@@ -330,7 +260,7 @@ public class ContentTests
         // A fishing rod (950) and a mining pick (951) in the bag.
         CHero Hero = ContentTests.Hero(Item(1, 950, Inven, 1), Item(2, 951, (ushort)(Inven + 1), 1));
         Vector3 Spot = new Vector3(12f, 0f, 34f);
-        using (Server Srv = new Server())
+        using (World.Peer Srv = new World.Peer())
         {
             Hero.LivingContentsMgr.SetLivingContents(Spot, CLivingContentsManager.EType.Fishing);
             Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.SKILL));
@@ -361,13 +291,13 @@ public class ContentTests
     {
         Scene();
         CHero Hero = ContentTests.Hero(Item(1, 951, ToolSlot, 1));
-        using (Server Srv = new Server())
+        using (World.Peer Srv = new World.Peer())
         {
             Hero.LivingContentsMgr.SetLivingContents(new Vector3(3f, 0f, 4f), CLivingContentsManager.EType.Mine);
             Assert.Equal((ushort)951, Srv.Read<REQ_STARTCHARACTERLIVINGCONTENTS>(EPAKCETCMD.REQ_START_CHARACTERLIVINGCONTENTS).ItemId);
         }
         ANS_STARTCHARACTERLIVINGCONTENTS Ans = new ANS_STARTCHARACTERLIVINGCONTENTS() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_START_CHARACTERLIVINGCONTENTS) };
-        Answer(Ans);
+        World.Answer(Ans);
         Assert.NotNull(Hero.Unit.m_AniContorl);                // the hero's model plays the clips
         EngineHost.RunFrames(30);                           // the start clip, then the casting loop
         Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.SKILL));
@@ -375,7 +305,7 @@ public class ContentTests
         Assert.True(Global.WindowMgr.IsActiveWindow(EWINDOW_ID.eWINDOW_ID_LIVING_CONTENTS));
 
         Ans.Header.Rtn = -1;
-        Answer(Ans);
+        World.Answer(Ans);
         EngineHost.Frame();
         Assert.False(Hero.ObjectState.IsLivingContents);
         Assert.False(Global.WindowMgr.IsActiveWindow(EWINDOW_ID.eWINDOW_ID_LIVING_CONTENTS));
@@ -388,7 +318,7 @@ public class ContentTests
         Hero();
         // Main quest 102 is under way; guide 1 (the first, started by quest 102) was left at its step.
         ANS_QUESTLIST Quests = new ANS_QUESTLIST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_QUESTLIST), QuestNum = 1 };
-        Answer(Quests, new QUEST_INFO() { QuestId = 102, State = (byte)EQUEST_STATE.QUEST_STATE_DOING });
+        World.Answer(Quests, new QUEST_INFO() { QuestId = 102, State = (byte)EQUEST_STATE.QUEST_STATE_DOING });
         PlayerPrefs.SetString("GD_77", string.Format("0,{0},1", (int)EGUIDE_STEP.ENHANCE_1));
         Global.GameMgr.LoadCharacterData(77);
 
@@ -427,9 +357,9 @@ public class ContentTests
         // The server puts the potion (item 7) on the HP slot.
         ANS_UPDATEQUICKSLOT Slot = new ANS_UPDATEQUICKSLOT() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_UPDATE_QUICKSLOT) };
         Slot.QuickSlotInfo = new QUICKSLOT_INFO() { Pos = (byte)EQUICK_SLOT.QUICK_HP, Id = 7 };
-        Answer(Slot);
+        World.Answer(Slot);
         Assert.True(Bottom.IsQuickSlot(0, 7));
-        using (Server Srv = new Server())
+        using (World.Peer Srv = new World.Peer())
         {
             Assert.True(EngineHost.Click(Bottom.m_QuickItemIcon[0].gameObject));
             REQ_USEITEM Req = Srv.Read<REQ_USEITEM>(EPAKCETCMD.REQ_USE_ITEM);
@@ -437,7 +367,7 @@ public class ContentTests
         }
 
         Slot.QuickSlotInfo.Id = 0;
-        Answer(Slot);
+        World.Answer(Slot);
         Assert.False(Bottom.IsQuickSlot(0, 7));
     }
 
@@ -447,7 +377,7 @@ public class ContentTests
         Scene();
         Hero();
         ANS_FRIENDLIST Friends = new ANS_FRIENDLIST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_FRIENDLIST), FriendInfoNum = 2 };
-        Answer(Friends, new FRIEND_INFO() { Idx = 11, szName = "Aria", Race = 1, Class = 1, Lev = 12, bConnect = 1 },
+        World.Answer(Friends, new FRIEND_INFO() { Idx = 11, szName = "Aria", Race = 1, Class = 1, Lev = 12, bConnect = 1 },
                         new FRIEND_INFO() { Idx = 12, szName = "Borin", Race = 1, Class = 1, Lev = 30 });
 
         CMessengerWindow Win = Global.WindowMgr.GetDynamicWindow<CMessengerWindow>(EWINDOW_ID.MessengerWindow);
@@ -455,7 +385,7 @@ public class ContentTests
         Assert.Equal("2/50", Win.m_FriendCountLabel.text);
         Assert.Equal("Aria", GameObject.Find("m_Grid/Cell0/m_CharNameLabel").GetComponent<UILabel>().text);
 
-        using (Server Srv = new Server())
+        using (World.Peer Srv = new World.Peer())
         {
             foreach (string Name in new[] { "", new string('x', 33), "Cedric" })
             {

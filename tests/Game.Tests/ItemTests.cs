@@ -11,58 +11,6 @@ using Xunit;
 // Items, crafting, market, cash shop and hero menu, as the first scene joins them.
 public class ItemTests
 {
-    // The network manager on a loopback listener; Read returns the next request body.
-    sealed class Server : IDisposable
-    {
-        readonly TcpListener m_Listener = new TcpListener(IPAddress.Loopback, 0);
-        TcpClient m_Peer;
-        NetworkStream m_Stream;
-
-        public Server()
-        {
-            m_Listener.Start();
-            Global.NetworkMgr.Connect((ushort)((IPEndPoint)m_Listener.LocalEndpoint).Port, "127.0.0.1");
-            m_Peer = m_Listener.AcceptTcpClient();
-            m_Stream = m_Peer.GetStream();
-            m_Stream.ReadTimeout = 5000;
-            Assert.True(EngineHost.RunUntil(() => Global.NetworkMgr.IsConnected, 300));
-            EngineHost.RunFrames(5);    // the connect answer (it frees the net locks) is handled
-        }
-
-        byte[] ReadExactly(int Size)
-        {
-            byte[] Data = new byte[Size];
-            for (int Got = 0; Got < Size;)
-            {
-                int n = m_Stream.Read(Data, Got, Size - Got);
-                Assert.True(n > 0, "peer closed");
-                Got += n;
-            }
-            return Data;
-        }
-
-        public T Read<T>(EPAKCETCMD Cmd) where T : struct
-        {
-            int HeaderSize = Marshal.SizeOf(typeof(TCP_HEADER));
-            TCP_HEADER Header = CPacket.BytesToStruct<TCP_HEADER>(ReadExactly(HeaderSize));
-            byte[] Packed = ReadExactly((int)Header.Size - HeaderSize);
-            byte[] Plain = new byte[4096];
-            int PlainSize = Plain.Length;
-            Assert.True(Compression.CLHA.Decompress(Packed, Packed.Length, Plain, 0, ref PlainSize));
-            byte[] Body = new byte[PlainSize];
-            Buffer.BlockCopy(Plain, 0, Body, 0, PlainSize);
-            Assert.Equal((ushort)Cmd, CPacket.BytesToStruct<USERPACKET_HEADER>(Body).Cmd);
-            return CPacket.BytesToStruct<T>(Body);
-        }
-
-        public void Dispose()
-        {
-            Global.NetworkMgr.Disconnect();
-            m_Peer.Dispose();
-            m_Listener.Stop();
-        }
-    }
-
     static ITEM_INFO Info(long Idx, ushort ItemId, ushort Pos, uint Amount)
     {
         ITEM_INFO I = new ITEM_INFO();
@@ -147,7 +95,7 @@ public class ItemTests
         Items.InvenMaxSize = (ushort)(Inven + 6);      // one free slot left
         Items.SetItemCoolTimeGroup(5, 1, 30f);
 
-        using (Server Srv = new Server())
+        using (World.Peer Srv = new World.Peer())
         {
             Assert.False(Items.ItemUse(Inven));                     // another class's item
             Assert.False(Items.ItemUse((ushort)(Inven + 1)));       // level 10 and up
@@ -255,7 +203,7 @@ public class ItemTests
         Assert.NotNull(Making);
         CMakeSlotData Recipe = (CMakeSlotData)Assert.Single(Making.m_MakeListGrid.DataList);
 
-        using (Server Srv = new Server())
+        using (World.Peer Srv = new World.Peer())
         {
             // Two potions held, three needed.
             Making.OnCellClick(Recipe);
@@ -277,17 +225,6 @@ public class ItemTests
         }
     }
 
-    // A server answer handed to the parser as the receive loop does: the packet, then its records.
-    static void Answer(object Packet, params object[] Records)
-    {
-        System.Collections.Generic.List<byte> Body = new System.Collections.Generic.List<byte>(CPacket.PacketToBytes(Packet));
-        foreach (object Record in Records)
-            Body.AddRange(CPacket.PacketToBytes(Record));
-        CBuffer Buffer = new CBuffer(Body.Count);
-        Body.CopyTo(Buffer.Buff);
-        Assert.True(Global.RecvParser.NetworkParser(Buffer));
-    }
-
     static MARKETITEM_INFO Listing(ulong Idx, ushort ItemId, uint Amount, int Price)
     {
         MARKETITEM_INFO I = new MARKETITEM_INFO();
@@ -304,7 +241,7 @@ public class ItemTests
     {
         World.GameScene();
         Hero(Info(1, 1, Inven, 1), Info(2, 2, (ushort)(Inven + 1), 5));
-        using (Server Srv = new Server())
+        using (World.Peer Srv = new World.Peer())
         {
             CItemMarketWindow Market = Global.WindowMgr.GetDynamicWindow<CItemMarketWindow>(EWINDOW_ID.ITEM_MARKET);
             Assert.NotNull(Market);
@@ -315,7 +252,7 @@ public class ItemTests
             ANS_ITEMLISTINMARKET Ans = new ANS_ITEMLISTINMARKET();
             Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ITEMLIST_INMARKET);
             Ans.MarketItemNum = 2;
-            Answer(Ans, Listing(70, 1, 1, 300), Listing(71, 1, 1, 450));
+            World.Answer(Ans, Listing(70, 1, 1, 300), Listing(71, 1, 1, 450));
             Assert.Equal(2, Market.m_BuyGrid.DataList.Count);
             CItemMarketBuyCellData First = (CItemMarketBuyCellData)Market.m_BuyGrid.DataList[0];
             Assert.Equal(70, First.m_Item.m_IDX);
@@ -343,14 +280,14 @@ public class ItemTests
     {
         World.GameScene();
         Hero();
-        using (Server Srv = new Server())
+        using (World.Peer Srv = new World.Peer())
         {
             CShopWindow Shop = Global.WindowMgr.GetDynamicWindow<CShopWindow>(EWINDOW_ID.SHOP);
             Assert.NotNull(Shop);
             Assert.Equal(ushort.MaxValue, Srv.Read<REQ_CASHITEMEVENTLIST>(EPAKCETCMD.REQ_CASHITEMEVENTLIST).Category);
             ANS_CASHITEMEVENTLIST Ans = new ANS_CASHITEMEVENTLIST();
             Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_CASHITEMEVENTLIST);
-            Answer(Ans);
+            World.Answer(Ans);
 
             // One tab per row; the hidden tab (attribute 1) needs level 15 and its event.
             Assert.True(Shop.m_ShopBtns[0].gameObject.activeSelf);

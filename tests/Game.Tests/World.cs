@@ -1,5 +1,10 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.InteropServices;
+using NetWork.Tcp;
+using PacketDef;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -86,5 +91,75 @@ static class World
         Assert.True(EngineHost.RunUntil(() => bLoaded, 300));
         IGlobal.DataMgr.LoadAssetDynamicText_All();
         Assert.True(EngineHost.RunUntil(() => IGlobal.DataMgr.GetInterFaceText(1) == "OK", 300));
+    }
+
+    // The network manager on a loopback listener; Read returns the next request body.
+    public sealed class Peer : IDisposable
+    {
+        readonly TcpListener m_Listener = new TcpListener(IPAddress.Loopback, 0);
+        readonly TcpClient m_Peer;
+        readonly NetworkStream m_Stream;
+
+        public Peer()
+        {
+            m_Listener.Start();
+            Global.NetworkMgr.Connect((ushort)((IPEndPoint)m_Listener.LocalEndpoint).Port, "127.0.0.1");
+            m_Peer = m_Listener.AcceptTcpClient();
+            m_Stream = m_Peer.GetStream();
+            m_Stream.ReadTimeout = 5000;
+            Assert.True(EngineHost.RunUntil(() => Global.NetworkMgr.IsConnected, 300));
+            EngineHost.RunFrames(5);    // the connect answer (it frees the net locks) is handled
+        }
+
+        byte[] ReadExactly(int Size)
+        {
+            byte[] Data = new byte[Size];
+            for (int Got = 0; Got < Size;)
+            {
+                int n = m_Stream.Read(Data, Got, Size - Got);
+                Assert.True(n > 0, "peer closed");
+                Got += n;
+            }
+            return Data;
+        }
+
+        public T Read<T>(EPAKCETCMD Cmd) where T : struct
+        {
+            int HeaderSize = Marshal.SizeOf(typeof(TCP_HEADER));
+            TCP_HEADER Header = CPacket.BytesToStruct<TCP_HEADER>(ReadExactly(HeaderSize));
+            byte[] Packed = ReadExactly((int)Header.Size - HeaderSize);
+            byte[] Plain = new byte[4096];
+            int PlainSize = Plain.Length;
+            Assert.True(Compression.CLHA.Decompress(Packed, Packed.Length, Plain, 0, ref PlainSize));
+            byte[] Body = new byte[PlainSize];
+            Buffer.BlockCopy(Plain, 0, Body, 0, PlainSize);
+            Assert.Equal((ushort)Cmd, CPacket.BytesToStruct<USERPACKET_HEADER>(Body).Cmd);
+            return CPacket.BytesToStruct<T>(Body);
+        }
+
+        /// <summary>True when nothing more has been sent.</summary>
+        public bool Quiet()
+        {
+            EngineHost.RunFrames(3);
+            return m_Peer.Available == 0;
+        }
+
+        public void Dispose()
+        {
+            Global.NetworkMgr.Disconnect();
+            m_Peer.Dispose();
+            m_Listener.Stop();
+        }
+    }
+
+    // A server answer handed to the parser as the receive loop does: the packet struct, then records.
+    public static void Answer(object Packet, params object[] Records)
+    {
+        System.Collections.Generic.List<byte> Body = new System.Collections.Generic.List<byte>(CPacket.PacketToBytes(Packet));
+        foreach (object Record in Records)
+            Body.AddRange(CPacket.PacketToBytes(Record));
+        CBuffer Buffer = new CBuffer(Body.Count);
+        Body.CopyTo(Buffer.Buff);
+        Assert.True(Global.RecvParser.NetworkParser(Buffer));
     }
 }
