@@ -348,8 +348,10 @@ namespace GameServer
             Ans.ItemNum = (ushort)Items.Count;
             Ans.PointNum = (byte)Points.Count;
             Ans.BootyNum = (ushort)Ch.Booty.Count;
+            List<SKILL_INFO> Skills = SkillInfos(Ch);
+            Ans.SkillNum = (byte)Skills.Count;
             Ans.QuickSlotNum = (byte)Quick.Count;
-            Send(C, Ans, Items, Points, new List<BOOTY_INFO>(Ch.Booty.Values), Quick);
+            Send(C, Ans, Items, Points, new List<BOOTY_INFO>(Ch.Booty.Values), Skills, Quick);
         }
 
         /// <summary>REQ_ENTERMAP: the hero stands in its field; it and the characters already there see each other.</summary>

@@ -1,6 +1,6 @@
 // Stands in for the game's server: the server stand-in's remaining answers (character options,
 // status change, rest exp, currencies, transform, revive, state, quick slots, viewing another
-// character, living contents, skills, rankings, party, guild and dungeon requests).
+// character, living contents, rankings, party; the guild, skill and dungeon groups register here).
 using System;
 using System.Collections.Generic;
 using PacketDataDef;
@@ -81,12 +81,7 @@ namespace GameServer
             On(EPAKCETCMD.REQ_VIEWCHARACTERINFO, ViewCharacterInfo);
             On(EPAKCETCMD.REQ_START_CHARACTERLIVINGCONTENTS, StartLivingContents);
             On(EPAKCETCMD.REQ_END_CHARACTERLIVINGCONTENTS, EndLivingContents);
-            On(EPAKCETCMD.REQ_USE_SKILL, (C, P) =>
-            {
-                // skills learnt are none here (ANS_CHARACTERINFO sends no SKILL_INFO), so no skill can be used
-                REQ_USESKILL Req = Read<REQ_USESKILL>(P);
-                Send(C, new ANS_USESKILL { Header = H(EPAKCETCMD.ANS_USE_SKILL, ERR_NOT_FOUND), SkillId = Req.SkillId });
-            });
+            On(EPAKCETCMD.REQ_USE_SKILL, UseSkill);
             On(EPAKCETCMD.REQ_CHARACTERRANKINGLIST, CharacterRankingList);
             On(EPAKCETCMD.REQ_CHARACTERINDUNRANKINGLIST, (C, P) =>
             {
@@ -97,15 +92,11 @@ namespace GameServer
             On(EPAKCETCMD.REQ_JOINPARTY, JoinParty);
             On(EPAKCETCMD.ANS_JOINPARTY, AnswerParty);
             On(EPAKCETCMD.REQ_QUITPARTY, QuitParty);
-            On(EPAKCETCMD.REQ_INVITEGUILD, (C, P) =>
-            {
-                // guilds are not kept by the stand-in: the inviter is in none
-                REQ_INVITEGUILD Req = Read<REQ_INVITEGUILD>(P);
-                Send(C, new ANS_INVITEGUILD { Header = H(EPAKCETCMD.ANS_INVITEGUILD, ERR_NOT_FOUND), CharacterIdx = Req.CharacterIdx });
-            });
-            On(EPAKCETCMD.ANS_INVITEGUILD, (C, P) => { /* no guild invitation is ever sent, so there is nothing to answer */ });
-            // dungeons, arenas and the matching events are not run by the stand-in; their requests
-            // get the ERR_UNSUPPORTED answer of Unsupported (REQ_X -> ANS_X).
+            RegisterGuild();
+            RegisterIndun();
+            // guilds: Handlers.Guild.cs; skills: Handlers.Skill.cs; dungeons, arena, matching state:
+            // Handlers.Indun.cs. What is left (matching ready/join, dungeon count reset, siege guild)
+            // gets the ERR_UNSUPPORTED answer of Unsupported (REQ_X -> ANS_X).
         }
 
         void UpdateCharacterStatus(Connection C, byte[] P)

@@ -69,6 +69,9 @@ namespace GameServer
         /// <summary>Achievement progress by AchieveId: the process step reached and its progress.</summary>
         public Dictionary<ushort, ACHIEVE_INFO> Achieves = new Dictionary<ushort, ACHIEVE_INFO>();
         public Dictionary<byte, ushort> QuickSlots = new Dictionary<byte, ushort>();
+        /// <summary>Skills learnt: SkillId -> level; and when each is ready again after its last use.</summary>
+        public Dictionary<ushort, byte> Skills = new Dictionary<ushort, byte>();
+        public Dictionary<ushort, DateTime> SkillReady = new Dictionary<ushort, DateTime>();
         public Dictionary<ushort, QUEST_INFO> Quests = new Dictionary<ushort, QUEST_INFO>();
         public List<ushort> CompletedQuests = new List<ushort>();
         public Dictionary<ushort, ATTEND_INFO> Attend = new Dictionary<ushort, ATTEND_INFO>();
@@ -302,11 +305,13 @@ namespace GameServer
             Coupons.Add("WELCOME");
         }
 
+        public Table SkillDef;
         public Table AchieveDef, AchieveProcess, AchieveReward, CashShop, ItemMaking, ItemBox;
 
         void LoadTables(string DataDir)
         {
             AchieveDef = Table.Load(DataDir, "achievedef");
+            SkillDef = Table.Load(DataDir, "skilldef");
             AchieveProcess = Table.Load(DataDir, "achieveprocess");
             AchieveReward = Table.Load(DataDir, "achievereward");
             CashShop = Table.Load(DataDir, "cashshopdef");

@@ -1,0 +1,312 @@
+// Stands in for the game's server: dungeons (entered with their field, closed on exit, the runs
+// kept for the ranking), the arena records and the event matching state, all in memory.
+using System;
+using System.Collections.Generic;
+using PacketDataDef;
+using PacketDef;
+
+namespace GameServer
+{
+    /// <summary>A character's dungeon and matching state on the stand-in.</summary>
+    public class IndunPlay
+    {
+        /// <summary>The dungeon the character is in (0: none), its field and when it went in.</summary>
+        public ushort IndunId;
+        public ushort FieldId;
+        public ushort ReturnFieldId;
+        public DateTime Since;
+        /// <summary>Entries per dungeon.</summary>
+        public readonly Dictionary<ushort, uint> EnterCount = new Dictionary<ushort, uint>();
+        /// <summary>Runs finished (left through REQ_EXITINDUN) per dungeon.</summary>
+        public readonly Dictionary<ushort, uint> Runs = new Dictionary<ushort, uint>();
+        /// <summary>The event dungeon whose matching queue the character is in (0: none).</summary>
+        public ushort MatchingIndunId;
+        public bool Ready;
+        /// <summary>Arena records per ArenaId: score, wins, fights.</summary>
+        public readonly Dictionary<ushort, uint[]> Arena = new Dictionary<ushort, uint[]>();
+    }
+
+    public partial class Server
+    {
+        public const uint ARENA_OPPONENTS = 3;
+        public const int ARENA_PAGE = 20;
+
+        public readonly Dictionary<ulong, IndunPlay> Plays = new Dictionary<ulong, IndunPlay>();
+
+        IndunPlay PlayOf(Character Ch)
+        {
+            IndunPlay P;
+            if (!Plays.TryGetValue(Ch.Idx, out P)) Plays[Ch.Idx] = P = new IndunPlay();
+            return P;
+        }
+
+        void RegisterIndun()
+        {
+            On(EPAKCETCMD.REQ_INDUNENTER, IndunEnter);
+            On(EPAKCETCMD.REQ_EXITINDUN, ExitIndun);
+            On(EPAKCETCMD.REQ_INDUNEVENTRANKING, IndunEventRanking);
+            On(EPAKCETCMD.REQ_CANCELMATCHINGINDUN, (C, P) =>
+            {
+                IndunPlay Pl = C.Character == null ? null : PlayOf(C.Character);
+                short Rtn = Pl == null || Pl.MatchingIndunId == 0 ? ERR_NOT_FOUND : (short)0;
+                if (Rtn == 0) { Pl.MatchingIndunId = 0; Pl.Ready = false; }
+                Send(C, new ANS_CANCELMATCHINGINDUN { Header = H(EPAKCETCMD.ANS_CANCELMATCHINGINDUN, Rtn) });
+            });
+            On(EPAKCETCMD.REQ_PVPEVENTMATCHINGSTATE, (C, P) => MatchingState(C, P, EPAKCETCMD.ANS_PVPEVENTMATCHINGSTATE));
+            On(EPAKCETCMD.REQ_GUILDWAREVENTMATCHINGSTATE, (C, P) => MatchingState(C, P, EPAKCETCMD.ANS_GUILDWAREVENTMATCHINGSTATE));
+            On(EPAKCETCMD.REQ_SIEGEWAREVENTMATCHINGSTATE, (C, P) => MatchingState(C, P, EPAKCETCMD.ANS_SIEGEWAREVENTMATCHINGSTATE));
+            On(EPAKCETCMD.REQ_BATTLEEVENTMATCHINGSTATE, (C, P) => MatchingState(C, P, EPAKCETCMD.ANS_BATTLEEVENTMATCHINGSTATE));
+            On(EPAKCETCMD.REQ_ARENAEVENTSCORE, ArenaEventScore);
+            On(EPAKCETCMD.REQ_ARENAEVENTMATCHING, ArenaEventMatching);
+            On(EPAKCETCMD.REQ_ARENAEVENTRANKING, ArenaEventRanking);
+            On(EPAKCETCMD.REQ_INITINDUNCOUNT, InitIndunCount);
+            On(EPAKCETCMD.REQ_JOINMATCHINGINDUN, JoinMatchingIndun);
+            On(EPAKCETCMD.REQ_READYMATCHINGINDUN, ReadyMatchingIndun);
+            On(EPAKCETCMD.REQ_SIEGEWAREVENTGUILD, (C, P) =>
+            {
+                // the siege's owner from state: a guild set in SiegeOwners (no siege is fought here, so none until set)
+                REQ_EVENTINDUN Req = Read<REQ_EVENTINDUN>(P);
+                ulong Owner; Guild G = null;
+                if (SiegeOwners.TryGetValue(Req.IndunId, out Owner)) Guilds.TryGetValue(Owner, out G);
+                Send(C, new ANS_SIEGEWAREVENTGUILD { Header = H(EPAKCETCMD.ANS_SIEGEWAREVENTGUILD, C.Character == null ? ERR_FAIL : (short)0), IndunId = Req.IndunId, GuildIdx = G == null ? 0 : G.Idx, szGuildName = G == null ? "" : G.Name });
+            });
+        }
+
+        /// <summary>REQ_JOINMATCHINGINDUN: the character joins the matching queue UserIdx is in (ERR_NOT_FOUND when that one is in none).</summary>
+        void JoinMatchingIndun(Connection C, byte[] P)
+        {
+            REQ_JOINMATCHINGINDUN Req = Read<REQ_JOINMATCHINGINDUN>(P);
+            Character Ch = C.Character;
+            IndunPlay Host = null;
+            short Rtn = Ch == null || !Plays.TryGetValue(Req.UserIdx, out Host) || Host.MatchingIndunId == 0 ? ERR_NOT_FOUND
+                : (PlayOf(Ch).IndunId != 0 ? ERR_EXISTS : (short)0);
+            ushort Id = Rtn == 0 ? Host.MatchingIndunId : (ushort)0;
+            if (Rtn == 0) { PlayOf(Ch).MatchingIndunId = Id; PlayOf(Ch).Ready = false; }
+            Send(C, new ANS_JOINMATCHINGINDUN { Header = H(EPAKCETCMD.ANS_JOINMATCHINGINDUN, Rtn), IndunId = Id });
+        }
+
+        /// <summary>REQ_READYMATCHINGINDUN: the queued character's ready flag; the answer counts the ready ones of its queue.</summary>
+        void ReadyMatchingIndun(Connection C, byte[] P)
+        {
+            REQ_READYMATCHINGINDUN Req = Read<REQ_READYMATCHINGINDUN>(P);
+            Character Ch = C.Character;
+            IndunPlay Pl = Ch == null ? null : PlayOf(Ch);
+            if (Pl == null || Pl.MatchingIndunId == 0)
+            {
+                Send(C, new ANS_READYMATCHINGINDUN { Header = H(EPAKCETCMD.ANS_READYMATCHINGINDUN, ERR_NOT_FOUND) });
+                return;
+            }
+            Pl.Ready = Req.bReady != 0;
+            ushort Ready = 0, All = 0;
+            foreach (IndunPlay O in Plays.Values)
+                if (O.MatchingIndunId == Pl.MatchingIndunId) { ++All; if (O.Ready) ++Ready; }
+            Send(C, new ANS_READYMATCHINGINDUN { Header = H(EPAKCETCMD.ANS_READYMATCHINGINDUN), ReadyUserNum = Ready, MaxUserNum = All });
+        }
+
+        /// <summary>The guild owning each siege (IndunId -> guild Idx).</summary>
+        public readonly Dictionary<ushort, ulong> SiegeOwners = new Dictionary<ushort, ulong>();
+
+        /// <summary>
+        /// REQ_INITINDUNCOUNT: one of the item at Pos is used up and every dungeon's entry count of
+        /// the character starts again from 0; the answer lists the counts.
+        /// </summary>
+        void InitIndunCount(Connection C, byte[] P)
+        {
+            REQ_INITINDUNCOUNT Req = Read<REQ_INITINDUNCOUNT>(P);
+            Character Ch = C.Character;
+            Item Ticket = Ch == null || Req.Pos > ushort.MaxValue ? null : Ch.ItemAt((ushort)Req.Pos);
+            IndunPlay Pl = Ch == null ? null : PlayOf(Ch);
+            if (Ticket == null || Pl.EnterCount.Count == 0 || TakeFromSlot(Ch, Ticket.Pos, 1) == null)
+            {
+                Send(C, new ANS_INITINDUNCOUNT { Header = H(EPAKCETCMD.ANS_INITINDUNCOUNT, Ticket == null ? ERR_NOT_FOUND : ERR_FAIL) });
+                return;
+            }
+            List<INDUN_INFO> Rows = new List<INDUN_INFO>();
+            foreach (ushort Id in new List<ushort>(Pl.EnterCount.Keys))
+            {
+                Pl.EnterCount[Id] = 0;
+                Rows.Add(new INDUN_INFO { IndunId = Id, EnterCount = 0 });
+            }
+            Send(C, new ANS_INITINDUNCOUNT { Header = H(EPAKCETCMD.ANS_INITINDUNCOUNT), ItemInfo = Ticket.Info(), IndunNum = (ushort)Rows.Count }, Rows);
+        }
+
+        /// <summary>
+        /// REQ_INDUNENTER: a character in no dungeon goes into IndunId (its field is the dungeon's
+        /// id, the stand-in having no dungeon table): the entry is counted and the client hops to
+        /// this session server for the dungeon's field (no matching: bMatching 0).
+        /// </summary>
+        void IndunEnter(Connection C, byte[] P)
+        {
+            REQ_INDUNENTER Req = Read<REQ_INDUNENTER>(P);
+            Character Ch = C.Character;
+            IndunPlay Pl = Ch == null ? null : PlayOf(Ch);
+            List<SERVER_INFO> Here = Channels();
+            // a dungeon left without REQ_EXITINDUN (the connection dropped, the hero is on another field) is closed without a run
+            if (Pl != null && Pl.IndunId != 0 && Ch.FieldId != Pl.FieldId) { Pl.IndunId = 0; Pl.FieldId = 0; }
+            short Rtn = Pl == null || Req.IndunId == 0 || Here.Count == 0 ? ERR_NOT_FOUND : (Pl.IndunId != 0 ? ERR_EXISTS : (short)0);
+            if (Rtn < 0)
+            {
+                Send(C, new ANS_INDUNENTER { Header = H(EPAKCETCMD.ANS_INDUNENTER, Rtn), IndunId = Req.IndunId });
+                return;
+            }
+            uint Count;
+            Pl.EnterCount.TryGetValue(Req.IndunId, out Count);
+            Pl.EnterCount[Req.IndunId] = ++Count;
+            Pl.IndunId = Req.IndunId;
+            Pl.FieldId = Req.IndunId;
+            Pl.ReturnFieldId = Ch.FieldId;
+            Pl.Since = DateTime.UtcNow;
+            Pl.MatchingIndunId = 0;
+            Ch.FieldId = Pl.FieldId;
+            INDUNSERVER_INFO Srv = new INDUNSERVER_INFO { ServerInfo = Here[0], Token = Ch.Id, FieldId = Pl.FieldId };
+            Send(C, new ANS_INDUNENTER { Header = H(EPAKCETCMD.ANS_INDUNENTER), IndunId = Req.IndunId, EnterCount = Count, bMatching = 0, Server = Srv, PointNum = 0 });
+        }
+
+        /// <summary>
+        /// REQ_EXITINDUN: the character's dungeon closes (SYN_INDUNSTATE CLOSE sends the client
+        /// back), the run counts for the ranking and the character is back on its field.
+        /// </summary>
+        void ExitIndun(Connection C, byte[] P)
+        {
+            Character Ch = C.Character;
+            IndunPlay Pl = Ch == null ? null : PlayOf(Ch);
+            if (Pl == null || Pl.IndunId == 0)
+            {
+                Log("REQ_EXITINDUN outside a dungeon: nothing to close");
+                return;
+            }
+            ushort Id = Pl.IndunId;
+            uint Runs;
+            Pl.Runs.TryGetValue(Id, out Runs);
+            Pl.Runs[Id] = Runs + 1;
+            Pl.IndunId = 0;
+            Pl.FieldId = 0;
+            Ch.FieldId = Pl.ReturnFieldId == 0 ? Ch.FieldId : Pl.ReturnFieldId;
+            Send(C, new SYN_INDUNSTATE { Header = H(EPAKCETCMD.SYN_INDUNSTATE), IndunId = Id, State = 4 /* EINDUN_STATE.CLOSE */, Time = 0f });
+        }
+
+        /// <summary>REQ_INDUNEVENTRANKING: the characters by runs finished in IndunId (Score = runs), the first RANKING_PAGE, and the asker's line.</summary>
+        void IndunEventRanking(Connection C, byte[] P)
+        {
+            REQ_EVENTINDUN Req = Read<REQ_EVENTINDUN>(P);
+            List<KeyValuePair<Character, uint>> All = new List<KeyValuePair<Character, uint>>();
+            foreach (KeyValuePair<ulong, IndunPlay> E in Plays)
+            {
+                uint Runs; Character X;
+                if (E.Value.Runs.TryGetValue(Req.IndunId, out Runs) && Runs > 0 && State.Characters.TryGetValue(E.Key, out X))
+                    All.Add(new KeyValuePair<Character, uint>(X, Runs));
+            }
+            All.Sort((a, b) => a.Value != b.Value ? b.Value.CompareTo(a.Value) : a.Key.Idx.CompareTo(b.Key.Idx));
+            List<INDUNEVENTRANK_INFO> Rows = new List<INDUNEVENTRANK_INFO>();
+            ANS_INDUNEVENTRANKING Ans = new ANS_INDUNEVENTRANKING { Header = H(EPAKCETCMD.ANS_INDUNEVENTRANKING, C.Character == null ? ERR_FAIL : (short)0), IndunId = Req.IndunId };
+            for (int i = 0; i < All.Count; ++i)
+            {
+                INDUNEVENTRANK_INFO R = new INDUNEVENTRANK_INFO { Rank = (uint)(i + 1), szName = All[i].Key.Name, Score = All[i].Value };
+                if (i < RANKING_PAGE) Rows.Add(R);
+                if (All[i].Key == C.Character) { Ans.bHeroRank = 1; Ans.HeroRank = R; }
+            }
+            Ans.RankNum = (ushort)Rows.Count;
+            Send(C, Ans, Rows);
+        }
+
+        /// <summary>
+        /// REQ_*EVENTMATCHINGSTATE: whether the character is in IndunId's matching queue and how many
+        /// others wait in it (nothing the client sends joins a queue, so it is usually not queued).
+        /// </summary>
+        void MatchingState(Connection C, byte[] P, EPAKCETCMD AnsCmd)
+        {
+            REQ_EVENTINDUN Req = Read<REQ_EVENTINDUN>(P);
+            Character Ch = C.Character;
+            if (Ch == null)
+            {
+                Send(C, new ANS_EVENTMATCHING { Header = H(AnsCmd, ERR_FAIL), IndunId = Req.IndunId });
+                return;
+            }
+            ushort Wait = 0;
+            foreach (KeyValuePair<ulong, IndunPlay> E in Plays)
+                if (E.Key != Ch.Idx && E.Value.MatchingIndunId == Req.IndunId && Req.IndunId != 0) ++Wait;
+            Send(C, new ANS_EVENTMATCHING { Header = H(AnsCmd), IndunId = Req.IndunId, bMatching = (byte)(Req.IndunId != 0 && PlayOf(Ch).MatchingIndunId == Req.IndunId ? 1 : 0), WaitCount = Wait });
+        }
+
+        /// <summary>The arena record of Ch in ArenaId (made, all zero, the first time: the character takes part from then on).</summary>
+        uint[] ArenaRecord(Character Ch, ushort ArenaId)
+        {
+            IndunPlay Pl = PlayOf(Ch);
+            uint[] R;
+            if (!Pl.Arena.TryGetValue(ArenaId, out R)) Pl.Arena[ArenaId] = R = new uint[3];
+            return R;
+        }
+
+        /// <summary>The characters with a record in ArenaId, by score, wins, then Idx.</summary>
+        List<KeyValuePair<Character, uint[]>> ArenaTable(ushort ArenaId)
+        {
+            List<KeyValuePair<Character, uint[]>> All = new List<KeyValuePair<Character, uint[]>>();
+            foreach (KeyValuePair<ulong, IndunPlay> E in Plays)
+            {
+                uint[] R; Character X;
+                if (E.Value.Arena.TryGetValue(ArenaId, out R) && State.Characters.TryGetValue(E.Key, out X))
+                    All.Add(new KeyValuePair<Character, uint[]>(X, R));
+            }
+            All.Sort((a, b) => a.Value[0] != b.Value[0] ? b.Value[0].CompareTo(a.Value[0]) : (a.Value[1] != b.Value[1] ? b.Value[1].CompareTo(a.Value[1]) : a.Key.Idx.CompareTo(b.Key.Idx)));
+            return All;
+        }
+
+        /// <summary>REQ_ARENAEVENTSCORE: the asker's record in ArenaId, its rank and the rank as a percentage of all taking part.</summary>
+        void ArenaEventScore(Connection C, byte[] P)
+        {
+            REQ_EVENTINDUN Req = Read<REQ_EVENTINDUN>(P);
+            Character Ch = C.Character;
+            if (Ch == null || Req.IndunId == 0)
+            {
+                Send(C, new ANS_ARENAEVENTSCORE { Header = H(EPAKCETCMD.ANS_ARENAEVENTSCORE, ERR_NOT_FOUND), ArenaId = Req.IndunId });
+                return;
+            }
+            uint[] R = ArenaRecord(Ch, Req.IndunId);
+            List<KeyValuePair<Character, uint[]>> All = ArenaTable(Req.IndunId);
+            int Rank = All.FindIndex(e => e.Key == Ch) + 1;
+            Send(C, new ANS_ARENAEVENTSCORE { Header = H(EPAKCETCMD.ANS_ARENAEVENTSCORE), ArenaId = Req.IndunId, Rank = (uint)Rank, RankRate = (uint)(Rank * 100 / All.Count), Score = R[0], Win = R[1], Total = R[2] });
+        }
+
+        /// <summary>
+        /// REQ_ARENAEVENTMATCHING: the asker takes part in ArenaId and is offered up to
+        /// ARENA_OPPONENTS other characters taking part, the closest in score first; with nobody
+        /// else in the arena the list is empty and the asker waits.
+        /// </summary>
+        void ArenaEventMatching(Connection C, byte[] P)
+        {
+            REQ_EVENTINDUN Req = Read<REQ_EVENTINDUN>(P);
+            Character Ch = C.Character;
+            if (Ch == null || Req.IndunId == 0)
+            {
+                Send(C, new ANS_ARENAEVENTMATCHING { Header = H(EPAKCETCMD.ANS_ARENAEVENTMATCHING, ERR_NOT_FOUND), ArenaId = Req.IndunId });
+                return;
+            }
+            uint Mine = ArenaRecord(Ch, Req.IndunId)[0];
+            List<KeyValuePair<Character, uint[]>> Others = ArenaTable(Req.IndunId);
+            Others.RemoveAll(e => e.Key == Ch);
+            Others.Sort((a, b) => Math.Abs((long)a.Value[0] - Mine).CompareTo(Math.Abs((long)b.Value[0] - Mine)));
+            List<ARENAEVENTCHARACTER_INFO> Rows = new List<ARENAEVENTCHARACTER_INFO>();
+            for (int i = 0; i < Others.Count && Rows.Count < ARENA_OPPONENTS; ++i)
+            {
+                Character X = Others[i].Key;
+                Rows.Add(new ARENAEVENTCHARACTER_INFO { Idx = X.Idx, szName = X.Name, Race = X.Race, Class = X.Class, Gender = X.Gender, Country = X.Country, Lev = X.Lev, GearScore = X.GearScore, Score = Others[i].Value[0] });
+            }
+            Send(C, new ANS_ARENAEVENTMATCHING { Header = H(EPAKCETCMD.ANS_ARENAEVENTMATCHING), ArenaId = Req.IndunId, CharacterNum = (byte)Rows.Count }, Rows);
+        }
+
+        /// <summary>REQ_ARENAEVENTRANKING: Page (ARENA_PAGE lines) of the characters taking part in ArenaId.</summary>
+        void ArenaEventRanking(Connection C, byte[] P)
+        {
+            REQ_ARENAEVENTRANKING Req = Read<REQ_ARENAEVENTRANKING>(P);
+            List<KeyValuePair<Character, uint[]>> All = ArenaTable(Req.ArenaId);
+            List<ARENAEVENTRANK_INFO> Rows = new List<ARENAEVENTRANK_INFO>();
+            int First = Req.Page * ARENA_PAGE;
+            for (int i = First; i < All.Count && Rows.Count < ARENA_PAGE; ++i)
+            {
+                Character X = All[i].Key;
+                Rows.Add(new ARENAEVENTRANK_INFO { Rank = (uint)(i + 1), Idx = X.Idx, szName = X.Name, Race = X.Race, Class = X.Class, Gender = X.Gender, Country = X.Country, Lev = X.Lev, GearScore = X.GearScore, Score = All[i].Value[0] });
+            }
+            Send(C, new ANS_ARENAEVENTRANKING { Header = H(EPAKCETCMD.ANS_ARENAEVENTRANKING, C.Character == null ? ERR_FAIL : (short)0), ArenaId = Req.ArenaId, Page = Req.Page, bMaxPage = (byte)(First + ARENA_PAGE >= All.Count ? 1 : 0), RankNum = (ushort)Rows.Count }, Rows);
+        }
+    }
+}
