@@ -772,6 +772,23 @@ public class CRecvParser_Item
 	//==================================================================================
 	// wings
 	//==================================================================================
+	/// <summary>
+	/// A wing answer's wing, then its trailing item, point and booty records (the materials
+	/// spent), applied in that order.
+	/// </summary>
+	static void ApplyWingResult(CPacketReader reader, WING_INFO WingInfo, ushort ItemNum, ushort PointNum, ushort BootyNum)
+	{
+		ITEM_INFO[] Items = ReadArray<ITEM_INFO>(reader, ItemNum);
+		POINT_INFO[] Points = ReadArray<POINT_INFO>(reader, PointNum);
+		BOOTY_INFO[] Booty = ReadArray<BOOTY_INFO>(reader, BootyNum);
+
+		ApplyWingInfo(Global.HERO, WingInfo);
+		ApplyItemInfo(Items);
+		ApplyPointInfo(Points);
+		ApplyBootyInfo(Booty);
+		Global.ItemMgr.UIReset(true, true);
+	}
+
 	/// <summary>The hero got a wing; the materials are spent.</summary>
 	public bool AnsAddWing(CBuffer PacketBuff)
 	{
@@ -782,15 +799,7 @@ public class CRecvParser_Item
 		if (IsError(Ans.Header))
 			return true;
 
-		ITEM_INFO[] Items = ReadArray<ITEM_INFO>(reader, Ans.ItemNum);
-		POINT_INFO[] Points = ReadArray<POINT_INFO>(reader, Ans.PointNum);
-		BOOTY_INFO[] Booty = ReadArray<BOOTY_INFO>(reader, Ans.BootyNum);
-
-		ApplyWingInfo(Global.HERO, Ans.WingInfo);
-		ApplyItemInfo(Items);
-		ApplyPointInfo(Points);
-		ApplyBootyInfo(Booty);
-		Global.ItemMgr.UIReset(true, true);
+		ApplyWingResult(reader, Ans.WingInfo, Ans.ItemNum, Ans.PointNum, Ans.BootyNum);
 		return true;
 	}
 
@@ -804,15 +813,7 @@ public class CRecvParser_Item
 		if (IsError(Ans.Header))
 			return true;
 
-		ITEM_INFO[] Items = ReadArray<ITEM_INFO>(reader, Ans.ItemNum);
-		POINT_INFO[] Points = ReadArray<POINT_INFO>(reader, Ans.PointNum);
-		BOOTY_INFO[] Booty = ReadArray<BOOTY_INFO>(reader, Ans.BootyNum);
-
-		ApplyWingInfo(Global.HERO, Ans.WingInfo);
-		ApplyItemInfo(Items);
-		ApplyPointInfo(Points);
-		ApplyBootyInfo(Booty);
-		Global.ItemMgr.UIReset(true, true);
+		ApplyWingResult(reader, Ans.WingInfo, Ans.ItemNum, Ans.PointNum, Ans.BootyNum);
 		return true;
 	}
 
