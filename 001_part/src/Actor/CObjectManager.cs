@@ -159,6 +159,8 @@ public class CObjectManager
 
         Add(Hero);
         CBaseModelControl.Create(Hero, Data, ELayerName.Hero.ToString());
+        // The hero's unit lives across scene loads (the field loads after it is made).
+        UnityEngine.Object.DontDestroyOnLoad(Hero.Unit.gameObject);
         Hero.SetPathFinder();
         return true;
     }
