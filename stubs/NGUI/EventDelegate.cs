@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -162,7 +163,15 @@ public class EventDelegate
             for (int i = 0; i < infos.Length && i < pars.Length; i++)
                 args[i] = Convert(pars[i] != null ? pars[i].value : null, infos[i].ParameterType);
         }
-        method.Invoke(mTarget, args);
+        try
+        {
+            method.Invoke(mTarget, args);
+        }
+        catch (TargetInvocationException e) when (e.InnerException != null)
+        {
+            // the handler's own exception (its type, message and stack), as a direct call throws it
+            ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+        }
         return true;
     }
 
