@@ -27,7 +27,7 @@ namespace GameServer
         public int TcpPort { get; private set; }
         public int SessionPort { get; private set; }
         public int HttpPort { get { return m_Patch == null ? 0 : m_Patch.Port; } }
-        /// <summary>The value for the engine stand-in's GAME_HOST_MAP that sends the patch host here.</summary>
+        /// <summary>The value for the engine stand-in's GAME_HOST_MAP that sends the patch and web hosts here.</summary>
         public string HostMap { get { return m_Patch == null ? "" : m_Patch.HostMap; } }
         /// <summary>Where the patch files are served from.</summary>
         public string PatchRoot { get { return m_Patch == null ? null : m_Patch.Root; } }
@@ -71,7 +71,7 @@ namespace GameServer
             S.Accept(S.m_Entry, ESERVER_TYPE.ENTRYSERVER);
             S.Accept(S.m_Session, ESERVER_TYPE.SESSIONSERVER);
             if (httpPort >= 0)
-                S.m_Patch = PatchHost.Start(httpPort, dataDir, patchDir, "127.0.0.1:" + S.TcpPort);
+                S.m_Patch = PatchHost.Start(httpPort, dataDir, patchDir, "127.0.0.1:" + S.TcpPort, S.Log);
             S.m_Tick = new Timer(delegate { S.Tick(); }, null, 1000, 1000);
             return S;
         }
