@@ -1,14 +1,20 @@
 // The start: builds the first scene on the engine stand-in, then runs frames until the game
 // quits, taking host input lines from standard input:
-//   click <path>          a tap on the object at that path (as GameObject.Find reads it)
+//   click <path>          a tap on the object at that path (as GameObject.Find reads it; a part
+//                         name#n is the n-th active sibling of that name, e.g. m_Grid/Cell#2)
+//   tap <x> <z>           a touch on the world where the point (x, z) shows through the main camera
 //   key <KeyCode>         a key held for one frame (e.g. key Escape for the back key)
 //   type <path> <text>    text typed into the input field at that path
 //   dump                  prints the active windows and the text of their labels and buttons
-//   quit                  ends the program
+//   pause, resume         the app goes to the background and comes back (OnApplicationPause)
+//   quit                  the app quits (Application.Quit: OnApplicationQuit, then the program ends)
 // Settings: GAME_SERVER (the game server's address, default 127.0.0.1:10100), GAME_LOCALE
-// (default SouthEastAsia_Test), and the engine stand-in's GAME_HOST_MAP and GAME_RESOURCES.
+// (default SouthEastAsia_Test), GAME_STORE (the build's store, an EPAYMENT_STORE name with or
+// without the EPAYMENT_STORE_ prefix, default GOOGLE), and the engine stand-in's GAME_HOST_MAP
+// and GAME_RESOURCES.
 using System;
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.Threading;
 using UnityEngine;
 
@@ -18,8 +24,15 @@ public static class Program
     {
         string Server = Environment.GetEnvironmentVariable("GAME_SERVER") ?? "127.0.0.1:10100";
         string Locale = Environment.GetEnvironmentVariable("GAME_LOCALE") ?? ELOCAL.SouthEastAsia_Test.ToString();
+        string StoreName = Environment.GetEnvironmentVariable("GAME_STORE") ?? "GOOGLE";
+        EPAYMENT_STORE Store;
+        if (!Enum.TryParse(StoreName, true, out Store) && !Enum.TryParse("EPAYMENT_STORE_" + StoreName, true, out Store))
+        {
+            Console.Error.WriteLine("GAME_STORE: no store " + StoreName + " (" + string.Join(", ", Enum.GetNames(typeof(EPAYMENT_STORE))) + ")");
+            return 1;
+        }
         EngineHost.LogToConsole = Environment.GetEnvironmentVariable("GAME_LOG") == "1";
-        Scene.Build((ELOCAL)Enum.Parse(typeof(ELOCAL), Locale), Server);
+        Scene.Build((ELOCAL)Enum.Parse(typeof(ELOCAL), Locale), Server, true, Store);
 
         BlockingCollection<string> Lines = new BlockingCollection<string>();
         new Thread(() =>
@@ -34,27 +47,36 @@ public static class Program
         {
             string Line;
             while (Lines.TryTake(out Line))
-            {
-                if (!Command(Line.Trim()))
-                    return 0;
-            }
+                Command(Line.Trim());
             EngineHost.Frame(1f / 30f);
             Thread.Sleep(33);
         }
         return 0;
     }
 
-    /// <summary>Carries out one input line; false ends the program.</summary>
-    public static bool Command(string Line)
+    /// <summary>Carries out one input line.</summary>
+    public static void Command(string Line)
     {
         string[] Part = Line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
         if (Part.Length == 0)
-            return true;
+            return;
 
         switch (Part[0])
         {
             case "quit":
-                return false;
+                Application.Quit();
+                break;
+            case "pause":
+            case "resume":
+                EngineHost.Pause(Part[0] == "pause");
+                break;
+            case "tap":
+                float X = 0f, Z = 0f;
+                if (Part.Length < 3 || !float.TryParse(Part[1], NumberStyles.Float, CultureInfo.InvariantCulture, out X) || !float.TryParse(Part[2], NumberStyles.Float, CultureInfo.InvariantCulture, out Z))
+                    Console.WriteLine("tap <x> <z>");
+                else if (!EngineHost.Tap(X, Z))
+                    Console.WriteLine("no main camera shows that point");
+                break;
             case "dump":
                 Console.WriteLine(EngineHost.Dump(true));
                 break;
@@ -70,7 +92,7 @@ public static class Program
                     EngineHost.InjectKey(Key);
                 break;
             case "type":
-                GameObject Target = Part.Length < 3 ? null : GameObject.Find(Part[1]);
+                GameObject Target = Part.Length < 3 ? null : EngineHost.Find(Part[1]);
                 UIInput Input = Target == null ? null : Target.GetComponentInChildren<UIInput>();
                 if (Input == null)
                     Console.WriteLine("no input field there");
@@ -78,9 +100,8 @@ public static class Program
                     Input.value = Part[2];
                 break;
             default:
-                Console.WriteLine("commands: click <path>, key <KeyCode>, type <path> <text>, dump, quit");
+                Console.WriteLine("commands: click <path>, tap <x> <z>, key <KeyCode>, type <path> <text>, dump, pause, resume, quit");
                 break;
         }
-        return true;
     }
 }

@@ -12,7 +12,7 @@ public static class Scene
     /// bPatch the patch system and the login window are left out (the data then comes from
     /// bundles the host has placed).
     /// </summary>
-    public static CGameManager Build(ELOCAL Locale, string ServerAddr, bool bPatch = true)
+    public static CGameManager Build(ELOCAL Locale, string ServerAddr, bool bPatch = true, EPAYMENT_STORE Store = EPAYMENT_STORE.EPAYMENT_STORE_GOOGLE)
     {
         EngineHost.SetSceneName("Login");
 
@@ -25,7 +25,7 @@ public static class Scene
         Gm.SetActive(false);
         CGameManager Mgr = Gm.AddComponent<CGameManager>();
         Mgr.m_Locale = Locale;
-        Mgr.m_StoreType = EPAYMENT_STORE.EPAYMENT_STORE_GOOGLE;
+        Mgr.m_StoreType = Store;
         Mgr.m_Addr = ServerAddr;
         Gm.AddComponent<CFPS>();
         Gm.AddComponent<CMiniDump>();

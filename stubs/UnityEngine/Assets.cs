@@ -339,6 +339,10 @@ namespace UnityEngine
         [SerializeField] bool m_IsTrigger;
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
+        /// <summary>The body the collider belongs to: a Rigidbody on its object or above.</summary>
+        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+        /// <summary>The world-space box the collider fills (what Physics tests); a point at the object here.</summary>
+        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 
     public class BoxCollider : Collider
@@ -349,7 +353,7 @@ namespace UnityEngine
         public Vector3 size { get { return m_Size; } set { m_Size = value; } }
         /// <summary>World-space box: the centre through the transform, the size scaled by it (rotation ignored,
         /// which is exact for the upright boxes the game uses).</summary>
-        public Bounds bounds
+        public override Bounds bounds
         {
             get
             {
@@ -440,6 +444,13 @@ namespace UnityEngine
             float w = pixelWidth == 0 ? 1f : pixelWidth, h = pixelHeight == 0 ? 1f : pixelHeight;
             Vector3 v = new Vector3((position.x - Screen.width * m_Rect.x) / w, (position.y - Screen.height * m_Rect.y) / h, position.z);
             return ViewportToWorldPoint(v);
+        }
+
+        /// <summary>The ray from the camera through a screen point (pixels), starting on the near plane.</summary>
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            Vector3 near = ScreenToWorldPoint(new Vector3(position.x, position.y, m_Near));
+            return new Ray(near, m_Orthographic ? transform.rotation * Vector3.forward : near - transform.position);
         }
 
         /// <summary>Half the width and height of the view at the given distance (never zero).</summary>

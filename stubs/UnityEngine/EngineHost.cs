@@ -1,7 +1,7 @@
 // Part of the engine stand-in for Unity: stands in for the Unity player loop. The host (start program or a test)
 // drives frames through EngineHost; it also owns the scene registry, the lifecycle callbacks (Awake, OnEnable,
-// Start, Update, LateUpdate, OnDisable, OnDestroy), end-of-frame destruction, injected input, settings and the
-// text screen dump.
+// Start, Update, LateUpdate, OnDisable, OnDestroy), end-of-frame destruction, injected input (keys, clicks, taps on
+// the world, the app going to the background), settings and the text screen dump.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -308,6 +308,7 @@ namespace UnityEngine
                 SceneManagement.SceneManager.ProcessPending();
                 RunStarts();
                 ForEachStarted(b => b.m_FixedUpdate);
+                Physics.Step();
                 ForEachStarted(b => b.m_Update);
                 Invokes.Tick();
                 Coroutines.Tick(false);
@@ -398,6 +399,7 @@ namespace UnityEngine
             Invokes.Clear();
             Time.Reset();
             Input.Reset();
+            Physics.Reset();
             SceneManagement.SceneManager.ResetState();
             Resources.ClearCache();
             AssetBundle.UnloadAllAssetBundles(true);
@@ -415,6 +417,21 @@ namespace UnityEngine
         // ---------------- host input ----------------
         /// <summary>The key reads as pressed (GetKeyDown/GetKey/GetKeyUp) during exactly the next frame.</summary>
         public static void InjectKey(KeyCode key) { Input.Inject(key); }
+        /// <summary>A touch on the screen where the ground at (x, z) shows through the main camera: the top of the
+        /// collider on the Terrain layer straight down there (else height 0). Input.mousePosition moves there and
+        /// the left button is down for the next frame. False when no main camera faces the point.</summary>
+        public static bool Tap(float x, float z)
+        {
+            Camera cam = Camera.main;
+            if (cam == null) return false;
+            Vector3 p = new Vector3(x, 0f, z);
+            RaycastHit hit;
+            if (Physics.Raycast(new Ray(new Vector3(x, 10000f, z), Vector3.down), out hit, 20000f, LayerMask.GetMask("Terrain"))) p = hit.point;
+            Vector3 screen = cam.WorldToScreenPoint(p);
+            if (screen.z <= 0f) return false;
+            Input.Touch(new Vector3(screen.x, screen.y, 0f));
+            return true;
+        }
         /// <summary>Set by the UI toolkit's event camera (NGUI's UICamera): whether a tap can reach the object
         /// now (its layer is among those the camera sends events to). Null lets every tap through.</summary>
         public static Func<GameObject, bool> ClickFilter { get; set; }
@@ -426,7 +443,35 @@ namespace UnityEngine
             if (ClickFilter != null && !ClickFilter(go)) return false;
             return Messages.Deliver(go, "OnClick", null);
         }
-        public static bool Click(string path) { return Click(GameObject.Find(path)); }
+        public static bool Click(string path) { return Click(Find(path)); }
+        /// <summary>GameObject.Find, where a part "name#n" is the n-th (from 1) active object of that name
+        /// among its siblings (the entries of a menu or the icons of a grid are named alike).</summary>
+        public static GameObject Find(string path)
+        {
+            string[] parts = path.Trim('/').Split('/');
+            int first = Array.FindIndex(parts, p => p.Contains("#"));
+            if (first < 0) return GameObject.Find(path);
+            GameObject go = first == 0 ? null : GameObject.Find(string.Join("/", parts, 0, first));
+            if (first > 0 && go == null) return null;
+            for (int i = first; i < parts.Length; i++)
+            {
+                string name = parts[i];
+                int hash = name.LastIndexOf('#'), n;
+                if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out n)) n = 1;
+                else name = name.Substring(0, hash);
+                GameObject found = null;
+                IEnumerable<GameObject> siblings = go == null ? s_Roots.ToArray() : ChildrenOf(go);
+                foreach (GameObject sib in siblings)
+                    if (sib.activeInHierarchy && sib.name == name && --n == 0) { found = sib; break; }
+                if (found == null) return null;
+                go = found;
+            }
+            return go;
+        }
+        static IEnumerable<GameObject> ChildrenOf(GameObject go)
+        {
+            foreach (Transform t in go.transform.m_Children.ToArray()) yield return t.gameObject;
+        }
 
         // ---------------- the screen ----------------
         /// <summary>Every active root object's tree: "name [Components]" per object, and for each component

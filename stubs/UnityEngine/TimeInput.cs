@@ -69,20 +69,23 @@ namespace UnityEngine
     }
 
     // Keys injected by the host are down for exactly one frame: GetKeyDown, GetKey and GetKeyUp all read true
-    // during the frame that follows the injection. The mouse is never pressed and there are no touches.
+    // during the frame that follows the injection. A host tap moves the mouse position (where it stays) and
+    // presses the left button for one frame; there are no touches.
     public static class Input
     {
         static readonly HashSet<KeyCode> s_Injected = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_ThisFrame = new HashSet<KeyCode>();
 
+        static Vector3 s_MousePosition;
         internal static void Inject(KeyCode key) { lock (s_Injected) s_Injected.Add(key); }
+        internal static void Touch(Vector3 screen) { s_MousePosition = screen; Inject(KeyCode.Mouse0); }
         internal static void BeginFrame()
         {
             s_ThisFrame.Clear();
             lock (s_Injected) { s_ThisFrame.UnionWith(s_Injected); s_Injected.Clear(); }
         }
         internal static void EndFrame() { s_ThisFrame.Clear(); }
-        internal static void Reset() { s_ThisFrame.Clear(); lock (s_Injected) s_Injected.Clear(); }
+        internal static void Reset() { s_ThisFrame.Clear(); lock (s_Injected) s_Injected.Clear(); s_MousePosition = Vector3.zero; }
 
         public static bool GetKeyDown(KeyCode key) { return s_ThisFrame.Contains(key); }
         public static bool GetKey(KeyCode key) { return s_ThisFrame.Contains(key); }
@@ -96,7 +99,7 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return s_ThisFrame.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return s_ThisFrame.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return s_ThisFrame.Contains(KeyCode.Mouse0 + button); }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static Vector3 mousePosition { get { return s_MousePosition; } }
         public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return new Touch[0]; } }
         public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds: no touches are active", "index"); }
