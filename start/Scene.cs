@@ -15,6 +15,8 @@ public static class Scene
     public static CGameManager Build(ELOCAL Locale, string ServerAddr, bool bPatch = true)
     {
         EngineHost.SetSceneName("Login");
+        UnityEngine.SceneManagement.SceneManager.activeSceneChanged -= BuildField;
+        UnityEngine.SceneManagement.SceneManager.activeSceneChanged += BuildField;
 
         GameObject Bundles = new GameObject("AssetBundleManager");
         Bundles.AddComponent<CAssetBundleManager>();
@@ -62,5 +64,67 @@ public static class Scene
         Gm.SetActive(true);
         Global.SceneMgr.CreateLoginWindow();
         return Mgr;
+    }
+
+    // The fishing and mining spots of each field: layer, centre and size of the box.
+    static readonly (ushort Field, ELayerName Layer, Vector3 Pos, Vector3 Size)[] s_Spots =
+    {
+        (1, ELayerName.Fishing, new Vector3(20f, 0f, 10f), new Vector3(6f, 2f, 6f)),
+        (1, ELayerName.Mine, new Vector3(10f, 0f, 20f), new Vector3(4f, 2f, 4f)),
+    };
+
+    /// <summary>
+    /// A field scene (Field_id) as a build holds it, made when it becomes the active scene, before
+    /// the game hears of the load: the main camera that follows the hero (Global.CurrentCamera,
+    /// the menus' camera staging, its image effects), the minimap with its camera (Global.MiniMap),
+    /// the terrain, found by name, with its detail levels near to far and the ground collider, and
+    /// the fishing and mining spots (box triggers on their layers).
+    /// </summary>
+    static void BuildField(UnityEngine.SceneManagement.Scene Old, UnityEngine.SceneManagement.Scene New)
+    {
+        if (!New.name.StartsWith(CSceneManager.FIELD_SCENE))
+            return;
+        ushort Field = ushort.Parse(New.name.Substring(CSceneManager.FIELD_SCENE.Length));
+
+        GameObject Cam = new GameObject("Main Camera");
+        Cam.tag = "MainCamera";
+        Cam.AddComponent<Camera>();
+        Cam.AddComponent<CCameraControl>();
+        Cam.AddComponent<CCameraAction>();
+        Cam.AddComponent<CFastBloom>();
+        Cam.AddComponent<ColorSuite>();
+        Cam.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
+
+        GameObject MiniMap = new GameObject("MiniMap");
+        MiniMap.SetActive(false);
+        Camera MiniCam = new GameObject("MiniMapCamera").AddComponent<Camera>();
+        MiniCam.transform.parent = MiniMap.transform;
+        MiniCam.transform.localPosition = new Vector3(0f, 100f, 0f);
+        MiniCam.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
+        MiniCam.orthographic = true;
+        MiniCam.orthographicSize = 20f;
+        MiniCam.depth = 1f;
+        MiniMap.AddComponent<CMiniMap>().m_Camera = MiniCam;
+        MiniMap.SetActive(true);
+
+        GameObject Terrain = new GameObject("Terrain");
+        Terrain.layer = LayerMask.NameToLayer(ELayerName.Terrain.ToString());
+        BoxCollider Ground = Terrain.AddComponent<BoxCollider>();
+        Ground.center = new Vector3(0f, -0.5f, 0f);
+        Ground.size = new Vector3(1000f, 1f, 1000f);
+        foreach (string Level in new[] { "Near", "Middle", "Far" })
+            new GameObject(Level).transform.parent = Terrain.transform;
+
+        foreach (var Spot in s_Spots)
+        {
+            if (Spot.Field != Field)
+                continue;
+            GameObject Go = new GameObject(Spot.Layer.ToString());
+            Go.layer = LayerMask.NameToLayer(Spot.Layer.ToString());
+            Go.transform.position = Spot.Pos;
+            BoxCollider Box = Go.AddComponent<BoxCollider>();
+            Box.size = Spot.Size;
+            Box.isTrigger = true;
+        }
     }
 }

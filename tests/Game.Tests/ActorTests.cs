@@ -25,13 +25,10 @@ public class ActorTests
         return Info;
     }
 
-    // The hero from ANS_CHARACTERINFO's record, with its model in.
+    // The hero in the field, with its model in.
     static CHero Hero(params ITEM_INFO[] Items)
     {
-        Global.ItemMgr.Init();
-        Assert.True(Global.ObjectMgr.Net_CreateHero(Character(1, "Hero"), Items, null, null, null, null, null, null, null, null, null));
-        Assert.True(EngineHost.RunUntil(() => Global.HERO.Unit != null && Global.HERO.Unit.LoadModelComplete, 300));
-        return Global.HERO;
+        return World.Hero(Items);
     }
 
     static void ChangeState(uint State)
@@ -81,12 +78,11 @@ public class ActorTests
     public void AnItemGroupCoolingAtLoginStillCools()
     {
         World.GameScene();
-        Global.ItemMgr.Init();
         ITEM_COOLTIME_INFO Cool = new ITEM_COOLTIME_INFO();
         Cool.CoolTimeId = 1;
         Cool.CoolTime = 30f;
         Cool.LeftTime = 1f;
-        Assert.True(Global.ObjectMgr.Net_CreateHero(Character(1, "Hero"), null, new[] { Cool }, null, null, null, null, null, null, null, null));
+        World.Hero(null, null, new[] { Cool });
         Assert.True(Global.ItemMgr.IsItemGroupCoolTime(1));
         EngineHost.RunFrames(40);
         Assert.False(Global.ItemMgr.IsItemGroupCoolTime(1));

@@ -34,7 +34,7 @@ public class ContentTests
         return I;
     }
 
-    // The hero of class 1, level 5, holding Items, as ANS_CHARACTERINFO makes it.
+    // The hero of class 1, level 5, holding Items, in the field (World.Hero).
     static CHero Hero(params ITEM_INFO[] Items)
     {
         return Hero(null, Items);
@@ -42,17 +42,7 @@ public class ContentTests
 
     static CHero Hero(SKILL_INFO[] Skills, params ITEM_INFO[] Items)
     {
-        Global.ItemMgr.Init();
-        CHARACTER_INFO Info = new CHARACTER_INFO();
-        Info.Id = 1;
-        Info.szName = "Hero";
-        Info.Race = 1;
-        Info.Class = 1;
-        Info.Lev = 5;
-        Info.CurHp = Info.MaxHp = 100;
-        Info.CurMp = Info.MaxMp = 100;
-        Assert.True(Global.ObjectMgr.Net_CreateHero(Info, Items, null, null, null, null, Skills, null, null, null, null));
-        return Global.HERO;
+        return World.Hero(Items, Skills);
     }
 
     static ACHIEVE_INFO Record(ushort AchieveId, ushort ProcessId, uint Progress)

@@ -21,22 +21,11 @@ public class ItemTests
         return I;
     }
 
-    // The hero of class 1, level 5, holding Items, as ANS_CHARACTERINFO makes it.
+    // The hero of class 1, level 5, holding Items, in the field (World.Hero).
     static CHero Hero(params ITEM_INFO[] Items)
     {
         Global.WindowMgr.ClearWindowID();       // windows cached by an earlier test's scene
-        new GameObject("MiniMap").AddComponent<CMiniMap>();     // the field scene's minimap
-        Global.ItemMgr.Init();
-        CHARACTER_INFO Info = new CHARACTER_INFO();
-        Info.Id = 1;
-        Info.szName = "Hero";
-        Info.Race = 1;
-        Info.Class = 1;
-        Info.Lev = 5;
-        Info.CurHp = Info.MaxHp = 100;
-        Info.CurMp = Info.MaxMp = 100;
-        Assert.True(Global.ObjectMgr.Net_CreateHero(Info, Items, null, null, null, null, null, null, null, null, null));
-        return Global.HERO;
+        return World.Hero(Items);
     }
 
     const ushort Inven = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS;

@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using NetWork.Tcp;
 using PacketDef;
+using PacketDataDef;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -91,6 +92,33 @@ static class World
         Assert.True(EngineHost.RunUntil(() => bLoaded, 300));
         IGlobal.DataMgr.LoadAssetDynamicText_All();
         Assert.True(EngineHost.RunUntil(() => IGlobal.DataMgr.GetInterFaceText(1) == "OK", 300));
+    }
+
+    /// <summary>
+    /// The hero (id 1, class 1, level 5) holding Items, Skills and cooling groups, as ANS_CHARACTERINFO
+    /// makes it, then what the start does with it: the field load the select window starts and the
+    /// map entry that ends it. The hero stands in field 1 among the field scene's objects.
+    /// </summary>
+    public static CHero Hero(ITEM_INFO[] Items = null, SKILL_INFO[] Skills = null, ITEM_COOLTIME_INFO[] CoolTimes = null)
+    {
+        Global.ItemMgr.Init();
+        CHARACTER_INFO Info = new CHARACTER_INFO();
+        Info.Id = 1;
+        Info.szName = "Hero";
+        Info.Race = 1;
+        Info.Class = 1;
+        Info.Lev = 5;
+        Info.FieldId = 1;
+        Info.MoveSpeed = 7.5f;
+        Info.CurHp = Info.MaxHp = 100;
+        Info.CurMp = Info.MaxMp = 100;
+        Assert.True(Global.ObjectMgr.Net_CreateHero(Info, Items, CoolTimes, null, null, null, Skills, null, null, null, null));
+        Global.SceneMgr.LoadLevel_Scene(Info.FieldId, false);
+        Assert.True(EngineHost.RunUntil(() => Global.SceneMgr.CurrentFieldID == Info.FieldId, 300));
+        ANS_ENTERMAP Enter = new ANS_ENTERMAP();
+        Enter.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ENTERMAP);
+        Answer(Enter);
+        return Global.HERO;
     }
 
     // The network manager on a loopback listener; Read returns the next request body.

@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// Issue 12: the field as a build holds it (the hero through the field load, the field scene's
+// objects), the loading progress, the select list and the login's quit box.
+public class FieldTests
+{
+    const string HUD = "WindowRoot/m_BaseUIRoot/EWINDOW_8/WindowBack/TopButtons/Home Button";
+
+    // Exceptions the engine logs (a click handler's, an Update's) while Run runs.
+    static List<string> Exceptions(System.Action Run)
+    {
+        List<string> Logged = new List<string>();
+        Application.LogCallback Log = (Text, Stack, Type) => { if (Type == LogType.Exception) Logged.Add(Text); };
+        Application.logMessageReceived += Log;
+        try { Run(); }
+        finally { Application.logMessageReceived -= Log; }
+        return Logged;
+    }
+
+    [Fact]
+    public void TheHeroOutlivesTheFieldLoadAndTheFieldsCameraAndMinimapFollowIt()
+    {
+        World.GameScene();
+        CHero Me = World.Hero();
+        EngineHost.RunFrames(2);
+        Assert.True(Me.Unit != null && Me.Unit.LoadModelComplete);
+        Assert.Same(Me.Unit.UnitTransform, Global.MiniMap.m_Target);
+        Assert.Same(Me.Unit.UnitTransform, Global.CurrentCamera.Target);
+        Assert.NotNull(GameObject.Find("Terrain"));
+    }
+
+    [Fact]
+    public void TheHudsHeroMenuButtonOpensTheMenuWithTheGoldAndBackClosesIt()
+    {
+        Global.WindowMgr.ClearWindowID();
+        World.GameScene();
+        CHero Me = World.Hero();
+        Me.Money.SetCurrency(EPOINT_TYPE.GOLD, 10000);
+        CHeroMenuWindow Menu = null;
+        List<string> Thrown = Exceptions(() =>
+        {
+            Assert.True(EngineHost.RunUntil(() => GameObject.Find(HUD) != null, 300));
+            Assert.True(EngineHost.Click(HUD));
+            Assert.True(EngineHost.RunUntil(() => (Menu = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU)) != null, 300));
+            Assert.True(EngineHost.RunUntil(() => Menu.m_Gold.GetComponent<UILabel>().text == "10,000", 300));
+            Assert.True(EngineHost.Click(Menu.m_BtnBack));
+            EngineHost.RunFrames(2);
+        });
+        Assert.Empty(Thrown);
+        Assert.False(Menu.IsActive());
+    }
+}
