@@ -51,4 +51,21 @@ public class FieldTests
         Assert.Empty(Thrown);
         Assert.False(Menu.IsActive());
     }
+
+    [Fact]
+    public void AFieldLoadLetsTheOldFieldsActorsGoAndTheirPooledShadowsBackToThePool()
+    {
+        World.GameScene();
+        CHero Me = World.Hero();
+        CNpc Npc = Global.ObjectMgr.Net_CreateNpc(9, 1, new Vector3(3f, 0f, 3f), Vector3.forward);
+        Assert.True(EngineHost.RunUntil(() => Npc.Unit.IsShadow && Me.Unit.IsShadow, 300));
+        GameObject Shadow = Npc.Unit.transform.Find("Shadow").gameObject;
+
+        Global.SceneMgr.LoadLevel_Scene(1, true);       // the same field again, as a channel change loads it
+        Assert.True(EngineHost.RunUntil(() => Global.SceneMgr.LoadingFieldID == 0, 300));
+        EngineHost.RunFrames(2);
+        Assert.Null(Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_NPC, 9));
+        Assert.True(Shadow != null && !Shadow.activeSelf);
+        Assert.True(Me.Unit.IsShadow);
+    }
 }

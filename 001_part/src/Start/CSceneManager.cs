@@ -103,6 +103,9 @@ public class CSceneManager
 
         m_LoadingFieldID = Id;
         Global.GameMgr.StartLoadLevel();
+        // The actors of the field being left go with it (their pooled parts back to the pools
+        // before the load destroys their units); the new field's come with the map entry.
+        Global.ObjectMgr.RemoveAllObjects();
         SceneManager.LoadScene(FIELD_SCENE + Id);
     }
 
