@@ -68,4 +68,17 @@ public class FieldTests
         Assert.True(Shadow != null && !Shadow.activeSelf);
         Assert.True(Me.Unit.IsShadow);
     }
+
+    [Fact]
+    public void TheLoadingWindowShowsTheFieldLoadsProgress()
+    {
+        World.GameScene();
+        World.Hero();
+        Global.SceneMgr.LoadLevel_Scene(1, true);
+        CLoadingWindow Loading = Global.WindowMgr.Win_Root.m_LoadingWindow.GetComponent<CLoadingWindow>();
+        Assert.Equal("90%", Loading.m_Label.text);
+        Assert.True(EngineHost.RunUntil(() => Global.SceneMgr.LoadingFieldID == 0, 300));
+        Assert.Equal("100%", Loading.m_Label.text);
+        Assert.True(EngineHost.RunUntil(() => Loading.m_LoadingSlider.value == 1f, 300));
+    }
 }

@@ -42,6 +42,7 @@ public class StartTests
         Assert.True(Shown(MAIN + "ID_NOTICE_WINDOW/m_CloseBtn"));
         EngineHost.Click(MAIN + "ID_NOTICE_WINDOW/m_CloseBtn");
         Assert.True(Wait(() => Global.WindowMgr.LoginWindow != null && Global.WindowMgr.LoginWindow.m_Login.activeSelf));
+        Assert.Equal("Loading data... 100%", Global.WindowMgr.LoginWindow.m_LabelInformation.text);     // the preload counted up
         Assert.StartsWith("http://" + GameServer.PatchHost.PATCH_HOST + "/", GlobalValue.URLDownload);
         Assert.NotNull(IGlobal.DataMgr.GetCharacterDef(1, 1));
         // the texts of the dynamic data bundle are read a few frames after the login button shows

@@ -106,7 +106,22 @@ public class CSceneManager
         // The actors of the field being left go with it (their pooled parts back to the pools
         // before the load destroys their units); the new field's come with the map entry.
         Global.ObjectMgr.RemoveAllObjects();
-        SceneManager.LoadScene(FIELD_SCENE + Id);
+        Global.GameMgr.StartCoroutine(CO_LoadField(Id));
+    }
+
+    /// <summary>Loads the field scene, showing its progress on the loading window while it loads.</summary>
+    System.Collections.IEnumerator CO_LoadField(ushort Id)
+    {
+        AsyncOperation Op = SceneManager.LoadSceneAsync(FIELD_SCENE + Id);
+        while (true)
+        {
+            GameObject Loading = Global.WindowMgr.Win_Root.m_LoadingWindow;
+            if (Loading != null)
+                Loading.GetComponent<CLoadingWindow>().UpdateLoading(string.Format("{0:0}%", Op.progress * 100f), Op.progress);
+            if (Op.isDone)
+                yield break;
+            yield return null;
+        }
     }
 
     System.Collections.IEnumerator CO_WaitHeroModel(ushort Id, bool bReload)
