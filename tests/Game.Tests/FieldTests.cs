@@ -81,4 +81,22 @@ public class FieldTests
         Assert.Equal("100%", Loading.m_Label.text);
         Assert.True(EngineHost.RunUntil(() => Loading.m_LoadingSlider.value == 1f, 300));
     }
+
+    [Fact]
+    public void ASecondCharacterRebuildsTheSelectListWithItsLabels()
+    {
+        const string SELECT = "WindowRoot/m_SystemUIRoot/ID_SELECT_WINDOW/m_Grid/";
+        GameServer.Server S = ServerTests.Boot();
+        try
+        {
+            ServerTests.SignIn();
+            ServerTests.EnterServer();
+            ServerTests.Create("First");
+            EngineHost.Click("WindowRoot/m_SystemUIRoot/ID_SELECT_WINDOW/m_CreateBtn");
+            ServerTests.Create("Second");
+            Assert.True(EngineHost.RunUntil(() => GameObject.Find(SELECT + "Character1") != null, 300));
+            Assert.Equal(new[] { "First Lv.1", "Second Lv.1" }, new[] { ServerTests.Text(SELECT + "Character0"), ServerTests.Text(SELECT + "Character1") });
+        }
+        finally { S.Stop(); }
+    }
 }

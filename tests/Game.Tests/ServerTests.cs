@@ -16,7 +16,7 @@ public class ServerTests
     static bool Unlocked(ENET_LOCK Lock) { return Wait(() => !Global.NetworkMgr.IsNetLock(Lock)); }
 
     /// <summary>The first scene (data loaded), the entry address the patch list would give, and a guest sign-in that connects as the login window does.</summary>
-    static GameServer.Server Boot()
+    internal static GameServer.Server Boot()
     {
         GameServer.Server S = GameServer.Server.Start(0, -1, Path.Combine(World.Root, "data"));
         World.GameScene();
@@ -24,7 +24,7 @@ public class ServerTests
         return S;
     }
 
-    static void SignIn()
+    internal static void SignIn()
     {
         Global.AccountManager.Init(EACCOUNT_TYPE.GUEST);
         bool bSigned = false;
@@ -36,13 +36,13 @@ public class ServerTests
         Assert.True(Wait(() => GameObject.Find(SERVERS + "m_Grid/Server1") != null));
     }
 
-    static void EnterServer()
+    internal static void EnterServer()
     {
         EngineHost.Click(SERVERS + "m_Grid/Server1");
         EngineHost.Click(SERVERS + "m_EnterBtn");
     }
 
-    static void Create(string Name)
+    internal static void Create(string Name)
     {
         Assert.True(Wait(() => GameObject.Find(CREATE + "m_NameInput") != null));
         GameObject.Find(CREATE + "m_NameInput").GetComponent<UIInput>().value = Name;
@@ -66,7 +66,7 @@ public class ServerTests
         return S;
     }
 
-    static string Text(string Path) { return GameObject.Find(Path).GetComponentInChildren<UILabel>().text; }
+    internal static string Text(string Path) { return GameObject.Find(Path).GetComponentInChildren<UILabel>().text; }
 
     [Fact]
     public void LoginGivesServerListAndCharacterList()

@@ -54,7 +54,8 @@ public class CSelectWindow : CWindow
             Obj.transform.SetParent(m_Grid.transform, false);
             Obj.SetActive(true);
 
-            UILabel Label = Obj.GetComponentInChildren<UILabel>();
+            // The list may be rebuilt while the window is hidden (under the create window).
+            UILabel Label = Obj.GetComponentInChildren<UILabel>(true);
             if (Label != null)
                 Label.text = string.Format("{0} Lv.{1}", Characters[i].szName, Characters[i].Lev);
 
