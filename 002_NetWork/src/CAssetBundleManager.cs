@@ -274,7 +274,9 @@ public class CAssetBundleManager : MonoBehaviour
     }
 
     /// <summary>
-    /// AssetName is done with; the set is unloaded once none of its assets is in use.
+    /// AssetName is done with; the set is unloaded once none of its assets is in use at the end of
+    /// the frame, so the loads a caller asks for one after another from a loaded set (the five
+    /// text tables) all find it loaded.
     /// </summary>
     public void UnloadBundleSet(string BundleSetName, string AssetName)
     {
@@ -284,6 +286,14 @@ public class CAssetBundleManager : MonoBehaviour
 
         Entry.InUse.Remove(AssetName);
         if (Entry.InUse.Count == 0)
+            StartCoroutine(CO_UnloadUnused(BundleSetName, Entry));
+    }
+
+    IEnumerator CO_UnloadUnused(string BundleSetName, CBundle Entry)
+    {
+        yield return new WaitForEndOfFrame();
+        CBundle Now;
+        if (Entry.InUse.Count == 0 && m_Bundles.TryGetValue(BundleSetName, out Now) && Now == Entry)
             UnloadBundleSet(BundleSetName, false);
     }
 

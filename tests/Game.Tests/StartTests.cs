@@ -45,8 +45,8 @@ public class StartTests
         Assert.Equal("Loading data... 100%", Global.WindowMgr.LoginWindow.m_LabelInformation.text);     // the preload counted up
         Assert.StartsWith("http://" + GameServer.PatchHost.PATCH_HOST + "/", GlobalValue.URLDownload);
         Assert.NotNull(IGlobal.DataMgr.GetCharacterDef(1, 1));
-        // the texts of the dynamic data bundle are read a few frames after the login button shows
-        Assert.True(Wait(() => IGlobal.DataMgr.GetInterFaceText(1) == "OK"));
+        // the texts of the dynamic data bundle are in when the login button shows
+        Assert.Equal("OK", IGlobal.DataMgr.GetInterFaceText(1));
     }
 
     [Fact]
@@ -61,7 +61,7 @@ public class StartTests
             // the back key at the login window asks to quit; No stays
             EngineHost.InjectKey(KeyCode.Escape);
             Assert.True(Shown(POPUP + "MsgBox/m_NoButton"));
-            Assert.Equal(IGlobal.DataMgr.GetInterFaceText(103), GameObject.Find(POPUP + "MsgBox/m_TextLabel").GetComponent<UILabel>().text);
+            Assert.Equal("Quit the game?", GameObject.Find(POPUP + "MsgBox/m_TextLabel").GetComponent<UILabel>().text);
             EngineHost.Click(POPUP + "MsgBox/m_NoButton");
             Assert.True(Wait(() => GameObject.Find(POPUP + "MsgBox") == null));
             Assert.False(EngineHost.QuitRequested);
