@@ -146,7 +146,7 @@ public class CGameManager : MonoBehaviour
         // GlobalLocal.InitPlugins is set. Start repeats the same check for InitStart.
         switch(Global.GameMgr.m_StoreType)
         {
-            case EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE:
+            case EPAYMENT_STORE.ANDROID_TSTORE:
             case EPAYMENT_STORE.EPAYMENT_STORE_APPLE:
             {
                 if( GlobalLocal.InitPlugins )
@@ -252,7 +252,7 @@ public class CGameManager : MonoBehaviour
 
         switch (m_StoreType)
         {
-            case EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE:
+            case EPAYMENT_STORE.ANDROID_TSTORE:
             case EPAYMENT_STORE.EPAYMENT_STORE_APPLE:
             {
                 if( GlobalLocal.InitPlugins )
@@ -282,7 +282,7 @@ public class CGameManager : MonoBehaviour
 
         switch (Global.GameMgr.m_StoreType)
         {
-        case EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE: { Global.IgawMgr.EndSession(); } break;
+        case EPAYMENT_STORE.ANDROID_TSTORE: { Global.IgawMgr.EndSession(); } break;
         default: break;
         }
         
@@ -300,7 +300,7 @@ public class CGameManager : MonoBehaviour
     {
         switch( Global.GameMgr.m_StoreType )
         {
-            case EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE:
+            case EPAYMENT_STORE.ANDROID_TSTORE:
             {
                 if( pauseStatus )
                 {
@@ -1008,7 +1008,7 @@ public class CGameManager : MonoBehaviour
 
         switch( Global.GameMgr.m_StoreType )
         {
-            case EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE:
+            case EPAYMENT_STORE.ANDROID_TSTORE:
             case EPAYMENT_STORE.EPAYMENT_STORE_APPLE:
             {
                 Global.IgawMgr.FirstLoginInGame = true;

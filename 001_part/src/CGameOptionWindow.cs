@@ -1919,12 +1919,20 @@ public class CGameOptionWindow : CWindow
 		uint uiDesc = 0;
 		switch(Global.GameMgr.m_StoreType)
 		{
+			case EPAYMENT_STORE.ANDROID:
+				uiDesc = 12072;
+				break;
+
 			case EPAYMENT_STORE.EPAYMENT_STORE_GOOGLE:
 				uiDesc = 12073;
 				break;
 
 			case EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE:
 				uiDesc = 12074;
+				break;
+
+			case EPAYMENT_STORE.ANDROID_TSTORE:
+				uiDesc = 12148;		// 티스토어
 				break;
 
 			default:
@@ -2077,7 +2085,7 @@ public class CGameOptionWindow : CWindow
         m_bReqWithdrawState = false;
 
         // On the T store, the user is also offered the payment service center page.
-        if (Global.GameMgr != null && Global.GameMgr.m_StoreType == EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE)
+        if (Global.GameMgr != null && Global.GameMgr.m_StoreType == EPAYMENT_STORE.ANDROID_TSTORE)
         {
             Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(12152), EMSG_BOX_STYLE.EMSG_BOX_STYLE_YESNO, this, (bool bResult) =>
             {

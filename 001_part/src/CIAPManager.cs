@@ -122,7 +122,9 @@ public class CIAPManager
         switch (GlobalValue.Loacle)
         {
             case ELOCAL.Korea_ENP:
+            case ELOCAL.KOREA_OPEN:
             case ELOCAL.Korea_Test:
+            case ELOCAL.KOREA_QA:
 
                 if (m_Google == null) { Debug.LogWarning("m_Google == null"); Global.WindowMgr.WaitingWindow.Stop(0f); return; }
                 Global.NetworkMgr.ReqPaymentPayload(SeverProductID);
@@ -147,6 +149,7 @@ public class CIAPManager
         switch (GlobalValue.Loacle)
         {
             case ELOCAL.Korea_ENP:
+            case ELOCAL.KOREA_OPEN:
                 break;
             default:
                 Global.WindowMgr.WaitingWindow.Stop(0f);
@@ -168,6 +171,7 @@ public class CIAPManager
         switch (GlobalValue.Loacle)
         {
             case ELOCAL.Korea_ENP:
+            case ELOCAL.KOREA_OPEN:
                 break;
             default:
                 Global.WindowMgr.WaitingWindow.Stop(0f);

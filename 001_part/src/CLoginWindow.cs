@@ -92,6 +92,15 @@ public class CLoginWindow : CWindow
         }
         switch ((ELOCAL)GlobalLocal.Loacle)
         {
+            case ELOCAL.SPAIN:
+            case ELOCAL.FRENCH:
+            case ELOCAL.GERMAN:
+            case ELOCAL.ITALY:
+                GlobalUtill.GameObjectActive(m_Logo2[(int)EGAME_LOGO.CN].gameObject, true);
+                m_Logo2[(int)EGAME_LOGO.NEW].transform.localPosition = new Vector3(380, 0, 0);
+                m_Logo2[(int)EGAME_LOGO.CN].transform.localPosition = Vector3.zero;
+                GlobalUtill.GameObjectActive(m_Logo2[(int)EGAME_LOGO.SCS].gameObject, true);
+                break;
             default:
                 GlobalUtill.GameObjectActive(m_Logo2[(int)EGAME_LOGO.CN].gameObject, true);
                 break;
@@ -224,6 +233,12 @@ public class CLoginWindow : CWindow
 
             switch ((ELOCAL)GlobalLocal.Loacle)
             {
+                case ELOCAL.SPAIN:
+                case ELOCAL.FRENCH:
+                case ELOCAL.GERMAN:
+                case ELOCAL.ITALY:
+                    win.Init(Type, IGlobal.DataMgr.GetPatchText(200), Global.GameMgr.URLFromLocal);
+                    break;
                 default:
                     win.Init(Type, IGlobal.DataMgr.GetPatchText(200), Global.GameMgr.URL);
                     break;
@@ -281,6 +296,11 @@ public class CLoginWindow : CWindow
                     {
                         switch((ELOCAL)GlobalLocal.Loacle)
                         {
+                            case ELOCAL.SPAIN:
+                            case ELOCAL.FRENCH:
+                            case ELOCAL.GERMAN:
+                            case ELOCAL.ITALY:
+                                break;
                             default:
                                 if (GlobalLocal.IsOpenFirstTOSWin)
                                     Global.WindowMgr.GetDynamicWindow<CTOSWindow>(EWINDOW_ID.TOS);
@@ -389,6 +409,12 @@ public class CLoginWindow : CWindow
             {
                 switch ((ELOCAL)GlobalLocal.Loacle)
                 {
+                    case ELOCAL.SPAIN:
+                    case ELOCAL.FRENCH:
+                    case ELOCAL.GERMAN:
+                    case ELOCAL.ITALY:
+                        win.Init(EWEB_TYPE.PATCH_UPDATE, null, Global.GameMgr.DownViewFromLocal);
+                        break;
                     default:
                         win.Init(EWEB_TYPE.PATCH_UPDATE, null, Global.GameMgr.DownView);
                         break;

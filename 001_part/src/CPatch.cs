@@ -82,17 +82,37 @@ public class CPatch : MonoBehaviour
                 return;
             }
             
-            // Every locale patches from the same host (the Android locales were left without one).
-            ServerIp = "http://patch-resources.example";
+            switch (GlobalValue.Loacle)
+            {
+                case ELOCAL.Korea_ENP_ios:
+                case ELOCAL.SouthEastAsia_ios:
+                    ServerIp = "http://patch-resources.example";
+                    break;
+
+                case ELOCAL.LANGID_TW_IOS:
+                case ELOCAL.LANGID_JP_IOS:
+                    ServerIp = "http://patch-resources.example";
+                    break;
+
+                // The other locales (the Android and test builds the start runs) patch from the
+                // same host; the switch named none for them, which left the patch URLs hostless.
+                default:
+                    ServerIp = "http://patch-resources.example";
+                    break;
+            }
         }
         else
         {
             switch (GlobalValue.Loacle)
             {
                 case ELOCAL.Korea_ENP:
+                case ELOCAL.LANGID_TW:
                 case ELOCAL.SouthEastAsia:
+                case ELOCAL.LANGID_JP:
                 case ELOCAL.Korea_ENP_ios:
+                case ELOCAL.LANGID_TW_IOS:
                 case ELOCAL.SouthEastAsia_ios:
+                case ELOCAL.LANGID_JP_IOS:
                     switch (GlobalValue.ResurceLoadType)
                     {
                         // Resource.Load
@@ -172,7 +192,9 @@ public class CPatch : MonoBehaviour
                 switch (GlobalValue.Loacle)
                 {
                     case ELOCAL.Korea_ENP:
+                    case ELOCAL.LANGID_TW:
                     case ELOCAL.Korea_ENP_ios:
+                    case ELOCAL.LANGID_TW_IOS:
                         m_URL                   = string.Format("{0}/{1}/Android", ServerIp, StrPatchServerType);
                         m_URLPatchListFile      = string.Format("{0}/{1}/Android/PatchList{2}", ServerIp, StrPatchServerType, PatchListDownName);
 
@@ -189,7 +211,9 @@ public class CPatch : MonoBehaviour
                         break;
 
                     case ELOCAL.SouthEastAsia:
+                    case ELOCAL.LANGID_JP:
                     case ELOCAL.SouthEastAsia_ios:
+                    case ELOCAL.LANGID_JP_IOS:
                         // Mode에 따라 상이
                         m_URL = string.Format("{0}/{1}/Iphone", ServerIp, StrPatchServerType);
                         m_URLPatchListFile = string.Format("{0}/{1}/Iphone/PatchList{2}", ServerIp, StrPatchServerType, PatchListDownName);
@@ -237,7 +261,9 @@ public class CPatch : MonoBehaviour
             switch (GlobalValue.Loacle)
             {
                 case ELOCAL.Korea_ENP:
+                case ELOCAL.LANGID_TW:
                 case ELOCAL.Korea_ENP_ios:
+                case ELOCAL.LANGID_TW_IOS:
                     {
                         GlobalValue.URLDownload = ServerIp + "/Android";
                         m_URLPatchListFile      = string.Format("{0}/Android/00 Server/{1}/PatchList{2}", ServerIp, StrPatchServerType, PatchListDownName);
@@ -245,7 +271,9 @@ public class CPatch : MonoBehaviour
                     break;
 
                 case ELOCAL.SouthEastAsia:
+                case ELOCAL.LANGID_JP:
                 case ELOCAL.SouthEastAsia_ios:
+                case ELOCAL.LANGID_JP_IOS:
                     {
                         GlobalValue.URLDownload = ServerIp + "/Iphone";
                         m_URLPatchListFile      = string.Format("{0}/Iphone/00 Server/{1}/PatchList{2}", ServerIp, StrPatchServerType, PatchListDownName);
@@ -541,6 +569,10 @@ public class CPatch : MonoBehaviour
 
                                 case EPAYMENT_STORE.EPAYMENT_STORE_ONESTORE:
                                     Application.OpenURL(m_PatchFileData.m_AppURL[1]);
+                                    break;
+
+                                case EPAYMENT_STORE.NSTORE:
+                                    Application.OpenURL(m_PatchFileData.m_AppURL[0]);
                                     break;
 
                                 case EPAYMENT_STORE.EPAYMENT_STORE_APPLE:

@@ -22,6 +22,22 @@ public enum ELOCAL
     CHINA_T,
     HONGKONG,
     JAPAN,
+
+    // European builds: partner logo, local notice and download pages, no first-start TOS window
+    SPAIN,
+    FRENCH,
+    GERMAN,
+    ITALY,
+
+    // Korean builds that bill through Google like Korea_ENP: the open (launch) build and the QA build
+    KOREA_OPEN,
+    KOREA_QA,
+
+    // Taiwan and Japan builds and their iOS builds (patch host and folders: CPatch.InitData)
+    LANGID_TW,
+    LANGID_JP,
+    LANGID_TW_IOS,
+    LANGID_JP_IOS,
 }
 
 /// <summary>
@@ -64,6 +80,9 @@ public enum EPAYMENT_STORE
     EPAYMENT_STORE_CULTURELAND,
     NATIONAL_SKT_SINGAPORE,         // national builds tracked through IGAWorks
     NATIONAL_ASIAINNOAPPSTORE,
+    ANDROID,                        // plain Android build (payment option text 12072)
+    ANDROID_TSTORE,                 // T store (payment option text 12148)
+    NSTORE,                         // N store: the update page is AppURL[0], as for Google
 }
 
 /// <summary>
