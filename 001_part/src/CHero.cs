@@ -230,13 +230,13 @@ public class CHero : CCharacter
 
     public override void CalcLoadModelCnt()
     {
-        // Walks the costume slots down to the costume head, counting how many equipment models will
-        // load. A slot with no model, or one the option flag hides, falls back to its base slot
-        // (the costume slot minus EQUIP_SLOT_COS_HEAD).
-        for (int i = (int)EITEM_EQUIP.EQUIP_SLOT_COS_LWEAPON; i >= (int)EITEM_EQUIP.EQUIP_SLOT_COS_HEAD; i--)
+        // Walks equip slots from 21 down to EQUIP_SLOT_COS_HEAD, counting how many equipment models will load. A
+        // slot with no model, or one the option flag hides, falls back to its base slot at i - 16
+        // (for example, slot 21 falls back to slot 5).
+        for (int i = 21; i >= (int)EITEM_EQUIP.EQUIP_SLOT_COS_HEAD; i--)
         {
-            // With ALTERNATIVE_RIDING set, the wing slot adds nothing to the count, matching
-            // EquipItems, which also skips WING under that flag.
+            // With CHARACTER_OPTION_OFF_ONLY_COSTUME_HAIR set, the costume head slot adds nothing to the count, matching
+            // EquipItems, which also skips EQUIP_SLOT_COS_HEAD under that flag.
             if (i == (int)EITEM_EQUIP.EQUIP_SLOT_COS_HEAD && Global.HERO.ObjectState.IsCharacterOptionFlag(ECHARACTER_OPTION.CHARACTER_OPTION_OFF_ONLY_COSTUME_HAIR))
             {
                 continue;
@@ -252,7 +252,7 @@ public class CHero : CCharacter
                     // instead of this slot's. When it is off, this slot's own model is counted.
                     if (Global.HERO.ObjectState.IsCharacterOptionFlag(eOption) == true)
                     {
-                        ushort Slot = (ushort)(i - (int)EITEM_EQUIP.EQUIP_SLOT_COS_HEAD);
+                        ushort Slot = (ushort)(i - 16);
                         pItem = Global.ItemMgr.FindItem(Slot);
                         if (pItem != null)
                         {
@@ -272,7 +272,7 @@ public class CHero : CCharacter
                 }
             }
 
-            ushort BaseSlot = (ushort)(i - (int)EITEM_EQUIP.EQUIP_SLOT_COS_HEAD);
+            ushort BaseSlot = (ushort)(i - 16);
             pItem = Global.ItemMgr.FindItem(BaseSlot);
             if (pItem != null)
             {
@@ -286,10 +286,10 @@ public class CHero : CCharacter
 
     public override void EquipItems(bool ItemRemove = false)
     {
-        // Walks slots from 31 down to WEAPON. Inside the switch, "continue" moves on to the next
+        // Walks slots from 31 down to EQUIP_SLOT_HEAD. Inside the switch, "continue" moves on to the next
         // slot of the for loop, so the slot is left unequipped. "break" leaves only the switch and
         // goes on to equip.
-        for (int i = (int)EITEM_EQUIP.EQUIP_SLOT_END - 1; i >= (int)EITEM_EQUIP.EQUIP_SLOT_HEAD; i--)
+        for (int i = 31; i >= (int)EITEM_EQUIP.EQUIP_SLOT_HEAD; i--)
         {
             switch ((EITEM_EQUIP)i)
             {

@@ -8,8 +8,8 @@ using System.Collections.Generic;
 /// </summary>
 public enum EITEM_SLOT_POS : ushort
 {
-    SLOT_INVEN_POS = 24,                            // first inventory slot, after the equip and tool slots
-    SLOT_TOTAL_INVEN = SLOT_INVEN_POS + 192,        // end of the inventory range (192 slots)
+    SLOT_INVEN_POS = 32,                            // first inventory slot, after slots 0..31 (equip, tool), which CHero.EquipItems walks
+    SLOT_TOTAL_INVEN = SLOT_INVEN_POS + 184,        // end of the inventory range (184 slots)
     SLOT_PET_POS = SLOT_TOTAL_INVEN,                // first pet inventory slot
     SLOT_TOTAL_PET = SLOT_PET_POS + 30,             // end of the pet range
     SLOT_TOTAL_CNT = SLOT_TOTAL_PET,                // 246: a slot at or past it is "all slots" (SetLockItem) or no slot (market items)
@@ -22,7 +22,7 @@ public enum EWAREHOUSE_INDEX : ushort
 
 /// <summary>
 /// Equip slots (ITEM_INFO.Pos below EQUIP_SLOT_END, SItemLimit.Equip) and the hero's
-/// CEquipItemInfo index.
+/// CEquipItemInfo index. A costume slot is its base slot + 16 (16..21: CHero, CRecvParser_Character).
 /// </summary>
 public enum EITEM_EQUIP : ushort
 {
@@ -32,15 +32,15 @@ public enum EITEM_EQUIP : ushort
     EQUIP_SLOT_HAND,
     EQUIP_SLOT_RWEAPON,
     EQUIP_SLOT_LWEAPON,
-    EQUIP_SLOT_COS_HEAD,
+    EQUIP_SLOT_PET = 12,
+    EQUIP_SLOT_VIP,
+    EQUIP_SLOT_COS_HEAD = 16,
     EQUIP_SLOT_COS_BODY,
     EQUIP_SLOT_COS_LEG,
     EQUIP_SLOT_COS_HAND,
     EQUIP_SLOT_COS_RWEAPON,
     EQUIP_SLOT_COS_LWEAPON,
-    EQUIP_SLOT_PET,
-    EQUIP_SLOT_VIP,
-    EQUIP_SLOT_END,                 // 14: first non-equip slot
+    EQUIP_SLOT_END,                 // 22: first non-equip slot
     MAX_EQUIP = EQUIP_SLOT_END,     // size of CEquipItemInfo.ItemInfo
 
     EQUIP_SLOT_LIVING_CONTENTS = 23, // the living-contents tool (fishing rod, pick), held, not worn
