@@ -188,6 +188,7 @@ public class CItemMarketToolTip : CWindow
 
                         GlobalUtill.GameObjectActive(m_Ok.gameObject, true);
                         m_Ok.SetText(1704);
+                        m_Ok.Key = EBtnControlKey.key_4;
 
                         SB.Clear();
                         // Stackable items, where Amount is greater than 1, get an extra notice

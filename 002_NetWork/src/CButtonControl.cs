@@ -155,6 +155,15 @@ public class CButtonControl : MonoBehaviour
             m_Button.normalSprite   = m_Background.spriteName;
         }
 	}
+	/// <summary>The number key that presses this button (key_4: the 4 key); None, no key.</summary>
+	public EBtnControlKey Key = EBtnControlKey.None;
+
+	void Update()
+	{
+		if (Key != EBtnControlKey.None && m_Button != null && m_Button.isEnabled && Input.GetKeyDown(KeyCode.Alpha0 + (int)Key))
+			EventDelegate.Execute(m_Button.onClick);
+	}
+
 	string	m_NormalSprite	= null;
 	public void Start()
 	{
@@ -240,4 +249,11 @@ public class CButtonControl : MonoBehaviour
 
     }
 
+}
+
+/// <summary>Number keys a CButtonControl answers to (CButtonControl.Key).</summary>
+public enum EBtnControlKey
+{
+    None = 0,
+    key_4 = 4,
 }
