@@ -152,7 +152,7 @@ public class CExtractWindow : CWindow
                 return;
         });      
 
-        IGlobal.SoundAction.PlaySFX("OTHER_03");
+        IGlobal.SoundAction.PlaySFX((uint)SOUND_EFFECT.OTHER_03);
 
         ShowResult();
     }

@@ -531,3 +531,9 @@ public class CSoundAction : MonoBehaviour
 		}
 	}
 }
+
+/// <summary>File ids (file list) of the sound effects the windows play by name.</summary>
+public enum SOUND_EFFECT : uint
+{
+    OTHER_03 = 9103,        // item extracted (CExtractWindow)
+}
