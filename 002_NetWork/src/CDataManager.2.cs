@@ -26,6 +26,7 @@ public partial class CDataManager
         m_FileList.Clear();
         m_ItemDef.Clear();
         m_ItemAbility.Clear();
+        m_ItemAbilityDic.Clear();
         m_ItemLimit.Clear();
         m_ItemEnhanceEffect.Clear();
         m_ItemMaking.Clear();
@@ -129,6 +130,15 @@ public partial class CDataManager
         MultiplexClear(m_CharacterEventRewardList);
         MultiplexClear(m_PurchasingGuidanceList);
         MultiplexClear(m_ItemMakingGroup);
+        MultiplexClear(m_ItemEnhanceMaterial);
+        MultiplexClear(m_MaxPointList);
+        MultiplexClear(m_FieldPortalDef);
+        MultiplexClear(m_TransformExDefList);
+        MultiplexClear(m_TransformSkillList);
+        m_NpcFriendshipInfoList.Clear();
+        m_ArenaEventDef.Clear();
+        MultiplexClear(m_ArenaEventRankingReward);
+        m_InvenExpandDefList.Clear();
 
         // The load flag is reset last, after all the tables are emptied.
         m_bIsLoad = false;

@@ -180,6 +180,8 @@ public partial class CDataManager
 
                             case EDATA_IN_ASSET_NAME.vehicledef:                    LoadVehicleDef(reader);                     break;
 
+                            case EDATA_IN_ASSET_NAME.purchasingguidance:            LoadPurcahsingGuidance(reader);             break;
+
                             // No warning is logged for an unhandled name, unlike the common and
                             // text loaders below.
                             default: break;

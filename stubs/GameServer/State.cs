@@ -30,12 +30,14 @@ namespace GameServer
         public byte Lev;
         /// <summary>Seconds left for a timed item (0: not timed).</summary>
         public uint LifeTime;
+        /// <summary>Durability left; a new item has its SItemDEF Durability.</summary>
+        public ushort Durability;
 
         public ITEM_INFO Info()
         {
             ITEM_INFO I = new ITEM_INFO();
             I.Idx = Idx; I.ItemId = ItemId; I.Pos = Pos; I.Amount = Amount; I.Enhanced = Enhanced; I.Lev = Lev;
-            I.Durability = 100; I.LifeTime = LifeTime;
+            I.Durability = Durability; I.LifeTime = LifeTime;
             return I;
         }
     }
@@ -50,7 +52,7 @@ namespace GameServer
         public byte Gender, Hair, Country;
         public ushort Lev = 1;
         public long Exp;
-        public ushort FieldId = 1;
+        public ushort FieldId = 1000;
         public float PosX = 10f, PosY = 10f, DirX = 0f, DirY = 1f;
         public int Hp = 100, Mp = 50, Tp = 0;
         public float MoveSpeed = 5f;
@@ -221,6 +223,7 @@ namespace GameServer
         public int LimitEquip;
         /// <summary>The box group it belongs to (SItemBox.GroupId; 0: none).</summary>
         public ushort GroupId;
+        public ushort Durability;
     }
 
     /// <summary>A product of the cash shop: price in a currency and what it gives.</summary>
@@ -328,6 +331,7 @@ namespace GameServer
                 R.Stack = (uint)Math.Max(1, Table.Num(Row, "Amount", 1));
                 R.Price = (int)Table.Num(Row, "Price");
                 R.GroupId = (ushort)Table.Num(Row, "GroupId");
+                R.Durability = (ushort)Table.Num(Row, "Durability");
                 long LimitId = Table.Num(Row, "LimitId");
                 Dictionary<string, string> L = LimitId == 0 ? null : Limits.Find("Id", LimitId);
                 R.LimitEquip = L == null ? -1 : (int)Table.Num(L, "Equip", -1);
@@ -462,6 +466,7 @@ namespace GameServer
             I.Idx = NewItemIdx();
             I.ItemId = ItemId;
             I.Amount = Amount;
+            I.Durability = Row(ItemId).Durability;
             return I;
         }
 

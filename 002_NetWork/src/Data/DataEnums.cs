@@ -1,9 +1,9 @@
 /// <summary>
-/// Asset names of the data bundles; ToString() is the asset name. 0..105 are the binary tables of
-/// DataBundleName in the order LoadAssetDataBinary handles them, and LoadAsset starts a load for
-/// each of 0..106. regendata (106) is binary too but comes from the dynamic bundle, so in that
-/// loop it only counts towards the 112 completions. The text lists after it are loaded per
-/// language as "&lt;name&gt;_&lt;lang&gt;" from DynamicDataBundleName.
+/// Asset names of the data bundles; ToString() is the asset name. 0..106 are the binary tables of
+/// DataBundleName in the order LoadAssetDataBinary handles them; LoadAsset starts a load for each
+/// of them (107, with the 5 common tables the 112 completions). regendata (107) is binary too but
+/// comes from the dynamic bundle. The text lists after it are loaded per language as
+/// "&lt;name&gt;_&lt;lang&gt;" from DynamicDataBundleName.
 /// </summary>
 public enum EDATA_IN_ASSET_NAME
 {
@@ -132,9 +132,10 @@ public enum EDATA_IN_ASSET_NAME
     characterexpprice,
     countrydef,
     vehicledef,                 // 105
+    purchasingguidance,         // 106
 
     // dynamic bundle
-    regendata,                  // 106
+    regendata,                  // 107
     nametextlist,
     gametextlist,
     interfacetextlist,
