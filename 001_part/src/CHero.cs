@@ -1856,6 +1856,28 @@ public class CHero : CCharacter
         }
     }
 
+    /// <summary>
+    /// The hero's HP also drives the low-HP screen filter (CFilterWindow, the base window EWINDOW_16):
+    /// on under its m_fLowHPRate, off above.
+    /// </summary>
+    public override void UpdateHp(int Hp, byte Rtn)
+    {
+        base.UpdateHp(Hp, Rtn);
+        CFilterWindow Filter = Global.WindowMgr.GetDynamicWindow<CFilterWindow>(EWINDOW_ID.EWINDOW_16, false);
+        if (Filter == null || ObjectStatus.m_MaxHP <= 0)
+            return;
+        if ((float)ObjectStatus.m_HP / ObjectStatus.m_MaxHP < Filter.m_fLowHPRate)
+        {
+            Filter.SetActiveWindow(true);
+            Filter.FilerStart(EFILTER_ID.LOW_HP);
+        }
+        else if (Filter.IsActive())
+        {
+            Filter.FilterAllOff();
+            Filter.SetActiveWindow(false);
+        }
+    }
+
     public override void SetMoveSpeed(float Speed)
     {
         base.SetMoveSpeed(Speed);

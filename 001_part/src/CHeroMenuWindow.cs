@@ -1439,7 +1439,7 @@ public class CHeroMenuWindow : CWindow
 
 		ReforgeWin.OnSetEnhanced();
 
-		m_TitleLabel.text = IGlobal.DataMgr.GetInterFaceText(202);
+		m_TitleLabel.text = IGlobal.DataMgr.GetInterFaceText(929);
 	}
 
     public void OnShowReforge()
@@ -1563,7 +1563,7 @@ public class CHeroMenuWindow : CWindow
 
         ReforgeWin.OnSetDecompose();
 
-        m_TitleLabel.text = IGlobal.DataMgr.GetInterFaceText(929);
+        m_TitleLabel.text = IGlobal.DataMgr.GetInterFaceText(202);
     }
 
     public void OnShowDescent()

@@ -1590,7 +1590,7 @@ public class CItemToolTip : CWindow
 			CHeroMenuWindow HeroMenuWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 			if(HeroMenuWindow == null)					return;
 			if(HeroMenuWindow.IsActive() == false)		return;
-			HeroMenuWindow.OnShowDecompose();
+			HeroMenuWindow.OnShowEnhanced();
 			CItemWorkshopWindow Workshop = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 			if(Workshop == null)						return;
 			Workshop.SetItem(m_Item);
@@ -1616,7 +1616,7 @@ public class CItemToolTip : CWindow
 			CHeroMenuWindow HeroMenuWindow = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
 			if(HeroMenuWindow == null)					return;
 			if(HeroMenuWindow.IsActive() == false)		return;
-			HeroMenuWindow.OnShowEnhanced();
+			HeroMenuWindow.OnShowDecompose();
 			CItemWorkshopWindow Workshop = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 			if(Workshop == null)						return;
 			Workshop.SetItem(m_Item);

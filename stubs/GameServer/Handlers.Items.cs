@@ -1,5 +1,6 @@
 // Stands in for the game's server: the server stand-in's item answers (equip, use, move between
-// inventory and warehouse, remove, boxes, making, extracting, life time, booty, gifts, NPC shop).
+// inventory and warehouse, remove, boxes, making, extracting, decomposing, life time, booty, gifts,
+// NPC shop).
 using System;
 using System.Collections.Generic;
 using PacketDataDef;
@@ -24,6 +25,7 @@ namespace GameServer
             });
             On(EPAKCETCMD.REQ_EXTRACTING_ITEM, ExtractingItem);
             On(EPAKCETCMD.REQ_MAKING_ITEM, MakingItem);
+            On(EPAKCETCMD.REQ_DECOMPOSE_ITEM, DecomposeItem);
             On(EPAKCETCMD.REQ_UPDATE_ITEM_LIFETIME, UpdateItemLifeTime);
             On(EPAKCETCMD.REQ_LEVELUPBOOTY, LevelUpBooty);
             On(EPAKCETCMD.REQ_GIFTLIST, (C, P) =>
@@ -215,13 +217,16 @@ namespace GameServer
             Send(C, new ANS_REMOVEITEM { Header = H(EPAKCETCMD.ANS_REMOVE_ITEM), Idx = I.Idx, Pos = Req.Pos });
         }
 
-        /// <summary>REQ_EXTRACTING_ITEM: a worn-type item in the bag is broken down for half its price in gold.</summary>
+        /// <summary>
+        /// REQ_EXTRACTING_ITEM: a worn-type item, in the bag or worn (the client offers it from the
+        /// worn item's tooltip; the map sees it taken off), is broken down for half its price in gold.
+        /// </summary>
         void ExtractingItem(Connection C, byte[] P)
         {
             REQ_EXTRACTINGITEM Req = Read<REQ_EXTRACTINGITEM>(P);
             Character Ch = C.Character;
             Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
-            if (I == null || !IsBagPos(Ch, Req.Pos) || State.EquipSlotOf(I.ItemId) < 0)
+            if (I == null || !(IsBagPos(Ch, Req.Pos) || IsEquipPos(Req.Pos)) || State.EquipSlotOf(I.ItemId) < 0)
             {
                 Send(C, new ANS_EXTRACTINGITEM { Header = H(EPAKCETCMD.ANS_EXTRACTING_ITEM, I == null ? ERR_NOT_FOUND : ERR_FAIL) });
                 return;
@@ -231,9 +236,101 @@ namespace GameServer
             ushort Gold = (ushort)EPOINT_TYPE.GOLD;
             Ch.Points[Gold] = Ch.Point(Gold) + Math.Max(1, State.Row(I.ItemId).Price / 2) * I.Amount;
             Send(C, new ANS_EXTRACTINGITEM { Header = H(EPAKCETCMD.ANS_EXTRACTING_ITEM), ItemNum = 1, PointNum = 1 }, Gone, Ch.PointInfo(Gold));
+            if (IsEquipPos(Req.Pos) && C.InMap)
+                SendToMap(C, Pack(new SYN_EQUIPITEM { Header = H(EPAKCETCMD.SYN_EQUIP_ITEM), Id = Ch.Id, EquipInfo = new EQUIPITEM_INFO { Pos = Req.Pos } }), false);
         }
 
-        /// <summary>REQ_MAKING_ITEM: Count times the SItemMaking recipe: its Price in PriceType is paid, its ItemId made.</summary>
+        Table m_MakingRecipes, m_Decompose, m_ItemDefs;
+
+        /// <summary>How many of ItemId the bag holds.</summary>
+        long HeldInBag(Character Ch, ushort ItemId)
+        {
+            long Held = 0;
+            foreach (Item I in Ch.Items.Values)
+                if (I.ItemId == ItemId && IsBagPos(Ch, I.Pos))
+                    Held += I.Amount;
+            return Held;
+        }
+
+        /// <summary>Takes Amount (no more than the bag holds) of ItemId out of its stacks; the stacks changed (0: emptied, gone).</summary>
+        List<ITEM_INFO> TakeFromBag(Character Ch, ushort ItemId, long Amount)
+        {
+            List<ITEM_INFO> Changed = new List<ITEM_INFO>();
+            foreach (Item I in new List<Item>(Ch.Items.Values))
+            {
+                if (Amount == 0)
+                    break;
+                if (I.ItemId != ItemId || !IsBagPos(Ch, I.Pos))
+                    continue;
+                uint Take = (uint)Math.Min(Amount, I.Amount);
+                I.Amount -= Take;
+                Amount -= Take;
+                if (I.Amount == 0)
+                    Ch.Items.Remove(I.Pos);
+                Changed.Add(I.Info());
+            }
+            return Changed;
+        }
+
+        /// <summary>
+        /// REQ_DECOMPOSE_ITEM: the bag item in Pos is gone; each of its SItemDecompose rows (by its
+        /// DecomposeId) gives an amount between MinAmount and MaxAmount of an item, a currency or a booty.
+        /// </summary>
+        void DecomposeItem(Connection C, byte[] P)
+        {
+            REQ_DECOMPOSEITEM Req = Read<REQ_DECOMPOSEITEM>(P);
+            Character Ch = C.Character;
+            Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
+            if (m_Decompose == null)
+            {
+                m_Decompose = Table.Load(m_DataDir, "itemdecompose");
+                m_ItemDefs = Table.Load(m_DataDir, "itemdef");
+            }
+            long DecomposeId = I == null ? 0 : Table.Num(m_ItemDefs.Find("Id", I.ItemId), "DecomposeId");
+            List<Dictionary<string, string>> Rows = m_Decompose.Rows.FindAll(R => DecomposeId != 0 && Table.Num(R, "Id") == DecomposeId);
+            if (I == null || !IsBagPos(Ch, Req.Pos) || Rows.Count == 0)
+            {
+                Send(C, new ANS_DECOMPOSEITEM { Header = H(EPAKCETCMD.ANS_DECOMPOSE_ITEM, I == null ? ERR_NOT_FOUND : ERR_FAIL) });
+                return;
+            }
+            Ch.Items.Remove(Req.Pos);
+            ITEM_INFO Gone = I.Info(); Gone.Amount = 0;
+            List<ITEM_INFO> Items = new List<ITEM_INFO> { Gone };
+            List<POINT_INFO> Points = new List<POINT_INFO>();
+            List<BOOTY_INFO> Booty = new List<BOOTY_INFO>();
+            Random Rng = new Random();
+            foreach (Dictionary<string, string> R in Rows)
+            {
+                ushort Id = (ushort)Table.Num(R, "RewardId");
+                long Min = Table.Num(R, "MinAmount"), Max = Math.Max(Min, Table.Num(R, "MaxAmount"));
+                uint Amount = (uint)Rng.NextInt64(Min, Max + 1);
+                switch ((EPROPERTY_TYPE)Table.Num(R, "RewardType"))
+                {
+                    case EPROPERTY_TYPE.ITEM:
+                        List<Item> Made = State.AddItem(Ch, Id, Amount);
+                        if (Made != null) Items.AddRange(Made.ConvertAll(x => x.Info()));
+                        break;
+                    case EPROPERTY_TYPE.POINT:
+                        Ch.Points[Id] = Ch.Point(Id) + Amount;
+                        Points.Add(Ch.PointInfo(Id));
+                        break;
+                    case EPROPERTY_TYPE.BOOTY:
+                        BOOTY_INFO B;
+                        Ch.Booty.TryGetValue(Id, out B);
+                        B.BootyId = Id;
+                        B.Amount = (short)(B.Amount + Amount);
+                        Ch.Booty[Id] = B;
+                        Booty.Add(B);
+                        break;
+                }
+            }
+            Send(C, new ANS_DECOMPOSEITEM { Header = H(EPAKCETCMD.ANS_DECOMPOSE_ITEM), ItemNum = (ushort)Items.Count, PointNum = (ushort)Points.Count, BootyNum = (ushort)Booty.Count }, Items, Points, Booty);
+        }
+
+        /// <summary>
+        /// REQ_MAKING_ITEM: Count times the SItemMaking recipe: its materials (SItemMakingRecipe rows of
+        /// its RecipeId) are taken from the bag, its Price in PriceType is paid, its ItemId made.
+        /// </summary>
         void MakingItem(Connection C, byte[] P)
         {
             REQ_MAKINGITEM Req = Read<REQ_MAKINGITEM>(P);
@@ -254,6 +351,16 @@ namespace GameServer
                 Send(C, Ans);
                 return;
             }
+            if (m_MakingRecipes == null)
+                m_MakingRecipes = Table.Load(m_DataDir, "itemmakingrecipe");
+            long RecipeId = Table.Num(Recipe, "RecipeId");
+            List<Dictionary<string, string>> Materials = m_MakingRecipes.Rows.FindAll(R => Table.Num(R, "Id") == RecipeId);
+            if (Materials.Exists(R => Table.Num(R, "Type") != (long)EPROPERTY_TYPE.ITEM || HeldInBag(Ch, (ushort)Table.Num(R, "ItemId")) < Table.Num(R, "Amount") * Req.Count))
+            {
+                Ans.Header = H(EPAKCETCMD.ANS_MAKING_ITEM, ERR_NOT_ENOUGH);
+                Send(C, Ans);
+                return;
+            }
             List<Item> Made = State.AddItem(Ch, (ushort)Table.Num(Recipe, "ItemId"), Req.Count);
             if (Made == null)
             {
@@ -262,7 +369,10 @@ namespace GameServer
                 return;
             }
             Ch.Points[PriceType] = Ch.Point(PriceType) - Cost;
-            List<ITEM_INFO> Items = Made.ConvertAll(x => x.Info());
+            List<ITEM_INFO> Items = new List<ITEM_INFO>();
+            foreach (Dictionary<string, string> R in Materials)
+                Items.AddRange(TakeFromBag(Ch, (ushort)Table.Num(R, "ItemId"), Table.Num(R, "Amount") * Req.Count));
+            Items.AddRange(Made.ConvertAll(x => x.Info()));
             Ans.Header = H(EPAKCETCMD.ANS_MAKING_ITEM);
             Ans.ItemNum = (ushort)Items.Count;
             Ans.PointNum = 1;

@@ -24,15 +24,7 @@ public class ContentTests
         Global.FriendMgr.Clear();
     }
 
-    static ITEM_INFO Item(long Idx, ushort ItemId, ushort Pos, uint Amount)
-    {
-        ITEM_INFO I = new ITEM_INFO();
-        I.Idx = Idx;
-        I.ItemId = ItemId;
-        I.Pos = Pos;
-        I.Amount = Amount;
-        return I;
-    }
+    static ITEM_INFO Item(long Idx, ushort ItemId, ushort Pos, uint Amount) { return World.Item(Idx, ItemId, Pos, Amount); }
 
     // The hero of class 1, level 5, holding Items, in the field (World.Hero).
     static CHero Hero(params ITEM_INFO[] Items)

@@ -8,17 +8,6 @@ public class FieldTests
 {
     const string HUD = "WindowRoot/m_BaseUIRoot/EWINDOW_8/WindowBack/TopButtons/Home Button";
 
-    // Exceptions the engine logs (a click handler's, an Update's) while Run runs.
-    static List<string> Exceptions(System.Action Run)
-    {
-        List<string> Logged = new List<string>();
-        Application.LogCallback Log = (Text, Stack, Type) => { if (Type == LogType.Exception) Logged.Add(Text); };
-        Application.logMessageReceived += Log;
-        try { Run(); }
-        finally { Application.logMessageReceived -= Log; }
-        return Logged;
-    }
-
     [Fact]
     public void TheHeroOutlivesTheFieldLoadAndTheFieldsCameraAndMinimapFollowIt()
     {
@@ -39,7 +28,7 @@ public class FieldTests
         CHero Me = World.Hero();
         Me.Money.SetCurrency(EPOINT_TYPE.GOLD, 10000);
         CHeroMenuWindow Menu = null;
-        List<string> Thrown = Exceptions(() =>
+        List<string> Thrown = World.Exceptions(() =>
         {
             Assert.True(EngineHost.RunUntil(() => GameObject.Find(HUD) != null, 300));
             Assert.True(EngineHost.Click(HUD));

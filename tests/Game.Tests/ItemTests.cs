@@ -11,15 +11,7 @@ using Xunit;
 // Items, crafting, market, cash shop and hero menu, as the first scene joins them.
 public class ItemTests
 {
-    static ITEM_INFO Info(long Idx, ushort ItemId, ushort Pos, uint Amount)
-    {
-        ITEM_INFO I = new ITEM_INFO();
-        I.Idx = Idx;
-        I.ItemId = ItemId;
-        I.Pos = Pos;
-        I.Amount = Amount;
-        return I;
-    }
+    static ITEM_INFO Info(long Idx, ushort ItemId, ushort Pos, uint Amount) { return World.Item(Idx, ItemId, Pos, Amount); }
 
     // The hero of class 1, level 5, holding Items, in the field (World.Hero).
     static CHero Hero(params ITEM_INFO[] Items)
@@ -190,12 +182,16 @@ public class ItemTests
         Press(HeroMenu(), "WindowBack/MainMenuBtns/Btns/MakeButton");
         CMakingWindow Making = Global.WindowMgr.GetActiveWindow<CMakingWindow>(EWINDOW_ID.MAKING);
         Assert.NotNull(Making);
-        CMakeSlotData Recipe = (CMakeSlotData)Assert.Single(Making.m_MakeListGrid.DataList);
+        // The first recipe row: a sword for three potions.
+        UIReuseScrollViewCell Row = Making.m_MakeListGrid.CellListData[0];
+        CMakeSlotData Recipe = (CMakeSlotData)Row.m_CellData;
+        Assert.Equal("Iron Sword", Row.GetComponent<CMakeSlotCell>().m_NameLabel.text);
 
         using (World.Peer Srv = new World.Peer())
         {
             // Two potions held, three needed.
-            Making.OnCellClick(Recipe);
+            Assert.True(EngineHost.Click(Row.gameObject));
+            Assert.True(Recipe.m_bSelect);
             Making.OnBtnMake();
             EngineHost.RunFrames(120);
             Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.ITEM));

@@ -180,6 +180,28 @@ static class World
         }
     }
 
+    /// <summary>An item record as the server sends it (ANS_CHARACTERINFO, the item answers).</summary>
+    public static ITEM_INFO Item(long Idx, ushort ItemId, ushort Pos, uint Amount)
+    {
+        ITEM_INFO I = new ITEM_INFO();
+        I.Idx = Idx;
+        I.ItemId = ItemId;
+        I.Pos = Pos;
+        I.Amount = Amount;
+        return I;
+    }
+
+    /// <summary>The exceptions the engine logs (a click handler's, an Update's) while Run runs.</summary>
+    public static System.Collections.Generic.List<string> Exceptions(Action Run)
+    {
+        System.Collections.Generic.List<string> Logged = new System.Collections.Generic.List<string>();
+        Application.LogCallback Log = (Text, Stack, Type) => { if (Type == LogType.Exception) Logged.Add(Text); };
+        Application.logMessageReceived += Log;
+        try { Run(); }
+        finally { Application.logMessageReceived -= Log; }
+        return Logged;
+    }
+
     // A server answer handed to the parser as the receive loop does: the packet struct, then records.
     public static void Answer(object Packet, params object[] Records)
     {

@@ -71,11 +71,13 @@ public class CItem
         return ItemDef.HasValue ? (EITEM_GRADE)ItemDef.Value.Grade : EITEM_GRADE.ITEM_GRADE_COMMON;
     }
 
+    /// <summary>
+    /// The item leaves its slot: its icon link and the abilities go. The definition stays, as the
+    /// code that deleted it may still name what was spent (Net_GetBoxItem).
+    /// </summary>
     public void Dispose()
     {
         DelLinkIcon();
-        ItemDef = null;
-        ItemLimit = null;
         ItemReforgeDef = null;
         m_BaseAbility = m_EnhanceAbility = m_ReforgeAbility = m_PolishingAbility = m_CraftAbility = null;
         for (int i = 0; i < OPTION_COUNT; ++i)

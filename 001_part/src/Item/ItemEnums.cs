@@ -444,7 +444,7 @@ public enum EInterface : uint
     iText_Item_Grade_Unique = 482,
     iText_Item_Grade_Supremacy = 483,
     iText_Item_Type = 499,
-    iText_Mag_Item_Message = 1740,              // "{0} x {1} received"
+    iText_Mag_Item_Message = 1740,              // "{0} x {1} used": the item a making or craft spent
     iText_Mag_Item_Message_Nomal = 1741,        // "Items received"
     iText_Ability_Item_Base = 3300,             // "+{0}" per ability
     iText_Ability_Item_Reforge_Base = 3400,     // "({0}" base part

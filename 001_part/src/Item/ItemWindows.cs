@@ -424,14 +424,35 @@ public class CNpcStoreWindow : CWindow
     }
 }
 
-/// <summary>Alchemy: the item put in (an ingredient) and the recipe list it belongs to.</summary>
+/// <summary>Alchemy: the item put in (an ingredient) and the list of the alchemy recipes (m_Grid).</summary>
 public class CAlchemyWindow : CWindow
 {
     public GameObject m_ItemPos;
+    public UIReuseGrid m_Grid;
     CItem m_Item;
     CItemIcon2D m_Icon;
 
     public CItem Item { get { return m_Item; } }
+
+    public override void OnActive(bool bActive)
+    {
+        base.OnActive(bActive);
+        if (bActive)
+            SetList();
+    }
+
+    /// <summary>One row per alchemy recipe (SItemAlchemy: Amount of ItemId give ItemIdEx).</summary>
+    void SetList()
+    {
+        m_Grid.ClearItem(false);
+        foreach (SItemAlchemy Def in IGlobal.DataMgr.GetItemAlchemy().Values)
+        {
+            CAlchemyListCellData Data = new CAlchemyListCellData();
+            Data.m_Def = Def;
+            m_Grid.AddItem(Data, false);
+        }
+        m_Grid.UpdateAllCellData();
+    }
 
     /// <summary>Puts Item in (bTooltip: it came from a tooltip button, which then closes).</summary>
     public void SetItem(CItem Item, bool bTooltip)
@@ -448,6 +469,9 @@ public class CAlchemyWindow : CWindow
         }
         if (bTooltip)
             Global.ItemMgr.HideToolTip();
+        // the rows mark the recipe of the item put in
+        if (m_Grid != null)
+            m_Grid.UpdateAllCellData();
     }
 
     public override void OnIconClick(CBaseIcon Icon)
@@ -724,6 +748,47 @@ public class CWorkshopCraftPanel : CWorkshopPanel
     }
 }
 
+/// <summary>
+/// Decompose: the item put in, what it may give (its SItemDecompose rows as CDecomposeResultData in
+/// m_ResultGrid), and the request that breaks it down (the workshop's work button).
+/// </summary>
+public class CWorkshopDecomposePanel : CWorkshopPanel
+{
+    public UIReuseGrid m_ResultGrid;
+
+    public override void SetItem(CItem Item)
+    {
+        base.SetItem(Item);
+        m_ResultGrid.ClearItem(false);
+        List<SItemDecompose> Results = Item == null ? null : IGlobal.DataMgr.GetItemDecomposeList(Item.ItemDef.Value.DecomposeId);
+        if (Results != null)
+        {
+            foreach (SItemDecompose Row in Results)
+            {
+                CDecomposeResultData Data = new CDecomposeResultData();
+                Data.m_RewardType = Row.RewardType;
+                Data.m_RewardId = Row.RewardId;
+                Data.m_MinAmount = Row.MinAmount;
+                Data.m_MaxAmount = Row.MaxAmount;
+                m_ResultGrid.AddItem(Data, false);
+            }
+        }
+        m_ResultGrid.UpdateAllCellData();
+    }
+
+    /// <summary>Asks to decompose the item put in (ANS_DECOMPOSE_ITEM brings what it gave).</summary>
+    public void Work()
+    {
+        if (m_Item == null)
+            return;
+        if (Global.NetworkMgr.ReqDecomposeItem(m_Item.m_SlotPos))
+        {
+            m_Item.SetLock(true, true);
+            SetItem(null);
+        }
+    }
+}
+
 /// <summary>Descent: the item to raise and the material item it devours.</summary>
 public class CWorkshopDescentPanel : CWorkshopPanel
 {
@@ -756,7 +821,7 @@ public class CItemWorkshopWindow : CWindow
     public CWorkshopCraftPanel CraftCos;
     public CWorkshopCraftPanel m_CraftCostumeWindow;
     public CWorkshopPanel Polishing;
-    public CWorkshopPanel Decompose;
+    public CWorkshopDecomposePanel Decompose;
     public CWorkshopDescentPanel Descent;
     public CExtractWindow Extract;
     public UIButton m_WorkButton;
@@ -782,6 +847,15 @@ public class CItemWorkshopWindow : CWindow
     public void OnSetDecompose() { Show(Decompose); }
     public void OnSetDescent() { Show(Descent); }
     public void OnSetExtract() { Show(Extract); }
+
+    /// <summary>The work button: the section shown does its work (decompose, extract).</summary>
+    public void OnBtnWork()
+    {
+        if (m_Current != null && m_Current == Decompose)
+            Decompose.Work();
+        else if (m_Current != null && m_Current == Extract)
+            Extract.OnBtnExtract();
+    }
 
     /// <summary>Hands the item to the section shown.</summary>
     public void SetItem(CItem Item)

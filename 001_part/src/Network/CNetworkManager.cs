@@ -628,6 +628,14 @@ public class CNetworkManager : CTcp
         return Request(ENET_LOCK.ITEM, Packet);
     }
 
+    public bool ReqDecomposeItem(ushort Pos)
+    {
+        REQ_DECOMPOSEITEM Packet = new REQ_DECOMPOSEITEM();
+        Packet.Header = Header(EPAKCETCMD.REQ_DECOMPOSE_ITEM);
+        Packet.Pos = Pos;
+        return Request(ENET_LOCK.ITEM, Packet);
+    }
+
     public bool ReqMakingItem(ushort MakingId, ushort Count)
     {
         REQ_MAKINGITEM Packet = new REQ_MAKINGITEM();

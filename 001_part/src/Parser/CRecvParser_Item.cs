@@ -622,7 +622,11 @@ public class CRecvParser_Item
 		ITEM_INFO[] Items = ReadArray<ITEM_INFO>(reader, Ans.ItemNum);
 		POINT_INFO[] Points = ReadArray<POINT_INFO>(reader, Ans.PointNum);
 
+		// a worn item extracted comes off the hero too
+		CItem[] Before = Array.ConvertAll(Items, I => Global.ItemMgr.FindItem(I.Pos));
 		Global.ItemMgr.Net_GetItem(Items, Points, true, false, string.Empty);
+		for (int i = 0; i < Items.Length; ++i)
+			RefreshEquipSlot(Items[i].Pos, Before[i]);
 
 		CItemWorkshopWindow Workshop = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
 		if (Workshop != null && Workshop.Extract != null && Workshop.Extract.IsActive())
@@ -658,6 +662,7 @@ public class CRecvParser_Item
 	/// <summary>Items were decomposed: they are gone and what they gave is shown.</summary>
 	public bool AnsDecomposeItem(CBuffer PacketBuff)
 	{
+		Global.NetworkMgr.NetUnLock(ENET_LOCK.ITEM);
 		Global.WindowMgr.WaitingWindow.Stop();
 
 		CPacketReader reader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);

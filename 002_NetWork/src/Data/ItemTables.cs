@@ -302,7 +302,11 @@ public struct SItemMakingGroup
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
 public struct SItemDecompose
 {
-    public ushort Id;
+    public ushort Id;               // SItemDEF.DecomposeId; one row per thing the item gives
+    public byte RewardType;         // EPROPERTY_TYPE
+    public ushort RewardId;
+    public uint MinAmount;
+    public uint MaxAmount;
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 1)]

@@ -259,6 +259,7 @@ namespace PacketDef
     SYN_BUYITEM_INMARKET                     = 3067,
     ANS_RECVITEM_INMARKET                    = 3068,
     ANS_ITEMLOGLIST_INMARKET                 = 3069,
+    REQ_DECOMPOSE_ITEM                       = 3070,    // the workshop's decompose (answered by ANS_DECOMPOSE_ITEM)
 
     // cheat
     ANS_CHEATMOVEMAP                         = 4000,

@@ -73,6 +73,14 @@ namespace PacketDef
     public UInt16 Pos;
   }
 
+  /// <summary>REQ_DECOMPOSE_ITEM: break the item in Pos down into what its SItemDecompose rows give.</summary>
+  [StructLayout(LayoutKind.Sequential, Pack = 1)]
+  public struct REQ_DECOMPOSEITEM
+  {
+    public USERPACKET_HEADER Header;
+    public UInt16 Pos;
+  }
+
   /// <summary>REQ_MAKING_ITEM: make Count times the recipe MakingId.</summary>
   [StructLayout(LayoutKind.Sequential, Pack = 1)]
   public struct REQ_MAKINGITEM

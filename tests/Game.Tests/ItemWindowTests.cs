@@ -1,0 +1,146 @@
+using PacketDef;
+using PacketDataDef;
+using UnityEngine;
+using Xunit;
+
+// Issue 16: the tooltip's tabs, the workshop (decompose, extract, alchemy) and the low-HP filter,
+// as the first scene joins them.
+public class ItemWindowTests
+{
+    const ushort Inven = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS;
+    const ushort Worn = (ushort)EITEM_EQUIP.EQUIP_SLOT_RWEAPON;
+    const string Tip = "PopUpRoot/m_PopUpUI/WINDOW_ITEM_INFO/m_CenterPos/ItemToolTip/";
+
+    // The hero holding Items, with the hero menu open on the bag (inventory and equipment).
+    static CHeroMenuWindow HeroWithBag(params ITEM_INFO[] Items)
+    {
+        Global.WindowMgr.ClearWindowID();
+        World.GameScene();
+        World.Hero(Items);
+        CHeroMenuWindow Menu = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
+        EngineHost.RunFrames(2);
+        Click("WindowRoot/m_SystemUIRoot/WINDOW_HERO_MENU/WindowBack/MainMenuBtns/Btns/BagButton");
+        return Menu;
+    }
+
+    static void Click(string Path)
+    {
+        Assert.True(EngineHost.Click(Path), Path);
+        EngineHost.RunFrames(2);
+    }
+
+    [Fact]
+    public void TheTooltipOpensWithoutAFaultAndItsTabsShowStatsAndDescription()
+    {
+        HeroWithBag(World.Item(1, 1, Worn, 1));
+        CItemToolTip Center = null;
+        Assert.Empty(World.Exceptions(() =>
+        {
+            Click("WindowRoot/m_SystemUIRoot/EquipmentWindow/m_SlotPos[4]/ItemIcon2D");
+            Center = Global.WindowMgr.GetActiveWindow<CItemInfoWindow>(EWINDOW_ID.WINDOW_ITEM_INFO).CToolTip;
+            Click(Tip + "m_Tap/Tab1");
+        }));
+        Assert.Equal("Stats", Center.m_AbilityTitle.text);
+        Assert.StartsWith("Physical attack +12", Center.m_AbilityLabel.text);
+        Click(Tip + "m_Tap/Tab4");
+        Assert.False(Center.m_TabBtn[1].value);
+        Assert.Equal("A plain sword, Hero.[-]", Center.m_AbilityLabel.text);
+    }
+
+    [Fact]
+    public void DecomposeRefusesTheWornItemAndListsAndAsksForWhatABagItemGives()
+    {
+        CHeroMenuWindow Menu = HeroWithBag(World.Item(1, 1, Worn, 1), World.Item(2, 1, Inven, 1));
+        using (World.Peer Srv = new World.Peer())
+        {
+            // The worn sword: Level Up opens the workshop menu, whose Decompose refuses it.
+            Click("WindowRoot/m_SystemUIRoot/EquipmentWindow/m_SlotPos[4]/ItemIcon2D");
+            Click(Tip + "m_TipButtons[0]");
+            Click("PopUpRoot/m_PopUpUI/EWID_ITEM_WORKSHOP_MENU/DecomposeButton");
+            Assert.Equal("Take the item off first.", GameObject.Find("PopUpRoot/m_PopUpUI/MsgBox/m_TextLabel").GetComponent<UILabel>().text);
+            Assert.False(Global.WindowMgr.IsActiveWindow(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP));
+            Click("PopUpRoot/m_PopUpUI/MsgBox/m_OkButton");
+            Click("PopUpRoot/m_PopUpUI/EWID_ITEM_WORKSHOP_MENU/CloseButton");
+
+            // The bag sword: its tooltip's Decompose shows the section with what the sword gives.
+            Click("WindowRoot/m_SystemUIRoot/EWID_INVENTORY/m_IconRoot/ItemIcon2D");
+            Click(Tip + "m_TipButtons[1]");
+            Assert.Equal("Decompose", Menu.m_TitleLabel.text);
+            CItemWorkshopWindow Shop = Global.WindowMgr.GetActiveWindow<CItemWorkshopWindow>(EWINDOW_ID.WINDOW_ITEM_WORK_SHOP);
+            UIReuseScrollViewCell[] Rows = Shop.Decompose.m_ResultGrid.CellListData;
+            Assert.Equal("Gold", Rows[0].GetComponent<CDecomposeResultCell>().m_ItemNameLabel.text);
+            Assert.Equal("x 30 ~ 60", Rows[0].GetComponent<CDecomposeResultCell>().m_ItemCountLabel.text);
+            Assert.Equal("x 1 ~ 2", Rows[1].GetComponent<CDecomposeResultCell>().m_ItemCountLabel.text);
+
+            Click("WindowRoot/m_SystemUIRoot/WINDOW_ITEM_WORK_SHOP/m_WorkButton");
+            Assert.Equal(Inven, Srv.Read<REQ_DECOMPOSEITEM>(EPAKCETCMD.REQ_DECOMPOSE_ITEM).Pos);
+            Assert.True(Global.ItemMgr.FindItem(Inven).IsLock());
+        }
+    }
+
+    [Fact]
+    public void TheWornItemsExtractAsksForItAndAnEmptyExtractAsksNothing()
+    {
+        CHeroMenuWindow Menu = HeroWithBag(World.Item(1, 10, Worn, 1));
+        using (World.Peer Srv = new World.Peer())
+        {
+            Click("WindowRoot/m_SystemUIRoot/EquipmentWindow/m_SlotPos[4]/ItemIcon2D");
+            Assert.Equal("Extract", GameObject.Find(Tip + "m_TipButtons[1]").GetComponent<CButtonControl>().m_Label.text);
+            Click(Tip + "m_TipButtons[1]");
+            Assert.Equal("Extract", Menu.m_TitleLabel.text);
+            Click("WindowRoot/m_SystemUIRoot/WINDOW_ITEM_WORK_SHOP/Extract/ExtractButton");
+            Assert.Equal(Worn, Srv.Read<REQ_EXTRACTINGITEM>(EPAKCETCMD.REQ_EXTRACTING_ITEM).Pos);
+
+            ANS_EXTRACTINGITEM Ans = new ANS_EXTRACTINGITEM();
+            Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_EXTRACTING_ITEM);
+            Ans.ItemNum = 1;
+            Ans.PointNum = 1;
+            POINT_INFO Gold = new POINT_INFO();
+            Gold.Type = (ushort)EPOINT_TYPE.GOLD;
+            Gold.Balance = 30;
+            World.Answer(Ans, World.Item(1, 10, Worn, 0), Gold);
+            Assert.Null(Global.ItemMgr.FindItem(Worn));
+            Assert.Equal(30, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));
+
+            // Nothing placed: the work button asks nothing.
+            Click("WindowRoot/m_SystemUIRoot/WINDOW_ITEM_WORK_SHOP/m_WorkButton");
+            Assert.True(Srv.Quiet());
+        }
+    }
+
+    [Fact]
+    public void AlchemyListsItsRecipesAndARowPutsInTheSmallestStack()
+    {
+        HeroWithBag(World.Item(1, 5, Inven, 5), World.Item(2, 5, (ushort)(Inven + 1), 3));
+        Click("WindowRoot/m_SystemUIRoot/WINDOW_HERO_MENU/WindowBack/MainMenuBtns/Btns/AlchemyButton");
+        CAlchemyWindow Alchemy = Global.WindowMgr.GetActiveWindow<CAlchemyWindow>(EWINDOW_ID.EWID_ALCHEMY);
+        Assert.Single(Alchemy.m_Grid.DataList);
+        CAlchemyListCell Row = (CAlchemyListCell)Alchemy.m_Grid.CellListData[0];
+        Assert.Equal("Elder Tonic", Row.m_NameLabel.text);
+        Assert.Equal("Ready", Row.m_CheckLabel.text);
+        Click("WindowRoot/m_SystemUIRoot/EWID_ALCHEMY/m_Grid/Cell0");
+        Assert.Equal(2, Alchemy.Item.m_IDX);
+        Assert.True(Row.m_Select.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheHerosHpShowsTheLowHpFilterUnderItsRateAndHidesItAbove()
+    {
+        Global.WindowMgr.ClearWindowID();
+        World.GameScene();
+        CHero Me = World.Hero();
+        SYN_CHARACTERHP Hp = new SYN_CHARACTERHP();
+        Hp.Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_UPDATE_CHARACTER_HP);
+        Hp.Id = Me.GetId();
+        Hp.MaxHp = 100;
+        Hp.CurHp = 29;
+        World.Answer(Hp);
+        CFilterWindow Filter = Global.WindowMgr.GetActiveWindow<CFilterWindow>(EWINDOW_ID.EWINDOW_16);
+        Assert.True(Filter.IsActive());
+        Assert.True(Filter.m_SpriteList[(int)EFILTER_ID.LOW_HP].gameObject.activeSelf);
+
+        Hp.CurHp = 30;
+        World.Answer(Hp);
+        Assert.False(Filter.IsActive());
+    }
+}
