@@ -3,13 +3,16 @@ using UnityEngine;
 
 /// <summary>
 /// Touch input of the field (Global.InputMgr): the input lock, the bottom bar's joystick and the
-/// picks of a tap in the world. Where a tap touched the world is UICamera.lastWorldPosition (the
-/// engine sets it with the tap); models are picked within their radius of that point.
+/// picks of a tap in the world: the ray from the main camera through the touch hits the ground
+/// (the Terrain layer) and the colliders of the spots; models are picked within their radius of
+/// the ground point.
 /// </summary>
 public class CInputManager
 {
     /// <summary>How far from a model's centre a tap still picks it (added to its radius).</summary>
     public const float PICK_RADIUS = 0.5f;
+    /// <summary>How far from the camera a tap reaches.</summary>
+    public const float PICK_DISTANCE = 1000f;
 
     bool m_bInputStop;
 
@@ -41,13 +44,22 @@ public class CInputManager
         return m_UIJoystick != null && m_UIJoystick.IsPress;
     }
 
-    /// <summary>The ground point of the last tap.</summary>
+    /// <summary>The ray from the main camera through the last touch; false with no main camera.</summary>
+    static bool GetMouseRay(out Ray MouseRay)
+    {
+        Camera Cam = Camera.main;
+        MouseRay = Cam != null ? Cam.ScreenPointToRay(Input.mousePosition) : new Ray();
+        return Cam != null;
+    }
+
+    /// <summary>The ground point of the last tap: where its ray hits the terrain.</summary>
     public bool GetMousePickPos(ref Vector3 Pos)
     {
-        Vector3 World = UICamera.lastWorldPosition;
-        if (float.IsNaN(World.x) || float.IsNaN(World.z))
+        Ray MouseRay;
+        RaycastHit Hit;
+        if (!GetMouseRay(out MouseRay) || !Physics.Raycast(MouseRay, out Hit, PICK_DISTANCE, GlobalValue.MaskTerrain))
             return false;
-        Pos = new Vector3(World.x, 0f, World.z);
+        Pos = Hit.point;
         return true;
     }
 
@@ -79,25 +91,18 @@ public class CInputManager
     }
 
     /// <summary>
-    /// The object on one of the layers of LayerMask whose box holds the last tap (fishing and
-    /// mining spots); Pos gets the tap point.
+    /// The object on one of the layers of LayerMask that a sphere of PICK_RADIUS cast along the
+    /// last tap's ray meets first (fishing and mining spots); Pos gets the point it touched.
     /// </summary>
     public GameObject GetMouseSphereCastPick(int LayerMask, out Vector3 Pos)
     {
         Pos = Vector3.zero;
-        if (!GetMousePickPos(ref Pos))
+        Ray MouseRay;
+        RaycastHit Hit;
+        if (!GetMouseRay(out MouseRay) || !Physics.SphereCast(MouseRay, PICK_RADIUS, out Hit, PICK_DISTANCE, LayerMask))
             return null;
-        foreach (BoxCollider Box in Object.FindObjectsOfType<BoxCollider>())
-        {
-            GameObject Go = Box.gameObject;
-            if (!Go.activeInHierarchy || !Box.enabled || (LayerMask & (1 << Go.layer)) == 0)
-                continue;
-            Vector3 c = Go.transform.TransformPoint(Box.center);
-            Vector3 e = Vector3.Scale(Box.size, Go.transform.lossyScale) * 0.5f;
-            if (Mathf.Abs(Pos.x - c.x) <= e.x + PICK_RADIUS && Mathf.Abs(Pos.z - c.z) <= e.z + PICK_RADIUS)
-                return Go;
-        }
-        return null;
+        Pos = Hit.point;
+        return Hit.collider.gameObject;
     }
 }
 
