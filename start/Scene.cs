@@ -69,8 +69,8 @@ public static class Scene
     // The fishing and mining spots of each field: layer, centre and size of the box.
     static readonly (ushort Field, ELayerName Layer, Vector3 Pos, Vector3 Size)[] s_Spots =
     {
-        (1, ELayerName.Fishing, new Vector3(20f, 0f, 10f), new Vector3(6f, 2f, 6f)),
-        (1, ELayerName.Mine, new Vector3(10f, 0f, 20f), new Vector3(4f, 2f, 4f)),
+        (1000, ELayerName.Fishing, new Vector3(20f, 0f, 10f), new Vector3(6f, 2f, 6f)),
+        (1000, ELayerName.Mine, new Vector3(10f, 0f, 20f), new Vector3(4f, 2f, 4f)),
     };
 
     /// <summary>

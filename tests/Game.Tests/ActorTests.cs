@@ -95,8 +95,7 @@ public class ActorTests
         CHero Me = Hero();
         using (World.Peer Srv = new World.Peer())
         {
-            UICamera.lastWorldPosition = new Vector3(6f, 0f, 8f);
-            EngineHost.InjectKey(KeyCode.Mouse0);
+            Assert.True(EngineHost.Tap(6f, 8f));
             EngineHost.RunFrames(15);
             REQ_MOVECHARACTER Move = Srv.Read<REQ_MOVECHARACTER>(EPAKCETCMD.REQ_MOVE_CHARACTER);
             Assert.Equal(6f, Move.DestPosX, 2);
@@ -119,8 +118,7 @@ public class ActorTests
         Me.ItemEquip(EITEM_EQUIP.EQUIP_SLOT_PET, true, true, true, 0, IGlobal.DataMgr.GetItemDef(902), false);
         using (World.Peer Srv = new World.Peer())
         {
-            UICamera.lastWorldPosition = new Vector3(90f, 0f, 0f);
-            EngineHost.InjectKey(KeyCode.Mouse0);
+            Assert.True(EngineHost.Tap(90f, 0f));
             EngineHost.RunFrames(60);                            // two seconds on foot
             Srv.Read<REQ_MOVECHARACTER>(EPAKCETCMD.REQ_MOVE_CHARACTER);
             Assert.True(Me.IsMove());

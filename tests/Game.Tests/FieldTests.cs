@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using PacketDef;
+using PacketDataDef;
 using UnityEngine;
 using Xunit;
 
@@ -61,7 +63,7 @@ public class FieldTests
         Assert.True(EngineHost.RunUntil(() => Npc.Unit.IsShadow && Me.Unit.IsShadow, 300));
         GameObject Shadow = Npc.Unit.transform.Find("Shadow").gameObject;
 
-        Global.SceneMgr.LoadLevel_Scene(1, true);       // the same field again, as a channel change loads it
+        Global.SceneMgr.LoadLevel_Scene(1000, true);       // the same field again, as a channel change loads it
         Assert.True(EngineHost.RunUntil(() => Global.SceneMgr.LoadingFieldID == 0, 300));
         EngineHost.RunFrames(2);
         Assert.Null(Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_NPC, 9));
@@ -74,7 +76,7 @@ public class FieldTests
     {
         World.GameScene();
         World.Hero();
-        Global.SceneMgr.LoadLevel_Scene(1, true);
+        Global.SceneMgr.LoadLevel_Scene(1000, true);
         CLoadingWindow Loading = Global.WindowMgr.Win_Root.m_LoadingWindow.GetComponent<CLoadingWindow>();
         Assert.Equal("90%", Loading.m_Label.text);
         Assert.True(EngineHost.RunUntil(() => Global.SceneMgr.LoadingFieldID == 0, 300));
@@ -98,5 +100,22 @@ public class FieldTests
             Assert.Equal(new[] { "First Lv.1", "Second Lv.1" }, new[] { ServerTests.Text(SELECT + "Character0"), ServerTests.Text(SELECT + "Character1") });
         }
         finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void ATapOnTheFieldsFishingSpotWalksTheHeroThereAndCastsTheRod()
+    {
+        World.GameScene();
+        CHero Me = World.Hero(new[] { new ITEM_INFO { Idx = 1, ItemId = 950, Pos = (ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS, Amount = 1 } });
+        using (World.Peer Srv = new World.Peer())
+        {
+            Assert.True(EngineHost.Tap(20f, 10f));
+            Assert.True(EngineHost.RunUntil(() => Global.NetworkMgr.IsNetLock(ENET_LOCK.SKILL), 300));      // the cast awaits its answer
+            REQ_MOVECHARACTER Move = Srv.Read<REQ_MOVECHARACTER>(EPAKCETCMD.REQ_MOVE_CHARACTER);
+            REQ_STARTCHARACTERLIVINGCONTENTS Cast = Srv.Read<REQ_STARTCHARACTERLIVINGCONTENTS>(EPAKCETCMD.REQ_START_CHARACTERLIVINGCONTENTS);
+            Assert.Equal((ushort)950, Cast.ItemId);
+            Assert.InRange(Move.DestPosX, 16.5f, 17.5f);                     // to the spot's edge
+            Assert.InRange(Me.Unit.UnitTransform.position.x, 16.5f, 17.5f);
+        }
     }
 }

@@ -97,7 +97,8 @@ static class World
     /// <summary>
     /// The hero (id 1, class 1, level 5) holding Items, Skills and cooling groups, as ANS_CHARACTERINFO
     /// makes it, then what the start does with it: the field load the select window starts and the
-    /// map entry that ends it. The hero stands in field 1 among the field scene's objects.
+    /// map entry that ends it. The hero stands in field 1000, a new character's field, among the
+    /// field scene's objects.
     /// </summary>
     public static CHero Hero(ITEM_INFO[] Items = null, SKILL_INFO[] Skills = null, ITEM_COOLTIME_INFO[] CoolTimes = null)
     {
@@ -108,7 +109,7 @@ static class World
         Info.Race = 1;
         Info.Class = 1;
         Info.Lev = 5;
-        Info.FieldId = 1;
+        Info.FieldId = 1000;
         Info.MoveSpeed = 7.5f;
         Info.CurHp = Info.MaxHp = 100;
         Info.CurMp = Info.MaxMp = 100;

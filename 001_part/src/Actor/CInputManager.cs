@@ -3,8 +3,10 @@ using UnityEngine;
 
 /// <summary>
 /// Touch input of the field (Global.InputMgr): the input lock, the bottom bar's joystick and the
-/// picks of a tap in the world. Where a tap touched the world is UICamera.lastWorldPosition (the
-/// engine sets it with the tap); models are picked within their radius of that point.
+/// picks of a tap in the world. A tap is a ray from the main camera through the touch
+/// (Input.mousePosition): the ground point is where it meets the terrain, the fishing and mining
+/// spots are what it sweeps on their layers; models are picked within their radius of the ground
+/// point.
 /// </summary>
 public class CInputManager
 {
@@ -41,13 +43,22 @@ public class CInputManager
         return m_UIJoystick != null && m_UIJoystick.IsPress;
     }
 
+    /// <summary>The ray of the last touch through the main camera; false with no camera.</summary>
+    static bool TouchRay(out Ray TouchRay)
+    {
+        Camera Cam = Camera.main;
+        TouchRay = Cam != null ? Cam.ScreenPointToRay(Input.mousePosition) : new Ray();
+        return Cam != null;
+    }
+
     /// <summary>The ground point of the last tap.</summary>
     public bool GetMousePickPos(ref Vector3 Pos)
     {
-        Vector3 World = UICamera.lastWorldPosition;
-        if (float.IsNaN(World.x) || float.IsNaN(World.z))
+        Ray TouchRay;
+        RaycastHit Hit;
+        if (!CInputManager.TouchRay(out TouchRay) || !Physics.Raycast(TouchRay, out Hit, Mathf.Infinity, GlobalValue.MaskTerrain))
             return false;
-        Pos = new Vector3(World.x, 0f, World.z);
+        Pos = Hit.point;
         return true;
     }
 
@@ -79,25 +90,18 @@ public class CInputManager
     }
 
     /// <summary>
-    /// The object on one of the layers of LayerMask whose box holds the last tap (fishing and
-    /// mining spots); Pos gets the tap point.
+    /// The object on one of the layers of LayerMask that the last tap's ray sweeps (fishing and
+    /// mining spots); Pos gets the point it touched.
     /// </summary>
     public GameObject GetMouseSphereCastPick(int LayerMask, out Vector3 Pos)
     {
         Pos = Vector3.zero;
-        if (!GetMousePickPos(ref Pos))
+        Ray TouchRay;
+        RaycastHit Hit;
+        if (!CInputManager.TouchRay(out TouchRay) || !Physics.SphereCast(TouchRay, PICK_RADIUS, out Hit, Mathf.Infinity, LayerMask))
             return null;
-        foreach (BoxCollider Box in Object.FindObjectsOfType<BoxCollider>())
-        {
-            GameObject Go = Box.gameObject;
-            if (!Go.activeInHierarchy || !Box.enabled || (LayerMask & (1 << Go.layer)) == 0)
-                continue;
-            Vector3 c = Go.transform.TransformPoint(Box.center);
-            Vector3 e = Vector3.Scale(Box.size, Go.transform.lossyScale) * 0.5f;
-            if (Mathf.Abs(Pos.x - c.x) <= e.x + PICK_RADIUS && Mathf.Abs(Pos.z - c.z) <= e.z + PICK_RADIUS)
-                return Go;
-        }
-        return null;
+        Pos = Hit.point;
+        return Hit.collider.gameObject;
     }
 }
 
