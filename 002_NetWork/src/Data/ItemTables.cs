@@ -188,7 +188,7 @@ public struct SItemLimit
 {
     public ushort Id;
     public ushort Class;
-    public byte Equip;              // equip slot
+    public byte Equip;              // equip slot (EITEM_EQUIP); 255, past EQUIP_SLOT_END: worn nowhere
     public ushort MinLev;
     public ushort MaxLev;
 }
