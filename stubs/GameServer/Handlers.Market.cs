@@ -12,8 +12,19 @@ namespace GameServer
         public const ushort MARKET_MAX_ITEMS = 10;
         public const uint MARKET_REG_SECONDS = 24 * 3600;
         public const int MARKET_PAGE = 20;
-        /// <summary>Listings are priced in gold.</summary>
-        public const ushort MARKET_PRICE_TYPE = (ushort)EPOINT_TYPE.GOLD;
+        /// <summary>A listing is priced in its item's SItemMarket PriceId (gold when the item has no row).</summary>
+        ushort PriceType(Listing L)
+        {
+            long Type = Table.Num(State.ItemMarket.Find("ItemId", L.Item.ItemId), "PriceId");
+            return Type == 0 ? (ushort)EPOINT_TYPE.GOLD : (ushort)Type;
+        }
+
+        /// <summary>What the seller collects: the price less the fee (BuyFreeRate percent in float, at least 1), as the client shows it.</summary>
+        long SellerPay(Listing L)
+        {
+            long Rate = Table.Num(State.ItemMarket.Find("ItemId", L.Item.ItemId), "BuyFreeRate");
+            return L.Price - Math.Max(1, (long)MathF.Floor(L.Price * (Rate * 0.01f)));
+        }
 
         void RegisterMarket()
         {
@@ -30,13 +41,13 @@ namespace GameServer
             return new DATETIME_INFO { Year = (ushort)T.Year, Month = (byte)T.Month, Day = (byte)T.Day, Hour = (byte)T.Hour, Min = (byte)T.Minute, Sec = (byte)T.Second };
         }
 
-        static MARKETITEM_INFO MarketInfo(Listing L)
+        MARKETITEM_INFO MarketInfo(Listing L)
         {
             double Left = MARKET_REG_SECONDS - (DateTime.UtcNow - L.RegDt).TotalSeconds;
             return new MARKETITEM_INFO
             {
-                Idx = L.Idx, CharacterIdx = L.SellerIdx, ItemId = L.Item.ItemId, Amount = L.Item.Amount, Enhanced = L.Item.Enhanced,
-                Lev = L.Item.Lev, PriceId = (byte)MARKET_PRICE_TYPE, Price = (int)L.Price, RegDt = Date(L.RegDt),
+                Idx = L.Idx, CharacterIdx = L.BuyerIdx, ItemId = L.Item.ItemId, Amount = L.Item.Amount, Enhanced = L.Item.Enhanced,
+                Lev = L.Item.Lev, PriceId = (byte)PriceType(L), Price = (int)L.Price, RegDt = Date(L.RegDt),
                 LeftTime = L.State == 0 ? (uint)Math.Max(0, Left) : 0
             };
         }
@@ -116,21 +127,22 @@ namespace GameServer
             short Rtn = 0;
             if (Ch == null || !State.Market.TryGetValue(Req.Idx, out L) || L.State != 0) { Rtn = ERR_NOT_FOUND; L = null; }
             else if (L.SellerIdx == Ch.Idx) Rtn = ERR_FAIL;
-            else if (Ch.Point(MARKET_PRICE_TYPE) < L.Price) Rtn = ERR_NOT_ENOUGH;
+            else if (Ch.Point(PriceType(L)) < L.Price) Rtn = ERR_NOT_ENOUGH;
             else if (State.FreeSlot(Ch) == 0) Rtn = ERR_FULL;
             if (Rtn < 0)
             {
                 Send(C, new ANS_BUYITEMINMARKET { Header = H(EPAKCETCMD.ANS_BUYITEM_INMARKET, Rtn), Idx = Req.Idx });
                 return;
             }
-            Ch.Points[MARKET_PRICE_TYPE] = Ch.Point(MARKET_PRICE_TYPE) - L.Price;
+            ushort Type = PriceType(L);
+            Ch.Points[Type] = Ch.Point(Type) - L.Price;
             List<Item> Got = State.AddItem(Ch, L.Item.ItemId, L.Item.Amount);
             L.State = 1;
             L.BuyerIdx = Ch.Idx;
             State.MarketLogs.Add(new MarketLog { Idx = L.Idx, CharacterIdx = L.SellerIdx, Listing = L, State = 1 });
             State.MarketLogs.Add(new MarketLog { Idx = L.Idx, CharacterIdx = Ch.Idx, Listing = L, State = 2 });
             List<ITEM_INFO> Items = Got.ConvertAll(x => x.Info());
-            Send(C, new ANS_BUYITEMINMARKET { Header = H(EPAKCETCMD.ANS_BUYITEM_INMARKET), Idx = L.Idx, ItemNum = (ushort)Items.Count, PointNum = 1 }, Items, Ch.PointInfo(MARKET_PRICE_TYPE));
+            Send(C, new ANS_BUYITEMINMARKET { Header = H(EPAKCETCMD.ANS_BUYITEM_INMARKET), Idx = L.Idx, ItemNum = (ushort)Items.Count, PointNum = 1 }, Items, Ch.PointInfo(Type));
             Connection Seller = ConnectionOf(L.SellerIdx);
             if (Seller != null)
                 Send(Seller, new SYN_BUYITEMINMARKET { Header = H(EPAKCETCMD.SYN_BUYITEM_INMARKET), Idx = L.Idx, ItemId = L.Item.ItemId });
@@ -151,8 +163,9 @@ namespace GameServer
             List<POINT_INFO> Points = new List<POINT_INFO>();
             if (L.State == 1)
             {
-                Ch.Points[MARKET_PRICE_TYPE] = Ch.Point(MARKET_PRICE_TYPE) + L.Price;
-                Points.Add(Ch.PointInfo(MARKET_PRICE_TYPE));
+                ushort Type = PriceType(L);
+                Ch.Points[Type] = Ch.Point(Type) + SellerPay(L);
+                Points.Add(Ch.PointInfo(Type));
             }
             else
             {
@@ -182,8 +195,8 @@ namespace GameServer
                     Listing M = Log_.Listing;
                     L.Add(new MARKETITEMLOG_INFO
                     {
-                        Idx = M.Idx, CharacterIdx = Log_.State == 1 ? M.BuyerIdx : M.SellerIdx, ItemId = M.Item.ItemId, Amount = M.Item.Amount,
-                        Enhanced = M.Item.Enhanced, Lev = M.Item.Lev, PriceId = (byte)MARKET_PRICE_TYPE, Price = (int)M.Price, RegDt = Date(M.RegDt), State = Log_.State
+                        Idx = M.Idx, CharacterIdx = M.BuyerIdx, ItemId = M.Item.ItemId, Amount = M.Item.Amount,
+                        Enhanced = M.Item.Enhanced, Lev = M.Item.Lev, PriceId = (byte)PriceType(M), Price = (int)M.Price, RegDt = Date(M.RegDt), State = Log_.State
                     });
                 }
             }

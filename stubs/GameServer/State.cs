@@ -309,7 +309,7 @@ namespace GameServer
         }
 
         public Table SkillDef;
-        public Table AchieveDef, AchieveProcess, AchieveReward, CashShop, ItemMaking, ItemBox;
+        public Table AchieveDef, AchieveProcess, AchieveReward, CashShop, ItemMaking, ItemBox, ItemMarket;
 
         void LoadTables(string DataDir)
         {
@@ -320,6 +320,7 @@ namespace GameServer
             CashShop = Table.Load(DataDir, "cashshopdef");
             ItemMaking = Table.Load(DataDir, "itemmaking");
             ItemBox = Table.Load(DataDir, "itembox");
+            ItemMarket = Table.Load(DataDir, "itemmarket");
             Table Limits = Table.Load(DataDir, "itemlimit");
             Table Items = Table.Load(DataDir, "itemdef");
             foreach (Dictionary<string, string> Row in Items.Rows)
