@@ -72,7 +72,7 @@ public class CMounthPayWindow : CWindow
                     if (m_MounthPayInfo[i].ProductData.Value.LimitCount - m_MounthPayInfo[i].BuyCnt <= 0)
                     {
                         Global.WindowMgr.WaitingWindow.Play(true, true, false);
-                        Global.NetworkMgr.ReqCashItemList(1, 4);
+                        Global.NetworkMgr.ReqCashItemList((ushort)ECASHSHOP_TYPE.EVENT, (ushort)ECASHSHOP_CATEGORY_TYPE.ECSCT_SPECIALPACK_TAB_FIXED_DATE_YEAR);
                         return;
                     }
                 }

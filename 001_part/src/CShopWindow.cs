@@ -270,7 +270,12 @@ public class CShopWindow : CWindow
 		// The old rows are cleared before the request, so stale products are not shown while the
 		// reply is pending.
 		Global.WindowMgr.WaitingWindow.Play(true, true, false, null);
-		Global.NetworkMgr.ReqCashItemList( (ushort)m_eShopType, (ushort)m_eShopCategoryType );
+		// Refused while the tab data (the event list OnActive asks for) holds the CASH lock: its
+		// answer then asks for this category (IsSyncCash).
+		if( !Global.NetworkMgr.ReqCashItemList( (ushort)m_eShopType, (ushort)m_eShopCategoryType ) )
+		{
+			IsSyncCash = true;
+		}
 	}
 
 	// Cash Shop SetPosition

@@ -1,4 +1,4 @@
-// Stands in for the game's server: the server stand-in's cash shop (list, buy with a currency),
+// Stands in for the game's server: the server stand-in's cash shop (list, buy with a game currency),
 // store payments (payload, purchase, cancel, log, withdraw: a store that never paid gets no goods)
 // and coupons.
 using System;
@@ -48,27 +48,37 @@ namespace GameServer
             Send(C, new ANS_CASHITEMLIST { Header = H(EPAKCETCMD.ANS_CASHITEMLIST, Ch == null ? ERR_FAIL : (short)0), ShopType = Req.ShopType, Category = Req.Category, CashItemNum = (ushort)L.Count }, L);
         }
 
-        /// <summary>Gives a product's goods; the changed slots go to Items.</summary>
-        bool Deliver(Character Ch, Product Pr, List<ITEM_INFO> Items)
+        /// <summary>Gives a product's goods (items into the bag, points onto the balance); the changed slots go to Items, the changed balances to Points.</summary>
+        bool Deliver(Character Ch, Product Pr, List<ITEM_INFO> Items, List<POINT_INFO> Points)
         {
-            List<Item> Got = State.AddItem(Ch, Pr.ItemId, Math.Max(1u, Pr.Amount));
-            if (Got == null)
-                return false;
-            foreach (Item I in Got) Items.Add(I.Info());
+            foreach (SCashProductitemList G in Pr.Goods)
+            {
+                if (G.Type == (byte)EPROPERTY_TYPE.POINT)
+                {
+                    Ch.Points[G.Id] = Ch.Point(G.Id) + G.Amount;
+                    Points.Add(Ch.PointInfo(G.Id));
+                    continue;
+                }
+                List<Item> Got = State.AddItem(Ch, G.Id, Math.Max(1u, G.Amount));
+                if (Got == null)
+                    return false;
+                foreach (Item I in Got) Items.Add(I.Info());
+            }
             Ch.CashBuyCount[Pr.ProductId] = (ushort)(Bought(Ch, Pr.ProductId) + 1);
             return true;
         }
 
-        /// <summary>REQ_BUYCASHITEM: the product's price is paid in its currency (diamonds) and its item given.</summary>
+        /// <summary>REQ_BUYCASHITEM: the product's price is paid in its currency and its goods given; a product sold for cash (real money) only goes through the store.</summary>
         void BuyCashItem(Connection C, byte[] P)
         {
             REQ_BUYCASHITEM Req = Read<REQ_BUYCASHITEM>(P);
             Character Ch = C.Character;
             Product Pr = State.Products.Find(x => x.ProductId == Req.ProductId);
             short Rtn = Ch == null || Pr == null ? ERR_NOT_FOUND
+                : (Pr.PriceType == (ushort)EPOINT_TYPE.CASH ? ERR_FAIL
                 : (Pr.MaxBuy != 0 && Bought(Ch, Pr.ProductId) >= Pr.MaxBuy ? ERR_EXISTS
                 : (Ch.Point(Pr.PriceType) < Pr.Price ? ERR_NOT_ENOUGH
-                : (State.FreeSlot(Ch) == 0 ? ERR_FULL : (short)0)));
+                : (State.FreeSlot(Ch) == 0 ? ERR_FULL : (short)0))));
             if (Rtn < 0)
             {
                 Send(C, new ANS_BUYCASHITEM { Header = H(EPAKCETCMD.ANS_BUYCASHITEM, Rtn), ProductId = Req.ProductId });
@@ -76,8 +86,9 @@ namespace GameServer
             }
             Ch.Points[Pr.PriceType] = Ch.Point(Pr.PriceType) - Pr.Price;
             List<ITEM_INFO> Items = new List<ITEM_INFO>();
-            Deliver(Ch, Pr, Items);
-            Send(C, new ANS_BUYCASHITEM { Header = H(EPAKCETCMD.ANS_BUYCASHITEM), ProductId = Pr.ProductId, InitTime = 0, ItemNum = (ushort)Items.Count, PointNum = 1 }, Items, Ch.PointInfo(Pr.PriceType));
+            List<POINT_INFO> Points = new List<POINT_INFO> { Ch.PointInfo(Pr.PriceType) };
+            Deliver(Ch, Pr, Items, Points);
+            Send(C, new ANS_BUYCASHITEM { Header = H(EPAKCETCMD.ANS_BUYCASHITEM), ProductId = Pr.ProductId, InitTime = 0, ItemNum = (ushort)Items.Count, PointNum = (ushort)Points.Count }, Items, Points);
         }
 
         /// <summary>REQ_PAYMENT_PAYLOAD: an order for the product is opened; its payload goes to the store.</summary>
@@ -109,14 +120,15 @@ namespace GameServer
             Product Pr = O == null ? null : State.Products.Find(x => x.ProductId == O.ProductId);
             short Rtn = O == null || Pr == null ? ERR_NOT_FOUND : (O.State != 0 ? ERR_EXISTS : (string.IsNullOrEmpty(Req.szPurchaseToken) ? ERR_NOT_PAID : (short)0));
             List<ITEM_INFO> Items = new List<ITEM_INFO>();
-            if (Rtn == 0 && !Deliver(Ch, Pr, Items)) Rtn = ERR_FULL;
+            List<POINT_INFO> Points = new List<POINT_INFO>();
+            if (Rtn == 0 && !Deliver(Ch, Pr, Items, Points)) Rtn = ERR_FULL;
             if (Rtn < 0)
             {
                 Send(C, new ANS_PAYMENTPURCHASEPRODUCT { Header = H(EPAKCETCMD.ANS_PAYMENT_PURCHASE_PRODUCT, Rtn), ProductId = O == null ? (ushort)0 : O.ProductId });
                 return;
             }
             O.State = 1;
-            Send(C, new ANS_PAYMENTPURCHASEPRODUCT { Header = H(EPAKCETCMD.ANS_PAYMENT_PURCHASE_PRODUCT), ProductId = Pr.ProductId, ItemNum = (ushort)Items.Count }, Items);
+            Send(C, new ANS_PAYMENTPURCHASEPRODUCT { Header = H(EPAKCETCMD.ANS_PAYMENT_PURCHASE_PRODUCT), ProductId = Pr.ProductId, ItemNum = (ushort)Items.Count, PointNum = (ushort)Points.Count }, Items, Points);
         }
 
         void CancelPaymentPurchase(Connection C, byte[] P)

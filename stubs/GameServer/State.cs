@@ -226,15 +226,14 @@ namespace GameServer
         public ushort Durability;
     }
 
-    /// <summary>A product of the cash shop: price in a currency and what it gives.</summary>
+    /// <summary>A product of the cash shop (an SCashProduct row): its price in a currency (CASH: real money, sold only through the store), what it gives (its SCashProductitemList rows) and how often a character may buy it (0: no limit).</summary>
     public class Product
     {
         public ushort ProductId;
         public ushort Category;
         public ushort PriceType;
         public long Price;
-        public ushort ItemId;
-        public uint Amount;
+        public List<SCashProductitemList> Goods = new List<SCashProductitemList>();
         public ushort MaxBuy;
     }
 
@@ -282,19 +281,21 @@ namespace GameServer
             ServerGroups.Add(new KeyValuePair<ushort, string>(1, "Loopback"));
             ServerGroups.Add(new KeyValuePair<ushort, string>(2, "Loopback 2"));
             LoadItems(DataDir);
-            // the cash shop: a product per SCashShopDef row (its Id and Category), priced in diamonds
-            List<ushort> Goods = new List<ushort>(ItemTable.Keys);
-            int n = 0;
-            foreach (Dictionary<string, string> Row in CashShop.Rows)
+            // the cash shop: the SCashProduct rows, priced in their PriceId currency, giving their SCashProductitemList rows
+            Table CashGoods = Table.Load(DataDir, "cashproductitemlist");
+            foreach (Dictionary<string, string> Row in CashProduct.Rows)
             {
-                ushort Id = (ushort)Table.Num(Row, "Id");
-                Products.Add(new Product { ProductId = Id, Category = (ushort)Table.Num(Row, "Category"), PriceType = (ushort)EPOINT_TYPE.DIAMOND, Price = 100 * (n + 1), ItemId = Goods.Count == 0 ? (ushort)1 : Goods[n % Goods.Count], Amount = 1, MaxBuy = (ushort)((Table.Num(Row, "Attrib") & 1) != 0 ? 1 : 0) });
-                n++;
+                Product Pr = new Product { ProductId = (ushort)Table.Num(Row, "Id"), Category = (ushort)Table.Num(Row, "Category"), PriceType = (ushort)Table.Num(Row, "PriceId"), Price = Table.Num(Row, "Price"), MaxBuy = (ushort)Table.Num(Row, "LimitCount") };
+                foreach (Dictionary<string, string> G in CashGoods.Rows)
+                    if (Table.Num(G, "ProductId") == Pr.ProductId)
+                        Pr.Goods.Add(new SCashProductitemList { ProductId = Pr.ProductId, Type = (byte)Table.Num(G, "Type"), Id = (ushort)Table.Num(G, "Id"), Amount = (uint)Table.Num(G, "Amount") });
+                Products.Add(Pr);
             }
             if (Products.Count == 0)
             {
-                Products.Add(new Product { ProductId = 1, Category = 1, PriceType = (ushort)EPOINT_TYPE.DIAMOND, Price = 100, ItemId = FirstItemOfType(13, 3), Amount = 1 });
-                Products.Add(new Product { ProductId = 2, Category = 1, PriceType = (ushort)EPOINT_TYPE.DIAMOND, Price = 300, ItemId = FirstItemOfType(1, 1), Amount = 1, MaxBuy = 1 });
+                Product Pr = new Product { ProductId = 1, Category = (ushort)ECASHSHOP_CATEGORY_TYPE.ECSCT_FEATURED_ITEMS, PriceType = (ushort)EPOINT_TYPE.DIAMOND, Price = 100 };
+                Pr.Goods.Add(new SCashProductitemList { ProductId = 1, Type = (byte)EPROPERTY_TYPE.ITEM, Id = FirstItemOfType(13, 3), Amount = 1 });
+                Products.Add(Pr);
             }
             // achievements: SAchieveDEF rows, else two of our own
             foreach (Dictionary<string, string> Row in AchieveDef.Rows)
@@ -309,7 +310,7 @@ namespace GameServer
         }
 
         public Table SkillDef;
-        public Table AchieveDef, AchieveProcess, AchieveReward, CashShop, ItemMaking, ItemBox, ItemMarket;
+        public Table AchieveDef, AchieveProcess, AchieveReward, CashProduct, ItemMaking, ItemBox, ItemMarket;
 
         void LoadTables(string DataDir)
         {
@@ -317,7 +318,7 @@ namespace GameServer
             SkillDef = Table.Load(DataDir, "skilldef");
             AchieveProcess = Table.Load(DataDir, "achieveprocess");
             AchieveReward = Table.Load(DataDir, "achievereward");
-            CashShop = Table.Load(DataDir, "cashshopdef");
+            CashProduct = Table.Load(DataDir, "cashproduct");
             ItemMaking = Table.Load(DataDir, "itemmaking");
             ItemBox = Table.Load(DataDir, "itembox");
             ItemMarket = Table.Load(DataDir, "itemmarket");

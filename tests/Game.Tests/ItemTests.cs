@@ -282,14 +282,15 @@ public class ItemTests
             Assert.True(Shop.m_ShopBtns[0].gameObject.activeSelf);
             Assert.Equal("Sale", Shop.m_ShopBtns[0].m_Label.text);
             Assert.True(Shop.m_ShopBtns[1].gameObject.activeSelf);
-            Assert.Equal("Avatars", Shop.m_ShopBtns[1].m_Label.text);
-            Assert.False(Shop.m_ShopBtns[2].gameObject.activeSelf);
+            Assert.Equal("Bundles", Shop.m_ShopBtns[1].m_Label.text);
+            Assert.True(Shop.m_ShopBtns[2].gameObject.activeSelf);
+            Assert.False(Shop.m_ShopBtns[3].gameObject.activeSelf);
 
             // A tab asks for the products of its shop type and category.
             Assert.True(EngineHost.Click(Shop.m_ShopBtns[1].gameObject));
             REQ_CASHITEMLIST Req = Srv.Read<REQ_CASHITEMLIST>(EPAKCETCMD.REQ_CASHITEMLIST);
-            Assert.Equal((ushort)ECASHSHOP_TYPE.AVATAR, Req.ShopType);
-            Assert.Equal(5, Req.Category);
+            Assert.Equal((ushort)ECASHSHOP_TYPE.ECST_ALL_OCCASION_BUNDLE, Req.ShopType);
+            Assert.Equal((ushort)ECASHSHOP_CATEGORY_TYPE.ECSCT_ALL_OCCASION_BUNDLE, Req.Category);
         }
     }
 }

@@ -174,7 +174,8 @@ public class ServerTests
         GameServer.Server S = World_();
         try
         {
-            CItem Sell = FindBag(I => true);
+            // the Iron Sword: the market table prices it in diamonds with a 5% fee
+            CItem Sell = FindBag(I => I.m_ItemDefID == 1);
             ushort Pos = Sell.m_SlotPos;
             Assert.True(Global.NetworkMgr.ReqSellItemInMarket(Pos, 50));
             Assert.True(Unlocked(ENET_LOCK.ITEM));
@@ -190,19 +191,19 @@ public class ServerTests
                 Assert.Equal(0, B.Buy(Listing));
                 // the sale reaches the seller as a push
                 Assert.True(Wait(() => Global.ItemMarketMgr.SoldCount == 1));
-                int Gold = Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD);
+                int Dia = Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND);
                 Assert.True(Global.NetworkMgr.ReqRecvItemInMarket(Listing));
-                Assert.True(Wait(() => Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD) == Gold + 50));
+                Assert.True(Wait(() => Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND) == Dia + 48));
 
                 // the hero buys what the bot sells
-                PacketDataDef.ITEM_INFO Offer = B.Items.Find(i => i.Pos >= 24);
+                PacketDataDef.ITEM_INFO Offer = B.Items.Find(i => i.Pos >= 24 && i.ItemId == 1);
                 ulong BotListing = B.Sell(Offer.Pos, 70);
                 Assert.True(Global.NetworkMgr.ReqItemListInMarket(Offer.ItemId, 0, 0, 0));
                 Assert.True(Unlocked(ENET_LOCK.ITEM));
-                Gold = Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD);
+                Dia = Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND);
                 long Had = BagCount(Offer.ItemId);
                 Assert.True(Global.NetworkMgr.ReqBuyItemInMarket(BotListing));
-                Assert.True(Wait(() => Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD) == Gold - 70));
+                Assert.True(Wait(() => Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND) == Dia - 70));
                 Assert.Equal(Had + Offer.Amount, BagCount(Offer.ItemId));
             }
         }
@@ -215,16 +216,16 @@ public class ServerTests
         GameServer.Server S = World_();
         try
         {
-            Assert.True(Global.NetworkMgr.ReqCashItemList(0, 1));
+            Assert.True(Global.NetworkMgr.ReqCashItemList(0, 6));
             Assert.True(Unlocked(ENET_LOCK.CASH));
             GameServer.Product P;
             lock (S.Lock) P = S.State.Products[0];
             int Dia = Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND);
-            long Had = BagCount(P.ItemId);
-            Assert.True(Global.NetworkMgr.ReqBuyCashItem(P.ProductId, 1));
+            long Had = BagCount(P.Goods[0].Id);
+            Assert.True(Global.NetworkMgr.ReqBuyCashItem(P.ProductId, 6));
             Assert.True(Unlocked(ENET_LOCK.CASH));
             Assert.True(Wait(() => Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND) == Dia - P.Price));
-            Assert.Equal(Had + P.Amount, BagCount(P.ItemId));
+            Assert.Equal(Had + P.Goods[0].Amount, BagCount(P.Goods[0].Id));
         }
         finally { S.Stop(); }
     }
@@ -236,14 +237,14 @@ public class ServerTests
         try
         {
             GameServer.Product P;
-            lock (S.Lock) P = S.State.Products[0];
+            lock (S.Lock) P = S.State.Products.Find(x => x.PriceType == (ushort)EPOINT_TYPE.CASH);
             int Dia = Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND);
-            long Had = BagCount(P.ItemId);
+            long Had = BagCount(P.Goods[0].Id);
             Assert.True(Global.NetworkMgr.ReqPaymentPayload(P.ProductId));
             Assert.True(Wait(() => { lock (S.Lock) return S.State.Orders.Count == 1 && S.State.Orders[0].State == 2; }));
             Assert.True(Unlocked(ENET_LOCK.CASH));
             Assert.Equal(Dia, Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND));
-            Assert.Equal(Had, BagCount(P.ItemId));
+            Assert.Equal(Had, BagCount(P.Goods[0].Id));
         }
         finally { S.Stop(); }
     }

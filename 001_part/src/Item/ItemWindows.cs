@@ -1118,23 +1118,54 @@ public class CCashShopCell : UIReuseScrollViewCell
         return false;
     }
 
-    /// <summary>Buy: the product's store purchase starts (billing answers later).</summary>
+    /// <summary>
+    /// Buy: the confirm box shows the product, what it gives and its price; on buy a product
+    /// priced in a game currency is bought from the server, and a product priced in cash (real
+    /// money) goes to the store (billing answers later). A bag without room refuses first.
+    /// </summary>
     public void OnBtnClick_()
     {
         if (m_Data == null || m_Data.m_eCellType != ECASHSHOP_CELL_TYPE.CST_CASH)
             return;
         CCashShopCellInfo Info = FirstProduct();
-        if (Info == null)
+        if (Info == null || Info.ProductData.HasValue == false || Info.ProductItemData == null)
+            return;
+        if (Global.ItemMgr.CheckInvenforCashShop(Info.ProductItemData) == false)
             return;
 
+        SCashProduct Product = Info.ProductData.Value;
+        bool bStore = Product.PriceType == (byte)EPROPERTY_TYPE.POINT && Product.PriceId == (ushort)EPOINT_TYPE.CASH;
+        List<SMsgCashShopBoxData> Goods = new List<SMsgCashShopBoxData>();
+        for (int i = 0; i < Info.ProductItemData.Count; ++i)
+        {
+            SMsgCashShopBoxData Good;
+            Good.Type = (EPROPERTY_TYPE)Info.ProductItemData[i].Type;
+            Good.Id = Info.ProductItemData[i].Id;
+            Good.Count = Info.ProductItemData[i].Amount;
+            Goods.Add(Good);
+        }
+        // Only a store purchase can be withdrawn.
+        Global.WindowMgr.CreateMsgCashShopBox(m_Data.m_Win, (ECASHSHOP_CATEGORY_TYPE)Info.ShopItem.Category, (EPROPERTY_TYPE)Product.PriceType,
+            Product.PriceId, Product.Price, IGlobal.DataMgr.GetInterFaceText(926), IGlobal.DataMgr.GetNameText(Product.NameId), Goods,
+            bStore == false, m_Data.m_Win.GetCashItemEvent(), b => { if (b) Buy(Info, bStore); });
+    }
+
+    void Buy(CCashShopCellInfo Info, bool bStore)
+    {
         ushort ProductId = Info.ShopItem.ProductId;
+        Global.CashShopMgr.ReqProductId = ProductId;
+        Global.WindowMgr.WaitingWindow.Play(true, true);
+        if (bStore == false)
+        {
+            if (Global.NetworkMgr.ReqBuyCashItem(ProductId, Info.ShopItem.Category) == false)
+                Global.WindowMgr.WaitingWindow.Stop();
+            return;
+        }
+
         SCashPurchaseLogName? Code = IGlobal.DataMgr.GetCashPurchaslogName(ProductId);
         string Sku = string.Empty;
         if (Code != null)
             Sku = Application.platform == RuntimePlatform.IPhonePlayer ? Code.Value.iOSPurchseProductName : Code.Value.AdbrixAndroidName;
-
-        Global.CashShopMgr.ReqProductId = ProductId;
-        Global.WindowMgr.WaitingWindow.Play(true, true);
         Global.IAPManager.ReqPaymentPayload(Sku, ProductId);
     }
 }

@@ -433,6 +433,10 @@ public struct SCashProduct
     public uint Attrib;
     public ushort GroupId;
     public ushort LimitCount;
+    public ushort Category;         // ECASHSHOP_CATEGORY_TYPE the product is sold in
+    public byte PriceType;          // EPROPERTY_TYPE of the price; NONE: real money through the store
+    public ushort PriceId;          // with POINT: the EPOINT_TYPE
+    public int Price;
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
