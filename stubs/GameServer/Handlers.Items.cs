@@ -290,22 +290,33 @@ namespace GameServer
             Send(C, new ANS_UPDATEITEMLIFETIME { Header = H(EPAKCETCMD.ANS_UPDATE_ITEM_LIFETIME), ItemInfo = I.Info(), PointNum = 1 }, Ch.PointInfo(Dia));
         }
 
-        /// <summary>REQ_LEVELUPBOOTY: a held booty goes up a level for 100 x level of the price currency.</summary>
+        /// <summary>
+        /// REQ_LEVELUPBOOTY: a booty (one not yet collected counts as level 0) goes up a level for the
+        /// SBootyExpPrice row of its exp table at its level (price type 0: gold, else diamonds), while
+        /// its exp table has a next level.
+        /// </summary>
         void LevelUpBooty(Connection C, byte[] P)
         {
             REQ_LEVELUPBOOTY Req = Read<REQ_LEVELUPBOOTY>(P);
             Character Ch = C.Character;
             BOOTY_INFO B;
             ushort PriceType = Req.PriceType == 0 ? (ushort)EPOINT_TYPE.GOLD : (ushort)EPOINT_TYPE.DIAMOND;
-            if (Ch == null || !Ch.Booty.TryGetValue(Req.BootyId, out B))
+            Dictionary<string, string> Def = State.BootyDef.Find("Id", Req.BootyId);
+            if (Ch == null || Def == null)
             {
                 Send(C, new ANS_LEVELUPBOOTY { Header = H(EPAKCETCMD.ANS_LEVELUPBOOTY, ERR_NOT_FOUND) });
                 return;
             }
-            long Cost = 100L * Math.Max((byte)1, B.Lev);
-            if (Ch.Point(PriceType) < Cost)
+            if (!Ch.Booty.TryGetValue(Req.BootyId, out B) || B.Amount <= 0)
+                B = new BOOTY_INFO { BootyId = Req.BootyId, Amount = 1, Lev = 0 };
+            long ExpTable = Table.Num(Def, "ExpTableId");
+            Dictionary<string, string> Price = State.BootyExpPrice.Rows.Find(r => Table.Num(r, "Id") == ExpTable && Table.Num(r, "Lev") == B.Lev && Table.Num(r, "PriceType") == Req.PriceType);
+            bool bNext = State.BootyExpTable.Rows.Exists(r => Table.Num(r, "Id") == ExpTable && Table.Num(r, "Lev") == B.Lev + 1);
+            long Cost = Table.Num(Price, "Price");
+            short Rtn = Price == null || !bNext ? ERR_FULL : (Ch.Point(PriceType) < Cost ? ERR_NOT_ENOUGH : (short)0);
+            if (Rtn < 0)
             {
-                Send(C, new ANS_LEVELUPBOOTY { Header = H(EPAKCETCMD.ANS_LEVELUPBOOTY, ERR_NOT_ENOUGH), BootyInfo = B });
+                Send(C, new ANS_LEVELUPBOOTY { Header = H(EPAKCETCMD.ANS_LEVELUPBOOTY, Rtn), BootyInfo = B });
                 return;
             }
             Ch.Points[PriceType] = Ch.Point(PriceType) - Cost;

@@ -310,7 +310,7 @@ namespace GameServer
         }
 
         public Table SkillDef;
-        public Table AchieveDef, AchieveProcess, AchieveReward, CashProduct, ItemMaking, ItemBox, ItemMarket;
+        public Table AchieveDef, AchieveProcess, AchieveReward, CashProduct, ItemMaking, ItemBox, ItemMarket, BootyDef, BootyExpTable, BootyExpPrice;
 
         void LoadTables(string DataDir)
         {
@@ -322,6 +322,9 @@ namespace GameServer
             ItemMaking = Table.Load(DataDir, "itemmaking");
             ItemBox = Table.Load(DataDir, "itembox");
             ItemMarket = Table.Load(DataDir, "itemmarket");
+            BootyDef = Table.Load(DataDir, "bootydef");
+            BootyExpTable = Table.Load(DataDir, "bootyexptable");
+            BootyExpPrice = Table.Load(DataDir, "bootyexppricetable");
             Table Limits = Table.Load(DataDir, "itemlimit");
             Table Items = Table.Load(DataDir, "itemdef");
             foreach (Dictionary<string, string> Row in Items.Rows)
