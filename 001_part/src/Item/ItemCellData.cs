@@ -88,6 +88,14 @@ public class CCashShopCellLimitedData : IReuseCellData
     public int Index { get; set; }
 }
 
+/// <summary>An astra of the astra window's list.</summary>
+public class CAstraCellData : IReuseCellData
+{
+    public SBootyDEF? m_Def;
+    public CAstraWindow m_Win;
+    public int Index { get; set; }
+}
+
 /// <summary>A skill row of the astra tooltip: the skill and whether it is unlocked, locked or the next to unlock.</summary>
 public class CAstraSkillInfoData : IReuseCellData
 {

@@ -856,13 +856,52 @@ public class CStartLevel : MonoBehaviour
 }
 
 /// <summary>
-/// Astra (summon) collection: a held astra can be registered (equipped) through the server.
+/// Astra (summon) collection: one astra of each group (the held one, else the group's first) in
+/// the list; a click shows it in the detail popup (CAstraToolTip), from which a held astra can be
+/// registered (equipped) through the server.
 /// </summary>
 public class CAstraWindow : CWindow
 {
     public GameObject m_Popup;              // the astra detail popup (CAstraToolTip)
+    public CAstraToolTip m_ToolTip;
+    public UIReuseGrid m_Grid;
     public UIButton m_GuideButton;
     ushort m_EquipId;                       // the astra registered now
+
+    protected override void InitWindow()
+    {
+        m_Grid.InitData(null);
+    }
+
+    public override void OnActive(bool bActive)
+    {
+        base.OnActive(bActive);
+        if (bActive == false)
+            return;
+        ClosePopup();
+        m_Grid.ClearItem(false);
+        Dictionary<ushort, List<SBootyDEF>> Groups;
+        IGlobal.DataMgr.GetBootyAstraDic(out Groups);
+        if (Groups != null)
+        {
+            foreach (List<SBootyDEF> Group in Groups.Values)
+            {
+                CAstraCellData Cell = new CAstraCellData();
+                Cell.m_Win = this;
+                int Held = Group.FindIndex(x => Global.BootyMgr.GetBootyCount(x.Id) > 0);
+                Cell.m_Def = Group[Held < 0 ? 0 : Held];
+                m_Grid.AddItem(Cell, false);
+            }
+        }
+        m_Grid.UpdateAllCellData();
+    }
+
+    public void ShowToolTip(SBootyDEF? Def)
+    {
+        if (m_Popup != null)
+            m_Popup.SetActive(true);
+        m_ToolTip.show(Def, this);
+    }
 
     public void SetEquipAstra(ushort BootyId) { m_EquipId = BootyId; }
 
