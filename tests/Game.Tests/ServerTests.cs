@@ -52,7 +52,7 @@ public class ServerTests
     }
 
     /// <summary>Logs in, makes a character and enters the map through the windows.</summary>
-    static GameServer.Server World_()
+    internal static GameServer.Server World_()
     {
         GameServer.Server S = Boot();
         SignIn();

@@ -1,0 +1,194 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// Issue 16, items 6-10: the item market, the cash shop with its monthly passes, the purchase
+// guidance, the monster collection and the astras, through their windows against the server
+// stand-in in-process.
+public class ShopTests
+{
+    const string SYS = "WindowRoot/m_SystemUIRoot/";
+    const string POP = "PopUpRoot/m_PopUpUI/";
+    const string MENU = SYS + "WINDOW_HERO_MENU/WindowBack/MainMenuBtns/";
+
+    static bool Wait(Func<bool> Cond) { return EngineHost.RunUntil(Cond, 3000); }
+    static bool Shown(string Path) { return Wait(() => GameObject.Find(Path) != null); }
+    static string Text(string Path) { return GameObject.Find(Path) == null ? null : ServerTests.Text(Path); }
+    static int Dia() { return Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND); }
+
+    /// <summary>A click once the waiting cover (which takes the touches) is gone.</summary>
+    static void Click(string Path)
+    {
+        Assert.True(Shown(Path) && Wait(() => !Global.WindowMgr.WaitingWindow.IsActive()), Path);
+        Assert.True(EngineHost.Click(Path), Path);
+        EngineHost.RunFrames(3);
+    }
+
+    /// <summary>In the field with the guidance closed, the hero menu open on Button.</summary>
+    static GameServer.Server Menu(params string[] Buttons)
+    {
+        GameServer.Server S = ServerTests.World_();
+        Click(POP + "ID_PURCHASINGGUIDANCE_WINDOW/CloseBtn");
+        Click("WindowRoot/m_BaseUIRoot/EWINDOW_8/WindowBack/TopButtons/Home Button");
+        foreach (string B in Buttons)
+            Click(MENU + B);
+        return S;
+    }
+
+    [Fact]
+    public void AMarketSaleIsPricedListedBoughtCollectedAndLogged()
+    {
+        const string M = SYS + "ITEM_MARKET/";
+        GameServer.Server S = Menu("Btns/ItemMarketButton");
+        try
+        {
+            Click(M + "m_Tab[1]");
+            Click(SYS + "EWID_INVENTORY/m_IconRoot/ItemIcon2D");
+            Assert.Equal("Iron Sword", Text(M + "m_ToolTip/m_ItemName"));
+            UIInput Price = GameObject.Find(M + "m_ToolTip/m_PirceAddInput").GetComponent<UIInput>();
+
+            // Under the market table's minimum (100): refused before anything is sent.
+            Price.value = "50";
+            Click(M + "m_ToolTip/m_Ok");
+            Click(POP + "MsgBox/m_OkButton");
+            Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.ITEM));
+            lock (S.Lock) Assert.Empty(S.State.Market);
+
+            // 500 less the 5% fee is what the seller gets.
+            Price.value = "500";
+            Assert.Equal("476", Text(M + "m_ToolTip/m_PriceLable"));
+            Click(M + "m_ToolTip/m_Ok");
+            Click(POP + "MsgBox/m_OkButton");
+            Assert.True(Wait(() => { lock (S.Lock) return S.State.Market.Count == 1; }));
+            ulong Listing;
+            lock (S.Lock) Listing = System.Linq.Enumerable.Single(S.State.Market.Values).Idx;
+
+            using (GameServer.Bot B = GameServer.Bot.Enter(S.TcpPort, "bot-buyer", "Buyer"))
+                Assert.Equal(0, B.Buy(Listing));
+            Assert.True(Wait(() => Text(M + "m_SellGrid/Cell0/m_Btn") == "Collect"));
+            int Had = Dia();
+            Click(M + "m_SellGrid/Cell0/m_Btn");
+            Click(POP + "MsgBox/m_YesButton");
+            Assert.True(Wait(() => Dia() == Had + 476));
+
+            Click(M + "m_Tab[2]");
+            Assert.True(Wait(() => GameObject.Find(M + "m_InfoGrid/Cell0") != null));
+            Assert.Equal("476", Text(M + "m_InfoGrid/Cell0/m_PriceLabel1"));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void TheCashShopListsAfterItsTabDataAndBuysByPriceKind()
+    {
+        const string G = SYS + "SHOP/m_ScrollObj/m_Grid/";
+        GameServer.Server S = Menu();
+        try
+        {
+            // The list asked for while the tab data holds the CASH lock comes when the tab data does.
+            Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU)
+                .OnShowCashShopbyCategory(ECASHSHOP_TYPE.SALE, ECASHSHOP_CATEGORY_TYPE.ECSCT_FEATURED_ITEMS);
+            Assert.True(Shown(G + "Cell1"));
+            Assert.Equal("Iron Sword Pack", Text(G + "Cell0/m_NameLabel"));
+
+            // A diamond product is bought from the server after the confirm box.
+            int Had = Dia();
+            Click(G + "Cell0/m_BuyBtn");
+            Assert.Equal("Diamond 100", Text(POP + "MsgCashShopBox/m_PriceLabel"));
+            Click(POP + "MsgCashShopBox/m_BuyButton");
+            Assert.True(Wait(() => Dia() == Had - 100));
+            // 2000 diamonds asked: the server refuses, nothing is paid.
+            Click(G + "Cell1/m_BuyBtn");
+            Click(POP + "MsgCashShopBox/m_BuyButton");
+            Assert.True(Wait(() => !Global.NetworkMgr.IsNetLock(ENET_LOCK.CASH) && !Global.WindowMgr.WaitingWindow.IsActive()));
+            Assert.Equal(Had - 100, Dia());
+
+            // A cash product goes to the store, which has no billing key here: no order is opened.
+            Click(SYS + "SHOP/m_ShopBtns[1]");
+            Assert.True(Wait(() => Text(G + "Cell0/m_NameLabel") == "Potion Pack"));
+            Click(G + "Cell0/m_BuyBtn");
+            Click(POP + "MsgCashShopBox/m_BuyButton");
+            Assert.Equal(IGlobal.DataMgr.GetInterFaceText(12145), Text(POP + "MsgBox/m_TextLabel"));
+            lock (S.Lock) Assert.Empty(S.State.Orders);
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void TheMonthlyPassTabShowsBothPassesAndASoldOutPassAsksForItsOwnTab()
+    {
+        const string P = SYS + "SHOP/m_MounthPayWin/";
+        GameServer.Server S = Menu("Btns/CashShopButton");
+        try
+        {
+            Click(SYS + "SHOP/m_ShopBtns[2]");
+            Assert.True(Wait(() => Text(P + "m_MounthPayInfo[0]/m_NameLabel") == "Premium VIP Pass"));
+            Assert.Equal("VIP Pass", Text(P + "m_MounthPayInfo[1]/m_NameLabel"));
+
+            // The premium pass (one per character) bought out: the tab's list comes again and the
+            // pass shows what the server holds (not bought, not running).
+            Global.CashShopMgr.ReqProductId = 5;
+            Global.CashShopMgr.CompleteBuy(true, 3600);
+            EngineHost.RunFrames(2);
+            Assert.True(Wait(() => Text(P + "m_MounthPayInfo[0]/m_LeftTimeLabel") == ""));
+            Assert.Equal("0/1", Text(P + "m_MounthPayInfo[0]/m_BuyCntLabel"));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void TheGuidanceOnTheFieldOpensTheShopAtItsProduct()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            Assert.Equal("Iron Sword Pack", Text(POP + "ID_PURCHASINGGUIDANCE_WINDOW/Purchase0/Name"));
+            Click(POP + "ID_PURCHASINGGUIDANCE_WINDOW/Purchase0");
+            Assert.True(Shown(POP + "MsgCashShopBox"));
+            Assert.Equal("Iron Sword Pack", Text(POP + "MsgCashShopBox/m_ProductLabel"));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void AMonsterIsCollectedByLevelUpAndTheShownMapIsNoMove()
+    {
+        const string W = SYS + "WINDOW_MONSTER_COLLECT/";
+        GameServer.Server S = Menu("Category/MissionButton", "Btns/Mission/MonsterCollectButton");
+        try
+        {
+            Assert.Equal("Dawn Slime", Text(W + "m_Grid/Cell0/m_NameLabel"));
+            Assert.Equal("Whisperwood", Text(W + "m_MapGrid/Cell1/m_NameLabel"));
+            int Gold = Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD);
+            Click(W + "m_Grid/Cell0");
+            Assert.Equal("100", Text(W + "LevelUp/PriceLabel"));
+            Click(W + "LevelUp/LevelUpButton");
+            Click(POP + "MsgBoxPoint/m_OkButton");
+            Assert.True(Wait(() => Text(W + "m_Grid/Cell0/m_Level") == "1 / 3"));
+            Assert.Equal(Gold - 100, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));
+
+            // The hero stands in Dawn Village: no move is offered there.
+            Click(W + "m_MapGrid/Cell0/m_MoveBtn");
+            Assert.Null(GameObject.Find(POP + "MsgBox3Btn"));
+            Click(W + "m_MapGrid/Cell1/m_MoveBtn");
+            Assert.True(Shown(POP + "MsgBox3Btn"));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void AnAstraOfTheListShowsItsGiverAndSkills()
+    {
+        const string W = SYS + "WINDOW_ASTRA/";
+        GameServer.Server S = Menu("Category/SummonButton", "Btns/Summon/AstraButton");
+        try
+        {
+            Click(W + "m_Grid/Cell1");
+            Assert.Equal("Frost Spirit", Text(W + "m_Popup/m_NameLabel"));
+            Assert.Equal(string.Format(IGlobal.DataMgr.GetInterFaceText(288), "Spirit Keeper"), Text(W + "m_Popup/m_TextLabel"));
+            Assert.NotNull(GameObject.Find(W + "m_Popup/m_Grid/Cell0"));
+            Assert.False(GameObject.Find(W + "m_Popup/m_EquipBtn").GetComponent<UIButton>().isEnabled);
+        }
+        finally { S.Stop(); }
+    }
+}
