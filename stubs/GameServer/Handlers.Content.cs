@@ -9,8 +9,6 @@ namespace GameServer
 {
     public partial class Server
     {
-        public const int QUEST_GOAL = 3;
-        public const long QUEST_REWARD_GOLD = 500;
         public const long ATTEND_REWARD_GOLD = 100;
 
         void RegisterContent()
@@ -136,39 +134,110 @@ namespace GameServer
             }
         }
 
+        Dictionary<string, string> QuestProcessOf(ushort QuestId)
+        {
+            return State.QuestProcess.Find("ProcessId", Table.Num(State.QuestDef.Find("Id", QuestId), "ProcessId"));
+        }
+
+        /// <summary>Whether Ch may receive the quest now: not received, not rewarded, the one before rewarded, its level in MinLev..MaxLev.</summary>
+        bool CanReceive(Character Ch, Dictionary<string, string> Def)
+        {
+            ushort Id = (ushort)Table.Num(Def, "Id");
+            long Prev = Table.Num(Def, "PrevQuestId"), Max = Table.Num(Def, "MaxLev");
+            return Def != null && !Ch.Quests.ContainsKey(Id) && !Ch.CompletedQuests.Contains(Id) && (Prev == 0 || Ch.CompletedQuests.Contains((ushort)Prev))
+                && Ch.Lev >= Table.Num(Def, "MinLev") && (Max == 0 || Ch.Lev <= Max);
+        }
+
+        /// <summary>The quest is received (in progress); a level quest may be done at once.</summary>
+        QUEST_INFO Receive(Connection C, ushort QuestId)
+        {
+            QUEST_INFO Q = new QUEST_INFO { QuestId = QuestId, State = (byte)EQUEST_STATE.QUEST_STATE_DOING, Progress = 0 };
+            Dictionary<string, string> Process = QuestProcessOf(QuestId);
+            if (Table.Num(Process, "SubjectType") == (long)EQUEST_SUBJECTTYPE.QUEST_SUBJECTTYPE_LEVEL)
+                Q.Progress = C.Character.Lev;
+            if (Q.Progress >= Table.Num(Process, "SubjectValue", 1))
+                Q.State = (byte)EQUEST_STATE.QUEST_STATE_COMPLETE;
+            C.Character.Quests[QuestId] = Q;
+            return Q;
+        }
+
+        /// <summary>REQ_ADDQUEST: a quest that starts by itself (questdef Attrib bit 0) and may be received now.</summary>
         void AddQuest(Connection C, byte[] P)
         {
             REQ_ADDQUEST Req = Read<REQ_ADDQUEST>(P);
             Character Ch = C.Character;
-            short Rtn = Ch == null || Req.QuestId == 0 ? ERR_FAIL : (Ch.Quests.ContainsKey(Req.QuestId) || Ch.CompletedQuests.Contains(Req.QuestId) ? ERR_EXISTS : (short)0);
-            QUEST_INFO Q = new QUEST_INFO { QuestId = Req.QuestId, State = 1, Progress = 0 };
-            if (Rtn == 0) Ch.Quests[Req.QuestId] = Q;
+            Dictionary<string, string> Def = State.QuestDef.Find("Id", Req.QuestId);
+            short Rtn = Ch == null || Def == null ? ERR_NOT_FOUND : (!CanReceive(Ch, Def) ? ERR_EXISTS : ((Table.Num(Def, "Attrib") & 1) == 0 ? ERR_FAIL : (short)0));
+            QUEST_INFO Q = Rtn == 0 ? Receive(C, Req.QuestId) : new QUEST_INFO { QuestId = Req.QuestId };
             Send(C, new ANS_ADDQUEST { Header = H(EPAKCETCMD.ANS_ADDQUEST, Rtn), QuestInfo = Q });
         }
 
-        /// <summary>REQ_QUESTPROCESS: one step of the quest done; at QUEST_GOAL steps it is complete (State 2).</summary>
+        /// <summary>Talking to the NPC NpcId gives the quests it hands out (questdef OrderNpcId) that may be received now.</summary>
+        void GiveQuests(Connection C, ushort NpcId)
+        {
+            foreach (Dictionary<string, string> Def in State.QuestDef.Rows)
+                if (Table.Num(Def, "OrderNpcId") == NpcId && CanReceive(C.Character, Def))
+                    Send(C, new ANS_ADDQUEST { Header = H(EPAKCETCMD.ANS_ADDQUEST), QuestInfo = Receive(C, (ushort)Table.Num(Def, "Id")) });
+        }
+
+        /// <summary>
+        /// Something a quest step asks for happened: a kill, a talk to the NPC Value (a talk quest
+        /// counts talks to NPCs other than its giver), a level reached. Each quest in progress with
+        /// that subject moves on (SYN_QUESTINFO) and is complete at its SubjectValue.
+        /// </summary>
+        void QuestEvent(Connection C, EQUEST_SUBJECTTYPE Subject, ushort Value)
+        {
+            Character Ch = C.Character;
+            foreach (QUEST_INFO Q0 in new List<QUEST_INFO>(Ch.Quests.Values))
+            {
+                QUEST_INFO Q = Q0;
+                Dictionary<string, string> Process = QuestProcessOf(Q.QuestId);
+                if (Q.State != (byte)EQUEST_STATE.QUEST_STATE_DOING || Table.Num(Process, "SubjectType") != (long)Subject)
+                    continue;
+                if (Subject == EQUEST_SUBJECTTYPE.QUEST_SUBJECTTYPE_TALK && Table.Num(State.QuestDef.Find("Id", Q.QuestId), "OrderNpcId") == Value)
+                    continue;
+                Q.Progress = Subject == EQUEST_SUBJECTTYPE.QUEST_SUBJECTTYPE_LEVEL ? Ch.Lev : Q.Progress + 1;
+                if (Q.Progress >= Table.Num(Process, "SubjectValue", 1))
+                    Q.State = (byte)EQUEST_STATE.QUEST_STATE_COMPLETE;
+                Ch.Quests[Q.QuestId] = Q;
+                Send(C, new SYN_QUESTINFO { Header = H(EPAKCETCMD.SYN_QUESTINFO), QuestInfo = Q });
+            }
+        }
+
+        public const float QUEST_SPOT_REACH = 10f;
+
+        /// <summary>REQ_QUESTPROCESS: the hero reached the spot of a position quest (its field, within QUEST_SPOT_REACH of where the server has it).</summary>
         void QuestProcess(Connection C, byte[] P)
         {
             REQ_QUESTPROCESS Req = Read<REQ_QUESTPROCESS>(P);
             Character Ch = C.Character;
-            QUEST_INFO Q;
-            if (Ch == null || !Ch.Quests.TryGetValue(Req.Id, out Q))
+            QUEST_INFO Q = new QUEST_INFO { QuestId = Req.Id };
+            Dictionary<string, string> Process = QuestProcessOf(Req.Id);
+            short Rtn = Ch == null || !Ch.Quests.TryGetValue(Req.Id, out Q) || Table.Num(Process, "SubjectType") != (long)EQUEST_SUBJECTTYPE.QUEST_SUBJECTTYPE_POSITION ? ERR_NOT_FOUND
+                : (Q.State != (byte)EQUEST_STATE.QUEST_STATE_DOING ? ERR_EXISTS : (short)0);
+            if (Rtn == 0)
             {
-                Send(C, new ANS_QUESTPROCESS { Header = H(EPAKCETCMD.ANS_QUESTPROCESS, ERR_NOT_FOUND), QuestInfo = new QUEST_INFO { QuestId = Req.Id } });
-                return;
+                double Dx = Ch.PosX - Table.Real(Process, "PosX"), Dy = Ch.PosY - Table.Real(Process, "PosZ");
+                if (Ch.FieldId != Table.Num(Process, "FieldId") || Math.Sqrt(Dx * Dx + Dy * Dy) > QUEST_SPOT_REACH)
+                    Rtn = ERR_FAIL;
             }
-            if (Q.Progress < QUEST_GOAL) Q.Progress++;
-            if (Q.Progress >= QUEST_GOAL) Q.State = 2;
-            Ch.Quests[Req.Id] = Q;
-            Send(C, new ANS_QUESTPROCESS { Header = H(EPAKCETCMD.ANS_QUESTPROCESS), QuestInfo = Q });
+            if (Rtn == 0)
+            {
+                Q.Progress++;
+                if (Q.Progress >= Table.Num(Process, "SubjectValue", 1))
+                    Q.State = (byte)EQUEST_STATE.QUEST_STATE_COMPLETE;
+                Ch.Quests[Q.QuestId] = Q;
+            }
+            Send(C, new ANS_QUESTPROCESS { Header = H(EPAKCETCMD.ANS_QUESTPROCESS, Rtn), QuestInfo = Q });
         }
 
+        /// <summary>REQ_QUESTREWARD: a complete quest is rewarded with the questreward rows of its PostRewardId (of every class or the character's).</summary>
         void QuestReward(Connection C, byte[] P)
         {
             REQ_QUESTREWARD Req = Read<REQ_QUESTREWARD>(P);
             Character Ch = C.Character;
             QUEST_INFO Q;
-            if (Ch == null || !Ch.Quests.TryGetValue(Req.QuestId, out Q) || Q.State != 2)
+            if (Ch == null || !Ch.Quests.TryGetValue(Req.QuestId, out Q) || Q.State != (byte)EQUEST_STATE.QUEST_STATE_COMPLETE)
             {
                 Send(C, new ANS_QUESTREWARD { Header = H(EPAKCETCMD.ANS_QUESTREWARD, Ch == null || !Ch.Quests.ContainsKey(Req.QuestId) ? ERR_NOT_FOUND : ERR_NOT_ENOUGH), QuestId = Req.QuestId });
                 return;
@@ -178,8 +247,21 @@ namespace GameServer
             List<ITEM_INFO> Items = new List<ITEM_INFO>();
             List<POINT_INFO> Points = new List<POINT_INFO>();
             List<BOOTY_INFO> Booty = new List<BOOTY_INFO>();
-            Pay(Ch, 2, (ushort)EPOINT_TYPE.GOLD, QUEST_REWARD_GOLD, Items, Points, Booty);
-            Send(C, new ANS_QUESTREWARD { Header = H(EPAKCETCMD.ANS_QUESTREWARD), QuestId = Req.QuestId, ItemNum = 0, PointNum = (ushort)Points.Count, BootyNum = 0 }, Points);
+            long Exp = 0;
+            long RewardId = Table.Num(State.QuestDef.Find("Id", Req.QuestId), "PostRewardId");
+            foreach (Dictionary<string, string> R in State.QuestReward.Rows)
+            {
+                long Class = Table.Num(R, "Class");
+                if (Table.Num(R, "RewardId") != RewardId || (Class != 0 && Class != Ch.Class))
+                    continue;
+                if (Table.Num(R, "Type") == (long)EQUEST_REWARDTYPE.EQUEST_REWARDTYPE_EXP)
+                    Exp += Table.Num(R, "Value");
+                else // point, item, booty: as Pay's 2, 1, 3
+                    Pay(Ch, new[] { 0, 0, 2, 1, 3 }[Math.Min(4, Table.Num(R, "Type"))], (ushort)Table.Num(R, "ObjectId"), Table.Num(R, "Value"), Items, Points, Booty);
+            }
+            Send(C, new ANS_QUESTREWARD { Header = H(EPAKCETCMD.ANS_QUESTREWARD), QuestId = Req.QuestId, ItemNum = (ushort)Items.Count, PointNum = (ushort)Points.Count, BootyNum = (ushort)Booty.Count }, Items, Points, Booty);
+            if (Exp > 0)
+                GainExp(C, Exp);
         }
 
         /// <summary>REQ_ATTENDREWARD: the day's attendance reward (ATTEND_REWARD_GOLD x days) once per day.</summary>

@@ -16,12 +16,6 @@ namespace GameServer
             On(EPAKCETCMD.REQ_USE_ITEM, UseItem);
             On(EPAKCETCMD.REQ_USEBOX_ITEM, UseBoxItem);
             On(EPAKCETCMD.REQ_REMOVE_ITEM, RemoveItem);
-            On(EPAKCETCMD.REQ_PICK_ITEM, (C, P) =>
-            {
-                // nothing is ever dropped here, so there is nothing to pick up
-                REQ_PICKITEM Req = Read<REQ_PICKITEM>(P);
-                Send(C, new ANS_PICKITEM { Header = H(EPAKCETCMD.ANS_PICK_ITEM, ERR_NOT_FOUND), Id = Req.Id });
-            });
             On(EPAKCETCMD.REQ_EXTRACTING_ITEM, ExtractingItem);
             On(EPAKCETCMD.REQ_MAKING_ITEM, MakingItem);
             On(EPAKCETCMD.REQ_UPDATE_ITEM_LIFETIME, UpdateItemLifeTime);
@@ -32,11 +26,6 @@ namespace GameServer
                 Send(C, new ANS_GIFTLIST { Header = H(EPAKCETCMD.ANS_GIFTLIST, C.Character == null ? ERR_FAIL : (short)0), GiftNum = 0 });
             });
             On(EPAKCETCMD.REQ_NPC_SHOP_ITEMLIST, NpcShopItemList);
-            On(EPAKCETCMD.REQ_NPC_TALK, (C, P) =>
-            {
-                REQ_NPCTALK Req = Read<REQ_NPCTALK>(P);
-                Send(C, new ANS_NPCTALK { Header = H(EPAKCETCMD.ANS_NPC_TALK, C.Character == null ? ERR_FAIL : (short)0), Id = Req.Id });
-            });
         }
 
         static bool IsEquipPos(ushort Pos) { return Pos < (ushort)EITEM_EQUIP.EQUIP_SLOT_END; }
@@ -150,7 +139,7 @@ namespace GameServer
             return I;
         }
 
-        /// <summary>REQ_USE_ITEM: one use (or Amount) of the item is spent; a potion restores HP (and MP) by its price.</summary>
+        /// <summary>REQ_USE_ITEM: one use (or Amount) of the item is spent; its influences go on; a potion restores HP by its Value (else its price).</summary>
         void UseItem(Connection C, byte[] P)
         {
             REQ_USEITEM Req = Read<REQ_USEITEM>(P);
@@ -167,9 +156,11 @@ namespace GameServer
             Ans.Header = H(EPAKCETCMD.ANS_USE_ITEM);
             Ans.ItemInfo = I.Info();
             Send(C, Ans);
+            ApplyInfluences(C, "ItemId", I.ItemId, null);
             if ((EITEM_TYPE)State.Row(I.ItemId).Type == EITEM_TYPE.ITEM_TYPE_POTION)
             {
-                Ch.Hp = Math.Min(Ch.MaxHp, Ch.Hp + Math.Max(10, State.Row(I.ItemId).Price) * (int)Amount);
+                ItemRow Def = State.Row(I.ItemId);
+                Ch.Hp = Math.Min(Ch.MaxHp, Ch.Hp + (Def.Value > 0 ? Def.Value : Math.Max(10, Def.Price)) * (int)Amount);
                 SYN_CHARACTERHP Hp = new SYN_CHARACTERHP { Header = H(EPAKCETCMD.SYN_UPDATE_CHARACTER_HP), Id = Ch.Id, CurHp = Ch.Hp, MaxHp = Ch.MaxHp };
                 if (C.InMap) SendToMap(C, Pack(Hp), true); else Send(C, Hp);
             }

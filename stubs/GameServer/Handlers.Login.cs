@@ -19,6 +19,7 @@ namespace GameServer
             RegisterCash();
             RegisterSocial();
             RegisterOther();
+            RegisterWorld();
         }
 
         void RegisterLogin()
@@ -350,8 +351,10 @@ namespace GameServer
             Ans.BootyNum = (ushort)Ch.Booty.Count;
             List<SKILL_INFO> Skills = SkillInfos(Ch);
             Ans.SkillNum = (byte)Skills.Count;
+            List<INFLUENCE_INFO> Buffs = BuffInfos(Ch);
+            Ans.InfluenceNum = (byte)Buffs.Count;
             Ans.QuickSlotNum = (byte)Quick.Count;
-            Send(C, Ans, Items, Points, new List<BOOTY_INFO>(Ch.Booty.Values), Skills, Quick);
+            Send(C, Ans, Items, Points, new List<BOOTY_INFO>(Ch.Booty.Values), Skills, Buffs, Quick);
         }
 
         /// <summary>REQ_ENTERMAP: the hero stands in its field; it and the characters already there see each other.</summary>
@@ -379,6 +382,7 @@ namespace GameServer
                 O.SendBody(Me);
                 C.SendBody(CharacterIn(O.Character));
             }
+            SendFieldTo(C);
             NotifyFriends(Ch, true);
             if (!C.ListsSent)
             {
@@ -390,11 +394,13 @@ namespace GameServer
         static byte[] CharacterIn(Character Ch)
         {
             List<EQUIPITEM_INFO> Equip = Ch.EquipInfos();
+            List<INFLUENCE_INFO> Buffs = BuffInfos(Ch);
             SYN_CHARACTERIN Syn = new SYN_CHARACTERIN();
             Syn.Header = H(EPAKCETCMD.SYN_ENTER_CHARACTER);
             Syn.CharacterInfo = Ch.Info();
             Syn.EquipItemNum = (byte)Equip.Count;
-            return Pack(Syn, Equip);
+            Syn.InfluenceNum = (byte)Buffs.Count;
+            return Pack(Syn, Equip, Buffs);
         }
 
         void ExitMap(Connection C, byte[] P)

@@ -61,8 +61,8 @@ namespace GameServer
 
         /// <summary>
         /// REQ_USE_SKILL: a learnt skill that has cooled down is used: it cools for
-        /// SKILL_COOLTIME_MS and the map sees the use; an unknown skill is ERR_NOT_FOUND, one
-        /// still cooling ERR_FAIL.
+        /// SKILL_COOLTIME_MS, the map sees the use, its influences go on and a monster it targets
+        /// is hit; an unknown skill is ERR_NOT_FOUND, one still cooling ERR_FAIL.
         /// </summary>
         void UseSkill(Connection C, byte[] P)
         {
@@ -76,8 +76,13 @@ namespace GameServer
             }
             Ch.SkillReady[Req.SkillId] = DateTime.UtcNow.AddMilliseconds(SKILL_COOLTIME_MS);
             Send(C, new ANS_USESKILL { Header = H(EPAKCETCMD.ANS_USE_SKILL), SkillId = Req.SkillId, CoolTime = SKILL_COOLTIME_MS });
-            if (C.InMap)
-                SendToMap(C, Pack(new SYN_USESKILL { Header = H(EPAKCETCMD.SYN_CHARACTER_USE_SKILL), Id = Ch.Id, SkillId = Req.SkillId, TargetType = Req.TargetType, TargetId = Req.TargetId, PosX = Req.PosX, PosY = Req.PosY }), false);
+            if (!C.InMap)
+                return;
+            SendToMap(C, Pack(new SYN_USESKILL { Header = H(EPAKCETCMD.SYN_CHARACTER_USE_SKILL), Id = Ch.Id, SkillId = Req.SkillId, TargetType = Req.TargetType, TargetId = Req.TargetId, PosX = Req.PosX, PosY = Req.PosY }), false);
+            Monster M = Req.TargetType == (byte)EOBJECT_TYPE.OBJECT_MONSTER ? FindMonster(Ch.FieldId, Req.TargetId) : null;
+            ApplyInfluences(C, "SkillId", Req.SkillId, M);
+            if (M != null)
+                HitMonster(C, M, Req.SkillId);
         }
     }
 }

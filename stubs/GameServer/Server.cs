@@ -130,6 +130,11 @@ namespace GameServer
         void Tick()
         {
             m_TickCount++;
+            lock (Lock)
+            {
+                try { TickWorld(); }
+                catch (Exception E) { Log("world tick failed: " + E); }
+            }
             Connection[] All;
             lock (Lock) All = m_Conns.ToArray();
             foreach (Connection C in All)

@@ -86,6 +86,8 @@ namespace GameServer
         /// <summary>The living-contents tool in use (0: none) and since when.</summary>
         public ushort LivingItemId;
         public DateTime LivingSince;
+        /// <summary>The influences on the character (by InfluenceId) until they run out.</summary>
+        public Dictionary<ushort, Buff> Buffs = new Dictionary<ushort, Buff>();
 
         public long Point(ushort Type)
         {
@@ -217,6 +219,8 @@ namespace GameServer
         public ushort SubType;
         public uint Stack;
         public int Price;
+        /// <summary>What a potion restores (SItemDEF.Value).</summary>
+        public int Value;
         /// <summary>The equip slot its SItemLimit row names, or -1.</summary>
         public int LimitEquip;
         /// <summary>The box group it belongs to (SItemBox.GroupId; 0: none).</summary>
@@ -305,13 +309,30 @@ namespace GameServer
             Coupons.Add("WELCOME");
         }
 
-        public Table SkillDef;
+        public Table SkillDef, MonsterDef, BootyDef, Influences, QuestDef, QuestProcess, QuestReward;
+        /// <summary>The regen table of the server (World/regen.tsv): where NPCs and monsters stand.</summary>
+        public readonly List<Spawn> Spawns = new List<Spawn>();
         public Table AchieveDef, AchieveProcess, AchieveReward, CashShop, ItemMaking, ItemBox;
 
         void LoadTables(string DataDir)
         {
             AchieveDef = Table.Load(DataDir, "achievedef");
             SkillDef = Table.Load(DataDir, "skilldef");
+            MonsterDef = Table.Load(DataDir, "monsterdef");
+            QuestDef = Table.Load(DataDir, "questdef");
+            QuestProcess = Table.Load(DataDir, "questprocess");
+            QuestReward = Table.Load(DataDir, "questreward");
+            BootyDef = Table.Load(DataDir, "bootydef");
+            // the server's own tables: what the client's tables do not say (where things stand, what a skill or item puts on)
+            string WorldDir = Path.Combine(AppContext.BaseDirectory, "World");
+            Influences = Table.Load(WorldDir, "influence");
+            foreach (Dictionary<string, string> R in Table.Load(WorldDir, "regen").Rows)
+                Spawns.Add(new Spawn
+                {
+                    RegenId = (ushort)Table.Num(R, "RegenId"), FieldId = (ushort)Table.Num(R, "FieldId"), MonsterId = (ushort)Table.Num(R, "MonsterId"),
+                    NpcId = (ushort)Table.Num(R, "NpcId"), PosX = (float)Table.Real(R, "PosX"), PosY = (float)Table.Real(R, "PosY"),
+                    Radius = (float)Table.Real(R, "Radius"), Count = (int)Table.Num(R, "Count", 1), RespawnSec = (int)Table.Num(R, "RespawnSec"),
+                });
             AchieveProcess = Table.Load(DataDir, "achieveprocess");
             AchieveReward = Table.Load(DataDir, "achievereward");
             CashShop = Table.Load(DataDir, "cashshopdef");
@@ -327,6 +348,7 @@ namespace GameServer
                 R.SubType = (ushort)Table.Num(Row, "SubType");
                 R.Stack = (uint)Math.Max(1, Table.Num(Row, "Amount", 1));
                 R.Price = (int)Table.Num(Row, "Price");
+                R.Value = (int)Table.Num(Row, "Value");
                 R.GroupId = (ushort)Table.Num(Row, "GroupId");
                 long LimitId = Table.Num(Row, "LimitId");
                 Dictionary<string, string> L = LimitId == 0 ? null : Limits.Find("Id", LimitId);
@@ -440,6 +462,15 @@ namespace GameServer
                     break;
                 }
             }
+            // the first two potions of the kit on the bottom bar's potion slots (HP, then SP)
+            byte Quick = (byte)EQUICK_SLOT.QUICK_HP;
+            foreach (Item I in C.Items.Values)
+                if (Quick <= (byte)EQUICK_SLOT.QUICK_SP && Row(I.ItemId).Type == (ushort)EITEM_TYPE.ITEM_TYPE_POTION && !C.QuickSlots.ContainsValue(I.ItemId))
+                    C.QuickSlots[Quick++] = I.ItemId;
+            // the skills it starts with: the first step of each skill group
+            foreach (Dictionary<string, string> S in SkillDef.Rows)
+                if (Table.Num(S, "GroupStep") <= 1)
+                    C.Skills[(ushort)Table.Num(S, "Id")] = 1;
             // achievements: none claimed; the first one's first step is reached, so its reward waits
             bool bFirst = true;
             foreach (AchieveDef A in AchieveDefs)

@@ -47,6 +47,15 @@ namespace GameServer
             return Default;
         }
 
+        public static double Real(Dictionary<string, string> Row, string Field, double Default = 0)
+        {
+            string S;
+            double V;
+            if (Row != null && Row.TryGetValue(Field, out S) && double.TryParse(S, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out V))
+                return V;
+            return Default;
+        }
+
         public Dictionary<string, string> Find(string Field, long Value)
         {
             foreach (Dictionary<string, string> R in Rows)

@@ -1,5 +1,6 @@
 // Part of the engine stand-in for Unity: stands in for AssetBundle, AssetBundleManifest and Hash128. A ".unity3d"
-// bundle is a zip file whose entries are the assets: data entries load as TextAssets, art as blank placeholders,
+// bundle is a zip file whose entries are the assets: data entries load as TextAssets, prefabs in the text form of
+// Resources/ (a comment-only one blank), other art as blank placeholders,
 // and the entry "AssetBundleManifest" (one bundle name per line, optionally "name<TAB>hash<TAB>dep1,dep2") as the
 // manifest.
 using System;
@@ -271,6 +272,8 @@ namespace UnityEngine
             byte[] data = m_Data[entry];
             if (make == typeof(AssetBundleManifest)) o = new AssetBundleManifest(Encoding.UTF8.GetString(data));
             else if (make == typeof(TextAsset)) o = new TextAsset(baseName, data);
+            // a prefab entry in the plain text form of Resources/ (its components); a comment-only one stays blank
+            else if (make == typeof(GameObject) && string.Equals(ext, ".prefab", StringComparison.OrdinalIgnoreCase)) o = PrefabText.Parse(Encoding.UTF8.GetString(data), baseName, entry, null);
             else
             {
                 o = Placeholders.Create(make, baseName);
