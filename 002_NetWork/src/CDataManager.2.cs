@@ -75,6 +75,7 @@ public partial class CDataManager
         m_VehicleList.Clear();
         m_ItemGachaList.Clear();
         m_ItemMarket.Clear();
+        m_ArenaEventDef.Clear();
 
         // Nested tables keyed by id, race or class are emptied through MultiplexClear instead of a
         // direct Clear call.
@@ -129,6 +130,7 @@ public partial class CDataManager
         MultiplexClear(m_CharacterEventRewardList);
         MultiplexClear(m_PurchasingGuidanceList);
         MultiplexClear(m_ItemMakingGroup);
+        MultiplexClear(m_ArenaEventRankingReward);
 
         // The load flag is reset last, after all the tables are emptied.
         m_bIsLoad = false;

@@ -84,6 +84,41 @@ namespace GameServer
             Character.PosX = X; Character.PosY = Y;
         }
 
+        /// <summary>Uses a learnt skill on the object TargetId of TargetType; the answer's result.</summary>
+        public short UseSkill(ushort SkillId, byte TargetType, uint TargetId)
+        {
+            Send(new REQ_USESKILL { Header = new USERPACKET_HEADER(EPAKCETCMD.REQ_USE_SKILL), SkillId = SkillId, TargetType = TargetType, TargetId = TargetId });
+            return Expect<ANS_USESKILL>(EPAKCETCMD.ANS_USE_SKILL).Header.Rtn;
+        }
+
+        /// <summary>Swaps the items of two slots (puts on, takes off); the answer's result.</summary>
+        public short Equip(ushort SrcPos, ushort DestPos)
+        {
+            Send(new REQ_EQUIPITEM { Header = new USERPACKET_HEADER(EPAKCETCMD.REQ_EQUIP_ITEM), SrcPos = SrcPos, DestPos = DestPos });
+            return Expect<ANS_EQUIPITEM>(EPAKCETCMD.ANS_EQUIP_ITEM).Header.Rtn;
+        }
+
+        /// <summary>Changes the character's state (riding a mount, ...).</summary>
+        public void ChangeState(uint StateBits)
+        {
+            Send(new REQ_CHANGESTATE { Header = new USERPACKET_HEADER(EPAKCETCMD.REQ_CHANGE_STATE), State = StateBits });
+            Expect<ANS_CHANGESTATE>(EPAKCETCMD.ANS_CHANGE_STATE);
+        }
+
+        /// <summary>Asks to enter a dungeon; the answer (bMatching 1: queued for a match).</summary>
+        public ANS_INDUNENTER EnterIndun(ushort IndunId)
+        {
+            Send(new REQ_INDUNENTER { Header = new USERPACKET_HEADER(EPAKCETCMD.REQ_INDUNENTER), IndunId = IndunId });
+            return Expect<ANS_INDUNENTER>(EPAKCETCMD.ANS_INDUNENTER);
+        }
+
+        /// <summary>Answers the ready check of a match found for it.</summary>
+        public void Ready(bool bReady)
+        {
+            REQ_READYMATCHINGINDUN Ask = Expect<REQ_READYMATCHINGINDUN>(EPAKCETCMD.REQ_READYMATCHINGINDUN);
+            Send(new REQ_READYMATCHINGINDUN { Header = new USERPACKET_HEADER(EPAKCETCMD.REQ_READYMATCHINGINDUN), FieldId = Ask.FieldId, bReady = (byte)(bReady ? 1 : 0) });
+        }
+
         /// <summary>Puts the bag item in Pos on the market; the listing's Idx.</summary>
         public ulong Sell(ushort Pos, long Price)
         {

@@ -16,11 +16,6 @@ namespace GameServer
         void RegisterCash()
         {
             On(EPAKCETCMD.REQ_CASHITEMLIST, CashItemList);
-            On(EPAKCETCMD.REQ_CASHITEMEVENTLIST, (C, P) =>
-            {
-                // no sale events on the stand-in
-                Send(C, new ANS_CASHITEMEVENTLIST { Header = H(EPAKCETCMD.ANS_CASHITEMEVENTLIST, C.Character == null ? ERR_FAIL : (short)0), CashItemEventNum = 0 });
-            });
             On(EPAKCETCMD.REQ_BUYCASHITEM, BuyCashItem);
             On(EPAKCETCMD.REQ_PAYMENT_PAYLOAD, PaymentPayload);
             On(EPAKCETCMD.REQ_PAYMENT_PURCHASE_PRODUCT, PaymentPurchaseProduct);
@@ -78,6 +73,7 @@ namespace GameServer
             List<ITEM_INFO> Items = new List<ITEM_INFO>();
             Deliver(Ch, Pr, Items);
             Send(C, new ANS_BUYCASHITEM { Header = H(EPAKCETCMD.ANS_BUYCASHITEM), ProductId = Pr.ProductId, InitTime = 0, ItemNum = (ushort)Items.Count, PointNum = 1 }, Items, Ch.PointInfo(Pr.PriceType));
+            CountEventBuy(C, Pr.Category);
         }
 
         /// <summary>REQ_PAYMENT_PAYLOAD: an order for the product is opened; its payload goes to the store.</summary>

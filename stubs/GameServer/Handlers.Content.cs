@@ -1,5 +1,5 @@
-// Stands in for the game's server: the server stand-in's achievement, quest, attendance and
-// character-event answers, and the lists it pushes when a character enters the map.
+// Stands in for the game's server: the server stand-in's achievement, quest and attendance
+// answers, and the lists it pushes when a character enters the map.
 using System;
 using System.Collections.Generic;
 using PacketDataDef;
@@ -9,30 +9,19 @@ namespace GameServer
 {
     public partial class Server
     {
-        public const long ATTEND_REWARD_GOLD = 100;
 
         void RegisterContent()
         {
             On(EPAKCETCMD.REQ_ACHIEVELIST, (C, P) => SendAchieveList(C));
-            On(EPAKCETCMD.REQ_ACHIEVEEVENTLIST, (C, P) =>
-            {
-                // no achievement events run on the stand-in
-                Send(C, new ANS_ACHIEVEEVENTLIST { Header = H(EPAKCETCMD.ANS_ACHIEVEEVENTLIST, C.Character == null ? ERR_FAIL : (short)0) });
-            });
             On(EPAKCETCMD.REQ_REWARDACHIEVE, RewardAchieve);
             On(EPAKCETCMD.REQ_ADDQUEST, AddQuest);
             On(EPAKCETCMD.REQ_QUESTPROCESS, QuestProcess);
             On(EPAKCETCMD.REQ_QUESTREWARD, QuestReward);
             On(EPAKCETCMD.REQ_ATTEND, (C, P) => SendAttendList(C));
             On(EPAKCETCMD.REQ_ATTENDREWARD, AttendReward);
-            On(EPAKCETCMD.REQ_CHARACTEREVENT, (C, P) =>
-            {
-                REQ_CHARACTEREVENT Req = Read<REQ_CHARACTEREVENT>(P);
-                Send(C, new ANS_CHARACTEREVENT { Header = H(EPAKCETCMD.ANS_CHARACTEREVENT, C.Character == null ? ERR_FAIL : ERR_NOT_FOUND), EventId = Req.EventId });
-            });
         }
 
-        /// <summary>What the client gets after entering the map: achievements, quests, attendance, friends.</summary>
+        /// <summary>What the client gets after entering the map: achievements, quests, attendance, friends, events, territories.</summary>
         void SendEnterLists(Connection C)
         {
             SendAchieveList(C);
@@ -40,10 +29,11 @@ namespace GameServer
             List<QUEST_INFO> Quests = new List<QUEST_INFO>(Ch.Quests.Values);
             List<COMPLETEQUEST_INFO> Done = Ch.CompletedQuests.ConvertAll(q => new COMPLETEQUEST_INFO { QuestId = q });
             Send(C, new ANS_QUESTLIST { Header = H(EPAKCETCMD.ANS_QUESTLIST), QuestNum = (ushort)Quests.Count, CompleteQuestNum = (ushort)Done.Count }, Quests, Done);
-            if (!Ch.Attend.ContainsKey(1))
-                Ch.Attend[1] = new ATTEND_INFO { Id = 1, Attend = 1, Recv = 0 };
             SendAttendList(C);
             SendFriendList(C);
+            SendEventList(C);
+            SendServerEventList(C);
+            SendTerritoryList(C);
         }
 
         void SendAchieveList(Connection C)
@@ -55,14 +45,76 @@ namespace GameServer
                 return;
             }
             List<ACHIEVE_INFO> L = new List<ACHIEVE_INFO>(Ch.Achieves.Values);
-            Send(C, new ANS_ACHIEVELIST { Header = H(EPAKCETCMD.ANS_ACHIEVELIST), InitTime = 0, InitWeekDay = 1, AchieveNum = (ushort)L.Count }, L);
+            List<ACHIEVEEVENT_INFO> Events; List<ACHIEVEEVENTPROCESS_INFO> Stages;
+            AchieveEvents(out Events, out Stages);
+            Send(C, new ANS_ACHIEVELIST { Header = H(EPAKCETCMD.ANS_ACHIEVELIST), InitTime = 0, InitWeekDay = 1, AchieveNum = (ushort)L.Count, AchieveEventNum = (ushort)Events.Count, AchieveEventProcessNum = (ushort)Stages.Count }, L, Events, Stages);
         }
 
+        /// <summary>
+        /// ANS_ATTEND: a book per attenddef row, with the days claimed (Attend) and whether today's
+        /// claim waits (Recv 1). A book whose Attrib is set is given by the server itself on the
+        /// day's first look (Recv 2).
+        /// </summary>
         void SendAttendList(Connection C)
         {
             Character Ch = C.Character;
-            List<ATTEND_INFO> L = Ch == null ? new List<ATTEND_INFO>() : new List<ATTEND_INFO>(Ch.Attend.Values);
+            List<ATTEND_INFO> L = new List<ATTEND_INFO>();
+            foreach (Dictionary<string, string> Book in Ch == null ? new List<Dictionary<string, string>>() : State.AttendDef.Rows)
+            {
+                ushort Id = (ushort)Table.Num(Book, "Id");
+                byte Recv = ClaimedToday(Ch, Id) ? (byte)0 : (byte)1;
+                if (Recv == 1 && Table.Num(Book, "Attrib") != 0)
+                {
+                    ClaimAttend(C, Id);
+                    Recv = 2;
+                }
+                ATTEND_INFO A;
+                Ch.Attend.TryGetValue(Id, out A);
+                L.Add(new ATTEND_INFO { Id = Id, Attend = A.Attend, Recv = Recv });
+            }
             Send(C, new ANS_ATTENDLIST { Header = H(EPAKCETCMD.ANS_ATTEND, Ch == null ? ERR_FAIL : (short)0), AttendInfoNum = (byte)L.Count }, L);
+        }
+
+        static bool ClaimedToday(Character Ch, ushort Id)
+        {
+            DateTime Day;
+            return Ch.AttendDay.TryGetValue(Id, out Day) && Day == DateTime.UtcNow.Date;
+        }
+
+        /// <summary>
+        /// Today's claim of the book Id: its attendrewardlist row for the days claimed so far
+        /// (the rows start over once all were claimed) is paid, and the items, points and booty it
+        /// gave are pushed. Returns the days claimed before.
+        /// </summary>
+        ushort ClaimAttend(Connection C, ushort Id)
+        {
+            Character Ch = C.Character;
+            ATTEND_INFO A;
+            Ch.Attend.TryGetValue(Id, out A);
+            List<Dictionary<string, string>> Rows = State.AttendReward.Rows.FindAll(r => Table.Num(r, "Id") == Id);
+            List<ITEM_INFO> Items = new List<ITEM_INFO>();
+            List<POINT_INFO> Points = new List<POINT_INFO>();
+            List<BOOTY_INFO> Booty = new List<BOOTY_INFO>();
+            foreach (Dictionary<string, string> R in Rows)
+                if (Table.Num(R, "Attend") == A.Attend % Rows.Count)
+                    Pay(Ch, (int)Table.Num(R, "Type"), (ushort)Table.Num(R, "ItemId"), Table.Num(R, "Amount"), Items, Points, Booty);
+            ushort Before = A.Attend;
+            Ch.Attend[Id] = new ATTEND_INFO { Id = Id, Attend = (ushort)(Before + 1) };
+            Ch.AttendDay[Id] = DateTime.UtcNow.Date;
+            SendGains(C, Items, Points, Booty);
+            Log(Ch.Name + " claimed attendance book " + Id + " day " + (Before + 1) + ": " + Items.Count + " items, " + Points.Count + " points, " + Booty.Count + " booty");
+            return Before;
+        }
+
+        /// <summary>Pushes what a reward changed: items (SYN_INSERT_ITEM), currencies (SYN_UPDATE_POINT), booty (SYN_UPDATEBOOTY).</summary>
+        void SendGains(Connection C, List<ITEM_INFO> Items, List<POINT_INFO> Points, List<BOOTY_INFO> Booty)
+        {
+            if (Items.Count > 0)
+                Send(C, new SYN_INSERTITEM { Header = H(EPAKCETCMD.SYN_INSERT_ITEM), ItemNum = (ushort)Items.Count }, Items);
+            foreach (POINT_INFO P in Points)
+                Send(C, new SYN_UPDATEPOINT { Header = H(EPAKCETCMD.SYN_UPDATE_POINT), Type = P.Type, Balance = P.Balance });
+            if (Booty.Count > 0)
+                Send(C, new SYN_UPDATEBOOTY { Header = H(EPAKCETCMD.SYN_UPDATEBOOTY), BootyNum = (ushort)Booty.Count }, Booty);
         }
 
         /// <summary>
@@ -264,23 +316,20 @@ namespace GameServer
                 GainExp(C, Exp);
         }
 
-        /// <summary>REQ_ATTENDREWARD: the day's attendance reward (ATTEND_REWARD_GOLD x days) once per day.</summary>
+        public const short ATTEND_CLAIMED = 1;
+
+        /// <summary>
+        /// REQ_ATTENDREWARD: once a day per book; the claim is answered ATTEND_CLAIMED (the code
+        /// the client counts as a claim) with the days claimed before; a second claim the same day
+        /// is ERR_EXISTS.
+        /// </summary>
         void AttendReward(Connection C, byte[] P)
         {
             REQ_ATTENDREWARD Req = Read<REQ_ATTENDREWARD>(P);
             Character Ch = C.Character;
-            ATTEND_INFO A;
-            if (Ch == null || !Ch.Attend.TryGetValue(Req.Id, out A) || A.Recv != 0)
-            {
-                Send(C, new ANS_ATTENDREWARD { Header = H(EPAKCETCMD.ANS_ATTENDREWARD, Ch == null || !Ch.Attend.ContainsKey(Req.Id) ? ERR_NOT_FOUND : ERR_EXISTS), Id = Req.Id });
-                return;
-            }
-            A.Recv = 1;
-            Ch.Attend[Req.Id] = A;
-            ushort Gold = (ushort)EPOINT_TYPE.GOLD;
-            Ch.Points[Gold] = Ch.Point(Gold) + ATTEND_REWARD_GOLD * A.Attend;
-            Send(C, new ANS_ATTENDREWARD { Header = H(EPAKCETCMD.ANS_ATTENDREWARD), Id = Req.Id, Attend = A.Attend });
-            Send(C, new SYN_UPDATEPOINT { Header = H(EPAKCETCMD.SYN_UPDATE_POINT), Type = Gold, Balance = Ch.Point(Gold) });
+            short Rtn = Ch == null || State.AttendDef.Find("Id", Req.Id) == null ? ERR_NOT_FOUND : (ClaimedToday(Ch, Req.Id) ? ERR_EXISTS : ATTEND_CLAIMED);
+            ushort Before = Rtn == ATTEND_CLAIMED ? ClaimAttend(C, Req.Id) : (ushort)0;
+            Send(C, new ANS_ATTENDREWARD { Header = H(EPAKCETCMD.ANS_ATTENDREWARD, Rtn), Id = Req.Id, Attend = Before });
         }
     }
 }

@@ -1,5 +1,6 @@
-// Stands in for the game's server: guilds kept in memory (founded through CreateGuild, the only
-// way in, since the client sends no founding request), invitations into them and the guild boss.
+// Stands in for the game's server: guilds kept in memory (founded through CreateGuild from the
+// console line "guild <character> <name>", since the client sends no founding request), invitations
+// into them and the guild boss.
 using System;
 using System.Collections.Generic;
 using PacketDataDef;

@@ -1,5 +1,6 @@
 // Stands in for the game's server: dungeons (entered with their field, closed on exit, the runs
-// kept for the ranking), the arena records and the event matching state, all in memory.
+// kept for the ranking), the matching of dungeons for several players (queue, ready check), the
+// arena records and the event matching state, all in memory.
 using System;
 using System.Collections.Generic;
 using PacketDataDef;
@@ -17,11 +18,15 @@ namespace GameServer
         public DateTime Since;
         /// <summary>Entries per dungeon.</summary>
         public readonly Dictionary<ushort, uint> EnterCount = new Dictionary<ushort, uint>();
-        /// <summary>Runs finished (left through REQ_EXITINDUN) per dungeon.</summary>
+        /// <summary>Runs finished (left through REQ_EXITINDUN) per dungeon, and the fastest in seconds.</summary>
         public readonly Dictionary<ushort, uint> Runs = new Dictionary<ushort, uint>();
+        public readonly Dictionary<ushort, uint> BestTime = new Dictionary<ushort, uint>();
         /// <summary>The event dungeon whose matching queue the character is in (0: none).</summary>
         public ushort MatchingIndunId;
         public bool Ready;
+        /// <summary>The match (group found, ready check running) the character is in (0: waiting or none), and since when.</summary>
+        public uint Match;
+        public DateTime MatchSince;
         /// <summary>Arena records per ArenaId: score, wins, fights.</summary>
         public readonly Dictionary<ushort, uint[]> Arena = new Dictionary<ushort, uint[]>();
     }
@@ -49,7 +54,7 @@ namespace GameServer
             {
                 IndunPlay Pl = C.Character == null ? null : PlayOf(C.Character);
                 short Rtn = Pl == null || Pl.MatchingIndunId == 0 ? ERR_NOT_FOUND : (short)0;
-                if (Rtn == 0) { Pl.MatchingIndunId = 0; Pl.Ready = false; }
+                if (Rtn == 0) { LeaveMatch(Pl); Pl.MatchingIndunId = 0; }
                 Send(C, new ANS_CANCELMATCHINGINDUN { Header = H(EPAKCETCMD.ANS_CANCELMATCHINGINDUN, Rtn) });
             });
             On(EPAKCETCMD.REQ_PVPEVENTMATCHINGSTATE, (C, P) => MatchingState(C, P, EPAKCETCMD.ANS_PVPEVENTMATCHINGSTATE));
@@ -81,26 +86,116 @@ namespace GameServer
             short Rtn = Ch == null || !Plays.TryGetValue(Req.UserIdx, out Host) || Host.MatchingIndunId == 0 ? ERR_NOT_FOUND
                 : (PlayOf(Ch).IndunId != 0 ? ERR_EXISTS : (short)0);
             ushort Id = Rtn == 0 ? Host.MatchingIndunId : (ushort)0;
-            if (Rtn == 0) { PlayOf(Ch).MatchingIndunId = Id; PlayOf(Ch).Ready = false; }
+            if (Rtn == 0) { PlayOf(Ch).MatchingIndunId = Id; PlayOf(Ch).Match = 0; PlayOf(Ch).Ready = false; }
             Send(C, new ANS_JOINMATCHINGINDUN { Header = H(EPAKCETCMD.ANS_JOINMATCHINGINDUN, Rtn), IndunId = Id });
+            if (Rtn == 0)
+                TryMatch(Id);
         }
 
-        /// <summary>REQ_READYMATCHINGINDUN: the queued character's ready flag; the answer counts the ready ones of its queue.</summary>
+        public const int READY_SECONDS = 10;   // the client's ready check is open this long
+        uint m_NextMatch = 1;
+
+        /// <summary>The characters (by Idx) in the match, or waiting in the queue of IndunId when Match is 0.</summary>
+        List<KeyValuePair<ulong, IndunPlay>> Queue(ushort IndunId, uint Match)
+        {
+            List<KeyValuePair<ulong, IndunPlay>> L = new List<KeyValuePair<ulong, IndunPlay>>();
+            foreach (KeyValuePair<ulong, IndunPlay> E in Plays)
+                if (E.Value.MatchingIndunId == IndunId && IndunId != 0 && E.Value.Match == Match && ConnectionOf(E.Key) != null)
+                    L.Add(E);
+            return L;
+        }
+
+        /// <summary>
+        /// When IndunId's queue holds the players the dungeon is matched for (indundef SubType), the
+        /// first of them form a match: each is asked whether it is ready (REQ_READYMATCHINGINDUN).
+        /// </summary>
+        void TryMatch(ushort IndunId)
+        {
+            int Need = (int)Table.Num(State.IndunDef.Find("Id", IndunId), "SubType");
+            List<KeyValuePair<ulong, IndunPlay>> Waiting = Queue(IndunId, 0);
+            if (Need < 2 || Waiting.Count < Need)
+                return;
+            uint Match = m_NextMatch++;
+            Log("match " + Match + " formed for dungeon " + IndunId + " of " + Need);
+            for (int i = 0; i < Need; ++i)
+            {
+                IndunPlay Pl = Waiting[i].Value;
+                Pl.Match = Match;
+                Pl.MatchSince = DateTime.UtcNow;
+                Pl.Ready = false;
+                Send(ConnectionOf(Waiting[i].Key), new REQ_READYMATCHINGINDUN { Header = H(EPAKCETCMD.REQ_READYMATCHINGINDUN), FieldId = IndunId });
+            }
+        }
+
+        /// <summary>The character's match breaks up: the others wait in the queue again (SYN_MATCHINGINDUN WAIT).</summary>
+        void LeaveMatch(IndunPlay Pl)
+        {
+            if (Pl.Match == 0)
+                return;
+            uint Match = Pl.Match;
+            foreach (KeyValuePair<ulong, IndunPlay> O in Queue(Pl.MatchingIndunId, Match))
+            {
+                O.Value.Match = 0;
+                O.Value.Ready = false;
+                if (O.Value != Pl)
+                    Send(ConnectionOf(O.Key), new SYN_MATCHINGINDUN { Header = H(EPAKCETCMD.SYN_MATCHINGINDUN), IndunId = O.Value.MatchingIndunId, State = (byte)EINDUN_MATCHING_STATE.WAIT });
+            }
+        }
+
+        /// <summary>
+        /// REQ_READYMATCHINGINDUN: the matched character's answer. Ready: every member hears how
+        /// many are ready, and when all are the dungeon opens for them (SYN_MATCHINGINDUN COMPLETE).
+        /// Not ready: it leaves the queue (CANCEL) and the others wait again.
+        /// </summary>
         void ReadyMatchingIndun(Connection C, byte[] P)
         {
             REQ_READYMATCHINGINDUN Req = Read<REQ_READYMATCHINGINDUN>(P);
             Character Ch = C.Character;
             IndunPlay Pl = Ch == null ? null : PlayOf(Ch);
-            if (Pl == null || Pl.MatchingIndunId == 0)
+            if (Pl == null || Pl.Match == 0)
             {
                 Send(C, new ANS_READYMATCHINGINDUN { Header = H(EPAKCETCMD.ANS_READYMATCHINGINDUN, ERR_NOT_FOUND) });
                 return;
             }
-            Pl.Ready = Req.bReady != 0;
-            ushort Ready = 0, All = 0;
-            foreach (IndunPlay O in Plays.Values)
-                if (O.MatchingIndunId == Pl.MatchingIndunId) { ++All; if (O.Ready) ++Ready; }
-            Send(C, new ANS_READYMATCHINGINDUN { Header = H(EPAKCETCMD.ANS_READYMATCHINGINDUN), ReadyUserNum = Ready, MaxUserNum = All });
+            ushort IndunId = Pl.MatchingIndunId;
+            if (Req.bReady == 0)
+            {
+                LeaveMatch(Pl);
+                Pl.MatchingIndunId = 0;
+                Send(C, new SYN_MATCHINGINDUN { Header = H(EPAKCETCMD.SYN_MATCHINGINDUN), IndunId = IndunId, State = (byte)EINDUN_MATCHING_STATE.CANCEL });
+                TryMatch(IndunId);
+                return;
+            }
+            Pl.Ready = true;
+            List<KeyValuePair<ulong, IndunPlay>> Members = Queue(IndunId, Pl.Match);
+            ushort Ready = (ushort)Members.FindAll(m => m.Value.Ready).Count;
+            foreach (KeyValuePair<ulong, IndunPlay> M in Members)
+                Send(ConnectionOf(M.Key), new ANS_READYMATCHINGINDUN { Header = H(EPAKCETCMD.ANS_READYMATCHINGINDUN), ReadyUserNum = Ready, MaxUserNum = (ushort)Members.Count });
+            if (Ready < Members.Count)
+                return;
+            Log("match " + Pl.Match + " ready: dungeon " + IndunId + " opens");
+            foreach (KeyValuePair<ulong, IndunPlay> M in Members)
+            {
+                Connection O = ConnectionOf(M.Key);
+                Send(O, new SYN_MATCHINGINDUN { Header = H(EPAKCETCMD.SYN_MATCHINGINDUN), IndunId = IndunId, State = (byte)EINDUN_MATCHING_STATE.COMPLETE, Server = OpenDungeon(O.Character, IndunId) });
+            }
+        }
+
+        /// <summary>Every second: a ready check left open past READY_SECONDS breaks up; those not ready leave the queue.</summary>
+        void TickMatching()
+        {
+            foreach (KeyValuePair<ulong, IndunPlay> E in new List<KeyValuePair<ulong, IndunPlay>>(Plays))
+            {
+                IndunPlay Pl = E.Value;
+                if (Pl.Match == 0 || Pl.Ready || (DateTime.UtcNow - Pl.MatchSince).TotalSeconds < READY_SECONDS)
+                    continue;
+                ushort IndunId = Pl.MatchingIndunId;
+                LeaveMatch(Pl);
+                Pl.MatchingIndunId = 0;
+                Connection C = ConnectionOf(E.Key);
+                if (C != null)
+                    Send(C, new SYN_MATCHINGINDUN { Header = H(EPAKCETCMD.SYN_MATCHINGINDUN), IndunId = IndunId, State = (byte)EINDUN_MATCHING_STATE.CANCEL });
+            }
         }
 
         /// <summary>The guild owning each siege (IndunId -> guild Idx).</summary>
@@ -131,19 +226,20 @@ namespace GameServer
         }
 
         /// <summary>
-        /// REQ_INDUNENTER: a character in no dungeon goes into IndunId (its field is the dungeon's
-        /// id, the stand-in having no dungeon table): the entry is counted and the client hops to
-        /// this session server for the dungeon's field (no matching: bMatching 0).
+        /// REQ_INDUNENTER: a character in no dungeon enters IndunId (an indundef row). A dungeon
+        /// matched for several players (SubType 2 or more) puts it in the matching queue
+        /// (bMatching 1); any other opens at once: the entry is counted and the client hops to this
+        /// session server for the dungeon's field (the dungeon's id).
         /// </summary>
         void IndunEnter(Connection C, byte[] P)
         {
             REQ_INDUNENTER Req = Read<REQ_INDUNENTER>(P);
             Character Ch = C.Character;
             IndunPlay Pl = Ch == null ? null : PlayOf(Ch);
-            List<SERVER_INFO> Here = Channels();
             // a dungeon left without REQ_EXITINDUN (the connection dropped, the hero is on another field) is closed without a run
             if (Pl != null && Pl.IndunId != 0 && Ch.FieldId != Pl.FieldId) { Pl.IndunId = 0; Pl.FieldId = 0; }
-            short Rtn = Pl == null || Req.IndunId == 0 || Here.Count == 0 ? ERR_NOT_FOUND : (Pl.IndunId != 0 ? ERR_EXISTS : (short)0);
+            Dictionary<string, string> Def = State.IndunDef.Find("Id", Req.IndunId);
+            short Rtn = Pl == null || Def == null || Channels().Count == 0 ? ERR_NOT_FOUND : (Pl.IndunId != 0 || Pl.MatchingIndunId != 0 ? ERR_EXISTS : (short)0);
             if (Rtn < 0)
             {
                 Send(C, new ANS_INDUNENTER { Header = H(EPAKCETCMD.ANS_INDUNENTER, Rtn), IndunId = Req.IndunId });
@@ -151,15 +247,34 @@ namespace GameServer
             }
             uint Count;
             Pl.EnterCount.TryGetValue(Req.IndunId, out Count);
-            Pl.EnterCount[Req.IndunId] = ++Count;
-            Pl.IndunId = Req.IndunId;
-            Pl.FieldId = Req.IndunId;
+            if (Table.Num(Def, "SubType") >= 2)
+            {
+                Pl.MatchingIndunId = Req.IndunId;
+                Pl.Match = 0;
+                Send(C, new ANS_INDUNENTER { Header = H(EPAKCETCMD.ANS_INDUNENTER), IndunId = Req.IndunId, EnterCount = Count, bMatching = 1, PointNum = 0 });
+                TryMatch(Req.IndunId);
+                return;
+            }
+            INDUNSERVER_INFO Srv = OpenDungeon(Ch, Req.IndunId);
+            Send(C, new ANS_INDUNENTER { Header = H(EPAKCETCMD.ANS_INDUNENTER), IndunId = Req.IndunId, EnterCount = Pl.EnterCount[Req.IndunId], bMatching = 0, Server = Srv, PointNum = 0 });
+        }
+
+        /// <summary>Ch goes into IndunId: the entry counts, its field is the dungeon's, and the session server it hops to.</summary>
+        INDUNSERVER_INFO OpenDungeon(Character Ch, ushort IndunId)
+        {
+            IndunPlay Pl = PlayOf(Ch);
+            uint Count;
+            Pl.EnterCount.TryGetValue(IndunId, out Count);
+            Pl.EnterCount[IndunId] = Count + 1;
+            Pl.IndunId = IndunId;
+            Pl.FieldId = IndunId;
             Pl.ReturnFieldId = Ch.FieldId;
             Pl.Since = DateTime.UtcNow;
             Pl.MatchingIndunId = 0;
+            Pl.Match = 0;
+            Pl.Ready = false;
             Ch.FieldId = Pl.FieldId;
-            INDUNSERVER_INFO Srv = new INDUNSERVER_INFO { ServerInfo = Here[0], Token = Ch.Id, FieldId = Pl.FieldId };
-            Send(C, new ANS_INDUNENTER { Header = H(EPAKCETCMD.ANS_INDUNENTER), IndunId = Req.IndunId, EnterCount = Count, bMatching = 0, Server = Srv, PointNum = 0 });
+            return new INDUNSERVER_INFO { ServerInfo = Channels()[0], Token = Ch.Id, FieldId = Pl.FieldId };
         }
 
         /// <summary>
@@ -179,6 +294,8 @@ namespace GameServer
             uint Runs;
             Pl.Runs.TryGetValue(Id, out Runs);
             Pl.Runs[Id] = Runs + 1;
+            uint Took = (uint)(DateTime.UtcNow - Pl.Since).TotalSeconds, Best;
+            if (!Pl.BestTime.TryGetValue(Id, out Best) || Took < Best) Pl.BestTime[Id] = Took;
             Pl.IndunId = 0;
             Pl.FieldId = 0;
             Ch.FieldId = Pl.ReturnFieldId == 0 ? Ch.FieldId : Pl.ReturnFieldId;
@@ -211,7 +328,7 @@ namespace GameServer
 
         /// <summary>
         /// REQ_*EVENTMATCHINGSTATE: whether the character is in IndunId's matching queue and how many
-        /// others wait in it (nothing the client sends joins a queue, so it is usually not queued).
+        /// others wait in it.
         /// </summary>
         void MatchingState(Connection C, byte[] P, EPAKCETCMD AnsCmd)
         {

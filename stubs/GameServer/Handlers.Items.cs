@@ -20,11 +20,6 @@ namespace GameServer
             On(EPAKCETCMD.REQ_MAKING_ITEM, MakingItem);
             On(EPAKCETCMD.REQ_UPDATE_ITEM_LIFETIME, UpdateItemLifeTime);
             On(EPAKCETCMD.REQ_LEVELUPBOOTY, LevelUpBooty);
-            On(EPAKCETCMD.REQ_GIFTLIST, (C, P) =>
-            {
-                // the stand-in keeps no gifts: the list is empty
-                Send(C, new ANS_GIFTLIST { Header = H(EPAKCETCMD.ANS_GIFTLIST, C.Character == null ? ERR_FAIL : (short)0), GiftNum = 0 });
-            });
             On(EPAKCETCMD.REQ_NPC_SHOP_ITEMLIST, NpcShopItemList);
         }
 
@@ -35,14 +30,22 @@ namespace GameServer
             return Pos >= (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS && Pos < (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS + Ch.InvenMaxSize;
         }
 
+        /// <summary>The slot where a living-contents tool (fishing rod, pick) is held.</summary>
+        const ushort TOOL_POS = (ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS;
+
+        /// <summary>An equip slot or the tool slot.</summary>
+        static bool IsWornPos(ushort Pos) { return IsEquipPos(Pos) || Pos == TOOL_POS; }
+
         bool FitsSlot(Item I, ushort Pos)
         {
-            if (I == null || !IsEquipPos(Pos))
+            if (I == null || !IsWornPos(Pos))
                 return true;
+            if (Pos == TOOL_POS)
+                return State.LivingContents.Find("ItemId", I.ItemId) != null;
             return State.EquipSlotOf(I.ItemId) == Pos;
         }
 
-        /// <summary>REQ_EQUIP_ITEM: the items in SrcPos and DestPos swap (put on, take off, or change); the map sees the change.</summary>
+        /// <summary>REQ_EQUIP_ITEM: the items in SrcPos and DestPos swap (put on, take off, or change; a living-contents tool into the tool slot); the map sees the change of what is worn.</summary>
         void EquipItem(Connection C, byte[] P)
         {
             REQ_EQUIPITEM Req = Read<REQ_EQUIPITEM>(P);
@@ -52,11 +55,11 @@ namespace GameServer
             if (Ch == null) Rtn = ERR_FAIL;
             else
             {
-                bool SrcOk = IsEquipPos(Req.SrcPos) || IsBagPos(Ch, Req.SrcPos);
-                bool DestOk = IsEquipPos(Req.DestPos) || IsBagPos(Ch, Req.DestPos);
+                bool SrcOk = IsWornPos(Req.SrcPos) || IsBagPos(Ch, Req.SrcPos);
+                bool DestOk = IsWornPos(Req.DestPos) || IsBagPos(Ch, Req.DestPos);
                 Item Src = Ch.ItemAt(Req.SrcPos), Dest = Ch.ItemAt(Req.DestPos);
                 if (!SrcOk || !DestOk || Req.SrcPos == Req.DestPos || (Src == null && Dest == null)) Rtn = ERR_FAIL;
-                else if (!IsEquipPos(Req.SrcPos) && !IsEquipPos(Req.DestPos)) Rtn = ERR_FAIL; // not an equip move
+                else if (!IsWornPos(Req.SrcPos) && !IsWornPos(Req.DestPos)) Rtn = ERR_FAIL; // not an equip move
                 else if (!FitsSlot(Src, Req.DestPos) || !FitsSlot(Dest, Req.SrcPos)) Rtn = ERR_FAIL;
                 else
                 {

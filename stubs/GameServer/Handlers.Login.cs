@@ -20,6 +20,7 @@ namespace GameServer
             RegisterSocial();
             RegisterOther();
             RegisterWorld();
+            RegisterEvents();
         }
 
         void RegisterLogin()
@@ -354,7 +355,9 @@ namespace GameServer
             List<INFLUENCE_INFO> Buffs = BuffInfos(Ch);
             Ans.InfluenceNum = (byte)Buffs.Count;
             Ans.QuickSlotNum = (byte)Quick.Count;
-            Send(C, Ans, Items, Points, new List<BOOTY_INFO>(Ch.Booty.Values), Skills, Buffs, Quick);
+            List<CHARACTEREVENT_INFO> Events = EventInfos(Ch);
+            Ans.EventNum = (byte)Events.Count;
+            Send(C, Ans, Items, Points, new List<BOOTY_INFO>(Ch.Booty.Values), Skills, Buffs, Quick, Events);
         }
 
         /// <summary>REQ_ENTERMAP: the hero stands in its field; it and the characters already there see each other.</summary>

@@ -83,20 +83,14 @@ namespace GameServer
             On(EPAKCETCMD.REQ_END_CHARACTERLIVINGCONTENTS, EndLivingContents);
             On(EPAKCETCMD.REQ_USE_SKILL, UseSkill);
             On(EPAKCETCMD.REQ_CHARACTERRANKINGLIST, CharacterRankingList);
-            On(EPAKCETCMD.REQ_CHARACTERINDUNRANKINGLIST, (C, P) =>
-            {
-                // no dungeon was ever cleared on the stand-in: the ranking is empty
-                REQ_CHARACTERINDUNRANKINGLIST Req = Read<REQ_CHARACTERINDUNRANKINGLIST>(P);
-                Send(C, new ANS_CHARACTERINDUNRANKINGLIST { Header = H(EPAKCETCMD.ANS_CHARACTERINDUNRANKINGLIST, C.Character == null ? ERR_FAIL : (short)0), RankingType = Req.RankingType, Page = Req.Page, PageSize = RANKING_PAGE });
-            });
             On(EPAKCETCMD.REQ_JOINPARTY, JoinParty);
             On(EPAKCETCMD.ANS_JOINPARTY, AnswerParty);
             On(EPAKCETCMD.REQ_QUITPARTY, QuitParty);
             RegisterGuild();
             RegisterIndun();
-            // guilds: Handlers.Guild.cs; skills: Handlers.Skill.cs; dungeons, arena, matching state:
-            // Handlers.Indun.cs. What is left (matching ready/join, dungeon count reset, siege guild)
-            // gets the ERR_UNSUPPORTED answer of Unsupported (REQ_X -> ANS_X).
+            // guilds: Handlers.Guild.cs; skills: Handlers.Skill.cs; dungeons, arena, matching:
+            // Handlers.Indun.cs. A request without a handler gets the ERR_UNSUPPORTED answer of
+            // Unsupported (REQ_X -> ANS_X).
         }
 
         void UpdateCharacterStatus(Connection C, byte[] P)
@@ -230,34 +224,100 @@ namespace GameServer
             Send(C, new ANS_VIEWCHARACTERINFO { Header = H(EPAKCETCMD.ANS_VIEWCHARACTERINFO), bCharacter = 1, EquipItemNum = (byte)Worn.Count }, V, Worn);
         }
 
+        /// <summary>The answer to a fishing or mining stopped before its catch (the client shows it as a failed attempt).</summary>
+        public const short ERR_LIVING_FAIL = -1231;
+
+        /// <summary>
+        /// REQ_START_CHARACTERLIVINGCONTENTS: the tool (a characterlivingcontents row the character
+        /// holds) is cast; a bait (BaitPos - 1 of the tool's bait list) is used up. The catch comes
+        /// after the tool's CastingTime (TickLiving).
+        /// </summary>
         void StartLivingContents(Connection C, byte[] P)
         {
             REQ_STARTCHARACTERLIVINGCONTENTS Req = Read<REQ_STARTCHARACTERLIVINGCONTENTS>(P);
             Character Ch = C.Character;
+            Dictionary<string, string> Tool = State.LivingContents.Find("ItemId", Req.ItemId);
             bool bTool = false;
             if (Ch != null) foreach (Item I in Ch.Items.Values) if (I.ItemId == Req.ItemId) bTool = true;
-            short Rtn = Ch == null || !bTool ? ERR_NOT_FOUND : (Ch.LivingItemId != 0 ? ERR_EXISTS : (short)0);
-            if (Rtn == 0) { Ch.LivingItemId = Req.ItemId; Ch.LivingSince = DateTime.UtcNow; }
-            Send(C, new ANS_STARTCHARACTERLIVINGCONTENTS { Header = H(EPAKCETCMD.ANS_START_CHARACTERLIVINGCONTENTS, Rtn) });
-            if (Rtn == 0 && C.InMap)
+            Dictionary<string, string> Bait = Req.BaitPos == 0 || Tool == null ? null
+                : State.LivingBait.Rows.Find(r => Table.Num(r, "ListId") == Table.Num(Tool, "BaitListId") && Table.Num(r, "Pos") == Req.BaitPos - 1);
+            short Rtn = Ch == null || Tool == null || !bTool || (Req.BaitPos != 0 && Bait == null) ? ERR_NOT_FOUND : (Ch.LivingItemId != 0 ? ERR_EXISTS : (short)0);
+            List<ITEM_INFO> Items = new List<ITEM_INFO>();
+            List<BOOTY_INFO> Booty = new List<BOOTY_INFO>();
+            if (Rtn == 0 && Bait != null && !UseBait(Ch, (int)Table.Num(Bait, "ItemType"), (ushort)Table.Num(Bait, "ItemId"), Items, Booty))
+                Rtn = ERR_NOT_ENOUGH;
+            Send(C, new ANS_STARTCHARACTERLIVINGCONTENTS { Header = H(EPAKCETCMD.ANS_START_CHARACTERLIVINGCONTENTS, Rtn), ItemNum = (ushort)Items.Count, BootyNum = (ushort)Booty.Count }, Items, Booty);
+            if (Rtn < 0)
+                return;
+            Ch.LivingItemId = Req.ItemId;
+            Ch.LivingBait = Bait != null;
+            Ch.LivingUntil = DateTime.UtcNow.AddMilliseconds(Table.Num(Tool, "CastingTime"));
+            Log(Ch.Name + " casts tool " + Req.ItemId + (Bait != null ? " with bait" : "") + " for " + Table.Num(Tool, "CastingTime") + " ms");
+            if (C.InMap)
                 SendToMap(C, Pack(new SYN_STARTCHARACTERLIVINGCONTENTS { Header = H(EPAKCETCMD.SYN_START_CHARACTERLIVINGCONTENTS), Id = Ch.Id, ItemId = Req.ItemId, PosX = Req.PosX, PosY = Req.PosY }), false);
         }
 
-        /// <summary>REQ_END_CHARACTERLIVINGCONTENTS: the gathering ends; it pays 10 gold per second spent (at most 600).</summary>
+        /// <summary>One bait of ItemType (1 an item of the bag, 3 a booty) is used up; false when there is none.</summary>
+        bool UseBait(Character Ch, int ItemType, ushort ItemId, List<ITEM_INFO> Items, List<BOOTY_INFO> Booty)
+        {
+            BOOTY_INFO B;
+            if (ItemType == 3)
+            {
+                if (!Ch.Booty.TryGetValue(ItemId, out B) || B.Amount <= 0)
+                    return false;
+                B.Amount--;
+                Ch.Booty[ItemId] = B;
+                Booty.Add(B);
+                return true;
+            }
+            foreach (Item I in Ch.Items.Values)
+            {
+                if (I.ItemId != ItemId || !IsBagPos(Ch, I.Pos))
+                    continue;
+                TakeFromSlot(Ch, I.Pos, 1);
+                Items.Add(I.Info());
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>REQ_END_CHARACTERLIVINGCONTENTS: a cast stopped before its catch ends with nothing (ERR_LIVING_FAIL).</summary>
         void EndLivingContents(Connection C, byte[] P)
         {
             Character Ch = C.Character;
-            if (Ch == null || Ch.LivingItemId == 0)
-            {
-                Send(C, new ANS_ENDCHARACTERLIVINGCONTENTS { Header = H(EPAKCETCMD.ANS_END_CHARACTERLIVINGCONTENTS, ERR_NOT_FOUND) });
+            short Rtn = Ch == null || Ch.LivingItemId == 0 ? ERR_NOT_FOUND : ERR_LIVING_FAIL;
+            Send(C, new ANS_ENDCHARACTERLIVINGCONTENTS { Header = H(EPAKCETCMD.ANS_END_CHARACTERLIVINGCONTENTS, Rtn) });
+            if (Rtn == ERR_NOT_FOUND)
                 return;
-            }
-            long Gold = Math.Min(600, 10 * (long)(DateTime.UtcNow - Ch.LivingSince).TotalSeconds);
             Ch.LivingItemId = 0;
-            ushort G = (ushort)EPOINT_TYPE.GOLD;
-            Ch.Points[G] = Ch.Point(G) + Gold;
-            Send(C, new ANS_ENDCHARACTERLIVINGCONTENTS { Header = H(EPAKCETCMD.ANS_END_CHARACTERLIVINGCONTENTS), PointNum = 1 }, Ch.PointInfo(G));
-            if (C.InMap) SendToMap(C, Pack(new SYN_ENDCHARACTERLIVINGCONTENTS { Header = H(EPAKCETCMD.SYN_END_CHARACTERLIVINGCONTENTS), Id = Ch.Id, Rtn = 0 }), false);
+            Log(Ch.Name + " stopped casting: nothing caught");
+            if (C.InMap) SendToMap(C, Pack(new SYN_ENDCHARACTERLIVINGCONTENTS { Header = H(EPAKCETCMD.SYN_END_CHARACTERLIVINGCONTENTS), Id = Ch.Id, Rtn = Rtn }), false);
+        }
+
+        /// <summary>
+        /// Every second: a cast whose casting time is over ends with its catch, the rows of the
+        /// server's catch table (World/catch.tsv) for the tool's State (10 fishing, 11 mining),
+        /// twice as much with a bait.
+        /// </summary>
+        void TickLiving()
+        {
+            foreach (Connection C in m_Conns)
+            {
+                Character Ch = C.Character;
+                if (Ch == null || Ch.LivingItemId == 0 || Ch.LivingUntil > DateTime.UtcNow)
+                    continue;
+                long ToolState = Table.Num(State.LivingContents.Find("ItemId", Ch.LivingItemId), "State");
+                List<ITEM_INFO> Items = new List<ITEM_INFO>();
+                List<POINT_INFO> Points = new List<POINT_INFO>();
+                List<BOOTY_INFO> Booty = new List<BOOTY_INFO>();
+                foreach (Dictionary<string, string> R in State.Catches.Rows)
+                    if (Table.Num(R, "State") == ToolState)
+                        Pay(Ch, (int)Table.Num(R, "Type"), (ushort)Table.Num(R, "Id"), Table.Num(R, "Amount") * (Ch.LivingBait ? 2 : 1), Items, Points, Booty);
+                Ch.LivingItemId = 0;
+                Log(Ch.Name + " caught " + Items.Count + " items, " + Points.Count + " points, " + Booty.Count + " booty");
+                Send(C, new ANS_ENDCHARACTERLIVINGCONTENTS { Header = H(EPAKCETCMD.ANS_END_CHARACTERLIVINGCONTENTS), ItemNum = (ushort)Items.Count, PointNum = (ushort)Points.Count, BootyNum = (ushort)Booty.Count }, Items, Points, Booty);
+                if (C.InMap) SendToMap(C, Pack(new SYN_ENDCHARACTERLIVINGCONTENTS { Header = H(EPAKCETCMD.SYN_END_CHARACTERLIVINGCONTENTS), Id = Ch.Id, Rtn = 0 }), false);
+            }
         }
 
         /// <summary>REQ_CHARACTERRANKINGLIST: every character by level then exp (Value = exp), a page of RANKING_PAGE; Rank is the asker's.</summary>

@@ -201,7 +201,7 @@ namespace GameServer
             M.DiedAt = DateTime.UtcNow;
             M.Buffs.Clear();
             Log(Ch.Name + " killed monster " + M.Id + " (" + M.Spawn.MonsterId + ")");
-            GainExp(C, (long)MONSTER_EXP_PER_LEV * M.Lev);
+            GainExp(C, (long)(MONSTER_EXP_PER_LEV * M.Lev * EventBonus(ESERVEREVENT_TYPE.EXP)));
             QuestEvent(C, EQUEST_SUBJECTTYPE.QUEST_SUBJECTTYPE_KILL, 0);
             DropBooty(C, M);
         }

@@ -48,6 +48,7 @@ namespace GameServer
         {
             m_DataDir = DataDir;
             State = new ServerState(DataDir);
+            LoadCalendar();
             Register();
         }
 
@@ -132,7 +133,7 @@ namespace GameServer
             m_TickCount++;
             lock (Lock)
             {
-                try { TickWorld(); }
+                try { TickWorld(); TickEvents(); TickLiving(); TickMatching(); }
                 catch (Exception E) { Log("world tick failed: " + E); }
             }
             Connection[] All;
@@ -342,13 +343,40 @@ namespace GameServer
             Console.WriteLine("game server stand-in: entry 127.0.0.1:" + S.TcpPort + ", session 127.0.0.1:" + S.SessionPort + ", patch http://127.0.0.1:" + S.HttpPort + "/");
             Console.WriteLine("GAME_HOST_MAP=" + S.HostMap);
             Console.WriteLine("GAME_SERVER=127.0.0.1:" + S.TcpPort);
-            Console.WriteLine("Ctrl+C stops it.");
+            Console.WriteLine("Ctrl+C stops it. Console lines: guild <character> <name>");
+            new Thread(() =>
+            {
+                string Line;
+                while ((Line = Console.ReadLine()) != null)
+                    if (Line.Trim().Length > 0)
+                        Console.WriteLine(S.Command(Line));
+            }) { IsBackground = true, Name = "GameServer console" }.Start();
             ManualResetEvent Done = new ManualResetEvent(false);
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; Done.Set(); };
             AppDomain.CurrentDomain.ProcessExit += (s, e) => Done.Set();
             Done.WaitOne();
             S.Stop();
             return 0;
+        }
+
+        /// <summary>
+        /// A line typed at the server's console: "guild &lt;character&gt; &lt;name&gt;" founds the
+        /// guild name (the rest of the line) with that character as its master. Returns what to print.
+        /// </summary>
+        public string Command(string Line)
+        {
+            string[] Words = Line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (Words.Length == 3 && Words[0] == "guild")
+            {
+                Character Master;
+                lock (Lock) Master = State.FindByName(Words[1]);
+                if (Master == null)
+                    return "no character " + Words[1];
+                Guild G = CreateGuild(Master.Idx, Words[2]);
+                return G == null ? "guild " + Words[2] + " not founded (the character is in a guild, or the name is taken or not 2.." + Def.GUILD_NAME_SIZE_MAX + " long)"
+                    : "guild " + G.Idx + " '" + G.Name + "' founded, master " + Master.Name;
+            }
+            return "unknown command: " + Line.Trim() + " (guild <character> <name>)";
         }
 
         static int ArgOrEnv(string[] args, int i, string Env, int Default)

@@ -83,9 +83,18 @@ namespace GameServer
         /// <summary>The party's leader (0: in no party) and the invitations this character sent and waits on.</summary>
         public ulong PartyOwner;
         public List<ulong> PartyAsked = new List<ulong>();
-        /// <summary>The living-contents tool in use (0: none) and since when.</summary>
+        /// <summary>The living-contents tool cast (0: none), until when, and whether with a bait.</summary>
         public ushort LivingItemId;
-        public DateTime LivingSince;
+        public DateTime LivingUntil;
+        public bool LivingBait;
+        /// <summary>The day each attendance book was last claimed.</summary>
+        public Dictionary<ushort, DateTime> AttendDay = new Dictionary<ushort, DateTime>();
+        /// <summary>The character's own events (characterevent Id) and when each ends.</summary>
+        public Dictionary<ushort, DateTime> Events = new Dictionary<ushort, DateTime>();
+        /// <summary>Cash purchases counted for the calendar's events ("gift"/"cash" + event Id).</summary>
+        public Dictionary<string, int> EventBuys = new Dictionary<string, int>();
+        /// <summary>Territories run today, by type.</summary>
+        public Dictionary<ushort, ushort> TerritoryCount = new Dictionary<ushort, ushort>();
         /// <summary>The influences on the character (by InfluenceId) until they run out.</summary>
         public Dictionary<ushort, Buff> Buffs = new Dictionary<ushort, Buff>();
 
@@ -221,6 +230,8 @@ namespace GameServer
         public int Price;
         /// <summary>What a potion restores (SItemDEF.Value).</summary>
         public int Value;
+        /// <summary>A mount: its model has a vehicledef row.</summary>
+        public bool Vehicle;
         /// <summary>The equip slot its SItemLimit row names, or -1.</summary>
         public int LimitEquip;
         /// <summary>The box group it belongs to (SItemBox.GroupId; 0: none).</summary>
@@ -310,6 +321,7 @@ namespace GameServer
         }
 
         public Table SkillDef, MonsterDef, BootyDef, Influences, QuestDef, QuestProcess, QuestReward;
+        public Table IndunDef, ArenaEvent, CharacterEvent, TerritoryDef, AttendDef, AttendReward, LivingContents, LivingBait, Catches;
         /// <summary>The regen table of the server (World/regen.tsv): where NPCs and monsters stand.</summary>
         public readonly List<Spawn> Spawns = new List<Spawn>();
         public Table AchieveDef, AchieveProcess, AchieveReward, CashShop, ItemMaking, ItemBox;
@@ -322,10 +334,19 @@ namespace GameServer
             QuestDef = Table.Load(DataDir, "questdef");
             QuestProcess = Table.Load(DataDir, "questprocess");
             QuestReward = Table.Load(DataDir, "questreward");
+            IndunDef = Table.Load(DataDir, "indundef");
+            ArenaEvent = Table.Load(DataDir, "arenaevent");
+            CharacterEvent = Table.Load(DataDir, "characterevent");
+            TerritoryDef = Table.Load(DataDir, "territorydef");
+            AttendDef = Table.Load(DataDir, "attenddef");
+            AttendReward = Table.Load(DataDir, "attendrewardlist");
+            LivingContents = Table.Load(DataDir, "characterlivingcontents");
+            LivingBait = Table.Load(DataDir, "characterlivingcontentsbaitlist");
             BootyDef = Table.Load(DataDir, "bootydef");
             // the server's own tables: what the client's tables do not say (where things stand, what a skill or item puts on)
             string WorldDir = Path.Combine(AppContext.BaseDirectory, "World");
             Influences = Table.Load(WorldDir, "influence");
+            Catches = Table.Load(WorldDir, "catch");
             foreach (Dictionary<string, string> R in Table.Load(WorldDir, "regen").Rows)
                 Spawns.Add(new Spawn
                 {
@@ -339,6 +360,7 @@ namespace GameServer
             ItemMaking = Table.Load(DataDir, "itemmaking");
             ItemBox = Table.Load(DataDir, "itembox");
             Table Limits = Table.Load(DataDir, "itemlimit");
+            Table Vehicles = Table.Load(DataDir, "vehicledef");
             Table Items = Table.Load(DataDir, "itemdef");
             foreach (Dictionary<string, string> Row in Items.Rows)
             {
@@ -349,6 +371,7 @@ namespace GameServer
                 R.Stack = (uint)Math.Max(1, Table.Num(Row, "Amount", 1));
                 R.Price = (int)Table.Num(Row, "Price");
                 R.Value = (int)Table.Num(Row, "Value");
+                R.Vehicle = Vehicles.Find("Id", Table.Num(Row, "ModelId", -1)) != null;
                 R.GroupId = (ushort)Table.Num(Row, "GroupId");
                 long LimitId = Table.Num(Row, "LimitId");
                 Dictionary<string, string> L = LimitId == 0 ? null : Limits.Find("Id", LimitId);
@@ -422,6 +445,8 @@ namespace GameServer
         public int EquipSlotOf(ushort ItemId)
         {
             ItemRow Def = Row(ItemId);
+            if (Def.Vehicle)
+                return (int)EITEM_EQUIP.EQUIP_SLOT_PET;   // a mount is ridden from the pet slot
             if (Def.LimitEquip >= 0 && Def.LimitEquip < (int)EITEM_EQUIP.EQUIP_SLOT_END && Def.Type >= 1 && Def.Type <= 11)
                 return Def.LimitEquip;
             switch ((EITEM_TYPE)Def.Type)

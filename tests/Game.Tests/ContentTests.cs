@@ -180,7 +180,7 @@ public class ContentTests
         Assert.Equal(new List<ushort> { 2, 3, 4, 1 }, Rows(Win.m_HeroAhcieve_Grid));
     }
 
-    static List<EEVENT_WIN_TYPE> Tabs(CEventWindow Win)
+    internal static List<EEVENT_WIN_TYPE> Tabs(CEventWindow Win)
     {
         List<EEVENT_WIN_TYPE> Types = new List<EEVENT_WIN_TYPE>();
         foreach (IReuseCellData Data in Win.m_TabGrid.DataList)

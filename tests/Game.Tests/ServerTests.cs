@@ -12,7 +12,7 @@ public class ServerTests
     const string CREATE = "WindowRoot/m_SystemUIRoot/CreateWindow/";
     const string SERVERS = "WindowRoot/m_MainUIRoot/ID_SERVERSELECT_WINDOW/";
 
-    static bool Wait(Func<bool> Cond) { return EngineHost.RunUntil(Cond, 3000); }
+    internal static bool Wait(Func<bool> Cond) { return EngineHost.RunUntil(Cond, 3000); }
     static bool Unlocked(ENET_LOCK Lock) { return Wait(() => !Global.NetworkMgr.IsNetLock(Lock)); }
 
     /// <summary>The first scene (data loaded), the entry address the patch list would give, and a guest sign-in that connects as the login window does.</summary>
@@ -52,7 +52,7 @@ public class ServerTests
     }
 
     /// <summary>Logs in, makes a character and enters the map through the windows.</summary>
-    static GameServer.Server World_()
+    internal static GameServer.Server World_()
     {
         GameServer.Server S = Boot();
         SignIn();
@@ -124,13 +124,13 @@ public class ServerTests
         finally { S.Stop(); }
     }
 
-    static CItem FindBag(Func<CItem, bool> Pick)
+    internal static CItem FindBag(Func<CItem, bool> Pick)
     {
         for (ushort p = 24; p < 80; ++p) { CItem I = Global.ItemMgr.FindItem(p); if (I != null && Pick(I)) return I; }
         return null;
     }
 
-    static long BagCount(ushort ItemId)
+    internal static long BagCount(ushort ItemId)
     {
         long N = 0;
         for (ushort p = 24; p < 80; ++p) { CItem I = Global.ItemMgr.FindItem(p); if (I != null && I.m_ItemDefID == ItemId) N += I.GetItemCount(); }

@@ -1,7 +1,8 @@
 // Stand-in for the Facebook Unity SDK (namespace Facebook.Unity): FB, AccessToken and the result
 // types. Facebook is not reachable here. Sign-in succeeds only for the local user named by the
-// GAME_SIGNIN_USER setting ("id[:name[:email]]"), else it is cancelled; that user has no Facebook
-// friends, so the friend queries answer empty lists; an app request made while signed in is
+// GAME_SIGNIN_USER setting ("id[:name[:email]]"), else it is cancelled; that user's Facebook
+// friends are those the GAME_SIGNIN_FRIENDS setting names ("id:name[:plays],...": the ones marked
+// plays play the game, the others can be invited); an app request made while signed in is
 // delivered to the ids it names. Callbacks arrive on the next frame, as the SDK's do.
 using System;
 using System.Collections.Generic;
@@ -143,8 +144,25 @@ namespace Facebook.Unity
             s_UserName = string.Empty;
         }
 
-        /// <summary>Graph API: "/me" answers the signed-in user; "/me/friends" and "/me/invitable_friends" an
-        /// empty list (the local user has no Facebook friends); anything else is an error.</summary>
+        public const string FriendsVariable = "GAME_SIGNIN_FRIENDS";
+
+        /// <summary>The friends GAME_SIGNIN_FRIENDS names that play the game (bPlays) or not, as Graph API rows {id, name}.</summary>
+        static List<Dictionary<string, object>> Friends(bool bPlays)
+        {
+            List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
+            foreach (string entry in (Environment.GetEnvironmentVariable(FriendsVariable) ?? string.Empty).Split(','))
+            {
+                string[] parts = entry.Split(':');
+                string id = parts[0].Trim();
+                if (id.Length == 0 || (parts.Length > 2 && parts[2].Trim() == "plays") != bPlays)
+                    continue;
+                rows.Add(new Dictionary<string, object> { { "id", id }, { "name", parts.Length > 1 && parts[1].Trim().Length > 0 ? parts[1].Trim() : id } });
+            }
+            return rows;
+        }
+
+        /// <summary>Graph API: "/me" answers the signed-in user; "/me/friends" the friends who play and
+        /// "/me/invitable_friends" the others (GAME_SIGNIN_FRIENDS); anything else is an error.</summary>
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
         {
             Result result;
@@ -152,7 +170,7 @@ namespace Facebook.Unity
             if (!IsLoggedIn)
                 result = Result.Failed("not signed in to Facebook");
             else if (method == HttpMethod.GET && (path == "/me/friends" || path == "/me/invitable_friends"))
-                result = Result.Json("{\"data\":[]}");
+                result = Result.Json(JsonSerializer.Serialize(new Dictionary<string, object> { { "data", Friends(path == "/me/friends") } }));
             else if (method == HttpMethod.GET && path == "/me")
                 result = Result.Json(JsonSerializer.Serialize(new Dictionary<string, object> { { "id", AccessToken.CurrentAccessToken.UserId }, { "name", s_UserName } }));
             else

@@ -1,0 +1,328 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using PacketDataDef;
+using UnityEngine;
+using Xunit;
+
+// Issue 15: the world the server stand-in keeps and pushes (monsters, NPCs, drops, buffs, quests,
+// events, territories, attendance, gathering, dungeon matching, guilds from its console), through
+// the client's own requests and handlers.
+public class WorldTests
+{
+    const ushort WOLF = 1, CAPTAIN = 10, FERRYMAN = 20;
+
+    /// <summary>Frames run while the server's clock (real time) moves on, until Cond or Seconds pass.</summary>
+    static bool Wait(Func<bool> Cond, double Seconds = 10)
+    {
+        DateTime End = DateTime.UtcNow.AddSeconds(Seconds);
+        while (!Cond())
+        {
+            if (DateTime.UtcNow > End)
+                return false;
+            EngineHost.RunFrames(2);
+            Thread.Sleep(10);
+        }
+        return true;
+    }
+
+    static List<CBaseObject> Living(EOBJECT_TYPE Type)
+    {
+        return Global.ObjectMgr.GetObjects(Type).Where(o => !o.ObjectState.IsDie).ToList();
+    }
+
+    static CBaseObject Npc(ushort NpcId)
+    {
+        return Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).First(n => ((CNpc)n).m_NpcDef.Value.Id == NpcId);
+    }
+
+    /// <summary>The hero's three skills in turn on the monster until the client has it dead.</summary>
+    static void Kill(CBaseObject Monster)
+    {
+        ushort[] Skills = { 101, 102, 103 };
+        for (int n = 0; !Monster.ObjectState.IsDie; ++n)
+        {
+            Assert.True(n < 30, "the monster does not die");
+            Global.NetworkMgr.ReqUseSkill(Skills[n % 3], EOBJECT_TYPE.OBJECT_MONSTER, Monster.GetId(), 0f, 0f);
+            Wait(() => Monster.ObjectState.IsDie, 0.4);
+        }
+    }
+
+    [Fact]
+    public void TheFieldsMonstersAndNpcsComeIntoView()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            Assert.True(Wait(() => Living(EOBJECT_TYPE.OBJECT_MONSTER).Count == 3 && Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 2));
+            Assert.All(Living(EOBJECT_TYPE.OBJECT_MONSTER), m => Assert.Equal("Grey Wolf", m.ObjectIdentity.m_Name));
+            Assert.Equal("Camp Captain", Npc(CAPTAIN).ObjectIdentity.m_Name);
+            // monsters wander about their spot
+            Vector3 Before = Living(EOBJECT_TYPE.OBJECT_MONSTER)[0].Unit.GetPathFinderMovePos();
+            Assert.True(Wait(() => Living(EOBJECT_TYPE.OBJECT_MONSTER)[0].Unit.GetPathFinderMovePos() != Before, 12));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void AKillPaysExperienceAndItsBootyIsPickedUp()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            Assert.True(Wait(() => Living(EOBJECT_TYPE.OBJECT_MONSTER).Count == 3));
+            Kill(Living(EOBJECT_TYPE.OBJECT_MONSTER)[0]);
+            // 10 per level of the level 3 wolf, 1.5 times in the running experience event
+            Assert.True(Wait(() => Global.HERO.ObjectInfo.m_Exp == 45));
+            // the wolf's card of the booty table falls, lands and is picked up
+            Assert.True(Wait(() => Global.BootyMgr.GetBooty(1) != null && Global.BootyMgr.GetBooty(1).GetAmount() == 1));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void AKilledMonsterGoesAndComesBackAfterItsRespawnTime()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            Assert.True(Wait(() => Living(EOBJECT_TYPE.OBJECT_MONSTER).Count == 3));
+            CBaseObject Wolf = Living(EOBJECT_TYPE.OBJECT_MONSTER)[0];
+            Kill(Wolf);
+            Assert.True(Wait(() => Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_MONSTER, Wolf.GetId()) == null));
+            Assert.Equal(2, Living(EOBJECT_TYPE.OBJECT_MONSTER).Count);
+            Assert.True(Wait(() => Living(EOBJECT_TYPE.OBJECT_MONSTER).Count == 3));     // 5 s after its death
+            Assert.DoesNotContain(Wolf.GetId(), Living(EOBJECT_TYPE.OBJECT_MONSTER).Select(m => m.GetId()));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void AnotherPlayersMovesHitsAndMountReachTheHero()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            using (GameServer.Bot B = GameServer.Bot.Enter(S.TcpPort, "bot-hunter", "Hunter"))
+            {
+                Assert.True(Wait(() => Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, B.Character.Id) != null));
+                CBaseObject Other = Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, B.Character.Id);
+                B.Move(16f, 18f);
+                Assert.True(Wait(() => (Other.Unit.GetPathFinderMovePos() - new Vector3(16f, 0f, 18f)).magnitude < 0.1f));
+                CBaseObject Wolf = Living(EOBJECT_TYPE.OBJECT_MONSTER)[0];
+                Assert.Equal(0, B.UseSkill(101, (byte)EOBJECT_TYPE.OBJECT_MONSTER, Wolf.GetId()));
+                Assert.True(Wait(() => Wolf.ObjectStatus.m_HP == 60));
+                // the mount of the kit goes into the pet slot, then the bot rides
+                Assert.Equal(0, B.Equip(B.Items.Find(i => i.ItemId == 902).Pos, (ushort)EITEM_EQUIP.EQUIP_SLOT_PET));
+                B.ChangeState((uint)EOBJECT_STATE.STATE_RIDING);
+                Assert.True(Wait(() => ((CCharacter)Other).Vehicle.IsVehicle));
+            }
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void ASkillsBuffGoesOnAndComesOff()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            Assert.True(Global.NetworkMgr.ReqUseSkill(102, EOBJECT_TYPE.OBJECT_NONE, 0, 0f, 0f));
+            Assert.True(Wait(() => Global.HERO.ObjectInfluence.GetInfluenceInfo(1) != null));
+            Assert.True(Wait(() => Global.HERO.ObjectInfluence.GetInfluenceInfo(1) == null));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void QuestsComeFromTheirGiverMoveOnByKillsAndTalksAndAreRewarded()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 2 && Living(EOBJECT_TYPE.OBJECT_MONSTER).Count == 3));
+            Assert.True(Global.NetworkMgr.ReqNpcTalk(Npc(CAPTAIN).GetId()));
+            Assert.True(Wait(() => Global.QuestMgr.IsActiveQuest(101) && Global.QuestMgr.IsActiveQuest(301)));
+            // a talk to the ferryman is what 301 asks for
+            Assert.True(Global.NetworkMgr.ReqNpcTalk(Npc(FERRYMAN).GetId()));
+            Assert.True(Wait(() => Global.QuestMgr.IsRewardStandby(301)));
+            // 101: three wolves
+            foreach (CBaseObject Wolf in Living(EOBJECT_TYPE.OBJECT_MONSTER))
+                Kill(Wolf);
+            Assert.True(Wait(() => Global.QuestMgr.IsRewardStandby(101)));
+            Assert.True(Global.NetworkMgr.ReqQuestReward(101));
+            Assert.True(Wait(() => Global.QuestMgr.IsCompleteQuest(101)));
+            // questreward 101 is 500 experience: with the 3 x 45 of the wolves, levels 2 and 3 and 135 over
+            Assert.True(Wait(() => Global.HERO.ObjectInfo.m_Exp == 135));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void AQuestNotCompleteIsNotRewarded()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 2));
+            Global.NetworkMgr.ReqNpcTalk(Npc(CAPTAIN).GetId());
+            Assert.True(Wait(() => Global.QuestMgr.IsActiveQuest(101)));
+            Assert.True(Global.NetworkMgr.ReqQuestReward(101));
+            Assert.True(Wait(() => !Global.NetworkMgr.IsNetLock(ENET_LOCK.QUEST)));
+            Assert.True(Global.QuestMgr.IsActiveQuest(101));
+            Assert.False(Global.QuestMgr.IsCompleteQuest(101));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void TheEventsOpenTheArenaAndFillTheEventWindowsTabs()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            Assert.True(Wait(() => Global.InDungeonMgr.Arena.IsActiveArena));
+            Assert.Equal(4, Global.InDungeonMgr.Arena.ArenaId);
+            Assert.Equal(1.5f, Global.EventMgr.GetServerEventBonus(ESERVEREVENT_TYPE.EXP));
+            Assert.True(Global.NetworkMgr.ReqCashItemEventList(ushort.MaxValue));
+            Assert.True(Wait(() => Global.CashShopMgr.GetCashItemEventInfo(0) != null));
+            Assert.Equal(2, Global.CashShopMgr.GetCashItemEventInfo(0).Value.MaxCount);
+
+            CEventWindow Win = Global.WindowMgr.GetDynamicWindow<CEventWindow>(EWINDOW_ID.EVENT);
+            Win.SetActiveWindow(true);
+            List<EEVENT_WIN_TYPE> Tabs = ContentTests.Tabs(Win);
+            foreach (EEVENT_WIN_TYPE T in new[] { EEVENT_WIN_TYPE.GIFT_EVENT_CASH, EEVENT_WIN_TYPE.GIFT_EVENT_CASH_DOUBLE, EEVENT_WIN_TYPE.ACHIEVE })
+                Assert.Contains(T, Tabs);
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void TheTerritoriesComeAtTheGradeTheHerosLevelReaches()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            Assert.True(Wait(() => Global.TerritoryMgr.Get(0).Value.Grade == 1));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void AttendanceIsClaimedOnceADay()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            Assert.True(Wait(() => Global.AttendanceMgr.IsRecv(2)));
+            long Potions = ServerTests.BagCount(2);
+            Assert.True(Global.NetworkMgr.ReqAttendReward(2));
+            // the week book's first row: one healing potion
+            Assert.True(Wait(() => !Global.AttendanceMgr.IsRecv(2) && ServerTests.BagCount(2) == Potions + 1));
+            Assert.True(Global.AttendanceMgr.IsRecved(2, 0));
+
+            Assert.True(Global.NetworkMgr.ReqAttendReward(2));
+            Assert.True(Wait(() => EngineHost.Dump(true).Contains("PopUpNotice")));
+            Assert.Equal(Potions + 1, ServerTests.BagCount(2));
+            Assert.False(Global.AttendanceMgr.IsRecved(2, 1));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void FishingEndsWithTheCatchAfterTheCastingTime()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            CItem Rod = ServerTests.FindBag(I => I.m_ItemDefID == 950);
+            Assert.True(Global.NetworkMgr.ReqEquipItem((ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS, Rod.m_SlotPos));
+            Assert.True(Wait(() => Global.ItemMgr.FindItem((ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS) != null));
+            long Rations = ServerTests.BagCount(7);
+            Global.HERO.LivingContentsMgr.SetLivingContents(new Vector3(5f, 0f, 5f), CLivingContentsManager.EType.Fishing);
+            bool okf = Wait(() => Global.HERO.ObjectState.IsLivingContents);
+            lock (S.LogLines) foreach (string L in S.LogLines) if (!L.Contains("HEARTBEAT")) Console.WriteLine("srv " + L);
+            Assert.True(okf);
+            // the rod's casting time is 2 s; its catch is a field ration
+            Assert.True(Wait(() => !Global.HERO.ObjectState.IsLivingContents && ServerTests.BagCount(7) == Rations + 1));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void AMatchFoundOpensTheReadyWindowAndARefusalSendsTheOthersBackToWait()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            using (GameServer.Bot B = GameServer.Bot.Enter(S.TcpPort, "bot-partner", "Partner"))
+            {
+                // dungeon 2 is matched for two
+                Assert.True(Global.NetworkMgr.ReqIndunEnter(2));
+                Assert.True(Wait(() => Global.InDungeonMgr.IsMatching));
+                Assert.Equal(1, B.EnterIndun(2).bMatching);
+                Assert.True(Wait(() => Global.WindowMgr.GetActiveWindow<CDungeonReadyWindow>(EWINDOW_ID.LOGINDUNGEON) != null));
+                B.Ready(false);
+                Assert.True(Wait(() => Global.WindowMgr.GetActiveWindow<CDungeonReadyWindow>(EWINDOW_ID.LOGINDUNGEON) == null));
+                Assert.True(Global.InDungeonMgr.IsMatching);
+            }
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void TheStarterKitsPotionsSitInTheQuickSlots()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            // the kit's potions, by the item table's type: 3 then 4
+            Assert.Equal(3, Global.SlotMgr.GetQuitSlotItemID(EQUICK_SLOT.QUICK_HP));
+            Assert.Equal(4, Global.SlotMgr.GetQuitSlotItemID(EQUICK_SLOT.QUICK_SP));
+            Assert.True(Global.SlotMgr.IsQuitSlotUseItem(EQUICK_SLOT.QUICK_HP));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void AGuildIsFoundedFromTheServersConsole()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            Assert.StartsWith("no character", S.Command("guild Nobody Knights"));
+            Assert.Contains("founded", S.Command("guild Hero Knights"));
+            Assert.True(Wait(() => Global.GuildMgr.GuildInfo.HasValue));
+            Assert.Equal("Knights", Global.GuildMgr.GuildInfo.Value.szName);
+            Assert.Contains("not founded", S.Command("guild Hero Lancers"));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void TheFacebookFriendsAreThoseTheSettingNames()
+    {
+        World.GameScene();
+        Environment.SetEnvironmentVariable("GAME_SIGNIN_USER", "fb1001:Alice");
+        Environment.SetEnvironmentVariable("GAME_SIGNIN_FRIENDS", "fb2001:Bob:plays,fb2002:Carol");
+        try
+        {
+            bool bIn = false;
+            Global.FacebookMgr.LoginFacebook(b => bIn = b);
+            Assert.True(Wait(() => bIn));
+            List<string> Friends = new List<string>(), Invitable = new List<string>();
+            bool? bEnd = null;
+            Global.FacebookMgr.ReqFriends(f => Friends.Add(f.Name), i => Invitable.Add(i.Name), b => bEnd = b);
+            Assert.True(Wait(() => bEnd.HasValue));
+            Assert.True(bEnd.Value);
+            Assert.Equal(new[] { "Bob" }, Friends);
+            Assert.Equal(new[] { "Carol" }, Invitable);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_SIGNIN_USER", null);
+            Environment.SetEnvironmentVariable("GAME_SIGNIN_FRIENDS", null);
+        }
+    }
+}
