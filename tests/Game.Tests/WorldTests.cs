@@ -37,15 +37,16 @@ public class WorldTests
         return Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).First(n => ((CNpc)n).m_NpcDef.Value.Id == NpcId);
     }
 
-    /// <summary>The hero's three skills in turn on the monster until the client has it dead.</summary>
+    /// <summary>The hero targets the monster and uses its three skills in turn until the client has it dead.</summary>
     static void Kill(CBaseObject Monster)
     {
         ushort[] Skills = { 101, 102, 103 };
+        Global.HERO.SetTarget(Monster);
         for (int n = 0; !Monster.ObjectState.IsDie; ++n)
         {
-            Assert.True(n < 30, "the monster does not die");
-            Global.NetworkMgr.ReqUseSkill(Skills[n % 3], EOBJECT_TYPE.OBJECT_MONSTER, Monster.GetId(), 0f, 0f);
-            Wait(() => Monster.ObjectState.IsDie, 0.4);
+            Assert.True(n < 60, "the monster does not die");
+            Global.SkillMgr.ExecuteSkill(Global.HERO, Skills[n % 3]);
+            Wait(() => Monster.ObjectState.IsDie, 0.2);
         }
     }
 
@@ -58,6 +59,9 @@ public class WorldTests
             Assert.True(Wait(() => Living(EOBJECT_TYPE.OBJECT_MONSTER).Count == 3 && Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 2));
             Assert.All(Living(EOBJECT_TYPE.OBJECT_MONSTER), m => Assert.Equal("Grey Wolf", m.ObjectIdentity.m_Name));
             Assert.Equal("Camp Captain", Npc(CAPTAIN).ObjectIdentity.m_Name);
+            // the bottom bar's next-target button picks the nearest wolf for the target window
+            Assert.True(EngineHost.Click("WindowRoot/m_BaseUIRoot/EWINDOW_9/NextTarget"));
+            Assert.Equal("Grey Wolf", Global.WindowMgr.GetActiveWindow<CTargetWindow>(EWINDOW_ID.TARGET).m_NameLabel.text);
             // monsters wander about their spot
             Vector3 Before = Living(EOBJECT_TYPE.OBJECT_MONSTER)[0].Unit.GetPathFinderMovePos();
             Assert.True(Wait(() => Living(EOBJECT_TYPE.OBJECT_MONSTER)[0].Unit.GetPathFinderMovePos() != Before, 12));
@@ -241,11 +245,14 @@ public class WorldTests
             Assert.True(Wait(() => Global.ItemMgr.FindItem((ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS) != null));
             long Rations = ServerTests.BagCount(7);
             Global.HERO.LivingContentsMgr.SetLivingContents(new Vector3(5f, 0f, 5f), CLivingContentsManager.EType.Fishing);
-            bool okf = Wait(() => Global.HERO.ObjectState.IsLivingContents);
-            lock (S.LogLines) foreach (string L in S.LogLines) if (!L.Contains("HEARTBEAT")) Console.WriteLine("srv " + L);
-            Assert.True(okf);
-            // the rod's casting time is 2 s; its catch is a field ration
-            Assert.True(Wait(() => !Global.HERO.ObjectState.IsLivingContents && ServerTests.BagCount(7) == Rations + 1));
+            Assert.True(Wait(() => Global.HERO.ObjectState.IsLivingContents));
+            // the rod's casting time is 2 s; its catch is a field ration (and the client casts again)
+            Assert.True(Wait(() => ServerTests.BagCount(7) == Rations + 1));
+            // stopped before the next catch: nothing more comes
+            Assert.True(Wait(() => Global.HERO.ObjectState.IsLivingContents));
+            Global.HERO.LivingContentsMgr.ReqEndLivingContents(false);
+            Assert.False(Wait(() => ServerTests.BagCount(7) > Rations + 1, 3));
+            Assert.False(Global.HERO.ObjectState.IsLivingContents);
         }
         finally { S.Stop(); }
     }
