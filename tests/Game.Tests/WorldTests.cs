@@ -284,9 +284,9 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
-            // the kit's potions, by the item table's type: 3 then 4
-            Assert.Equal(3, Global.SlotMgr.GetQuitSlotItemID(EQUICK_SLOT.QUICK_HP));
-            Assert.Equal(4, Global.SlotMgr.GetQuitSlotItemID(EQUICK_SLOT.QUICK_SP));
+            // the kit's first two potions (item table type POTION): 2 then 3
+            Assert.Equal(2, Global.SlotMgr.GetQuitSlotItemID(EQUICK_SLOT.QUICK_HP));
+            Assert.Equal(3, Global.SlotMgr.GetQuitSlotItemID(EQUICK_SLOT.QUICK_SP));
             Assert.True(Global.SlotMgr.IsQuitSlotUseItem(EQUICK_SLOT.QUICK_HP));
         }
         finally { S.Stop(); }
