@@ -229,7 +229,7 @@ namespace GameServer
         /// REQ_INDUNENTER: a character in no dungeon enters IndunId (an indundef row). A dungeon
         /// matched for several players (SubType 2 or more) puts it in the matching queue
         /// (bMatching 1); any other opens at once: the entry is counted and the client hops to this
-        /// session server for the dungeon's field (the dungeon's id).
+        /// session server for the dungeon's field.
         /// </summary>
         void IndunEnter(Connection C, byte[] P)
         {
@@ -259,7 +259,7 @@ namespace GameServer
             Send(C, new ANS_INDUNENTER { Header = H(EPAKCETCMD.ANS_INDUNENTER), IndunId = Req.IndunId, EnterCount = Pl.EnterCount[Req.IndunId], bMatching = 0, Server = Srv, PointNum = 0 });
         }
 
-        /// <summary>Ch goes into IndunId: the entry counts, its field is the dungeon's, and the session server it hops to.</summary>
+        /// <summary>Ch goes into IndunId: the entry counts, it stands in the dungeon's field (the server's dungeon table), and the session server it hops to.</summary>
         INDUNSERVER_INFO OpenDungeon(Character Ch, ushort IndunId)
         {
             IndunPlay Pl = PlayOf(Ch);
@@ -267,7 +267,7 @@ namespace GameServer
             Pl.EnterCount.TryGetValue(IndunId, out Count);
             Pl.EnterCount[IndunId] = Count + 1;
             Pl.IndunId = IndunId;
-            Pl.FieldId = IndunId;
+            Pl.FieldId = (ushort)Table.Num(State.IndunFields.Find("IndunId", IndunId), "FieldId", IndunId);
             Pl.ReturnFieldId = Ch.FieldId;
             Pl.Since = DateTime.UtcNow;
             Pl.MatchingIndunId = 0;

@@ -324,7 +324,7 @@ namespace GameServer
         }
 
         public Table SkillDef, MonsterDef, BootyDef, Influences, QuestDef, QuestProcess, QuestReward;
-        public Table IndunDef, ArenaEvent, CharacterEvent, TerritoryDef, AttendDef, AttendReward, LivingContents, LivingBait, Catches;
+        public Table IndunDef, ArenaEvent, CharacterEvent, TerritoryDef, AttendDef, AttendReward, LivingContents, LivingBait, Catches, IndunFields;
         /// <summary>The regen table of the server (World/regen.tsv): where NPCs and monsters stand.</summary>
         public readonly List<Spawn> Spawns = new List<Spawn>();
         public Table AchieveDef, AchieveProcess, AchieveReward, CashShop, ItemMaking, ItemBox;
@@ -350,6 +350,7 @@ namespace GameServer
             string WorldDir = Path.Combine(AppContext.BaseDirectory, "World");
             Influences = Table.Load(WorldDir, "influence");
             Catches = Table.Load(WorldDir, "catch");
+            IndunFields = Table.Load(WorldDir, "indun");
             foreach (Dictionary<string, string> R in Table.Load(WorldDir, "regen").Rows)
                 Spawns.Add(new Spawn
                 {
