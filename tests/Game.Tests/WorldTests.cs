@@ -11,7 +11,7 @@ using Xunit;
 // the client's own requests and handlers.
 public class WorldTests
 {
-    const ushort WOLF = 1, CAPTAIN = 10, FERRYMAN = 20;
+    const ushort CAPTAIN = 10, FERRYMAN = 20, WOODS = 1001;
 
     /// <summary>Frames run while the server's clock (real time) moves on, until Cond or Seconds pass.</summary>
     static bool Wait(Func<bool> Cond, double Seconds = 10)
@@ -37,6 +37,13 @@ public class WorldTests
         return Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).First(n => ((CNpc)n).m_NpcDef.Value.Id == NpcId);
     }
 
+    /// <summary>From the town (field 1000, the NPCs) to the woods (the wolves), as the world map moves the hero.</summary>
+    static void ToTheWoods()
+    {
+        Assert.True(Global.NetworkMgr.ReqMoveWorldMap(WOODS));
+        Assert.True(Wait(() => Global.SceneMgr.CurrentFieldID == WOODS && Living(EOBJECT_TYPE.OBJECT_MONSTER).Count == 3));
+    }
+
     /// <summary>The hero targets the monster and uses its three skills in turn until the client has it dead.</summary>
     static void Kill(CBaseObject Monster)
     {
@@ -56,10 +63,14 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
-            Assert.True(Wait(() => Living(EOBJECT_TYPE.OBJECT_MONSTER).Count == 3 && Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 2));
+            // the town: its NPCs, picked by the bottom bar's next-target button when no foe is near
+            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 2));
+            Assert.Empty(Living(EOBJECT_TYPE.OBJECT_MONSTER));
+            Assert.True(EngineHost.Click("WindowRoot/m_BaseUIRoot/EWINDOW_9/NextTarget"));
+            Assert.Equal("Camp Captain", Global.WindowMgr.GetActiveWindow<CTargetWindow>(EWINDOW_ID.TARGET).m_NameLabel.text);
+            // the woods: the wolves
+            ToTheWoods();
             Assert.All(Living(EOBJECT_TYPE.OBJECT_MONSTER), m => Assert.Equal("Grey Wolf", m.ObjectIdentity.m_Name));
-            Assert.Equal("Camp Captain", Npc(CAPTAIN).ObjectIdentity.m_Name);
-            // the bottom bar's next-target button picks the nearest wolf for the target window
             Assert.True(EngineHost.Click("WindowRoot/m_BaseUIRoot/EWINDOW_9/NextTarget"));
             Assert.Equal("Grey Wolf", Global.WindowMgr.GetActiveWindow<CTargetWindow>(EWINDOW_ID.TARGET).m_NameLabel.text);
             // monsters wander about their spot
@@ -75,7 +86,7 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
-            Assert.True(Wait(() => Living(EOBJECT_TYPE.OBJECT_MONSTER).Count == 3));
+            ToTheWoods();
             Kill(Living(EOBJECT_TYPE.OBJECT_MONSTER)[0]);
             // 10 per level of the level 3 wolf, 1.5 times in the running experience event
             Assert.True(Wait(() => Global.HERO.ObjectInfo.m_Exp == 45));
@@ -91,7 +102,7 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
-            Assert.True(Wait(() => Living(EOBJECT_TYPE.OBJECT_MONSTER).Count == 3));
+            ToTheWoods();
             CBaseObject Wolf = Living(EOBJECT_TYPE.OBJECT_MONSTER)[0];
             Kill(Wolf);
             Assert.True(Wait(() => Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_MONSTER, Wolf.GetId()) == null));
@@ -108,8 +119,10 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
+            ToTheWoods();
             using (GameServer.Bot B = GameServer.Bot.Enter(S.TcpPort, "bot-hunter", "Hunter"))
             {
+                B.MoveMap(WOODS);
                 Assert.True(Wait(() => Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, B.Character.Id) != null));
                 CBaseObject Other = Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, B.Character.Id);
                 B.Move(16f, 18f);
@@ -145,13 +158,14 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
-            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 2 && Living(EOBJECT_TYPE.OBJECT_MONSTER).Count == 3));
+            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 2));
             Assert.True(Global.NetworkMgr.ReqNpcTalk(Npc(CAPTAIN).GetId()));
             Assert.True(Wait(() => Global.QuestMgr.IsActiveQuest(101) && Global.QuestMgr.IsActiveQuest(301)));
             // a talk to the ferryman is what 301 asks for
             Assert.True(Global.NetworkMgr.ReqNpcTalk(Npc(FERRYMAN).GetId()));
             Assert.True(Wait(() => Global.QuestMgr.IsRewardStandby(301)));
-            // 101: three wolves
+            // 101: three wolves of the woods
+            ToTheWoods();
             foreach (CBaseObject Wolf in Living(EOBJECT_TYPE.OBJECT_MONSTER))
                 Kill(Wolf);
             Assert.True(Wait(() => Global.QuestMgr.IsRewardStandby(101)));
