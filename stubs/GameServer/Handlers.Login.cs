@@ -426,7 +426,7 @@ namespace GameServer
             float Dx = Req.DestPosX - Req.PosX, Dy = Req.DestPosY - Req.PosY;
             float Len = (float)Math.Sqrt(Dx * Dx + Dy * Dy);
             if (Len > 0.0001f) { Ch.DirX = Dx / Len; Ch.DirY = Dy / Len; }
-            if (Req.MoveSpeed > 0) Ch.MoveSpeed = Req.MoveSpeed;
+            // the request's MoveSpeed is the client's multiple of its normal speed; the answer carries the speed itself
             Send(C, new ANS_MOVECHARACTER { Header = H(EPAKCETCMD.ANS_MOVE_CHARACTER), PosX = Req.PosX, PosY = Req.PosY, MoveSpeed = Ch.MoveSpeed });
             SYN_MOVECHARACTER Syn = new SYN_MOVECHARACTER
             {

@@ -276,7 +276,8 @@ public class CBaseModelControl : MonoBehaviour
     public Vector3 GetPathFinderMovePos() { return m_PathFinder.MovePos; }
     public Navigation.CNaviCell GetPathFinderCell() { return m_PathFinder.Cell; }
     public Navigation.CNaviCell GetPathFinderMoveCell() { return m_PathFinder.MoveCell; }
-    public void PathFinderUpdatePause(bool Pause = true) { m_PathFinder.UpdatePause(Pause); }
+    /// <summary>Holds the walk (Pause) or lets it go on; called bare by CHero.CheckStateMove when the hero may move, which lets it go on.</summary>
+    public void PathFinderUpdatePause(bool Pause = false) { m_PathFinder.UpdatePause(Pause); }
     public bool IsPathFinderCell(int CellIdx) { return m_PathFinder.FindCellByIndex(CellIdx) != null; }
     public void AttachPathFinderMoveCallBack(Action<bool> CallBack) { m_PathFinder.AttachMoveCallBack(CallBack); }
     public Action<bool> DetachPathFinderMoveCallBack() { return m_PathFinder.DetachMoveCallBack(); }
