@@ -77,16 +77,6 @@ namespace GameServer
             throw new InvalidOperationException("character not found");
         }
 
-        /// <summary>Goes to another field and enters its map there.</summary>
-        public void MoveMap(ushort FieldId)
-        {
-            Send(new REQ_MOVEMAP { Header = new USERPACKET_HEADER(EPAKCETCMD.REQ_MOVE_MAP), FieldId = FieldId });
-            ANS_MOVEMAP A = Expect<ANS_MOVEMAP>(EPAKCETCMD.ANS_MOVE_MAP);
-            Character.FieldId = A.FieldId; Character.PosX = A.PosX; Character.PosY = A.PosY;
-            Send(new REQ_ENTERMAP { Header = new USERPACKET_HEADER(EPAKCETCMD.REQ_ENTERMAP), FieldId = 0 });
-            Expect<ANS_ENTERMAP>(EPAKCETCMD.ANS_ENTERMAP);
-        }
-
         public void Move(float X, float Y)
         {
             Send(new REQ_MOVECHARACTER { Header = new USERPACKET_HEADER(EPAKCETCMD.REQ_MOVE_CHARACTER), PosX = Character.PosX, PosY = Character.PosY, DestPosX = X, DestPosY = Y, MoveSpeed = Character.MoveSpeed });

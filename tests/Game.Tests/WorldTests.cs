@@ -11,7 +11,8 @@ using Xunit;
 // the client's own requests and handlers.
 public class WorldTests
 {
-    const ushort CAPTAIN = 10, FERRYMAN = 20, WOODS = 1001;
+    const ushort CAPTAIN = 10, FERRYMAN = 20;
+    static readonly Vector3 WOLF_SPOT = new Vector3(40f, 0f, 36f);
 
     /// <summary>Frames run while the server's clock (real time) moves on, until Cond or Seconds pass.</summary>
     static bool Wait(Func<bool> Cond, double Seconds = 10)
@@ -37,11 +38,11 @@ public class WorldTests
         return Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).First(n => ((CNpc)n).m_NpcDef.Value.Id == NpcId);
     }
 
-    /// <summary>From the town (field 1000, the NPCs) to the woods (the wolves), as the world map moves the hero.</summary>
-    static void ToTheWoods()
+    /// <summary>The hero walks from the NPCs by the start of the field over to the wolves' spot.</summary>
+    static void ToTheWolves()
     {
-        Assert.True(Global.NetworkMgr.ReqMoveWorldMap(WOODS));
-        Assert.True(Wait(() => Global.SceneMgr.CurrentFieldID == WOODS && Living(EOBJECT_TYPE.OBJECT_MONSTER).Count == 3));
+        Assert.True(Global.HERO.MoveToPosition(WOLF_SPOT - new Vector3(6f, 0f, 6f)));
+        Assert.True(Wait(() => !Global.HERO.IsMove() && Living(EOBJECT_TYPE.OBJECT_MONSTER).Count == 3));
     }
 
     /// <summary>The hero targets the monster and uses its three skills in turn until the client has it dead.</summary>
@@ -63,13 +64,14 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
-            // the town: its NPCs, picked by the bottom bar's next-target button when no foe is near
-            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 2));
-            Assert.Empty(Living(EOBJECT_TYPE.OBJECT_MONSTER));
+            // the NPCs by the start: the bottom bar's next-target button picks the nearest while no foe is near
+            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 2 && Living(EOBJECT_TYPE.OBJECT_MONSTER).Count == 3));
             Assert.True(EngineHost.Click("WindowRoot/m_BaseUIRoot/EWINDOW_9/NextTarget"));
             Assert.Equal("Camp Captain", Global.WindowMgr.GetActiveWindow<CTargetWindow>(EWINDOW_ID.TARGET).m_NameLabel.text);
-            // the woods: the wolves
-            ToTheWoods();
+            // the hero walks up to the captain and talks to it: it hands out its quests
+            Assert.True(Wait(() => Global.QuestMgr.IsActiveQuest(101) && !Global.HERO.IsMove()));
+            // the wolves further off
+            ToTheWolves();
             Assert.All(Living(EOBJECT_TYPE.OBJECT_MONSTER), m => Assert.Equal("Grey Wolf", m.ObjectIdentity.m_Name));
             Assert.True(EngineHost.Click("WindowRoot/m_BaseUIRoot/EWINDOW_9/NextTarget"));
             Assert.Equal("Grey Wolf", Global.WindowMgr.GetActiveWindow<CTargetWindow>(EWINDOW_ID.TARGET).m_NameLabel.text);
@@ -86,7 +88,7 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
-            ToTheWoods();
+            ToTheWolves();
             Kill(Living(EOBJECT_TYPE.OBJECT_MONSTER)[0]);
             // 10 per level of the level 3 wolf, 1.5 times in the running experience event
             Assert.True(Wait(() => Global.HERO.ObjectInfo.m_Exp == 45));
@@ -102,7 +104,7 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
-            ToTheWoods();
+            ToTheWolves();
             CBaseObject Wolf = Living(EOBJECT_TYPE.OBJECT_MONSTER)[0];
             Kill(Wolf);
             Assert.True(Wait(() => Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_MONSTER, Wolf.GetId()) == null));
@@ -119,14 +121,13 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
-            ToTheWoods();
+            ToTheWolves();
             using (GameServer.Bot B = GameServer.Bot.Enter(S.TcpPort, "bot-hunter", "Hunter"))
             {
-                B.MoveMap(WOODS);
                 Assert.True(Wait(() => Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, B.Character.Id) != null));
                 CBaseObject Other = Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, B.Character.Id);
-                B.Move(16f, 18f);
-                Assert.True(Wait(() => (Other.Unit.GetPathFinderMovePos() - new Vector3(16f, 0f, 18f)).magnitude < 0.1f));
+                B.Move(36f, 28f);
+                Assert.True(Wait(() => (Other.Unit.GetPathFinderMovePos() - new Vector3(36f, 0f, 28f)).magnitude < 0.1f));
                 CBaseObject Wolf = Living(EOBJECT_TYPE.OBJECT_MONSTER)[0];
                 Assert.Equal(0, B.UseSkill(101, (byte)EOBJECT_TYPE.OBJECT_MONSTER, Wolf.GetId()));
                 Assert.True(Wait(() => Wolf.ObjectStatus.m_HP == 60));
@@ -164,8 +165,8 @@ public class WorldTests
             // a talk to the ferryman is what 301 asks for
             Assert.True(Global.NetworkMgr.ReqNpcTalk(Npc(FERRYMAN).GetId()));
             Assert.True(Wait(() => Global.QuestMgr.IsRewardStandby(301)));
-            // 101: three wolves of the woods
-            ToTheWoods();
+            // 101: three wolves
+            ToTheWolves();
             foreach (CBaseObject Wolf in Living(EOBJECT_TYPE.OBJECT_MONSTER))
                 Kill(Wolf);
             Assert.True(Wait(() => Global.QuestMgr.IsRewardStandby(101)));
