@@ -448,7 +448,7 @@ namespace GameServer
             }
             LeaveMap(C);
             Ch.FieldId = Req.FieldId;
-            Ch.PosX = 10f; Ch.PosY = 10f;
+            Ch.PosX = Character.START_X; Ch.PosY = Character.START_Y;
             Send(C, new ANS_MOVEMAP { Header = H(EPAKCETCMD.ANS_MOVE_MAP), FieldId = Ch.FieldId, PosX = Ch.PosX, PosY = Ch.PosY });
         }
     }

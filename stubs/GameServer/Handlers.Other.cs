@@ -203,7 +203,7 @@ namespace GameServer
                 Send(C, new ANS_REVIVE { Header = H(EPAKCETCMD.ANS_REVIVE, ERR_FAIL) });
                 return;
             }
-            Ch.PosX = 10f; Ch.PosY = 10f; Ch.Hp = Ch.MaxHp; Ch.Mp = Ch.MaxMp;
+            Ch.PosX = Character.START_X; Ch.PosY = Character.START_Y; Ch.Hp = Ch.MaxHp; Ch.Mp = Ch.MaxMp;
             Send(C, new ANS_REVIVE { Header = H(EPAKCETCMD.ANS_REVIVE), FieldId = Ch.FieldId, PosX = Ch.PosX, PosY = Ch.PosY, CurHp = Ch.Hp, CurMp = Ch.Mp });
             if (C.InMap) SendToMap(C, Pack(new SYN_REVIVE { Header = H(EPAKCETCMD.SYN_REVIVE), Id = Ch.Id, PosX = Ch.PosX, PosY = Ch.PosY, CurHp = Ch.Hp, CurMp = Ch.Mp }), false);
         }

@@ -53,7 +53,9 @@ namespace GameServer
         public ushort Lev = 1;
         public long Exp;
         public ushort FieldId = 1000;
-        public float PosX = 10f, PosY = 10f, DirX = 0f, DirY = 1f;
+        /// <summary>Where a character stands on entering a field it moved to (and where it is revived).</summary>
+        public const float START_X = 30f, START_Y = 30f;
+        public float PosX = START_X, PosY = START_Y, DirX = 0f, DirY = 1f;
         public int Hp = 100, Mp = 50, Tp = 0;
         public float MoveSpeed = 5f;
         public uint State;

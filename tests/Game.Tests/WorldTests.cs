@@ -12,7 +12,7 @@ using Xunit;
 public class WorldTests
 {
     const ushort CAPTAIN = 10, FERRYMAN = 20;
-    static readonly Vector3 WOLF_SPOT = new Vector3(40f, 0f, 36f);
+    static readonly Vector3 WOLF_SPOT = Vector3.zero;
 
     /// <summary>Frames run while the server's clock (real time) moves on, until Cond or Seconds pass.</summary>
     static bool Wait(Func<bool> Cond, double Seconds = 10)
@@ -41,7 +41,7 @@ public class WorldTests
     /// <summary>The hero walks from the NPCs by the start of the field over to the wolves' spot.</summary>
     static void ToTheWolves()
     {
-        Assert.True(Global.HERO.MoveToPosition(WOLF_SPOT - new Vector3(6f, 0f, 6f)));
+        Assert.True(Global.HERO.MoveToPosition(WOLF_SPOT + new Vector3(6f, 0f, 6f)));
         Assert.True(Wait(() => !Global.HERO.IsMove() && Living(EOBJECT_TYPE.OBJECT_MONSTER).Count == 3));
     }
 
@@ -126,8 +126,8 @@ public class WorldTests
             {
                 Assert.True(Wait(() => Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, B.Character.Id) != null));
                 CBaseObject Other = Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, B.Character.Id);
-                B.Move(36f, 28f);
-                Assert.True(Wait(() => (Other.Unit.GetPathFinderMovePos() - new Vector3(36f, 0f, 28f)).magnitude < 0.1f));
+                B.Move(8f, 4f);
+                Assert.True(Wait(() => (Other.Unit.GetPathFinderMovePos() - new Vector3(8f, 0f, 4f)).magnitude < 0.1f));
                 CBaseObject Wolf = Living(EOBJECT_TYPE.OBJECT_MONSTER)[0];
                 Assert.Equal(0, B.UseSkill(101, (byte)EOBJECT_TYPE.OBJECT_MONSTER, Wolf.GetId()));
                 Assert.True(Wait(() => Wolf.ObjectStatus.m_HP == 60));
