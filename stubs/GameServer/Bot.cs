@@ -112,6 +112,14 @@ namespace GameServer
             return Expect<ANS_INDUNENTER>(EPAKCETCMD.ANS_INDUNENTER);
         }
 
+        /// <summary>Enters a dungeon that opens at once and its map (on the same session server).</summary>
+        public void EnterDungeonMap(ushort IndunId)
+        {
+            ANS_INDUNENTER A = EnterIndun(IndunId);
+            Send(new REQ_ENTERMAP { Header = new USERPACKET_HEADER(EPAKCETCMD.REQ_ENTERMAP), Token = A.Server.Token, FieldId = A.Server.FieldId });
+            Expect<ANS_ENTERMAP>(EPAKCETCMD.ANS_ENTERMAP);
+        }
+
         /// <summary>Answers the ready check of a match found for it.</summary>
         public void Ready(bool bReady)
         {

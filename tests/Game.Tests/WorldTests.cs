@@ -11,8 +11,7 @@ using Xunit;
 // the client's own requests and handlers.
 public class WorldTests
 {
-    const ushort CAPTAIN = 10, FERRYMAN = 20;
-    static readonly Vector3 WOLF_SPOT = Vector3.zero;
+    const ushort CAPTAIN = 10, FERRYMAN = 20, WOLF_DEN = 1;
 
     /// <summary>Frames run while the server's clock (real time) moves on, until Cond or Seconds pass.</summary>
     static bool Wait(Func<bool> Cond, double Seconds = 10)
@@ -38,11 +37,11 @@ public class WorldTests
         return Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).First(n => ((CNpc)n).m_NpcDef.Value.Id == NpcId);
     }
 
-    /// <summary>The hero walks from the NPCs by the start of the field over to the wolves' spot.</summary>
+    /// <summary>From the town (the NPCs) into the wolf den, the dungeon of the wolves, as the dungeon window enters it.</summary>
     static void ToTheWolves()
     {
-        Assert.True(Global.HERO.MoveToPosition(WOLF_SPOT + new Vector3(6f, 0f, 6f)));
-        Assert.True(Wait(() => !Global.HERO.IsMove() && Living(EOBJECT_TYPE.OBJECT_MONSTER).Count == 3));
+        Assert.True(Global.NetworkMgr.ReqIndunEnter(WOLF_DEN));
+        Assert.True(Wait(() => Global.InDungeonMgr.IsInDun && Global.HERO != null && Living(EOBJECT_TYPE.OBJECT_MONSTER).Count == 3));
     }
 
     /// <summary>The hero targets the monster and uses its three skills in turn until the client has it dead.</summary>
@@ -64,13 +63,14 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
-            // the NPCs by the start: the bottom bar's next-target button picks the nearest while no foe is near
-            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 2 && Living(EOBJECT_TYPE.OBJECT_MONSTER).Count == 3));
+            // the town: its NPCs, the nearest of which the bottom bar's next-target button picks
+            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 2));
+            Assert.Empty(Living(EOBJECT_TYPE.OBJECT_MONSTER));
             Assert.True(EngineHost.Click("WindowRoot/m_BaseUIRoot/EWINDOW_9/NextTarget"));
             Assert.Equal("Camp Captain", Global.WindowMgr.GetActiveWindow<CTargetWindow>(EWINDOW_ID.TARGET).m_NameLabel.text);
             // the hero walks up to the captain and talks to it: it hands out its quests
             Assert.True(Wait(() => Global.QuestMgr.IsActiveQuest(101) && !Global.HERO.IsMove()));
-            // the wolves further off
+            // the wolves of their den
             ToTheWolves();
             Assert.All(Living(EOBJECT_TYPE.OBJECT_MONSTER), m => Assert.Equal("Grey Wolf", m.ObjectIdentity.m_Name));
             Assert.True(EngineHost.Click("WindowRoot/m_BaseUIRoot/EWINDOW_9/NextTarget"));
@@ -124,10 +124,11 @@ public class WorldTests
             ToTheWolves();
             using (GameServer.Bot B = GameServer.Bot.Enter(S.TcpPort, "bot-hunter", "Hunter"))
             {
+                B.EnterDungeonMap(WOLF_DEN);
                 Assert.True(Wait(() => Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, B.Character.Id) != null));
                 CBaseObject Other = Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, B.Character.Id);
-                B.Move(8f, 4f);
-                Assert.True(Wait(() => (Other.Unit.GetPathFinderMovePos() - new Vector3(8f, 0f, 4f)).magnitude < 0.1f));
+                B.Move(36f, 28f);
+                Assert.True(Wait(() => (Other.Unit.GetPathFinderMovePos() - new Vector3(36f, 0f, 28f)).magnitude < 0.1f));
                 CBaseObject Wolf = Living(EOBJECT_TYPE.OBJECT_MONSTER)[0];
                 Assert.Equal(0, B.UseSkill(101, (byte)EOBJECT_TYPE.OBJECT_MONSTER, Wolf.GetId()));
                 Assert.True(Wait(() => Wolf.ObjectStatus.m_HP == 60));
