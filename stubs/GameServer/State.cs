@@ -243,15 +243,14 @@ namespace GameServer
         public ushort Durability;
     }
 
-    /// <summary>A product of the cash shop: price in a currency and what it gives.</summary>
+    /// <summary>A product of the cash shop (an SCashProduct row): its price in a currency (CASH: real money, sold only through the store), what it gives (its SCashProductitemList rows) and how often a character may buy it (0: no limit).</summary>
     public class Product
     {
         public ushort ProductId;
         public ushort Category;
         public ushort PriceType;
         public long Price;
-        public ushort ItemId;
-        public uint Amount;
+        public List<SCashProductitemList> Goods = new List<SCashProductitemList>();
         public ushort MaxBuy;
     }
 
@@ -299,19 +298,21 @@ namespace GameServer
             ServerGroups.Add(new KeyValuePair<ushort, string>(1, "Loopback"));
             ServerGroups.Add(new KeyValuePair<ushort, string>(2, "Loopback 2"));
             LoadItems(DataDir);
-            // the cash shop: a product per SCashShopDef row (its Id and Category), priced in diamonds
-            List<ushort> Goods = new List<ushort>(ItemTable.Keys);
-            int n = 0;
-            foreach (Dictionary<string, string> Row in CashShop.Rows)
+            // the cash shop: the SCashProduct rows, priced in their PriceId currency, giving their SCashProductitemList rows
+            Table CashGoods = Table.Load(DataDir, "cashproductitemlist");
+            foreach (Dictionary<string, string> Row in CashProduct.Rows)
             {
-                ushort Id = (ushort)Table.Num(Row, "Id");
-                Products.Add(new Product { ProductId = Id, Category = (ushort)Table.Num(Row, "Category"), PriceType = (ushort)EPOINT_TYPE.DIAMOND, Price = 100 * (n + 1), ItemId = Goods.Count == 0 ? (ushort)1 : Goods[n % Goods.Count], Amount = 1, MaxBuy = (ushort)((Table.Num(Row, "Attrib") & 1) != 0 ? 1 : 0) });
-                n++;
+                Product Pr = new Product { ProductId = (ushort)Table.Num(Row, "Id"), Category = (ushort)Table.Num(Row, "Category"), PriceType = (ushort)Table.Num(Row, "PriceId"), Price = Table.Num(Row, "Price"), MaxBuy = (ushort)Table.Num(Row, "LimitCount") };
+                foreach (Dictionary<string, string> G in CashGoods.Rows)
+                    if (Table.Num(G, "ProductId") == Pr.ProductId)
+                        Pr.Goods.Add(new SCashProductitemList { ProductId = Pr.ProductId, Type = (byte)Table.Num(G, "Type"), Id = (ushort)Table.Num(G, "Id"), Amount = (uint)Table.Num(G, "Amount") });
+                Products.Add(Pr);
             }
             if (Products.Count == 0)
             {
-                Products.Add(new Product { ProductId = 1, Category = 1, PriceType = (ushort)EPOINT_TYPE.DIAMOND, Price = 100, ItemId = FirstItemOfType(13, 3), Amount = 1 });
-                Products.Add(new Product { ProductId = 2, Category = 1, PriceType = (ushort)EPOINT_TYPE.DIAMOND, Price = 300, ItemId = FirstItemOfType(1, 1), Amount = 1, MaxBuy = 1 });
+                Product Pr = new Product { ProductId = 1, Category = (ushort)ECASHSHOP_CATEGORY_TYPE.ECSCT_FEATURED_ITEMS, PriceType = (ushort)EPOINT_TYPE.DIAMOND, Price = 100 };
+                Pr.Goods.Add(new SCashProductitemList { ProductId = 1, Type = (byte)EPROPERTY_TYPE.ITEM, Id = FirstItemOfType(13, 3), Amount = 1 });
+                Products.Add(Pr);
             }
             // achievements: SAchieveDEF rows, else two of our own
             foreach (Dictionary<string, string> Row in AchieveDef.Rows)
@@ -325,11 +326,11 @@ namespace GameServer
             Coupons.Add("WELCOME");
         }
 
-        public Table SkillDef, MonsterDef, BootyDef, Influences, QuestDef, QuestProcess, QuestReward;
+        public Table SkillDef, MonsterDef, Influences, QuestDef, QuestProcess, QuestReward;
         public Table IndunDef, ArenaEvent, CharacterEvent, TerritoryDef, AttendDef, AttendReward, LivingContents, LivingBait, Catches, IndunFields;
         /// <summary>The regen table of the server (World/regen.tsv): where NPCs and monsters stand.</summary>
         public readonly List<Spawn> Spawns = new List<Spawn>();
-        public Table AchieveDef, AchieveProcess, AchieveReward, CashShop, ItemMaking, ItemBox;
+        public Table AchieveDef, AchieveProcess, AchieveReward, CashProduct, ItemMaking, ItemBox, ItemMarket, BootyDef, BootyExpTable, BootyExpPrice;
 
         void LoadTables(string DataDir)
         {
@@ -347,7 +348,6 @@ namespace GameServer
             AttendReward = Table.Load(DataDir, "attendrewardlist");
             LivingContents = Table.Load(DataDir, "characterlivingcontents");
             LivingBait = Table.Load(DataDir, "characterlivingcontentsbaitlist");
-            BootyDef = Table.Load(DataDir, "bootydef");
             // the server's own tables: what the client's tables do not say (where things stand, what a skill or item puts on)
             string WorldDir = Path.Combine(AppContext.BaseDirectory, "World");
             Influences = Table.Load(WorldDir, "influence");
@@ -362,9 +362,13 @@ namespace GameServer
                 });
             AchieveProcess = Table.Load(DataDir, "achieveprocess");
             AchieveReward = Table.Load(DataDir, "achievereward");
-            CashShop = Table.Load(DataDir, "cashshopdef");
+            CashProduct = Table.Load(DataDir, "cashproduct");
             ItemMaking = Table.Load(DataDir, "itemmaking");
             ItemBox = Table.Load(DataDir, "itembox");
+            ItemMarket = Table.Load(DataDir, "itemmarket");
+            BootyDef = Table.Load(DataDir, "bootydef");
+            BootyExpTable = Table.Load(DataDir, "bootyexptable");
+            BootyExpPrice = Table.Load(DataDir, "bootyexppricetable");
             Table Limits = Table.Load(DataDir, "itemlimit");
             Table Vehicles = Table.Load(DataDir, "vehicledef");
             Table Items = Table.Load(DataDir, "itemdef");

@@ -64,7 +64,7 @@ public class WorldTests
         try
         {
             // the town: its NPCs, the nearest of which the bottom bar's next-target button picks
-            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 2));
+            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 3));
             Assert.Empty(Living(EOBJECT_TYPE.OBJECT_MONSTER));
             Assert.True(EngineHost.Click("WindowRoot/m_BaseUIRoot/EWINDOW_9/NextTarget"));
             Assert.Equal("Camp Captain", Global.WindowMgr.GetActiveWindow<CTargetWindow>(EWINDOW_ID.TARGET).m_NameLabel.text);
@@ -93,7 +93,7 @@ public class WorldTests
             // 10 per level of the level 3 wolf, 1.5 times in the running experience event
             Assert.True(Wait(() => Global.HERO.ObjectInfo.m_Exp == 45));
             // the wolf's card of the booty table falls, lands and is picked up
-            Assert.True(Wait(() => Global.BootyMgr.GetBooty(1) != null && Global.BootyMgr.GetBooty(1).GetAmount() == 1));
+            Assert.True(Wait(() => Global.BootyMgr.GetBooty(4) != null && Global.BootyMgr.GetBooty(4).GetAmount() == 1));
         }
         finally { S.Stop(); }
     }
@@ -160,7 +160,7 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
-            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 2));
+            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 3));
             Assert.True(Global.NetworkMgr.ReqNpcTalk(Npc(CAPTAIN).GetId()));
             Assert.True(Wait(() => Global.QuestMgr.IsActiveQuest(101) && Global.QuestMgr.IsActiveQuest(301)));
             // a talk to the ferryman is what 301 asks for
@@ -185,7 +185,7 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
-            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 2));
+            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 3));
             Global.NetworkMgr.ReqNpcTalk(Npc(CAPTAIN).GetId());
             Assert.True(Wait(() => Global.QuestMgr.IsActiveQuest(101)));
             Assert.True(Global.NetworkMgr.ReqQuestReward(101));
