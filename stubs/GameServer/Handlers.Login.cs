@@ -19,6 +19,8 @@ namespace GameServer
             RegisterCash();
             RegisterSocial();
             RegisterOther();
+            RegisterWorld();
+            RegisterEvents();
         }
 
         void RegisterLogin()
@@ -350,8 +352,12 @@ namespace GameServer
             Ans.BootyNum = (ushort)Ch.Booty.Count;
             List<SKILL_INFO> Skills = SkillInfos(Ch);
             Ans.SkillNum = (byte)Skills.Count;
+            List<INFLUENCE_INFO> Buffs = BuffInfos(Ch);
+            Ans.InfluenceNum = (byte)Buffs.Count;
             Ans.QuickSlotNum = (byte)Quick.Count;
-            Send(C, Ans, Items, Points, new List<BOOTY_INFO>(Ch.Booty.Values), Skills, Quick);
+            List<CHARACTEREVENT_INFO> Events = EventInfos(Ch);
+            Ans.EventNum = (byte)Events.Count;
+            Send(C, Ans, Items, Points, new List<BOOTY_INFO>(Ch.Booty.Values), Skills, Buffs, Quick, Events);
         }
 
         /// <summary>REQ_ENTERMAP: the hero stands in its field; it and the characters already there see each other.</summary>
@@ -379,6 +385,7 @@ namespace GameServer
                 O.SendBody(Me);
                 C.SendBody(CharacterIn(O.Character));
             }
+            SendFieldTo(C);
             NotifyFriends(Ch, true);
             if (!C.ListsSent)
             {
@@ -390,11 +397,13 @@ namespace GameServer
         static byte[] CharacterIn(Character Ch)
         {
             List<EQUIPITEM_INFO> Equip = Ch.EquipInfos();
+            List<INFLUENCE_INFO> Buffs = BuffInfos(Ch);
             SYN_CHARACTERIN Syn = new SYN_CHARACTERIN();
             Syn.Header = H(EPAKCETCMD.SYN_ENTER_CHARACTER);
             Syn.CharacterInfo = Ch.Info();
             Syn.EquipItemNum = (byte)Equip.Count;
-            return Pack(Syn, Equip);
+            Syn.InfluenceNum = (byte)Buffs.Count;
+            return Pack(Syn, Equip, Buffs);
         }
 
         void ExitMap(Connection C, byte[] P)
@@ -417,7 +426,7 @@ namespace GameServer
             float Dx = Req.DestPosX - Req.PosX, Dy = Req.DestPosY - Req.PosY;
             float Len = (float)Math.Sqrt(Dx * Dx + Dy * Dy);
             if (Len > 0.0001f) { Ch.DirX = Dx / Len; Ch.DirY = Dy / Len; }
-            if (Req.MoveSpeed > 0) Ch.MoveSpeed = Req.MoveSpeed;
+            // the request's MoveSpeed is the client's multiple of its normal speed; the answer carries the speed itself
             Send(C, new ANS_MOVECHARACTER { Header = H(EPAKCETCMD.ANS_MOVE_CHARACTER), PosX = Req.PosX, PosY = Req.PosY, MoveSpeed = Ch.MoveSpeed });
             SYN_MOVECHARACTER Syn = new SYN_MOVECHARACTER
             {
@@ -439,7 +448,7 @@ namespace GameServer
             }
             LeaveMap(C);
             Ch.FieldId = Req.FieldId;
-            Ch.PosX = 10f; Ch.PosY = 10f;
+            Ch.PosX = Character.START_X; Ch.PosY = Character.START_Y;
             Send(C, new ANS_MOVEMAP { Header = H(EPAKCETCMD.ANS_MOVE_MAP), FieldId = Ch.FieldId, PosX = Ch.PosX, PosY = Ch.PosY });
         }
     }

@@ -53,7 +53,9 @@ namespace GameServer
         public ushort Lev = 1;
         public long Exp;
         public ushort FieldId = 1000;
-        public float PosX = 10f, PosY = 10f, DirX = 0f, DirY = 1f;
+        /// <summary>Where a character stands on entering a field it moved to (and where it is revived).</summary>
+        public const float START_X = 30f, START_Y = 30f;
+        public float PosX = START_X, PosY = START_Y, DirX = 0f, DirY = 1f;
         public int Hp = 100, Mp = 50, Tp = 0;
         public float MoveSpeed = 5f;
         public uint State;
@@ -85,9 +87,20 @@ namespace GameServer
         /// <summary>The party's leader (0: in no party) and the invitations this character sent and waits on.</summary>
         public ulong PartyOwner;
         public List<ulong> PartyAsked = new List<ulong>();
-        /// <summary>The living-contents tool in use (0: none) and since when.</summary>
+        /// <summary>The living-contents tool cast (0: none), until when, and whether with a bait.</summary>
         public ushort LivingItemId;
-        public DateTime LivingSince;
+        public DateTime LivingUntil;
+        public bool LivingBait;
+        /// <summary>The day each attendance book was last claimed.</summary>
+        public Dictionary<ushort, DateTime> AttendDay = new Dictionary<ushort, DateTime>();
+        /// <summary>The character's own events (characterevent Id) and when each ends.</summary>
+        public Dictionary<ushort, DateTime> Events = new Dictionary<ushort, DateTime>();
+        /// <summary>Cash purchases counted for the calendar's events ("gift"/"cash" + event Id).</summary>
+        public Dictionary<string, int> EventBuys = new Dictionary<string, int>();
+        /// <summary>Territories run today, by type.</summary>
+        public Dictionary<ushort, ushort> TerritoryCount = new Dictionary<ushort, ushort>();
+        /// <summary>The influences on the character (by InfluenceId) until they run out.</summary>
+        public Dictionary<ushort, Buff> Buffs = new Dictionary<ushort, Buff>();
 
         public long Point(ushort Type)
         {
@@ -219,6 +232,10 @@ namespace GameServer
         public ushort SubType;
         public uint Stack;
         public int Price;
+        /// <summary>What a potion restores (SItemDEF.Value).</summary>
+        public int Value;
+        /// <summary>A mount: its model has a vehicledef row.</summary>
+        public bool Vehicle;
         /// <summary>The equip slot its SItemLimit row names, or -1.</summary>
         public int LimitEquip;
         /// <summary>The box group it belongs to (SItemBox.GroupId; 0: none).</summary>
@@ -309,13 +326,40 @@ namespace GameServer
             Coupons.Add("WELCOME");
         }
 
-        public Table SkillDef;
+        public Table SkillDef, MonsterDef, Influences, QuestDef, QuestProcess, QuestReward;
+        public Table IndunDef, ArenaEvent, CharacterEvent, TerritoryDef, AttendDef, AttendReward, LivingContents, LivingBait, Catches, IndunFields;
+        /// <summary>The regen table of the server (World/regen.tsv): where NPCs and monsters stand.</summary>
+        public readonly List<Spawn> Spawns = new List<Spawn>();
         public Table AchieveDef, AchieveProcess, AchieveReward, CashProduct, ItemMaking, ItemBox, ItemMarket, BootyDef, BootyExpTable, BootyExpPrice;
 
         void LoadTables(string DataDir)
         {
             AchieveDef = Table.Load(DataDir, "achievedef");
             SkillDef = Table.Load(DataDir, "skilldef");
+            MonsterDef = Table.Load(DataDir, "monsterdef");
+            QuestDef = Table.Load(DataDir, "questdef");
+            QuestProcess = Table.Load(DataDir, "questprocess");
+            QuestReward = Table.Load(DataDir, "questreward");
+            IndunDef = Table.Load(DataDir, "indundef");
+            ArenaEvent = Table.Load(DataDir, "arenaevent");
+            CharacterEvent = Table.Load(DataDir, "characterevent");
+            TerritoryDef = Table.Load(DataDir, "territorydef");
+            AttendDef = Table.Load(DataDir, "attenddef");
+            AttendReward = Table.Load(DataDir, "attendrewardlist");
+            LivingContents = Table.Load(DataDir, "characterlivingcontents");
+            LivingBait = Table.Load(DataDir, "characterlivingcontentsbaitlist");
+            // the server's own tables: what the client's tables do not say (where things stand, what a skill or item puts on)
+            string WorldDir = Path.Combine(AppContext.BaseDirectory, "World");
+            Influences = Table.Load(WorldDir, "influence");
+            Catches = Table.Load(WorldDir, "catch");
+            IndunFields = Table.Load(WorldDir, "indun");
+            foreach (Dictionary<string, string> R in Table.Load(WorldDir, "regen").Rows)
+                Spawns.Add(new Spawn
+                {
+                    RegenId = (ushort)Table.Num(R, "RegenId"), FieldId = (ushort)Table.Num(R, "FieldId"), MonsterId = (ushort)Table.Num(R, "MonsterId"),
+                    NpcId = (ushort)Table.Num(R, "NpcId"), PosX = (float)Table.Real(R, "PosX"), PosY = (float)Table.Real(R, "PosY"),
+                    Radius = (float)Table.Real(R, "Radius"), Count = (int)Table.Num(R, "Count", 1), RespawnSec = (int)Table.Num(R, "RespawnSec"),
+                });
             AchieveProcess = Table.Load(DataDir, "achieveprocess");
             AchieveReward = Table.Load(DataDir, "achievereward");
             CashProduct = Table.Load(DataDir, "cashproduct");
@@ -326,6 +370,7 @@ namespace GameServer
             BootyExpTable = Table.Load(DataDir, "bootyexptable");
             BootyExpPrice = Table.Load(DataDir, "bootyexppricetable");
             Table Limits = Table.Load(DataDir, "itemlimit");
+            Table Vehicles = Table.Load(DataDir, "vehicledef");
             Table Items = Table.Load(DataDir, "itemdef");
             foreach (Dictionary<string, string> Row in Items.Rows)
             {
@@ -335,6 +380,8 @@ namespace GameServer
                 R.SubType = (ushort)Table.Num(Row, "SubType");
                 R.Stack = (uint)Math.Max(1, Table.Num(Row, "Amount", 1));
                 R.Price = (int)Table.Num(Row, "Price");
+                R.Value = (int)Table.Num(Row, "Value");
+                R.Vehicle = Vehicles.Find("Id", Table.Num(Row, "ModelId", -1)) != null;
                 R.GroupId = (ushort)Table.Num(Row, "GroupId");
                 R.Durability = (ushort)Table.Num(Row, "Durability");
                 long LimitId = Table.Num(Row, "LimitId");
@@ -409,6 +456,8 @@ namespace GameServer
         public int EquipSlotOf(ushort ItemId)
         {
             ItemRow Def = Row(ItemId);
+            if (Def.Vehicle)
+                return (int)EITEM_EQUIP.EQUIP_SLOT_PET;   // a mount is ridden from the pet slot
             if (Def.LimitEquip >= 0 && Def.LimitEquip < (int)EITEM_EQUIP.EQUIP_SLOT_END && Def.Type >= 1 && Def.Type <= 11)
                 return Def.LimitEquip;
             switch ((EITEM_TYPE)Def.Type)
@@ -449,6 +498,15 @@ namespace GameServer
                     break;
                 }
             }
+            // the first two potions of the kit on the bottom bar's potion slots (HP, then SP)
+            byte Quick = (byte)EQUICK_SLOT.QUICK_HP;
+            foreach (Item I in C.Items.Values)
+                if (Quick <= (byte)EQUICK_SLOT.QUICK_SP && Row(I.ItemId).Type == (ushort)EITEM_TYPE.ITEM_TYPE_POTION && !C.QuickSlots.ContainsValue(I.ItemId))
+                    C.QuickSlots[Quick++] = I.ItemId;
+            // the skills it starts with: the first step of each skill group
+            foreach (Dictionary<string, string> S in SkillDef.Rows)
+                if (Table.Num(S, "GroupStep") <= 1)
+                    C.Skills[(ushort)Table.Num(S, "Id")] = 1;
             // achievements: none claimed; the first one's first step is reached, so its reward waits
             bool bFirst = true;
             foreach (AchieveDef A in AchieveDefs)
