@@ -124,6 +124,34 @@ public class ItemWindowTests
     }
 
     [Fact]
+    public void TheRodsBaitIsChosenInTheItemSelectWindowAndSentWithTheCast()
+    {
+        Global.WindowMgr.ClearWindowID();
+        World.GameScene();
+        // The rod held, two field rations and five mage tonics (bait list 1: ration, tonic).
+        CHero Me = World.Hero(new[] { World.Item(1, 950, (ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS, 1), World.Item(2, 7, Inven, 2), World.Item(3, 3, (ushort)(Inven + 1), 5) });
+        using (World.Peer Srv = new World.Peer())
+        {
+            Me.LivingContentsMgr.SetLivingContents(new Vector3(20f, 0f, 10f), CLivingContentsManager.EType.Fishing);
+            EngineHost.RunFrames(2);
+            const string Select = "PopUpRoot/m_PopUpUI/EWINDOW_85/";
+            Assert.Equal("Choose bait", GameObject.Find(Select + "m_Label").GetComponent<UILabel>().text);
+            CItemSelectWindow Window = GameObject.Find(Select).GetComponent<CItemSelectWindow>();
+            Assert.Equal(new long[] { 2, 5 }, Window.m_Grid.DataList.ConvertAll(d => ((CItemSelectCellData)d).m_Amount).ToArray());
+            Assert.True(((CItemSelectCellData)Window.m_Grid.DataList[0]).m_bSelect);
+
+            // The tonic (the list's second bait) is sent as 2: 0 means no bait.
+            Click(Select + "m_Grid/Cell1/m_Back/Icon2D");
+            Assert.True(((CItemSelectCellData)Window.m_Grid.DataList[1]).m_bSelect);
+            Click(Select + "OkButton");
+            REQ_STARTCHARACTERLIVINGCONTENTS Cast = Srv.Read<REQ_STARTCHARACTERLIVINGCONTENTS>(EPAKCETCMD.REQ_START_CHARACTERLIVINGCONTENTS);
+            Assert.Equal((ushort)950, Cast.ItemId);
+            Assert.Equal((ushort)2, Cast.BaitPos);
+            Assert.Null(GameObject.Find(Select));
+        }
+    }
+
+    [Fact]
     public void TheHerosHpShowsTheLowHpFilterUnderItsRateAndHidesItAbove()
     {
         Global.WindowMgr.ClearWindowID();

@@ -261,8 +261,10 @@ public class WorldTests
             Assert.True(Wait(() => Global.ItemMgr.FindItem((ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS) != null));
             long Rations = ServerTests.BagCount(7);
             Global.HERO.LivingContentsMgr.SetLivingContents(new Vector3(5f, 0f, 5f), CLivingContentsManager.EType.Fishing);
+            // the rod takes bait: the bait window offers the rations first
+            Assert.True(EngineHost.Click("PopUpRoot/m_PopUpUI/EWINDOW_85/OkButton"));
             Assert.True(Wait(() => Global.HERO.ObjectState.IsLivingContents));
-            // the rod's casting time is 2 s; its catch is a field ration (and the client casts again)
+            // the rod's casting time is 2 s; its catch is a field ration, twice with a bait (one spent), and the client casts again
             Assert.True(Wait(() => ServerTests.BagCount(7) == Rations + 1));
             // stopped before the next catch: nothing more comes
             Assert.True(Wait(() => Global.HERO.ObjectState.IsLivingContents));
