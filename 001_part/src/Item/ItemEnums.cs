@@ -287,20 +287,20 @@ public enum EINVENTORY_MODE
 /// </summary>
 public enum EITEMPOS : ushort
 {
-    ARMOR = 0,          // head
+    ARMOR = 0,          // head (EITEM_EQUIP.EQUIP_SLOT_HEAD)
     COAT,
     PANTS,
     GLOVE,
     WEAPON,
     SHOES,
-    COSTUME_ARMOR,
+    PET = 14,           // after the normal slots the character info walks (0..13)
+    COSTUME_ARMOR = 16, // a costume slot is its base slot + 16, as the equip slots have it
     COSTUME_COAT,
     COSTUME_PANTS,
     COSTUME_GLOVE,
     COSTUME_WEAPON,
-    COSTUME_SHOES,
-    PET,
     COSTUME_SHIELD,
+    COSTUME_SHOES,
     COUNT,
 }
 
