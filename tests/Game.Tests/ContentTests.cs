@@ -112,6 +112,7 @@ public class ContentTests
     {
         CAchieveWindow Win = Global.WindowMgr.GetDynamicWindow<CAchieveWindow>(EWINDOW_ID.AchieveWindow);
         Assert.NotNull(Win);
+        EngineHost.Frame();
         Assert.True(EngineHost.Click("m_Toggle[2]"));
         Assert.True(EngineHost.Click("m_HeroToggle[0]"));
         return Win;
