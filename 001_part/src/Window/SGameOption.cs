@@ -41,7 +41,7 @@ public struct SGameOption
     public EACCOUNT_TYPE SocialLinkType;
     public string SocialLinkId;
     public int Language;                         // ELANGUAGE_TYPE chosen; 0 = not chosen yet (first run asks)
-    public bool IsSystemMemory1G;
+    public bool IsSystemMemory1G;                // more than 1 GB: the graphic quality may be raised
     public bool IsSupportColorGrading;
     public EDEVICE_MEMORY_LEVEL DevieMemoryLevel;
     public float[] CameraOptions;                // zoom distances of the camera views
@@ -74,7 +74,7 @@ public struct SGameOption
         TerrainViewLevel = def.TerrainViewLevel; FrameRateIdx = def.FrameRateIdx; GraphicQualityPercent = def.GraphicQualityPercent;
         autoQuality = def.autoQuality; ScreenUserCNTPercent = def.ScreenUserCNTPercent;
         EnableMapTouchMove = def.EnableMapTouchMove; EnableMinimap = def.EnableMinimap; ViewTimeNetwork = def.ViewTimeNetwork;
-        if (IsSystemMemory1G)
+        if (!IsSystemMemory1G)
         {
             EffectOtherUser = false;
             ScreenUserCNTPercent = 0.1f;
@@ -253,7 +253,7 @@ public struct SGameOption
         if (sizes == null)
             return;
         if (ResolutionIdx < 0 || ResolutionIdx >= sizes.Count)
-            ResolutionIdx = IsSystemMemory1G ? sizes.Count - 1 : 0;
+            ResolutionIdx = IsSystemMemory1G ? 0 : sizes.Count - 1;
         Screen.SetResolution(sizes[ResolutionIdx].w, sizes[ResolutionIdx].h, true);
     }
 
@@ -265,11 +265,11 @@ public struct SGameOption
             PP_Color = false;
     }
 
-    /// <summary>The device's memory class, and the lighter defaults of a 1 GB device.</summary>
+    /// <summary>The device's memory class: a device of 1 GB or less keeps the graphic quality at its lowest.</summary>
     public void CheckSystem()
     {
         int mb = SystemInfo.systemMemorySize;
-        IsSystemMemory1G = mb > 0 && mb <= 1024;
+        IsSystemMemory1G = mb > 1024;
         DevieMemoryLevel = mb <= 1024 ? EDEVICE_MEMORY_LEVEL.LOW_SIZE : mb <= 3072 ? EDEVICE_MEMORY_LEVEL.NORMAL_SIZE : EDEVICE_MEMORY_LEVEL.HIGH_SIZE;
         CalcGraphicQuality();
         CalcScreenUserCNT();
