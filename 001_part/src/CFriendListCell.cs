@@ -13,6 +13,7 @@ public class CFriendListCell : UIReuseScrollViewCell
         EPOPUP_TYPE_INVITEPARTY = 3,
         EPOPUP_TYPE_INVITEGUILD = 4,
         EPOPUP_TYPE_DELETEBLOCK = 5,
+        EPOPUP_TYPE_BLOCK       = 6,
     }
 
     public UISprite m_RaceSprite;                  // 플레이어 종족
@@ -139,6 +140,7 @@ public class CFriendListCell : UIReuseScrollViewCell
                     }
                 }
             }
+            m_PopupList.Add(EFRIENDPOPUP_TYPE.EPOPUP_TYPE_BLOCK);
         }
         else
         {
@@ -176,6 +178,10 @@ public class CFriendListCell : UIReuseScrollViewCell
                 case EFRIENDPOPUP_TYPE.EPOPUP_TYPE_DELETEBLOCK:
                     m_MenuBtn[i].InterfaceMsgID = 3031;
                     m_MenuBtn[i].ClickCallBack = DeleteBlock;
+                    break;
+                case EFRIENDPOPUP_TYPE.EPOPUP_TYPE_BLOCK:
+                    m_MenuBtn[i].InterfaceMsgID = 3029;
+                    m_MenuBtn[i].ClickCallBack = Block;
                     break;
             }
 
@@ -232,6 +238,12 @@ public class CFriendListCell : UIReuseScrollViewCell
     void InviteGuild()
     {
         Global.NetworkMgr.ReqInviteGuild(m_Data.m_Idx);
+    }
+
+    // The block list the messenger's block tab shows (kept on the device).
+    void Block()
+    {
+        Global.FriendMgr.InsertBlock(m_Data.m_Idx, m_Data.m_Race, m_Data.m_Class, m_Data.m_CharName);
     }
 
     void DeleteBlock()

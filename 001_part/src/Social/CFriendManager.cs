@@ -85,6 +85,21 @@ public class CFriendManager
         return m_BlockList.Exists(b => b.CharacterIdx == CharacterIdx);
     }
 
+    /// <summary>Blocks a character: it joins the block list, which is written back to the device.</summary>
+    public void InsertBlock(ulong CharacterIdx, byte Race, byte Class, string Name)
+    {
+        if (IsBlockUser(CharacterIdx))
+            return;
+        sBLockInfo info;
+        info.CharacterIdx = CharacterIdx;
+        info.Race = Race;
+        info.Class = Class;
+        info.szName = Name ?? string.Empty;
+        m_BlockList.Add(info);
+        m_BlockListChanged = true;
+        EndWriteBlockList();
+    }
+
     public void DeleteBlock(ulong CharacterIdx)
     {
         if (m_BlockList.RemoveAll(b => b.CharacterIdx == CharacterIdx) > 0)
