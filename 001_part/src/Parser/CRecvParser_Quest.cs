@@ -126,7 +126,20 @@ public class CRecvParser_Quest
 
 		Global.QuestMgr.SetQuestInfo(Ans.QuestInfo);
 		RedrawQuest();
+
+		// A guide that starts with this quest begins now.
+		CGuideWindow Guide = GuideWindow();
+		if (Guide != null)
+			Guide.CheckStartGuide(Ans.QuestInfo.QuestId);
 		return true;
+	}
+
+	/// <summary>The tutorial guide window while the character has a guide to run (null: none).</summary>
+	static CGuideWindow GuideWindow()
+	{
+		if (Global.GameMgr.m_GuideData == null)
+			return null;
+		return Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM);
 	}
 
 	/// <summary>
@@ -151,6 +164,11 @@ public class CRecvParser_Quest
 			Global.WindowMgr.CreateMsgItemBox(IGlobal.DataMgr.GetGameText(Def.Value.NameId), null, RewardList);
 
 		RedrawQuest();
+
+		// A guide that starts when this quest ends begins now (and the level limits are checked).
+		CGuideWindow Guide = GuideWindow();
+		if (Guide != null)
+			Guide.CheckEndGuide(Ans.QuestId);
 		Global.QuestMgr.AutoQuestReq();
 		return true;
 	}
