@@ -1762,6 +1762,8 @@ public class CWindowManager : IMark {
 	public void AnsEnterMap()
 	{
 		ShowBaseWindow();
+		// The bottom bar shows the hero's quick slots (skills, potions).
+		Global.SlotMgr.UpdateSkillUI();
         if(Global.MiniMap != null)
             Global.MiniMap.StartUpdateTerrain();
 	}

@@ -169,12 +169,20 @@ public class CSlotManager
             UpdateQuickSlot(Infos[i]);
     }
 
-    /// <summary>Binds the HP and SP potion slots of the bottom window to what they hold.</summary>
+    /// <summary>
+    /// Binds the bottom window to the quick slots: its skill icons to the hero's skills in the
+    /// skill slots (EQUICK_SLOT 0, 1, ... below QUICK_HP), its potion slots to the HP and SP items.
+    /// </summary>
     public void UpdateSkillUI()
     {
         CBottomWindow Bottom = Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.WINDOW_BOTTOM);
         if (Bottom == null)
             return;
+        for (int i = 0; i < Bottom.m_SkillIcon.Length && i < (int)EQUICK_SLOT.QUICK_HP; ++i)
+        {
+            ushort SkillId = GetQuitSlotItemID((EQUICK_SLOT)i);
+            Bottom.BindSkill(SkillId != 0 ? Global.SkillMgr.GetHeroSkillLearnList(SkillId) : null, i);
+        }
         EQUICK_SLOT[] Potions = { EQUICK_SLOT.QUICK_HP, EQUICK_SLOT.QUICK_SP };
         for (ushort i = 0; i < Potions.Length; ++i)
         {
