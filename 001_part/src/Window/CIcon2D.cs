@@ -413,10 +413,15 @@ public class CIcon2D : CBaseIcon
 /// </summary>
 public class CItemIcon2D : CIcon2D
 {
-    /// <summary>Shows Item; a copy (bCopy) only shows it and is not linked to it.</summary>
+    /// <summary>
+    /// Shows Item (an icon kept hidden while empty, as the character info's are, shows with it); a
+    /// copy (bCopy) only shows it and is not linked to it.
+    /// </summary>
     public void BindItem(CItem Item, bool bCopy = false)
     {
         SetItem(Item);
+        if (Item != null)
+            GlobalUtill.GameObjectActive(gameObject, true);
         if (Item != null && bCopy == false && Item.LinkIcon != this)
             Item.AddLinkIcon(this);
     }

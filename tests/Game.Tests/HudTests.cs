@@ -1,0 +1,183 @@
+using PacketDef;
+using PacketDataDef;
+using UnityEngine;
+using Xunit;
+
+// The HUD and the social windows as the first scene joins them: the bottom bar's skill slots, the
+// character info, the friend menu and the block list, the achievement tabs, the options, the
+// tutorial guide and the pet page.
+public class HudTests
+{
+    static void Scene()
+    {
+        Global.WindowMgr.ClearWindowID();
+        World.GameScene();
+        Global.QuestMgr.Init();
+        Global.FriendMgr.Clear();
+    }
+
+    static ITEM_INFO Item(long Idx, ushort ItemId, ushort Pos)
+    {
+        return new ITEM_INFO() { Idx = Idx, ItemId = ItemId, Pos = Pos, Amount = 1 };
+    }
+
+    static CItem IconItem(string Path)
+    {
+        return GameObject.Find(Path).GetComponentInChildren<CItemIcon2D>().m_Item;
+    }
+
+    [Fact]
+    public void ASkillInASkillSlotShowsOnTheBottomBar()
+    {
+        Scene();
+        World.Hero(null, new[] { new SKILL_INFO() { SkillId = 101, Lev = 1 } });
+        CBottomWindow Bottom = Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.WINDOW_BOTTOM);
+        Assert.False(Bottom.m_SkillIcon[0].gameObject.activeSelf);
+
+        ANS_UPDATEQUICKSLOT Slot = new ANS_UPDATEQUICKSLOT() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_UPDATE_QUICKSLOT) };
+        Slot.QuickSlotInfo = new QUICKSLOT_INFO() { Pos = 0, Id = 101 };
+        World.Answer(Slot);
+        Assert.True(Bottom.IsBindSkill(101));
+        Assert.True(Bottom.m_SkillIcon[0].gameObject.activeSelf);
+        Assert.Equal(1, Bottom.GetSetQuickSlotCnt());
+
+        // A skill the hero has not learned leaves the slot empty.
+        Slot.QuickSlotInfo.Id = 999;
+        World.Answer(Slot);
+        Assert.Equal(0, Bottom.GetSetQuickSlotCnt());
+    }
+
+    [Fact]
+    public void AnotherCharactersInfoShowsItsWornItemsOnTheNormalAndCostumeTabs()
+    {
+        Scene();
+        World.Hero();
+        ANS_VIEWCHARACTERINFO Ans = new ANS_VIEWCHARACTERINFO() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_VIEWCHARACTERINFO), bCharacter = 1, EquipItemNum = 2 };
+        World.Answer(Ans, new VIEWCHARACTER_INFO() { Idx = 12, szName = "Borin", Race = 1, Class = 1, Lev = 30, GearScore = 120, szGuildName = "" },
+                     Item(1, 1, (ushort)EITEM_EQUIP.EQUIP_SLOT_RWEAPON), Item(2, 8, (ushort)EITEM_EQUIP.EQUIP_SLOT_COS_RWEAPON));
+        CCharacterInfoWindow Win = Global.WindowMgr.GetActiveWindow<CCharacterInfoWindow>(EWINDOW_ID.CharacterInfoWindow);
+        Assert.True(Win.IsActive());
+        Assert.Contains("Borin", Win.m_InfoLabel.text);
+        Assert.Equal((ushort)1, IconItem("CharacterInfoWindow/m_IconPos[9]").m_ItemDefID);   // the weapon's icon
+
+        EngineHost.Frame();
+        Assert.True(EngineHost.Click("CharacterInfoWindow/m_Toggle"));
+        Assert.Equal((ushort)8, IconItem("CharacterInfoWindow/m_IconPos[7]").m_ItemDefID);   // the costume weapon's
+        Assert.Null(IconItem("CharacterInfoWindow/m_IconPos[9]"));
+    }
+
+    [Fact]
+    public void AFriendBlockedFromItsMenuIsListedAndItsPartyInviteIsDeclined()
+    {
+        Scene();
+        World.Hero();
+        ANS_FRIENDLIST Friends = new ANS_FRIENDLIST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_FRIENDLIST), FriendInfoNum = 1 };
+        World.Answer(Friends, new FRIEND_INFO() { Idx = 11, szName = "Aria", Race = 1, Class = 1, Lev = 12, bConnect = 1 });
+        CMessengerWindow Win = Global.WindowMgr.GetDynamicWindow<CMessengerWindow>(EWINDOW_ID.MessengerWindow);
+        try
+        {
+            Assert.True(EngineHost.Click("m_Grid/Cell0"));
+            Assert.Equal("Block", GameObject.Find("EWINDOW_93/m_BackWindow").transform.GetChild(4).GetComponentInChildren<UILabel>().text);
+            Assert.True(EngineHost.Click("EWINDOW_93/m_BackWindow/PopUpMenuButton#5"));
+            Assert.True(Global.FriendMgr.IsBlockUser(11));
+
+            EngineHost.Frame();
+            Assert.True(EngineHost.Click("MessengerWindow/m_Toggle[1]"));
+            Assert.Equal("Aria", GameObject.Find("m_Grid/Cell0/m_CharNameLabel").GetComponent<UILabel>().text);
+
+            using (World.Peer Srv = new World.Peer())
+            {
+                REQ_JOINPARTY Invite = new REQ_JOINPARTY() { Header = new USERPACKET_HEADER(EPAKCETCMD.REQ_JOINPARTY) };
+                Invite.MemberInfo = new PARTYMEMBER_INFO() { Idx = 11, szName = "Aria" };
+                World.Answer(Invite);
+                ANS_JOINPARTY Ans = Srv.Read<ANS_JOINPARTY>(EPAKCETCMD.ANS_JOINPARTY);
+                Assert.Equal(0, Ans.bAccept);
+            }
+        }
+        finally
+        {
+            Global.FriendMgr.DeleteBlock(11);
+        }
+    }
+
+    [Fact]
+    public void OnlyTheChosenAchievementTabsListShows()
+    {
+        Scene();
+        World.Hero();
+        CAchieveWindow Win = Global.WindowMgr.GetDynamicWindow<CAchieveWindow>(EWINDOW_ID.AchieveWindow);
+        EngineHost.Frame();
+        Assert.True(Win.m_DailyAchieveObj.activeSelf);
+        Assert.False(Win.m_HeroAhcieve_Grid.gameObject.activeInHierarchy);
+
+        Assert.True(EngineHost.Click("AchieveWindow/m_Toggle[2]"));
+        Assert.True(Win.m_HeroAhcieve_Grid.gameObject.activeInHierarchy);
+        Assert.False(Win.m_DailyAhcieve_Grid.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void OpeningTheOptionsAsksNothingAndASmallDeviceKeepsTheLowestQuality()
+    {
+        Scene();
+        World.Hero();
+        try
+        {
+            // This machine has more than 1 GB (CheckSystem at the start).
+            CGameOptionWindow Option = Global.WindowMgr.GetDynamicWindow<CGameOptionWindow>(EWINDOW_ID.GameOptionWindow);
+            Assert.Null(Global.WindowMgr.PopUp_Root.GetComponentInChildren<CMsgBox>());
+            Assert.Equal(Global.GameMgr.m_Option.GraphicQualityPercent, Option.m_GraphicQuality.value);
+
+            // A device of 1 GB or less is told so and held at the lowest quality.
+            Global.GameMgr.m_Option.IsSystemMemory1G = false;
+            Option.m_GraphicQuality.value = 0.75f;
+            Assert.Equal(0f, Option.m_GraphicQuality.value);
+            Assert.Equal(IGlobal.DataMgr.GetInterFaceText(12058), Global.WindowMgr.PopUp_Root.GetComponentInChildren<CMsgBox>().m_TextLabel.text);
+        }
+        finally
+        {
+            PlayerPrefs.DeleteAll();
+        }
+    }
+
+    [Fact]
+    public void ReceivingTheGuidesStartQuestStartsTheGuide()
+    {
+        Scene();
+        World.Hero();
+        try
+        {
+            Global.GameMgr.LoadCharacterData(78);
+            Global.WindowMgr.ActiveWindow(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM, true);
+            CGuideWindow Guide = Global.WindowMgr.GetDynamicWindow<CGuideWindow>(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM);
+            Guide.UpdateState();
+            Assert.False(Guide.IsGuide);
+            Assert.False(Guide.m_GuidOpenBtn.gameObject.activeInHierarchy);
+
+            // Guide 1 starts with main quest 102.
+            ANS_ADDQUEST Add = new ANS_ADDQUEST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ADDQUEST) };
+            Add.QuestInfo = new QUEST_INFO() { QuestId = 102, State = (byte)EQUEST_STATE.QUEST_STATE_DOING };
+            World.Answer(Add);
+            Assert.True(Guide.IsGuide);
+            Assert.True(Guide.m_GuidOpenBtn.gameObject.activeInHierarchy);
+        }
+        finally
+        {
+            PlayerPrefs.DeleteAll();
+        }
+    }
+
+    [Fact]
+    public void TheHeroMenusPetButtonListsThePetsOfThePetSlots()
+    {
+        Scene();
+        World.Hero(new[] { Item(3, 902, (ushort)EITEM_SLOT_POS.SLOT_PET_POS) });
+        Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
+        EngineHost.Frame();
+        Assert.True(EngineHost.Click("MainMenuBtns/Category/SummonButton"));
+        Assert.True(EngineHost.Click("MainMenuBtns/Btns/Summon/PetButton"));
+
+        CPetWindow Pet = Global.WindowMgr.GetActiveWindow<CPetWindow>(EWINDOW_ID.PET_INVENTORY);
+        Assert.Equal(1, Pet.m_Grid.MaxCellData);
+        Assert.Equal(IGlobal.DataMgr.GetNameText(15902), GameObject.Find("PET_INVENTORY/m_Grid/Cell0/m_NameLabel").GetComponent<UILabel>().text);
+    }
+}
