@@ -507,6 +507,11 @@ namespace GameServer
             foreach (Dictionary<string, string> S in SkillDef.Rows)
                 if (Table.Num(S, "GroupStep") <= 1)
                     C.Skills[(ushort)Table.Num(S, "Id")] = 1;
+            // and on the bottom bar's skill slots (EQUICK_SLOT 0, 1, ... below the potions)
+            byte SkillSlot = 0;
+            foreach (ushort SkillId in C.Skills.Keys)
+                if (SkillSlot < (byte)EQUICK_SLOT.QUICK_HP)
+                    C.QuickSlots[SkillSlot++] = SkillId;
             // achievements: none claimed; the first one's first step is reached, so its reward waits
             bool bFirst = true;
             foreach (AchieveDef A in AchieveDefs)
