@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -84,5 +88,43 @@ public class DataTests
         EngineHost.RunFrames(2);
         Assert.Equal("Cancel", Text.text);
         Assert.Null(Label.GetComponent<CLabelControl>());
+    }
+
+    // The world tables the server stand-in's side fills (regen, monsters, NPCs, booty, quests, events, dungeons, skills).
+    static readonly string[] WorldTables = { "regendef", "npcfunclist", "npcfriendship", "npcfriendshipInfo", "npcfriendshipgift",
+        "npcfriendshipgiftamount", "npcfriendshipreward", "npcportal", "bootydef", "bootyexptable", "bootyexppricetable",
+        "characterlivingcontentsbaitlist", "skillaction", "indundef", "indunreward", "guildevent", "arenaevent",
+        "arenaeventrankingreward", "cashshopcategoryevent", "characterevent", "charactereventrewardlist" };
+
+    [Fact]
+    public void EveryTableLoadsAndEveryLiteralTextIdResolvesInEachOfferedLanguage()
+    {
+        List<string> Missing = new List<string>();
+        Application.LogCallback Log = (Text, Stack, Type) => { if (Text.StartsWith("TextAsset == null")) Missing.Add(Text.Split(' ').Last()); };
+        Application.logMessageReceived += Log;
+        try { World.LoadedScene(); }
+        finally { Application.logMessageReceived -= Log; }
+        Assert.Empty(Missing.Except(WorldTables));
+
+        // Every id the code passes to the interface text lookup as a number.
+        HashSet<uint> Ids = new HashSet<uint>();
+        foreach (string File_ in Directory.GetFiles(Path.Combine(World.Root, "001_part", "src"), "*.cs", SearchOption.AllDirectories))
+            foreach (Match M in Regex.Matches(File.ReadAllText(File_), @"GetInterFaceText\(\s*\(?(?:uint\))?\s*(\d+)u?\s*\)"))
+                Ids.Add(uint.Parse(M.Groups[1].Value));
+        Assert.True(Ids.Count > 250);
+
+        CDataManager Data = IGlobal.DataMgr;
+        foreach (ELANGUAGE_TYPE Language in GlobalLocal.GetLanguageList().Reverse())
+        {
+            string Cancel = Data.GetInterFaceText(2);
+            foreach (EDATA_IN_ASSET_NAME Table in new[] { EDATA_IN_ASSET_NAME.interfacetextlist, EDATA_IN_ASSET_NAME.nametextlist, EDATA_IN_ASSET_NAME.gametextlist })
+                Data.LoadAssetDynamicText(Table, Language);
+            Assert.True(EngineHost.RunUntil(() => Data.GetInterFaceText(2) != Cancel, 300));
+            EngineHost.RunFrames(5);
+            Data.LoadPatchTextList(Language);
+            Assert.NotNull(Data.GetPatchText(30000));
+            Assert.Empty(Ids.Select(Data.GetInterFaceText).Where(Text => Text.StartsWith("Err-")));
+            Assert.DoesNotContain("Err-", Data.GetNameText(Data.GetFieldDef(1000).Value.NameId));
+        }
     }
 }
