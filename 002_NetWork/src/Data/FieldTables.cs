@@ -1,7 +1,8 @@
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// Kinds of field (FieldDef Type column).
+/// Kinds of field (FieldDef Type column; the data also has 2 for dungeons, 3 for arenas). Ordinary
+/// fields have ids 1000..1998, dungeons and arenas 1999 and up (their SIndunDEF has the field id).
 /// </summary>
 public enum EFIELD_TYPE : ushort
 {
