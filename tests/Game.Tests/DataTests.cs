@@ -106,10 +106,10 @@ public class DataTests
         finally { Application.logMessageReceived -= Log; }
         Assert.Empty(Missing.Except(WorldTables));
 
-        // Every id the code passes to the interface text lookup as a number.
+        // Every id the code passes to the interface text lookup as a number (also through a button's text or a menu entry).
         HashSet<uint> Ids = new HashSet<uint>();
         foreach (string File_ in Directory.GetFiles(Path.Combine(World.Root, "001_part", "src"), "*.cs", SearchOption.AllDirectories))
-            foreach (Match M in Regex.Matches(File.ReadAllText(File_), @"GetInterFaceText\(\s*\(?(?:uint\))?\s*(\d+)u?\s*\)"))
+            foreach (Match M in Regex.Matches(File.ReadAllText(File_), @"(?:GetInterFaceText|SetText|InterfaceMsgID =)\s*\(?\s*\(?(?:uint\))?\s*(\d+)u?\b"))
                 Ids.Add(uint.Parse(M.Groups[1].Value));
         Assert.True(Ids.Count > 250);
 
