@@ -16,27 +16,11 @@ namespace GameServer
             On(EPAKCETCMD.REQ_USE_ITEM, UseItem);
             On(EPAKCETCMD.REQ_USEBOX_ITEM, UseBoxItem);
             On(EPAKCETCMD.REQ_REMOVE_ITEM, RemoveItem);
-            On(EPAKCETCMD.REQ_PICK_ITEM, (C, P) =>
-            {
-                // nothing is ever dropped here, so there is nothing to pick up
-                REQ_PICKITEM Req = Read<REQ_PICKITEM>(P);
-                Send(C, new ANS_PICKITEM { Header = H(EPAKCETCMD.ANS_PICK_ITEM, ERR_NOT_FOUND), Id = Req.Id });
-            });
             On(EPAKCETCMD.REQ_EXTRACTING_ITEM, ExtractingItem);
             On(EPAKCETCMD.REQ_MAKING_ITEM, MakingItem);
             On(EPAKCETCMD.REQ_UPDATE_ITEM_LIFETIME, UpdateItemLifeTime);
             On(EPAKCETCMD.REQ_LEVELUPBOOTY, LevelUpBooty);
-            On(EPAKCETCMD.REQ_GIFTLIST, (C, P) =>
-            {
-                // the stand-in keeps no gifts: the list is empty
-                Send(C, new ANS_GIFTLIST { Header = H(EPAKCETCMD.ANS_GIFTLIST, C.Character == null ? ERR_FAIL : (short)0), GiftNum = 0 });
-            });
             On(EPAKCETCMD.REQ_NPC_SHOP_ITEMLIST, NpcShopItemList);
-            On(EPAKCETCMD.REQ_NPC_TALK, (C, P) =>
-            {
-                REQ_NPCTALK Req = Read<REQ_NPCTALK>(P);
-                Send(C, new ANS_NPCTALK { Header = H(EPAKCETCMD.ANS_NPC_TALK, C.Character == null ? ERR_FAIL : (short)0), Id = Req.Id });
-            });
         }
 
         static bool IsEquipPos(ushort Pos) { return Pos < (ushort)EITEM_EQUIP.EQUIP_SLOT_END; }
@@ -46,14 +30,22 @@ namespace GameServer
             return Pos >= (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS && Pos < (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS + Ch.InvenMaxSize;
         }
 
+        /// <summary>The slot where a living-contents tool (fishing rod, pick) is held.</summary>
+        const ushort TOOL_POS = (ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS;
+
+        /// <summary>An equip slot or the tool slot.</summary>
+        static bool IsWornPos(ushort Pos) { return IsEquipPos(Pos) || Pos == TOOL_POS; }
+
         bool FitsSlot(Item I, ushort Pos)
         {
-            if (I == null || !IsEquipPos(Pos))
+            if (I == null || !IsWornPos(Pos))
                 return true;
+            if (Pos == TOOL_POS)
+                return State.LivingContents.Find("ItemId", I.ItemId) != null;
             return State.EquipSlotOf(I.ItemId) == Pos;
         }
 
-        /// <summary>REQ_EQUIP_ITEM: the items in SrcPos and DestPos swap (put on, take off, or change); the map sees the change.</summary>
+        /// <summary>REQ_EQUIP_ITEM: the items in SrcPos and DestPos swap (put on, take off, or change; a living-contents tool into the tool slot); the map sees the change of what is worn.</summary>
         void EquipItem(Connection C, byte[] P)
         {
             REQ_EQUIPITEM Req = Read<REQ_EQUIPITEM>(P);
@@ -63,11 +55,11 @@ namespace GameServer
             if (Ch == null) Rtn = ERR_FAIL;
             else
             {
-                bool SrcOk = IsEquipPos(Req.SrcPos) || IsBagPos(Ch, Req.SrcPos);
-                bool DestOk = IsEquipPos(Req.DestPos) || IsBagPos(Ch, Req.DestPos);
+                bool SrcOk = IsWornPos(Req.SrcPos) || IsBagPos(Ch, Req.SrcPos);
+                bool DestOk = IsWornPos(Req.DestPos) || IsBagPos(Ch, Req.DestPos);
                 Item Src = Ch.ItemAt(Req.SrcPos), Dest = Ch.ItemAt(Req.DestPos);
                 if (!SrcOk || !DestOk || Req.SrcPos == Req.DestPos || (Src == null && Dest == null)) Rtn = ERR_FAIL;
-                else if (!IsEquipPos(Req.SrcPos) && !IsEquipPos(Req.DestPos)) Rtn = ERR_FAIL; // not an equip move
+                else if (!IsWornPos(Req.SrcPos) && !IsWornPos(Req.DestPos)) Rtn = ERR_FAIL; // not an equip move
                 else if (!FitsSlot(Src, Req.DestPos) || !FitsSlot(Dest, Req.SrcPos)) Rtn = ERR_FAIL;
                 else
                 {
@@ -150,7 +142,7 @@ namespace GameServer
             return I;
         }
 
-        /// <summary>REQ_USE_ITEM: one use (or Amount) of the item is spent; a potion restores HP (and MP) by its price.</summary>
+        /// <summary>REQ_USE_ITEM: one use (or Amount) of the item is spent; its influences go on; a potion restores HP by its Value (else its price).</summary>
         void UseItem(Connection C, byte[] P)
         {
             REQ_USEITEM Req = Read<REQ_USEITEM>(P);
@@ -167,9 +159,11 @@ namespace GameServer
             Ans.Header = H(EPAKCETCMD.ANS_USE_ITEM);
             Ans.ItemInfo = I.Info();
             Send(C, Ans);
+            ApplyInfluences(C, "ItemId", I.ItemId, null);
             if ((EITEM_TYPE)State.Row(I.ItemId).Type == EITEM_TYPE.ITEM_TYPE_POTION)
             {
-                Ch.Hp = Math.Min(Ch.MaxHp, Ch.Hp + Math.Max(10, State.Row(I.ItemId).Price) * (int)Amount);
+                ItemRow Def = State.Row(I.ItemId);
+                Ch.Hp = Math.Min(Ch.MaxHp, Ch.Hp + (Def.Value > 0 ? Def.Value : Math.Max(10, Def.Price)) * (int)Amount);
                 SYN_CHARACTERHP Hp = new SYN_CHARACTERHP { Header = H(EPAKCETCMD.SYN_UPDATE_CHARACTER_HP), Id = Ch.Id, CurHp = Ch.Hp, MaxHp = Ch.MaxHp };
                 if (C.InMap) SendToMap(C, Pack(Hp), true); else Send(C, Hp);
             }
@@ -290,22 +284,33 @@ namespace GameServer
             Send(C, new ANS_UPDATEITEMLIFETIME { Header = H(EPAKCETCMD.ANS_UPDATE_ITEM_LIFETIME), ItemInfo = I.Info(), PointNum = 1 }, Ch.PointInfo(Dia));
         }
 
-        /// <summary>REQ_LEVELUPBOOTY: a held booty goes up a level for 100 x level of the price currency.</summary>
+        /// <summary>
+        /// REQ_LEVELUPBOOTY: a booty (one not yet collected counts as level 0) goes up a level for the
+        /// SBootyExpPrice row of its exp table at its level (price type 0: gold, else diamonds), while
+        /// its exp table has a next level.
+        /// </summary>
         void LevelUpBooty(Connection C, byte[] P)
         {
             REQ_LEVELUPBOOTY Req = Read<REQ_LEVELUPBOOTY>(P);
             Character Ch = C.Character;
             BOOTY_INFO B;
             ushort PriceType = Req.PriceType == 0 ? (ushort)EPOINT_TYPE.GOLD : (ushort)EPOINT_TYPE.DIAMOND;
-            if (Ch == null || !Ch.Booty.TryGetValue(Req.BootyId, out B))
+            Dictionary<string, string> Def = State.BootyDef.Find("Id", Req.BootyId);
+            if (Ch == null || Def == null)
             {
                 Send(C, new ANS_LEVELUPBOOTY { Header = H(EPAKCETCMD.ANS_LEVELUPBOOTY, ERR_NOT_FOUND) });
                 return;
             }
-            long Cost = 100L * Math.Max((byte)1, B.Lev);
-            if (Ch.Point(PriceType) < Cost)
+            if (!Ch.Booty.TryGetValue(Req.BootyId, out B) || B.Amount <= 0)
+                B = new BOOTY_INFO { BootyId = Req.BootyId, Amount = 1, Lev = 0 };
+            long ExpTable = Table.Num(Def, "ExpTableId");
+            Dictionary<string, string> Price = State.BootyExpPrice.Rows.Find(r => Table.Num(r, "Id") == ExpTable && Table.Num(r, "Lev") == B.Lev && Table.Num(r, "PriceType") == Req.PriceType);
+            bool bNext = State.BootyExpTable.Rows.Exists(r => Table.Num(r, "Id") == ExpTable && Table.Num(r, "Lev") == B.Lev + 1);
+            long Cost = Table.Num(Price, "Price");
+            short Rtn = Price == null || !bNext ? ERR_FULL : (Ch.Point(PriceType) < Cost ? ERR_NOT_ENOUGH : (short)0);
+            if (Rtn < 0)
             {
-                Send(C, new ANS_LEVELUPBOOTY { Header = H(EPAKCETCMD.ANS_LEVELUPBOOTY, ERR_NOT_ENOUGH), BootyInfo = B });
+                Send(C, new ANS_LEVELUPBOOTY { Header = H(EPAKCETCMD.ANS_LEVELUPBOOTY, Rtn), BootyInfo = B });
                 return;
             }
             Ch.Points[PriceType] = Ch.Point(PriceType) - Cost;
