@@ -90,12 +90,6 @@ public class DataTests
         Assert.Null(Label.GetComponent<CLabelControl>());
     }
 
-    // The world tables the server stand-in's side fills (regen, monsters, NPCs, booty, quests, events, dungeons, skills).
-    static readonly string[] WorldTables = { "regendef", "npcfunclist", "npcfriendship", "npcfriendshipInfo", "npcfriendshipgift",
-        "npcfriendshipgiftamount", "npcfriendshipreward", "npcportal", "bootydef", "bootyexptable", "bootyexppricetable",
-        "characterlivingcontentsbaitlist", "skillaction", "indundef", "indunreward", "guildevent", "arenaevent",
-        "arenaeventrankingreward", "cashshopcategoryevent", "characterevent", "charactereventrewardlist" };
-
     [Fact]
     public void EveryTableLoadsAndEveryLiteralTextIdResolvesInEachOfferedLanguage()
     {
@@ -104,7 +98,7 @@ public class DataTests
         Application.logMessageReceived += Log;
         try { World.LoadedScene(); }
         finally { Application.logMessageReceived -= Log; }
-        Assert.Empty(Missing.Except(WorldTables));
+        Assert.Empty(Missing);
 
         // Every id the code passes to the interface text lookup as a number (also through a button's text or a menu entry).
         HashSet<uint> Ids = new HashSet<uint>();
