@@ -568,15 +568,17 @@ public class CRecvParser_Character
 		Global.NoticePopupMgr.ShowSystemNoticePopup();
 		if (Global.GameMgr.m_GuideData != null && Global.HERO != null)
 		{
-			// A finished guide is dropped. An unfinished one is shown only when the hero is not
-			// being moved automatically, so it does not appear over a scripted move.
+			// A finished guide is dropped. An unfinished one is created, shown and started (later
+			// entries refresh its quests) only when the hero is not being moved automatically, so
+			// it does not appear over a scripted move.
 			if (Global.GameMgr.m_GuideData.CheckEndActiveGuide())
 			{
 				Global.GameMgr.m_GuideData = null;
 			}
 			else if (!Global.HERO.AutoManager.QuestMapMove && !Global.HERO.ObjectState.IsAutoMove)
 			{
-				Global.WindowMgr.ActiveWindow(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM, false);
+				Global.WindowMgr.ActiveWindow(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM, true);
+				Global.WindowMgr.GetDynamicWindow<CGuideWindow>(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM).UpdateState();
 			}
 		}
 		// The load is ended before the waiting and loading windows are hidden, so the transition

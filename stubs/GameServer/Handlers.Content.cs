@@ -213,23 +213,16 @@ namespace GameServer
             return Q;
         }
 
-        /// <summary>REQ_ADDQUEST: a quest that starts by itself (questdef Attrib bit 0) and may be received now.</summary>
+        /// <summary>REQ_ADDQUEST: a quest that may be received now and starts by itself (questdef Attrib bit 0) or is given by the NPC the character talked to last (OrderNpcId).</summary>
         void AddQuest(Connection C, byte[] P)
         {
             REQ_ADDQUEST Req = Read<REQ_ADDQUEST>(P);
             Character Ch = C.Character;
             Dictionary<string, string> Def = State.QuestDef.Find("Id", Req.QuestId);
-            short Rtn = Ch == null || Def == null ? ERR_NOT_FOUND : (!CanReceive(Ch, Def) ? ERR_EXISTS : ((Table.Num(Def, "Attrib") & 1) == 0 ? ERR_FAIL : (short)0));
+            short Rtn = Ch == null || Def == null ? ERR_NOT_FOUND : (!CanReceive(Ch, Def) ? ERR_EXISTS
+                : ((Table.Num(Def, "Attrib") & 1) == 0 && Table.Num(Def, "OrderNpcId") != Ch.TalkNpcId ? ERR_FAIL : (short)0));
             QUEST_INFO Q = Rtn == 0 ? Receive(C, Req.QuestId) : new QUEST_INFO { QuestId = Req.QuestId };
             Send(C, new ANS_ADDQUEST { Header = H(EPAKCETCMD.ANS_ADDQUEST, Rtn), QuestInfo = Q });
-        }
-
-        /// <summary>Talking to the NPC NpcId gives the quests it hands out (questdef OrderNpcId) that may be received now.</summary>
-        void GiveQuests(Connection C, ushort NpcId)
-        {
-            foreach (Dictionary<string, string> Def in State.QuestDef.Rows)
-                if (Table.Num(Def, "OrderNpcId") == NpcId && CanReceive(C.Character, Def))
-                    Send(C, new ANS_ADDQUEST { Header = H(EPAKCETCMD.ANS_ADDQUEST), QuestInfo = Receive(C, (ushort)Table.Num(Def, "Id")) });
         }
 
         /// <summary>

@@ -271,7 +271,7 @@ namespace GameServer
             Send(C, new ANS_PICKITEM { Header = H(EPAKCETCMD.ANS_PICK_ITEM), Id = D.Id, ItemNum = (ushort)Items.Count, PointNum = (ushort)Points.Count, BootyNum = (ushort)Booty.Count }, Items, Points, Booty);
         }
 
-        /// <summary>REQ_NPC_TALK: an NPC of the character's field; the talk gives the NPC's quests and counts for talk quests.</summary>
+        /// <summary>REQ_NPC_TALK: an NPC of the character's field; the talk counts for talk quests, and the NPC's quests may be received (REQ_ADDQUEST) after it.</summary>
         void NpcTalk(Connection C, byte[] P)
         {
             REQ_NPCTALK Req = Read<REQ_NPCTALK>(P);
@@ -281,8 +281,8 @@ namespace GameServer
             Send(C, new ANS_NPCTALK { Header = H(EPAKCETCMD.ANS_NPC_TALK, N == null ? ERR_NOT_FOUND : (short)0), Id = Req.Id });
             if (N == null)
                 return;
+            Ch.TalkNpcId = N.NpcId;
             QuestEvent(C, EQUEST_SUBJECTTYPE.QUEST_SUBJECTTYPE_TALK, N.NpcId);
-            GiveQuests(C, N.NpcId);
         }
 
         //==================================================================================

@@ -78,6 +78,7 @@ namespace GameServer
         public Dictionary<ushort, DateTime> SkillReady = new Dictionary<ushort, DateTime>();
         public Dictionary<ushort, QUEST_INFO> Quests = new Dictionary<ushort, QUEST_INFO>();
         public List<ushort> CompletedQuests = new List<ushort>();
+        public ushort TalkNpcId;                // the NPC last talked to: its quests may be received
         public Dictionary<ushort, ATTEND_INFO> Attend = new Dictionary<ushort, ATTEND_INFO>();
         public Dictionary<ushort, ushort> CashBuyCount = new Dictionary<ushort, ushort>();
         public List<ulong> Friends = new List<ulong>();

@@ -216,7 +216,7 @@ public class ContentTests
         CMissionWindow Win = Global.WindowMgr.GetDynamicWindow<CMissionWindow>(EWINDOW_ID.MISSION);
         Assert.Equal(2, Win.m_TypeGrid.MaxCellData);
         Assert.Equal((ushort)10, Win.GetGroup());           // the giver of the quest in progress
-        string[] Text = { "Talk to the camp captain.\n3 / 3", "Defeat the wolves.\n2 / 5", "Clear the wolf den.\n0 / 8", "", "" };
+        string[] Text = { "Defeat three wolves in the wolf den.\n3 / 3", "Defeat the wolves.\n2 / 5", "Clear the wolf den.\n0 / 8", "", "" };
         int[] Back = { 3, 1, 0, -1, -1 };                   // complete, active, none, cleared
         for (int i = 0; i < Win.m_MissionInfo.Length; ++i)
         {

@@ -140,18 +140,18 @@ public class HudTests
     }
 
     [Fact]
-    public void ReceivingTheGuidesStartQuestStartsTheGuide()
+    public void TheFieldEntryStartsTheGuideWhichALevelUpChecksAndItsStartQuestBegins()
     {
         Scene();
-        World.Hero();
         try
         {
+            // a new character's guide comes with the field entry, before any hero menu was closed
             Global.GameMgr.LoadCharacterData(78);
-            Global.WindowMgr.ActiveWindow(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM, true);
-            CGuideWindow Guide = Global.WindowMgr.GetDynamicWindow<CGuideWindow>(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM);
-            Guide.UpdateState();
+            World.Hero();
+            CGuideWindow Guide = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM);
             Assert.False(Guide.IsGuide);
             Assert.False(Guide.m_GuidOpenBtn.gameObject.activeInHierarchy);
+            World.Answer(new SYN_CHARACTERLEVELUP() { Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_UPDATE_CHARACTER_LEVELUP), Id = Global.HERO.GetId(), Lev = 6, MaxExp = 100 });
 
             // Guide 1 starts with main quest 102.
             ANS_ADDQUEST Add = new ANS_ADDQUEST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ADDQUEST) };
@@ -179,5 +179,39 @@ public class HudTests
         CPetWindow Pet = Global.WindowMgr.GetActiveWindow<CPetWindow>(EWINDOW_ID.PET_INVENTORY);
         Assert.Equal(1, Pet.m_Grid.MaxCellData);
         Assert.Equal(IGlobal.DataMgr.GetNameText(15902), GameObject.Find("PET_INVENTORY/m_Grid/Cell0/m_NameLabel").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void TalkingToTheCaptainOpensItsWindowWhoseQuestButtonTakesAndHandsInItsQuest()
+    {
+        Scene();
+        World.Hero();
+        using (World.Peer Srv = new World.Peer())
+        {
+            World.Answer(new SYN_SPAWNNPC() { Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_SPAWN_NPC), Id = 40, NpcId = 10, PosX = 3f, PosY = 3f, DirY = 1f });
+            World.Answer(new ANS_NPCTALK() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_NPC_TALK), Id = 40 });
+            CNpcWindow Talk = Global.WindowMgr.GetActiveWindow<CNpcWindow>(EWINDOW_ID.WINDOW_NPC);
+            Assert.True(Talk.IsActive());
+            Assert.Equal("Camp Captain", Talk.m_NameLabel.text);
+            Assert.StartsWith(IGlobal.DataMgr.GetGameText(60101), Talk.m_QuestLabel.text);
+            Assert.Equal("Accept", Talk.m_QuestBtnLabel.text);
+            Assert.True(EngineHost.Click("WINDOW_NPC/m_QuestBtn"));
+            Assert.Equal((ushort)101, Srv.Read<REQ_ADDQUEST>(EPAKCETCMD.REQ_ADDQUEST).QuestId);
+
+            // received and done: the button hands it in
+            ANS_ADDQUEST Add = new ANS_ADDQUEST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ADDQUEST) };
+            Add.QuestInfo = new QUEST_INFO() { QuestId = 101, State = (byte)EQUEST_STATE.QUEST_STATE_COMPLETE, Progress = 3 };
+            World.Answer(Add);
+            Assert.Equal("Reward", Talk.m_QuestBtnLabel.text);
+            Assert.True(EngineHost.Click("WINDOW_NPC/m_QuestBtn"));
+            Assert.Equal((ushort)101, Srv.Read<REQ_QUESTREWARD>(EPAKCETCMD.REQ_QUESTREWARD).QuestId);
+
+            // rewarded: the captain offers its next quest; the back key closes the window
+            World.Answer(new ANS_QUESTREWARD() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_QUESTREWARD), QuestId = 101 });
+            Assert.StartsWith(IGlobal.DataMgr.GetGameText(60102), Talk.m_QuestLabel.text);
+            EngineHost.InjectKey(KeyCode.Escape);
+            EngineHost.RunFrames(3);
+            Assert.Null(Global.WindowMgr.GetActiveWindow<CNpcWindow>(EWINDOW_ID.WINDOW_NPC));
+        }
     }
 }

@@ -37,6 +37,14 @@ public class WorldTests
         return Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).First(n => ((CNpc)n).m_NpcDef.Value.Id == NpcId);
     }
 
+    /// <summary>The talk window of the NPC talked to offers QuestId: its quest button takes it.</summary>
+    static void TakeQuest(ushort QuestId)
+    {
+        Assert.True(Wait(() => GameObject.Find("WINDOW_NPC/m_QuestBtn") != null && Global.QuestMgr.GetWillRecvList().Exists(q => q.QuestId == QuestId)));
+        Assert.True(EngineHost.Click("PopUpRoot/m_PopUpUI/WINDOW_NPC/m_QuestBtn"));
+        Assert.True(Wait(() => Global.QuestMgr.IsActiveQuest(QuestId)));
+    }
+
     /// <summary>From the town (the NPCs) into the wolf den, the dungeon of the wolves, as the dungeon window enters it.</summary>
     static void ToTheWolves()
     {
@@ -68,8 +76,9 @@ public class WorldTests
             Assert.Empty(Living(EOBJECT_TYPE.OBJECT_MONSTER));
             Assert.True(EngineHost.Click("WindowRoot/m_BaseUIRoot/EWINDOW_9/NextTarget"));
             Assert.Equal("Camp Captain", Global.WindowMgr.GetActiveWindow<CTargetWindow>(EWINDOW_ID.TARGET).m_NameLabel.text);
-            // the hero walks up to the captain and talks to it: it hands out its quests
-            Assert.True(Wait(() => Global.QuestMgr.IsActiveQuest(101) && !Global.HERO.IsMove()));
+            // the hero walks up to the captain and talks to it: its window offers its quest
+            TakeQuest(101);
+            Assert.False(Global.HERO.IsMove());
             // the wolves of their den
             ToTheWolves();
             Assert.All(Living(EOBJECT_TYPE.OBJECT_MONSTER), m => Assert.Equal("Grey Wolf", m.ObjectIdentity.m_Name));
@@ -161,8 +170,11 @@ public class WorldTests
         try
         {
             Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 3));
+            // the captain's quests are taken only after talking to it
+            Assert.True(Global.NetworkMgr.ReqAddQuest(101));
             Assert.True(Global.NetworkMgr.ReqNpcTalk(Npc(CAPTAIN).GetId()));
-            Assert.True(Wait(() => Global.QuestMgr.IsActiveQuest(101) && Global.QuestMgr.IsActiveQuest(301)));
+            TakeQuest(101);
+            TakeQuest(301);
             // a talk to the ferryman is what 301 asks for
             Assert.True(Global.NetworkMgr.ReqNpcTalk(Npc(FERRYMAN).GetId()));
             Assert.True(Wait(() => Global.QuestMgr.IsRewardStandby(301)));
@@ -187,7 +199,7 @@ public class WorldTests
         {
             Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 3));
             Global.NetworkMgr.ReqNpcTalk(Npc(CAPTAIN).GetId());
-            Assert.True(Wait(() => Global.QuestMgr.IsActiveQuest(101)));
+            TakeQuest(101);
             Assert.True(Global.NetworkMgr.ReqQuestReward(101));
             Assert.True(Wait(() => !Global.NetworkMgr.IsNetLock(ENET_LOCK.QUEST)));
             Assert.True(Global.QuestMgr.IsActiveQuest(101));

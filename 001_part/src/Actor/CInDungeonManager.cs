@@ -81,14 +81,13 @@ public partial class CInDungeonManager
         m_Arena.AnsLoginSession();
     }
 
-    /// <summary>The game went to the background inside a dungeon: the dungeon is left.</summary>
+    /// <summary>The player chose to leave the dungeon (the back key's prompt): the server closes it (SYN_INDUNSTATE CLOSE) and ExitDungeon takes the hero back.</summary>
     public void EscapeGame()
     {
         if (!m_IsInDun)
             return;
         IsMatching = false;
-        m_Arena.DestroyState();
-        LeaveDungeon();
+        Global.NetworkMgr.ReqExitIndun();
     }
 
     /// <summary>Forgets the dungeon state (log out, back to the select screen).</summary>

@@ -105,7 +105,7 @@ public class CRecvParser_Npc
 
 		CNpcWindow Talk = Global.WindowMgr.GetActiveWindow<CNpcWindow>(EWINDOW_ID.WINDOW_NPC);
 		if (Talk != null && Talk.IsActive() && Npc.m_NpcDef.HasValue && Talk.NpcId == Npc.m_NpcDef.Value.Id && Talk.NpcWinType == ENPC_WIN_TYPE.NORMAL_TRADEMARK)
-			Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.WINDOW_NPC);
+			Talk.Close();
 
 		Global.ObjectMgr.DeleteObject(EOBJECT_TYPE.OBJECT_NPC, Syn.Id);
 		return true;
@@ -130,13 +130,9 @@ public class CRecvParser_Npc
 				Npc.Unit.LookAt(Global.HERO.Unit.GetPathFinderPos() - Npc.Unit.GetPathFinderPos());
 		}
 
-		CNpcWindow Talk = Global.WindowMgr.GetDynamicWindow<CNpcWindow>(EWINDOW_ID.WINDOW_NPC);
+		CNpcWindow Talk = CNpcWindow.Open();
 		if (Talk != null)
-		{
 			Talk.SetNpc(Npc.m_NpcDef.Value.Id, ENPC_WIN_TYPE.NORMAL_TRADEMARK);
-			if (!Talk.IsActive())
-				Talk.SetActiveWindow(true);
-		}
 		return true;
 	}
 

@@ -22,10 +22,14 @@ public class CRecvParser_Quest
 		m_Parser = Parser;
 	}
 
-	/// <summary>The quest spots follow the quests; the left quest list, the quest and mission screens are redrawn.</summary>
+	/// <summary>The quest spots follow the quests; the left quest list, the NPC talk, the quest and mission screens are redrawn.</summary>
 	static void RedrawQuest()
 	{
 		Global.QuestMgr.CheckQuestPos();
+
+		CNpcWindow Talk = Global.WindowMgr.GetActiveWindow<CNpcWindow>(EWINDOW_ID.WINDOW_NPC);
+		if (Talk != null && Talk.IsActive())
+			Talk.UpdateQuest();
 
 		CLeftQuestWindow LeftQuest = Global.WindowMgr.GetActiveWindow<CLeftQuestWindow>(EWINDOW_ID.WINDOW_LEFT_QUEST);
 		if (LeftQuest != null && LeftQuest.IsActive())

@@ -1,20 +1,47 @@
 using UnityEngine;
 
 /// <summary>
-/// The NPC talk window: the NPC's name, its job and the quest button the tutorial arrow points
-/// at. NpcWinType tells whether it was opened for an NPC or for an item (emblem).
+/// The NPC talk window (Windows/WINDOW_NPC), opened by the talk answer: the NPC's name, its job,
+/// the quest it gives or takes back (CQuestManager.NpcQuestState, as its marker shows) and the
+/// quest button the tutorial arrow points at, which accepts the quest (REQ_ADDQUEST) or hands it
+/// in (REQ_QUESTREWARD). NpcWinType tells whether it was opened for an NPC or for an item
+/// (emblem). Its id is above the loadable ranges, so it loads itself under the popup root and
+/// registers with the window manager; it sits on the display stack, so the back key closes it.
 /// </summary>
 public class CNpcWindow : CWindow
 {
     public UILabel m_NameLabel;
     public UILabel m_JobLabel;
+    public UILabel m_QuestLabel;
     public GameObject m_QuestBtn;
+    public UILabel m_QuestBtnLabel;
 
     ENPC_WIN_TYPE m_NpcWinType = ENPC_WIN_TYPE.NONE;
     ushort m_NpcId = 0;
+    ushort m_QuestId = 0;
+    ENPCQUEST_STATE m_QuestState = ENPCQUEST_STATE.NONE;
 
     public ENPC_WIN_TYPE NpcWinType { get { return m_NpcWinType; } }
     public ushort NpcId { get { return m_NpcId; } }
+
+    /// <summary>The open window, loaded and registered on first use.</summary>
+    public static CNpcWindow Open()
+    {
+        CNpcWindow win = Global.WindowMgr.GetActiveWindow<CNpcWindow>(EWINDOW_ID.WINDOW_NPC);
+        if (win != null && win.IsActive())
+            return win;
+        if (win == null)
+        {
+            GameObject obj = IGlobal.ResMgr.LoadWindow(EWINDOW_ID.WINDOW_NPC, Global.WindowMgr.PopUp_Root.m_PopUpUI) as GameObject;
+            win = obj != null ? obj.GetComponent<CNpcWindow>() : null;
+            if (win == null)
+                return null;
+            Global.WindowMgr.AddWindows(EWINDOW_ID.WINDOW_NPC, win);
+        }
+        win.SetActiveWindow(true);
+        Global.WindowMgr.AddDisplayPopup(EWINDOW_ID.WINDOW_NPC, win);
+        return win;
+    }
 
     /// <summary>Shows the window for an NPC.</summary>
     public void SetNpc(ushort NpcId, ENPC_WIN_TYPE Type)
@@ -24,6 +51,29 @@ public class CNpcWindow : CWindow
         SNpcDEF? def = IGlobal.DataMgr.GetNpcDef(NpcId);
         m_NameLabel.text = def.HasValue ? IGlobal.DataMgr.GetNameText(def.Value.NameId) : string.Empty;
         m_JobLabel.text = def.HasValue ? IGlobal.DataMgr.GetNameText(def.Value.JobNameId) : string.Empty;
+        UpdateQuest();
+    }
+
+    /// <summary>The NPC's quest and the button for it: Accept for a quest to give, Reward for one to hand in, none else.</summary>
+    public void UpdateQuest()
+    {
+        m_QuestState = Global.QuestMgr.NpcQuestState(m_NpcId, ref m_QuestId);
+        SQuestDEF? quest = IGlobal.DataMgr.GetQuestDef(m_QuestId);
+        m_QuestLabel.text = m_QuestState != ENPCQUEST_STATE.NONE && quest.HasValue
+            ? IGlobal.DataMgr.GetGameText(quest.Value.NameId) + "\n" + IGlobal.DataMgr.GetGameText(quest.Value.QuestExplainId) : string.Empty;
+        m_QuestBtnLabel.text = IGlobal.DataMgr.GetInterFaceText(m_QuestState == ENPCQUEST_STATE.ENPCQUEST_REWARDRECV ? RewardTextId : AcceptTextId);
+        GlobalUtill.GameObjectActive(m_QuestBtn, m_QuestState != ENPCQUEST_STATE.NONE);
+    }
+
+    /// <summary>Interface texts of the quest button.</summary>
+    public const uint AcceptTextId = 105, RewardTextId = 13;
+
+    public void OnQuestBtn()
+    {
+        if (m_QuestState == ENPCQUEST_STATE.ENPCQUEST_QUESTRECV)
+            Global.NetworkMgr.ReqAddQuest(m_QuestId);
+        else if (m_QuestState == ENPCQUEST_STATE.ENPCQUEST_REWARDRECV)
+            Global.NetworkMgr.ReqQuestReward(m_QuestId);
     }
 
     /// <summary>Where the tutorial arrow points: the quest button, in UI root space.</summary>
@@ -31,5 +81,17 @@ public class CNpcWindow : CWindow
     {
         Transform target = m_QuestBtn != null ? m_QuestBtn.transform : transform;
         return transform.root.InverseTransformPoint(target.position);
+    }
+
+    public override bool AndroidBackBtn()
+    {
+        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.WINDOW_NPC);
+        return true;
+    }
+
+    public void Close()
+    {
+        Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.WINDOW_NPC);
+        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.WINDOW_NPC);
     }
 }
