@@ -342,12 +342,16 @@ public class ContentTests
         Slot.QuickSlotInfo = new QUICKSLOT_INFO() { Pos = (byte)EQUICK_SLOT.QUICK_HP, Id = 7 };
         World.Answer(Slot);
         Assert.True(Bottom.IsQuickSlot(0, 7));
+        Assert.Equal("40", Bottom.m_QuickItemIcon[0].GetLabel(CIcon2D.ELABEL.COUNT).text);
         using (World.Peer Srv = new World.Peer())
         {
             Assert.True(EngineHost.Click(Bottom.m_QuickItemIcon[0].gameObject));
             REQ_USEITEM Req = Srv.Read<REQ_USEITEM>(EPAKCETCMD.REQ_USE_ITEM);
             Assert.Equal(Inven + 2, Req.Pos);
         }
+        // used: the slot shows what is left
+        World.Answer(new ANS_USEITEM() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_USE_ITEM), ItemInfo = Item(5, 7, (ushort)(Inven + 2), 39) });
+        Assert.Equal("39", Bottom.m_QuickItemIcon[0].GetLabel(CIcon2D.ELABEL.COUNT).text);
 
         Slot.QuickSlotInfo.Id = 0;
         World.Answer(Slot);
