@@ -21,7 +21,7 @@ namespace GameServer
             On(EPAKCETCMD.REQ_ATTENDREWARD, AttendReward);
         }
 
-        /// <summary>What the client gets after entering the map: achievements, quests, attendance, friends, events, territories.</summary>
+        /// <summary>What the client gets after entering the map: achievements, quests, attendance, friends, events, territories, its guild.</summary>
         void SendEnterLists(Connection C)
         {
             SendAchieveList(C);
@@ -34,6 +34,7 @@ namespace GameServer
             SendEventList(C);
             SendServerEventList(C);
             SendTerritoryList(C);
+            SendGuildLists(C);
         }
 
         void SendAchieveList(Connection C)

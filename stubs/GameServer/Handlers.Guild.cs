@@ -1,6 +1,7 @@
 // Stands in for the game's server: guilds kept in memory (founded through CreateGuild from the
 // console line "guild <character> <name>", since the client sends no founding request), invitations
-// into them and the guild boss.
+// into them and the guild bosses (the guildboss table's rows, each recalled once per guild). The
+// client asks for neither its guild nor the boss list: both are sent at map entry and on joining.
 using System;
 using System.Collections.Generic;
 using PacketDataDef;
@@ -30,7 +31,7 @@ namespace GameServer
         public const ushort GUILD_POSITION_MASTER = 1;
         public const ushort GUILD_POSITION_MEMBER = 5;
         public const ushort GUILD_MEMBER_BASE = 20;     // members at level 1; 5 more per level
-        public const long GUILD_BOSS_PRICE = 100;       // guild points a recall costs
+        public const long GUILD_BOSS_PRICE = 1000;      // gold a recall costs
 
         public readonly Dictionary<ulong, Guild> Guilds = new Dictionary<ulong, Guild>();
         ulong m_NextGuildIdx = 1;
@@ -65,7 +66,11 @@ namespace GameServer
                 Guilds[G.Idx] = G;
                 Connection C = ConnectionOf(MasterIdx);
                 if (C != null)
+                {
                     Send(C, new ANS_CREATEGUILD { Header = H(EPAKCETCMD.ANS_CREATEGUILD), GuildInfo = GuildInfo(G), Position = GUILD_POSITION_MASTER, PointNum = 0 });
+                    SendGuildInfo(C, G, Ch);
+                    SendGuildBossList(C);
+                }
                 Log("guild " + G.Idx + " '" + Name + "' founded by " + Ch.Name);
                 return G;
             }
@@ -98,6 +103,23 @@ namespace GameServer
                 if (State.Characters.TryGetValue(Idx, out M)) Rows.Add(MemberInfo(G, M));
             }
             Send(C, new ANS_GUILDINFO { Header = H(EPAKCETCMD.ANS_GUILDINFO), GuildInfo = GuildInfo(G), Position = G.Members[Ch.Idx], Ranking = GuildRank(G), MemberNum = (ushort)Rows.Count, SkillNum = 0 }, Rows);
+        }
+
+        /// <summary>ANS_GUILDBOSSLIST: every boss of the guildboss table; none has given the guild a reward (no boss is fought here).</summary>
+        void SendGuildBossList(Connection C)
+        {
+            List<GUILDBOSS_INFO> Rows = State.GuildBoss.Rows.ConvertAll(R => new GUILDBOSS_INFO { MonsterId = (ushort)Table.Num(R, "MonsterId"), bRewardRecv = 0 });
+            Send(C, new ANS_GUILDBOSSLIST { Header = H(EPAKCETCMD.ANS_GUILDBOSSLIST), BossNum = (byte)Rows.Count }, Rows);
+        }
+
+        /// <summary>At map entry: a character in a guild gets its guild and the boss list.</summary>
+        void SendGuildLists(Connection C)
+        {
+            Guild G = GuildOf(C.Character.Idx);
+            if (G == null)
+                return;
+            SendGuildInfo(C, G, C.Character);
+            SendGuildBossList(C);
         }
 
         /// <summary>The guild's place among all guilds by level, then exp, then members.</summary>
@@ -173,29 +195,30 @@ namespace GameServer
             if (!bJoin) return;
             G.Members[Ch.Idx] = GUILD_POSITION_MEMBER;
             SendGuildInfo(C, G, Ch);
+            SendGuildBossList(C);
             SendToGuild(G, Pack(new SYN_JOINGUILD { Header = H(EPAKCETCMD.SYN_JOINGUILD), GuildIdx = G.Idx, MemberInfo = MemberInfo(G, Ch) }));
         }
 
         /// <summary>
-        /// REQ_RECALLGUILDBOSS: a member recalls the boss MonsterId once per guild for
-        /// GUILD_BOSS_PRICE of its guild points; the guild hears who recalled it.
+        /// REQ_RECALLGUILDBOSS: a member recalls the boss MonsterId (a guildboss row) once per guild
+        /// for GUILD_BOSS_PRICE of its gold; the guild hears who recalled it.
         /// </summary>
         void RecallGuildBoss(Connection C, byte[] P)
         {
             REQ_RECALLGUILDBOSS Req = Read<REQ_RECALLGUILDBOSS>(P);
             Character Ch = C.Character;
             Guild G = Ch == null ? null : GuildOf(Ch.Idx);
-            ushort Gp = (ushort)EPOINT_TYPE.GUILD_POINT;
-            short Rtn = G == null || Req.MonsterId == 0 ? ERR_NOT_FOUND
-                : (G.RecalledBosses.Contains(Req.MonsterId) ? ERR_EXISTS : (Ch.Point(Gp) < GUILD_BOSS_PRICE ? ERR_NOT_ENOUGH : (short)0));
+            ushort Gold = (ushort)EPOINT_TYPE.GOLD;
+            short Rtn = G == null || State.GuildBoss.Find("MonsterId", Req.MonsterId) == null ? ERR_NOT_FOUND
+                : (G.RecalledBosses.Contains(Req.MonsterId) ? ERR_EXISTS : (Ch.Point(Gold) < GUILD_BOSS_PRICE ? ERR_NOT_ENOUGH : (short)0));
             if (Rtn < 0)
             {
                 Send(C, new ANS_RECALLGUILDBOSS { Header = H(EPAKCETCMD.ANS_RECALLGUILDBOSS, Rtn), MonsterId = Req.MonsterId });
                 return;
             }
-            Ch.Points[Gp] = Ch.Point(Gp) - GUILD_BOSS_PRICE;
+            Ch.Points[Gold] = Ch.Point(Gold) - GUILD_BOSS_PRICE;
             G.RecalledBosses.Add(Req.MonsterId);
-            Send(C, new ANS_RECALLGUILDBOSS { Header = H(EPAKCETCMD.ANS_RECALLGUILDBOSS), MonsterId = Req.MonsterId, PointNum = 1 }, Ch.PointInfo(Gp));
+            Send(C, new ANS_RECALLGUILDBOSS { Header = H(EPAKCETCMD.ANS_RECALLGUILDBOSS), MonsterId = Req.MonsterId, PointNum = 1 }, Ch.PointInfo(Gold));
             SendToGuild(G, Pack(new SYN_RECALLGUILDBOSS { Header = H(EPAKCETCMD.SYN_RECALLGUILDBOSS), MonsterId = Req.MonsterId, FieldId = Ch.FieldId, szName = Ch.Name }));
         }
     }

@@ -1,6 +1,7 @@
 // Stands in for the game's server: dungeons (entered with their field, closed on exit, the runs
 // kept for the ranking), the matching of dungeons for several players (queue, ready check), the
-// arena records and the event matching state, all in memory.
+// fights between players in PvP and battle dungeons, the arena records and the event matching
+// state, all in memory.
 using System;
 using System.Collections.Generic;
 using PacketDataDef;
@@ -196,6 +197,52 @@ namespace GameServer
                 if (C != null)
                     Send(C, new SYN_MATCHINGINDUN { Header = H(EPAKCETCMD.SYN_MATCHINGINDUN), IndunId = IndunId, State = (byte)EINDUN_MATCHING_STATE.CANCEL });
             }
+        }
+
+        public const float FIGHT_SECONDS = 600f;    // a dungeon fought between players lasts this long
+
+        /// <summary>Whether the dungeon IndunId is fought between players (PvP, the battle).</summary>
+        bool IsPlayerFight(ushort IndunId)
+        {
+            long Type = Table.Num(State.IndunDef.Find("Id", IndunId), "Type");
+            return Type == (long)EINDUN_TYPE.PVP_MODE || Type == (long)EINDUN_TYPE.BATTLE_DUNGEON;
+        }
+
+        /// <summary>
+        /// On entering the map of a dungeon fought between players: its state, the gathering and
+        /// then the fight for FIGHT_SECONDS (SYN_INDUNSTATE WAIT, RUN), from which the client
+        /// knows the kind of the dungeon.
+        /// </summary>
+        void SendFightState(Connection C)
+        {
+            IndunPlay Pl = PlayOf(C.Character);
+            if (Pl.IndunId == 0 || C.Character.FieldId != Pl.FieldId || !IsPlayerFight(Pl.IndunId))
+                return;
+            Send(C, new SYN_INDUNSTATE { Header = H(EPAKCETCMD.SYN_INDUNSTATE), IndunId = Pl.IndunId, State = (byte)EINDUN_STATE.WAIT, Time = 0f });
+            Send(C, new SYN_INDUNSTATE { Header = H(EPAKCETCMD.SYN_INDUNSTATE), IndunId = Pl.IndunId, State = (byte)EINDUN_STATE.RUN, Time = FIGHT_SECONDS });
+        }
+
+        /// <summary>
+        /// A skill of C's character hits Target when both stand and play the same dungeon fought
+        /// between players (else nothing happens): the damage a monster would take; the field sees
+        /// the hit, and at 0 HP the target falls.
+        /// </summary>
+        void HitCharacter(Connection C, Character Target, ushort SkillId)
+        {
+            Character Ch = C.Character;
+            IndunPlay Pl = PlayOf(Ch);
+            if (Target == Ch || Ch.Hp <= 0 || Target.Hp <= 0 || Pl.IndunId == 0 || PlayOf(Target).IndunId != Pl.IndunId || Target.FieldId != Ch.FieldId || !IsPlayerFight(Pl.IndunId))
+                return;
+            byte SkillLev;
+            Ch.Skills.TryGetValue(SkillId, out SkillLev);
+            int Damage = Math.Min(Target.Hp, DAMAGE_BASE + DAMAGE_PER_LEV * (Ch.Lev + SkillLev));
+            Target.Hp -= Damage;
+            SendToField(Ch.FieldId, Pack(new SYN_CHARACTERDAMAGE
+            {
+                Header = H(EPAKCETCMD.SYN_UPDATE_CHARACTER_DAMAGE), Id = Target.Id, AttackerType = (byte)EOBJECT_TYPE.OBJECT_TYPE_CHARACTER,
+                AttackerId = Ch.Id, SkillId = SkillId, Damage = Damage, DamageType = 0, CurHp = Target.Hp,
+            }));
+            Log(Ch.Name + " hit " + Target.Name + " with skill " + SkillId + " for " + Damage + ", HP " + Target.Hp + (Target.Hp <= 0 ? ": down" : ""));
         }
 
         /// <summary>The guild owning each siege (IndunId -> guild Idx).</summary>
@@ -411,13 +458,13 @@ namespace GameServer
             Send(C, new ANS_ARENAEVENTMATCHING { Header = H(EPAKCETCMD.ANS_ARENAEVENTMATCHING), ArenaId = Req.IndunId, CharacterNum = (byte)Rows.Count }, Rows);
         }
 
-        /// <summary>REQ_ARENAEVENTRANKING: Page (ARENA_PAGE lines) of the characters taking part in ArenaId.</summary>
+        /// <summary>REQ_ARENAEVENTRANKING: Page (from 1, ARENA_PAGE lines each) of the characters taking part in ArenaId.</summary>
         void ArenaEventRanking(Connection C, byte[] P)
         {
             REQ_ARENAEVENTRANKING Req = Read<REQ_ARENAEVENTRANKING>(P);
             List<KeyValuePair<Character, uint[]>> All = ArenaTable(Req.ArenaId);
             List<ARENAEVENTRANK_INFO> Rows = new List<ARENAEVENTRANK_INFO>();
-            int First = Req.Page * ARENA_PAGE;
+            int First = Math.Max(0, Req.Page - 1) * ARENA_PAGE;
             for (int i = First; i < All.Count && Rows.Count < ARENA_PAGE; ++i)
             {
                 Character X = All[i].Key;

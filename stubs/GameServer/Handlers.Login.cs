@@ -386,6 +386,7 @@ namespace GameServer
                 C.SendBody(CharacterIn(O.Character));
             }
             SendFieldTo(C);
+            SendFightState(C);
             NotifyFriends(Ch, true);
             if (!C.ListsSent)
             {

@@ -62,7 +62,8 @@ namespace GameServer
         /// <summary>
         /// REQ_USE_SKILL: a learnt skill that has cooled down is used: it cools for
         /// SKILL_COOLTIME_MS, the map sees the use, its influences go on and a monster it targets
-        /// is hit; an unknown skill is ERR_NOT_FOUND, one still cooling ERR_FAIL.
+        /// is hit, a character only where players fight each other; an unknown skill is
+        /// ERR_NOT_FOUND, one still cooling ERR_FAIL.
         /// </summary>
         void UseSkill(Connection C, byte[] P)
         {
@@ -83,6 +84,12 @@ namespace GameServer
             ApplyInfluences(C, "SkillId", Req.SkillId, M);
             if (M != null)
                 HitMonster(C, M, Req.SkillId);
+            if (Req.TargetType == (byte)EOBJECT_TYPE.OBJECT_TYPE_CHARACTER)
+            {
+                Connection T = m_Conns.Find(O => O.InMap && O.Character != null && O.Character.FieldId == Ch.FieldId && O.Character.Id == Req.TargetId);
+                if (T != null)
+                    HitCharacter(C, T.Character, Req.SkillId);
+            }
         }
     }
 }

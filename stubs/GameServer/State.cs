@@ -327,7 +327,7 @@ namespace GameServer
         }
 
         public Table SkillDef, MonsterDef, Influences, QuestDef, QuestProcess, QuestReward;
-        public Table IndunDef, ArenaEvent, CharacterEvent, TerritoryDef, AttendDef, AttendReward, LivingContents, LivingBait, Catches, IndunFields;
+        public Table IndunDef, ArenaEvent, CharacterEvent, TerritoryDef, GuildBoss, AttendDef, AttendReward, LivingContents, LivingBait, Catches, IndunFields;
         /// <summary>The regen table of the server (World/regen.tsv): where NPCs and monsters stand.</summary>
         public readonly List<Spawn> Spawns = new List<Spawn>();
         public Table AchieveDef, AchieveProcess, AchieveReward, CashProduct, ItemMaking, ItemBox, ItemMarket, BootyDef, BootyExpTable, BootyExpPrice;
@@ -344,6 +344,7 @@ namespace GameServer
             ArenaEvent = Table.Load(DataDir, "arenaevent");
             CharacterEvent = Table.Load(DataDir, "characterevent");
             TerritoryDef = Table.Load(DataDir, "territorydef");
+            GuildBoss = Table.Load(DataDir, "guildboss");
             AttendDef = Table.Load(DataDir, "attenddef");
             AttendReward = Table.Load(DataDir, "attendrewardlist");
             LivingContents = Table.Load(DataDir, "characterlivingcontents");

@@ -62,6 +62,8 @@ public class ServerTests
         EngineHost.Click(SELECT + "m_StartBtn");
         // in the field, the loading window closed
         Assert.True(Wait(() => Global.HERO != null && Global.SceneMgr.IsGameScene() && GameObject.Find("WindowRoot/m_MainUIRoot/EWINDOW_14") == null));
+        // the event list (its arena opens) asks for the PvP matching state under the dungeon lock: settled once answered
+        Assert.True(Wait(() => Global.InDungeonMgr.Arena.IsActiveArena && !Global.NetworkMgr.IsNetLock(ENET_LOCK.INDUNGEON)));
         EngineHost.RunFrames(5);
         return S;
     }

@@ -14,7 +14,7 @@ public class WorldTests
     const ushort CAPTAIN = 10, FERRYMAN = 20, WOLF_DEN = 1;
 
     /// <summary>Frames run while the server's clock (real time) moves on, until Cond or Seconds pass.</summary>
-    static bool Wait(Func<bool> Cond, double Seconds = 10)
+    internal static bool Wait(Func<bool> Cond, double Seconds = 10)
     {
         DateTime End = DateTime.UtcNow.AddSeconds(Seconds);
         while (!Cond())

@@ -96,7 +96,8 @@ public class CRevivalWindow : CWindow
 
 /// <summary>
 /// The arena page of the hero menu (EWINDOW_ID.ARENA): the hero's rank and score, the ranking
-/// rows received so far (page by page) and the matching list.
+/// rows received so far (page by page), the matching list and the ranking rewards. Opening it asks
+/// for the hero's record, which brings the ranking's first page.
 /// </summary>
 public class CArenaWindow : CWindow
 {
@@ -105,6 +106,35 @@ public class CArenaWindow : CWindow
     public UILabel m_RecordLabel;
     public UIReuseGrid m_RankGrid;
     public UIReuseGrid m_MatchingGrid;
+    public UIReuseGrid m_RewardGrid;
+
+    public override void OnActive(bool bActive)
+    {
+        base.OnActive(bActive);
+        if (!bActive)
+            return;
+        SetRewardInfo();
+        Global.InDungeonMgr.Arena.ReqInfo();
+    }
+
+    /// <summary>The open arena's ranking rewards: a row for each reward of each rank range.</summary>
+    public void SetRewardInfo()
+    {
+        m_RewardGrid.ClearItem(false);
+        List<SArenaEventRankingReward> Ranks = IGlobal.DataMgr.GetArenaEventRankingReward(Global.InDungeonMgr.Arena.ArenaId);
+        if (Ranks != null)
+        {
+            for (int i = 0; i < Ranks.Count; i++)
+            {
+                List<SIndunReward> Rewards = IGlobal.DataMgr.GetIndunRewardList(Ranks[i].RewardId);
+                if (Rewards == null)
+                    continue;
+                for (int j = 0; j < Rewards.Count; j++)
+                    m_RewardGrid.AddItem(new CArenaRewardCellData { m_ArenaReward = Ranks[i], m_IndunReward = Rewards[j] }, false);
+            }
+        }
+        m_RewardGrid.UpdateAllCellData();
+    }
 
     readonly List<ARENAEVENTRANK_INFO> m_Ranks = new List<ARENAEVENTRANK_INFO>();
     uint m_HeroRank, m_HeroRankRate, m_HeroScore, m_HeroWin, m_HeroTotal;
@@ -168,6 +198,10 @@ public class CArenaWindow : CWindow
             Data.m_Info.Race = List[i].Race;
             Data.m_Info.Class = List[i].Class;
             Data.m_Info.Gender = List[i].Gender;
+            Data.m_Info.Country = List[i].Country;
+            Data.m_Info.Lev = List[i].Lev;
+            Data.m_Info.GearScore = List[i].GearScore;
+            Data.m_Info.Score = List[i].Score;
             m_MatchingGrid.AddItem(Data, i == List.Count - 1);
         }
     }

@@ -72,6 +72,7 @@ public partial class CInDungeonManager
 
     void LeaveDungeon()
     {
+        HidePlayerView();
         m_IsInDun = false;
         IsDieNotice = false;
         m_Pvp.IsPvp = false;
@@ -115,11 +116,45 @@ public partial class CInDungeonManager
         m_Arena.Init();
     }
 
-    /// <summary>Keeps (Save) or drops the death notice when the hero revives.</summary>
+    /// <summary>Keeps (Save) or drops the death notice when the hero revives; the spectator view ends.</summary>
     public void SaveInfo(bool Save)
     {
         if (!Save)
             IsDieNotice = false;
+        HidePlayerView();
+    }
+
+    const uint TEXT_PLAYERVIEW = 946;   // "You are down: the camera follows those still fighting."
+
+    /// <summary>
+    /// The hero died where no revival window is offered (PvP, the battle): while other players in
+    /// view still fight, the spectator view (EWINDOW_16) follows them, its next button going from
+    /// one to the next.
+    /// </summary>
+    public void ShowPlayerView()
+    {
+        List<ulong> Alive = new List<ulong>();
+        foreach (CBaseObject Obj in Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER))
+        {
+            if (!Obj.ObjectState.IsDie)
+                Alive.Add(Obj.ObjectIdentity.m_Idx);
+        }
+        if (Alive.Count == 0)
+            return;
+        CPlayerViewWindow View = Global.WindowMgr.GetDynamicWindow<CPlayerViewWindow>(EWINDOW_ID.EWINDOW_16);
+        if (View == null)
+            return;
+        View.DeleteAll();
+        for (int i = 0; i < Alive.Count; i++)
+            View.AddView(Alive[i]);
+        View.SetText(IGlobal.DataMgr.GetInterFaceText(TEXT_PLAYERVIEW));
+        View.SetNextObjectView();
+    }
+
+    /// <summary>The hero lives again or left the dungeon: the spectator view closes.</summary>
+    public void HidePlayerView()
+    {
+        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.EWINDOW_16);
     }
 
     // ------------------------------------------------------------------
@@ -246,11 +281,12 @@ public partial class CPvp
             PvpInputTime = Time.time;
     }
 
-    /// <summary>The hero died inside PvP: auto hunting stops until the revival.</summary>
+    /// <summary>The hero died inside PvP: auto hunting stops until the revival; the hero watches the others.</summary>
     public void SetHeroDie()
     {
         if (Global.HERO != null && Global.HERO.AutoManager != null)
             Global.HERO.AutoManager.StopAutoHunting();
+        Global.InDungeonMgr.ShowPlayerView();
     }
 }
 
@@ -314,10 +350,11 @@ public class CBattle
 {
     public bool IsBattle;
 
-    /// <summary>The hero died in the battle: auto hunting stops until the revival.</summary>
+    /// <summary>The hero died in the battle: auto hunting stops until the revival; the hero watches the others.</summary>
     public void SetHeroDie()
     {
         if (Global.HERO != null && Global.HERO.AutoManager != null)
             Global.HERO.AutoManager.StopAutoHunting();
+        Global.InDungeonMgr.ShowPlayerView();
     }
 }

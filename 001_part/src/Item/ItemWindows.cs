@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Text;
 using UnityEngine;
 
 // The item windows the item, tooltip, workshop and hero-menu code opens or refreshes, with the
@@ -1040,10 +1041,20 @@ public class CMailBoxWindow : CWindow
     }
 }
 
-/// <summary>The territory page of the hero menu: the hero's level decides what can be upgraded.</summary>
+/// <summary>
+/// The territory page of the hero menu: a line per territory the territory manager keeps (its
+/// grade of the table's grades, today's count, whether it runs, waits for its reward or can be
+/// upgraded); the hero's level decides what can be upgraded.
+/// </summary>
 public class CTerritoryWindow : CWindow
 {
+    const uint TEXT_ROW = 942;          // "Territory {0}  Grade {1}/{2}  Today {3}"
+    const uint TEXT_UPGRADE = 943;      // "Can be upgraded"
+    const uint TEXT_RUNNING = 944;      // "In progress, {0:0}s left"
+    const uint TEXT_REWARD = 945;       // "Reward waiting"
+
     public UILabel m_LevelLabel;
+    public UILabel m_ListLabel;
 
     public override void OnActive(bool bActive)
     {
@@ -1052,12 +1063,36 @@ public class CTerritoryWindow : CWindow
             UpdateLevelUp();
     }
 
-    /// <summary>The hero levelled up: the level shown and the upgrade marks follow.</summary>
+    /// <summary>The hero levelled up or a territory changed: the level, the lines and the upgrade marks follow.</summary>
     public void UpdateLevelUp()
     {
         if (Global.HERO != null && m_LevelLabel != null)
-            m_LevelLabel.text = string.Format("Lv {0}", Global.HERO.ObjectInfo.m_Lev);
+            m_LevelLabel.text = string.Format(IGlobal.DataMgr.GetInterFaceText(241), Global.HERO.ObjectInfo.m_Lev);
+        UpdateList();
         Global.TerritoryMgr.CheckUpgradeNew();
+    }
+
+    /// <summary>A line per territory with grades in the table.</summary>
+    void UpdateList()
+    {
+        StringBuilder Str = new StringBuilder();
+        for (int i = 0; i < IGlobal.DataMgr.GetTerritoryMax(); i++)
+        {
+            PacketDataDef.CHARACTER_TERRITORY Row = Global.TerritoryMgr.Get((ushort)i).Value;
+            int Max = IGlobal.DataMgr.GetTerritoryMax(Row.Type);
+            if (Max == 0)
+                continue;
+            if (Str.Length > 0)
+                Str.AppendLine();
+            Str.AppendFormat(IGlobal.DataMgr.GetInterFaceText(TEXT_ROW), Row.Type + 1, Row.Grade, Max, Row.Count);
+            if (Row.State == 1)
+                Str.Append("  ").AppendFormat(IGlobal.DataMgr.GetInterFaceText(TEXT_RUNNING), Row.LeftTime);
+            else if (Row.State == 2)
+                Str.Append("  ").Append(IGlobal.DataMgr.GetInterFaceText(TEXT_REWARD));
+            else if (Global.HERO != null && Global.TerritoryMgr.IsUpGrade(Row.Type))
+                Str.Append("  ").Append(IGlobal.DataMgr.GetInterFaceText(TEXT_UPGRADE));
+        }
+        m_ListLabel.text = Str.ToString();
     }
 }
 

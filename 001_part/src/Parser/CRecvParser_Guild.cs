@@ -74,6 +74,17 @@ public class CRecvParser_Guild
 		Global.ContentsMgr.SetNoticContents(ECONTENTS_NOTICE_TYPE.GUILD, bWait);
 	}
 
+	/// <summary>The guild screen and the guild boss list, when open, show the guild manager again.</summary>
+	static void RedrawGuild()
+	{
+		CGuildWindow Guild = Global.WindowMgr.GetActiveWindow<CGuildWindow>(EWINDOW_ID.GUILD_WIN);
+		if (Guild != null && Guild.IsActive())
+			Guild.UpdateUI();
+		CGuildBossWindow Boss = Global.WindowMgr.GetActiveWindow<CGuildBossWindow>(EWINDOW_ID.EWINDOW_32);
+		if (Boss != null && Boss.IsActive())
+			Boss.UpdateBossList();
+	}
+
 	/// <summary>The guild point counter of the hero menu shows only with a guild.</summary>
 	static void RedrawGuildPoint()
 	{
@@ -121,6 +132,7 @@ public class CRecvParser_Guild
 			}
 		}
 		RedrawGuildPoint();
+		RedrawGuild();
 	}
 
 	/// <summary>A member's whole row into the member list (the hero's row also sets the hero's position).</summary>
@@ -256,6 +268,7 @@ public class CRecvParser_Guild
 			for (int i = 0; i < Skills.Length; ++i)
 				Global.GuildMgr.SkillList[Skills[i].SkillId] = Skills[i].Lev;
 		}
+		RedrawGuild();
 		return true;
 	}
 
@@ -381,6 +394,8 @@ public class CRecvParser_Guild
 			int Listed = Global.GuildMgr.GuildList.FindIndex(g => g.GuildIdx == Syn.GuildIdx);
 			if (Listed >= 0)
 				GuildName = Global.GuildMgr.GuildList[Listed].szName;
+			else if (Global.GuildMgr.GuildInfo.HasValue && Global.GuildMgr.GuildInfo.Value.GuildIdx == Syn.GuildIdx)
+				GuildName = Global.GuildMgr.GuildInfo.Value.szName;
 			Global.NoticeMgr.AddNoticeAlarm(ENoticeAlarmType.GUILD, ENoticeAlarmSubType.GUILD_INVITED,
 				string.Format(IGlobal.DataMgr.GetInterFaceText(TEXT_GUILD_JOINED), Syn.MemberInfo.szName, GuildName), Syn.GuildIdx, 0f, true, true);
 			return true;
@@ -399,6 +414,7 @@ public class CRecvParser_Guild
 			Global.ObjectMgr.AddGuildMember(Character);
 		}
 		GuildChatNotice(string.Format(IGlobal.DataMgr.GetInterFaceText(TEXT_GUILD_MEMBER_JOIN), Syn.MemberInfo.szName));
+		RedrawGuild();
 		return true;
 	}
 
@@ -522,6 +538,7 @@ public class CRecvParser_Guild
 		CGuildMember Member = Global.GuildMgr.GetGuildMember(Syn.CharacterIdx);
 		if (Member != null)
 			Member.bConnect = true;
+		RedrawGuild();
 		return true;
 	}
 
@@ -536,6 +553,7 @@ public class CRecvParser_Guild
 		CGuildMember Member = Global.GuildMgr.GetGuildMember(Syn.CharacterIdx);
 		if (Member != null)
 			Member.bConnect = false;
+		RedrawGuild();
 		return true;
 	}
 
@@ -825,6 +843,7 @@ public class CRecvParser_Guild
 			for (int i = 0; i < Bosses.Length; ++i)
 				Global.GuildMgr.BossRewardRecv[Bosses[i].MonsterId] = Bosses[i].bRewardRecv != 0;
 		}
+		RedrawGuild();
 		return true;
 	}
 
@@ -886,6 +905,7 @@ public class CRecvParser_Guild
 		Global.GuildMgr.BossRewardRecv[Syn.MonsterId] = true;
 		CMsgItemBoxDataMake Reward = CRecvParser_Quest.ReadReward(reader, Syn.ItemNum, Syn.PointNum, Syn.BootyNum);
 		RedrawGuildPoint();
+		RedrawGuild();
 
 		List<SMsgItemBoxData> RewardList = Reward.Get();
 		if (RewardList != null && RewardList.Count > 0)

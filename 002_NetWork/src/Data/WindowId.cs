@@ -2,7 +2,9 @@
 /// Window ids. The range of an id decides the root CWindowManager.GetDynamicWindow loads it
 /// under (the bounds are exclusive), and a window's prefab is Windows/&lt;id.ToString()&gt;.
 /// EWINDOW_n are the numbered ids CWindowManager names; a named id has the value of the EWINDOW_n
-/// that is the same window, otherwise a free number of its range.
+/// that is the same window, otherwise a free number of its range. A value with several names
+/// loads the prefab of the name ToString gives, and which one that is can change whenever a
+/// member is added, so a window given to a free EWINDOW_n keeps that name.
 /// </summary>
 public enum EWINDOW_ID
 {
@@ -34,7 +36,7 @@ public enum EWINDOW_ID
     EWINDOW_14 = 14,                        // CLoadingWindow, loaded by itself
     EWINDOW_15 = 15,
     WINDOW_LEFTPARTY = 15,                  // CLeftPartyWindow (hidden in quick-battle mode)
-    EWINDOW_16 = 16,
+    EWINDOW_16 = 16,                        // CPlayerViewWindow, the spectator view of a dead hero
     TARGET = 17,
     EWINDOW_18 = 18,
     const_eWindow_Chat = 18,                // CChatWindow
@@ -57,7 +59,7 @@ public enum EWINDOW_ID
 
     // 32..74: system UI root (menus and full screens)
     EWINDOW_31 = 31,
-    EWINDOW_32 = 32,
+    EWINDOW_32 = 32,                        // CGuildBossWindow, the guild window's boss tab
     AchieveWindow = 33,
     EWID_ALCHEMY = 34,
     EWINDOW_35 = 35,

@@ -1,0 +1,181 @@
+using System;
+using System.IO;
+using System.Linq;
+using PacketDef;
+using PacketDataDef;
+using UnityEngine;
+using Xunit;
+
+// The group content of the hero menu and the dungeons: the arena's ranking and rewards, the guild
+// window's pages and its boss list, the territory list, and the spectator view of a hero fallen in
+// PvP, against the server stand-in where the server takes part.
+public class GroupTests
+{
+    const ushort ARENA = 4, DUEL = 5;
+    const string GUILD = "WindowRoot/m_SystemUIRoot/GUILD_WIN/", BOSS = "WindowRoot/m_SystemUIRoot/EWINDOW_32/";
+
+    static bool Wait(Func<bool> Cond, double Seconds = 10) { return WorldTests.Wait(Cond, Seconds); }
+
+    static CHeroMenuWindow HeroMenu()
+    {
+        CHeroMenuWindow Menu = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
+        Menu.SetActiveWindow(true);
+        return Menu;
+    }
+
+    static string Label(string Path) { return GameObject.Find(Path).GetComponent<UILabel>().text; }
+
+    [Fact]
+    public void EveryWindowLoadsThePrefabOfTheNameItsIdGives()
+    {
+        // An id with several names loads Windows/<id.ToString()>; a new member can change which name that is.
+        string Dir = Path.Combine(World.Root, "Resources", "Windows");
+        foreach (string Name in Enum.GetNames(typeof(EWINDOW_ID)))
+        {
+            EWINDOW_ID Id = (EWINDOW_ID)Enum.Parse(typeof(EWINDOW_ID), Name);
+            if (File.Exists(Path.Combine(Dir, Name + ".prefab")))
+                Assert.True(File.Exists(Path.Combine(Dir, Id.ToString() + ".prefab")), Name + " is loaded as " + Id);
+        }
+    }
+
+    [Fact]
+    public void TheArenaShowsItsRewardsAndOnOpeningTheRankingFromItsFirstPage()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            using (GameServer.Bot B = GameServer.Bot.Enter(S.TcpPort, "bot-rival", "Rival"))
+            {
+                // the rival takes part first
+                B.Send(new REQ_EVENTINDUN { Header = new USERPACKET_HEADER(EPAKCETCMD.REQ_ARENAEVENTSCORE), IndunId = ARENA });
+                B.Expect<ANS_ARENAEVENTSCORE>(EPAKCETCMD.ANS_ARENAEVENTSCORE);
+                Assert.True(Wait(() => Global.InDungeonMgr.Arena.IsActiveArena));
+                HeroMenu().OnShowArena();
+                CArenaWindow Arena = Global.WindowMgr.GetActiveWindow<CArenaWindow>(EWINDOW_ID.ARENA);
+                Assert.True(Wait(() => Arena.Ranks.Count == 2));
+                Assert.Equal(new[] { "Hero", "Rival" }, Arena.m_RankGrid.CellListData.Where(c => c.gameObject.activeSelf).Select(c => ((CArenaRankCell)c).m_NameLabel.text));
+                // the arena's rank ranges 1 and 2..10, each paying its indunreward row
+                CArenaRewardCell[] Rewards = Arena.m_RewardGrid.CellListData.Where(c => c.gameObject.activeSelf).Cast<CArenaRewardCell>().ToArray();
+                Assert.Equal(2, Rewards.Length);
+                Assert.Equal("2nd\n~\n10th", Rewards[1].m_RankLabel.text);
+                Assert.Equal("Healing Potion x1", Rewards[1].m_NameLabel.text);
+
+                Arena.OnBtnMatchingStart();
+                Assert.True(Wait(() => Arena.m_MatchingGrid.CellListData.Any(c => c.gameObject.activeSelf)));
+                Assert.Equal("Rival", ((CArenaRankCell)Arena.m_MatchingGrid.CellListData[0]).m_NameLabel.text);
+            }
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void AGuildsPagesShowItAndItsBossIsRecalledOnceForGold()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            Assert.Contains("founded", S.Command("guild Hero Fellows"));
+            Assert.True(Wait(() => Global.GuildMgr.GuildInfo.HasValue && Global.GuildMgr.BossRewardRecv.Count == 1));
+            HeroMenu().OnShowGuild();
+            CGuildWindow Guild = Global.WindowMgr.GetActiveWindow<CGuildWindow>(EWINDOW_ID.GUILD_WIN);
+            EngineHost.Frame();
+            Assert.StartsWith("Fellows  Lv.1", Guild.m_InfoLabel.text);
+            Assert.True(EngineHost.Click(GUILD + "m_Toggle[1]"));
+            Assert.Equal("Hero  Lv.1  Online", Guild.m_MemberLabel.text);
+            Assert.False(Guild.m_TabObj[0].activeSelf);
+            Assert.True(EngineHost.Click(GUILD + "m_Toggle[2]"));
+            Assert.Equal("Grey Wolf", Label(BOSS + "m_BossGrid/Cell0/m_NameLabel"));
+
+            long Gold = Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD);
+            EngineHost.Click(BOSS + "m_RecallBtn");                     // no boss chosen: the button is off
+            Assert.False(Wait(() => Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD) != Gold, 1));
+            Assert.True(EngineHost.Click(BOSS + "m_BossGrid/Cell0/SelectBtn"));
+            Assert.True(EngineHost.Click(BOSS + "m_RecallBtn"));
+            Assert.True(Wait(() => Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD) == Gold - GameServer.Server.GUILD_BOSS_PRICE));
+
+            // once per guild: the second recall is refused
+            HeroMenu().OnShowGuild();
+            EngineHost.Frame();
+            Assert.True(EngineHost.Click(GUILD + "m_Toggle[2]"));
+            Assert.True(EngineHost.Click(BOSS + "m_BossGrid/Cell0/SelectBtn"));
+            Assert.True(EngineHost.Click(BOSS + "m_RecallBtn"));
+            Assert.True(Wait(() => EngineHost.Dump(true).Contains(IGlobal.DataMgr.GetErrorText(GameServer.Server.ERR_EXISTS))));
+            Assert.Equal(Gold - GameServer.Server.GUILD_BOSS_PRICE, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void TheTerritoryWindowListsTheManagersRowsAndMarksTheOnesThatCanBeUpgraded()
+    {
+        Global.WindowMgr.ClearWindowID();
+        World.GameScene();
+        // level 5 with the 30 healing potions grade 2 asks for
+        World.Hero(new[] { new ITEM_INFO { Idx = 1, ItemId = 2, Pos = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS, Amount = 30 } });
+        Global.TerritoryMgr.Set(new CHARACTER_TERRITORY { Type = 0, Grade = 1, Count = 2 });
+        CTerritoryWindow Win = Global.WindowMgr.GetDynamicWindow<CTerritoryWindow>(EWINDOW_ID.TerritoryWindow);
+        Assert.Equal("Territory 1  Grade 1/3  Today 2  Can be upgraded", Win.m_ListLabel.text);
+
+        // grade 3 needs level 50; a running territory tells its time
+        Global.TerritoryMgr.Set(new CHARACTER_TERRITORY { Type = 0, Grade = 2 });
+        Win.UpdateLevelUp();
+        Assert.Equal("Territory 1  Grade 2/3  Today 0", Win.m_ListLabel.text);
+        Global.TerritoryMgr.Start(0, 90f);
+        Win.UpdateLevelUp();
+        Assert.EndsWith("In progress, 90s left", Win.m_ListLabel.text);
+    }
+
+    [Fact]
+    public void AHeroFallenInPvPWatchesTheOneStillFightingUntilRevived()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            using (GameServer.Bot B = GameServer.Bot.Enter(S.TcpPort, "bot-duel", "Duelist"))
+            {
+                // both are matched for the duel grounds and go in
+                Assert.True(Global.NetworkMgr.ReqIndunEnter(DUEL));
+                Assert.Equal(1, B.EnterIndun(DUEL).bMatching);
+                Assert.True(Wait(() => Global.WindowMgr.GetActiveWindow<CDungeonReadyWindow>(EWINDOW_ID.LOGINDUNGEON) != null));
+                B.Ready(true);
+                Global.WindowMgr.GetActiveWindow<CDungeonReadyWindow>(EWINDOW_ID.LOGINDUNGEON).OnBtnReady();
+                SYN_MATCHINGINDUN Done = B.Expect<SYN_MATCHINGINDUN>(EPAKCETCMD.SYN_MATCHINGINDUN);
+                Assert.True(Wait(() => Global.InDungeonMgr.Pvp.IsPvp && Global.HERO != null));
+                Global.HERO.AutoManager.StopAutoHunting();              // the hero only takes the blows
+                B.Send(new REQ_ENTERMAP { Header = new USERPACKET_HEADER(EPAKCETCMD.REQ_ENTERMAP), Token = Done.Server.Token, FieldId = Done.Server.FieldId });
+                B.Expect<ANS_ENTERMAP>(EPAKCETCMD.ANS_ENTERMAP);
+                Assert.True(Wait(() => Global.ObjectMgr.GetObjectByCharacterIdx(B.Character.Idx) != null));
+
+                // outside a fight between players a skill hurts nobody; here the duelist's skills bring the hero down
+                for (int i = 0; !Global.HERO.ObjectState.IsDie && i < 12; i++)
+                {
+                    B.UseSkill((ushort)(101 + i % 3), (byte)EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, Global.HERO.GetId());
+                    Wait(() => false, i % 3 == 2 ? 1.1 : 0.1);
+                }
+                Assert.True(Global.HERO.ObjectState.IsDie);
+                CPlayerViewWindow View = Global.WindowMgr.GetActiveWindow<CPlayerViewWindow>(EWINDOW_ID.EWINDOW_16);
+                Assert.True(View != null && View.IsActive());
+                Assert.True(Global.HERO.ObjectState.IsPlayerView);
+                Assert.Equal(Global.ObjectMgr.GetObjectByCharacterIdx(B.Character.Idx).Unit.UnitTransform, Global.CurrentCamera.Target);
+
+                Assert.True(Global.NetworkMgr.ReqRevive(CRevivalWindow.REVIVE_HERE));
+                Assert.True(Wait(() => !Global.HERO.ObjectState.IsDie));
+                Assert.Null(Global.WindowMgr.GetActiveWindow<CPlayerViewWindow>(EWINDOW_ID.EWINDOW_16));
+                Assert.False(Global.HERO.ObjectState.IsPlayerView);
+            }
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void AHeroFallenWithNobodyLeftToWatchGetsNoSpectatorView()
+    {
+        Global.WindowMgr.ClearWindowID();
+        World.GameScene();
+        World.Hero();
+        Global.InDungeonMgr.Pvp.IsPvp = true;
+        Global.HERO.Die();
+        Assert.Null(Global.WindowMgr.GetActiveWindow<CPlayerViewWindow>(EWINDOW_ID.EWINDOW_16));
+        Assert.False(Global.HERO.ObjectState.IsPlayerView);
+    }
+}
