@@ -100,6 +100,16 @@ public class CBaseModelControl : MonoBehaviour
         Unit.m_Model_TYPE = Data.m_ModelType;
         BaseObject.Unit = Unit;
 
+        // The unit's body: a trigger box around the model on a kinematic rigid body, so that units
+        // touch one another, drops and quest spots (OnTriggerEnter).
+        BoxCollider Body = go.AddComponent<BoxCollider>();
+        Body.isTrigger = true;
+        Body.center = new Vector3(0f, Unit.m_ModelHeight * 0.5f, 0f);
+        Body.size = new Vector3(BaseObject.ObjectRadius() * 2f, Unit.m_ModelHeight, BaseObject.ObjectRadius() * 2f);
+        Rigidbody Rigid = go.AddComponent<Rigidbody>();
+        Rigid.isKinematic = true;
+        Rigid.useGravity = false;
+
         GameObject card = new GameObject("NameCard");
         card.transform.parent = go.transform;
         Unit.m_NameCard = card.AddComponent<CNameCard>();
