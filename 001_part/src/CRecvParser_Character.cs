@@ -1560,7 +1560,7 @@ public class CRecvParser_Character
 	{
 		CPacketReader packetReader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);
 		SYN_CHARACTERLEVELUP sYN_CHARACTERLEVELUP = packetReader.Read<SYN_CHARACTERLEVELUP>();
-		CBaseObject @object = Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, sYN_CHARACTERLEVELUP.Id);
+		CBaseObject @object = CRecvParser_Skill.FindCharacter(sYN_CHARACTERLEVELUP.Id);
 		if (@object != null)
 		{
 			@object.ObjectInfo.m_Lev = sYN_CHARACTERLEVELUP.Lev;

@@ -22,7 +22,7 @@ public class CRecvParser_Skill
 	}
 
 	/// <summary>A character in view, the hero included.</summary>
-	static CBaseObject FindCharacter(uint Id)
+	internal static CBaseObject FindCharacter(uint Id)
 	{
 		if (Global.HERO != null && Global.HERO.GetId() == Id)
 			return Global.HERO;
