@@ -27,7 +27,7 @@ namespace GameServer
 
         bool IsBagPos(Character Ch, ushort Pos)
         {
-            return Pos >= (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS && Pos < (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS + Ch.InvenMaxSize;
+            return Pos >= (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS && Pos < Ch.InvenMaxSize;
         }
 
         /// <summary>The slot where a living-contents tool (fishing rod, pick) is held.</summary>

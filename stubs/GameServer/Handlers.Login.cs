@@ -422,6 +422,7 @@ namespace GameServer
                 Send(C, new ANS_MOVECHARACTER { Header = H(EPAKCETCMD.ANS_MOVE_CHARACTER, ERR_FAIL) });
                 return;
             }
+            Log(Ch.Name + " moves from (" + Req.PosX + ", " + Req.PosY + ") to (" + Req.DestPosX + ", " + Req.DestPosY + ")");
             Ch.PosX = Req.DestPosX; Ch.PosY = Req.DestPosY;
             float Dx = Req.DestPosX - Req.PosX, Dy = Req.DestPosY - Req.PosY;
             float Len = (float)Math.Sqrt(Dx * Dx + Dy * Dy);

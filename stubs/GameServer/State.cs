@@ -63,7 +63,8 @@ namespace GameServer
         public uint Options;
         public ushort TransformId;
         public ushort RegisterTransformId;
-        public ushort InvenMaxSize = 48;
+        /// <summary>The end of the bag: its slots run from SLOT_INVEN_POS up to here (24 slots), as the client reads it.</summary>
+        public ushort InvenMaxSize = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS + 24;
         public ushort WareHouseMaxSize = 20;
         public ulong RestExp;
         public Dictionary<ushort, Item> Items = new Dictionary<ushort, Item>();
@@ -535,7 +536,7 @@ namespace GameServer
 
         public ushort FreeSlot(Character C)
         {
-            for (ushort p = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS; p < (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS + C.InvenMaxSize; ++p)
+            for (ushort p = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS; p < C.InvenMaxSize; ++p)
                 if (!C.Items.ContainsKey(p))
                     return p;
             return 0;
