@@ -470,7 +470,7 @@ namespace GameServer
             return -1;
         }
 
-        /// <summary>A new character with its starting kit: a weapon worn, some items and currencies.</summary>
+        /// <summary>A new character with its starting kit: a weapon worn, a fishing rod held, some items and currencies.</summary>
         public Character CreateCharacter(Account Owner, string Name, ushort Race, ushort Class, byte Gender, byte Hair)
         {
             Character C = new Character();
@@ -496,6 +496,17 @@ namespace GameServer
                     Item W = NewItem(R.Id, 1);
                     W.Pos = (ushort)EITEM_EQUIP.EQUIP_SLOT_RWEAPON;
                     C.Items[W.Pos] = W;
+                    break;
+                }
+            }
+            // the kit's first living-contents tool (the fishing rod) is held in the tool slot
+            foreach (Item I in new List<Item>(C.Items.Values))
+            {
+                if (LivingContents.Find("ItemId", I.ItemId) != null)
+                {
+                    C.Items.Remove(I.Pos);
+                    I.Pos = (ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS;
+                    C.Items[I.Pos] = I;
                     break;
                 }
             }

@@ -256,9 +256,8 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
-            CItem Rod = ServerTests.FindBag(I => I.m_ItemDefID == 950);
-            Assert.True(Global.NetworkMgr.ReqEquipItem((ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS, Rod.m_SlotPos));
-            Assert.True(Wait(() => Global.ItemMgr.FindItem((ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS) != null));
+            // the starter kit holds the rod
+            Assert.Equal((ushort)950, Global.ItemMgr.FindItem((ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS).m_ItemDefID);
             long Rations = ServerTests.BagCount(7);
             Global.HERO.LivingContentsMgr.SetLivingContents(new Vector3(5f, 0f, 5f), CLivingContentsManager.EType.Fishing);
             Assert.True(Wait(() => Global.HERO.ObjectState.IsLivingContents));

@@ -41,7 +41,7 @@ public enum EITEM_EQUIP : ushort
     EQUIP_SLOT_COS_RWEAPON,
     EQUIP_SLOT_COS_LWEAPON,
     EQUIP_SLOT_END,                 // 22: first non-equip slot
-    MAX_EQUIP = EQUIP_SLOT_END,     // size of CEquipItemInfo.ItemInfo
+    MAX_EQUIP = EQUIP_SLOT_LIVING_CONTENTS + 1, // size of CEquipItemInfo.ItemInfo: the equip slots and the tool slot (CHero.EquipItems wears what it holds)
 
     EQUIP_SLOT_LIVING_CONTENTS = 23, // the living-contents tool (fishing rod, pick), held, not worn
 }
