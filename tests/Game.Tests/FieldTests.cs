@@ -118,4 +118,70 @@ public class FieldTests
             Assert.InRange(Me.Unit.UnitTransform.position.x, 16.5f, 17.5f);
         }
     }
+
+    [Fact]
+    public void AnItemAFullBagLeftOnTheGroundIsPickedUpWhenTheHeroWalksOverIt()
+    {
+        World.GameScene();
+        CHero Me = World.Hero();
+        Vector3 At = Me.Unit.GetPathFinderPos() + new Vector3(4f, 0f, 2f);
+        using (World.Peer Srv = new World.Peer())
+        {
+            Global.ItemMgr.InvenMaxSize = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS;       // no room: the ration stays where it lands
+            World.Answer(new SYN_SPAWNDROPITEMLIST { Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_SPAWN_DROPITEMLIST), DropItemNum = 1 },
+                new DROPITEM_INFO { Id = 9, Type = (ushort)EPROPERTY_TYPE.ITEM, ItemId = 7, Amount = 1, PosX = At.x, PosY = At.z, LifeTime = 60 });
+            Assert.True(EngineHost.RunUntil(() => Global.ItemMgr.GetDropItem(9) is SDropItem D && D.ItemObject.GetComponent<BoxCollider>().enabled, 300));
+            Assert.True(Srv.Quiet());
+            Global.ItemMgr.InvenMaxSize = (ushort)EITEM_SLOT_POS.SLOT_TOTAL_INVEN;     // room made
+            Assert.True(EngineHost.Tap(At.x, At.z));
+            Assert.True(EngineHost.RunUntil(() => Global.ItemMgr.GetDropItem(9) == null, 300));
+            Srv.Read<REQ_MOVECHARACTER>(EPAKCETCMD.REQ_MOVE_CHARACTER);
+            Assert.Equal(9u, Srv.Read<REQ_PICKITEM>(EPAKCETCMD.REQ_PICK_ITEM).Id);
+        }
+    }
+
+    [Fact]
+    public void TheHeroReachingTheSpotOfAPositionQuestReportsIt()
+    {
+        World.GameScene();
+        World.Hero();
+        using (World.Peer Srv = new World.Peer())
+        {
+            // quest 302: reach (24, 24) in field 1000
+            World.Answer(new ANS_ADDQUEST { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ADDQUEST), QuestInfo = new QUEST_INFO { QuestId = 302, State = (byte)EQUEST_STATE.QUEST_STATE_DOING } });
+            Assert.True(EngineHost.RunUntil(() => Global.QuestMgr.GetQuestPos(302).Effect != null, 300));
+            Assert.True(EngineHost.Tap(24f, 24f));
+            Assert.True(EngineHost.RunUntil(() => Global.QuestMgr.GetQuestPos(302).bPick, 300));
+            Srv.Read<REQ_MOVECHARACTER>(EPAKCETCMD.REQ_MOVE_CHARACTER);
+            Assert.Equal((ushort)302, Srv.Read<REQ_QUESTPROCESS>(EPAKCETCMD.REQ_QUESTPROCESS).Id);
+        }
+    }
+
+    [Fact]
+    public void ANewHeroWalksToTheFishingSpotAndItsCatchComesIntoTheBag()
+    {
+        GameServer.Server S = null;
+        try
+        {
+            // the starter kit's rod is held in the tool slot, and the hero wears it as it comes in
+            Assert.Empty(Exceptions(() => S = ServerTests.World_()));
+            long Rations = ServerTests.BagCount(7);
+            Vector3 Near = new Vector3(20f, 0f, 16f);                   // near enough for the spot to show
+            Global.HERO.MoveToPosition(Near);
+            Assert.True(ServerTests.Wait(() => Vector3.Distance(Global.HERO.Unit.GetPathFinderPos(), Near) < 0.1f));
+            Assert.True(EngineHost.Tap(20f, 11f));
+            Assert.True(ServerTests.Wait(() => ServerTests.BagCount(7) == Rations + 1));
+        }
+        finally { S?.Stop(); }
+    }
+
+    [Fact]
+    public void TheHerosLevelUpChangesItsLevelAndExperience()
+    {
+        World.GameScene();
+        CHero Me = World.Hero();
+        World.Answer(new SYN_CHARACTERLEVELUP { Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_UPDATE_CHARACTER_LEVELUP), Id = Me.GetId(), Lev = 6, Exp = 15, MaxExp = 3600 });
+        Assert.Equal(6, Me.ObjectInfo.m_Lev);
+        Assert.Equal(3600ul, Me.ObjectInfo.m_MaxExp);
+    }
 }
