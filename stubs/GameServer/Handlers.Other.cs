@@ -224,9 +224,6 @@ namespace GameServer
             Send(C, new ANS_VIEWCHARACTERINFO { Header = H(EPAKCETCMD.ANS_VIEWCHARACTERINFO), bCharacter = 1, EquipItemNum = (byte)Worn.Count }, V, Worn);
         }
 
-        /// <summary>The answer to a fishing or mining stopped before its catch (the client shows it as a failed attempt).</summary>
-        public const short ERR_LIVING_FAIL = -1231;
-
         /// <summary>
         /// REQ_START_CHARACTERLIVINGCONTENTS: the tool (a characterlivingcontents row the character
         /// holds) is cast; a bait (BaitPos - 1 of the tool's bait list) is used up. The catch comes
@@ -281,11 +278,15 @@ namespace GameServer
             return false;
         }
 
-        /// <summary>REQ_END_CHARACTERLIVINGCONTENTS: a cast stopped before its catch ends with nothing (ERR_LIVING_FAIL).</summary>
+        /// <summary>
+        /// REQ_END_CHARACTERLIVINGCONTENTS: a cast stopped before its catch ends with nothing. The
+        /// answer is ERR_FAIL, which the client takes for the end it has made already (-1231, a
+        /// failed attempt, would make it cast again).
+        /// </summary>
         void EndLivingContents(Connection C, byte[] P)
         {
             Character Ch = C.Character;
-            short Rtn = Ch == null || Ch.LivingItemId == 0 ? ERR_NOT_FOUND : ERR_LIVING_FAIL;
+            short Rtn = Ch == null || Ch.LivingItemId == 0 ? ERR_NOT_FOUND : ERR_FAIL;
             Send(C, new ANS_ENDCHARACTERLIVINGCONTENTS { Header = H(EPAKCETCMD.ANS_END_CHARACTERLIVINGCONTENTS, Rtn) });
             if (Rtn == ERR_NOT_FOUND)
                 return;
