@@ -10,17 +10,6 @@ public class FieldTests
 {
     const string HUD = "WindowRoot/m_BaseUIRoot/EWINDOW_8/WindowBack/TopButtons/Home Button";
 
-    // Exceptions the engine logs (a click handler's, an Update's) while Run runs.
-    static List<string> Exceptions(System.Action Run)
-    {
-        List<string> Logged = new List<string>();
-        Application.LogCallback Log = (Text, Stack, Type) => { if (Type == LogType.Exception) Logged.Add(Text); };
-        Application.logMessageReceived += Log;
-        try { Run(); }
-        finally { Application.logMessageReceived -= Log; }
-        return Logged;
-    }
-
     [Fact]
     public void TheHeroOutlivesTheFieldLoadAndTheFieldsCameraAndMinimapFollowIt()
     {
@@ -41,7 +30,7 @@ public class FieldTests
         CHero Me = World.Hero();
         Me.Money.SetCurrency(EPOINT_TYPE.GOLD, 10000);
         CHeroMenuWindow Menu = null;
-        List<string> Thrown = Exceptions(() =>
+        List<string> Thrown = World.Exceptions(() =>
         {
             Assert.True(EngineHost.RunUntil(() => GameObject.Find(HUD) != null, 300));
             Assert.True(EngineHost.Click(HUD));
@@ -164,12 +153,14 @@ public class FieldTests
         try
         {
             // the starter kit's rod is held in the tool slot, and the hero wears it as it comes in
-            Assert.Empty(Exceptions(() => S = ServerTests.World_()));
+            Assert.Empty(World.Exceptions(() => S = ServerTests.World_()));
             long Rations = ServerTests.BagCount(7);
             Vector3 Near = new Vector3(20f, 0f, 16f);                   // near enough for the spot to show
             Global.HERO.MoveToPosition(Near);
             Assert.True(ServerTests.Wait(() => Vector3.Distance(Global.HERO.Unit.GetPathFinderPos(), Near) < 0.1f));
             Assert.True(EngineHost.Tap(20f, 11f));
+            // the rod takes bait: the bait window offers a ration (two caught, one spent)
+            Assert.True(ServerTests.Wait(() => EngineHost.Click("PopUpRoot/m_PopUpUI/EWINDOW_85/OkButton")));
             Assert.True(ServerTests.Wait(() => ServerTests.BagCount(7) == Rations + 1));
         }
         finally { S?.Stop(); }

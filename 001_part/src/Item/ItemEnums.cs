@@ -287,20 +287,20 @@ public enum EINVENTORY_MODE
 /// </summary>
 public enum EITEMPOS : ushort
 {
-    ARMOR = 0,          // head
+    ARMOR = 0,          // head (EITEM_EQUIP.EQUIP_SLOT_HEAD)
     COAT,
     PANTS,
     GLOVE,
     WEAPON,
     SHOES,
-    COSTUME_ARMOR,
+    PET = 14,           // after the normal slots the character info walks (0..13)
+    COSTUME_ARMOR = 16, // a costume slot is its base slot + 16, as the equip slots have it
     COSTUME_COAT,
     COSTUME_PANTS,
     COSTUME_GLOVE,
     COSTUME_WEAPON,
-    COSTUME_SHOES,
-    PET,
     COSTUME_SHIELD,
+    COSTUME_SHOES,
     COUNT,
 }
 
@@ -444,7 +444,7 @@ public enum EInterface : uint
     iText_Item_Grade_Unique = 482,
     iText_Item_Grade_Supremacy = 483,
     iText_Item_Type = 499,
-    iText_Mag_Item_Message = 1740,              // "{0} x {1} received"
+    iText_Mag_Item_Message = 1740,              // "{0} x {1} used": the item a making or craft spent
     iText_Mag_Item_Message_Nomal = 1741,        // "Items received"
     iText_Ability_Item_Base = 3300,             // "+{0}" per ability
     iText_Ability_Item_Reforge_Base = 3400,     // "({0}" base part
