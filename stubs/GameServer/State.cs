@@ -63,7 +63,8 @@ namespace GameServer
         public uint Options;
         public ushort TransformId;
         public ushort RegisterTransformId;
-        public ushort InvenMaxSize = 48;
+        /// <summary>The end of the bag: its slots run from SLOT_INVEN_POS up to here (24 slots), as the client reads it.</summary>
+        public ushort InvenMaxSize = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS + 24;
         public ushort WareHouseMaxSize = 20;
         public ulong RestExp;
         public Dictionary<ushort, Item> Items = new Dictionary<ushort, Item>();
@@ -470,7 +471,7 @@ namespace GameServer
             return -1;
         }
 
-        /// <summary>A new character with its starting kit: a weapon worn, some items and currencies.</summary>
+        /// <summary>A new character with its starting kit: a weapon worn, a fishing rod held, some items and currencies.</summary>
         public Character CreateCharacter(Account Owner, string Name, ushort Race, ushort Class, byte Gender, byte Hair)
         {
             Character C = new Character();
@@ -496,6 +497,17 @@ namespace GameServer
                     Item W = NewItem(R.Id, 1);
                     W.Pos = (ushort)EITEM_EQUIP.EQUIP_SLOT_RWEAPON;
                     C.Items[W.Pos] = W;
+                    break;
+                }
+            }
+            // the kit's first living-contents tool (the fishing rod) is held in the tool slot
+            foreach (Item I in new List<Item>(C.Items.Values))
+            {
+                if (LivingContents.Find("ItemId", I.ItemId) != null)
+                {
+                    C.Items.Remove(I.Pos);
+                    I.Pos = (ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS;
+                    C.Items[I.Pos] = I;
                     break;
                 }
             }
@@ -541,7 +553,7 @@ namespace GameServer
 
         public ushort FreeSlot(Character C)
         {
-            for (ushort p = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS; p < (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS + C.InvenMaxSize; ++p)
+            for (ushort p = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS; p < C.InvenMaxSize; ++p)
                 if (!C.Items.ContainsKey(p))
                     return p;
             return 0;

@@ -153,14 +153,14 @@ public class GroupTests
                     Wait(() => false, i % 3 == 2 ? 1.1 : 0.1);
                 }
                 Assert.True(Global.HERO.ObjectState.IsDie);
-                CPlayerViewWindow View = Global.WindowMgr.GetActiveWindow<CPlayerViewWindow>(EWINDOW_ID.EWINDOW_16);
+                CPlayerViewWindow View = Global.WindowMgr.GetActiveWindow<CPlayerViewWindow>(EWINDOW_ID.EWINDOW_28);
                 Assert.True(View != null && View.IsActive());
                 Assert.True(Global.HERO.ObjectState.IsPlayerView);
                 Assert.Equal(Global.ObjectMgr.GetObjectByCharacterIdx(B.Character.Idx).Unit.UnitTransform, Global.CurrentCamera.Target);
 
                 Assert.True(Global.NetworkMgr.ReqRevive(CRevivalWindow.REVIVE_HERE));
                 Assert.True(Wait(() => !Global.HERO.ObjectState.IsDie));
-                Assert.Null(Global.WindowMgr.GetActiveWindow<CPlayerViewWindow>(EWINDOW_ID.EWINDOW_16));
+                Assert.Null(Global.WindowMgr.GetActiveWindow<CPlayerViewWindow>(EWINDOW_ID.EWINDOW_28));
                 Assert.False(Global.HERO.ObjectState.IsPlayerView);
             }
         }
@@ -175,7 +175,7 @@ public class GroupTests
         World.Hero();
         Global.InDungeonMgr.Pvp.IsPvp = true;
         Global.HERO.Die();
-        Assert.Null(Global.WindowMgr.GetActiveWindow<CPlayerViewWindow>(EWINDOW_ID.EWINDOW_16));
+        Assert.Null(Global.WindowMgr.GetActiveWindow<CPlayerViewWindow>(EWINDOW_ID.EWINDOW_28));
         Assert.False(Global.HERO.ObjectState.IsPlayerView);
     }
 }

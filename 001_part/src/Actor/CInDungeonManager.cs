@@ -128,7 +128,7 @@ public partial class CInDungeonManager
 
     /// <summary>
     /// The hero died where no revival window is offered (PvP, the battle): while other players in
-    /// view still fight, the spectator view (EWINDOW_16) follows them, its next button going from
+    /// view still fight, the spectator view (EWINDOW_28) follows them, its next button going from
     /// one to the next.
     /// </summary>
     public void ShowPlayerView()
@@ -141,7 +141,7 @@ public partial class CInDungeonManager
         }
         if (Alive.Count == 0)
             return;
-        CPlayerViewWindow View = Global.WindowMgr.GetDynamicWindow<CPlayerViewWindow>(EWINDOW_ID.EWINDOW_16);
+        CPlayerViewWindow View = Global.WindowMgr.GetDynamicWindow<CPlayerViewWindow>(EWINDOW_ID.EWINDOW_28);
         if (View == null)
             return;
         View.DeleteAll();
@@ -154,7 +154,7 @@ public partial class CInDungeonManager
     /// <summary>The hero lives again or left the dungeon: the spectator view closes.</summary>
     public void HidePlayerView()
     {
-        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.EWINDOW_16);
+        Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.EWINDOW_28);
     }
 
     // ------------------------------------------------------------------

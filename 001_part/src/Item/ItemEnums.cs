@@ -41,7 +41,7 @@ public enum EITEM_EQUIP : ushort
     EQUIP_SLOT_COS_RWEAPON,
     EQUIP_SLOT_COS_LWEAPON,
     EQUIP_SLOT_END,                 // 22: first non-equip slot
-    MAX_EQUIP = EQUIP_SLOT_END,     // size of CEquipItemInfo.ItemInfo
+    MAX_EQUIP = EQUIP_SLOT_LIVING_CONTENTS + 1, // size of CEquipItemInfo.ItemInfo: the equip slots and the tool slot (CHero.EquipItems wears what it holds)
 
     EQUIP_SLOT_LIVING_CONTENTS = 23, // the living-contents tool (fishing rod, pick), held, not worn
 }
@@ -444,7 +444,7 @@ public enum EInterface : uint
     iText_Item_Grade_Unique = 482,
     iText_Item_Grade_Supremacy = 483,
     iText_Item_Type = 499,
-    iText_Mag_Item_Message = 1740,              // "{0} x {1} received"
+    iText_Mag_Item_Message = 1740,              // "{0} x {1} used": the item a making or craft spent
     iText_Mag_Item_Message_Nomal = 1741,        // "Items received"
     iText_Ability_Item_Base = 3300,             // "+{0}" per ability
     iText_Ability_Item_Reforge_Base = 3400,     // "({0}" base part

@@ -188,7 +188,7 @@ public struct SItemLimit
 {
     public ushort Id;
     public ushort Class;
-    public byte Equip;              // equip slot
+    public byte Equip;              // equip slot (EITEM_EQUIP); 255, past EQUIP_SLOT_END: worn nowhere
     public ushort MinLev;
     public ushort MaxLev;
 }
@@ -302,7 +302,11 @@ public struct SItemMakingGroup
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
 public struct SItemDecompose
 {
-    public ushort Id;
+    public ushort Id;               // SItemDEF.DecomposeId; one row per thing the item gives
+    public byte RewardType;         // EPROPERTY_TYPE
+    public ushort RewardId;
+    public uint MinAmount;
+    public uint MaxAmount;
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 1)]

@@ -36,7 +36,7 @@ public enum EWINDOW_ID
     EWINDOW_14 = 14,                        // CLoadingWindow, loaded by itself
     EWINDOW_15 = 15,
     WINDOW_LEFTPARTY = 15,                  // CLeftPartyWindow (hidden in quick-battle mode)
-    EWINDOW_16 = 16,                        // CPlayerViewWindow, the spectator view of a dead hero
+    EWINDOW_16 = 16,                        // CFilterWindow, the low-HP screen filter
     TARGET = 17,
     EWINDOW_18 = 18,
     const_eWindow_Chat = 18,                // CChatWindow
@@ -53,7 +53,7 @@ public enum EWINDOW_ID
     POPUP_NOTICE = 26,                      // CPopUpNoticeWindow, the toasts shown with the base windows
     EWINDOW_27 = 27,
     NOTICELIST = 27,                        // CNoticeListWindow, shown with the base windows
-    EWINDOW_28 = 28,
+    EWINDOW_28 = 28,                        // CPlayerViewWindow, the spectator view of a dead hero
     RevivalWindow = 29,
     EWINDOW_30 = 30,
 
