@@ -56,7 +56,7 @@ namespace GameServer
         /// <summary>Where a character stands on entering a field it moved to (and where it is revived).</summary>
         public const float START_X = 30f, START_Y = 30f;
         public float PosX = START_X, PosY = START_Y, DirX = 0f, DirY = 1f;
-        public int Hp = 100, Mp = 50, Tp = 0;
+        public int Hp = 120, Mp = 60, Tp = 0;      // full, as MaxHp and MaxMp are at level 1
         public float MoveSpeed = 5f;
         public uint State;
         public byte PvpState;

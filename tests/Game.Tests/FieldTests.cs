@@ -44,6 +44,24 @@ public class FieldTests
     }
 
     [Fact]
+    public void AFieldLoadClosesTheHeroMenuAndTheMapNamesTheNewField()
+    {
+        Global.WindowMgr.ClearWindowID();
+        World.GameScene();
+        World.Hero();
+        CHeroMenuWindow Menu = null;
+        Assert.True(EngineHost.RunUntil(() => GameObject.Find(HUD) != null, 300));
+        Assert.True(EngineHost.Click(HUD));
+        Assert.True(EngineHost.RunUntil(() => (Menu = Global.WindowMgr.GetActiveWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU)) != null, 300));
+
+        Global.SceneMgr.LoadLevel_Scene(2001, true);       // the wolf den, as the dungeon entry loads it
+        Assert.True(EngineHost.RunUntil(() => Global.SceneMgr.CurrentFieldID == 2001, 300));
+        World.Answer(new ANS_ENTERMAP { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ENTERMAP) });
+        Assert.False(Menu.IsActive());
+        Assert.Equal("Wolf Den", GameObject.Find("WindowRoot/m_BaseUIRoot/ID_MAP_WINDOW/m_FieldNameLabel").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
     public void AFieldLoadLetsTheOldFieldsActorsGoAndTheirPooledShadowsBackToThePool()
     {
         World.GameScene();

@@ -102,6 +102,8 @@ public class CSceneManager
             return;
 
         m_LoadingFieldID = Id;
+        // The windows of the field being left close (the map entry shows the base ones again).
+        Global.WindowMgr.StartLoadLevel();
         Global.GameMgr.StartLoadLevel();
         // The actors of the field being left go with it (their pooled parts back to the pools
         // before the load destroys their units); the new field's come with the map entry.
