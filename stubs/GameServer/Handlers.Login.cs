@@ -386,6 +386,7 @@ namespace GameServer
                 C.SendBody(CharacterIn(O.Character));
             }
             SendFieldTo(C);
+            SendFightState(C);
             NotifyFriends(Ch, true);
             if (!C.ListsSent)
             {
@@ -422,6 +423,7 @@ namespace GameServer
                 Send(C, new ANS_MOVECHARACTER { Header = H(EPAKCETCMD.ANS_MOVE_CHARACTER, ERR_FAIL) });
                 return;
             }
+            Log(Ch.Name + " moves from (" + Req.PosX + ", " + Req.PosY + ") to (" + Req.DestPosX + ", " + Req.DestPosY + ")");
             Ch.PosX = Req.DestPosX; Ch.PosY = Req.DestPosY;
             float Dx = Req.DestPosX - Req.PosX, Dy = Req.DestPosY - Req.PosY;
             float Len = (float)Math.Sqrt(Dx * Dx + Dy * Dy);

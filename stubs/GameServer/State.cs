@@ -56,14 +56,15 @@ namespace GameServer
         /// <summary>Where a character stands on entering a field it moved to (and where it is revived).</summary>
         public const float START_X = 30f, START_Y = 30f;
         public float PosX = START_X, PosY = START_Y, DirX = 0f, DirY = 1f;
-        public int Hp = 100, Mp = 50, Tp = 0;
+        public int Hp = 120, Mp = 60, Tp = 0;      // full, as MaxHp and MaxMp are at level 1
         public float MoveSpeed = 5f;
         public uint State;
         public byte PvpState;
         public uint Options;
         public ushort TransformId;
         public ushort RegisterTransformId;
-        public ushort InvenMaxSize = 48;
+        /// <summary>The end of the bag: its slots run from SLOT_INVEN_POS up to here (24 slots), as the client reads it.</summary>
+        public ushort InvenMaxSize = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS + 24;
         public ushort WareHouseMaxSize = 20;
         public ulong RestExp;
         public Dictionary<ushort, Item> Items = new Dictionary<ushort, Item>();
@@ -328,7 +329,7 @@ namespace GameServer
         }
 
         public Table SkillDef, MonsterDef, Influences, QuestDef, QuestProcess, QuestReward;
-        public Table IndunDef, ArenaEvent, CharacterEvent, TerritoryDef, AttendDef, AttendReward, LivingContents, LivingBait, Catches, IndunFields;
+        public Table IndunDef, ArenaEvent, CharacterEvent, TerritoryDef, GuildBoss, AttendDef, AttendReward, LivingContents, LivingBait, Catches, IndunFields;
         /// <summary>The regen table of the server (World/regen.tsv): where NPCs and monsters stand.</summary>
         public readonly List<Spawn> Spawns = new List<Spawn>();
         public Table AchieveDef, AchieveProcess, AchieveReward, CashProduct, ItemMaking, ItemBox, ItemMarket, BootyDef, BootyExpTable, BootyExpPrice;
@@ -345,6 +346,7 @@ namespace GameServer
             ArenaEvent = Table.Load(DataDir, "arenaevent");
             CharacterEvent = Table.Load(DataDir, "characterevent");
             TerritoryDef = Table.Load(DataDir, "territorydef");
+            GuildBoss = Table.Load(DataDir, "guildboss");
             AttendDef = Table.Load(DataDir, "attenddef");
             AttendReward = Table.Load(DataDir, "attendrewardlist");
             LivingContents = Table.Load(DataDir, "characterlivingcontents");
@@ -470,7 +472,7 @@ namespace GameServer
             return -1;
         }
 
-        /// <summary>A new character with its starting kit: a weapon worn, some items and currencies.</summary>
+        /// <summary>A new character with its starting kit: a weapon worn, a fishing rod held, some items and currencies.</summary>
         public Character CreateCharacter(Account Owner, string Name, ushort Race, ushort Class, byte Gender, byte Hair)
         {
             Character C = new Character();
@@ -496,6 +498,17 @@ namespace GameServer
                     Item W = NewItem(R.Id, 1);
                     W.Pos = (ushort)EITEM_EQUIP.EQUIP_SLOT_RWEAPON;
                     C.Items[W.Pos] = W;
+                    break;
+                }
+            }
+            // the kit's first living-contents tool (the fishing rod) is held in the tool slot
+            foreach (Item I in new List<Item>(C.Items.Values))
+            {
+                if (LivingContents.Find("ItemId", I.ItemId) != null)
+                {
+                    C.Items.Remove(I.Pos);
+                    I.Pos = (ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS;
+                    C.Items[I.Pos] = I;
                     break;
                 }
             }
@@ -541,7 +554,7 @@ namespace GameServer
 
         public ushort FreeSlot(Character C)
         {
-            for (ushort p = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS; p < (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS + C.InvenMaxSize; ++p)
+            for (ushort p = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS; p < C.InvenMaxSize; ++p)
                 if (!C.Items.ContainsKey(p))
                     return p;
             return 0;

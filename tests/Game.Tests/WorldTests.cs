@@ -14,7 +14,7 @@ public class WorldTests
     const ushort CAPTAIN = 10, FERRYMAN = 20, WOLF_DEN = 1;
 
     /// <summary>Frames run while the server's clock (real time) moves on, until Cond or Seconds pass.</summary>
-    static bool Wait(Func<bool> Cond, double Seconds = 10)
+    internal static bool Wait(Func<bool> Cond, double Seconds = 10)
     {
         DateTime End = DateTime.UtcNow.AddSeconds(Seconds);
         while (!Cond())
@@ -268,9 +268,8 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
-            CItem Rod = ServerTests.FindBag(I => I.m_ItemDefID == 950);
-            Assert.True(Global.NetworkMgr.ReqEquipItem((ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS, Rod.m_SlotPos));
-            Assert.True(Wait(() => Global.ItemMgr.FindItem((ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS) != null));
+            // the starter kit holds the rod
+            Assert.Equal((ushort)950, Global.ItemMgr.FindItem((ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS).m_ItemDefID);
             long Rations = ServerTests.BagCount(7);
             Global.HERO.LivingContentsMgr.SetLivingContents(new Vector3(5f, 0f, 5f), CLivingContentsManager.EType.Fishing);
             // the rod takes bait: the bait window offers the rations first
