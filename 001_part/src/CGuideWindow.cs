@@ -789,9 +789,11 @@ public class CGuideWindow : CWindow
 
         switch ((EGUIDE_TYPE)m_NextGuideDef.Value.Type)
         {
-            // The first guide has no precondition and keeps the current m_CurStep, which
-            // RecoveryGuideDef or the enum default supplies.
+            // The first guide has no precondition; like every other type it begins at its first
+            // step (the one RecoveryGuideDef restores), so the guide-open button goes on to the
+            // NPC talk.
             case EGUIDE_TYPE.NORMAL_FIRST:
+                m_CurStep = EGUIDE_STEP.ENHANCE_1;
                 if (Save == true)
                 {
                     Global.GameMgr.m_GuideData.SaveGuideStep(m_CurStep, m_NextGuideDef.Value.Id);

@@ -375,6 +375,19 @@ public class CNoticeListWindow : CWindow
 		m_Type = ENoticeAlarmType.WHISPER;
 		SetList(m_Type);
 	}
+
+	public void OnAchieve()
+	{
+		CGuideWindow Window = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM);
+		if(Window != null)
+		{
+			if(Window.IsGuide == true )
+				return;
+		}
+		
+		m_Type = ENoticeAlarmType.ACHIEVE;
+		SetList(m_Type);
+	}
 	
 	public void OnListClose()
 	{

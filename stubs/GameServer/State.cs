@@ -240,6 +240,9 @@ namespace GameServer
         public bool Vehicle;
         /// <summary>The equip slot its SItemLimit row names, or -1.</summary>
         public int LimitEquip;
+        /// <summary>The class and the lowest level its SItemLimit row names (0: any).</summary>
+        public ushort LimitClass;
+        public ushort LimitMinLev;
         /// <summary>The box group it belongs to (SItemBox.GroupId; 0: none).</summary>
         public ushort GroupId;
         public ushort Durability;
@@ -390,6 +393,8 @@ namespace GameServer
                 long LimitId = Table.Num(Row, "LimitId");
                 Dictionary<string, string> L = LimitId == 0 ? null : Limits.Find("Id", LimitId);
                 R.LimitEquip = L == null ? -1 : (int)Table.Num(L, "Equip", -1);
+                R.LimitClass = L == null ? (ushort)0 : (ushort)Table.Num(L, "Class");
+                R.LimitMinLev = L == null ? (ushort)0 : (ushort)Table.Num(L, "MinLev");
                 if (R.Id != 0)
                     ItemTable[R.Id] = R;
             }
@@ -512,11 +517,14 @@ namespace GameServer
                     break;
                 }
             }
-            // the first two potions of the kit on the bottom bar's potion slots (HP, then SP)
+            // the first two potions of the kit that its class may use at level 1 on the bottom bar's potion slots (HP, then SP)
             byte Quick = (byte)EQUICK_SLOT.QUICK_HP;
             foreach (Item I in C.Items.Values)
-                if (Quick <= (byte)EQUICK_SLOT.QUICK_SP && Row(I.ItemId).Type == (ushort)EITEM_TYPE.ITEM_TYPE_POTION && !C.QuickSlots.ContainsValue(I.ItemId))
+            {
+                ItemRow P = Row(I.ItemId);
+                if (Quick <= (byte)EQUICK_SLOT.QUICK_SP && P.Type == (ushort)EITEM_TYPE.ITEM_TYPE_POTION && (P.LimitClass == 0 || P.LimitClass == Class) && P.LimitMinLev <= 1 && !C.QuickSlots.ContainsValue(I.ItemId))
                     C.QuickSlots[Quick++] = I.ItemId;
+            }
             // the skills it starts with: the first step of each skill group
             foreach (Dictionary<string, string> S in SkillDef.Rows)
                 if (Table.Num(S, "GroupStep") <= 1)

@@ -299,9 +299,9 @@ public class ContentTests
     {
         Scene();
         Hero();
-        // Main quest 102 is under way; guide 1 (the first, started by quest 102) was left at its step.
+        // Main quest 101 is under way; guide 1 (the first, started by quest 101) was left at its step.
         ANS_QUESTLIST Quests = new ANS_QUESTLIST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_QUESTLIST), QuestNum = 1 };
-        World.Answer(Quests, new QUEST_INFO() { QuestId = 102, State = (byte)EQUEST_STATE.QUEST_STATE_DOING });
+        World.Answer(Quests, new QUEST_INFO() { QuestId = 101, State = (byte)EQUEST_STATE.QUEST_STATE_DOING });
         PlayerPrefs.SetString("GD_77", string.Format("0,{0},1", (int)EGUIDE_STEP.ENHANCE_1));
         Global.GameMgr.LoadCharacterData(77);
 

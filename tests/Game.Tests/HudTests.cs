@@ -153,9 +153,9 @@ public class HudTests
             Assert.False(Guide.m_GuidOpenBtn.gameObject.activeInHierarchy);
             World.Answer(new SYN_CHARACTERLEVELUP() { Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_UPDATE_CHARACTER_LEVELUP), Id = Global.HERO.GetId(), Lev = 6, MaxExp = 100 });
 
-            // Guide 1 starts with main quest 102.
+            // Guide 1 starts with main quest 101, the first the captain gives.
             ANS_ADDQUEST Add = new ANS_ADDQUEST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ADDQUEST) };
-            Add.QuestInfo = new QUEST_INFO() { QuestId = 102, State = (byte)EQUEST_STATE.QUEST_STATE_DOING };
+            Add.QuestInfo = new QUEST_INFO() { QuestId = 101, State = (byte)EQUEST_STATE.QUEST_STATE_DOING };
             World.Answer(Add);
             Assert.True(Guide.IsGuide);
             Assert.True(Guide.m_GuidOpenBtn.gameObject.activeInHierarchy);

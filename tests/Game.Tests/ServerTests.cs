@@ -19,6 +19,8 @@ public class ServerTests
     internal static GameServer.Server Boot()
     {
         GameServer.Server S = GameServer.Server.Start(0, -1, Path.Combine(World.Root, "data"));
+        // a new server gives its characters the ids of an earlier one: nothing saved for them (a guide's step) is kept
+        PlayerPrefs.DeleteAll();
         World.GameScene();
         Global.GameMgr.SetIPAndPort(new List<SConnectServerInfo> { new SConnectServerInfo { Ip = "127.0.0.1", Port = S.TcpPort } });
         return S;

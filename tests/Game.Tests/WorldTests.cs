@@ -313,9 +313,9 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
-            // the kit's first two potions (item table type POTION): 2 then 3
+            // the kit's first two potions (item table type POTION) the hero may use: 2 then 5 (3 is a mage's, 4 needs level 10)
             Assert.Equal(2, Global.SlotMgr.GetQuitSlotItemID(EQUICK_SLOT.QUICK_HP));
-            Assert.Equal(3, Global.SlotMgr.GetQuitSlotItemID(EQUICK_SLOT.QUICK_SP));
+            Assert.Equal(5, Global.SlotMgr.GetQuitSlotItemID(EQUICK_SLOT.QUICK_SP));
             Assert.True(Global.SlotMgr.IsQuitSlotUseItem(EQUICK_SLOT.QUICK_HP));
         }
         finally { S.Stop(); }
