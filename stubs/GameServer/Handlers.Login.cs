@@ -387,12 +387,21 @@ namespace GameServer
             }
             SendFieldTo(C);
             SendFightState(C);
+            SendGearScore(C);
             NotifyFriends(Ch, true);
             if (!C.ListsSent)
             {
                 C.ListsSent = true;
                 SendEnterLists(C);
             }
+        }
+
+        /// <summary>SYN_CHARACTER_GEARSCORE: the hero's gear score in its parts (the level's, the worn items'), as GearScore counts it.</summary>
+        void SendGearScore(Connection C)
+        {
+            Character Ch = C.Character;
+            uint Lev = (uint)Ch.Lev * 10;
+            Send(C, new SYN_CHARACTERGEARSCORE { Header = H(EPAKCETCMD.SYN_CHARACTER_GEARSCORE), Id = Ch.Id, LevScore = Lev, ItemScore = Ch.GearScore - Lev });
         }
 
         static byte[] CharacterIn(Character Ch)

@@ -242,6 +242,22 @@ public class WorldTests
     }
 
     [Fact]
+    public void TheHeroMenusRankingAsksTheServerAndListsTheHeroWithItsGearScore()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            // the field entry brings the gear score: level 1 and the worn sword
+            Assert.True(Wait(() => Global.HERO.ObjectStatus.LevScore == 10 && Global.HERO.ObjectStatus.ItemScore == 20));
+            Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU).OnShowRank();
+            CRankWindow Rank = Global.WindowMgr.GetActiveWindow<CRankWindow>(EWINDOW_ID.RankWindow);
+            Assert.True(Wait(() => Rank.m_RankListLabel.text == "1. Hero Lv1 30"));
+            Assert.Equal("1", Rank.m_MyRankLabel.text);
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
     public void AttendanceIsClaimedOnceADay()
     {
         GameServer.Server S = ServerTests.World_();

@@ -1054,6 +1054,10 @@ public class CRankWindow : CWindow
             m_Rows.Clear();
             CurPage = 0;
             IsEndPage = false;
+            // the first page; its answer stops the waiting window and fills the labels
+            Global.WindowMgr.WaitingWindow.Play(true, true, false, null);
+            if (!Global.NetworkMgr.ReqCharacterRankingList(0, 0))
+                Global.WindowMgr.WaitingWindow.Stop(0f);
         }
     }
 

@@ -862,6 +862,16 @@ public class CNetworkManager : CTcp
         return Request(ENET_LOCK.INDUNGEON, Packet);
     }
 
+    /// <summary>A page of the character ranking (ANS_CHARACTERRANKINGLIST fills the rank window).</summary>
+    public bool ReqCharacterRankingList(byte RankingType, uint Page)
+    {
+        REQ_CHARACTERRANKINGLIST Packet = new REQ_CHARACTERRANKINGLIST();
+        Packet.Header = Header(EPAKCETCMD.REQ_CHARACTERRANKINGLIST);
+        Packet.RankingType = RankingType;
+        Packet.Page = Page;
+        return Request(Packet);
+    }
+
     public bool ReqPvpEventMatchingState(ushort IndunId)
     {
         return ReqEventIndun(EPAKCETCMD.REQ_PVPEVENTMATCHINGSTATE, IndunId);
