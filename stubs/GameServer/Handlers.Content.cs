@@ -48,7 +48,7 @@ namespace GameServer
             List<ACHIEVE_INFO> L = new List<ACHIEVE_INFO>(Ch.Achieves.Values);
             List<ACHIEVEEVENT_INFO> Events; List<ACHIEVEEVENTPROCESS_INFO> Stages;
             AchieveEvents(out Events, out Stages);
-            Send(C, new ANS_ACHIEVELIST { Header = H(EPAKCETCMD.ANS_ACHIEVELIST), InitTime = 0, InitWeekDay = 1, AchieveNum = (ushort)L.Count, AchieveEventNum = (ushort)Events.Count, AchieveEventProcessNum = (ushort)Stages.Count }, L, Events, Stages);
+            Send(C, new ANS_ACHIEVELIST { Header = H(EPAKCETCMD.ANS_ACHIEVELIST), InitTime = (int)SecondsToMidnight, InitWeekDay = 1, AchieveNum = (ushort)L.Count, AchieveEventNum = (ushort)Events.Count, AchieveEventProcessNum = (ushort)Stages.Count }, L, Events, Stages);
         }
 
         /// <summary>

@@ -202,7 +202,7 @@ public class HudTests
             ANS_ADDQUEST Add = new ANS_ADDQUEST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ADDQUEST) };
             Add.QuestInfo = new QUEST_INFO() { QuestId = 101, State = (byte)EQUEST_STATE.QUEST_STATE_COMPLETE, Progress = 3 };
             World.Answer(Add);
-            Assert.Equal("Reward", Talk.m_QuestBtnLabel.text);
+            Assert.Equal("Claim", Talk.m_QuestBtnLabel.text);
             Assert.True(EngineHost.Click("WINDOW_NPC/m_QuestBtn"));
             Assert.Equal((ushort)101, Srv.Read<REQ_QUESTREWARD>(EPAKCETCMD.REQ_QUESTREWARD).QuestId);
 

@@ -66,7 +66,7 @@ public class CNpcWindow : CWindow
     }
 
     /// <summary>Interface texts of the quest button.</summary>
-    public const uint AcceptTextId = 105, RewardTextId = 13;
+    public const uint AcceptTextId = 105, RewardTextId = 852;
 
     public void OnQuestBtn()
     {
