@@ -182,6 +182,18 @@ public class HudTests
     }
 
     [Fact]
+    public void TappingTheQuestToTakeOnTheLeftSendsTheHeroToItsGiver()
+    {
+        Scene();
+        World.Hero();
+        World.Answer(new SYN_SPAWNNPC() { Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_SPAWN_NPC), Id = 40, NpcId = 10, PosX = 3f, PosY = 3f, DirY = 1f });
+        Global.WindowMgr.GetActiveWindow<CLeftQuestWindow>(EWINDOW_ID.WINDOW_LEFT_QUEST).UpdateLeftQuest();
+        // quest 101 waits to be taken from the captain (NPC 10)
+        Assert.True(EngineHost.Click("WINDOW_LEFT_QUEST/m_WindowBack/Grid/CLeftQuestCell"));
+        Assert.Equal(40u, Global.HERO.GetTarget().GetId());
+    }
+
+    [Fact]
     public void TalkingToTheCaptainOpensItsWindowWhoseQuestButtonTakesAndHandsInItsQuest()
     {
         Scene();

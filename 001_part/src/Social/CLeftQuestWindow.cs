@@ -114,15 +114,28 @@ public class CLeftQuestWindow : CWindow
         SendGuide(m_GuideClickOnOff, null);
     }
 
-    /// <summary>A cell was clicked: it becomes the selected quest.</summary>
+    /// <summary>A cell was clicked: it becomes the selected quest, and the hero goes to the quest's NPC when one is waiting.</summary>
     public void OnClickQuest(CLeftQuestCell Cell)
     {
         AllSelectSpriteOff();
         if (Cell == null)
             return;
         Cell.SetSelect(true);
+        // the move starts first: the tutorial reads whether it crosses fields (QuestMapMove)
+        MoveToQuestNpc(Cell.m_QuestIdx);
         SendGuide(m_GuideClickQuest, Cell);
         SendGuide(m_GuideClickItem, Cell);
+    }
+
+    /// <summary>A quest to take or to hand in: the hero walks to its giver and talks to it.</summary>
+    void MoveToQuestNpc(ushort QuestId)
+    {
+        SQuestDEF? Def = IGlobal.DataMgr.GetQuestDef(QuestId);
+        CQuest Quest = Global.QuestMgr.GetQuest(QuestId);
+        if (Global.HERO == null || Def.HasValue == false)
+            return;
+        if (Quest == null || Quest.State == EQUEST_STATE.QUEST_STATE_COMPLETE)
+            Global.HERO.AutoManager.MoveToNPC(Def.Value.OrderNpcId, Global.SceneMgr.CurrentFieldID);
     }
 
     /// <summary>Clicks the cell of a quest, as the tutorial does for the player.</summary>
