@@ -923,7 +923,7 @@ public class CHeroMenuWindow : CWindow
                 }
 			}
 
-			this.OnShowCashShopbyCategory(ECASHSHOP_TYPE.SALE, ECASHSHOP_CATEGORY_TYPE.NORMAL);
+			this.OnShowCashShopbyCategory(ECASHSHOP_TYPE.SALE, ECASHSHOP_CATEGORY_TYPE.ECSCT_FEATURED_ITEMS);
 		}
 		else if (Tween == m_ActionPoint ||
 			Tween == m_ArenaPoint ||
@@ -2547,7 +2547,7 @@ public class CHeroMenuWindow : CWindow
             return;
         }
 
-		ShopWindow.SetShopUI(ECASHSHOP_TYPE.SALE, ECASHSHOP_CATEGORY_TYPE.NORMAL);
+		ShopWindow.SetShopUI(ECASHSHOP_TYPE.SALE, ECASHSHOP_CATEGORY_TYPE.ECSCT_FEATURED_ITEMS);
 
 		// The mileage counter is shown and refreshed only while this window is active, since the
 		// shop can be set up before activation.
