@@ -65,15 +65,15 @@ public class ShopTests
 
             using (GameServer.Bot B = GameServer.Bot.Enter(S.TcpPort, "bot-buyer", "Buyer"))
                 Assert.Equal(0, B.Buy(Listing));
-            Assert.True(Wait(() => Text(M + "m_SellGrid/Cell0/m_Btn") == "Collect"));
+            Assert.True(Wait(() => Text(M + "m_Sell/m_SellGrid/Cell0/m_Btn") == "Collect"));
             int Had = Dia();
-            Click(M + "m_SellGrid/Cell0/m_Btn");
+            Click(M + "m_Sell/m_SellGrid/Cell0/m_Btn");
             Click(POP + "MsgBox/m_YesButton");
             Assert.True(Wait(() => Dia() == Had + 476));
 
             Click(M + "m_Tab[2]");
-            Assert.True(Wait(() => GameObject.Find(M + "m_InfoGrid/Cell0") != null));
-            Assert.Equal("476", Text(M + "m_InfoGrid/Cell0/m_PriceLabel1"));
+            Assert.True(Wait(() => GameObject.Find(M + "m_Info/m_InfoGrid/Cell0") != null));
+            Assert.Equal("476", Text(M + "m_Info/m_InfoGrid/Cell0/m_PriceLabel1"));
         }
         finally { S.Stop(); }
     }

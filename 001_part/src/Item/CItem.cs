@@ -59,6 +59,9 @@ public class CItem
         if (Def.HasValue == false)
             return;
 
+        // a new item is whole: an owned one then takes the server's durability, a market listing
+        // (only whole items are listed, CItemMarketToolTip.IsSell) keeps this one
+        m_Durability = Def.Value.Durability;
         if (Def.Value.LimitId != 0)
             ItemLimit = IGlobal.DataMgr.GetItemLimit(Def.Value.LimitId);
         if (Def.Value.AbilityId != 0)
