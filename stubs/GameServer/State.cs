@@ -56,7 +56,7 @@ namespace GameServer
         /// <summary>Where a character stands on entering a field it moved to (and where it is revived).</summary>
         public const float START_X = 30f, START_Y = 30f;
         public float PosX = START_X, PosY = START_Y, DirX = 0f, DirY = 1f;
-        public int Hp = 100, Mp = 50, Tp = 0;
+        public int Hp = 120, Mp = 60, Tp = 0;      // full, as MaxHp and MaxMp are at level 1
         public float MoveSpeed = 5f;
         public uint State;
         public byte PvpState;
@@ -79,6 +79,7 @@ namespace GameServer
         public Dictionary<ushort, DateTime> SkillReady = new Dictionary<ushort, DateTime>();
         public Dictionary<ushort, QUEST_INFO> Quests = new Dictionary<ushort, QUEST_INFO>();
         public List<ushort> CompletedQuests = new List<ushort>();
+        public ushort TalkNpcId;                // the NPC last talked to: its quests may be received
         public Dictionary<ushort, ATTEND_INFO> Attend = new Dictionary<ushort, ATTEND_INFO>();
         public Dictionary<ushort, ushort> CashBuyCount = new Dictionary<ushort, ushort>();
         public List<ulong> Friends = new List<ulong>();
@@ -328,7 +329,7 @@ namespace GameServer
         }
 
         public Table SkillDef, MonsterDef, Influences, QuestDef, QuestProcess, QuestReward;
-        public Table IndunDef, ArenaEvent, CharacterEvent, TerritoryDef, AttendDef, AttendReward, LivingContents, LivingBait, Catches, IndunFields;
+        public Table IndunDef, ArenaEvent, CharacterEvent, TerritoryDef, GuildBoss, AttendDef, AttendReward, LivingContents, LivingBait, Catches, IndunFields;
         /// <summary>The regen table of the server (World/regen.tsv): where NPCs and monsters stand.</summary>
         public readonly List<Spawn> Spawns = new List<Spawn>();
         public Table AchieveDef, AchieveProcess, AchieveReward, CashProduct, ItemMaking, ItemBox, ItemMarket, BootyDef, BootyExpTable, BootyExpPrice;
@@ -345,6 +346,7 @@ namespace GameServer
             ArenaEvent = Table.Load(DataDir, "arenaevent");
             CharacterEvent = Table.Load(DataDir, "characterevent");
             TerritoryDef = Table.Load(DataDir, "territorydef");
+            GuildBoss = Table.Load(DataDir, "guildboss");
             AttendDef = Table.Load(DataDir, "attenddef");
             AttendReward = Table.Load(DataDir, "attendrewardlist");
             LivingContents = Table.Load(DataDir, "characterlivingcontents");
