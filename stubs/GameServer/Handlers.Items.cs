@@ -20,6 +20,7 @@ namespace GameServer
             On(EPAKCETCMD.REQ_EXTRACTING_ITEM, ExtractingItem);
             On(EPAKCETCMD.REQ_MAKING_ITEM, MakingItem);
             On(EPAKCETCMD.REQ_DECOMPOSE_ITEM, DecomposeItem);
+            On(EPAKCETCMD.REQ_ALCHEMY_ITEM, AlchemyItem);
             On(EPAKCETCMD.REQ_UPDATE_ITEM_LIFETIME, UpdateItemLifeTime);
             On(EPAKCETCMD.REQ_LEVELUPBOOTY, LevelUpBooty);
             On(EPAKCETCMD.REQ_NPC_SHOP_ITEMLIST, NpcShopItemList);
@@ -234,7 +235,7 @@ namespace GameServer
                 SendToMap(C, Pack(new SYN_EQUIPITEM { Header = H(EPAKCETCMD.SYN_EQUIP_ITEM), Id = Ch.Id, EquipInfo = new EQUIPITEM_INFO { Pos = Req.Pos } }), false);
         }
 
-        Table m_MakingRecipes, m_Decompose, m_ItemDefs;
+        Table m_MakingRecipes, m_Decompose, m_ItemDefs, m_Alchemy;
 
         /// <summary>How many of ItemId the bag holds.</summary>
         long HeldInBag(Character Ch, ushort ItemId)
@@ -319,6 +320,31 @@ namespace GameServer
                 }
             }
             Send(C, new ANS_DECOMPOSEITEM { Header = H(EPAKCETCMD.ANS_DECOMPOSE_ITEM), ItemNum = (ushort)Items.Count, PointNum = (ushort)Points.Count, BootyNum = (ushort)Booty.Count }, Items, Points, Booty);
+        }
+
+        /// <summary>
+        /// REQ_ALCHEMY_ITEM: the bag stack in Pos names the SItemAlchemy row (by its ItemId): Amount of
+        /// that item is taken from the bag for one ItemIdEx.
+        /// </summary>
+        void AlchemyItem(Connection C, byte[] P)
+        {
+            REQ_ALCHEMYITEM Req = Read<REQ_ALCHEMYITEM>(P);
+            Character Ch = C.Character;
+            Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
+            if (m_Alchemy == null)
+                m_Alchemy = Table.Load(m_DataDir, "itemalchemy");
+            Dictionary<string, string> Row = I == null ? null : m_Alchemy.Find("ItemId", I.ItemId);
+            short Err = I == null || !IsBagPos(Ch, Req.Pos) ? ERR_NOT_FOUND : Row == null ? ERR_FAIL
+                : HeldInBag(Ch, I.ItemId) < Table.Num(Row, "Amount") ? ERR_NOT_ENOUGH : (short)0;
+            List<Item> Made = Err == 0 ? State.AddItem(Ch, (ushort)Table.Num(Row, "ItemIdEx"), 1) : null;
+            if (Made == null)
+            {
+                Send(C, new ANS_ALCHEMYITEM { Header = H(EPAKCETCMD.ANS_ALCHEMY_ITEM, Err == 0 ? ERR_FULL : Err) });
+                return;
+            }
+            List<ITEM_INFO> Items = TakeFromBag(Ch, I.ItemId, Table.Num(Row, "Amount"));
+            Items.AddRange(Made.ConvertAll(x => x.Info()));
+            Send(C, new ANS_ALCHEMYITEM { Header = H(EPAKCETCMD.ANS_ALCHEMY_ITEM), ItemNum = (ushort)Items.Count }, Items);
         }
 
         /// <summary>

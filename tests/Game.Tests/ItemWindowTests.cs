@@ -109,7 +109,7 @@ public class ItemWindowTests
     }
 
     [Fact]
-    public void AlchemyListsItsRecipesAndARowPutsInTheSmallestStack()
+    public void AlchemyListsItsRecipesAndARowPutsInTheSmallestStackThatItsButtonExchanges()
     {
         HeroWithBag(World.Item(1, 5, Inven, 5), World.Item(2, 5, (ushort)(Inven + 1), 3));
         Click("WindowRoot/m_SystemUIRoot/WINDOW_HERO_MENU/WindowBack/MainMenuBtns/Btns/AlchemyButton");
@@ -121,6 +121,11 @@ public class ItemWindowTests
         Click("WindowRoot/m_SystemUIRoot/EWID_ALCHEMY/m_Grid/Cell0");
         Assert.Equal(2, Alchemy.Item.m_IDX);
         Assert.True(Row.m_Select.gameObject.activeSelf);
+        using (World.Peer Srv = new World.Peer())
+        {
+            Click("WindowRoot/m_SystemUIRoot/EWID_ALCHEMY/AlchemyButton");
+            Assert.Equal(Inven + 1, Srv.Read<REQ_ALCHEMYITEM>(EPAKCETCMD.REQ_ALCHEMY_ITEM).Pos);
+        }
     }
 
     [Fact]

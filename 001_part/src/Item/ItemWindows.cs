@@ -479,6 +479,18 @@ public class CAlchemyWindow : CWindow
     {
         SetItem(null, false);
     }
+
+    /// <summary>The alchemy button: asks to exchange the item put in (ANS_ALCHEMY_ITEM brings the result).</summary>
+    public void OnBtnAlchemy()
+    {
+        if (m_Item == null)
+            return;
+        if (Global.NetworkMgr.ReqAlchemyItem(m_Item.m_SlotPos))
+        {
+            m_Item.SetLock(true, true);
+            SetItem(null, false);
+        }
+    }
 }
 
 /// <summary>Race change by an item: the player picks a race, the item is used on it.</summary>

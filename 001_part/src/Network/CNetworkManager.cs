@@ -636,6 +636,14 @@ public class CNetworkManager : CTcp
         return Request(ENET_LOCK.ITEM, Packet);
     }
 
+    public bool ReqAlchemyItem(ushort Pos)
+    {
+        REQ_ALCHEMYITEM Packet = new REQ_ALCHEMYITEM();
+        Packet.Header = Header(EPAKCETCMD.REQ_ALCHEMY_ITEM);
+        Packet.Pos = Pos;
+        return Request(ENET_LOCK.ITEM, Packet);
+    }
+
     public bool ReqMakingItem(ushort MakingId, ushort Count)
     {
         REQ_MAKINGITEM Packet = new REQ_MAKINGITEM();

@@ -698,6 +698,10 @@ public class CRecvParser_Item
 		BOOTY_INFO[] Booty = ReadArray<BOOTY_INFO>(reader, Ans.BootyNum);
 
 		Global.ItemMgr.Net_GetBoxItem(Items, Points, Booty, true, true, false);
+		// the recipe rows show what is left for each
+		CAlchemyWindow Alchemy = Global.WindowMgr.GetActiveWindow<CAlchemyWindow>(EWINDOW_ID.EWID_ALCHEMY);
+		if (Alchemy != null && Alchemy.IsActive())
+			Alchemy.SetItem(null, false);
 		return true;
 	}
 

@@ -81,6 +81,14 @@ namespace PacketDef
     public UInt16 Pos;
   }
 
+  /// <summary>REQ_ALCHEMY_ITEM: exchange the stack in Pos by its SItemAlchemy row (Amount of it for one ItemIdEx).</summary>
+  [StructLayout(LayoutKind.Sequential, Pack = 1)]
+  public struct REQ_ALCHEMYITEM
+  {
+    public USERPACKET_HEADER Header;
+    public UInt16 Pos;
+  }
+
   /// <summary>REQ_MAKING_ITEM: make Count times the recipe MakingId.</summary>
   [StructLayout(LayoutKind.Sequential, Pack = 1)]
   public struct REQ_MAKINGITEM
