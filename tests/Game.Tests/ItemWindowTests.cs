@@ -125,6 +125,11 @@ public class ItemWindowTests
         {
             Click("WindowRoot/m_SystemUIRoot/EWID_ALCHEMY/AlchemyButton");
             Assert.Equal(Inven + 1, Srv.Read<REQ_ALCHEMYITEM>(EPAKCETCMD.REQ_ALCHEMY_ITEM).Pos);
+            ANS_ALCHEMYITEM Ans = new ANS_ALCHEMYITEM();
+            Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ALCHEMY_ITEM);
+            Ans.ItemNum = 2;
+            World.Answer(Ans, World.Item(2, 5, (ushort)(Inven + 1), 0), World.Item(3, 4, (ushort)(Inven + 2), 1));
+            Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.ITEM));
         }
     }
 

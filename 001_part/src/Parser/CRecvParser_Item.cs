@@ -684,6 +684,7 @@ public class CRecvParser_Item
 	/// <summary>Materials were exchanged (alchemy): the spent and the gained in the item box.</summary>
 	public bool AnsAlchemyItem(CBuffer PacketBuff)
 	{
+		Global.NetworkMgr.NetUnLock(ENET_LOCK.ITEM);
 		Global.WindowMgr.WaitingWindow.Stop();
 
 		CPacketReader reader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);
