@@ -76,6 +76,7 @@ namespace GameServer
             Send(C, Ans);
             if (Rtn < 0)
                 return;
+            SendGearScore(C);
             foreach (ushort Pos in new[] { Req.SrcPos, Req.DestPos })
             {
                 if (!IsEquipPos(Pos))

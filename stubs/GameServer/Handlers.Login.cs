@@ -386,6 +386,7 @@ namespace GameServer
                 C.SendBody(CharacterIn(O.Character));
             }
             SendFieldTo(C);
+            SendGearScore(C);
             SendFightState(C);
             NotifyFriends(Ch, true);
             if (!C.ListsSent)
@@ -393,6 +394,13 @@ namespace GameServer
                 C.ListsSent = true;
                 SendEnterLists(C);
             }
+        }
+
+        /// <summary>SYN_CHARACTER_GEARSCORE: the parts of the hero's gear score (level and what is worn).</summary>
+        void SendGearScore(Connection C)
+        {
+            Character Ch = C.Character;
+            Send(C, new SYN_CHARACTERGEARSCORE { Header = H(EPAKCETCMD.SYN_CHARACTER_GEARSCORE), Id = Ch.Id, LevScore = Ch.LevScore, ItemScore = Ch.ItemScore });
         }
 
         static byte[] CharacterIn(Character Ch)

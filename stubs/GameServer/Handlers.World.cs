@@ -219,6 +219,7 @@ namespace GameServer
                 SYN_CHARACTERLEVELUP Up = new SYN_CHARACTERLEVELUP { Header = H(EPAKCETCMD.SYN_UPDATE_CHARACTER_LEVELUP), Id = Ch.Id, Lev = Ch.Lev, Exp = Ch.Exp, MaxExp = Ch.MaxExp };
                 if (C.InMap) SendToMap(C, Pack(Up), true); else Send(C, Up);
                 QuestEvent(C, EQUEST_SUBJECTTYPE.QUEST_SUBJECTTYPE_LEVEL, 0);
+                SendGearScore(C);
             }
             Send(C, new SYN_CHARACTEREXP { Header = H(EPAKCETCMD.SYN_UPDATE_CHARACTER_EXP), Id = Ch.Id, Exp = Exp, CurExp = Ch.Exp });
         }

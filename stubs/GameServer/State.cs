@@ -127,11 +127,13 @@ namespace GameServer
         public int MaxHp { get { return 100 + Lev * 20; } }
         public int MaxMp { get { return 50 + Lev * 10; } }
         public long MaxExp { get { return 100L * Lev * Lev; } }
-        public uint GearScore
+        public uint GearScore { get { return LevScore + ItemScore; } }
+        public uint LevScore { get { return (uint)Lev * 10; } }
+        public uint ItemScore
         {
             get
             {
-                uint Score = (uint)Lev * 10;
+                uint Score = 0;
                 foreach (Item I in Items.Values)
                     if (I.Pos < (ushort)EITEM_EQUIP.EQUIP_SLOT_END)
                         Score += 20u + I.Enhanced * 5u;
