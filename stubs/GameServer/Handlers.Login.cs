@@ -386,8 +386,8 @@ namespace GameServer
                 C.SendBody(CharacterIn(O.Character));
             }
             SendFieldTo(C);
-            SendFightState(C);
             SendGearScore(C);
+            SendFightState(C);
             NotifyFriends(Ch, true);
             if (!C.ListsSent)
             {
@@ -396,12 +396,11 @@ namespace GameServer
             }
         }
 
-        /// <summary>SYN_CHARACTER_GEARSCORE: the hero's gear score in its parts (the level's, the worn items'), as GearScore counts it.</summary>
+        /// <summary>SYN_CHARACTER_GEARSCORE: the parts of the hero's gear score (level and what is worn).</summary>
         void SendGearScore(Connection C)
         {
             Character Ch = C.Character;
-            uint Lev = (uint)Ch.Lev * 10;
-            Send(C, new SYN_CHARACTERGEARSCORE { Header = H(EPAKCETCMD.SYN_CHARACTER_GEARSCORE), Id = Ch.Id, LevScore = Lev, ItemScore = Ch.GearScore - Lev });
+            Send(C, new SYN_CHARACTERGEARSCORE { Header = H(EPAKCETCMD.SYN_CHARACTER_GEARSCORE), Id = Ch.Id, LevScore = Ch.LevScore, ItemScore = Ch.ItemScore });
         }
 
         static byte[] CharacterIn(Character Ch)
