@@ -121,9 +121,10 @@ namespace GameServer
             }, Indun, Arena, Pvp, GuildWar, Siege, Battle);
         }
 
+        /// <summary>A server event as the client reads it: its time left in minutes (CEventManager.AddServerEvent), rounded up.</summary>
         static SERVEREVENT_INFO ServerEventInfo(GameEvent E)
         {
-            return new SERVEREVENT_INFO { Idx = E.Id, Type = (byte)E.Type, Bonus = E.Bonus, LeftTime = E.LeftSeconds };
+            return new SERVEREVENT_INFO { Idx = E.Id, Type = (byte)E.Type, Bonus = E.Bonus, LeftTime = (E.LeftSeconds + 59) / 60 };
         }
 
         void SendServerEventList(Connection C)

@@ -202,6 +202,8 @@ public class CArenaWindow : CWindow
             Data.m_Info.Lev = List[i].Lev;
             Data.m_Info.GearScore = List[i].GearScore;
             Data.m_Info.Score = List[i].Score;
+            // the opponent's place, from the ranking rows received (the offer itself carries none)
+            Data.m_Info.Rank = m_Ranks.Find(r => r.Idx == List[i].Idx).Rank;
             m_MatchingGrid.AddItem(Data, i == List.Count - 1);
         }
     }
