@@ -63,6 +63,7 @@ public class GroupTests
                 Arena.OnBtnMatchingStart();
                 Assert.True(Wait(() => Arena.m_MatchingGrid.CellListData.Any(c => c.gameObject.activeSelf)));
                 Assert.Equal("Rival", ((CArenaRankCell)Arena.m_MatchingGrid.CellListData[0]).m_NameLabel.text);
+                Assert.Equal("2nd", ((CArenaRankCell)Arena.m_MatchingGrid.CellListData[0]).m_RankLabel.text);   // its place in the ranking
             }
         }
         finally { S.Stop(); }
