@@ -289,7 +289,8 @@ namespace GameServer
         public ulong NewOrderIdx() { return m_NextOrder++; }
 
         ulong m_NextAccount = 1000;
-        ulong m_NextCharacter = 5000;
+        // character numbers of one start never come again in a later one: the client keeps its saves (the guide's step) by them
+        ulong m_NextCharacter = (ulong)DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond * 100;
         uint m_NextId = 100;
         long m_NextItem = 90000;
         ulong m_NextListing = 1;
