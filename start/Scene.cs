@@ -45,6 +45,7 @@ public static class Scene
         Sound.AddComponent<CSoundAction>();
         Object.DontDestroyOnLoad(Sound);
 
+        s_PatchLocale = null;
         if (!bPatch)
         {
             Gm.SetActive(true);
@@ -53,17 +54,25 @@ public static class Scene
 
         // A patched build loads its assets from the bundle cache (a build setting in GlobalValue).
         GlobalValue.ResurceLoadType = ERESOURCE_LOAD_TYPE.ASSET_BUNDLE_CACHE;
+        s_PatchLocale = Locale;
+        PatchSystem(Locale);
+        Gm.SetActive(true);
+        Global.SceneMgr.CreateLoginWindow();
+        return Mgr;
+    }
+
+    static ELOCAL? s_PatchLocale;
+
+    /// <summary>The login scene's patch system (CPatch with its inspector values); back at the login with the data loaded, it goes again.</summary>
+    static void PatchSystem(ELOCAL Locale)
+    {
         GameObject Patch = new GameObject("PatchSystem");
         Patch.SetActive(false);
         CPatch Patcher = Patch.AddComponent<CPatch>();
         Patcher.m_Patch = true;
         Patcher.m_ConnectPatchServerType = (ECONNECT_PATCH_SERVER_TYPE)System.Enum.Parse(typeof(ECONNECT_PATCH_SERVER_TYPE), Locale.ToString());
         Patcher.m_AppVersion = 1.0f;
-
         Patch.SetActive(true);
-        Gm.SetActive(true);
-        Global.SceneMgr.CreateLoginWindow();
-        return Mgr;
     }
 
     // The fishing and mining spots of each field: layer, centre and size of the box.
@@ -74,7 +83,8 @@ public static class Scene
     };
 
     /// <summary>
-    /// A field scene (Field_id) as a build holds it, made when it becomes the active scene, before
+    /// A field scene (Field_id) as a build holds it (and the login scene's patch system when the login
+    /// loads again), made when it becomes the active scene, before
     /// the game hears of the load: the main camera that follows the hero (Global.CurrentCamera,
     /// the menus' camera staging, its image effects), the minimap with its camera (Global.MiniMap),
     /// the terrain, found by name, with its detail levels near to far and the ground collider, and
@@ -82,6 +92,8 @@ public static class Scene
     /// </summary>
     static void BuildField(UnityEngine.SceneManagement.Scene Old, UnityEngine.SceneManagement.Scene New)
     {
+        if (New.name == CSceneManager.LOGIN_SCENE && s_PatchLocale.HasValue)     // the login scene loaded again (log out, lost connection)
+            PatchSystem(s_PatchLocale.Value);
         if (!New.name.StartsWith(CSceneManager.FIELD_SCENE))
             return;
         ushort Field = ushort.Parse(New.name.Substring(CSceneManager.FIELD_SCENE.Length));

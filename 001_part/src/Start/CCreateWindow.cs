@@ -48,10 +48,19 @@ public class CCreateWindow : CWindow
         UpdateSelect();
     }
 
+    // the interface texts of the races and classes (ECHARACTER_RACE / ECHARACTER_CLASS 1..3), as the buttons show them
+    static readonly uint[] RACE_TEXT = { 12207, 12208, 12209 };
+    static readonly uint[] CLASS_TEXT = { 12210, 12211, 12212 };
+
+    /// <summary>"Human Fighter" in the chosen language.</summary>
+    public static string RaceClassText(ushort Race, ushort Class)
+    {
+        return string.Format("{0} {1}", IGlobal.DataMgr.GetInterFaceText(RACE_TEXT[Race - 1]), IGlobal.DataMgr.GetInterFaceText(CLASS_TEXT[Class - 1]));
+    }
+
     void UpdateSelect()
     {
-        m_SelectLabel.text = string.Format("{0} {1}", m_RaceBtn[(int)m_Race - 1].GetComponentInChildren<UILabel>().text,
-            m_ClassBtn[(int)m_Class - 1].GetComponentInChildren<UILabel>().text);
+        m_SelectLabel.text = RaceClassText((ushort)m_Race, (ushort)m_Class);
     }
 
     /// <summary>While locked the create request is on its way and the buttons do nothing.</summary>

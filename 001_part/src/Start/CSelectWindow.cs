@@ -80,18 +80,10 @@ public class CSelectWindow : CWindow
     public void SetHeorInFo(ushort Race, ushort Class, string Name, ushort Lev)
     {
         m_NameLabel.text = Name;
-        m_ClassLabel.text = string.Format("{0} {1}", ShortName((ECHARACTER_RACE)Race), ShortName((ECHARACTER_CLASS)Class));
+        m_ClassLabel.text = CCreateWindow.RaceClassText(Race, Class);
         m_LevLabel.text = string.Format("Lv.{0}", Lev);
         m_StartBtn.SetEnabled(true, true);
         m_DeleteBtn.isEnabled = true;
-    }
-
-    /// <summary>"ECHARACTER_CLASS_RANGER" is shown as "Ranger".</summary>
-    static string ShortName(System.Enum Value)
-    {
-        string Name = Value.ToString();
-        Name = Name.Substring(Name.LastIndexOf('_') + 1).ToLowerInvariant();
-        return Name.Length > 0 ? char.ToUpperInvariant(Name[0]) + Name.Substring(1) : Name;
     }
 
     /// <summary>Loads the chosen hero; the start button stays off until the answer.</summary>
