@@ -70,14 +70,17 @@ namespace GameServer
             if (string.IsNullOrEmpty(Uid))
                 return null;
             Account A;
-            if (!State.AccountsByUid.TryGetValue(Uid, out A) && bCreate)
+            if (!State.AccountsByUid.TryGetValue(UidKey(AccountType, Uid), out A) && bCreate)
             {
                 A = new Account { Idx = State.NewAccountIdx(), Uid = Uid, AccountType = AccountType };
-                State.AccountsByUid[Uid] = A;
+                State.AccountsByUid[UidKey(AccountType, Uid)] = A;
                 bInsert = true;
             }
             return A;
         }
+
+        /// <summary>An account is its sign-in's id within that sign-in (a Google and a Facebook id are two accounts).</summary>
+        static string UidKey(byte AccountType, string Uid) { return AccountType + ":" + Uid; }
 
         /// <summary>REQ_SERVERINFO (entry): the account (made on first sight), a session token, the server groups and the account's characters per server.</summary>
         void ServerInfo(Connection C, byte[] P)
@@ -158,10 +161,11 @@ namespace GameServer
         void Login(Connection C, byte[] P)
         {
             REQ_LOGIN Req = Read<REQ_LOGIN>(P);
-            bool bInsert;
-            Account A = AccountOf(Req.szUId, Req.AccountType, false, out bInsert);
+            Account A = null;
+            foreach (Account O in State.AccountsByUid.Values)     // the id with the token the entry server gave it
+                if (O.Uid == Req.szUId && O.Token != null && O.Token == Req.szToken) A = O;
             ANS_LOGIN Ans = new ANS_LOGIN();
-            if (A == null || A.Token == null || A.Token != Req.szToken)
+            if (A == null)
             {
                 Ans.Header = H(EPAKCETCMD.ANS_LOGIN, ERR_FAIL);
                 Send(C, Ans);
@@ -208,14 +212,14 @@ namespace GameServer
             ANS_CHANGEUSERSITE Ans = new ANS_CHANGEUSERSITE { SId = Req.SId };
             if (C.Account == null || string.IsNullOrEmpty(Req.szUId))
                 Ans.Header = H(EPAKCETCMD.ANS_CHANGEUSERSITE, ERR_FAIL);
-            else if (State.AccountsByUid.ContainsKey(Req.szUId))
+            else if (State.AccountsByUid.ContainsKey(UidKey(Req.SId, Req.szUId)))
                 Ans.Header = H(EPAKCETCMD.ANS_CHANGEUSERSITE, -1103); // that id has an account already
             else
             {
-                State.AccountsByUid.Remove(C.Account.Uid);
+                State.AccountsByUid.Remove(UidKey(C.Account.AccountType, C.Account.Uid));
                 C.Account.Uid = Req.szUId;
                 C.Account.AccountType = Req.SId;
-                State.AccountsByUid[Req.szUId] = C.Account;
+                State.AccountsByUid[UidKey(Req.SId, Req.szUId)] = C.Account;
                 Ans.Header = H(EPAKCETCMD.ANS_CHANGEUSERSITE);
             }
             Send(C, Ans);
@@ -233,7 +237,7 @@ namespace GameServer
             LeaveMap(C);
             foreach (Character Ch in A.Characters)
                 State.Characters.Remove(Ch.Idx);
-            State.AccountsByUid.Remove(A.Uid);
+            State.AccountsByUid.Remove(UidKey(A.AccountType, A.Uid));
             C.Character = null;
             Send(C, new ANS_DELETEUSER { Header = H(EPAKCETCMD.ANS_DELETEUSER) });
         }

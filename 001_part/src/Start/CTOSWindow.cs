@@ -1,11 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// The terms of service, shown before the first sign-in (no saved account type). Agreeing closes
+/// The terms of service (their text from the data bundle), shown before the first sign-in (no saved account type). Agreeing closes
 /// it; refusing asks to quit, since the game cannot be played without agreeing.
 /// </summary>
 public class CTOSWindow : CWindow
 {
+    public UILabel m_TextLabel;
     public UIButton m_AgreeBtn;
     public UIButton m_DisagreeBtn;
 
@@ -14,6 +15,8 @@ public class CTOSWindow : CWindow
         base.InitWindow();
         EventDelegate.Add(m_AgreeBtn.onClick, OnAgreeBtn);
         EventDelegate.Add(m_DisagreeBtn.onClick, OnDisagreeBtn);
+        // the terms in the chosen language (tos_eng, tos_tha, ... of the dynamic data bundle)
+        IGlobal.DataMgr.LoadAssetDynamicTOS_Text("tos", GlobalLocal.SelectLanguage, (string Text) => m_TextLabel.text = Text);
     }
 
     public void OnAgreeBtn()

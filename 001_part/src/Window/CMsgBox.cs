@@ -190,11 +190,14 @@ public class CMsgBox : CPopupBox
         ShowButton(m_NoButton, !bOne);
         ShowButton(m_CloseButton, BoxStyle != EMSG_BOX_STYLE.ONE_BUTTON_NO_X && BoxStyle != EMSG_BOX_STYLE.TWO_BUTTON_NO_X);
 
-        // OK/Cancel is the yes/no layout with other words on the buttons.
-        if (BoxStyle == EMSG_BOX_STYLE.EMSG_BOX_STYLE_OKCANCEL && IGlobal.DataMgr.m_bIsLoad)
+        // OK/Cancel is the yes/no layout with other words on the buttons; with the data loaded the
+        // buttons speak the chosen language (before, the prefab's words stand).
+        if (IGlobal.DataMgr.m_bIsLoad)
         {
-            SetButtonText(m_YesButton, IGlobal.DataMgr.GetInterFaceText(1));
-            SetButtonText(m_NoButton, IGlobal.DataMgr.GetInterFaceText(2));
+            bool bOkCancel = BoxStyle == EMSG_BOX_STYLE.EMSG_BOX_STYLE_OKCANCEL;
+            SetButtonText(m_OkButton, IGlobal.DataMgr.GetInterFaceText(1));
+            SetButtonText(m_YesButton, IGlobal.DataMgr.GetInterFaceText(bOkCancel ? 1u : 12217u));
+            SetButtonText(m_NoButton, IGlobal.DataMgr.GetInterFaceText(bOkCancel ? 2u : 12218u));
         }
         ResizeHeight();
     }
