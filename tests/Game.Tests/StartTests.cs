@@ -71,6 +71,8 @@ public class StartTests
             EngineHost.Click(MAIN + "ID_SELECTLOGIN_WINDOW/m_UI/m_GuestBtn");
 
             Assert.True(Shown(MAIN + "ID_SERVERSELECT_WINDOW/m_Grid/Server1"));
+            // the terms from the data bundle, in the chosen language
+            Assert.Equal("By playing you agree to the terms of service and the privacy policy.", GameObject.Find(SYSTEM + "TOS/Text").GetComponent<UILabel>().text);
             EngineHost.Click(SYSTEM + "TOS/m_AgreeBtn");
             EngineHost.RunFrames(2);
             EngineHost.Click(MAIN + "ID_SERVERSELECT_WINDOW/m_Grid/Server1");
