@@ -97,15 +97,10 @@ public class CServerSelectWindow : CWindow
         Cell.isEnabled = Info.State != 3;
     }
 
+    /// <summary>Normal, busy, full (states 0-2) or maintenance, in the chosen language.</summary>
     static string StateText(byte State)
     {
-        switch (State)
-        {
-            case 0: return "Normal";
-            case 1: return "Busy";
-            case 2: return "Full";
-            default: return "Maintenance";
-        }
+        return IGlobal.DataMgr.GetInterFaceText((uint)(12219 + Mathf.Min(State, 3)));
     }
 
     void UpdateSelect()
