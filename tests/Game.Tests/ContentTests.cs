@@ -299,9 +299,9 @@ public class ContentTests
     {
         Scene();
         Hero();
-        // Main quest 102 is under way; guide 1 (the first, started by quest 102) was left at its step.
+        // Main quest 101 is under way; guide 1 (the first, started by quest 101) was left at its step.
         ANS_QUESTLIST Quests = new ANS_QUESTLIST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_QUESTLIST), QuestNum = 1 };
-        World.Answer(Quests, new QUEST_INFO() { QuestId = 102, State = (byte)EQUEST_STATE.QUEST_STATE_DOING });
+        World.Answer(Quests, new QUEST_INFO() { QuestId = 101, State = (byte)EQUEST_STATE.QUEST_STATE_DOING });
         PlayerPrefs.SetString("GD_77", string.Format("0,{0},1", (int)EGUIDE_STEP.ENHANCE_1));
         Global.GameMgr.LoadCharacterData(77);
 
@@ -342,12 +342,16 @@ public class ContentTests
         Slot.QuickSlotInfo = new QUICKSLOT_INFO() { Pos = (byte)EQUICK_SLOT.QUICK_HP, Id = 7 };
         World.Answer(Slot);
         Assert.True(Bottom.IsQuickSlot(0, 7));
+        Assert.Equal("40", Bottom.m_QuickItemIcon[0].GetLabel(CIcon2D.ELABEL.COUNT).text);
         using (World.Peer Srv = new World.Peer())
         {
             Assert.True(EngineHost.Click(Bottom.m_QuickItemIcon[0].gameObject));
             REQ_USEITEM Req = Srv.Read<REQ_USEITEM>(EPAKCETCMD.REQ_USE_ITEM);
             Assert.Equal(Inven + 2, Req.Pos);
         }
+        // used: the slot shows what is left
+        World.Answer(new ANS_USEITEM() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_USE_ITEM), ItemInfo = Item(5, 7, (ushort)(Inven + 2), 39) });
+        Assert.Equal("39", Bottom.m_QuickItemIcon[0].GetLabel(CIcon2D.ELABEL.COUNT).text);
 
         Slot.QuickSlotInfo.Id = 0;
         World.Answer(Slot);

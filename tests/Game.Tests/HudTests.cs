@@ -153,9 +153,9 @@ public class HudTests
             Assert.False(Guide.m_GuidOpenBtn.gameObject.activeInHierarchy);
             World.Answer(new SYN_CHARACTERLEVELUP() { Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_UPDATE_CHARACTER_LEVELUP), Id = Global.HERO.GetId(), Lev = 6, MaxExp = 100 });
 
-            // Guide 1 starts with main quest 102.
+            // Guide 1 starts with main quest 101, the first the captain gives.
             ANS_ADDQUEST Add = new ANS_ADDQUEST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ADDQUEST) };
-            Add.QuestInfo = new QUEST_INFO() { QuestId = 102, State = (byte)EQUEST_STATE.QUEST_STATE_DOING };
+            Add.QuestInfo = new QUEST_INFO() { QuestId = 101, State = (byte)EQUEST_STATE.QUEST_STATE_DOING };
             World.Answer(Add);
             Assert.True(Guide.IsGuide);
             Assert.True(Guide.m_GuidOpenBtn.gameObject.activeInHierarchy);
@@ -182,6 +182,18 @@ public class HudTests
     }
 
     [Fact]
+    public void TappingTheQuestToTakeOnTheLeftSendsTheHeroToItsGiver()
+    {
+        Scene();
+        World.Hero();
+        World.Answer(new SYN_SPAWNNPC() { Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_SPAWN_NPC), Id = 40, NpcId = 10, PosX = 3f, PosY = 3f, DirY = 1f });
+        Global.WindowMgr.GetActiveWindow<CLeftQuestWindow>(EWINDOW_ID.WINDOW_LEFT_QUEST).UpdateLeftQuest();
+        // quest 101 waits to be taken from the captain (NPC 10)
+        Assert.True(EngineHost.Click("WINDOW_LEFT_QUEST/m_WindowBack/Grid/CLeftQuestCell"));
+        Assert.Equal(40u, Global.HERO.GetTarget().GetId());
+    }
+
+    [Fact]
     public void TalkingToTheCaptainOpensItsWindowWhoseQuestButtonTakesAndHandsInItsQuest()
     {
         Scene();
@@ -202,7 +214,7 @@ public class HudTests
             ANS_ADDQUEST Add = new ANS_ADDQUEST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ADDQUEST) };
             Add.QuestInfo = new QUEST_INFO() { QuestId = 101, State = (byte)EQUEST_STATE.QUEST_STATE_COMPLETE, Progress = 3 };
             World.Answer(Add);
-            Assert.Equal("Reward", Talk.m_QuestBtnLabel.text);
+            Assert.Equal("Claim", Talk.m_QuestBtnLabel.text);
             Assert.True(EngineHost.Click("WINDOW_NPC/m_QuestBtn"));
             Assert.Equal((ushort)101, Srv.Read<REQ_QUESTREWARD>(EPAKCETCMD.REQ_QUESTREWARD).QuestId);
 

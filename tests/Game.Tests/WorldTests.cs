@@ -242,6 +242,22 @@ public class WorldTests
     }
 
     [Fact]
+    public void TheHeroMenusRankingAsksTheServerAndListsTheHeroWithItsGearScore()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            // the field entry brings the gear score: level 1 and the worn sword
+            Assert.True(Wait(() => Global.HERO.ObjectStatus.LevScore == 10 && Global.HERO.ObjectStatus.ItemScore == 20));
+            Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU).OnShowRank();
+            CRankWindow Rank = Global.WindowMgr.GetActiveWindow<CRankWindow>(EWINDOW_ID.RankWindow);
+            Assert.True(Wait(() => Rank.m_RankListLabel.text == "1. Hero Lv1 30"));
+            Assert.Equal("1", Rank.m_MyRankLabel.text);
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
     public void AttendanceIsClaimedOnceADay()
     {
         GameServer.Server S = ServerTests.World_();
@@ -313,9 +329,9 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
-            // the kit's first two potions (item table type POTION): 2 then 3
+            // the kit's first two potions (item table type POTION) the hero may use: 2 then 5 (3 is a mage's, 4 needs level 10)
             Assert.Equal(2, Global.SlotMgr.GetQuitSlotItemID(EQUICK_SLOT.QUICK_HP));
-            Assert.Equal(3, Global.SlotMgr.GetQuitSlotItemID(EQUICK_SLOT.QUICK_SP));
+            Assert.Equal(5, Global.SlotMgr.GetQuitSlotItemID(EQUICK_SLOT.QUICK_SP));
             Assert.True(Global.SlotMgr.IsQuitSlotUseItem(EQUICK_SLOT.QUICK_HP));
         }
         finally { S.Stop(); }

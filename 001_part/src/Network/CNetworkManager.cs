@@ -636,6 +636,14 @@ public class CNetworkManager : CTcp
         return Request(ENET_LOCK.ITEM, Packet);
     }
 
+    public bool ReqAlchemyItem(ushort Pos)
+    {
+        REQ_ALCHEMYITEM Packet = new REQ_ALCHEMYITEM();
+        Packet.Header = Header(EPAKCETCMD.REQ_ALCHEMY_ITEM);
+        Packet.Pos = Pos;
+        return Request(ENET_LOCK.ITEM, Packet);
+    }
+
     public bool ReqMakingItem(ushort MakingId, ushort Count)
     {
         REQ_MAKINGITEM Packet = new REQ_MAKINGITEM();
@@ -860,6 +868,16 @@ public class CNetworkManager : CTcp
         Packet.ArenaId = ArenaId;
         Packet.Page = Page;
         return Request(ENET_LOCK.INDUNGEON, Packet);
+    }
+
+    /// <summary>A page of the character ranking (ANS_CHARACTERRANKINGLIST fills the rank window).</summary>
+    public bool ReqCharacterRankingList(byte RankingType, uint Page)
+    {
+        REQ_CHARACTERRANKINGLIST Packet = new REQ_CHARACTERRANKINGLIST();
+        Packet.Header = Header(EPAKCETCMD.REQ_CHARACTERRANKINGLIST);
+        Packet.RankingType = RankingType;
+        Packet.Page = Page;
+        return Request(Packet);
     }
 
     public bool ReqPvpEventMatchingState(ushort IndunId)

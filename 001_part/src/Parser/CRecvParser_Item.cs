@@ -684,6 +684,7 @@ public class CRecvParser_Item
 	/// <summary>Materials were exchanged (alchemy): the spent and the gained in the item box.</summary>
 	public bool AnsAlchemyItem(CBuffer PacketBuff)
 	{
+		Global.NetworkMgr.NetUnLock(ENET_LOCK.ITEM);
 		Global.WindowMgr.WaitingWindow.Stop();
 
 		CPacketReader reader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);
@@ -698,6 +699,10 @@ public class CRecvParser_Item
 		BOOTY_INFO[] Booty = ReadArray<BOOTY_INFO>(reader, Ans.BootyNum);
 
 		Global.ItemMgr.Net_GetBoxItem(Items, Points, Booty, true, true, false);
+		// the recipe rows show what is left for each
+		CAlchemyWindow Alchemy = Global.WindowMgr.GetActiveWindow<CAlchemyWindow>(EWINDOW_ID.EWID_ALCHEMY);
+		if (Alchemy != null && Alchemy.IsActive())
+			Alchemy.SetItem(null, false);
 		return true;
 	}
 
