@@ -275,7 +275,7 @@ namespace GameServer
         /// <summary>
         /// REQ_INDUNENTER: a character in no dungeon enters IndunId (an indundef row). A dungeon
         /// matched for several players (SubType 2 or more) puts it in the matching queue
-        /// (bMatching 1); any other opens at once: the entry is counted and the client hops to this
+        /// (bMatching 1), and a party leader's entry invites its party (ANS_INVITEMATCHINGINDUN); any other opens at once: the entry is counted and the client hops to this
         /// session server for the dungeon's field.
         /// </summary>
         void IndunEnter(Connection C, byte[] P)
@@ -299,6 +299,11 @@ namespace GameServer
                 Pl.MatchingIndunId = Req.IndunId;
                 Pl.Match = 0;
                 Send(C, new ANS_INDUNENTER { Header = H(EPAKCETCMD.ANS_INDUNENTER), IndunId = Req.IndunId, EnterCount = Count, bMatching = 1, PointNum = 0 });
+                // a party leader's entry invites the other members on line into its group (they join with REQ_JOINMATCHINGINDUN)
+                if (Ch.PartyOwner == Ch.Idx)
+                    foreach (Character M in PartyOf(Ch.Idx))
+                        if (M != Ch && ConnectionOf(M.Idx) != null)
+                            Send(ConnectionOf(M.Idx), new ANS_INVITEMATCHINGINDUN { Header = H(EPAKCETCMD.ANS_INVITEMATCHINGINDUN), UserIdx = Ch.Idx, szName = Ch.Name, FieldId = Req.IndunId });
                 TryMatch(Req.IndunId);
                 return;
             }
