@@ -383,5 +383,9 @@ public class ContentTests
             Assert.Equal("Cedric", Req.FriendInfo.szName);      // the first request sent
             Assert.True(Srv.Quiet());
         }
+        // the Facebook tab's page replaces the friend list
+        Assert.True(EngineHost.Click("MessengerWindow/m_Toggle[2]"));
+        Assert.False(Win.m_Grid.gameObject.activeInHierarchy);
+        Assert.True(Win.m_FaceBookFriendGrid.gameObject.activeInHierarchy);
     }
 }
