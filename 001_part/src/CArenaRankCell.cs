@@ -73,4 +73,11 @@ public class CArenaRankCell : UIReuseScrollViewCell
         if (Global.NetworkMgr.IsNetLock(ENET_LOCK.VIEW) == false)
             Global.NetworkMgr.ReqViewCharacterInfo(m_Data.m_Info.Idx);
     }
+
+    /// <summary>The matching row's challenge: the fight against this opponent (ANS_SELECTARENACHARACTER answers).</summary>
+    public void OnSelectBtnClick()
+    {
+        if (Global.NetworkMgr.ReqSelectArenaCharacter(Global.InDungeonMgr.Arena.ArenaId, m_Data.m_Info.Idx))
+            Global.WindowMgr.WaitingWindow.Play(true, true, false, null);
+    }
 }

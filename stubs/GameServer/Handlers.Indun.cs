@@ -30,12 +30,18 @@ namespace GameServer
         public DateTime MatchSince;
         /// <summary>Arena records per ArenaId: score, wins, fights.</summary>
         public readonly Dictionary<ushort, uint[]> Arena = new Dictionary<ushort, uint[]>();
+        /// <summary>The arena fight: the chosen opponent (0: none), when the fight ends (set as the arena's map is entered) and when its result was told.</summary>
+        public ulong ArenaOpponent;
+        public DateTime ArenaEnd, ArenaResultAt;
     }
 
     public partial class Server
     {
         public const uint ARENA_OPPONENTS = 3;
         public const int ARENA_PAGE = 20;
+        public const float ARENA_SECONDS = 5f;          // an arena fight lasts this long
+        public const float ARENA_RESULT_SECONDS = 5f;   // the result shows this long, then the arena closes
+        public const uint ARENA_WIN_SCORE = 10;
 
         public readonly Dictionary<ulong, IndunPlay> Plays = new Dictionary<ulong, IndunPlay>();
 
@@ -65,6 +71,7 @@ namespace GameServer
             On(EPAKCETCMD.REQ_ARENAEVENTSCORE, ArenaEventScore);
             On(EPAKCETCMD.REQ_ARENAEVENTMATCHING, ArenaEventMatching);
             On(EPAKCETCMD.REQ_ARENAEVENTRANKING, ArenaEventRanking);
+            On(EPAKCETCMD.REQ_SELECTARENACHARACTER, SelectArenaCharacter);
             On(EPAKCETCMD.REQ_INITINDUNCOUNT, InitIndunCount);
             On(EPAKCETCMD.REQ_JOINMATCHINGINDUN, JoinMatchingIndun);
             On(EPAKCETCMD.REQ_READYMATCHINGINDUN, ReadyMatchingIndun);
@@ -211,15 +218,21 @@ namespace GameServer
         /// <summary>
         /// On entering the map of a dungeon fought between players: its state, the gathering and
         /// then the fight for FIGHT_SECONDS (SYN_INDUNSTATE WAIT, RUN), from which the client
-        /// knows the kind of the dungeon.
+        /// knows the kind of the dungeon; an arena fight gathers, counts down and runs ARENA_SECONDS.
         /// </summary>
         void SendFightState(Connection C)
         {
             IndunPlay Pl = PlayOf(C.Character);
-            if (Pl.IndunId == 0 || C.Character.FieldId != Pl.FieldId || !IsPlayerFight(Pl.IndunId))
+            bool bArena = Pl.ArenaOpponent != 0;
+            if (Pl.IndunId == 0 || C.Character.FieldId != Pl.FieldId || !(bArena || IsPlayerFight(Pl.IndunId)))
                 return;
             Send(C, new SYN_INDUNSTATE { Header = H(EPAKCETCMD.SYN_INDUNSTATE), IndunId = Pl.IndunId, State = (byte)EINDUN_STATE.WAIT, Time = 0f });
-            Send(C, new SYN_INDUNSTATE { Header = H(EPAKCETCMD.SYN_INDUNSTATE), IndunId = Pl.IndunId, State = (byte)EINDUN_STATE.RUN, Time = FIGHT_SECONDS });
+            if (bArena)
+            {
+                Send(C, new SYN_INDUNSTATE { Header = H(EPAKCETCMD.SYN_INDUNSTATE), IndunId = Pl.IndunId, State = (byte)EINDUN_STATE.BEGIN, Time = 0f });
+                Pl.ArenaEnd = DateTime.UtcNow.AddSeconds(ARENA_SECONDS);
+            }
+            Send(C, new SYN_INDUNSTATE { Header = H(EPAKCETCMD.SYN_INDUNSTATE), IndunId = Pl.IndunId, State = (byte)EINDUN_STATE.RUN, Time = bArena ? ARENA_SECONDS : FIGHT_SECONDS });
         }
 
         /// <summary>
@@ -342,7 +355,16 @@ namespace GameServer
                 Log("REQ_EXITINDUN outside a dungeon: nothing to close");
                 return;
             }
+            CloseIndun(C, Pl);
+        }
+
+        /// <summary>The character's dungeon (an arena fight with it) closes: the run counts and the client goes back (SYN_INDUNSTATE CLOSE).</summary>
+        void CloseIndun(Connection C, IndunPlay Pl)
+        {
+            Character Ch = C.Character;
             ushort Id = Pl.IndunId;
+            Pl.ArenaOpponent = 0;
+            Pl.ArenaEnd = Pl.ArenaResultAt = default(DateTime);
             uint Runs;
             Pl.Runs.TryGetValue(Id, out Runs);
             Pl.Runs[Id] = Runs + 1;
@@ -476,6 +498,63 @@ namespace GameServer
                 Rows.Add(new ARENAEVENTRANK_INFO { Rank = (uint)(i + 1), Idx = X.Idx, szName = X.Name, Race = X.Race, Class = X.Class, Gender = X.Gender, Country = X.Country, Lev = X.Lev, GearScore = X.GearScore, Score = All[i].Value[0] });
             }
             Send(C, new ANS_ARENAEVENTRANKING { Header = H(EPAKCETCMD.ANS_ARENAEVENTRANKING, C.Character == null ? ERR_FAIL : (short)0), ArenaId = Req.ArenaId, Page = Req.Page, bMaxPage = (byte)(First + ARENA_PAGE >= All.Count ? 1 : 0), RankNum = (ushort)Rows.Count }, Rows);
+        }
+
+        /// <summary>
+        /// REQ_SELECTARENACHARACTER: the asker, in no dungeon, fights Idx, another character taking
+        /// part in the open arena ArenaId: the arena opens on its field (the server's dungeon table)
+        /// and the client hops in (ANS_SELECTARENACHARACTER).
+        /// </summary>
+        void SelectArenaCharacter(Connection C, byte[] P)
+        {
+            REQ_SELECTARENACHARACTER Req = Read<REQ_SELECTARENACHARACTER>(P);
+            Character Ch = C.Character;
+            IndunPlay Pl = Ch == null ? null : PlayOf(Ch);
+            short Rtn = Pl == null || State.ArenaEvent.Find("Id", Req.ArenaId) == null || Req.Idx == Ch.Idx || !ArenaTable(Req.ArenaId).Exists(E => E.Key.Idx == Req.Idx) || Channels().Count == 0 ? ERR_NOT_FOUND
+                : (Pl.IndunId != 0 || Pl.MatchingIndunId != 0 ? ERR_EXISTS : (short)0);
+            ANS_SELECTARENACHARACTER Ans = new ANS_SELECTARENACHARACTER { Header = H(EPAKCETCMD.ANS_SELECTARENACHARACTER, Rtn), ArenaId = Req.ArenaId, Idx = Req.Idx };
+            if (Rtn == 0)
+            {
+                Ans.Server = OpenDungeon(Ch, Req.ArenaId);
+                Pl.ArenaOpponent = Req.Idx;
+                Log(Ch.Name + " challenges " + State.Characters[Req.Idx].Name + " in arena " + Req.ArenaId);
+            }
+            Send(C, Ans);
+        }
+
+        /// <summary>
+        /// Every second: an arena fight that ran its time ends. The stronger record wins (gear
+        /// score, then level; the challenger on a tie): the challenger's record counts the fight
+        /// (ARENA_WIN_SCORE for a win), the client hears the result (SYN_INDUNCLEAR, the points
+        /// won) and its record (SYN_ARENAEVENTSCORE), and ARENA_RESULT_SECONDS later the arena closes.
+        /// </summary>
+        void TickArena()
+        {
+            foreach (KeyValuePair<ulong, IndunPlay> E in new List<KeyValuePair<ulong, IndunPlay>>(Plays))
+            {
+                IndunPlay Pl = E.Value;
+                if (Pl.ArenaOpponent == 0 || Pl.ArenaEnd == default(DateTime) || DateTime.UtcNow < Pl.ArenaEnd)
+                    continue;
+                Connection C = ConnectionOf(E.Key);
+                if (C == null || C.Character == null || Pl.IndunId == 0) { Pl.ArenaOpponent = 0; Pl.ArenaEnd = Pl.ArenaResultAt = default(DateTime); continue; }
+                if (Pl.ArenaResultAt != default(DateTime))
+                {
+                    if ((DateTime.UtcNow - Pl.ArenaResultAt).TotalSeconds >= ARENA_RESULT_SECONDS)
+                        CloseIndun(C, Pl);
+                    continue;
+                }
+                Character Ch = C.Character, O = State.Characters[Pl.ArenaOpponent];
+                bool bWin = Ch.GearScore != O.GearScore ? Ch.GearScore > O.GearScore : Ch.Lev >= O.Lev;
+                uint[] R = ArenaRecord(Ch, Pl.IndunId);
+                uint Won = bWin ? ARENA_WIN_SCORE : 0;
+                R[0] += Won; R[1] += bWin ? 1u : 0u; R[2] += 1;
+                Pl.ArenaResultAt = DateTime.UtcNow;
+                Log("arena " + Pl.IndunId + ": " + Ch.Name + (bWin ? " beats " : " loses to ") + O.Name + ", score " + R[0]);
+                Send(C, new SYN_INDUNCLEAR { Header = H(EPAKCETCMD.SYN_INDUNCLEAR), IndunId = Pl.IndunId, bClear = (byte)(bWin ? 1 : 0), TimeOut = ARENA_RESULT_SECONDS, Score = Won, RewardNum = 0 });
+                List<KeyValuePair<Character, uint[]>> All = ArenaTable(Pl.IndunId);
+                int Rank = All.FindIndex(X => X.Key == Ch) + 1;
+                Send(C, new ANS_ARENAEVENTSCORE { Header = H(EPAKCETCMD.SYN_ARENAEVENTSCORE), ArenaId = Pl.IndunId, Rank = (uint)Rank, RankRate = (uint)(Rank * 100 / All.Count), Score = R[0], Win = R[1], Total = R[2] });
+            }
         }
     }
 }

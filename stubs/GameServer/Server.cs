@@ -133,7 +133,7 @@ namespace GameServer
             m_TickCount++;
             lock (Lock)
             {
-                try { TickWorld(); TickEvents(); TickLiving(); TickMatching(); }
+                try { TickWorld(); TickEvents(); TickLiving(); TickMatching(); TickArena(); }
                 catch (Exception E) { Log("world tick failed: " + E); }
             }
             Connection[] All;

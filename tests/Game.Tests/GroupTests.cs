@@ -39,7 +39,7 @@ public class GroupTests
     }
 
     [Fact]
-    public void TheArenaShowsItsRewardsAndOnOpeningTheRankingFromItsFirstPage()
+    public void TheArenaShowsItsRewardsAndRankingAndItsChallengeFightsTheOpponent()
     {
         GameServer.Server S = ServerTests.World_();
         try
@@ -64,6 +64,16 @@ public class GroupTests
                 Assert.True(Wait(() => Arena.m_MatchingGrid.CellListData.Any(c => c.gameObject.activeSelf)));
                 Assert.Equal("Rival", ((CArenaRankCell)Arena.m_MatchingGrid.CellListData[0]).m_NameLabel.text);
                 Assert.Equal("2nd", ((CArenaRankCell)Arena.m_MatchingGrid.CellListData[0]).m_RankLabel.text);   // its place in the ranking
+
+                // its challenge: the hero fights in the arena, sees the result and comes back to its record and a new matching
+                Assert.True(EngineHost.Click("WindowRoot/m_SystemUIRoot/ARENA/m_MatchingGrid/Cell0/SelectBtn"));
+                Assert.True(Wait(() => Global.InDungeonMgr.Arena.IsArenaStart));
+                CArenaResultWindow Result = null;
+                Assert.True(Wait(() => (Result = Global.WindowMgr.GetActiveWindow<CArenaResultWindow>(EWINDOW_ID.ARENARESULT)) != null, 20));
+                Assert.True(Result.IsWin);
+                Assert.Equal(10u, Result.Score);
+                Assert.True(Wait(() => !Global.InDungeonMgr.IsInDun && (Arena = Global.WindowMgr.GetActiveWindow<CArenaWindow>(EWINDOW_ID.ARENA)) != null
+                    && Arena.m_RecordLabel.text == "1/1" && Arena.m_MatchingGrid.CellListData.Any(c => c.gameObject.activeSelf), 20));
             }
         }
         finally { S.Stop(); }

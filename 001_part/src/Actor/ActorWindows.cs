@@ -208,9 +208,22 @@ public class CArenaWindow : CWindow
         }
     }
 
+    bool m_bMatchingAsked;
+
     public void OnBtnMatchingStart()
     {
+        m_bMatchingAsked = Global.NetworkMgr.IsNetLock(ENET_LOCK.INDUNGEON);
         Global.InDungeonMgr.Arena.ReqMatching();
+    }
+
+    void Update()
+    {
+        // a matching asked while the record and ranking were on their way (the return from a fight) goes out once they are in
+        if (m_bMatchingAsked && !Global.NetworkMgr.IsNetLock(ENET_LOCK.INDUNGEON))
+        {
+            m_bMatchingAsked = false;
+            Global.InDungeonMgr.Arena.ReqMatching();
+        }
     }
 
     public void OnBtnInfo()

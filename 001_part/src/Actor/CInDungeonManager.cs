@@ -57,7 +57,8 @@ public partial class CInDungeonManager
         m_IsInDun = true;
         IsMatching = false;
         IsDieNotice = false;
-        m_Arena.AnsLoginInDun();
+        if (IsArenaDungeon(CurIndunId))
+            m_Arena.AnsLoginInDun();
         // The hop goes on like a login: the character list, then ANS_CHARACTERINFO.
         Global.NetworkMgr.ReqCharacterList(1);
     }

@@ -870,6 +870,16 @@ public class CNetworkManager : CTcp
         return Request(ENET_LOCK.INDUNGEON, Packet);
     }
 
+    /// <summary>The arena fight against the offered opponent Idx (ANS_SELECTARENACHARACTER takes the hero in).</summary>
+    public bool ReqSelectArenaCharacter(ushort ArenaId, ulong Idx)
+    {
+        REQ_SELECTARENACHARACTER Packet = new REQ_SELECTARENACHARACTER();
+        Packet.Header = Header(EPAKCETCMD.REQ_SELECTARENACHARACTER);
+        Packet.ArenaId = ArenaId;
+        Packet.Idx = Idx;
+        return Request(ENET_LOCK.INDUNGEON, Packet);
+    }
+
     /// <summary>A page of the character ranking (ANS_CHARACTERRANKINGLIST fills the rank window).</summary>
     public bool ReqCharacterRankingList(byte RankingType, uint Page)
     {

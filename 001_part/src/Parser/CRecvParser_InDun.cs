@@ -526,6 +526,8 @@ public class CRecvParser_InDun
 	/// <summary>The fight against the chosen opponent is set up: the offered list is spent and the hero hops into the arena.</summary>
 	public bool AnsSelectArenaCharacter(CBuffer PacketBuff)
 	{
+		Global.NetworkMgr.NetUnLock(ENET_LOCK.INDUNGEON);
+
 		CPacketReader reader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);
 		ANS_SELECTARENACHARACTER Ans = reader.Read<ANS_SELECTARENACHARACTER>();
 		StopWaiting();

@@ -190,6 +190,14 @@ public class CChannelManager
     public void EndLoadScene()
     {
         bool bHop = SessionToInDunLoding || InDunToSessionLoding || SessionToSessionLoding;
+        // the arena sets its camera on its field, and back on the session it shows the matching again
+        if (Global.InDungeonMgr.IsArenaDungeon(Global.InDungeonMgr.CurIndunId))
+        {
+            if (SessionToInDunLoding)
+                Global.InDungeonMgr.Arena.EndLoadArena();
+            else if (InDunToSessionLoding)
+                Global.InDungeonMgr.Arena.EndLoadSession();
+        }
         SessionToInDunLoding = false;
         InDunToSessionLoding = false;
         SessionToSessionLoding = false;

@@ -111,6 +111,15 @@ namespace PacketDef
     public UInt16 ArenaId;
     public UInt16 Page;
   }
+
+  /// <summary>The opponent Idx (one of those ANS_ARENAEVENTMATCHING offered) the hero fights in ArenaId.</summary>
+  [StructLayout(LayoutKind.Sequential, Pack = 1)]
+  public struct REQ_SELECTARENACHARACTER
+  {
+    public USERPACKET_HEADER Header;
+    public UInt16 ArenaId;
+    public UInt64 Idx;
+  }
   //==================================================================================
   // guild
   //==================================================================================

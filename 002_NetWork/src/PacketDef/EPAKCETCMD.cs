@@ -384,6 +384,7 @@ namespace PacketDef
     SYN_INDUNMEMBERSTATE                     = 5057,
     SYN_INDUNOBJECT                          = 5058,
     SYN_INDUNREGEN                           = 5059,
+    REQ_SELECTARENACHARACTER                 = 5060,    // the arena's chosen opponent (answered by ANS_SELECTARENACHARACTER)
 
     // chat
     ANS_CHATTINGMSG                          = 5500,
