@@ -151,6 +151,9 @@ public class HudTests
             CGuideWindow Guide = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM);
             Assert.False(Guide.IsGuide);
             Assert.False(Guide.m_GuidOpenBtn.gameObject.activeInHierarchy);
+            // the arrow points at the captain's quest to take on the left
+            EngineHost.Frame(0.2f);
+            Assert.True(Guide.m_GuidArrow.gameObject.activeSelf);
             World.Answer(new SYN_CHARACTERLEVELUP() { Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_UPDATE_CHARACTER_LEVELUP), Id = Global.HERO.GetId(), Lev = 6, MaxExp = 100 });
 
             // Guide 1 starts with main quest 101, the first the captain gives.
@@ -159,6 +162,15 @@ public class HudTests
             World.Answer(Add);
             Assert.True(Guide.IsGuide);
             Assert.True(Guide.m_GuidOpenBtn.gameObject.activeInHierarchy);
+
+            // Its steps: the guide-open button, the NPC talk's two lines; then the arrow points at
+            // the quest under way on the left again.
+            Guide.OnNextStep();
+            Guide.OnNPCNextBtn();
+            Guide.OnNPCNextBtn();
+            Assert.False(Guide.IsGuide);
+            EngineHost.Frame(0.2f);
+            Assert.True(Guide.m_GuidArrow.gameObject.activeSelf);
         }
         finally
         {

@@ -22,7 +22,7 @@ public class CRecvParser_Quest
 		m_Parser = Parser;
 	}
 
-	/// <summary>The quest spots follow the quests; the left quest list, the NPC talk, the quest and mission screens are redrawn.</summary>
+	/// <summary>The quest spots follow the quests; the left quest list, the NPC talk, the quest and mission screens are redrawn, and the guide takes the quests again.</summary>
 	static void RedrawQuest()
 	{
 		Global.QuestMgr.CheckQuestPos();
@@ -42,6 +42,11 @@ public class CRecvParser_Quest
 		CMissionWindow Mission = Global.WindowMgr.GetActiveWindow<CMissionWindow>(EWINDOW_ID.MISSION);
 		if (Mission != null && Mission.IsActive())
 			Mission.UpdateUI();
+
+		// The guide's arrow follows the main quest it has cached: it is refreshed with every change.
+		CGuideWindow Guide = GuideWindow();
+		if (Guide != null)
+			Guide.UpdateState();
 	}
 
 	/// <summary>
