@@ -6,6 +6,7 @@
 //   key <KeyCode>         a key held for one frame (e.g. key Escape for the back key)
 //   type <path> <text>    text typed into the input field at that path
 //   dump                  prints the active windows and the text of their labels and buttons
+//   dump all              prints every active object, those without text too (e.g. the screen filters)
 //   pause, resume         the app goes to the background and comes back (OnApplicationPause)
 //   quit                  the app quits (Application.Quit: OnApplicationQuit, then the program ends)
 // Settings: GAME_SERVER (the game server's address, default 127.0.0.1:10100), GAME_LOCALE
@@ -78,7 +79,7 @@ public static class Program
                     Console.WriteLine("no main camera shows that point");
                 break;
             case "dump":
-                Console.WriteLine(EngineHost.Dump(true));
+                Console.WriteLine(EngineHost.Dump(Part.Length < 2 || Part[1] != "all"));
                 break;
             case "click":
                 if (Part.Length < 2 || !EngineHost.Click(Line.Substring(6).Trim()))
@@ -100,7 +101,7 @@ public static class Program
                     Input.value = Part[2];
                 break;
             default:
-                Console.WriteLine("commands: click <path>, tap <x> <z>, key <KeyCode>, type <path> <text>, dump, pause, resume, quit");
+                Console.WriteLine("commands: click <path>, tap <x> <z>, key <KeyCode>, type <path> <text>, dump [all], pause, resume, quit");
                 break;
         }
     }

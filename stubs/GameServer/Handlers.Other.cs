@@ -194,7 +194,7 @@ namespace GameServer
             if (C.InMap) SendToMap(C, Pack(new SYN_TRANSFORM { Header = H(EPAKCETCMD.SYN_TRANSFORM), Id = Ch.Id, TransformId = Ch.TransformId, TransformLev = 1 }), false);
         }
 
-        /// <summary>REQ_REVIVE: back at the field's start point with full HP and MP; the map sees it.</summary>
+        /// <summary>REQ_REVIVE: back at the field's start point with full HP and MP (its HP pushed as any HP change); the map sees it.</summary>
         void Revive(Connection C, byte[] P)
         {
             Character Ch = C.Character;
@@ -205,6 +205,7 @@ namespace GameServer
             }
             Ch.PosX = Character.START_X; Ch.PosY = Character.START_Y; Ch.Hp = Ch.MaxHp; Ch.Mp = Ch.MaxMp;
             Send(C, new ANS_REVIVE { Header = H(EPAKCETCMD.ANS_REVIVE), FieldId = Ch.FieldId, PosX = Ch.PosX, PosY = Ch.PosY, CurHp = Ch.Hp, CurMp = Ch.Mp });
+            Send(C, new SYN_CHARACTERHP { Header = H(EPAKCETCMD.SYN_UPDATE_CHARACTER_HP), Id = Ch.Id, CurHp = Ch.Hp, MaxHp = Ch.MaxHp });
             if (C.InMap) SendToMap(C, Pack(new SYN_REVIVE { Header = H(EPAKCETCMD.SYN_REVIVE), Id = Ch.Id, PosX = Ch.PosX, PosY = Ch.PosY, CurHp = Ch.Hp, CurMp = Ch.Mp }), false);
         }
 

@@ -1,7 +1,8 @@
 // Stands in for the game's server: the world of each field. NPCs and monsters stand where the
 // server's regen table (World/regen.tsv; each RegenId a row of the client's regendef) puts them;
-// monsters wander about their spot, take the hits of skills, die, pay experience, drop from the
-// booty table and come back after their respawn time; drops are picked up; influences (buffs)
+// monsters wander about their spot, take the hits of skills, bite back at the character that hit
+// them while it stands in their reach, die, pay experience, drop from the booty table and come back
+// after their respawn time; drops are picked up; influences (buffs)
 // named by the server's influence table (World/influence.tsv) go on and come off.
 using System;
 using System.Collections.Generic;
@@ -38,10 +39,11 @@ namespace GameServer
         public Spawn Spawn;
         public ushort Lev;
         public uint ModelId;
-        public float PosX, PosY, DirX = 0f, DirY = 1f, MoveSpeed;
+        public float PosX, PosY, DirX = 0f, DirY = 1f, MoveSpeed, AttackSpeed, Size;
         public int Hp, MaxHp;
         public bool Dead, Gone;
-        public DateTime DiedAt, LastHit, NextMove;
+        public DateTime DiedAt, LastHit, NextMove, NextAttack;
+        public ulong TargetIdx;         // the character it fights (the last to hit it), 0: none
         public readonly Dictionary<ushort, Buff> Buffs = new Dictionary<ushort, Buff>();
     }
 
@@ -81,6 +83,8 @@ namespace GameServer
         public const int CALM_SECONDS = 10;         // unhit this long, a monster wanders again and heals
         public const uint DROP_LIFETIME = 60;       // seconds a drop lies on the ground
         public const long GOLD_DROP_PER_LEV = 5;
+        public const float MONSTER_REACH = 3f;      // a monster bites a character this near, and its size nearer
+        public const double MONSTER_ATTACK_SECONDS = 2;     // between bites at attack speed 1
 
         public readonly Dictionary<ushort, FieldWorld> Fields = new Dictionary<ushort, FieldWorld>();
         readonly Random m_Random = new Random(15);
@@ -117,6 +121,8 @@ namespace GameServer
             Monster M = new Monster { Id = State.NewObjectId(), Spawn = S, Lev = (ushort)Math.Max(1, Table.Num(Def, "Lev", 1)), ModelId = (uint)Table.Num(Def, "ModelId") };
             M.MaxHp = M.Hp = MONSTER_HP_PER_LEV * M.Lev;
             M.MoveSpeed = (float)Table.Real(Def, "MoveSpeed", 1.0);
+            M.AttackSpeed = (float)Math.Max(0.1, Table.Real(Def, "AttackSpeed", 1.0));
+            M.Size = (float)Table.Real(Def, "Size");
             double A = m_Random.NextDouble() * Math.PI * 2, R = m_Random.NextDouble() * S.Radius;
             M.PosX = S.PosX + (float)(Math.Cos(A) * R);
             M.PosY = S.PosY + (float)(Math.Sin(A) * R);
@@ -189,6 +195,11 @@ namespace GameServer
             int Damage = Math.Min(M.Hp, DAMAGE_BASE + DAMAGE_PER_LEV * (Ch.Lev + SkillLev));
             M.Hp -= Damage;
             M.LastHit = DateTime.UtcNow;
+            if (M.TargetIdx != Ch.Idx)
+            {
+                M.TargetIdx = Ch.Idx;
+                M.NextAttack = M.LastHit.AddSeconds(MONSTER_ATTACK_SECONDS / M.AttackSpeed);
+            }
             SendToField(Ch.FieldId, Pack(new SYN_UPDATEMONSTERDAMAGE
             {
                 Header = H(EPAKCETCMD.SYN_UPDATE_MONSTER_DAMAGE), Id = M.Id, AttackerType = (byte)EOBJECT_TYPE.OBJECT_TYPE_CHARACTER,
@@ -286,6 +297,43 @@ namespace GameServer
             QuestEvent(C, EQUEST_SUBJECTTYPE.QUEST_SUBJECTTYPE_TALK, N.NpcId);
         }
 
+        /// <summary>
+        /// A monster bites the character it fights while that one lives in its field within
+        /// MONSTER_REACH + its size, every MONSTER_ATTACK_SECONDS / its attack speed: the field sees the bite
+        /// (SYN_MONSTER_USE_SKILL) and the damage DAMAGE_BASE + DAMAGE_PER_LEV x its level
+        /// (SYN_UPDATE_CHARACTER_DAMAGE); at 0 HP the character falls. It lets go of a character
+        /// that left, fell, or stays out of reach while it calms down (CALM_SECONDS unhit).
+        /// </summary>
+        bool MonsterFights(FieldWorld F, Monster M, DateTime Now)
+        {
+            Connection C = M.TargetIdx == 0 ? null : m_Conns.Find(O => O.InMap && O.Character != null && O.Character.Idx == M.TargetIdx);
+            Character Ch = C == null ? null : C.Character;
+            if (Ch == null || Ch.FieldId != F.FieldId || Ch.Hp <= 0)
+            {
+                M.TargetIdx = 0;
+                return false;
+            }
+            if (Math.Sqrt((Ch.PosX - M.PosX) * (Ch.PosX - M.PosX) + (Ch.PosY - M.PosY) * (Ch.PosY - M.PosY)) > MONSTER_REACH + M.Size)
+            {
+                if ((Now - M.LastHit).TotalSeconds >= CALM_SECONDS)
+                    M.TargetIdx = 0;
+                return false;
+            }
+            if (Now < M.NextAttack)
+                return true;
+            M.NextAttack = Now.AddSeconds(MONSTER_ATTACK_SECONDS / M.AttackSpeed);
+            int Damage = Math.Min(Ch.Hp, DAMAGE_BASE + DAMAGE_PER_LEV * M.Lev);
+            Ch.Hp -= Damage;
+            SendToField(F.FieldId, Pack(new SYN_USESKILL { Header = H(EPAKCETCMD.SYN_MONSTER_USE_SKILL), Id = M.Id, TargetType = (byte)EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, TargetId = Ch.Id, PosX = Ch.PosX, PosY = Ch.PosY }));
+            SendToField(F.FieldId, Pack(new SYN_CHARACTERDAMAGE
+            {
+                Header = H(EPAKCETCMD.SYN_UPDATE_CHARACTER_DAMAGE), Id = Ch.Id, AttackerType = (byte)EOBJECT_TYPE.OBJECT_MONSTER,
+                AttackerId = M.Id, Damage = Damage, DamageType = 0, CurHp = Ch.Hp,
+            }));
+            Log("monster " + M.Id + " bit " + Ch.Name + " for " + Damage + ", HP " + Ch.Hp + "/" + Ch.MaxHp + (Ch.Hp <= 0 ? ": down" : ""));
+            return true;
+        }
+
         //==================================================================================
         // influences
         //==================================================================================
@@ -373,7 +421,7 @@ namespace GameServer
                         M.Buffs.Remove(B.Info.InfluenceId);
                         SendToField(F.FieldId, Pack(new SYN_DELETEINFLUENCE { Header = H(EPAKCETCMD.SYN_DELETE_MONSTERINFLUENCE), Id = M.Id, InfluenceId = B.Info.InfluenceId }));
                     }
-                    if ((Now - M.LastHit).TotalSeconds < CALM_SECONDS)
+                    if (MonsterFights(F, M, Now) || (Now - M.LastHit).TotalSeconds < CALM_SECONDS)
                         continue;
                     if (M.Hp < M.MaxHp)
                     {

@@ -125,6 +125,32 @@ public class WorldTests
     }
 
     [Fact]
+    public void AWolfTheHeroHitsBitesBackUntilTheHeroFallsAndTheRevivalWindowBringsItBack()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            ToTheWolves();
+            // the hero stands by a wolf and hits it once: it bites back, 35 a bite (20 + 5 x its level 3)
+            CBaseObject Wolf = Living(EOBJECT_TYPE.OBJECT_MONSTER)[0];
+            Global.HERO.MoveToPosition(Wolf.Unit.GetPathFinderMovePos());
+            Assert.True(Wait(() => !Global.HERO.IsMove()));
+            Global.HERO.SetTarget(Wolf);
+            Assert.True(Global.SkillMgr.ExecuteSkill(Global.HERO, 101));
+            int MaxHp = Global.HERO.ObjectStatus.m_MaxHP;
+            Assert.True(Wait(() => Global.HERO.ObjectStatus.m_HP == MaxHp - 35, 5));
+            // the bites outlast the potions: at 0 the hero falls and the revival window opens
+            Assert.True(Wait(() => Global.HERO.ObjectState.IsDie, 30));
+            Assert.True(Global.WindowMgr.GetActiveWindow<CFilterWindow>(EWINDOW_ID.EWINDOW_16).IsActive());
+            Assert.True(EngineHost.Click("PopUpRoot/m_PopUpUI/RevivalWindow/m_TownBtn"));
+            Assert.True(Wait(() => !Global.HERO.ObjectState.IsDie && Global.HERO.ObjectStatus.m_HP == MaxHp));
+            Assert.False(CRevivalWindow.IsOpen());
+            Assert.False(Global.WindowMgr.GetActiveWindow<CFilterWindow>(EWINDOW_ID.EWINDOW_16).IsActive());
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
     public void AnotherPlayersMovesHitsAndMountReachTheHero()
     {
         GameServer.Server S = ServerTests.World_();

@@ -186,6 +186,9 @@ public class CAutoManager : MonoBehaviour
             CItem Item = Global.ItemMgr.FindItem(Pos);
             if (Item != null && Item.ItemDef.HasValue && Item.ItemDef.Value.SubType == (ushort)EITEM_SUBTYPE.ITEM_SUBTYPE_RECOVERY)
             {
+                // a potion still cooling down waits (a use now only brings the cooling notice)
+                if (Global.ItemMgr.IsItemGroupCoolTime(Item.ItemDef.Value.GroupId))
+                    return;
                 if (Global.ItemMgr.ItemUse(Pos, 1, false))
                     m_NextThink = Time.time + THINK_INTERVAL;
                 return;

@@ -336,7 +336,11 @@ public class CSkillManager
         Obj.ObjectStatus.m_MaxMP = Packet.MaxMp;
     }
 
-    /// <summary>A character was hit: HP drops, the hit clip plays, and at 0 it dies.</summary>
+    /// <summary>
+    /// A character was hit: HP drops, the hit clip plays, and at 0 it dies. The hero falling
+    /// outside PvP and the battle gets the revival window first, so that its death hands the window
+    /// the auto hunting state (PvP and the battle handle their own deaths).
+    /// </summary>
     public void Net_SynCharacterDamage(PacketDef.SYN_CHARACTERDAMAGE Packet)
     {
         CBaseObject Obj = FindCharacter(Packet.Id);
@@ -345,8 +349,15 @@ public class CSkillManager
         Obj.UpdateHp(Packet.CurHp, Packet.DamageType);
         if (Packet.CurHp <= 0)
         {
-            if (!Obj.ObjectState.IsDie)
-                Obj.Die();
+            if (Obj.ObjectState.IsDie)
+                return;
+            if (Obj == Global.HERO && !Global.InDungeonMgr.Pvp.IsPvp && !Global.InDungeonMgr.Battle.IsBattle)
+            {
+                CRevivalWindow Revival = Global.WindowMgr.GetDynamicWindow<CRevivalWindow>(EWINDOW_ID.RevivalWindow);
+                if (Revival != null)
+                    Revival.SetActiveWindow(true);
+            }
+            Obj.Die();
         }
         else
         {
