@@ -21,6 +21,7 @@ namespace GameServer
             On(EPAKCETCMD.REQ_MAKING_ITEM, MakingItem);
             On(EPAKCETCMD.REQ_DECOMPOSE_ITEM, DecomposeItem);
             On(EPAKCETCMD.REQ_ALCHEMY_ITEM, AlchemyItem);
+            On(EPAKCETCMD.REQ_ENHANCE_ITEM, EnhanceItem);
             On(EPAKCETCMD.REQ_UPDATE_ITEM_LIFETIME, UpdateItemLifeTime);
             On(EPAKCETCMD.REQ_LEVELUPBOOTY, LevelUpBooty);
             On(EPAKCETCMD.REQ_NPC_SHOP_ITEMLIST, NpcShopItemList);
@@ -236,7 +237,15 @@ namespace GameServer
                 SendToMap(C, Pack(new SYN_EQUIPITEM { Header = H(EPAKCETCMD.SYN_EQUIP_ITEM), Id = Ch.Id, EquipInfo = new EQUIPITEM_INFO { Pos = Req.Pos } }), false);
         }
 
-        Table m_MakingRecipes, m_Decompose, m_ItemDefs, m_Alchemy;
+        Table m_MakingRecipes, m_Decompose, m_ItemDefs, m_Alchemy, m_Enhance, m_EnhanceMaterials;
+
+        /// <summary>The Field of ItemId's SItemDEF row (0 when there is none).</summary>
+        long ItemDefNum(ushort ItemId, string Field)
+        {
+            if (m_ItemDefs == null)
+                m_ItemDefs = Table.Load(m_DataDir, "itemdef");
+            return Table.Num(m_ItemDefs.Find("Id", ItemId), Field);
+        }
 
         /// <summary>How many of ItemId the bag holds.</summary>
         long HeldInBag(Character Ch, ushort ItemId)
@@ -278,11 +287,8 @@ namespace GameServer
             Character Ch = C.Character;
             Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
             if (m_Decompose == null)
-            {
                 m_Decompose = Table.Load(m_DataDir, "itemdecompose");
-                m_ItemDefs = Table.Load(m_DataDir, "itemdef");
-            }
-            long DecomposeId = I == null ? 0 : Table.Num(m_ItemDefs.Find("Id", I.ItemId), "DecomposeId");
+            long DecomposeId = I == null ? 0 : ItemDefNum(I.ItemId, "DecomposeId");
             List<Dictionary<string, string>> Rows = m_Decompose.Rows.FindAll(R => DecomposeId != 0 && Table.Num(R, "Id") == DecomposeId);
             if (I == null || !IsBagPos(Ch, Req.Pos) || Rows.Count == 0)
             {
@@ -346,6 +352,47 @@ namespace GameServer
             List<ITEM_INFO> Items = TakeFromBag(Ch, I.ItemId, Table.Num(Row, "Amount"));
             Items.AddRange(Made.ConvertAll(x => x.Info()));
             Send(C, new ANS_ALCHEMYITEM { Header = H(EPAKCETCMD.ANS_ALCHEMY_ITEM), ItemNum = (ushort)Items.Count }, Items);
+        }
+
+        /// <summary>
+        /// REQ_ENHANCE_ITEM: the item in Pos (worn or in the bag) goes one level up: the SItemEnhance row of
+        /// its EnhanceId at Enhanced+1 names the materials (SItemEnhanceMaterial: points of Type), which are
+        /// paid. The table holds no rate, so a paid try succeeds. No next row: the item is at its last
+        /// level (ERR_FULL); a missing material: ERR_NOT_ENOUGH.
+        /// </summary>
+        void EnhanceItem(Connection C, byte[] P)
+        {
+            REQ_ENHANCEITEM Req = Read<REQ_ENHANCEITEM>(P);
+            Character Ch = C.Character;
+            Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
+            m_Enhance = m_Enhance ?? Table.Load(m_DataDir, "itemenhance");
+            m_EnhanceMaterials = m_EnhanceMaterials ?? Table.Load(m_DataDir, "itemenhancematerial");
+            long EnhanceId = I == null ? 0 : ItemDefNum(I.ItemId, "EnhanceId");
+            Dictionary<string, string> Next = EnhanceId == 0 ? null
+                : m_Enhance.Rows.Find(R => Table.Num(R, "Id") == EnhanceId && Table.Num(R, "Enhance") == I.Enhanced + 1);
+            List<Dictionary<string, string>> Materials = Next == null ? null
+                : m_EnhanceMaterials.Rows.FindAll(R => Table.Num(R, "Id") == Table.Num(Next, "MaterialListId"));
+            short Err = I == null ? ERR_NOT_FOUND : EnhanceId == 0 ? ERR_FAIL : Next == null ? ERR_FULL
+                : Materials.Exists(R => Ch.Point((ushort)Table.Num(R, "Type")) < Table.Num(R, "Amount")) ? ERR_NOT_ENOUGH : (short)0;
+            if (Err != 0)
+            {
+                Send(C, new ANS_ENHANCEITEM { Header = H(EPAKCETCMD.ANS_ENHANCE_ITEM, Err) });
+                return;
+            }
+            List<POINT_INFO> Points = new List<POINT_INFO>();
+            foreach (Dictionary<string, string> R in Materials)
+            {
+                ushort Type = (ushort)Table.Num(R, "Type");
+                Ch.Points[Type] = Ch.Point(Type) - Table.Num(R, "Amount");
+                Points.Add(Ch.PointInfo(Type));
+            }
+            I.Enhanced++;
+            Send(C, new ANS_ENHANCEITEM { Header = H(EPAKCETCMD.ANS_ENHANCE_ITEM), bSuccess = 1, ItemInfo = I.Info(), PointNum = (ushort)Points.Count }, Points);
+            if (!IsEquipPos(Req.Pos))
+                return;
+            SendGearScore(C);
+            if (C.InMap)
+                SendToMap(C, Pack(new SYN_ENHANCEITEM { Header = H(EPAKCETCMD.SYN_ENHANCE_ITEM), Id = Ch.Id, ItemId = I.ItemId, Pos = Req.Pos, Enhanced = I.Enhanced }), false);
         }
 
         /// <summary>

@@ -3,7 +3,7 @@ using PacketDataDef;
 using UnityEngine;
 using Xunit;
 
-// Issue 16: the tooltip's tabs, the workshop (decompose, extract, alchemy) and the low-HP filter,
+// Issue 16: the tooltip's tabs, the workshop (enhance, decompose, extract, alchemy) and the low-HP filter,
 // as the first scene joins them.
 public class ItemWindowTests
 {
@@ -105,6 +105,34 @@ public class ItemWindowTests
             // Nothing placed: the work button asks nothing.
             Click("WindowRoot/m_SystemUIRoot/WINDOW_ITEM_WORK_SHOP/m_WorkButton");
             Assert.True(Srv.Quiet());
+        }
+    }
+
+    [Fact]
+    public void TheWornSwordsEnhanceAsksForItAndTheAnswerRaisesItAndTakesTheGold()
+    {
+        HeroWithBag(World.Item(1, 1, Worn, 1));
+        using (World.Peer Srv = new World.Peer())
+        {
+            Click("WindowRoot/m_SystemUIRoot/EquipmentWindow/m_SlotPos[4]/ItemIcon2D");
+            Click(Tip + "m_TipButtons[0]");
+            Click("PopUpRoot/m_PopUpUI/EWID_ITEM_WORKSHOP_MENU/EnhancedButton");
+            Click("WindowRoot/m_SystemUIRoot/WINDOW_ITEM_WORK_SHOP/m_WorkButton");
+            Assert.Equal(Worn, Srv.Read<REQ_ENHANCEITEM>(EPAKCETCMD.REQ_ENHANCE_ITEM).Pos);
+
+            ANS_ENHANCEITEM Ans = new ANS_ENHANCEITEM();
+            Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ENHANCE_ITEM);
+            Ans.bSuccess = 1;
+            Ans.ItemInfo = World.Item(1, 1, Worn, 1);
+            Ans.ItemInfo.Enhanced = 1;
+            Ans.PointNum = 1;
+            POINT_INFO Gold = new POINT_INFO();
+            Gold.Type = (ushort)EPOINT_TYPE.GOLD;
+            Gold.Balance = 900;
+            World.Answer(Ans, Gold);
+            Assert.Equal(1, Global.ItemMgr.FindItem(Worn).GetEnhanced());
+            Assert.Equal(900, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));
+            Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.ITEM));
         }
     }
 

@@ -861,10 +861,16 @@ public class CItemWorkshopWindow : CWindow
     public void OnSetDescent() { Show(Descent); }
     public void OnSetExtract() { Show(Extract); }
 
-    /// <summary>The work button: the section shown does its work (decompose, extract).</summary>
+    /// <summary>The work button: the section shown does its work (enhance, decompose, extract).</summary>
     public void OnBtnWork()
     {
-        if (m_Current != null && m_Current == Decompose)
+        if (m_Current != null && m_Current == Enhanced)
+        {
+            // the item stays put in: ANS_ENHANCE_ITEM hands it back with its new level
+            if (Enhanced.Item != null && Global.NetworkMgr.ReqEnhanceItem(Enhanced.Item.m_SlotPos))
+                Enhanced.Item.SetLock(true, true);
+        }
+        else if (m_Current != null && m_Current == Decompose)
             Decompose.Work();
         else if (m_Current != null && m_Current == Extract)
             Extract.OnBtnExtract();

@@ -644,6 +644,14 @@ public class CNetworkManager : CTcp
         return Request(ENET_LOCK.ITEM, Packet);
     }
 
+    public bool ReqEnhanceItem(ushort Pos)
+    {
+        REQ_ENHANCEITEM Packet = new REQ_ENHANCEITEM();
+        Packet.Header = Header(EPAKCETCMD.REQ_ENHANCE_ITEM);
+        Packet.Pos = Pos;
+        return Request(ENET_LOCK.ITEM, Packet);
+    }
+
     public bool ReqMakingItem(ushort MakingId, ushort Count)
     {
         REQ_MAKINGITEM Packet = new REQ_MAKINGITEM();

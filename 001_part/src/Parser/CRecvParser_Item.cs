@@ -502,6 +502,7 @@ public class CRecvParser_Item
 	/// <summary>The enhancement result: the item as it is now, the materials spent.</summary>
 	public bool AnsEnhanceItem(CBuffer PacketBuff)
 	{
+		Global.NetworkMgr.NetUnLock(ENET_LOCK.ITEM);
 		Global.WindowMgr.WaitingWindow.Stop();
 
 		CPacketReader reader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);

@@ -261,6 +261,7 @@ namespace PacketDef
     ANS_ITEMLOGLIST_INMARKET                 = 3069,
     REQ_DECOMPOSE_ITEM                       = 3070,    // the workshop's decompose (answered by ANS_DECOMPOSE_ITEM)
     REQ_ALCHEMY_ITEM                         = 3071,    // the alchemy window's exchange (answered by ANS_ALCHEMY_ITEM)
+    REQ_ENHANCE_ITEM                         = 3072,    // the workshop's enhance (answered by ANS_ENHANCE_ITEM)
 
     // cheat
     ANS_CHEATMOVEMAP                         = 4000,

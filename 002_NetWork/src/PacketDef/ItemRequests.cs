@@ -89,6 +89,14 @@ namespace PacketDef
     public UInt16 Pos;
   }
 
+  /// <summary>REQ_ENHANCE_ITEM: enhance the item in Pos one level by its SItemEnhance row (the next level's materials).</summary>
+  [StructLayout(LayoutKind.Sequential, Pack = 1)]
+  public struct REQ_ENHANCEITEM
+  {
+    public USERPACKET_HEADER Header;
+    public UInt16 Pos;
+  }
+
   /// <summary>REQ_MAKING_ITEM: make Count times the recipe MakingId.</summary>
   [StructLayout(LayoutKind.Sequential, Pack = 1)]
   public struct REQ_MAKINGITEM
