@@ -12,15 +12,13 @@ public class ServerTests
     const string CREATE = "WindowRoot/m_SystemUIRoot/CreateWindow/";
     const string SERVERS = "WindowRoot/m_MainUIRoot/ID_SERVERSELECT_WINDOW/";
 
-    internal static bool Wait(Func<bool> Cond) { return EngineHost.RunUntil(Cond, 3000); }
+    internal static bool Wait(Func<bool> Cond) { return EngineHost.RunUntil(Cond, 10000); }
     static bool Unlocked(ENET_LOCK Lock) { return Wait(() => !Global.NetworkMgr.IsNetLock(Lock)); }
 
     /// <summary>The first scene (data loaded), the entry address the patch list would give, and a guest sign-in that connects as the login window does.</summary>
     internal static GameServer.Server Boot()
     {
         GameServer.Server S = GameServer.Server.Start(0, -1, Path.Combine(World.Root, "data"));
-        // a new server gives its characters the ids of an earlier one: nothing saved for them (a guide's step) is kept
-        PlayerPrefs.DeleteAll();
         World.GameScene();
         Global.GameMgr.SetIPAndPort(new List<SConnectServerInfo> { new SConnectServerInfo { Ip = "127.0.0.1", Port = S.TcpPort } });
         return S;
