@@ -1,5 +1,5 @@
 // Stands in for the game's server: the server stand-in's friends (list, ask, answer, delete, and
-// the online/offline pushes) and the SNS link and SNS friends.
+// the online/offline pushes), the chat lines and the SNS link and SNS friends.
 using System;
 using System.Collections.Generic;
 using PacketDataDef;
@@ -23,6 +23,51 @@ namespace GameServer
             On(EPAKCETCMD.REQ_SOCIALFRIENDLIST, SocialFriendList);
             On(EPAKCETCMD.REQ_INSERTSOCIALFRIEND, InsertSocialFriend);
             On(EPAKCETCMD.REQ_RECVSOCIALFRIENDREWARD, RecvSocialFriendReward);
+            On(EPAKCETCMD.REQ_CHATTINGMSG, ChattingMsg);
+        }
+
+        /// <summary>
+        /// REQ_CHATTINGMSG: a normal line goes to the characters of the sender's field, a party or
+        /// guild line to the members on line, each with the sender's name; a whisper to the named
+        /// character, when on line (the sender gets it back with bSend 1 and the receiver's name),
+        /// else the sender gets ERR_NOT_FOUND. A party or guild line without one is refused so too.
+        /// </summary>
+        void ChattingMsg(Connection C, byte[] P)
+        {
+            REQ_CHATTINGMSG Req = Read<REQ_CHATTINGMSG>(P);
+            Character Ch = C.Character;
+            if (Ch == null || !C.InMap)
+                return;
+            ANS_CHATTINGMSG Ans = new ANS_CHATTINGMSG { Header = H(EPAKCETCMD.ANS_CHATTINGMSG), Type = Req.Type, CharacterIdx = Ch.Idx, szName = Ch.Name, szMsg = Req.szMsg };
+            List<ulong> To = new List<ulong>();
+            switch ((ECHAT_TYPE)Req.Type)
+            {
+                case ECHAT_TYPE.WHISPER:
+                    Character Target = State.FindByName(Req.szName ?? "");
+                    if (Target == null || !IsOnline(Target.Idx))
+                        break;
+                    Send(ConnectionOf(Target.Idx), Ans);
+                    Send(C, new ANS_CHATTINGMSG { Header = Ans.Header, Type = Req.Type, bSend = 1, CharacterIdx = Target.Idx, szName = Target.Name, szMsg = Req.szMsg });
+                    return;
+                case ECHAT_TYPE.PARTY:
+                    foreach (Character M in PartyOf(Ch.PartyOwner)) To.Add(M.Idx);
+                    break;
+                case ECHAT_TYPE.GUILD:
+                    Guild G = GuildOf(Ch.Idx);
+                    if (G != null) To.AddRange(G.Members.Keys);
+                    break;
+                default:
+                    SendToMap(C, Pack(Ans), true);
+                    return;
+            }
+            if (To.Count == 0)
+            {
+                Send(C, new ANS_CHATTINGMSG { Header = H(EPAKCETCMD.ANS_CHATTINGMSG, ERR_NOT_FOUND), Type = Req.Type, szName = Req.szName, szMsg = Req.szMsg });
+                return;
+            }
+            foreach (ulong Idx in To)
+                if (IsOnline(Idx))
+                    Send(ConnectionOf(Idx), Ans);
         }
 
         bool IsOnline(ulong CharacterIdx)

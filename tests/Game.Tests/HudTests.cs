@@ -5,7 +5,7 @@ using Xunit;
 
 // The HUD and the social windows as the first scene joins them: the bottom bar's skill slots, the
 // character info, the friend menu and the block list, the achievement tabs, the options, the
-// tutorial guide and the pet page.
+// tutorial guide, the pet page and the chat.
 public class HudTests
 {
     static void Scene()
@@ -225,5 +225,40 @@ public class HudTests
             EngineHost.RunFrames(3);
             Assert.Null(Global.WindowMgr.GetActiveWindow<CNpcWindow>(EWINDOW_ID.WINDOW_NPC));
         }
+    }
+
+    [Fact]
+    public void AChatLineReachesTheFieldAWhisperItsReceiverAndAWhisperToNobodyOnLineIsRefused()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            CChatWindow Chat = Global.WindowMgr.GetActiveWindow<CChatWindow>(EWINDOW_ID.const_eWindow_Chat);
+            uint Id;
+            using (GameServer.Bot B = GameServer.Bot.Enter(S.TcpPort, "bot-pal", "Pal"))
+            {
+                Id = B.Character.Id;
+                Chat.m_ChatInput.value = "hello";
+                Assert.True(EngineHost.Click("WindowRoot/m_BaseUIRoot/EWINDOW_18/m_SendBtn"));
+                ANS_CHATTINGMSG Heard = B.Expect<ANS_CHATTINGMSG>(EPAKCETCMD.ANS_CHATTINGMSG);
+                Assert.Equal(((byte)ECHAT_TYPE.NORMAL, "Hero", "hello"), (Heard.Type, Heard.szName, Heard.szMsg));
+                Assert.True(ServerTests.Wait(() => Chat.m_SmallChatLabel.text == "[Hero] hello"));
+
+                // the whisper tab with its target, as the friend menu's Whisper opens it; return sends
+                Chat.SetBigMode(EChatTab.EChatTab_Whisper, true);
+                Chat.SetWhisperInput("Pal");
+                Chat.m_ChatInput.value = "psst";
+                Chat.m_ChatInput.Submit();
+                Heard = B.Expect<ANS_CHATTINGMSG>(EPAKCETCMD.ANS_CHATTINGMSG);
+                Assert.Equal(((byte)ECHAT_TYPE.WHISPER, "Hero", "psst"), (Heard.Type, Heard.szName, Heard.szMsg));
+                Assert.True(ServerTests.Wait(() => Chat.m_BigChatLabel.text == "[Pal] psst"));
+            }
+            Assert.True(ServerTests.Wait(() => Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, Id) == null));
+            Chat.m_ChatInput.value = "still there?";
+            Chat.m_ChatInput.Submit();
+            Assert.True(ServerTests.Wait(() => EngineHost.Dump(true).Contains("Not found.")));
+            Assert.Equal("[Pal] psst", Chat.m_BigChatLabel.text);
+        }
+        finally { S.Stop(); }
     }
 }

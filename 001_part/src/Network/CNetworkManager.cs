@@ -502,6 +502,17 @@ public class CNetworkManager : CTcp
         return Request(Packet);
     }
 
+    /// <summary>A chat line of Type (ECHAT_TYPE); Name is the receiver of a whisper (ANS_CHATTINGMSG brings it back, or the error).</summary>
+    public bool ReqChattingMsg(byte Type, string Name, string Msg)
+    {
+        REQ_CHATTINGMSG Packet = new REQ_CHATTINGMSG();
+        Packet.Header = Header(EPAKCETCMD.REQ_CHATTINGMSG);
+        Packet.Type = Type;
+        Packet.szName = Name ?? string.Empty;
+        Packet.szMsg = Msg ?? string.Empty;
+        return Request(Packet);
+    }
+
     /// <summary>Fishing or mining with the tool ItemId and the bait in BaitPos (SKILL lock, freed by the answer).</summary>
     public bool ReqStartCharacterLivingContents(ushort ItemId, ushort BaitPos, float PosX, float PosY)
     {

@@ -26,6 +26,7 @@ public class CChatWindow : CWindow
     public UILabel m_BigChatLabel;
     public UIToggle[] m_TabToggle;      // indexed by EChatTab
     public UILabel m_WhisperNameLabel;
+    public UIInput m_ChatInput;
 
     ECAHTWIN_SIZE_TYPE m_WinType = ECAHTWIN_SIZE_TYPE.eCHATWIN_SIZE_SMALL;
     EChatTab m_CurTab = EChatTab.EChatTab_All;
@@ -81,6 +82,38 @@ public class CChatWindow : CWindow
             }
         }
         UpdateChat();
+    }
+
+    /// <summary>A tab toggle switched on: the big chat shows that tab.</summary>
+    public void OnTab()
+    {
+        if (UIToggle.current == null || UIToggle.current.value == false)
+            return;
+        int Tab = System.Array.IndexOf(m_TabToggle, UIToggle.current);
+        if (Tab >= 0 && (EChatTab)Tab != m_CurTab)
+            SetBigMode((EChatTab)Tab);
+    }
+
+    /// <summary>
+    /// Sends the typed line (the input's submit and the send button): in big mode to the chat of
+    /// the tab (a whisper to the whisper target), in small mode to the characters around.
+    /// </summary>
+    public void OnChatSubmit()
+    {
+        if (m_ChatInput == null || m_ChatInput.value.Trim().Length == 0)
+            return;
+        PacketDef.ECHAT_TYPE Type = PacketDef.ECHAT_TYPE.NORMAL;
+        if (m_WinType == ECAHTWIN_SIZE_TYPE.eCHATWIN_SIZE_BIG)
+        {
+            switch (m_CurTab)
+            {
+                case EChatTab.EChatTab_Party: Type = PacketDef.ECHAT_TYPE.PARTY; break;
+                case EChatTab.EChatTab_Guild: Type = PacketDef.ECHAT_TYPE.GUILD; break;
+                case EChatTab.EChatTab_Whisper: Type = PacketDef.ECHAT_TYPE.WHISPER; break;
+            }
+        }
+        Global.NetworkMgr.ReqChattingMsg((byte)Type, Type == PacketDef.ECHAT_TYPE.WHISPER ? m_WhisperName : string.Empty, m_ChatInput.value);
+        m_ChatInput.value = string.Empty;
     }
 
     /// <summary>Sets the character the next line is whispered to, and bookmarks it.</summary>

@@ -387,6 +387,7 @@ namespace PacketDef
     REQ_SELECTARENACHARACTER                 = 5060,    // the arena's chosen opponent (answered by ANS_SELECTARENACHARACTER)
 
     // chat
+    REQ_CHATTINGMSG                          = 5505,    // a chat line the hero sends (answered by ANS_CHATTINGMSG)
     ANS_CHATTINGMSG                          = 5500,
     SYN_SYSTEM_NOTICE                        = 5501,
     SYN_SYSTEM_NOTICEEX                      = 5502,

@@ -6,6 +6,18 @@ using PacketDataDef;
 // (IGlobal.DataMgr.GetGameText) with {0}, {1}, ... for the parameters.
 namespace PacketDef
 {
+  /// <summary>REQ_CHATTINGMSG: a line of Type (ECHAT_TYPE) the hero says; szName is the receiver of a whisper.</summary>
+  [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Unicode)]
+  public struct REQ_CHATTINGMSG
+  {
+    public USERPACKET_HEADER Header;
+    public Byte Type;
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = Def.CHARACTER_NAME_SIZE)]
+    public string szName;
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = Def.CHAT_MSG_SIZE)]
+    public string szMsg;
+  }
+
   /// <summary>
   /// ANS_CHATTINGMSG: a chat line of Type (ECHAT_TYPE) from CharacterIdx/szName. For a whisper
   /// the hero sent, szName is the receiver (bSend 1).
