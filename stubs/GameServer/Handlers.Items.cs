@@ -237,16 +237,6 @@ namespace GameServer
                 SendToMap(C, Pack(new SYN_EQUIPITEM { Header = H(EPAKCETCMD.SYN_EQUIP_ITEM), Id = Ch.Id, EquipInfo = new EQUIPITEM_INFO { Pos = Req.Pos } }), false);
         }
 
-        Table m_MakingRecipes, m_Decompose, m_ItemDefs, m_Alchemy, m_Enhance, m_EnhanceMaterials;
-
-        /// <summary>The Field of ItemId's SItemDEF row (0 when there is none).</summary>
-        long ItemDefNum(ushort ItemId, string Field)
-        {
-            if (m_ItemDefs == null)
-                m_ItemDefs = Table.Load(m_DataDir, "itemdef");
-            return Table.Num(m_ItemDefs.Find("Id", ItemId), Field);
-        }
-
         /// <summary>How many of ItemId the bag holds.</summary>
         long HeldInBag(Character Ch, ushort ItemId)
         {
@@ -268,10 +258,8 @@ namespace GameServer
                 if (I.ItemId != ItemId || !IsBagPos(Ch, I.Pos))
                     continue;
                 uint Take = (uint)Math.Min(Amount, I.Amount);
-                I.Amount -= Take;
+                TakeFromSlot(Ch, I.Pos, Take);
                 Amount -= Take;
-                if (I.Amount == 0)
-                    Ch.Items.Remove(I.Pos);
                 Changed.Add(I.Info());
             }
             return Changed;
@@ -286,10 +274,8 @@ namespace GameServer
             REQ_DECOMPOSEITEM Req = Read<REQ_DECOMPOSEITEM>(P);
             Character Ch = C.Character;
             Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
-            if (m_Decompose == null)
-                m_Decompose = Table.Load(m_DataDir, "itemdecompose");
-            long DecomposeId = I == null ? 0 : ItemDefNum(I.ItemId, "DecomposeId");
-            List<Dictionary<string, string>> Rows = m_Decompose.Rows.FindAll(R => DecomposeId != 0 && Table.Num(R, "Id") == DecomposeId);
+            long DecomposeId = I == null ? 0 : State.Row(I.ItemId).DecomposeId;
+            List<Dictionary<string, string>> Rows = State.ItemDecompose.Rows.FindAll(R => DecomposeId != 0 && Table.Num(R, "Id") == DecomposeId);
             if (I == null || !IsBagPos(Ch, Req.Pos) || Rows.Count == 0)
             {
                 Send(C, new ANS_DECOMPOSEITEM { Header = H(EPAKCETCMD.ANS_DECOMPOSE_ITEM, I == null ? ERR_NOT_FOUND : ERR_FAIL) });
@@ -338,9 +324,7 @@ namespace GameServer
             REQ_ALCHEMYITEM Req = Read<REQ_ALCHEMYITEM>(P);
             Character Ch = C.Character;
             Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
-            if (m_Alchemy == null)
-                m_Alchemy = Table.Load(m_DataDir, "itemalchemy");
-            Dictionary<string, string> Row = I == null ? null : m_Alchemy.Find("ItemId", I.ItemId);
+            Dictionary<string, string> Row = I == null ? null : State.ItemAlchemy.Find("ItemId", I.ItemId);
             short Err = I == null || !IsBagPos(Ch, Req.Pos) ? ERR_NOT_FOUND : Row == null ? ERR_FAIL
                 : HeldInBag(Ch, I.ItemId) < Table.Num(Row, "Amount") ? ERR_NOT_ENOUGH : (short)0;
             List<Item> Made = Err == 0 ? State.AddItem(Ch, (ushort)Table.Num(Row, "ItemIdEx"), 1) : null;
@@ -365,13 +349,11 @@ namespace GameServer
             REQ_ENHANCEITEM Req = Read<REQ_ENHANCEITEM>(P);
             Character Ch = C.Character;
             Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
-            m_Enhance = m_Enhance ?? Table.Load(m_DataDir, "itemenhance");
-            m_EnhanceMaterials = m_EnhanceMaterials ?? Table.Load(m_DataDir, "itemenhancematerial");
-            long EnhanceId = I == null ? 0 : ItemDefNum(I.ItemId, "EnhanceId");
+            long EnhanceId = I == null ? 0 : State.Row(I.ItemId).EnhanceId;
             Dictionary<string, string> Next = EnhanceId == 0 ? null
-                : m_Enhance.Rows.Find(R => Table.Num(R, "Id") == EnhanceId && Table.Num(R, "Enhance") == I.Enhanced + 1);
+                : State.ItemEnhance.Rows.Find(R => Table.Num(R, "Id") == EnhanceId && Table.Num(R, "Enhance") == I.Enhanced + 1);
             List<Dictionary<string, string>> Materials = Next == null ? null
-                : m_EnhanceMaterials.Rows.FindAll(R => Table.Num(R, "Id") == Table.Num(Next, "MaterialListId"));
+                : State.ItemEnhanceMaterial.Rows.FindAll(R => Table.Num(R, "Id") == Table.Num(Next, "MaterialListId"));
             short Err = I == null ? ERR_NOT_FOUND : EnhanceId == 0 ? ERR_FAIL : Next == null ? ERR_FULL
                 : Materials.Exists(R => Ch.Point((ushort)Table.Num(R, "Type")) < Table.Num(R, "Amount")) ? ERR_NOT_ENOUGH : (short)0;
             if (Err != 0)
@@ -419,10 +401,8 @@ namespace GameServer
                 Send(C, Ans);
                 return;
             }
-            if (m_MakingRecipes == null)
-                m_MakingRecipes = Table.Load(m_DataDir, "itemmakingrecipe");
             long RecipeId = Table.Num(Recipe, "RecipeId");
-            List<Dictionary<string, string>> Materials = m_MakingRecipes.Rows.FindAll(R => Table.Num(R, "Id") == RecipeId);
+            List<Dictionary<string, string>> Materials = State.ItemMakingRecipe.Rows.FindAll(R => Table.Num(R, "Id") == RecipeId);
             if (Materials.Exists(R => Table.Num(R, "Type") != (long)EPROPERTY_TYPE.ITEM || HeldInBag(Ch, (ushort)Table.Num(R, "ItemId")) < Table.Num(R, "Amount") * Req.Count))
             {
                 Ans.Header = H(EPAKCETCMD.ANS_MAKING_ITEM, ERR_NOT_ENOUGH);

@@ -268,15 +268,9 @@ namespace GameServer
                 Booty.Add(B);
                 return true;
             }
-            foreach (Item I in Ch.Items.Values)
-            {
-                if (I.ItemId != ItemId || !IsBagPos(Ch, I.Pos))
-                    continue;
-                TakeFromSlot(Ch, I.Pos, 1);
-                Items.Add(I.Info());
-                return true;
-            }
-            return false;
+            List<ITEM_INFO> Taken = TakeFromBag(Ch, ItemId, 1);
+            Items.AddRange(Taken);
+            return Taken.Count > 0;
         }
 
         /// <summary>

@@ -42,11 +42,8 @@ namespace GameServer
         volatile bool m_Running;
         uint m_TickCount;
 
-        readonly string m_DataDir;
-
         Server(string DataDir)
         {
-            m_DataDir = DataDir;
             State = new ServerState(DataDir);
             LoadCalendar();
             Register();

@@ -248,6 +248,8 @@ namespace GameServer
         /// <summary>The box group it belongs to (SItemBox.GroupId; 0: none).</summary>
         public ushort GroupId;
         public ushort Durability;
+        /// <summary>Its SItemDecompose rows and its SItemEnhance rows (0: none).</summary>
+        public ushort DecomposeId, EnhanceId;
     }
 
     /// <summary>A product of the cash shop (an SCashProduct row): its price in a currency (CASH: real money, sold only through the store), what it gives (its SCashProductitemList rows) and how often a character may buy it (0: no limit).</summary>
@@ -339,6 +341,7 @@ namespace GameServer
         /// <summary>The regen table of the server (World/regen.tsv): where NPCs and monsters stand.</summary>
         public readonly List<Spawn> Spawns = new List<Spawn>();
         public Table AchieveDef, AchieveProcess, AchieveReward, CashProduct, ItemMaking, ItemBox, ItemMarket, BootyDef, BootyExpTable, BootyExpPrice;
+        public Table ItemMakingRecipe, ItemDecompose, ItemAlchemy, ItemEnhance, ItemEnhanceMaterial;
 
         void LoadTables(string DataDir)
         {
@@ -373,6 +376,11 @@ namespace GameServer
             AchieveReward = Table.Load(DataDir, "achievereward");
             CashProduct = Table.Load(DataDir, "cashproduct");
             ItemMaking = Table.Load(DataDir, "itemmaking");
+            ItemMakingRecipe = Table.Load(DataDir, "itemmakingrecipe");
+            ItemDecompose = Table.Load(DataDir, "itemdecompose");
+            ItemAlchemy = Table.Load(DataDir, "itemalchemy");
+            ItemEnhance = Table.Load(DataDir, "itemenhance");
+            ItemEnhanceMaterial = Table.Load(DataDir, "itemenhancematerial");
             ItemBox = Table.Load(DataDir, "itembox");
             ItemMarket = Table.Load(DataDir, "itemmarket");
             BootyDef = Table.Load(DataDir, "bootydef");
@@ -393,6 +401,8 @@ namespace GameServer
                 R.Vehicle = Vehicles.Find("Id", Table.Num(Row, "ModelId", -1)) != null;
                 R.GroupId = (ushort)Table.Num(Row, "GroupId");
                 R.Durability = (ushort)Table.Num(Row, "Durability");
+                R.DecomposeId = (ushort)Table.Num(Row, "DecomposeId");
+                R.EnhanceId = (ushort)Table.Num(Row, "EnhanceId");
                 long LimitId = Table.Num(Row, "LimitId");
                 Dictionary<string, string> L = LimitId == 0 ? null : Limits.Find("Id", LimitId);
                 R.LimitEquip = L == null ? -1 : (int)Table.Num(L, "Equip", -1);
