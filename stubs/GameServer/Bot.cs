@@ -142,11 +142,6 @@ namespace GameServer
             return Expect<ANS_BUYITEMINMARKET>(EPAKCETCMD.ANS_BUYITEM_INMARKET).Header.Rtn;
         }
 
-        public void AskFriend(string Name)
-        {
-            Send(new REQ_INSERTFRIEND { Header = new USERPACKET_HEADER(EPAKCETCMD.REQ_INSERTFRIEND), FriendInfo = new FRIEND_INFO { szName = Name } });
-        }
-
         /// <summary>Answers the latest friend request pushed to the bot.</summary>
         public void AnswerFriend(bool bAccept)
         {

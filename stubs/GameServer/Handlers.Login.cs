@@ -99,8 +99,6 @@ namespace GameServer
             C.Account = A;
             Ans.Header = H(EPAKCETCMD.ANS_SERVERINFO);
             Ans.bInsert = (byte)(bInsert ? 1 : 0);
-            Ans.KeyId = 1;
-            Ans.szKey = "loopback-store-key";
             Ans.szToken = A.Token;
             List<SERVERGROUP_INFO> Groups = new List<SERVERGROUP_INFO>();
             foreach (KeyValuePair<ushort, string> G in State.ServerGroups)

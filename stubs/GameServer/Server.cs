@@ -29,8 +29,6 @@ namespace GameServer
         public int HttpPort { get { return m_Patch == null ? 0 : m_Patch.Port; } }
         /// <summary>The value for the engine stand-in's GAME_HOST_MAP that sends the patch and web hosts here.</summary>
         public string HostMap { get { return m_Patch == null ? "" : m_Patch.HostMap; } }
-        /// <summary>Where the patch files are served from.</summary>
-        public string PatchRoot { get { return m_Patch == null ? null : m_Patch.Root; } }
         public bool LogToConsole = false;
         public readonly List<string> LogLines = new List<string>();
 

@@ -6,13 +6,4 @@ using UnityEngine;
 public class UIAtlas : MonoBehaviour
 {
     [SerializeField] List<string> mSprites = new List<string>();
-
-    /// <summary>
-    /// Names of the sprites in this atlas.
-    /// </summary>
-    public List<string> spriteList
-    {
-        get { return mSprites; }
-        set { mSprites = value ?? new List<string>(); }
-    }
 }

@@ -42,15 +42,6 @@ public abstract class UITweener : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// How far the tween is, 0 to 1.
-	/// </summary>
-	public float tweenFactor
-	{
-		get { return mFactor; }
-		set { mFactor = Mathf.Clamp01(value); }
-	}
-
 	protected virtual void Start()
 	{
 		Update();

@@ -11,11 +11,9 @@ namespace Plugins
         /// </summary>
         public static void Reset()
         {
-            GoogleBillingDevice.ResetState();
             GoogleSignInDevice.ResetState();
             SA.IOSNative.StoreKit.PaymentManager.ResetState();
             GameCenterManager.ResetState();
-            OneStoreBillingDevice.ResetState();
             Facebook.Unity.FB.ResetState();
         }
     }

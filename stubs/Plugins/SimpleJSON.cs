@@ -169,37 +169,6 @@ namespace SimpleJSON
             }
         }
 
-        public float AsFloat
-        {
-            get { return (float)AsDouble; }
-        }
-
-        /// <summary>
-        /// The value as a bool: true/false, "true"/"false", or a number other than 0.
-        /// </summary>
-        public bool AsBool
-        {
-            get
-            {
-                bool b;
-                switch (Kind)
-                {
-                    case JsonValueKind.True:
-                        return true;
-                    case JsonValueKind.False:
-                        return false;
-                    case JsonValueKind.String:
-                        if (bool.TryParse(m_Element.GetString(), out b))
-                            return b;
-                        return AsDouble != 0.0;
-                    case JsonValueKind.Number:
-                        return AsDouble != 0.0;
-                    default:
-                        return false;
-                }
-            }
-        }
-
         /// <summary>
         /// The node as compact JSON text; empty for a missing node.
         /// </summary>

@@ -30,8 +30,6 @@ namespace UnityEngine
         {
             lock (s_Lock) s_Handlers[javaMethodName] = handler;
         }
-        public static void Unregister(string javaMethodName) { lock (s_Lock) s_Handlers.Remove(javaMethodName); }
-        public static bool IsRegistered(string javaMethodName) { EnsurePlugins(); lock (s_Lock) return s_Handlers.ContainsKey(javaMethodName); }
 
         /// <summary>What the device's UnitySendMessage does: SendMessage(method, message) to the active object with
         /// that name, on the frame loop at the start of the next frame.</summary>
@@ -110,13 +108,6 @@ namespace UnityEngine
             object r;
             return AndroidJavaBridge.TryInvoke(m_ClassName, methodName, args, out r) ? AndroidJavaBridge.Convert<T>(r) : default(T);
         }
-        public void CallStatic(string methodName, params object[] args) { Check(); object r; AndroidJavaBridge.TryInvoke(m_ClassName, methodName, args, out r); }
-        public T CallStatic<T>(string methodName, params object[] args)
-        {
-            Check();
-            object r;
-            return AndroidJavaBridge.TryInvoke(m_ClassName, methodName, args, out r) ? AndroidJavaBridge.Convert<T>(r) : default(T);
-        }
         public T Get<T>(string fieldName)
         {
             Check();
@@ -134,8 +125,6 @@ namespace UnityEngine
                 return (T)(object)new AndroidJavaObject("com.unity3d.player.UnityPlayerActivity", true);
             return default(T);
         }
-        public void SetStatic<T>(string fieldName, T val) { Check(); object r; AndroidJavaBridge.TryInvoke(m_ClassName, fieldName, new object[] { val }, out r); }
-        public string getClassName() { return m_ClassName; }
         public void Dispose() { m_Disposed = true; }
     }
 

@@ -41,25 +41,15 @@ namespace UnityEngine
         }
 
         public static string persistentDataPath { get { return EngineHost.PersistentDataPath; } }
-        public static string temporaryCachePath { get { return EngineHost.TemporaryCachePath; } }
         public static string dataPath { get { return EngineHost.DataPath; } }
         public static string streamingAssetsPath { get { return EngineHost.StreamingAssetsPath; } }
         public static RuntimePlatform platform { get { return EngineHost.Platform; } }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-        public static bool isFocused { get { return true; } }
         public static string version { get { return EngineHost.AppVersion; } }
-        public static string identifier { get { return EngineHost.AppIdentifier; } }
-        public static string bundleIdentifier { get { return EngineHost.AppIdentifier; } }
         public static string productName { get { return "Game"; } }
-        public static string unityVersion { get { return "5.6.0f3 (stand-in)"; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static NetworkReachability internetReachability { get { return EngineHost.Reachability; } }
-        public static SystemLanguage systemLanguage { get { return EngineHost.Language; } }
-        public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
-        public static int loadedLevel { get { return SceneManagement.SceneManager.GetActiveScene().buildIndex; } }
 
         /// <summary>No browser here: the URL is logged and kept in EngineHost.OpenedUrls.</summary>
         public static void OpenURL(string url)
@@ -68,15 +58,10 @@ namespace UnityEngine
             Debug.Log("Application.OpenURL: " + url);
         }
         public static void Quit() { EngineHost.QuitRequested = true; }
-        public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
-        public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
-        public static AsyncOperation LoadLevelAsync(string name) { return SceneManagement.SceneManager.LoadSceneAsync(name); }
-        public static AsyncOperation LoadLevelAsync(int index) { return SceneManagement.SceneManager.LoadSceneAsync(index); }
     }
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return EngineHost.DebugBuild; } }
         static readonly object s_Lock = new object();
 
         static void Write(LogType type, object message, Object context, string stack)
@@ -96,12 +81,8 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) { Write(LogType.Warning, message, context, null); }
         public static void LogError(object message) { Write(LogType.Error, message, null, null); }
         public static void LogError(object message, Object context) { Write(LogType.Error, message, context, null); }
-        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args), null, null); }
-        public static void LogFormat(Object context, string format, params object[] args) { Write(LogType.Log, string.Format(format, args), context, null); }
         public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args), null, null); }
         public static void LogWarningFormat(Object context, string format, params object[] args) { Write(LogType.Warning, string.Format(format, args), context, null); }
-        public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args), null, null); }
-        public static void LogErrorFormat(Object context, string format, params object[] args) { Write(LogType.Error, string.Format(format, args), context, null); }
         public static void LogException(Exception exception) { LogException(exception, null); }
         public static void LogException(Exception exception, Object context)
         {
@@ -110,7 +91,6 @@ namespace UnityEngine
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", null, null); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message, null, null); }
         public static void Assert(bool condition, string message) { if (!condition) Write(LogType.Assert, message, null, null); }
-        public static void AssertFormat(bool condition, string format, params object[] args) { if (!condition) Write(LogType.Assert, string.Format(format, args), null, null); }
         public static void Break() { Write(LogType.Warning, "Debug.Break()", null, null); }
     }
 
@@ -191,7 +171,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
         public static string GetString(string key) { return Get(key, ""); }
         public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
-        public static bool HasKey(string key) { lock (s_Lock) return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { lock (s_Lock) { if (Values.Remove(key)) Write(); } }
         public static void DeleteAll() { lock (s_Lock) { Values.Clear(); Write(); } }
         public static void Save() { lock (s_Lock) Write(); }

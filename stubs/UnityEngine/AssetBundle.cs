@@ -18,7 +18,6 @@ namespace UnityEngine
     {
         uint m_U0, m_U1, m_U2, m_U3;
         public Hash128(uint u32_0, uint u32_1, uint u32_2, uint u32_3) { m_U0 = u32_0; m_U1 = u32_1; m_U2 = u32_2; m_U3 = u32_3; }
-        public bool isValid { get { return (m_U0 | m_U1 | m_U2 | m_U3) != 0; } }
         public static Hash128 Parse(string hashString)
         {
             string h = (hashString ?? "").Trim();
@@ -62,38 +61,12 @@ namespace UnityEngine
                 m_Deps[n] = p.Length > 2 ? p[2].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries) : new string[0];
             }
         }
-        public string[] GetAllAssetBundles() { return m_Names.ToArray(); }
-        public string[] GetAllAssetBundlesWithVariant() { return new string[0]; }
-        public Hash128 GetAssetBundleHash(string assetBundleName)
-        {
-            Hash128 h;
-            return assetBundleName != null && m_Hashes.TryGetValue(assetBundleName, out h) ? h : new Hash128();
-        }
-        public string[] GetDirectDependencies(string assetBundleName)
-        {
-            string[] d;
-            return assetBundleName != null && m_Deps.TryGetValue(assetBundleName, out d) ? (string[])d.Clone() : new string[0];
-        }
-        public string[] GetAllDependencies(string assetBundleName)
-        {
-            List<string> all = new List<string>();
-            Stack<string> todo = new Stack<string>(GetDirectDependencies(assetBundleName));
-            while (todo.Count > 0)
-            {
-                string d = todo.Pop();
-                if (all.Contains(d) || d == assetBundleName) continue;
-                all.Add(d);
-                foreach (string n in GetDirectDependencies(d)) todo.Push(n);
-            }
-            return all.ToArray();
-        }
     }
 
     public class AssetBundleRequest : AsyncOperation
     {
         internal Object[] m_Assets = new Object[0];
         public Object asset { get { return m_Assets.Length > 0 ? m_Assets[0] : null; } }
-        public Object[] allAssets { get { return m_Assets; } }
     }
 
     public class AssetBundleCreateRequest : AsyncOperation
@@ -111,8 +84,6 @@ namespace UnityEngine
         bool m_Unloaded;
 
         AssetBundle() { }
-
-        public bool isStreamedSceneAssetBundle { get { return false; } }
 
         public static AssetBundle LoadFromFile(string path) { return LoadFromFile(path, 0, 0); }
         public static AssetBundle LoadFromFile(string path, uint crc) { return LoadFromFile(path, crc, 0); }
@@ -180,7 +151,6 @@ namespace UnityEngine
             return bundle;
         }
 
-        public static AssetBundle[] GetAllLoadedAssetBundles() { return s_Loaded.ToArray(); }
         public static void UnloadAllAssetBundles(bool unloadAllObjects)
         {
             foreach (AssetBundle b in s_Loaded.ToArray()) b.Unload(unloadAllObjects);
@@ -198,13 +168,6 @@ namespace UnityEngine
         }
 
         public bool Contains(string name) { return !m_Unloaded && FindEntry(name) != null; }
-        public string[] GetAllAssetNames()
-        {
-            List<string> r = new List<string>();
-            foreach (string e in m_Entries) r.Add(e.ToLowerInvariant());
-            return r.ToArray();
-        }
-        public string[] GetAllScenePaths() { return new string[0]; }
 
         public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
         public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }

@@ -47,7 +47,6 @@ namespace UnityEngine
         public float length { get; private set; } = 1f;
         public int frequency { get; private set; } = 44100;
         public int channels { get; private set; } = 2;
-        public int samples { get { return (int)(length * frequency); } }
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
             return new AudioClip { name = name, channels = channels, frequency = frequency, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
@@ -69,8 +68,6 @@ namespace UnityEngine
 
         public AudioClip clip { get { return m_Clip; } set { if (m_Clip != value) m_Playing = false; m_Clip = value; } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-        public bool mute { get { return m_Mute; } set { m_Mute = value; } }
-        public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
         public AudioClip lastPlayedClip { get; private set; }
@@ -106,7 +103,6 @@ namespace UnityEngine
             Record(m_Clip);
         }
         public void Play(ulong delay) { Play(); }
-        public void PlayDelayed(float delay) { Play(); }
         public void Stop() { m_Playing = false; }
         public void Pause() { m_Playing = false; }
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
@@ -116,7 +112,6 @@ namespace UnityEngine
             if (!isActiveAndEnabled) { Debug.LogWarning("Can not play a disabled audio source"); return; }
             Record(clip);
         }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { if (clip != null) EngineHost.PlayedClips.Add(clip.name); }
     }
 
     public sealed class AudioListener : Behaviour
@@ -126,7 +121,6 @@ namespace UnityEngine
     }
 
     // ---------------- textures and materials ----------------
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
     public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14, ETC_RGB4 = 34, ETC2_RGBA8 = 47 }
 
@@ -135,9 +129,7 @@ namespace UnityEngine
         internal int m_Width = 1, m_Height = 1;
         public virtual int width { get { return m_Width; } set { m_Width = value; } }
         public virtual int height { get { return m_Height; } set { m_Height = value; } }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; } = 1;
     }
 
     public sealed class Texture2D : Texture
@@ -145,8 +137,6 @@ namespace UnityEngine
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) { m_Width = width; m_Height = height; this.format = format; }
         public TextureFormat format { get; private set; }
-        public static Texture2D whiteTexture { get { return new Texture2D(4, 4) { name = "white" }; } }
-        public static Texture2D blackTexture { get { return new Texture2D(4, 4) { name = "black" }; } }
 
         /// <summary>Takes the image size from PNG or JPEG bytes (other data keeps the size); true for any data.</summary>
         public bool LoadImage(byte[] data) { return LoadImage(data, false); }
@@ -194,10 +184,8 @@ namespace UnityEngine
         Sprite() { }
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect { get { return rect; } }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
-        public Vector4 border { get; private set; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
@@ -208,9 +196,7 @@ namespace UnityEngine
     public sealed class Shader : Object
     {
         static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
-        static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
         Shader() { }
-        public bool isSupported { get { return true; } }
         public int renderQueue { get; set; } = 2000;
         /// <summary>Every shader name exists here: a blank shader with that name.</summary>
         public static Shader Find(string name)
@@ -221,15 +207,6 @@ namespace UnityEngine
                 if (name == null) return null;
                 if (!s_Shaders.TryGetValue(name, out s) || s == null) s_Shaders[name] = s = new Shader { name = name };
                 return s;
-            }
-        }
-        public static int PropertyToID(string name)
-        {
-            lock (s_Ids)
-            {
-                int id;
-                if (!s_Ids.TryGetValue(name, out id)) s_Ids[name] = id = s_Ids.Count + 1;
-                return id;
             }
         }
     }
@@ -251,10 +228,7 @@ namespace UnityEngine
         public int renderQueue { get; set; } = -1;
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetVector("_MainTex_ST_Offset"); } set { SetVector("_MainTex_ST_Offset", value); } }
-        public Vector2 mainTextureScale { get { object v; return m_Props.TryGetValue("_MainTex_ST_Scale", out v) ? (Vector2)(Vector4)v : Vector2.one; } set { SetVector("_MainTex_ST_Scale", value); } }
         T Get<T>(string n, T d) { object v; return m_Props.TryGetValue(n, out v) && v is T ? (T)v : d; }
-        public bool HasProperty(string name) { return m_Props.ContainsKey(name); }
         public void SetColor(string name, Color value) { m_Props[name] = value; }
         public Color GetColor(string name) { return Get(name, Color.white); }
         public void SetTexture(string name, Texture value) { m_Props[name] = value; }
@@ -263,9 +237,6 @@ namespace UnityEngine
         public float GetFloat(string name) { return Get(name, 0f); }
         public void SetInt(string name, int value) { m_Props[name] = (float)value; }
         public int GetInt(string name) { return (int)Get(name, 0f); }
-        public void SetVector(string name, Vector4 value) { m_Props[name] = value; }
-        public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
-        public void CopyPropertiesFromMaterial(Material mat) { m_Props = new Dictionary<string, object>(mat.m_Props); }
     }
 
     public sealed class Font : Object
@@ -283,7 +254,6 @@ namespace UnityEngine
     {
         [SerializeField] List<AnimationEvent> m_Events = new List<AnimationEvent>();
         public float length { get; set; } = 1f;
-        public float frameRate { get; set; } = 30f;
         public WrapMode wrapMode { get; set; }
         public bool legacy { get; set; } = true;
         /// <summary>The clip's events, in time order (a copy, as in Unity).</summary>
@@ -300,7 +270,6 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object
     {
-        public AnimationClip[] animationClips { get { return new AnimationClip[0]; } }
     }
 
     // ---------------- scene components ----------------
@@ -310,9 +279,6 @@ namespace UnityEngine
         [SerializeField] Material[] m_Materials = new Material[0];
         bool m_Instanced;
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
         public Material sharedMaterial { get { return m_Materials.Length > 0 ? m_Materials[0] : null; } set { m_Materials = new[] { value }; m_Instanced = false; } }
         public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = value ?? new Material[0]; m_Instanced = false; } }
         /// <summary>As in Unity, reading material gives this renderer its own copies of the shared materials.</summary>
@@ -384,8 +350,6 @@ namespace UnityEngine
         public float farClipPlane { get { return m_Far; } set { m_Far = value; } }
         public float depth { get { return m_Depth; } set { m_Depth = value; } }
         public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
-        public Color backgroundColor { get { return m_Background; } set { m_Background = value; } }
-        public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
         public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
         public int pixelWidth { get { return (int)(Screen.width * m_Rect.width); } }
         public int pixelHeight { get { return (int)(Screen.height * m_Rect.height); } }
@@ -409,7 +373,6 @@ namespace UnityEngine
                 return r.ToArray();
             }
         }
-        public static int allCamerasCount { get { return allCameras.Length; } }
 
         // ---- conversions: a plain fixed projection from the camera's transform and lens ----
         // Viewport space is 0..1 across the camera's rect, z the distance in front of the camera;

@@ -73,7 +73,6 @@ namespace UnityEngine
         internal bool m_Awoken, m_Started, m_OnEnableCalled, m_StartQueued;
         internal Action m_Update, m_LateUpdate, m_FixedUpdate;
 
-        public bool useGUILayout { get; set; }
         public static void print(object message) { Debug.Log(message); }
 
         // ---- coroutines ----
@@ -99,7 +98,6 @@ namespace UnityEngine
             IEnumerator routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
             return Coroutines.Start(this, routine, methodName);
         }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
         public void StopCoroutine(string methodName) { Coroutines.Stop(this, s => s.Name == methodName); }
         public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, s => ReferenceEquals(s.Root, routine)); }
         public void StopCoroutine(Coroutine routine)
@@ -111,9 +109,6 @@ namespace UnityEngine
 
         // ---- invoke ----
         public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.Add(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Invokes.Cancel(this, null); }
-        public void CancelInvoke(string methodName) { Invokes.Cancel(this, methodName); }
         public bool IsInvoking() { return Invokes.IsInvoking(this, null); }
         public bool IsInvoking(string methodName) { return Invokes.IsInvoking(this, methodName); }
     }

@@ -15,11 +15,10 @@ namespace UnityEngine
     public static class EngineHost
     {
         // ---------------- settings the host may change ----------------
-        static string s_Persistent, s_TempCache, s_Data, s_Streaming;
+        static string s_Persistent, s_Data, s_Streaming;
         static string BaseTemp { get { return Path.Combine(Path.GetTempPath(), "unity-standin"); } }
         static string Ensure(string p) { Directory.CreateDirectory(p); return p; }
         public static string PersistentDataPath { get { return Ensure(s_Persistent ?? Path.Combine(BaseTemp, "persistent")); } set { s_Persistent = value; PlayerPrefs.Unload(); } }
-        public static string TemporaryCachePath { get { return Ensure(s_TempCache ?? Path.Combine(BaseTemp, "cache")); } set { s_TempCache = value; } }
         public static string DataPath { get { return Ensure(s_Data ?? Path.Combine(BaseTemp, "data")); } set { s_Data = value; } }
         public static string StreamingAssetsPath { get { return s_Streaming ?? Path.Combine(DataPath, "StreamingAssets"); } set { s_Streaming = value; } }
         /// <summary>The Resources folder; null means GAME_RESOURCES or the first "Resources" folder found upwards.</summary>
@@ -27,9 +26,7 @@ namespace UnityEngine
         public static RuntimePlatform Platform { get; set; } = RuntimePlatform.Android;
         public static SystemLanguage Language { get; set; } = SystemLanguage.English;
         public static NetworkReachability Reachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static bool DebugBuild { get; set; }
         public static string AppVersion { get; set; } = "1.0.0";
-        public static string AppIdentifier { get; set; } = "com.standin.game";
         /// <summary>Echo Debug.Log output to standard error (warnings and errors are always echoed).</summary>
         public static bool LogToConsole { get; set; } = true;
         /// <summary>Milliseconds RunUntil sleeps between frames so that background threads can make progress.</summary>
@@ -44,9 +41,6 @@ namespace UnityEngine
         /// <summary>Maps a host name (or "host:port") the game names to a loopback "ip[:port]"; consulted before
         /// GAME_HOST_MAP. A null address removes the mapping.</summary>
         public static void MapHost(string host, string loopbackAddress) { HostMap.Set(host, loopbackAddress); }
-        /// <summary>Missing Resources paths matching this rule load as a blank placeholder of the type.
-        /// A pattern ending in '/' is a folder anywhere in the path; otherwise a file-name prefix.</summary>
-        public static void AddPlaceholderRule(string pattern, Type type) { Placeholders.AddRule(pattern, type); }
 
         /// <summary>Names the scene the host is building by hand (the first scene); destroys nothing.</summary>
         public static void SetSceneName(string name) { SceneManagement.SceneManager.SetActiveName(name); }
@@ -66,7 +60,6 @@ namespace UnityEngine
         internal static void AddRoot(GameObject go) { if (!s_Roots.Contains(go)) s_Roots.Add(go); }
         internal static void RemoveRoot(GameObject go) { s_Roots.Remove(go); }
         internal static GameObject[] RootsSnapshot() { return s_Roots.ToArray(); }
-        internal static int RootIndex(GameObject go) { return s_Roots.IndexOf(go); }
 
         // ---------------- lifecycle ----------------
         sealed class Callbacks

@@ -41,7 +41,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public string tag { get { return m_Tag; } set { m_Tag = string.IsNullOrEmpty(value) ? "Untagged" : value; } }
         public int layer { get; set; }
-        public bool isStatic { get; set; }
         public bool CompareTag(string tag) { return m_Tag == tag; }
 
         public bool activeSelf { get { return m_ActiveSelf; } }
@@ -243,20 +242,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> r = new List<GameObject>();
-            foreach (GameObject root in EngineHost.RootsSnapshot())
-                foreach (GameObject go in root.Subtree(false))
-                    if (go.m_Tag == tag) r.Add(go);
-            return r.ToArray();
         }
     }
 

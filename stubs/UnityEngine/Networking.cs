@@ -91,7 +91,6 @@ namespace UnityEngine
     {
         public static bool ready { get { return true; } }
         public static bool enabled { get; set; } = true;
-        public static bool compressionEnabled { get; set; } = true;
         static string Root { get { return Path.Combine(Application.persistentDataPath, "UnityCache"); } }
 
         // One folder per bundle URL (query left out), one file per version hash.
@@ -136,15 +135,6 @@ namespace UnityEngine
             return true;
         }
         public static bool ClearCache() { return CleanCache(); }
-        public static long spaceOccupied
-        {
-            get
-            {
-                long n = 0;
-                if (Directory.Exists(Root)) foreach (string f in Directory.GetFiles(Root, "*", SearchOption.AllDirectories)) n += new FileInfo(f).Length;
-                return n;
-            }
-        }
     }
 
     public class WWW : CustomYieldInstruction, IDisposable
@@ -168,16 +158,11 @@ namespace UnityEngine
         public string url { get { return m_Request.url; } }
         public bool isDone { get { return m_Request.isDone; } }
         public float progress { get { return m_Request.downloadProgress; } }
-        public float uploadProgress { get { return isDone ? 1f : 0f; } }
-        public int bytesDownloaded { get { return (int)m_Request.downloadedBytes; } }
         /// <summary>Null while downloading and after success.</summary>
         public string error { get { return isDone ? m_Request.error : null; } }
-        public Dictionary<string, string> responseHeaders { get { return isDone ? m_Request.GetResponseHeaders() : new Dictionary<string, string>(); } }
         public byte[] bytes { get { return isDone && m_Request.downloadHandler.m_Data != null ? m_Request.downloadHandler.m_Data : new byte[0]; } }
         public string text { get { return isDone ? DownloadHandler.Decode(bytes) : ""; } }
         public Texture2D texture { get { Texture2D t = new Texture2D(1, 1) { name = url ?? "" }; t.LoadImage(bytes); return t; } }
-        public Texture2D textureNonReadable { get { return texture; } }
-        public AudioClip GetAudioClip() { return (AudioClip)Placeholders.Create(typeof(AudioClip), Path.GetFileNameWithoutExtension(url ?? "")); }
         public AssetBundle assetBundle
         {
             get
@@ -206,8 +191,6 @@ namespace UnityEngine
             }
             return sb.ToString();
         }
-        public static string UnEscapeURL(string s) { return s == null ? null : WebUtility.UrlDecode(s); }
-        public static string UnEscapeURL(string s, Encoding e) { return s == null ? null : e.GetString(WebUtility.UrlDecodeToBytes(e.GetBytes(s), 0, e.GetByteCount(s))); }
     }
 }
 
@@ -344,7 +327,6 @@ namespace UnityEngine.Networking
         public string method { get; set; }
         /// <summary>Seconds; 0 means no timeout.</summary>
         public int timeout { get; set; }
-        public bool chunkedTransfer { get; set; }
         public int redirectLimit { get; set; } = 32;
         public DownloadHandler downloadHandler { get; set; }
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
@@ -355,8 +337,6 @@ namespace UnityEngine.Networking
         /// <summary>The Unity 5 name: true for network (system) errors only, not for HTTP error codes.</summary>
         public bool isError { get { return isNetworkError; } }
         public bool isDone { get { return m_Op != null && m_Op.isDone; } }
-        public bool isModifiable { get { return m_Op == null; } }
-        public ulong downloadedBytes { get { return (ulong)Interlocked.Read(ref m_Received); } }
         public float downloadProgress
         {
             get
@@ -366,16 +346,12 @@ namespace UnityEngine.Networking
                 return e > 0 ? Math.Min(0.99f, (float)Interlocked.Read(ref m_Received) / e) : 0f;
             }
         }
-        public float uploadProgress { get { return m_Completed ? 1f : 0f; } }
 
         public void SetRequestHeader(string name, string value)
         {
             if (m_Op != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its request headers cannot be altered");
             m_Headers[name] = value;
         }
-        public string GetRequestHeader(string name) { string v; return m_Headers.TryGetValue(name, out v) ? v : null; }
-        public string GetResponseHeader(string name) { string v; return m_ResponseHeaders.TryGetValue(name, out v) ? v : null; }
-        public Dictionary<string, string> GetResponseHeaders() { return new Dictionary<string, string>(m_ResponseHeaders, StringComparer.OrdinalIgnoreCase); }
 
         // ---- constructors Unity offers ----
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET) { downloadHandler = new DownloadHandlerBuffer() }; }

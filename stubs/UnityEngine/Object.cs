@@ -5,9 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
     public class Object
     {
         static int s_NextId;
@@ -20,8 +17,6 @@ namespace UnityEngine
         public string name { get { return GetName(); } set { SetName(value); } }
         internal virtual string GetName() { return m_Name; }
         internal virtual void SetName(string value) { m_Name = value ?? ""; }
-
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() { return m_InstanceID; }
 
@@ -92,7 +87,6 @@ namespace UnityEngine
             }
             EngineHost.DestroyNow(obj);
         }
-        public static void DestroyObject(Object obj) { Destroy(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {

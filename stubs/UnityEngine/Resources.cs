@@ -135,11 +135,6 @@ namespace UnityEngine
             GC.Collect();
             return AsyncOperation.Done();
         }
-        public static void UnloadAsset(Object assetToUnload)
-        {
-            foreach (KeyValuePair<string, Object> kv in new List<KeyValuePair<string, Object>>(s_Placeholders))
-                if (ReferenceEquals(kv.Value, assetToUnload)) s_Placeholders.Remove(kv.Key);
-        }
 
         // The template or text asset stored at the path (cached), or null when there is no such file.
         static Object LoadFile(string path)
@@ -211,8 +206,6 @@ namespace UnityEngine
             new KeyValuePair<string, Type>("Model/", typeof(GameObject)),
             new KeyValuePair<string, Type>("FX_", typeof(GameObject)),
         };
-
-        internal static void AddRule(string pattern, Type type) { s_Rules.Insert(0, new KeyValuePair<string, Type>(pattern, type)); }
 
         // Asset types that are art: asking for one always gets a placeholder when there is no file.
         internal static bool IsArtType(Type t)

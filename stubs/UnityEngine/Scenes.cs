@@ -25,9 +25,7 @@ namespace UnityEngine.SceneManagement
         public string name { get { return m_Name ?? ""; } }
         public int buildIndex { get { return m_Name == null ? -1 : m_Index; } }
         public string path { get { return m_Name == null ? "" : "Assets/Scenes/" + m_Name + ".unity"; } }
-        public bool isLoaded { get { return m_Name != null; } }
         public bool IsValid() { return m_Name != null; }
-        public GameObject[] GetRootGameObjects() { return m_Name == null ? new GameObject[0] : EngineHost.RootsSnapshot(); }
         public override string ToString() { return name; }
     }
 
@@ -42,8 +40,6 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene> sceneUnloaded;
         public static event UnityAction<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount { get { return s_Active.IsValid() ? 1 : 0; } }
-        public static int sceneCountInBuildSettings { get { return s_Names.Count; } }
         public static Scene GetActiveScene() { return s_Active; }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }

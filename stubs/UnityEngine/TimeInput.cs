@@ -13,11 +13,7 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
         public static int frameCount { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return time; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static float timeScale
         {
             get { return s_TimeScale; }
@@ -57,15 +53,9 @@ namespace UnityEngine
         Menu = 319, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325,
     }
 
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     // Keys injected by the host are down for exactly one frame: GetKeyDown, GetKey and GetKeyUp all read true
@@ -93,20 +83,12 @@ namespace UnityEngine
         public static bool GetKeyDown(string name) { return s_ThisFrame.Contains(KeyFromName(name)); }
         public static bool GetKey(string name) { return s_ThisFrame.Contains(KeyFromName(name)); }
         public static bool GetKeyUp(string name) { return s_ThisFrame.Contains(KeyFromName(name)); }
-        public static bool anyKey { get { return s_ThisFrame.Count > 0; } }
         public static bool anyKeyDown { get { return s_ThisFrame.Count > 0; } }
 
-        public static bool GetMouseButton(int button) { return s_ThisFrame.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return s_ThisFrame.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return s_ThisFrame.Contains(KeyCode.Mouse0 + button); }
         public static Vector3 mousePosition { get { return s_MousePosition; } }
-        public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return new Touch[0]; } }
-        public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds: no touches are active", "index"); }
-        public static bool multiTouchEnabled { get; set; }
-        public static string inputString { get { return ""; } }
-        public static float GetAxis(string axisName) { return 0f; }
-        public static float GetAxisRaw(string axisName) { return 0f; }
 
         // Unity's key names: "a", "1", "escape", "return", "space", "up", "[1]" (keypad), "f1".
         internal static KeyCode KeyFromName(string name)
@@ -136,8 +118,6 @@ namespace UnityEngine
         public const int SystemSetting = -2;
     }
 
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
-
     /// <summary>A screen mode: size in pixels and refresh rate.</summary>
     public struct Resolution
     {
@@ -165,7 +145,6 @@ namespace UnityEngine
         internal static void ResetState() { s_Width = 1280; s_Height = 720; }
         public static float dpi { get { return 320f; } }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static bool fullScreen { get; set; } = true;
     }
 
@@ -189,20 +168,6 @@ namespace UnityEngine
     {
         /// <summary>No graphics device exists here, so no render texture format is supported.</summary>
         public static bool SupportsRenderTextureFormat(RenderTextureFormat format) { return false; }
-        public static string deviceUniqueIdentifier
-        {
-            get
-            {
-                // Stable per machine and user, like a device id.
-                byte[] h = System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName));
-                return BitConverter.ToString(h).Replace("-", "").ToLowerInvariant();
-            }
-        }
-        public static string deviceModel { get { return "Stand-in Device"; } }
-        public static string deviceName { get { return Environment.MachineName; } }
-        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
         public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
-        public static string graphicsDeviceName { get { return "None (no renderer)"; } }
     }
 }

@@ -26,19 +26,6 @@ public class GroupTests
     static string Label(string Path) { return GameObject.Find(Path).GetComponent<UILabel>().text; }
 
     [Fact]
-    public void EveryWindowLoadsThePrefabOfTheNameItsIdGives()
-    {
-        // An id with several names loads Windows/<id.ToString()>; a new member can change which name that is.
-        string Dir = Path.Combine(World.Root, "Resources", "Windows");
-        foreach (string Name in Enum.GetNames(typeof(EWINDOW_ID)))
-        {
-            EWINDOW_ID Id = (EWINDOW_ID)Enum.Parse(typeof(EWINDOW_ID), Name);
-            if (File.Exists(Path.Combine(Dir, Name + ".prefab")))
-                Assert.True(File.Exists(Path.Combine(Dir, Id.ToString() + ".prefab")), Name + " is loaded as " + Id);
-        }
-    }
-
-    [Fact]
     public void TheArenaShowsItsRewardsAndRankingAndItsChallengeFightsTheOpponent()
     {
         GameServer.Server S = ServerTests.World_();

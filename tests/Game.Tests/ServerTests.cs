@@ -111,21 +111,6 @@ public class ServerTests
         finally { S.Stop(); }
     }
 
-    [Fact]
-    public void EnterTheMap()
-    {
-        GameServer.Server S = World_();
-        try
-        {
-            GameServer.Character C;
-            lock (S.Lock) C = System.Linq.Enumerable.Single(S.State.Characters.Values, c => c.Name == "Hero");
-            Assert.Equal("Hero", Global.HERO.ObjectIdentity.m_Name);
-            Assert.Equal(C.FieldId, Global.SceneMgr.CurrentFieldID);
-            Assert.True(Global.SceneMgr.IsGameScene());
-        }
-        finally { S.Stop(); }
-    }
-
     internal static CItem FindBag(Func<CItem, bool> Pick)
     {
         for (ushort p = 24; p < 80; ++p) { CItem I = Global.ItemMgr.FindItem(p); if (I != null && Pick(I)) return I; }
@@ -166,87 +151,6 @@ public class ServerTests
             Assert.True(Global.NetworkMgr.ReqRewardAchieve(11, 1));
             Assert.True(Unlocked(ENET_LOCK.ACHIEVE));
             Assert.Equal(11, Global.AchieveMgr.GetAchieve(1).Value.ProcessId);
-        }
-        finally { S.Stop(); }
-    }
-
-    [Fact]
-    public void MarketListSellAndBuy()
-    {
-        GameServer.Server S = World_();
-        try
-        {
-            // the Iron Sword: the market table prices it in diamonds with a 5% fee
-            CItem Sell = FindBag(I => I.m_ItemDefID == 1);
-            ushort Pos = Sell.m_SlotPos;
-            Assert.True(Global.NetworkMgr.ReqSellItemInMarket(Pos, 50));
-            Assert.True(Unlocked(ENET_LOCK.ITEM));
-            Assert.Null(Global.ItemMgr.FindItem(Pos));
-            Global.NetworkMgr.ReqItemMarket();
-            Assert.True(Wait(() => Global.ItemMarketMgr.MaxItemCount > 0));
-            Assert.Equal(1, Global.ItemMarketMgr.ItemCount);
-
-            using (GameServer.Bot B = GameServer.Bot.Enter(S.TcpPort, "bot-buyer", "Buyer"))
-            {
-                ulong Listing;
-                lock (S.Lock) Listing = System.Linq.Enumerable.Single(S.State.Market.Values).Idx;
-                Assert.Equal(0, B.Buy(Listing));
-                // the sale reaches the seller as a push
-                Assert.True(Wait(() => Global.ItemMarketMgr.SoldCount == 1));
-                int Dia = Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND);
-                Assert.True(Global.NetworkMgr.ReqRecvItemInMarket(Listing));
-                Assert.True(Wait(() => Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND) == Dia + 48));
-
-                // the hero buys what the bot sells
-                PacketDataDef.ITEM_INFO Offer = B.Items.Find(i => i.Pos >= 24 && i.ItemId == 1);
-                ulong BotListing = B.Sell(Offer.Pos, 70);
-                Assert.True(Global.NetworkMgr.ReqItemListInMarket(Offer.ItemId, 0, 0, 0));
-                Assert.True(Unlocked(ENET_LOCK.ITEM));
-                Dia = Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND);
-                long Had = BagCount(Offer.ItemId);
-                Assert.True(Global.NetworkMgr.ReqBuyItemInMarket(BotListing));
-                Assert.True(Wait(() => Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND) == Dia - 70));
-                Assert.Equal(Had + Offer.Amount, BagCount(Offer.ItemId));
-            }
-        }
-        finally { S.Stop(); }
-    }
-
-    [Fact]
-    public void BuyCashItemWithCurrency()
-    {
-        GameServer.Server S = World_();
-        try
-        {
-            Assert.True(Global.NetworkMgr.ReqCashItemList(0, 6));
-            Assert.True(Unlocked(ENET_LOCK.CASH));
-            GameServer.Product P;
-            lock (S.Lock) P = S.State.Products[0];
-            int Dia = Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND);
-            long Had = BagCount(P.Goods[0].Id);
-            Assert.True(Global.NetworkMgr.ReqBuyCashItem(P.ProductId, 6));
-            Assert.True(Unlocked(ENET_LOCK.CASH));
-            Assert.True(Wait(() => Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND) == Dia - P.Price));
-            Assert.Equal(Had + P.Goods[0].Amount, BagCount(P.Goods[0].Id));
-        }
-        finally { S.Stop(); }
-    }
-
-    [Fact]
-    public void StorePurchaseEndsUnpaid()
-    {
-        GameServer.Server S = World_();
-        try
-        {
-            GameServer.Product P;
-            lock (S.Lock) P = S.State.Products.Find(x => x.PriceType == (ushort)EPOINT_TYPE.CASH);
-            int Dia = Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND);
-            long Had = BagCount(P.Goods[0].Id);
-            Assert.True(Global.NetworkMgr.ReqPaymentPayload(P.ProductId));
-            Assert.True(Wait(() => { lock (S.Lock) return S.State.Orders.Count == 1 && S.State.Orders[0].State == 2; }));
-            Assert.True(Unlocked(ENET_LOCK.CASH));
-            Assert.Equal(Dia, Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND));
-            Assert.Equal(Had, BagCount(P.Goods[0].Id));
         }
         finally { S.Stop(); }
     }

@@ -30,7 +30,6 @@ public class StartTests
         Plugins.Device.Reset();
 
         EngineHost.PersistentDataPath = Path.Combine(Run, "persistent");
-        EngineHost.TemporaryCachePath = Path.Combine(Run, "cache");
         EngineHost.ResourcesRoot = Path.Combine(World.Root, "Resources");
         EngineHost.MapHost(GameServer.PatchHost.PATCH_HOST, "127.0.0.1:" + S.HttpPort);
         PlayerPrefs.SetInt("Language", (int)ELANGUAGE_TYPE.eng);

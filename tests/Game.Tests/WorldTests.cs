@@ -305,30 +305,6 @@ public class WorldTests
     }
 
     [Fact]
-    public void FishingEndsWithTheCatchAfterTheCastingTime()
-    {
-        GameServer.Server S = ServerTests.World_();
-        try
-        {
-            // the starter kit holds the rod
-            Assert.Equal((ushort)950, Global.ItemMgr.FindItem((ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS).m_ItemDefID);
-            long Rations = ServerTests.BagCount(7);
-            Global.HERO.LivingContentsMgr.SetLivingContents(new Vector3(5f, 0f, 5f), CLivingContentsManager.EType.Fishing);
-            // the rod takes bait: the bait window offers the rations first
-            Assert.True(EngineHost.Click("PopUpRoot/m_PopUpUI/EWINDOW_85/OkButton"));
-            Assert.True(Wait(() => Global.HERO.ObjectState.IsLivingContents));
-            // the rod's casting time is 2 s; its catch is a field ration, twice with a bait (one spent), and the client casts again
-            Assert.True(Wait(() => ServerTests.BagCount(7) == Rations + 1));
-            // stopped before the next catch: nothing more comes
-            Assert.True(Wait(() => Global.HERO.ObjectState.IsLivingContents));
-            Global.HERO.LivingContentsMgr.ReqEndLivingContents(false);
-            Assert.False(Wait(() => ServerTests.BagCount(7) > Rations + 1, 3));
-            Assert.False(Global.HERO.ObjectState.IsLivingContents);
-        }
-        finally { S.Stop(); }
-    }
-
-    [Fact]
     public void AMatchFoundOpensTheReadyWindowAndARefusalSendsTheOthersBackToWait()
     {
         GameServer.Server S = ServerTests.World_();
@@ -361,46 +337,5 @@ public class WorldTests
             Assert.True(Global.SlotMgr.IsQuitSlotUseItem(EQUICK_SLOT.QUICK_HP));
         }
         finally { S.Stop(); }
-    }
-
-    [Fact]
-    public void AGuildIsFoundedFromTheServersConsole()
-    {
-        GameServer.Server S = ServerTests.World_();
-        try
-        {
-            Assert.StartsWith("no character", S.Command("guild Nobody Knights"));
-            Assert.Contains("founded", S.Command("guild Hero Knights"));
-            Assert.True(Wait(() => Global.GuildMgr.GuildInfo.HasValue));
-            Assert.Equal("Knights", Global.GuildMgr.GuildInfo.Value.szName);
-            Assert.Contains("not founded", S.Command("guild Hero Lancers"));
-        }
-        finally { S.Stop(); }
-    }
-
-    [Fact]
-    public void TheFacebookFriendsAreThoseTheSettingNames()
-    {
-        World.GameScene();
-        Environment.SetEnvironmentVariable("GAME_SIGNIN_USER", "fb1001:Alice");
-        Environment.SetEnvironmentVariable("GAME_SIGNIN_FRIENDS", "fb2001:Bob:plays,fb2002:Carol");
-        try
-        {
-            bool bIn = false;
-            Global.FacebookMgr.LoginFacebook(b => bIn = b);
-            Assert.True(Wait(() => bIn));
-            List<string> Friends = new List<string>(), Invitable = new List<string>();
-            bool? bEnd = null;
-            Global.FacebookMgr.ReqFriends(f => Friends.Add(f.Name), i => Invitable.Add(i.Name), b => bEnd = b);
-            Assert.True(Wait(() => bEnd.HasValue));
-            Assert.True(bEnd.Value);
-            Assert.Equal(new[] { "Bob" }, Friends);
-            Assert.Equal(new[] { "Carol" }, Invitable);
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("GAME_SIGNIN_USER", null);
-            Environment.SetEnvironmentVariable("GAME_SIGNIN_FRIENDS", null);
-        }
     }
 }

@@ -1,8 +1,7 @@
 // Stand-in for the StoreKit part of the SA iOS Native plug-in (namespace SA.IOSNative.StoreKit)
 // and its native pop-up helper. The App Store is not reachable here, so billing answers unpaid:
-// the store initialises, and a purchase completes as cancelled unless a test has called
-// PaymentManager.SetPaidForTest for that product. Results arrive on a later frame, as from the
-// device.
+// the store initialises, and every purchase completes as cancelled. Results arrive on a later
+// frame, as from the device.
 using System;
 using System.Collections.Generic;
 using SA.Common.Models;
@@ -21,13 +20,6 @@ namespace SA.IOSNative.StoreKit
     /// </summary>
     public class PurchaseResult : Result
     {
-        public PurchaseResult(string productIdentifier, string transactionIdentifier)
-        {
-            ProductIdentifier = productIdentifier;
-            TransactionIdentifier = transactionIdentifier;
-            State = PurchaseState.Purchased;
-        }
-
         public PurchaseResult(string productIdentifier, Error error) : base(error)
         {
             ProductIdentifier = productIdentifier;
@@ -50,8 +42,6 @@ namespace SA.IOSNative.StoreKit
         const int ERROR_PRODUCT_NOT_AVAILABLE = 5;
 
         static readonly PaymentManager s_Instance = new PaymentManager();
-        static readonly Dictionary<string, int> s_PaidForTest = new Dictionary<string, int>();
-        static int s_TransactionCount = 0;
 
         public static event Action<Result> OnStoreKitInitComplete;
         public static event Action<PurchaseResult> OnTransactionComplete;
@@ -64,41 +54,8 @@ namespace SA.IOSNative.StoreKit
             get { return s_Instance; }
         }
 
-        /// <summary>
-        /// Test hook: the next purchase of this product is paid. Each call pays for one purchase.
-        /// </summary>
-        public static void SetPaidForTest(string productId)
-        {
-            lock (s_PaidForTest)
-            {
-                int count;
-                s_PaidForTest.TryGetValue(productId, out count);
-                s_PaidForTest[productId] = count + 1;
-            }
-        }
-
-        static bool TakePaidForTest(string productId)
-        {
-            lock (s_PaidForTest)
-            {
-                int count;
-                if (!s_PaidForTest.TryGetValue(productId, out count) || count <= 0)
-                    return false;
-                if (count == 1)
-                    s_PaidForTest.Remove(productId);
-                else
-                    s_PaidForTest[productId] = count - 1;
-                return true;
-            }
-        }
-
         internal static void ResetState()
         {
-            lock (s_PaidForTest)
-            {
-                s_PaidForTest.Clear();
-            }
-            s_TransactionCount = 0;
             s_Instance.m_ProductIds.Clear();
             s_Instance.m_StoreLoaded = false;
         }
@@ -131,8 +88,7 @@ namespace SA.IOSNative.StoreKit
 
         /// <summary>
         /// Starts a purchase; OnTransactionComplete reports it on a later frame. It fails when the
-        /// store is not loaded or does not know the product, and is cancelled unless a test paid
-        /// for it.
+        /// store is not loaded or does not know the product, and is cancelled otherwise.
         /// </summary>
         public void BuyProduct(string productId)
         {
@@ -144,11 +100,6 @@ namespace SA.IOSNative.StoreKit
             else if (!m_ProductIds.Contains(productId))
             {
                 result = new PurchaseResult(productId, new Error(ERROR_PRODUCT_NOT_AVAILABLE, "Product not available: " + productId));
-            }
-            else if (TakePaidForTest(productId))
-            {
-                s_TransactionCount++;
-                result = new PurchaseResult(productId, string.Format("1000000{0:D9}", s_TransactionCount));
             }
             else
             {

@@ -7,9 +7,6 @@ using UnityEngine;
 public class CFastBloom : MonoBehaviour
 {
     [Range(0f, 1.5f)] public float threshold = 0.25f;
-    [Range(0f, 2.5f)] public float intensity = 0.75f;
-    [Range(0.25f, 5.5f)] public float blurSize = 1f;
-    [Range(1, 4)] public int blurIterations = 1;
 
     void OnEnable() { Debug.Log("[ImageEffect] CFastBloom on (no renderer: nothing drawn)"); }
     void OnDisable() { Debug.Log("[ImageEffect] CFastBloom off"); }
@@ -17,12 +14,6 @@ public class CFastBloom : MonoBehaviour
 
 public class ColorSuite : MonoBehaviour
 {
-    // White balance
-    [Range(-1f, 1f)] public float colorTemp = 0f;
-    [Range(-1f, 1f)] public float colorTint = 0f;
-    // Tone mapping
-    public bool toneMapping = false;
-    public float exposure = 1f;
     // Colour saturation
     public float saturation = 1f;
     // Vignette

@@ -15,7 +15,6 @@ public class IronSourceError
 
     public int code { get; private set; }
     public string description { get; private set; }
-    public int getCode() { return code; }
     public string getDescription() { return description; }
     public override string ToString() { return code + " : " + description; }
 }
@@ -66,11 +65,6 @@ public class IronSource
     }
 
     public void onApplicationPause(bool isPaused) { Log("onApplicationPause " + isPaused); }
-
-    public bool isRewardedVideoAvailable()
-    {
-        return false;
-    }
 
     public void showRewardedVideo() { showRewardedVideo(null); }
 
