@@ -11,7 +11,7 @@ namespace GameServer
     public partial class Server
     {
         public const short ERR_NOT_PAID = -7;
-        public const long COUPON_DIAMONDS = 100;
+        public const long COUPON_CRISTALS = 100;
 
         void RegisterCash()
         {
@@ -158,7 +158,7 @@ namespace GameServer
             Send(C, new ANS_WITHDRAWPAYMENT { Header = H(EPAKCETCMD.ANS_WITHDRAW_PAYMENT, O == null ? ERR_NOT_FOUND : (O.State == 1 ? ERR_EXISTS : ERR_NOT_PAID)), Idx = Req.Idx });
         }
 
-        /// <summary>REQ_RECV_COUPON: a known serial pays COUPON_DIAMONDS once per character.</summary>
+        /// <summary>REQ_RECV_COUPON: a known serial pays COUPON_CRISTALS (the premium currency) once per character.</summary>
         void RecvCoupon(Connection C, byte[] P)
         {
             REQ_RECVCOUPON Req = Read<REQ_RECVCOUPON>(P);
@@ -169,9 +169,9 @@ namespace GameServer
             if (Rtn < 0)
                 return;
             Ch.UsedCoupons.Add(Serial);
-            ushort Dia = (ushort)EPOINT_TYPE.DIAMOND;
-            Ch.Points[Dia] = Ch.Point(Dia) + COUPON_DIAMONDS;
-            Send(C, new SYN_UPDATEPOINT { Header = H(EPAKCETCMD.SYN_UPDATE_POINT), Type = Dia, Balance = Ch.Point(Dia) });
+            ushort Cristal = (ushort)EPOINT_TYPE.CRISTAL;
+            Ch.Points[Cristal] = Ch.Point(Cristal) + COUPON_CRISTALS;
+            Send(C, new SYN_UPDATEPOINT { Header = H(EPAKCETCMD.SYN_UPDATE_POINT), Type = Cristal, Balance = Ch.Point(Cristal) });
         }
     }
 }

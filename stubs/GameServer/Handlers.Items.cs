@@ -430,27 +430,27 @@ namespace GameServer
         public const long LIFETIME_PRICE = 10;
         public const uint LIFETIME_SECONDS = 30 * 24 * 3600;
 
-        /// <summary>REQ_UPDATE_ITEM_LIFETIME: a timed item gets 30 more days for LIFETIME_PRICE diamonds.</summary>
+        /// <summary>REQ_UPDATE_ITEM_LIFETIME: a timed item gets 30 more days for LIFETIME_PRICE crystals.</summary>
         void UpdateItemLifeTime(Connection C, byte[] P)
         {
             REQ_UPDATEITEMLIFETIME Req = Read<REQ_UPDATEITEMLIFETIME>(P);
             Character Ch = C.Character;
             Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
-            ushort Dia = (ushort)EPOINT_TYPE.DIAMOND;
-            short Rtn = I == null ? ERR_NOT_FOUND : (I.LifeTime == 0 ? ERR_FAIL : (Ch.Point(Dia) < LIFETIME_PRICE ? ERR_NOT_ENOUGH : (short)0));
+            ushort Cristal = (ushort)EPOINT_TYPE.CRISTAL;
+            short Rtn = I == null ? ERR_NOT_FOUND : (I.LifeTime == 0 ? ERR_FAIL : (Ch.Point(Cristal) < LIFETIME_PRICE ? ERR_NOT_ENOUGH : (short)0));
             if (Rtn < 0)
             {
                 Send(C, new ANS_UPDATEITEMLIFETIME { Header = H(EPAKCETCMD.ANS_UPDATE_ITEM_LIFETIME, Rtn) });
                 return;
             }
-            Ch.Points[Dia] = Ch.Point(Dia) - LIFETIME_PRICE;
+            Ch.Points[Cristal] = Ch.Point(Cristal) - LIFETIME_PRICE;
             I.LifeTime += LIFETIME_SECONDS;
-            Send(C, new ANS_UPDATEITEMLIFETIME { Header = H(EPAKCETCMD.ANS_UPDATE_ITEM_LIFETIME), ItemInfo = I.Info(), PointNum = 1 }, Ch.PointInfo(Dia));
+            Send(C, new ANS_UPDATEITEMLIFETIME { Header = H(EPAKCETCMD.ANS_UPDATE_ITEM_LIFETIME), ItemInfo = I.Info(), PointNum = 1 }, Ch.PointInfo(Cristal));
         }
 
         /// <summary>
         /// REQ_LEVELUPBOOTY: a booty (one not yet collected counts as level 0) goes up a level for the
-        /// SBootyExpPrice row of its exp table at its level (price type 0: gold, else diamonds), while
+        /// SBootyExpPrice row of its exp table at its level, paid in its PriceType (EPOINT_TYPE), while
         /// its exp table has a next level.
         /// </summary>
         void LevelUpBooty(Connection C, byte[] P)
@@ -458,7 +458,7 @@ namespace GameServer
             REQ_LEVELUPBOOTY Req = Read<REQ_LEVELUPBOOTY>(P);
             Character Ch = C.Character;
             BOOTY_INFO B;
-            ushort PriceType = Req.PriceType == 0 ? (ushort)EPOINT_TYPE.GOLD : (ushort)EPOINT_TYPE.DIAMOND;
+            ushort PriceType = Req.PriceType;
             Dictionary<string, string> Def = State.BootyDef.Find("Id", Req.BootyId);
             if (Ch == null || Def == null)
             {

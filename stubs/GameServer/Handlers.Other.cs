@@ -10,8 +10,7 @@ namespace GameServer
 {
     public partial class Server
     {
-        public const long EXCHANGE_RATE = 100;      // gold per diamond
-        public const long CHARGE_PRICE = 10;        // diamonds for a full action-point charge
+        public const long CHARGE_PRICE = 10;        // crystals for a full action-point charge
         public const long ACTION_POINT_MAX = 100;
         public const int TRANSFORM_TP = 100;
         public const int RANKING_PAGE = 20;
@@ -116,57 +115,61 @@ namespace GameServer
                 SendToMap(C, Pack(new SYN_UPDATECHARACTERSTATUS { Header = H(EPAKCETCMD.SYN_UPDATE_CHARACTER_STATUS), Id = Ch.Id, Idx = Ch.Idx, szName = Ch.Name, Race = (byte)Ch.Race, Hair = Ch.Hair, Gender = Ch.Gender, Country = Ch.Country }), false);
         }
 
-        /// <summary>REQ_GET_CHARACTER_RESTEXP: the stored rest exp becomes exp (Type 1: doubled for diamonds at one per 100 exp).</summary>
+        /// <summary>REQ_GET_CHARACTER_RESTEXP: the stored rest exp becomes exp (Type 1: doubled for crystals at one per 100 exp).</summary>
         void CharacterRestExp(Connection C, byte[] P)
         {
             REQ_CHARACTERRESTEXP Req = Read<REQ_CHARACTERRESTEXP>(P);
             Character Ch = C.Character;
-            ushort Dia = (ushort)EPOINT_TYPE.DIAMOND;
+            ushort Cristal = (ushort)EPOINT_TYPE.CRISTAL;
             long Price = Req.Type == 1 ? Math.Max(1, (long)(Ch == null ? 0 : Ch.RestExp) / 100) : 0;
-            short Rtn = Ch == null || Ch.RestExp == 0 ? ERR_NOT_FOUND : (Ch.Point(Dia) < Price ? ERR_NOT_ENOUGH : (short)0);
+            short Rtn = Ch == null || Ch.RestExp == 0 ? ERR_NOT_FOUND : (Ch.Point(Cristal) < Price ? ERR_NOT_ENOUGH : (short)0);
             if (Rtn < 0)
             {
-                Send(C, new ANS_CHARACTERRESTEXP { Header = H(EPAKCETCMD.ANS_GET_CHARACTER_RESTEXP, Rtn), PointType = Dia });
+                Send(C, new ANS_CHARACTERRESTEXP { Header = H(EPAKCETCMD.ANS_GET_CHARACTER_RESTEXP, Rtn), PointType = Cristal });
                 return;
             }
             ulong Exp = Ch.RestExp * (Req.Type == 1 ? 2UL : 1UL);
             Ch.RestExp = 0;
-            Ch.Points[Dia] = Ch.Point(Dia) - Price;
+            Ch.Points[Cristal] = Ch.Point(Cristal) - Price;
             Ch.Exp += (long)Exp;
-            Send(C, new ANS_CHARACTERRESTEXP { Header = H(EPAKCETCMD.ANS_GET_CHARACTER_RESTEXP), Exp = Exp, PointType = Dia, PointBalance = Ch.Point(Dia) });
+            Send(C, new ANS_CHARACTERRESTEXP { Header = H(EPAKCETCMD.ANS_GET_CHARACTER_RESTEXP), Exp = Exp, PointType = Cristal, PointBalance = Ch.Point(Cristal) });
             Send(C, new SYN_CHARACTEREXP { Header = H(EPAKCETCMD.SYN_UPDATE_CHARACTER_EXP), Id = Ch.Id, Exp = (long)Exp, CurExp = Ch.Exp });
         }
 
-        /// <summary>REQ_EXCHANGEPOINT: Amount of Type (gold) bought with diamonds at EXCHANGE_RATE gold each.</summary>
+        /// <summary>
+        /// REQ_EXCHANGEPOINT: Amount of the point Type, at least its SPointDEF ExchangeMinPoint, is spent
+        /// for Amount x its ExchangeRate crystals (a point without a rate is not exchanged).
+        /// </summary>
         void ExchangePoint(Connection C, byte[] P)
         {
             REQ_EXCHANGEPOINT Req = Read<REQ_EXCHANGEPOINT>(P);
             Character Ch = C.Character;
-            ushort Dia = (ushort)EPOINT_TYPE.DIAMOND;
-            long Cost = (Req.Amount + EXCHANGE_RATE - 1) / EXCHANGE_RATE;
-            short Rtn = Ch == null || Req.Amount <= 0 || Req.Type == Dia ? ERR_FAIL : (Ch.Point(Dia) < Cost ? ERR_NOT_ENOUGH : (short)0);
+            Dictionary<string, string> Def = State.PointDef.Find("Type", Req.Type);
+            long Rate = Table.Num(Def, "ExchangeRate");
+            ushort Cristal = (ushort)EPOINT_TYPE.CRISTAL;
+            short Rtn = Ch == null || Rate == 0 || Req.Amount < Math.Max(1, Table.Num(Def, "ExchangeMinPoint")) ? ERR_FAIL : (Ch.Point(Req.Type) < Req.Amount ? ERR_NOT_ENOUGH : (short)0);
             if (Rtn == 0)
             {
-                Ch.Points[Dia] = Ch.Point(Dia) - Cost;
-                Ch.Points[Req.Type] = Ch.Point(Req.Type) + Req.Amount;
+                Ch.Points[Req.Type] = Ch.Point(Req.Type) - Req.Amount;
+                Ch.Points[Cristal] = Ch.Point(Cristal) + Req.Amount * Rate;
             }
-            Send(C, new ANS_EXCHANGEPOINT { Header = H(EPAKCETCMD.ANS_EXCHANGEPOINT, Rtn), Type = Req.Type, Balance = Ch == null ? 0 : Ch.Point(Req.Type), ExchangeType = Dia, ExchangeBalance = Ch == null ? 0 : Ch.Point(Dia) });
+            Send(C, new ANS_EXCHANGEPOINT { Header = H(EPAKCETCMD.ANS_EXCHANGEPOINT, Rtn), Type = Req.Type, Balance = Ch == null ? 0 : Ch.Point(Req.Type), ExchangeType = Cristal, ExchangeBalance = Ch == null ? 0 : Ch.Point(Cristal) });
         }
 
-        /// <summary>REQ_CHARGEPOINT: the action points are filled up for CHARGE_PRICE diamonds.</summary>
+        /// <summary>REQ_CHARGEPOINT: the action points are filled up for CHARGE_PRICE crystals.</summary>
         void ChargePoint(Connection C, byte[] P)
         {
             REQ_CHARGEPOINT Req = Read<REQ_CHARGEPOINT>(P);
             Character Ch = C.Character;
-            ushort Dia = (ushort)EPOINT_TYPE.DIAMOND;
+            ushort Cristal = (ushort)EPOINT_TYPE.CRISTAL;
             short Rtn = Ch == null || Req.Type != (ushort)EPOINT_TYPE.ACTION_POINT ? ERR_FAIL
-                : (Ch.Point(Req.Type) >= ACTION_POINT_MAX ? ERR_FULL : (Ch.Point(Dia) < CHARGE_PRICE ? ERR_NOT_ENOUGH : (short)0));
+                : (Ch.Point(Req.Type) >= ACTION_POINT_MAX ? ERR_FULL : (Ch.Point(Cristal) < CHARGE_PRICE ? ERR_NOT_ENOUGH : (short)0));
             if (Rtn == 0)
             {
-                Ch.Points[Dia] = Ch.Point(Dia) - CHARGE_PRICE;
+                Ch.Points[Cristal] = Ch.Point(Cristal) - CHARGE_PRICE;
                 Ch.Points[Req.Type] = ACTION_POINT_MAX;
             }
-            Send(C, new ANS_CHARGEPOINT { Header = H(EPAKCETCMD.ANS_CHARGEPOINT, Rtn), Type = Req.Type, Balance = Ch == null ? 0 : Ch.Point(Req.Type), PriceType = Dia, PriceBalance = Ch == null ? 0 : Ch.Point(Dia) });
+            Send(C, new ANS_CHARGEPOINT { Header = H(EPAKCETCMD.ANS_CHARGEPOINT, Rtn), Type = Req.Type, Balance = Ch == null ? 0 : Ch.Point(Req.Type), PriceType = Cristal, PriceBalance = Ch == null ? 0 : Ch.Point(Cristal) });
         }
 
         void UsePoint(Connection C, byte[] P)

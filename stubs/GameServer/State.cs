@@ -320,7 +320,7 @@ namespace GameServer
             }
             if (Products.Count == 0)
             {
-                Product Pr = new Product { ProductId = 1, Category = (ushort)ECASHSHOP_CATEGORY_TYPE.ECSCT_FEATURED_ITEMS, PriceType = (ushort)EPOINT_TYPE.DIAMOND, Price = 100 };
+                Product Pr = new Product { ProductId = 1, Category = (ushort)ECASHSHOP_CATEGORY_TYPE.ECSCT_FEATURED_ITEMS, PriceType = (ushort)EPOINT_TYPE.CRISTAL, Price = 100 };
                 Pr.Goods.Add(new SCashProductitemList { ProductId = 1, Type = (byte)EPROPERTY_TYPE.ITEM, Id = FirstItemOfType(13, 3), Amount = 1 });
                 Products.Add(Pr);
             }
@@ -340,7 +340,7 @@ namespace GameServer
         public Table IndunDef, ArenaEvent, CharacterEvent, TerritoryDef, GuildBoss, AttendDef, AttendReward, LivingContents, LivingBait, Catches, IndunFields;
         /// <summary>The regen table of the server (World/regen.tsv): where NPCs and monsters stand.</summary>
         public readonly List<Spawn> Spawns = new List<Spawn>();
-        public Table AchieveDef, AchieveProcess, AchieveReward, CashProduct, ItemMaking, ItemBox, ItemMarket, BootyDef, BootyExpTable, BootyExpPrice;
+        public Table AchieveDef, AchieveProcess, AchieveReward, PointDef, CashProduct, ItemMaking, ItemBox, ItemMarket, BootyDef, BootyExpTable, BootyExpPrice;
         public Table ItemMakingRecipe, ItemDecompose, ItemAlchemy, ItemEnhance, ItemEnhanceMaterial;
 
         void LoadTables(string DataDir)
@@ -374,6 +374,7 @@ namespace GameServer
                 });
             AchieveProcess = Table.Load(DataDir, "achieveprocess");
             AchieveReward = Table.Load(DataDir, "achievereward");
+            PointDef = Table.Load(DataDir, "pointdef");
             CashProduct = Table.Load(DataDir, "cashproduct");
             ItemMaking = Table.Load(DataDir, "itemmaking");
             ItemMakingRecipe = Table.Load(DataDir, "itemmakingrecipe");
@@ -499,7 +500,7 @@ namespace GameServer
             C.Owner = Owner;
             C.Name = Name; C.Race = Race; C.Class = Class; C.Gender = Gender; C.Hair = Hair;
             C.Points[(ushort)EPOINT_TYPE.GOLD] = 10000;
-            C.Points[(ushort)EPOINT_TYPE.DIAMOND] = 1000;
+            C.Points[(ushort)EPOINT_TYPE.CRISTAL] = 1000;
             C.Points[(ushort)EPOINT_TYPE.ACTION_POINT] = 100;
             // the starting kit: one of each item of the table (up to 12), and a weapon worn
             int Kit = 0;

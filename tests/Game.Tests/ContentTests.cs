@@ -163,6 +163,34 @@ public class ContentTests
         Assert.Equal(new List<ushort> { 2, 3, 4, 1 }, Rows(Win.m_HeroAhcieve_Grid));
     }
 
+    // The daily exchange against the server stand-in: below its minimum the server refuses and
+    // nothing moves; the points a claim paid are spent for crystals and the open window redraws.
+    [Fact]
+    public void TheDailyExchangeIsRefusedWithTooFewPointsAndOtherwiseSpendsThemForCrystals()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            const EPOINT_TYPE Daily = EPOINT_TYPE.POINT_DAILYACHIEVEPOINT;
+            int Cristal = Global.HERO.Money.GetCurrency(EPOINT_TYPE.CRISTAL);
+            Assert.True(Global.NetworkMgr.ReqExchangePoint((ushort)Daily, 50));
+            Assert.True(ServerTests.Wait(() => !Global.NetworkMgr.IsNetLock(ENET_LOCK.EXCHANGE)));
+            Assert.Equal(0, Global.HERO.Money.GetCurrency(Daily));
+            Assert.Equal(Cristal, Global.HERO.Money.GetCurrency(EPOINT_TYPE.CRISTAL));
+
+            Assert.True(Global.NetworkMgr.ReqRewardAchieve(11, 1));
+            Assert.True(ServerTests.Wait(() => Global.HERO.Money.GetCurrency(Daily) == 50));
+            CAchieveWindow Win = Global.WindowMgr.GetDynamicWindow<CAchieveWindow>(EWINDOW_ID.AchieveWindow);
+            EngineHost.Frame();
+            Assert.Equal("50/50", Win.m_DailyAchievePoint.text);
+            Assert.True(EngineHost.Click("m_DailyExchangeBtn"));
+            Assert.True(ServerTests.Wait(() => Win.m_DailyAchievePoint.text == "0/50"));
+            Assert.Equal(0, Global.HERO.Money.GetCurrency(Daily));
+            Assert.Equal(Cristal + 100, Global.HERO.Money.GetCurrency(EPOINT_TYPE.CRISTAL));
+        }
+        finally { S.Stop(); }
+    }
+
     internal static List<EEVENT_WIN_TYPE> Tabs(CEventWindow Win)
     {
         List<EEVENT_WIN_TYPE> Types = new List<EEVENT_WIN_TYPE>();

@@ -216,7 +216,7 @@ public class ItemTests
         I.Idx = Idx;
         I.ItemId = ItemId;
         I.Amount = Amount;
-        I.PriceId = (byte)EPOINT_TYPE.DIAMOND;
+        I.PriceId = (byte)EPOINT_TYPE.CRISTAL;
         I.Price = Price;
         return I;
     }

@@ -176,7 +176,7 @@ public class ServerTests
         GameServer.Server S = World_();
         try
         {
-            // the Iron Sword: the market table prices it in diamonds with a 5% fee
+            // the Iron Sword: the market table prices it in crystals with a 5% fee
             CItem Sell = FindBag(I => I.m_ItemDefID == 1);
             ushort Pos = Sell.m_SlotPos;
             Assert.True(Global.NetworkMgr.ReqSellItemInMarket(Pos, 50));
@@ -193,19 +193,19 @@ public class ServerTests
                 Assert.Equal(0, B.Buy(Listing));
                 // the sale reaches the seller as a push
                 Assert.True(Wait(() => Global.ItemMarketMgr.SoldCount == 1));
-                int Dia = Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND);
+                int Cristal = Global.HERO.Money.GetCurrency(EPOINT_TYPE.CRISTAL);
                 Assert.True(Global.NetworkMgr.ReqRecvItemInMarket(Listing));
-                Assert.True(Wait(() => Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND) == Dia + 48));
+                Assert.True(Wait(() => Global.HERO.Money.GetCurrency(EPOINT_TYPE.CRISTAL) == Cristal + 48));
 
                 // the hero buys what the bot sells
                 PacketDataDef.ITEM_INFO Offer = B.Items.Find(i => i.Pos >= 24 && i.ItemId == 1);
                 ulong BotListing = B.Sell(Offer.Pos, 70);
                 Assert.True(Global.NetworkMgr.ReqItemListInMarket(Offer.ItemId, 0, 0, 0));
                 Assert.True(Unlocked(ENET_LOCK.ITEM));
-                Dia = Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND);
+                Cristal = Global.HERO.Money.GetCurrency(EPOINT_TYPE.CRISTAL);
                 long Had = BagCount(Offer.ItemId);
                 Assert.True(Global.NetworkMgr.ReqBuyItemInMarket(BotListing));
-                Assert.True(Wait(() => Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND) == Dia - 70));
+                Assert.True(Wait(() => Global.HERO.Money.GetCurrency(EPOINT_TYPE.CRISTAL) == Cristal - 70));
                 Assert.Equal(Had + Offer.Amount, BagCount(Offer.ItemId));
             }
         }
@@ -222,11 +222,11 @@ public class ServerTests
             Assert.True(Unlocked(ENET_LOCK.CASH));
             GameServer.Product P;
             lock (S.Lock) P = S.State.Products[0];
-            int Dia = Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND);
+            int Cristal = Global.HERO.Money.GetCurrency(EPOINT_TYPE.CRISTAL);
             long Had = BagCount(P.Goods[0].Id);
             Assert.True(Global.NetworkMgr.ReqBuyCashItem(P.ProductId, 6));
             Assert.True(Unlocked(ENET_LOCK.CASH));
-            Assert.True(Wait(() => Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND) == Dia - P.Price));
+            Assert.True(Wait(() => Global.HERO.Money.GetCurrency(EPOINT_TYPE.CRISTAL) == Cristal - P.Price));
             Assert.Equal(Had + P.Goods[0].Amount, BagCount(P.Goods[0].Id));
         }
         finally { S.Stop(); }
@@ -240,12 +240,12 @@ public class ServerTests
         {
             GameServer.Product P;
             lock (S.Lock) P = S.State.Products.Find(x => x.PriceType == (ushort)EPOINT_TYPE.CASH);
-            int Dia = Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND);
+            int Cristal = Global.HERO.Money.GetCurrency(EPOINT_TYPE.CRISTAL);
             long Had = BagCount(P.Goods[0].Id);
             Assert.True(Global.NetworkMgr.ReqPaymentPayload(P.ProductId));
             Assert.True(Wait(() => { lock (S.Lock) return S.State.Orders.Count == 1 && S.State.Orders[0].State == 2; }));
             Assert.True(Unlocked(ENET_LOCK.CASH));
-            Assert.Equal(Dia, Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND));
+            Assert.Equal(Cristal, Global.HERO.Money.GetCurrency(EPOINT_TYPE.CRISTAL));
             Assert.Equal(Had, BagCount(P.Goods[0].Id));
         }
         finally { S.Stop(); }

@@ -14,7 +14,7 @@ public class ShopTests
     static bool Wait(Func<bool> Cond) { return EngineHost.RunUntil(Cond, 3000); }
     static bool Shown(string Path) { return Wait(() => GameObject.Find(Path) != null); }
     static string Text(string Path) { return GameObject.Find(Path) == null ? null : ServerTests.Text(Path); }
-    static int Dia() { return Global.HERO.Money.GetCurrency(EPOINT_TYPE.DIAMOND); }
+    static int Cristal() { return Global.HERO.Money.GetCurrency(EPOINT_TYPE.CRISTAL); }
 
     /// <summary>A click once the waiting cover (which takes the touches) is gone.</summary>
     static void Click(string Path)
@@ -66,10 +66,10 @@ public class ShopTests
             using (GameServer.Bot B = GameServer.Bot.Enter(S.TcpPort, "bot-buyer", "Buyer"))
                 Assert.Equal(0, B.Buy(Listing));
             Assert.True(Wait(() => Text(M + "m_Sell/m_SellGrid/Cell0/m_Btn") == "Collect"));
-            int Had = Dia();
+            int Had = Cristal();
             Click(M + "m_Sell/m_SellGrid/Cell0/m_Btn");
             Click(POP + "MsgBox/m_YesButton");
-            Assert.True(Wait(() => Dia() == Had + 476));
+            Assert.True(Wait(() => Cristal() == Had + 476));
 
             Click(M + "m_Tab[2]");
             Assert.True(Wait(() => GameObject.Find(M + "m_Info/m_InfoGrid/Cell0") != null));
@@ -91,17 +91,23 @@ public class ShopTests
             Assert.True(Shown(G + "Cell1"));
             Assert.Equal("Iron Sword Pack", Text(G + "Cell0/m_NameLabel"));
 
-            // A diamond product is bought from the server after the confirm box.
-            int Had = Dia();
+            // A crystal product is bought from the server after the confirm box.
+            int Had = Cristal();
             Click(G + "Cell0/m_BuyBtn");
-            Assert.Equal("Diamond 100", Text(POP + "MsgCashShopBox/m_PriceLabel"));
+            Assert.Equal("Crystal 100", Text(POP + "MsgCashShopBox/m_PriceLabel"));
             Click(POP + "MsgCashShopBox/m_BuyButton");
-            Assert.True(Wait(() => Dia() == Had - 100));
-            // 2000 diamonds asked: the server refuses, nothing is paid.
+            Assert.True(Wait(() => Cristal() == Had - 100));
+            // The hero menu's premium counter shows what was charged.
+            Assert.True(Wait(() => Text(SYS + "WINDOW_HERO_MENU/m_Cristal") == (Had - 100).ToString("N0")));
+            // 2000 crystals asked: the server refuses, nothing is paid.
             Click(G + "Cell1/m_BuyBtn");
             Click(POP + "MsgCashShopBox/m_BuyButton");
             Assert.True(Wait(() => !Global.NetworkMgr.IsNetLock(ENET_LOCK.CASH) && !Global.WindowMgr.WaitingWindow.IsActive()));
-            Assert.Equal(Had - 100, Dia());
+            Assert.Equal(Had - 100, Cristal());
+            // A coupon's crystals show on the counter too.
+            Assert.True(Global.NetworkMgr.ReqRecvCoupon("WELCOME"));
+            Assert.True(Wait(() => Text(SYS + "WINDOW_HERO_MENU/m_Cristal") == Had.ToString("N0")));
+            Click(POP + "MsgBox/m_OkButton");
 
             // A cash product goes to the store, which has no billing key here: no order is opened.
             Click(SYS + "SHOP/m_ShopBtns[1]");
@@ -163,6 +169,7 @@ public class ShopTests
             Click(W + "m_Grid/Cell0");
             Assert.Equal("100", Text(W + "LevelUp/PriceLabel"));
             Click(W + "LevelUp/LevelUpButton");
+            Assert.True(Wait(() => Text(POP + "MsgBoxPoint/m_ValueLabel") == "Gold 100"));
             Click(POP + "MsgBoxPoint/m_OkButton");
             Assert.True(Wait(() => Text(W + "m_Grid/Cell0/m_Level") == "1 / 3"));
             Assert.Equal(Gold - 100, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));

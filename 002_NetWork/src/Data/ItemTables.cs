@@ -74,19 +74,19 @@ public sealed class ItemAbilityComparer : IEqualityComparer<EITEMABILITY_TYPE>
 /// </summary>
 public enum EPOINT_TYPE : ushort
 {
-    GOLD = 1,
-    CASH,
-    DIAMOND,
-    CRISTAL,
-    ACTION_POINT,
-    TIME_POINT,
-    SKILL_POINT,
+    GOLD = 0,                       // also the monster collection's level-up price (PriceType 0)
+    CASH = 1,                       // real money: a price paid through the store, no balance
+    DIAMOND = 5,                    // the achievement point, the same point as POINT_DAILYACHIEVEPOINT
+    CRISTAL = 2,                    // the premium currency: the hero menu's counter, the cash shop's price
+    ACTION_POINT = 3,
+    TIME_POINT = 4,
+    SKILL_POINT = 6,
     ARENA_POINT,
     GUILD_POINT,
     MILEAGE_POINT,
     IAN_POINT,
     CHAOS_DUNGEON_POINT,
-    POINT_DAILYACHIEVEPOINT,
+    POINT_DAILYACHIEVEPOINT = 5,    // = DIAMOND: the daily achievements' points, exchanged for CRISTAL
 }
 
 /// <summary>
