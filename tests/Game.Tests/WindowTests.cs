@@ -99,6 +99,36 @@ public class WindowTests
     }
 
     [Fact]
+    public void InfoOnAFriendRequestLeavesItsBoxOpenToAcceptOrDecline()
+    {
+        GameScene();
+        World.Hero();
+        using (World.Peer Srv = new World.Peer())
+        {
+            // the server forwards Aria's request: its alarm opens the three-button box
+            PacketDef.REQ_INSERTFRIEND Ask = new PacketDef.REQ_INSERTFRIEND { Header = new PacketDef.USERPACKET_HEADER(PacketDef.EPAKCETCMD.REQ_INSERTFRIEND) };
+            Ask.FriendInfo.Idx = 11;
+            Ask.FriendInfo.szName = "Aria";
+            World.Answer(Ask);
+            CNoticeListWindow List = Global.WindowMgr.GetActiveWindow<CNoticeListWindow>(EWINDOW_ID.NOTICELIST);
+            Assert.True(EngineHost.Click(List.m_AlarmBtn[(int)ENoticeAlarmType.COMMUNITY].gameObject));
+            Assert.True(EngineHost.Click(List.m_Grid.CellListData[0].gameObject));
+            CMsgBox3Btn Box = UnityEngine.Object.FindObjectOfType<CMsgBox3Btn>();
+
+            // Info asks for her character and leaves the box; Accept answers and closes it
+            Assert.True(EngineHost.Click(Box.m_CenterButton));
+            Assert.Equal(11ul, Srv.Read<PacketDef.REQ_VIEWCHARACTERINFO>(PacketDef.EPAKCETCMD.REQ_VIEWCHARACTERINFO).CharacterIdx);
+            EngineHost.Frame();
+            Assert.True(Box != null && Box.gameObject.activeSelf);
+            Assert.True(EngineHost.Click(Box.m_RightButton));
+            PacketDef.ANS_INSERTFRIEND Answer = Srv.Read<PacketDef.ANS_INSERTFRIEND>(PacketDef.EPAKCETCMD.ANS_INSERTFRIEND);
+            Assert.Equal((11ul, (byte)1), (Answer.FriendInfo.Idx, Answer.bAccept));
+            EngineHost.Frame();
+            Assert.True(Box == null);
+        }
+    }
+
+    [Fact]
     public void ATimedBoxAnswersNoWhenItsTimeRunsOut()
     {
         GameScene();

@@ -344,6 +344,7 @@ public class CMsgBox3Btn : CPopupBox
     public UILabel m_LeftPointLabel;
 
     Action<EMsgBox3Btn_Result> m_BoxEvent;
+    bool[] m_bCloses = { true, true, true };    // by EMsgBox3Btn_Result: the button closes the box
     EMsgBox3Btn_Result m_CloseResult = EMsgBox3Btn_Result.RIGHT;
     EMsgBox3Btn_Result m_Result = EMsgBox3Btn_Result.RIGHT;
 
@@ -383,18 +384,23 @@ public class CMsgBox3Btn : CPopupBox
     }
 
     /// <summary>
-    /// Which result the close button and the back key give: the first true of left, center,
-    /// right (right when none is).
+    /// Which buttons close the box (left, center, right); a button that does not gives its result
+    /// and leaves the box open to answer (Info on an invite). The close button and the back key
+    /// give the result of the first closing one (right when none is).
     /// </summary>
     public void SetClose(bool Left, bool Center, bool Right)
     {
+        m_bCloses = new bool[] { Left, Center, Right };
         m_CloseResult = Left ? EMsgBox3Btn_Result.LEFT : Center ? EMsgBox3Btn_Result.SECOND : EMsgBox3Btn_Result.RIGHT;
     }
 
     void Press(EMsgBox3Btn_Result Result)
     {
         m_Result = Result;
-        Answer(true);
+        if (m_bCloses[(int)Result])
+            Answer(true);
+        else if (m_BoxEvent != null)
+            m_BoxEvent(Result);
     }
 
     public override void OnCloseBtn()
