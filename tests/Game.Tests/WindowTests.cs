@@ -300,6 +300,30 @@ public class WindowTests
     }
 
     [Fact]
+    public void MinimapOffIsKeptAndTheOption2ButtonShowsItsTab()
+    {
+        GameScene();
+        World.Hero();
+        try
+        {
+            CGameOptionWindow Option = Global.WindowMgr.GetDynamicWindow<CGameOptionWindow>(EWINDOW_ID.GameOptionWindow);
+            Assert.True(EngineHost.Click(Option.m_EnableMinimapOFF.gameObject));
+            Assert.True(EngineHost.Click(Option.m_BtnGameOption2.gameObject));
+            Assert.True(Option.m_TabGameOption2.activeSelf);
+            Assert.False(Option.m_TabGameOption.activeSelf);
+            Assert.True(EngineHost.Click(Option.transform.Find("CloseBtn").gameObject));
+            EngineHost.Frame();
+
+            GameScene();
+            Assert.False(Global.GameMgr.m_Option.EnableMinimap);
+        }
+        finally
+        {
+            PlayerPrefs.DeleteAll();
+        }
+    }
+
+    [Fact]
     public void AMusicVolumeChangeAloneIsSavedOnClose()
     {
         GameScene();
