@@ -255,21 +255,26 @@ public class HudTests
                 ANS_CHATTINGMSG Heard = B.Expect<ANS_CHATTINGMSG>(EPAKCETCMD.ANS_CHATTINGMSG);
                 Assert.Equal(((byte)ECHAT_TYPE.NORMAL, "Hero", "hello"), (Heard.Type, Heard.szName, Heard.szMsg));
                 Assert.True(ServerTests.Wait(() => Chat.m_SmallChatLabel.text == "[Hero] hello"));
+                // the small chat's switch opens the big chat
+                Assert.True(EngineHost.Click("WindowRoot/m_BaseUIRoot/EWINDOW_18/m_Small/BigBtn"));
+                Assert.Equal(CChatWindow.ECAHTWIN_SIZE_TYPE.eCHATWIN_SIZE_BIG, Chat.WinType);
+                Assert.Equal("[Hero] hello", Chat.m_BigChatLabel.text);
 
-                // the whisper tab with its target, as the friend menu's Whisper opens it; return sends
+                // the whisper tab with its target, as the friend menu's Whisper opens it; return sends;
+                // the hero's own line shows as sent to Pal
                 Chat.SetBigMode(EChatTab.EChatTab_Whisper, true);
                 Chat.SetWhisperInput("Pal");
                 Chat.m_ChatInput.value = "psst";
                 Chat.m_ChatInput.Submit();
                 Heard = B.Expect<ANS_CHATTINGMSG>(EPAKCETCMD.ANS_CHATTINGMSG);
                 Assert.Equal(((byte)ECHAT_TYPE.WHISPER, "Hero", "psst"), (Heard.Type, Heard.szName, Heard.szMsg));
-                Assert.True(ServerTests.Wait(() => Chat.m_BigChatLabel.text == "[Pal] psst"));
+                Assert.True(ServerTests.Wait(() => Chat.m_BigChatLabel.text == "[To Pal] psst"));
             }
             Assert.True(ServerTests.Wait(() => Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, Id) == null));
             Chat.m_ChatInput.value = "still there?";
             Chat.m_ChatInput.Submit();
             Assert.True(ServerTests.Wait(() => EngineHost.Dump(true).Contains("Not found.")));
-            Assert.Equal("[Pal] psst", Chat.m_BigChatLabel.text);
+            Assert.Equal("[To Pal] psst", Chat.m_BigChatLabel.text);
         }
         finally { S.Stop(); }
     }

@@ -13,6 +13,8 @@ using PacketDataDef;
 /// </summary>
 public class CRecvParser_Chat
 {
+	const uint TEXT_WHISPER_TO = 3275;      // "To {0}": the name a whisper the hero sent shows
+
 	CRecvParser m_Parser;
 
 	public CRecvParser_Chat() { }
@@ -60,6 +62,7 @@ public class CRecvParser_Chat
 
 	/// <summary>
 	/// A chat line (or the error of the hero's own line, e.g. a whisper to a character off line).
+	/// The echo of a whisper the hero sent (bSend) names its receiver, and shows as sent to it.
 	/// </summary>
 	public bool AnsChattingMsg(CBuffer PacketBuff)
 	{
@@ -73,7 +76,7 @@ public class CRecvParser_Chat
 			return true;
 
 		EChatTab Tab = ChatTab(Ans.Type);
-		Global.ChatMgr.AddChat(Tab, Ans.szName, Ans.szMsg);
+		Global.ChatMgr.AddChat(Tab, Ans.bSend != 0 ? string.Format(IGlobal.DataMgr.GetInterFaceText(TEXT_WHISPER_TO), Ans.szName) : Ans.szName, Ans.szMsg);
 
 		if (Tab == EChatTab.EChatTab_Whisper && bMine == false)
 		{

@@ -84,6 +84,12 @@ public class CChatWindow : CWindow
         UpdateChat();
     }
 
+    /// <summary>The small chat's switch: the big chat opens on the tab shown last.</summary>
+    public void OnBigChat()
+    {
+        SetBigMode(m_CurTab, true);
+    }
+
     /// <summary>A tab toggle switched on: the big chat shows that tab.</summary>
     public void OnTab()
     {
