@@ -21,7 +21,7 @@ namespace GameServer
             On(EPAKCETCMD.REQ_ATTENDREWARD, AttendReward);
         }
 
-        /// <summary>What the client gets after entering the map: achievements, quests, attendance, friends, events, territories, its guild.</summary>
+        /// <summary>What the client gets after entering the map: achievements, quests, attendance, friends, events, territories, its guild, its mail count.</summary>
         void SendEnterLists(Connection C)
         {
             SendAchieveList(C);
@@ -35,6 +35,7 @@ namespace GameServer
             SendServerEventList(C);
             SendTerritoryList(C);
             SendGuildLists(C);
+            SendPostCount(C);
         }
 
         void SendAchieveList(Connection C)

@@ -14,6 +14,7 @@ namespace GameServer
         {
             RegisterLogin();
             RegisterItems();
+            RegisterMail();
             RegisterContent();
             RegisterMarket();
             RegisterCash();

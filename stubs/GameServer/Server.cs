@@ -340,7 +340,7 @@ namespace GameServer
             Console.WriteLine("game server stand-in: entry 127.0.0.1:" + S.TcpPort + ", session 127.0.0.1:" + S.SessionPort + ", patch http://127.0.0.1:" + S.HttpPort + "/");
             Console.WriteLine("GAME_HOST_MAP=" + S.HostMap);
             Console.WriteLine("GAME_SERVER=127.0.0.1:" + S.TcpPort);
-            Console.WriteLine("Ctrl+C stops it. Console lines: guild <character> <name>");
+            Console.WriteLine("Ctrl+C stops it. Console lines: guild <character> <name>, mail <character> <itemId> <count>");
             new Thread(() =>
             {
                 string Line;
@@ -358,11 +358,28 @@ namespace GameServer
 
         /// <summary>
         /// A line typed at the server's console: "guild &lt;character&gt; &lt;name&gt;" founds the
-        /// guild name (the rest of the line) with that character as its master. Returns what to print.
+        /// guild name (the rest of the line) with that character as its master; "mail &lt;character&gt;
+        /// &lt;itemId&gt; &lt;count&gt;" mails that character count of the item. Returns what to print.
         /// </summary>
         public string Command(string Line)
         {
             string[] Words = Line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            string[] Args = Line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            ushort ItemId;
+            uint Count;
+            if (Args.Length == 4 && Args[0] == "mail" && ushort.TryParse(Args[2], out ItemId) && uint.TryParse(Args[3], out Count) && Count > 0)
+            {
+                lock (Lock)
+                {
+                    Character To = State.FindByName(Args[1]);
+                    if (To == null)
+                        return "no character " + Args[1];
+                    if (!State.ItemTable.ContainsKey(ItemId))
+                        return "no item " + ItemId;
+                    Mail M = SendMail(To, "GM", "Gift", string.Empty, new MailAttach { Type = 1, Id = ItemId, Amount = Count });
+                    return "mail " + M.Idx + " sent to " + To.Name + ": item " + ItemId + " x" + Count;
+                }
+            }
             if (Words.Length == 3 && Words[0] == "guild")
             {
                 Character Master;
@@ -373,7 +390,7 @@ namespace GameServer
                 return G == null ? "guild " + Words[2] + " not founded (the character is in a guild, or the name is taken or not 2.." + Def.GUILD_NAME_SIZE_MAX + " long)"
                     : "guild " + G.Idx + " '" + G.Name + "' founded, master " + Master.Name;
             }
-            return "unknown command: " + Line.Trim() + " (guild <character> <name>)";
+            return "unknown command: " + Line.Trim() + " (guild <character> <name>, mail <character> <itemId> <count>)";
         }
 
         static int ArgOrEnv(string[] args, int i, string Env, int Default)

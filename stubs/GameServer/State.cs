@@ -103,6 +103,8 @@ namespace GameServer
         public Dictionary<ushort, ushort> TerritoryCount = new Dictionary<ushort, ushort>();
         /// <summary>The influences on the character (by InfluenceId) until they run out.</summary>
         public Dictionary<ushort, Buff> Buffs = new Dictionary<ushort, Buff>();
+        /// <summary>The mail box, newest first.</summary>
+        public List<Mail> Mails = new List<Mail>();
 
         public long Point(ushort Type)
         {
@@ -216,6 +218,24 @@ namespace GameServer
         public byte State;
     }
 
+    /// <summary>What a mail carries until it is taken: as a reward pays it (Type 1 item, 2 currency, 3 booty; Id; Amount).</summary>
+    public struct MailAttach
+    {
+        public int Type;
+        public ushort Id;
+        public long Amount;
+    }
+
+    /// <summary>A mail in a character's mail box, kept Server.MAIL_KEEP_DAYS from RegDt.</summary>
+    public class Mail
+    {
+        public ulong Idx;
+        public string Sender, Title, Contents;
+        public bool Read;
+        public DateTime RegDt;
+        public List<MailAttach> Attach = new List<MailAttach>();
+    }
+
     /// <summary>A store order: issued with a payload, then paid (delivered) or cancelled.</summary>
     public class Order
     {
@@ -296,12 +316,14 @@ namespace GameServer
         uint m_NextId = 100;
         long m_NextItem = 90000;
         ulong m_NextListing = 1;
+        ulong m_NextMail = 1;
 
         public ulong NewAccountIdx() { return ++m_NextAccount; }
         public ulong NewCharacterIdx() { return ++m_NextCharacter; }
         public uint NewObjectId() { return ++m_NextId; }
         public long NewItemIdx() { return ++m_NextItem; }
         public ulong NewListingIdx() { return m_NextListing++; }
+        public ulong NewMailIdx() { return m_NextMail++; }
 
         public ServerState(string DataDir)
         {

@@ -379,6 +379,46 @@ public class WorldTests
     }
 
     [Fact]
+    public void AMailFromTheServersConsoleIsOpenedItsItemTakenIntoTheBagAndTheBoxEmptied()
+    {
+        const string BOX = "WindowRoot/m_SystemUIRoot/MAILBOX/";
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            uint Potions = Global.ItemMgr.GetItemCount_Inven(2);
+            Assert.StartsWith("no character", S.Command("mail Nobody 2 3"));
+            Assert.StartsWith("mail 1 sent", S.Command("mail Hero 2 3"));
+            Assert.StartsWith("mail 2 sent", S.Command("mail Hero 2 1"));
+            Assert.True(Wait(() => Global.MailMgr.NewCount == 2 && Global.NoticeMgr.IsNoticeAlarm(ENoticeAlarmType.MAIL, ENoticeAlarmSubType.MAIL_MAIL)));
+
+            CHeroMenuWindow Menu = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
+            Menu.SetActiveWindow(true);
+            Menu.OnShowPost();
+            CMailBoxWindow Box = Global.WindowMgr.GetActiveWindow<CMailBoxWindow>(EWINDOW_ID.MAILBOX);
+            Assert.True(Wait(() => Box.m_MailCountLabel.text == "2 / 2"));
+            // the older mail: opened, its potions taken, deleted
+            Assert.True(EngineHost.Click(BOX + "m_Grid/Cell1"));
+            Assert.True(Wait(() => Box.m_MailTextLabel.text == "Gift - GM\nHealing Potion x3"));
+            Assert.False(Box.m_DeleteBtn.activeSelf);
+            Assert.True(EngineHost.Click(Box.m_GetItemBtn));
+            Assert.True(Wait(() => Global.ItemMgr.GetItemCount_Inven(2) == Potions + 3 && Box.m_DeleteBtn.activeSelf));
+            Assert.True(EngineHost.Click(Box.m_DeleteBtn));
+            Assert.True(Wait(() => Box.m_MailCountLabel.text == "1 / 1"));
+
+            // clearing keeps a mail still to read; once read and emptied it goes
+            Assert.True(EngineHost.Click(BOX + "m_ClearBtn"));
+            Assert.False(Wait(() => Global.MailMgr.Count == 0, 1));
+            Assert.True(EngineHost.Click(BOX + "m_Grid/Cell0"));
+            Assert.True(Wait(() => Box.m_GetItemBtn.activeSelf));
+            Assert.True(EngineHost.Click(Box.m_GetItemBtn));
+            Assert.True(Wait(() => Global.ItemMgr.GetItemCount_Inven(2) == Potions + 4));
+            Assert.True(EngineHost.Click(BOX + "m_ClearBtn"));
+            Assert.True(Wait(() => Box.m_MailCountLabel.text == "0 / 0"));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
     public void TheFacebookFriendsAreThoseTheSettingNames()
     {
         World.GameScene();

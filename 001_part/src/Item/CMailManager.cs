@@ -3,10 +3,11 @@ using PacketDataDef;
 
 /// <summary>
 /// One mail of the hero's mail box: the header of the list (POST_INFO) and, once the mail was
-/// opened, its text and the attachments it carries.
+/// opened, its text and the attachments it carries. It is a row of the mail box's grid.
 /// </summary>
-public class CMailData
+public class CMailData : IReuseCellData
 {
+    public int Index { get; set; }
     public POST_INFO Info;
     public string Contents;                 // null until the mail was opened (ANS_POSTINFO)
     public ITEM_INFO[] Items;

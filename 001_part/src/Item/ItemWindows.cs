@@ -1108,32 +1108,118 @@ public class CRankWindow : CWindow
     }
 }
 
-/// <summary>The mail box page of the hero menu: the mails of Global.MailMgr, newest first.</summary>
+/// <summary>
+/// The mail box page of the hero menu: a row per mail of Global.MailMgr, newest first (a click
+/// opens it); the mail opened with its text and attachments; its buttons take the attachments
+/// into the bag and delete it, and Clear deletes the read mails without attachments. Each
+/// request runs the waiting window until its answer redraws the page.
+/// </summary>
 public class CMailBoxWindow : CWindow
 {
-    public UILabel m_MailListLabel;
+    public UIReuseGrid m_Grid;
     public UILabel m_MailCountLabel;
+    public UILabel m_MailTextLabel;
+    public GameObject m_GetItemBtn;
+    public GameObject m_DeleteBtn;
+
+    ulong m_OpenIdx;
 
     public override void OnActive(bool bActive)
     {
         base.OnActive(bActive);
         if (bActive)
+        {
+            m_OpenIdx = 0;
             UpdateMailList();
+            Request(() => Global.NetworkMgr.ReqPostList());
+        }
     }
 
-    /// <summary>Redraws the list after the mail packets changed the mail box.</summary>
+    static void Request(Func<bool> Send)
+    {
+        Global.WindowMgr.WaitingWindow.Play(true, true, false, null);
+        if (!Send())
+            Global.WindowMgr.WaitingWindow.Stop(0f);
+    }
+
+    /// <summary>A row was clicked: the mail opens (and counts as read).</summary>
+    public void OnOpenMail(CMailData Mail)
+    {
+        m_OpenIdx = Mail.Idx;
+        Request(() => Global.NetworkMgr.ReqPost(PacketDef.EPAKCETCMD.REQ_POSTINFO, Mail.Idx));
+    }
+
+    public void OnGetItem()
+    {
+        Request(() => Global.NetworkMgr.ReqPost(PacketDef.EPAKCETCMD.REQ_GETPOSTITEM, m_OpenIdx));
+    }
+
+    public void OnDelete()
+    {
+        Request(() => Global.NetworkMgr.ReqPost(PacketDef.EPAKCETCMD.REQ_DELETEPOST, m_OpenIdx));
+    }
+
+    public void OnClear()
+    {
+        Request(() => Global.NetworkMgr.ReqPostList(true));
+    }
+
+    /// <summary>Redraws the page after the mail packets changed the mail box.</summary>
     public void UpdateMailList()
     {
         System.Collections.Generic.List<CMailData> Mails = Global.MailMgr.GetMailList();
-        if (m_MailListLabel != null)
+        if (m_Grid != null)
         {
-            string[] Rows = new string[Mails.Count];
-            for (int i = 0; i < Mails.Count; ++i)
-                Rows[i] = string.Format("{0}{1} - {2}{3}", Mails[i].IsRead ? "" : "* ", Mails[i].Info.szTitle, Mails[i].Info.szSender, Mails[i].HasItem ? " [+]" : "");
-            m_MailListLabel.text = string.Join("\n", Rows);
+            m_Grid.InitData();
+            m_Grid.ClearItem(false);
+            foreach (CMailData Mail in Mails)
+                m_Grid.AddItem(Mail);
+            m_Grid.UpdateAllCellData();
         }
         if (m_MailCountLabel != null)
             m_MailCountLabel.text = string.Format("{0} / {1}", Global.MailMgr.NewCount, Mails.Count);
+
+        CMailData Open = Global.MailMgr.GetMail(m_OpenIdx);
+        if (Open == null || Open.Contents == null)
+            Open = null;
+        StringBuilder Text = new StringBuilder();
+        if (Open != null)
+        {
+            Text.AppendFormat("{0} - {1}", Open.Info.szTitle, Open.Info.szSender);
+            if (Open.Contents.Length > 0)
+                Text.Append('\n').Append(Open.Contents);
+            foreach (PacketDataDef.ITEM_INFO Item in Open.Items ?? new PacketDataDef.ITEM_INFO[0])
+                Text.Append('\n').AppendFormat("{0} x{1}", CPopupBox.ItemName(Item.ItemId), Item.Amount);
+            foreach (PacketDataDef.POINT_INFO Point in Open.Points ?? new PacketDataDef.POINT_INFO[0])
+                Text.Append('\n').AppendFormat("{0} x{1:N0}", CPopupBox.PointName((EPOINT_TYPE)Point.Type), Point.Balance);
+            foreach (PacketDataDef.BOOTY_INFO Booty in Open.Booty ?? new PacketDataDef.BOOTY_INFO[0])
+                Text.Append('\n').AppendFormat("{0} x{1}", CPopupBox.BootyName(Booty.BootyId), Booty.Amount);
+        }
+        if (m_MailTextLabel != null)
+            m_MailTextLabel.text = Text.ToString();
+        GlobalUtill.GameObjectActive(m_GetItemBtn, Open != null && Open.HasItem);
+        GlobalUtill.GameObjectActive(m_DeleteBtn, Open != null && !Open.HasItem);
+    }
+}
+
+/// <summary>A row of the mail box: a mail (unread marked *, attachments [+]); a click opens it.</summary>
+public class CMailCell : UIReuseScrollViewCell
+{
+    public UILabel m_Label;
+
+    public override void UpdateData(IReuseCellData CellData)
+    {
+        base.UpdateData(CellData);
+        CMailData Mail = CellData as CMailData;
+        if (Mail != null && m_Label != null)
+            m_Label.text = string.Format("{0}{1} - {2}{3}", Mail.IsRead ? "" : "* ", Mail.Info.szTitle, Mail.Info.szSender, Mail.HasItem ? " [+]" : "");
+    }
+
+    public void OnClick()
+    {
+        CMailBoxWindow Window = Global.WindowMgr.GetActiveWindow<CMailBoxWindow>(EWINDOW_ID.MAILBOX);
+        if (Window != null && m_CellData != null)
+            Window.OnOpenMail(m_CellData as CMailData);
     }
 }
 

@@ -698,6 +698,23 @@ public class CNetworkManager : CTcp
         return Request(Packet);
     }
 
+    /// <summary>The mail box's list; bClear deletes its read mails without attachments first.</summary>
+    public bool ReqPostList(bool bClear = false)
+    {
+        REQ_POSTLIST Packet = new REQ_POSTLIST();
+        Packet.Header = Header(bClear ? EPAKCETCMD.REQ_CLEARPOSTLIST : EPAKCETCMD.REQ_POSTLIST);
+        return Request(Packet);
+    }
+
+    /// <summary>A request about the mail Idx: REQ_POSTINFO (open it), REQ_GETPOSTITEM (take its attachments) or REQ_DELETEPOST.</summary>
+    public bool ReqPost(EPAKCETCMD Cmd, ulong Idx)
+    {
+        REQ_POST Packet = new REQ_POST();
+        Packet.Header = Header(Cmd);
+        Packet.Idx = Idx;
+        return Request(Packet);
+    }
+
     public bool ReqItemMarket()
     {
         REQ_ITEMMARKET Packet = new REQ_ITEMMARKET();

@@ -102,7 +102,7 @@ public class CRecvParser_Mail
 		return true;
 	}
 
-	/// <summary>A new mail arrived: it goes on top of the box and the mail badge lights.</summary>
+	/// <summary>A new mail arrived: it goes on top of the box, the mail badge lights and a mail alarm (it opens the mail box) waits.</summary>
 	public bool AnsAddPost(CBuffer PacketBuff)
 	{
 		CPacketReader reader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);
@@ -111,7 +111,7 @@ public class CRecvParser_Mail
 			return true;
 
 		Global.MailMgr.AddMail(Ans.PostInfo);
-		Global.NoticeMgr.AddPopUpNotice(string.Format("{0}: {1}", Ans.PostInfo.szSender, Ans.PostInfo.szTitle));
+		Global.NoticeMgr.AddNoticeAlarm(ENoticeAlarmType.MAIL, ENoticeAlarmSubType.MAIL_MAIL, string.Format("{0}: {1}", Ans.PostInfo.szSender, Ans.PostInfo.szTitle), null);
 		return true;
 	}
 

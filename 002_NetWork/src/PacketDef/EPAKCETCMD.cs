@@ -323,6 +323,11 @@ namespace PacketDef
     ANS_CLEARPOSTLIST                        = 4704,
     ANS_ADDPOST                              = 4705,
     ANS_POSTCOUNT                            = 4706,
+    REQ_POSTLIST                             = 4707,    // the mail box's list (answered by ANS_POSTLIST)
+    REQ_POSTINFO                             = 4708,    // open a mail (answered by ANS_POSTINFO)
+    REQ_GETPOSTITEM                          = 4709,    // take a mail's attachments (answered by ANS_GETPOSTITEM)
+    REQ_DELETEPOST                           = 4710,    // delete a mail (answered by ANS_DELETEPOST)
+    REQ_CLEARPOSTLIST                        = 4711,    // delete the read mails without attachments (answered by ANS_CLEARPOSTLIST)
 
     // dungeon, arena and battle events
     REQ_MATCHINGINDUN                        = 5000,

@@ -2,9 +2,24 @@ using System;
 using System.Runtime.InteropServices;
 using PacketDataDef;
 
-// Replies and pushes of the mail (post) commands, read by CRecvParser_Mail.
+// Requests of the mail box, and the replies and pushes of the mail (post) commands, read by CRecvParser_Mail.
 namespace PacketDef
 {
+  /// <summary>REQ_POSTLIST and REQ_CLEARPOSTLIST: the whole mail box (after the clear).</summary>
+  [StructLayout(LayoutKind.Sequential, Pack = 1)]
+  public struct REQ_POSTLIST
+  {
+    public USERPACKET_HEADER Header;
+  }
+
+  /// <summary>REQ_POSTINFO, REQ_GETPOSTITEM and REQ_DELETEPOST: open, empty or delete the mail Idx.</summary>
+  [StructLayout(LayoutKind.Sequential, Pack = 1)]
+  public struct REQ_POST
+  {
+    public USERPACKET_HEADER Header;
+    public UInt64 Idx;
+  }
+
   //==================================================================================
   /// <summary>ANS_POSTLIST: then PostNum POST_INFO (the whole mail box).</summary>
   [StructLayout(LayoutKind.Sequential, Pack = 1)]
@@ -65,7 +80,7 @@ namespace PacketDef
     public POST_INFO PostInfo;
   }
 
-  /// <summary>ANS_POSTCOUNT: PostCount mails in the box, NewPostCount of them unread.</summary>
+  /// <summary>ANS_POSTCOUNT: PostCount mails in the box, NewPostCount of them to read (unread, or still carrying attachments).</summary>
   [StructLayout(LayoutKind.Sequential, Pack = 1)]
   public struct ANS_POSTCOUNT
   {
