@@ -1,6 +1,6 @@
 // Stands in for the game's server: the server stand-in's item answers (equip, use, move between
-// inventory and warehouse, remove, boxes, making, extracting, decomposing, life time, booty, gifts,
-// NPC shop).
+// inventory and warehouse, remove, boxes, making, extracting, decomposing, the workshop's enhance, reforge,
+// craft, polishing and descent, life time, booty, gifts, NPC shop).
 using System;
 using System.Collections.Generic;
 using PacketDataDef;
@@ -22,6 +22,10 @@ namespace GameServer
             On(EPAKCETCMD.REQ_DECOMPOSE_ITEM, DecomposeItem);
             On(EPAKCETCMD.REQ_ALCHEMY_ITEM, AlchemyItem);
             On(EPAKCETCMD.REQ_ENHANCE_ITEM, EnhanceItem);
+            On(EPAKCETCMD.REQ_REFORGE_ITEM, ReforgeItem);
+            On(EPAKCETCMD.REQ_CRAFT_ITEM, CraftItem);
+            On(EPAKCETCMD.REQ_POLISHING_ITEM, PolishingItem);
+            On(EPAKCETCMD.REQ_DESCENT_ITEM, DescentItem);
             On(EPAKCETCMD.REQ_UPDATE_ITEM_LIFETIME, UpdateItemLifeTime);
             On(EPAKCETCMD.REQ_LEVELUPBOOTY, LevelUpBooty);
             On(EPAKCETCMD.REQ_NPC_SHOP_ITEMLIST, NpcShopItemList);
@@ -370,11 +374,148 @@ namespace GameServer
             }
             I.Enhanced++;
             Send(C, new ANS_ENHANCEITEM { Header = H(EPAKCETCMD.ANS_ENHANCE_ITEM), bSuccess = 1, ItemInfo = I.Info(), PointNum = (ushort)Points.Count }, Points);
-            if (!IsEquipPos(Req.Pos))
+            EnhancedWorn(C, I);
+        }
+
+        /// <summary>The item's enhance level changed: when worn, the gear score follows and the map sees it.</summary>
+        void EnhancedWorn(Connection C, Item I)
+        {
+            if (!IsEquipPos(I.Pos))
                 return;
             SendGearScore(C);
             if (C.InMap)
-                SendToMap(C, Pack(new SYN_ENHANCEITEM { Header = H(EPAKCETCMD.SYN_ENHANCE_ITEM), Id = Ch.Id, ItemId = I.ItemId, Pos = Req.Pos, Enhanced = I.Enhanced }), false);
+                SendToMap(C, Pack(new SYN_ENHANCEITEM { Header = H(EPAKCETCMD.SYN_ENHANCE_ITEM), Id = C.Character.Id, ItemId = I.ItemId, Pos = I.Pos, Enhanced = I.Enhanced }), false);
+        }
+
+        /// <summary>Whether the character holds the Price of the row (a workshop price row) in its PriceType.</summary>
+        static bool CanPay(Character Ch, Dictionary<string, string> Row)
+        {
+            return Ch.Point((ushort)Table.Num(Row, "PriceType")) >= Table.Num(Row, "Price");
+        }
+
+        /// <summary>Pays the Price of the row in its PriceType; the balance after.</summary>
+        static POINT_INFO Pay(Character Ch, Dictionary<string, string> Row)
+        {
+            ushort Type = (ushort)Table.Num(Row, "PriceType");
+            Ch.Points[Type] = Ch.Point(Type) - Table.Num(Row, "Price");
+            return Ch.PointInfo(Type);
+        }
+
+        /// <summary>
+        /// REQ_REFORGE_ITEM: the item in Pos (worn or in the bag) is fed one material: the first
+        /// SItemReforgeExp row of its ReforgeId whose ItemId the bag holds gives its Exp for its Price,
+        /// and the exp reaching the SItemReforge Exp of its level takes it to the next level. No rows:
+        /// ERR_FAIL; at the last level: ERR_FULL; no material or too little of the price: ERR_NOT_ENOUGH.
+        /// </summary>
+        void ReforgeItem(Connection C, byte[] P)
+        {
+            REQ_REFORGEITEM Req = Read<REQ_REFORGEITEM>(P);
+            Character Ch = C.Character;
+            Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
+            long ReforgeId = I == null ? 0 : State.Row(I.ItemId).ReforgeId;
+            Dictionary<string, string> Feed = State.ItemReforgeExp.Rows.Find(R => Table.Num(R, "Id") == ReforgeId && HeldInBag(Ch, (ushort)Table.Num(R, "ItemId")) > 0);
+            short Err = I == null ? ERR_NOT_FOUND : State.ItemReforge.Find("Id", ReforgeId, "Lev", I.Lev) == null ? ERR_FAIL
+                : State.ItemReforge.Find("Id", ReforgeId, "Lev", I.Lev + 1) == null ? ERR_FULL
+                : Feed == null || !CanPay(Ch, Feed) ? ERR_NOT_ENOUGH : (short)0;
+            if (Err != 0)
+            {
+                Send(C, new ANS_REFORGEITEM { Header = H(EPAKCETCMD.ANS_REFORGE_ITEM, Err) });
+                return;
+            }
+            List<ITEM_INFO> Items = TakeFromBag(Ch, (ushort)Table.Num(Feed, "ItemId"), 1);
+            POINT_INFO Price = Pay(Ch, Feed);
+            I.Exp += (uint)Table.Num(Feed, "Exp");
+            for (Dictionary<string, string> Lev = State.ItemReforge.Find("Id", ReforgeId, "Lev", I.Lev);
+                 I.Exp >= Table.Num(Lev, "Exp") && State.ItemReforge.Find("Id", ReforgeId, "Lev", I.Lev + 1) != null;
+                 Lev = State.ItemReforge.Find("Id", ReforgeId, "Lev", I.Lev))
+            {
+                I.Exp -= (uint)Table.Num(Lev, "Exp");
+                I.Lev++;
+            }
+            Send(C, new ANS_REFORGEITEM { Header = H(EPAKCETCMD.ANS_REFORGE_ITEM), ItemInfo = I.Info(), ItemNum = (ushort)Items.Count, PointNum = 1 }, Items, Price);
+        }
+
+        /// <summary>
+        /// REQ_CRAFT_ITEM: the first empty socket of the item in Pos (worn or in the bag) that the
+        /// SItemCraftPrice rows of its CraftId price takes that row's Amount of its ItemId from the bag
+        /// (the socket holds that item then) for its Price. Its grade without an SItemCraft row: ERR_FAIL;
+        /// no socket left: ERR_FULL; too few materials or too little of the price: ERR_NOT_ENOUGH.
+        /// </summary>
+        void CraftItem(Connection C, byte[] P)
+        {
+            REQ_CRAFTITEM Req = Read<REQ_CRAFTITEM>(P);
+            Character Ch = C.Character;
+            Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
+            ItemRow Def = State.Row(I == null ? (ushort)0 : I.ItemId);
+            int Socket = I == null ? -1 : Array.IndexOf(I.Options, (ushort)0);
+            Dictionary<string, string> Row = Socket < 0 ? null : State.ItemCraftPrice.Find("Id", Def.CraftId, "Pos", Socket);
+            short Err = I == null ? ERR_NOT_FOUND : Def.CraftId == 0 || State.ItemCraft.Find("Id", Def.CraftId, "Grade", Def.Grade) == null ? ERR_FAIL
+                : Row == null ? ERR_FULL
+                : HeldInBag(Ch, (ushort)Table.Num(Row, "ItemId")) < Table.Num(Row, "Amount") || !CanPay(Ch, Row) ? ERR_NOT_ENOUGH : (short)0;
+            if (Err != 0)
+            {
+                Send(C, new ANS_CRAFTITEM { Header = H(EPAKCETCMD.ANS_CRAFT_ITEM, Err) });
+                return;
+            }
+            I.Options[Socket] = (ushort)Table.Num(Row, "ItemId");
+            List<ITEM_INFO> Items = new List<ITEM_INFO> { I.Info() };
+            Items.AddRange(TakeFromBag(Ch, I.Options[Socket], Table.Num(Row, "Amount")));
+            Send(C, new ANS_CRAFTITEM { Header = H(EPAKCETCMD.ANS_CRAFT_ITEM), ItemNum = (ushort)Items.Count, PointNum = 1 }, Items, Pay(Ch, Row));
+        }
+
+        /// <summary>
+        /// REQ_POLISHING_ITEM: the item in Pos (worn or in the bag) is polished: one of the SItemPolishing
+        /// rows of its PolishingId, by chance, gives its Ability, for the SItemPolishingPrice row of the
+        /// times it was polished (past the last row, the last). No rows: ERR_FAIL; too little of the price: ERR_NOT_ENOUGH.
+        /// </summary>
+        void PolishingItem(Connection C, byte[] P)
+        {
+            REQ_POLISHINGITEM Req = Read<REQ_POLISHINGITEM>(P);
+            Character Ch = C.Character;
+            Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
+            long PolishingId = I == null ? 0 : State.Row(I.ItemId).PolishingId;
+            List<Dictionary<string, string>> Rows = State.ItemPolishing.Rows.FindAll(R => PolishingId != 0 && Table.Num(R, "Id") == PolishingId);
+            List<Dictionary<string, string>> Prices = State.ItemPolishingPrice.Rows.FindAll(R => PolishingId != 0 && Table.Num(R, "Id") == PolishingId);
+            Dictionary<string, string> Price = Prices.Count == 0 ? null : Prices[Math.Min(I.PolishingCount, Prices.Count - 1)];
+            short Err = I == null ? ERR_NOT_FOUND : Rows.Count == 0 || Price == null ? ERR_FAIL : !CanPay(Ch, Price) ? ERR_NOT_ENOUGH : (short)0;
+            if (Err != 0)
+            {
+                Send(C, new ANS_POLISHINGITEM { Header = H(EPAKCETCMD.ANS_POLISHING_ITEM, Err) });
+                return;
+            }
+            I.Ability = (ushort)Table.Num(Rows[new Random().Next(Rows.Count)], "Ability");
+            I.PolishingCount = (byte)Math.Min(byte.MaxValue, I.PolishingCount + 1);
+            Send(C, new ANS_POLISHINGITEM { Header = H(EPAKCETCMD.ANS_POLISHING_ITEM), ItemInfo = I.Info(), PointNum = 1 }, Pay(Ch, Price));
+        }
+
+        /// <summary>
+        /// REQ_DESCENT_ITEM: the item in Pos (worn or in the bag) devours a bag item of its kind (the one in
+        /// MaterialPos, or the first other one) and takes the higher of their two levels, one up, for the
+        /// SItemDescent row of its EnhanceId at that level. No EnhanceId: ERR_FAIL; the material put in
+        /// worn or of another kind: ERR_FAIL; no row for the level: ERR_FULL; no material or too little of
+        /// the price: ERR_NOT_ENOUGH.
+        /// </summary>
+        void DescentItem(Connection C, byte[] P)
+        {
+            REQ_DESCENTITEM Req = Read<REQ_DESCENTITEM>(P);
+            Character Ch = C.Character;
+            Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
+            Item M = I == null ? null : Req.MaterialPos != (ushort)EITEM_SLOT_POS.SLOT_TOTAL_CNT ? Ch.ItemAt(Req.MaterialPos)
+                : new List<Item>(Ch.Items.Values).Find(X => X != I && X.ItemId == I.ItemId && IsBagPos(Ch, X.Pos));
+            long EnhanceId = I == null ? 0 : State.Row(I.ItemId).EnhanceId;
+            Dictionary<string, string> Row = M == null ? null : State.ItemDescent.Find("EnhanceId", EnhanceId, "Enhance", Math.Max(I.Enhanced, M.Enhanced));
+            short Err = I == null ? ERR_NOT_FOUND : EnhanceId == 0 || (M != null && (M == I || M.ItemId != I.ItemId || !IsBagPos(Ch, M.Pos))) ? ERR_FAIL
+                : M == null ? ERR_NOT_ENOUGH : Row == null ? ERR_FULL : !CanPay(Ch, Row) ? ERR_NOT_ENOUGH : (short)0;
+            if (Err != 0)
+            {
+                Send(C, new ANS_DESCENTITEM { Header = H(EPAKCETCMD.ANS_DESCENT_ITEM, Err) });
+                return;
+            }
+            Ch.Items.Remove(M.Pos);
+            ITEM_INFO Gone = M.Info(); Gone.Amount = 0;
+            I.Enhanced = (byte)(Math.Max(I.Enhanced, M.Enhanced) + 1);
+            Send(C, new ANS_DESCENTITEM { Header = H(EPAKCETCMD.ANS_DESCENT_ITEM), ItemInfo = I.Info(), ItemNum = 1, PointNum = 1 }, Gone, Pay(Ch, Row));
+            EnhancedWorn(C, I);
         }
 
         /// <summary>

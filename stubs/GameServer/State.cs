@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using PacketDataDef;
 
 namespace GameServer
@@ -32,12 +33,19 @@ namespace GameServer
         public uint LifeTime;
         /// <summary>Durability left; a new item has its SItemDEF Durability.</summary>
         public ushort Durability;
+        /// <summary>Reforge exp (toward the next Lev); the craft sockets (material item ids, 0: empty); the polished ability and how often it was polished.</summary>
+        public uint Exp;
+        public ushort[] Options = new ushort[4];
+        public ushort Ability;
+        public byte PolishingCount;
 
         public ITEM_INFO Info()
         {
             ITEM_INFO I = new ITEM_INFO();
             I.Idx = Idx; I.ItemId = ItemId; I.Pos = Pos; I.Amount = Amount; I.Enhanced = Enhanced; I.Lev = Lev;
             I.Durability = Durability; I.LifeTime = LifeTime;
+            I.Exp = Exp; I.Option0 = Options[0]; I.Option1 = Options[1]; I.Option2 = Options[2]; I.Option3 = Options[3];
+            I.Ability = Ability; I.PolishingCount = PolishingCount;
             return I;
         }
     }
@@ -250,6 +258,8 @@ namespace GameServer
         public ushort Durability;
         /// <summary>Its SItemDecompose rows and its SItemEnhance rows (0: none).</summary>
         public ushort DecomposeId, EnhanceId;
+        /// <summary>Its grade and its workshop rows: SItemReforge, SItemPolishing, SItemCraft (0: none).</summary>
+        public ushort Grade, ReforgeId, PolishingId, CraftId;
     }
 
     /// <summary>A product of the cash shop (an SCashProduct row): its price in a currency (CASH: real money, sold only through the store), what it gives (its SCashProductitemList rows) and how often a character may buy it (0: no limit).</summary>
@@ -342,6 +352,7 @@ namespace GameServer
         public readonly List<Spawn> Spawns = new List<Spawn>();
         public Table AchieveDef, AchieveProcess, AchieveReward, CashProduct, ItemMaking, ItemBox, ItemMarket, BootyDef, BootyExpTable, BootyExpPrice;
         public Table ItemMakingRecipe, ItemDecompose, ItemAlchemy, ItemEnhance, ItemEnhanceMaterial;
+        public Table ItemReforge, ItemReforgeExp, ItemCraft, ItemCraftPrice, ItemPolishing, ItemPolishingPrice, ItemDescent;
 
         void LoadTables(string DataDir)
         {
@@ -381,6 +392,13 @@ namespace GameServer
             ItemAlchemy = Table.Load(DataDir, "itemalchemy");
             ItemEnhance = Table.Load(DataDir, "itemenhance");
             ItemEnhanceMaterial = Table.Load(DataDir, "itemenhancematerial");
+            ItemReforge = Table.Load(DataDir, "itemreforge");
+            ItemReforgeExp = Table.Load(DataDir, "itemreforgeexp");
+            ItemCraft = Table.Load(DataDir, "itemcraft");
+            ItemCraftPrice = Table.Load(DataDir, "itemcraftprice");
+            ItemPolishing = Table.Load(DataDir, "itempolishing");
+            ItemPolishingPrice = Table.Load(DataDir, "itempolishingprice");
+            ItemDescent = Table.Load(DataDir, "itemdescent");
             ItemBox = Table.Load(DataDir, "itembox");
             ItemMarket = Table.Load(DataDir, "itemmarket");
             BootyDef = Table.Load(DataDir, "bootydef");
@@ -403,6 +421,10 @@ namespace GameServer
                 R.Durability = (ushort)Table.Num(Row, "Durability");
                 R.DecomposeId = (ushort)Table.Num(Row, "DecomposeId");
                 R.EnhanceId = (ushort)Table.Num(Row, "EnhanceId");
+                R.Grade = (ushort)Table.Num(Row, "Grade");
+                R.ReforgeId = (ushort)Table.Num(Row, "ReforgeId");
+                R.PolishingId = (ushort)Table.Num(Row, "PolishingId");
+                R.CraftId = (ushort)Table.Num(Row, "CraftId");
                 long LimitId = Table.Num(Row, "LimitId");
                 Dictionary<string, string> L = LimitId == 0 ? null : Limits.Find("Id", LimitId);
                 R.LimitEquip = L == null ? -1 : (int)Table.Num(L, "Equip", -1);
@@ -519,6 +541,12 @@ namespace GameServer
                     break;
                 }
             }
+            // the workshop's pieces past the kit: two of each item that reforges (a descent devours one for the other) and two of each reforge and craft material
+            foreach (ItemRow R in ItemTable.Values)
+                if (R.ReforgeId != 0)
+                    AddItem(C, R.Id, 2);
+            foreach (Dictionary<string, string> M in ItemReforgeExp.Rows.Concat(ItemCraftPrice.Rows).DistinctBy(M => Table.Num(M, "ItemId")))
+                AddItem(C, (ushort)Table.Num(M, "ItemId"), 2);
             // the kit's first living-contents tool (the fishing rod) is held in the tool slot
             foreach (Item I in new List<Item>(C.Items.Values))
             {

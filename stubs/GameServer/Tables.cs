@@ -63,5 +63,11 @@ namespace GameServer
                     return R;
             return null;
         }
+
+        /// <summary>The row of Value in Field and Value2 in Field2 (a row of a grouped table, e.g. Id and Lev).</summary>
+        public Dictionary<string, string> Find(string Field, long Value, string Field2, long Value2)
+        {
+            return Rows.Find(R => Num(R, Field, long.MinValue) == Value && Num(R, Field2, long.MinValue) == Value2);
+        }
     }
 }

@@ -136,6 +136,156 @@ public class ItemWindowTests
         }
     }
 
+    const string Work = "WindowRoot/m_SystemUIRoot/WINDOW_ITEM_WORK_SHOP/m_WorkButton";
+
+    // The first bag item's Level Up, then the workshop menu's section Button: the item is put in there.
+    static void PutIn(string Button)
+    {
+        Click("WindowRoot/m_SystemUIRoot/EWID_INVENTORY/m_IconRoot/ItemIcon2D");
+        Click(Tip + "m_TipButtons[0]");
+        Click("PopUpRoot/m_PopUpUI/EWID_ITEM_WORKSHOP_MENU/" + Button);
+    }
+
+    static POINT_INFO Gold(long Balance)
+    {
+        POINT_INFO Gold = new POINT_INFO();
+        Gold.Type = (ushort)EPOINT_TYPE.GOLD;
+        Gold.Balance = Balance;
+        return Gold;
+    }
+
+    internal static string LastNotice()
+    {
+        UILabel[] Shown = Global.WindowMgr.GetActiveWindow<CPopUpNoticeWindow>(EWINDOW_ID.POPUP_NOTICE).m_PopUpNoticePos.GetComponentsInChildren<UILabel>();
+        return Shown.Length == 0 ? null : Shown[Shown.Length - 1].text;
+    }
+
+    [Fact]
+    public void TheBucklersReforgeAsksForItAndTheAnswerRaisesItsLevelAndTakesTheStoneAndGold()
+    {
+        HeroWithBag(World.Item(1, 20, Inven, 1), World.Item(2, 21, (ushort)(Inven + 1), 2));
+        using (World.Peer Srv = new World.Peer())
+        {
+            PutIn("ReforgeButton");
+            Click(Work);
+            Assert.Equal(Inven, Srv.Read<REQ_REFORGEITEM>(EPAKCETCMD.REQ_REFORGE_ITEM).Pos);
+            Assert.True(Global.ItemMgr.FindItem(Inven).IsLock());
+
+            ANS_REFORGEITEM Ans = new ANS_REFORGEITEM();
+            Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_REFORGE_ITEM);
+            Ans.ItemInfo = World.Item(1, 20, Inven, 1);
+            Ans.ItemInfo.Lev = 1;
+            Ans.ItemInfo.Exp = 20;
+            Ans.ItemNum = 1;
+            Ans.PointNum = 1;
+            World.Answer(Ans, World.Item(2, 21, (ushort)(Inven + 1), 1), Gold(9900));
+            CItem Buckler = Global.ItemMgr.FindItem(Inven);
+            Assert.Equal(1, Buckler.GetReforgeLev());
+            Assert.Equal(20u, Buckler.GetReforgeExp());
+            Assert.Equal(1u, Global.ItemMgr.FindItem((ushort)(Inven + 1)).GetItemCount());
+            Assert.Equal(9900, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));
+            Assert.False(Buckler.IsLock());
+            Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.ITEM));
+        }
+    }
+
+    [Fact]
+    public void TheBucklersCraftAsksForItAndTheAnswerSetsTheGemIntoItsSocket()
+    {
+        HeroWithBag(World.Item(1, 20, Inven, 1), World.Item(2, 22, (ushort)(Inven + 1), 1));
+        using (World.Peer Srv = new World.Peer())
+        {
+            PutIn("CraftButton");
+            Click(Work);
+            Assert.Equal(Inven, Srv.Read<REQ_CRAFTITEM>(EPAKCETCMD.REQ_CRAFT_ITEM).Pos);
+
+            ANS_CRAFTITEM Ans = new ANS_CRAFTITEM();
+            Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_CRAFT_ITEM);
+            Ans.ItemNum = 2;
+            Ans.PointNum = 1;
+            ITEM_INFO Crafted = World.Item(1, 20, Inven, 1);
+            Crafted.Option0 = 22;
+            World.Answer(Ans, Crafted, World.Item(2, 22, (ushort)(Inven + 1), 0), Gold(9800));
+            CItem Buckler = Global.ItemMgr.FindItem(Inven);
+            Assert.Equal(1, Buckler.GetOptionCount());
+            Assert.Equal(4f, Buckler.GetCraftAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYATT, 0));
+            Assert.Null(Global.ItemMgr.FindItem((ushort)(Inven + 1)));
+            Assert.Equal(9800, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));
+            Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.ITEM));
+        }
+    }
+
+    [Fact]
+    public void TheBucklersPolishingAsksForItAndTheAnswerGivesItsAbility()
+    {
+        HeroWithBag(World.Item(1, 20, Inven, 1));
+        using (World.Peer Srv = new World.Peer())
+        {
+            PutIn("PolishingButton");
+            Click(Work);
+            Assert.Equal(Inven, Srv.Read<REQ_POLISHINGITEM>(EPAKCETCMD.REQ_POLISHING_ITEM).Pos);
+
+            ANS_POLISHINGITEM Ans = new ANS_POLISHINGITEM();
+            Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_POLISHING_ITEM);
+            Ans.ItemInfo = World.Item(1, 20, Inven, 1);
+            Ans.ItemInfo.Ability = 12;
+            Ans.ItemInfo.PolishingCount = 1;
+            Ans.PointNum = 1;
+            World.Answer(Ans, Gold(9900));
+            CItem Buckler = Global.ItemMgr.FindItem(Inven);
+            Assert.Equal(1, Buckler.GetPolishingAbilityCount());
+            Assert.Equal(4f, Buckler.GetItemPolishingAbility()[EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYATT]);
+            Assert.Equal(9900, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));
+            Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.ITEM));
+        }
+    }
+
+    [Fact]
+    public void TheBucklersDescentAsksForItAndTheAnswerRaisesItAndTakesTheOtherBuckler()
+    {
+        HeroWithBag(World.Item(1, 20, Inven, 1), World.Item(2, 20, (ushort)(Inven + 1), 1));
+        using (World.Peer Srv = new World.Peer())
+        {
+            PutIn("DescentButton");
+            Click(Work);
+            REQ_DESCENTITEM Req = Srv.Read<REQ_DESCENTITEM>(EPAKCETCMD.REQ_DESCENT_ITEM);
+            Assert.Equal(Inven, Req.Pos);
+            Assert.Equal((ushort)EITEM_SLOT_POS.SLOT_TOTAL_CNT, Req.MaterialPos);
+
+            ANS_DESCENTITEM Ans = new ANS_DESCENTITEM();
+            Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_DESCENT_ITEM);
+            Ans.ItemInfo = World.Item(1, 20, Inven, 1);
+            Ans.ItemInfo.Enhanced = 1;
+            Ans.ItemNum = 1;
+            Ans.PointNum = 1;
+            World.Answer(Ans, World.Item(2, 20, (ushort)(Inven + 1), 0), Gold(9900));
+            Assert.Equal(1, Global.ItemMgr.FindItem(Inven).GetEnhanced());
+            Assert.Null(Global.ItemMgr.FindItem((ushort)(Inven + 1)));
+            Assert.Equal(9900, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));
+            Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.ITEM));
+        }
+    }
+
+    [Fact]
+    public void AnEmptySectionsWorkAsksForAnItemAndReforgeTakesOnlyItsSubtype()
+    {
+        HeroWithBag(World.Item(1, 901, Inven, 1));
+        using (World.Peer Srv = new World.Peer())
+        {
+            // the leather armor is no reforge item: the section stays empty
+            PutIn("ReforgeButton");
+            Click(Work);
+            Assert.Equal("Choose an item to reforge.", LastNotice());
+            Click("PopUpRoot/m_PopUpUI/EWID_ITEM_WORKSHOP_MENU/CloseButton");
+            Click("WindowRoot/m_SystemUIRoot/WINDOW_HERO_MENU/m_BtnBack");
+            Click("WindowRoot/m_SystemUIRoot/WINDOW_HERO_MENU/WindowBack/MainMenuBtns/Category/BlacksmithButton");
+            Click("WindowRoot/m_SystemUIRoot/WINDOW_HERO_MENU/WindowBack/MainMenuBtns/Btns/Blacksmith/EnhancedButton");
+            Click(Work);
+            Assert.Equal("Choose an item to enhance.", LastNotice());
+            Assert.True(Srv.Quiet());
+        }
+    }
+
     [Fact]
     public void AlchemyListsItsRecipesAndARowPutsInTheSmallestStackThatItsButtonExchanges()
     {

@@ -821,6 +821,9 @@ public class CWorkshopDescentPanel : CWorkshopPanel
         if (m_Item == Item) SetItem(null);
         m_Material = Item;
     }
+
+    /// <summary>The slot of the material put in; SLOT_TOTAL_CNT when none is (the server takes one of the item's kind).</summary>
+    public ushort MaterialPos { get { return m_Material != null ? m_Material.m_SlotPos : (ushort)EITEM_SLOT_POS.SLOT_TOTAL_CNT; } }
 }
 
 /// <summary>
@@ -861,19 +864,42 @@ public class CItemWorkshopWindow : CWindow
     public void OnSetDescent() { Show(Descent); }
     public void OnSetExtract() { Show(Extract); }
 
-    /// <summary>The work button: the section shown does its work (enhance, decompose, extract).</summary>
+    /// <summary>
+    /// The work button: the section shown does its work (enhance, reforge, craft, polishing, descent,
+    /// decompose, extract); one of the first five with no item put in asks for one.
+    /// </summary>
     public void OnBtnWork()
     {
-        if (m_Current != null && m_Current == Enhanced)
+        CWorkshopPanel Panel = m_Current as CWorkshopPanel;
+        uint Choose = Panel == null ? 0u : Panel == Enhanced ? 3120u : Panel == Reforge ? 3121u : Panel == Craft ? 232u
+            : Panel == Polishing ? 3122u : Panel == Descent ? 3123u : 0u;
+        if (Choose != 0 && Panel.Item == null)
         {
-            // the item stays put in: ANS_ENHANCE_ITEM hands it back with its new level
-            if (Enhanced.Item != null && Global.NetworkMgr.ReqEnhanceItem(Enhanced.Item.m_SlotPos))
-                Enhanced.Item.SetLock(true, true);
+            Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetInterFaceText(Choose));
+            return;
+        }
+        // the item stays put in: the answer (ANS_ENHANCE_ITEM, ...) hands it back changed
+        bool bSent = false;
+        if (Choose != 0 && Panel == Enhanced)
+            bSent = Global.NetworkMgr.ReqEnhanceItem(Panel.Item.m_SlotPos);
+        else if (Choose != 0 && Panel == Reforge)
+            bSent = Global.NetworkMgr.ReqReforgeItem(Panel.Item.m_SlotPos);
+        else if (Choose != 0 && Panel == Craft)
+            bSent = Global.NetworkMgr.ReqCraftItem(Panel.Item.m_SlotPos);
+        else if (Choose != 0 && Panel == Polishing)
+            bSent = Global.NetworkMgr.ReqPolishingItem(Panel.Item.m_SlotPos);
+        else if (Choose != 0 && Panel == Descent && Global.NetworkMgr.ReqDescentItem(Panel.Item.m_SlotPos, Descent.MaterialPos))
+        {
+            // the material is devoured
+            Descent.SetMaterialItem(null);
+            bSent = true;
         }
         else if (m_Current != null && m_Current == Decompose)
             Decompose.Work();
         else if (m_Current != null && m_Current == Extract)
             Extract.OnBtnExtract();
+        if (bSent)
+            Panel.Item.SetLock(true, true);
     }
 
     /// <summary>Hands the item to the section shown.</summary>

@@ -663,6 +663,39 @@ public class CNetworkManager : CTcp
         return Request(ENET_LOCK.ITEM, Packet);
     }
 
+    public bool ReqReforgeItem(ushort Pos)
+    {
+        REQ_REFORGEITEM Packet = new REQ_REFORGEITEM();
+        Packet.Header = Header(EPAKCETCMD.REQ_REFORGE_ITEM);
+        Packet.Pos = Pos;
+        return Request(ENET_LOCK.ITEM, Packet);
+    }
+
+    public bool ReqCraftItem(ushort Pos)
+    {
+        REQ_CRAFTITEM Packet = new REQ_CRAFTITEM();
+        Packet.Header = Header(EPAKCETCMD.REQ_CRAFT_ITEM);
+        Packet.Pos = Pos;
+        return Request(ENET_LOCK.ITEM, Packet);
+    }
+
+    public bool ReqPolishingItem(ushort Pos)
+    {
+        REQ_POLISHINGITEM Packet = new REQ_POLISHINGITEM();
+        Packet.Header = Header(EPAKCETCMD.REQ_POLISHING_ITEM);
+        Packet.Pos = Pos;
+        return Request(ENET_LOCK.ITEM, Packet);
+    }
+
+    public bool ReqDescentItem(ushort Pos, ushort MaterialPos)
+    {
+        REQ_DESCENTITEM Packet = new REQ_DESCENTITEM();
+        Packet.Header = Header(EPAKCETCMD.REQ_DESCENT_ITEM);
+        Packet.Pos = Pos;
+        Packet.MaterialPos = MaterialPos;
+        return Request(ENET_LOCK.ITEM, Packet);
+    }
+
     public bool ReqMakingItem(ushort MakingId, ushort Count)
     {
         REQ_MAKINGITEM Packet = new REQ_MAKINGITEM();

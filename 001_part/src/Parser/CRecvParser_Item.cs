@@ -544,6 +544,7 @@ public class CRecvParser_Item
 	/// <summary>The item got new options (reforge); the materials are spent.</summary>
 	public bool AnsReforgeItem(CBuffer PacketBuff)
 	{
+		Global.NetworkMgr.NetUnLock(ENET_LOCK.ITEM);
 		Global.WindowMgr.WaitingWindow.Stop();
 
 		CPacketReader reader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);
@@ -564,9 +565,10 @@ public class CRecvParser_Item
 		return true;
 	}
 
-	/// <summary>An NPC craft finished: the made item and the spent materials in one item box.</summary>
+	/// <summary>A craft finished: the crafted item (the first record) with its new socket, the spent materials and price.</summary>
 	public bool AnsCraftItem(CBuffer PacketBuff)
 	{
+		Global.NetworkMgr.NetUnLock(ENET_LOCK.ITEM);
 		Global.WindowMgr.WaitingWindow.Stop();
 
 		CPacketReader reader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);
@@ -581,12 +583,17 @@ public class CRecvParser_Item
 		BOOTY_INFO[] Booty = ReadArray<BOOTY_INFO>(reader, Ans.BootyNum);
 
 		Global.ItemMgr.Net_GetBoxItem(Items, Points, Booty, true, true, false);
+		// the box only counts: the whole records follow (the crafted item's sockets)
+		ApplyItemInfo(Items);
+		if (Items != null && Items.Length > 0)
+			RedrawWorkshop(Global.ItemMgr.FindItem(Items[0].Pos));
 		return true;
 	}
 
 	/// <summary>The item was polished (new polishing ability); the materials are spent.</summary>
 	public bool AnsPolishingItem(CBuffer PacketBuff)
 	{
+		Global.NetworkMgr.NetUnLock(ENET_LOCK.ITEM);
 		Global.WindowMgr.WaitingWindow.Stop();
 
 		CPacketReader reader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);
@@ -710,6 +717,7 @@ public class CRecvParser_Item
 	/// <summary>The descent finished: the item that received the grade, the spent materials.</summary>
 	public bool AnsDescentItem(CBuffer PacketBuff)
 	{
+		Global.NetworkMgr.NetUnLock(ENET_LOCK.ITEM);
 		Global.WindowMgr.WaitingWindow.Stop();
 
 		CPacketReader reader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);

@@ -235,7 +235,11 @@ public struct SItemReforge
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
 public struct SItemReforgeExp
 {
-    public ushort Id;
+    public ushort Id;               // SItemDEF.ReforgeId: one row per material it is fed
+    public ushort ItemId;           // the material, one taken a feed
+    public uint Exp;                // the reforge exp it gives
+    public byte PriceType;          // EPOINT_TYPE
+    public uint Price;
 }
 
 // ItemCraft: rows of one Id in Grade order 0..n.
@@ -252,7 +256,11 @@ public struct SItemCraft
 public struct SItemCraftPrice
 {
     public ushort Id;
-    public ushort Pos;
+    public ushort Pos;              // the socket (ITEM_INFO Option0..3)
+    public ushort ItemId;           // the material set into it
+    public ushort Amount;           // how many of it are taken
+    public byte PriceType;          // EPOINT_TYPE
+    public uint Price;
 }
 
 // ItemPolishing: rows of one Id in AbilityId order 0..n.
@@ -261,6 +269,7 @@ public struct SItemPolishing
 {
     public ushort Id;
     public byte AbilityId;
+    public ushort Ability;          // the SItemAbility a polishing may give (ITEM_INFO.Ability)
 }
 
 // ItemPolishingPrice: rows of one Id in Count order 0..n.
@@ -268,7 +277,9 @@ public struct SItemPolishing
 public struct SItemPolishingPrice
 {
     public ushort Id;
-    public ushort Count;
+    public ushort Count;            // polished so far
+    public byte PriceType;          // EPOINT_TYPE
+    public uint Price;
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
@@ -322,6 +333,9 @@ public struct SItemAlchemy
 public struct SItemDescent
 {
     public ushort EnhanceId;
+    public ushort Enhance;          // the level passed on; the item goes one above it
+    public byte PriceType;          // EPOINT_TYPE
+    public uint Price;
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 1)]

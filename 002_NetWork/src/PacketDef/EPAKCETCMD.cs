@@ -262,6 +262,10 @@ namespace PacketDef
     REQ_DECOMPOSE_ITEM                       = 3070,    // the workshop's decompose (answered by ANS_DECOMPOSE_ITEM)
     REQ_ALCHEMY_ITEM                         = 3071,    // the alchemy window's exchange (answered by ANS_ALCHEMY_ITEM)
     REQ_ENHANCE_ITEM                         = 3072,    // the workshop's enhance (answered by ANS_ENHANCE_ITEM)
+    REQ_REFORGE_ITEM                         = 3073,    // the workshop's reforge (answered by ANS_REFORGE_ITEM)
+    REQ_CRAFT_ITEM                           = 3074,    // the workshop's craft (answered by ANS_CRAFT_ITEM)
+    REQ_POLISHING_ITEM                       = 3075,    // the workshop's polishing (answered by ANS_POLISHING_ITEM)
+    REQ_DESCENT_ITEM                         = 3076,    // the workshop's descent (answered by ANS_DESCENT_ITEM)
 
     // cheat
     ANS_CHEATMOVEMAP                         = 4000,

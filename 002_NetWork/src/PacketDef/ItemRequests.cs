@@ -97,6 +97,39 @@ namespace PacketDef
     public UInt16 Pos;
   }
 
+  /// <summary>REQ_REFORGE_ITEM: feed the item in Pos one reforge material (SItemReforgeExp of its ReforgeId) for reforge exp.</summary>
+  [StructLayout(LayoutKind.Sequential, Pack = 1)]
+  public struct REQ_REFORGEITEM
+  {
+    public USERPACKET_HEADER Header;
+    public UInt16 Pos;
+  }
+
+  /// <summary>REQ_CRAFT_ITEM: set the material of the next socket (SItemCraftPrice of its CraftId) into the item in Pos.</summary>
+  [StructLayout(LayoutKind.Sequential, Pack = 1)]
+  public struct REQ_CRAFTITEM
+  {
+    public USERPACKET_HEADER Header;
+    public UInt16 Pos;
+  }
+
+  /// <summary>REQ_POLISHING_ITEM: polish the item in Pos (a new ability from the SItemPolishing rows of its PolishingId).</summary>
+  [StructLayout(LayoutKind.Sequential, Pack = 1)]
+  public struct REQ_POLISHINGITEM
+  {
+    public USERPACKET_HEADER Header;
+    public UInt16 Pos;
+  }
+
+  /// <summary>REQ_DESCENT_ITEM: the item in Pos devours the bag item of its kind in MaterialPos (SLOT_TOTAL_CNT: any) and takes its level up one.</summary>
+  [StructLayout(LayoutKind.Sequential, Pack = 1)]
+  public struct REQ_DESCENTITEM
+  {
+    public USERPACKET_HEADER Header;
+    public UInt16 Pos;
+    public UInt16 MaterialPos;
+  }
+
   /// <summary>REQ_MAKING_ITEM: make Count times the recipe MakingId.</summary>
   [StructLayout(LayoutKind.Sequential, Pack = 1)]
   public struct REQ_MAKINGITEM

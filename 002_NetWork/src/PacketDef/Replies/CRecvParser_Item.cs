@@ -177,7 +177,7 @@ namespace PacketDef
     public Byte Enhanced;
   }
 
-  /// <summary>ANS_REFORGE_ITEM: ItemInfo with its new options; then ItemNum ITEM_INFO, PointNum POINT_INFO spent.</summary>
+  /// <summary>ANS_REFORGE_ITEM: ItemInfo with its new reforge level and exp; then ItemNum ITEM_INFO, PointNum POINT_INFO spent.</summary>
   [StructLayout(LayoutKind.Sequential, Pack = 1)]
   public struct ANS_REFORGEITEM
   {
@@ -187,7 +187,7 @@ namespace PacketDef
     public UInt16 PointNum;
   }
 
-  /// <summary>ANS_CRAFT_ITEM (NPC craft): then ItemNum ITEM_INFO (made and spent), PointNum POINT_INFO, BootyNum BOOTY_INFO.</summary>
+  /// <summary>ANS_CRAFT_ITEM: then ItemNum ITEM_INFO (the crafted item first, then the materials spent), PointNum POINT_INFO, BootyNum BOOTY_INFO.</summary>
   [StructLayout(LayoutKind.Sequential, Pack = 1)]
   public struct ANS_CRAFTITEM
   {
@@ -248,7 +248,7 @@ namespace PacketDef
     public UInt16 BootyNum;
   }
 
-  /// <summary>ANS_DESCENT_ITEM: ItemInfo the item its grade passed on to; then ItemNum ITEM_INFO, PointNum POINT_INFO spent.</summary>
+  /// <summary>ANS_DESCENT_ITEM: ItemInfo the item the material's level passed on to; then ItemNum ITEM_INFO, PointNum POINT_INFO spent.</summary>
   [StructLayout(LayoutKind.Sequential, Pack = 1)]
   public struct ANS_DESCENTITEM
   {
