@@ -154,7 +154,7 @@ public class ItemWindowTests
         return Gold;
     }
 
-    internal static string LastNotice()
+    static string LastNotice()
     {
         UILabel[] Shown = Global.WindowMgr.GetActiveWindow<CPopUpNoticeWindow>(EWINDOW_ID.POPUP_NOTICE).m_PopUpNoticePos.GetComponentsInChildren<UILabel>();
         return Shown.Length == 0 ? null : Shown[Shown.Length - 1].text;
@@ -262,6 +262,18 @@ public class ItemWindowTests
             Assert.Equal(1, Global.ItemMgr.FindItem(Inven).GetEnhanced());
             Assert.Null(Global.ItemMgr.FindItem((ushort)(Inven + 1)));
             Assert.Equal(9900, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));
+            Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.ITEM));
+
+            // nothing left to devour: the refusal says so, the item stays as it is and free
+            Click(Work);
+            Srv.Read<REQ_DESCENTITEM>(EPAKCETCMD.REQ_DESCENT_ITEM);
+            Ans = new ANS_DESCENTITEM();
+            Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_DESCENT_ITEM);
+            Ans.Header.Rtn = -4;
+            World.Answer(Ans);
+            Assert.Equal("Not enough.", LastNotice());
+            Assert.Equal(1, Global.ItemMgr.FindItem(Inven).GetEnhanced());
+            Assert.False(Global.ItemMgr.FindItem(Inven).IsLock());
             Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.ITEM));
         }
     }

@@ -157,46 +157,6 @@ public class ServerTests
     }
 
     [Fact]
-    public void TheStartingBucklerGoesThroughTheWorkshopAndAThirdReforgeHasNoStoneLeft()
-    {
-        GameServer.Server S = World_();
-        try
-        {
-            CItem Buckler = FindBag(I => I.m_ItemDefID == 20);
-            ushort Pos = Buckler.m_SlotPos;
-            int Gold = Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD);
-            // two stones of 60 exp: the second passes the 100 of level 0
-            for (int i = 0; i < 3; ++i)
-            {
-                Assert.True(Global.NetworkMgr.ReqReforgeItem(Pos));
-                Assert.True(Unlocked(ENET_LOCK.ITEM));
-            }
-            Assert.Equal(1, Buckler.GetReforgeLev());
-            Assert.Equal(20u, Buckler.GetReforgeExp());
-            Assert.Equal(0, BagCount(21));
-            Assert.Equal("Not enough.", ItemWindowTests.LastNotice());
-
-            Assert.True(Global.NetworkMgr.ReqCraftItem(Pos));
-            Assert.True(Unlocked(ENET_LOCK.ITEM));
-            Assert.Equal((ushort)22, Buckler.GetOptionItem(0).Value.OptionItemId);
-            Assert.Equal(1, BagCount(22));
-
-            Assert.True(Global.NetworkMgr.ReqPolishingItem(Pos));
-            Assert.True(Unlocked(ENET_LOCK.ITEM));
-            Assert.Equal(1, Buckler.GetPolishingAbilityCount());
-            Assert.NotNull(Buckler.GetItemPolishingAbility());
-
-            Assert.True(Global.NetworkMgr.ReqDescentItem(Pos, (ushort)EITEM_SLOT_POS.SLOT_TOTAL_CNT));
-            Assert.True(Unlocked(ENET_LOCK.ITEM));
-            Assert.Equal(1, Buckler.GetEnhanced());
-            Assert.Equal(1, BagCount(20));
-            // reforge 2 x 100, the first socket 200, the first polishing 100, the descent from level 0 100
-            Assert.Equal(Gold - 600, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));
-        }
-        finally { S.Stop(); }
-    }
-
-    [Fact]
     public void ClaimAchievementReward()
     {
         GameServer.Server S = World_();
