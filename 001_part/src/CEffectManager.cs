@@ -28,19 +28,6 @@ public class CEffectManager
             return m_EffParent;
         }
     }
-    /// <summary>
-    /// The CEffect of an instantiated effect prefab. An effect file that is a blank art
-    /// placeholder (only a Transform, as the engine stand-in loads art) stands for an effect
-    /// prefab, so it gets the CEffect the authored prefab carries.
-    /// </summary>
-    public static CEffect EffectOf(GameObject clone)
-    {
-        CEffect eff = clone.GetComponent<CEffect>();
-        if (eff == null && clone.GetComponents<Component>().Length == 1)
-            eff = clone.AddComponent<CEffect>();
-        return eff;
-    }
-
     public void ClearSceneData()
     {
         // Nothing has been spawned under the root yet, so there is nothing to end.
@@ -270,7 +257,7 @@ public class CEffectManager
                 GameObject clone = UnityEngine.Object.Instantiate(obj) as GameObject;
                 clone.transform.parent = Parents;
                 if (Complete != null)
-                    Complete(EffectOf(clone));
+                    Complete(clone.GetComponent<CEffect>());
             };
             IGlobal.AssetBundleMgr.LoadCache(FL.Value.AssetName, LoadFinishedCB);
         }
@@ -319,7 +306,7 @@ public class CEffectManager
                 GameObject clone = UnityEngine.Object.Instantiate(obj) as GameObject;
                 clone.transform.parent = Parents;
                 if (Complete != null)
-                    Complete(EffectOf(clone), Data);
+                    Complete(clone.GetComponent<CEffect>(), Data);
             };
             IGlobal.AssetBundleMgr.LoadCache(FL.Value.AssetName, LoadFinishedCB);
         }
@@ -394,7 +381,7 @@ public class CEffectManager
                     return;
                 }
                 GameObject clone = UnityEngine.Object.Instantiate(obj) as GameObject;
-                CEffect eff = EffectOf(clone);
+                CEffect eff = clone.GetComponent<CEffect>();
                 if (eff == null)
                 {
                     if (Complete != null)
@@ -493,7 +480,7 @@ public class CEffectManager
                     return;
                 }
                 GameObject clone = UnityEngine.Object.Instantiate(obj) as GameObject;
-                CEffect eff = EffectOf(clone);
+                CEffect eff = clone.GetComponent<CEffect>();
                 if (eff == null)
                 {
                     if (Complete != null)
@@ -592,7 +579,7 @@ public class CEffectManager
                     return;
                 }
                 GameObject clone = UnityEngine.Object.Instantiate(obj) as GameObject;
-                CEffect eff = EffectOf(clone);
+                CEffect eff = clone.GetComponent<CEffect>();
                 if (eff == null)
                 {
                     Debug.LogWarning("Effect==null " + FL.Value.FilePath);
@@ -693,7 +680,7 @@ public class CEffectManager
                     return;
                 }
                 GameObject clone = UnityEngine.Object.Instantiate(obj) as GameObject;
-                CEffect eff = EffectOf(clone);
+                CEffect eff = clone.GetComponent<CEffect>();
                 if (eff == null)
                 {
                     if (Complete != null)
@@ -811,7 +798,7 @@ public class CEffectManager
                     return;
                 }
                 GameObject clone = UnityEngine.Object.Instantiate(obj) as GameObject;
-                CEffect eff = EffectOf(clone);
+                CEffect eff = clone.GetComponent<CEffect>();
                 if (eff == null)
                 {
                     if (Complete != null)
@@ -902,7 +889,7 @@ public class CEffectManager
                     return;
                 }
                 GameObject clone = UnityEngine.Object.Instantiate(obj) as GameObject;
-                CEffect eff = EffectOf(clone);
+                CEffect eff = clone.GetComponent<CEffect>();
                 if (eff == null)
                 {
                     if (Complete != null)
@@ -991,7 +978,7 @@ public class CEffectManager
                     return;
                 }
                 GameObject clone = UnityEngine.Object.Instantiate(obj) as GameObject;
-                CEffect eff = EffectOf(clone);
+                CEffect eff = clone.GetComponent<CEffect>();
                 if (eff == null)
                 {
                     if (Complete != null)

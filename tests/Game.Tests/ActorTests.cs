@@ -227,6 +227,15 @@ public class ActorTests
         Made.EffectEnd();
         Assert.False(Made.gameObject.activeSelf);
 
+        // The level up's effect lives the time its prefab gives (2 s) and ends by itself.
+        CEffect LevelUp = null;
+        Global.EffectMgr.CreateEffect(52, Parent.transform, (CEffect Eff) => LevelUp = Eff);
+        Assert.True(EngineHost.RunUntil(() => LevelUp != null, 300));
+        LevelUp.Play();
+        EngineHost.RunFrames(45);
+        Assert.True(LevelUp != null);
+        Assert.True(EngineHost.RunUntil(() => LevelUp == null, 30));
+
         // An unknown file id answers null.
         bool Unknown = false;
         Global.EffectMgr.CreateEffect(65000, Parent.transform, (CEffect Eff) => Unknown = Eff == null);

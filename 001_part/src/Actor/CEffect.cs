@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// An effect instance (a prefab from the file list). It plays, can live a fixed time
-/// (m_LifeTime seconds, 0 = until ended) and ends by going back to its dynamic pool, or by being
+/// (m_LifeTime seconds as its prefab sets it, kept for the next use from a pool; 0 = until
+/// ended) and ends by going back to its dynamic pool, or by being
 /// destroyed when it was loaded on its own. Whoever needs to know when it ends by itself registers
 /// a callback with a value to hand back (a drop id, a quest id).
 /// </summary>
@@ -73,7 +74,6 @@ public class CEffect : MonoBehaviour
         object Rtn = m_CallBackRtn;
         m_EndCallBack = null;
         m_CallBackRtn = null;
-        m_LifeTime = 0f;
         m_ParticleScale = 1f;
         m_AttachScale = 1f;
 

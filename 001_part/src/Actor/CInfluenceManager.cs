@@ -296,9 +296,6 @@ public class CDynamicPoolManager
     {
         GameObject go = UnityEngine.Object.Instantiate(Pool.Prefab, Root) as GameObject;
         go.name = Pool.Prefab.name;
-        // A file pool holds effect prefabs; a blank art placeholder gets the CEffect they carry.
-        if (Pool.Type == EDYNAMIC_POOL_TYPE.File)
-            CEffectManager.EffectOf(go);
         m_Owner[go] = Pool;
         return go;
     }
