@@ -39,6 +39,15 @@ public class ActorTests
         World.Answer(Ans);
     }
 
+    // An effect (its prefab's name) shows on the object's unit.
+    static bool HasEffect(CBaseObject Obj, string Name)
+    {
+        foreach (CEffect Eff in Obj.Unit.GetComponentsInChildren<CEffect>())
+            if (Eff.name.StartsWith(Name))
+                return true;
+        return false;
+    }
+
     [Fact]
     public void AnotherCharacterFromItsRecordGetsItsNameSpeedAndEquipment()
     {
@@ -187,6 +196,76 @@ public class ActorTests
         // A mount whose model file is not in the list is equipped without loading anything.
         Me.ItemEquip(EITEM_EQUIP.EQUIP_SLOT_PET, true, true, true, 0, IGlobal.DataMgr.GetItemDef(903), false);
         Assert.True(Me.Vehicle.IsSetVehicle);
+    }
+
+    [Fact]
+    public void ASkillPlaysItsClipAndEffectsAndTheClipsEndEndsTheAttack()
+    {
+        World.GameScene();
+        CHero Me = World.Hero(null, new[] { new SKILL_INFO() { SkillId = 101, Lev = 1 } });
+        Me.ItemEquip(EITEM_EQUIP.EQUIP_SLOT_PET, true, true, true, 0, IGlobal.DataMgr.GetItemDef(902), false);
+        Me.ObjectIdentity.m_Idx = 1;                            // not the wolf's parent (0: none)
+        CMonster Wolf = Global.ObjectMgr.Net_CreateMonster(30, 1, Vector3.zero, Vector3.forward, 100, 100, 0f, 0f, 0f, 0, new PARENT_INFO(), 0f);
+        Assert.True(EngineHost.RunUntil(() => Wolf.Unit.LoadModelComplete, 300));
+        CBottomWindow Bottom = Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.WINDOW_BOTTOM);
+        Assert.True(EngineHost.RunUntil(() => Bottom.m_VehicleBtn.gameObject.activeSelf, 300));
+        using (World.Peer Srv = new World.Peer())
+        {
+            Me.SetTarget(Wolf);
+            Assert.True(Global.SkillMgr.ExecuteSkill(Me, 101));
+            Assert.Equal(101, Srv.Read<REQ_USESKILL>(EPAKCETCMD.REQ_USE_SKILL).SkillId);
+            // skilldef 101's ActionId 10101: the animationdef clip, the start effect on the hero
+            Assert.Equal(10101u, Me.Unit.m_AniContorl.PlayAnimationID);
+            Assert.True(EngineHost.RunUntil(() => HasEffect(Me, "fx_skillstart"), 10));
+            Assert.False(Bottom.m_VehicleBtn.gameObject.activeSelf);    // hidden while the attack lasts
+            // the clip's return event: the hit effect on the wolf; its end event: the attack is over
+            Assert.True(EngineHost.RunUntil(() => HasEffect(Wolf, "fx_skillhit"), 30));
+            Assert.True(Me.ObjectState.IsAttack);
+            Assert.True(EngineHost.RunUntil(() => !Me.ObjectState.IsAttack, 30));
+            Assert.Equal((uint)Me.Unit.m_AniContorl[EAnimationType.Idle], Me.Unit.m_AniContorl.PlayAnimationID);
+            EngineHost.Frame();
+            Assert.False(HasEffect(Me, "fx_skillstart"));
+            Assert.True(Bottom.m_VehicleBtn.gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void AnotherUnitsSkillPlaysOnItAndOnlyItsLastClipEndsItsAttack()
+    {
+        World.GameScene();
+        Hero();
+        SYN_CHARACTERIN In = new SYN_CHARACTERIN();
+        In.Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_ENTER_CHARACTER);
+        In.CharacterInfo = Character(7, "Visitor");
+        World.Answer(In);
+        CBaseObject Other = Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, 7);
+        Assert.True(EngineHost.RunUntil(() => Other.Unit.LoadModelComplete && Other.SkillAct != null, 300));
+
+        SYN_USESKILL Use = new SYN_USESKILL();
+        Use.Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_CHARACTER_USE_SKILL);
+        Use.Id = 7;
+        Use.SkillId = 102;
+        World.Answer(Use);
+        Assert.Equal(10102u, Other.Unit.m_AniContorl.PlayAnimationID);
+        EngineHost.RunFrames(20);
+        // a second skill before the first clip's end: that end no longer ends the attack
+        Use.SkillId = 101;
+        World.Answer(Use);
+        Assert.Equal(10101u, Other.Unit.m_AniContorl.PlayAnimationID);
+        EngineHost.RunFrames(20);
+        Assert.True(Other.ObjectState.IsAttack);
+        Assert.True(EngineHost.RunUntil(() => !Other.ObjectState.IsAttack, 30));
+
+        // A monster's bite names no skill: no clip plays and its attack ends at once.
+        CMonster Wolf = Global.ObjectMgr.Net_CreateMonster(30, 1, Vector3.zero, Vector3.forward, 100, 100, 0f, 0f, 0f, 0, new PARENT_INFO(), 0f);
+        Assert.True(EngineHost.RunUntil(() => Wolf.Unit.LoadModelComplete, 300));
+        Use.Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_MONSTER_USE_SKILL);
+        Use.Id = 30;
+        Use.SkillId = 0;
+        Use.TargetType = (byte)EOBJECT_TYPE.OBJECT_TYPE_CHARACTER;
+        Use.TargetId = Global.HERO.GetId();
+        World.Answer(Use);
+        Assert.False(Wolf.ObjectState.IsAttack);
     }
 
     [Fact]

@@ -27,14 +27,21 @@ public struct SSkillLearnList
 }
 
 /// <summary>
-/// The skill runner on a unit: the effects its current skill shows. Stopping ends them (a stun
-/// cuts the skill); clearing also forgets the skill in progress.
+/// The skill runner on a unit: plays the action of the unit's current skill (skilldef ActionId:
+/// the skillaction row and the animationdef clip of that id) through the unit's CAniControl, with
+/// its effects and sounds by file id: the start and run effects on the unit, the target's start
+/// and run effects on the target, and at the clip's return event the hit effect and sound. The
+/// clip's end event (or another clip taking over) ends the attack; a skill without a clip ends at
+/// once. Stopping ends the effects (a stun cuts the skill); clearing also forgets the skill.
 /// </summary>
 public class CSkillAction : MonoBehaviour
 {
     CBaseObject m_Owner;
     readonly List<CEffect> m_Effects = new List<CEffect>();
     ushort m_SkillId;
+    CBaseObject m_Target;
+    SSkillAction? m_Action;
+    int m_PlayNo;                       // the play that the clip's events and the effects loading belong to
 
     public CBaseObject Owner { get { return m_Owner; } }
     public ushort SkillId { get { return m_SkillId; } }
@@ -45,11 +52,89 @@ public class CSkillAction : MonoBehaviour
         ClearData();
     }
 
-    /// <summary>A skill started: its effects are tracked until it ends or is cut.</summary>
-    public void StartSkill(ushort SkillId)
+    /// <summary>A skill started on Target (null: none): its clip, effects and sounds play, and the unit attacks until the clip ends.</summary>
+    public void StartSkill(ushort SkillId, CBaseObject Target = null)
     {
         StopEffect();
         m_SkillId = SkillId;
+        m_Target = Target;
+        int PlayNo = ++m_PlayNo;
+        m_Owner.ObjectState.IsAttack = true;
+
+        SSkillDEF? Def = IGlobal.DataMgr.GetSkillDef(SkillId);
+        ushort ActionId = Def.HasValue ? Def.Value.ActionId : (ushort)0;
+        m_Action = ActionId != 0 ? IGlobal.DataMgr.GetSkillAction(ActionId) : null;
+        CAniControl Ani = m_Owner.Unit != null ? m_Owner.Unit.m_AniContorl : null;
+        string AniName = ActionId != 0 ? IGlobal.DataMgr.GetAnimationName(ActionId) : null;
+        if (Ani != null && AniName != null)
+            Debug.Log("skill " + SkillId + " of " + m_Owner.Unit.name + " plays clip " + ActionId + " " + AniName);
+        if (m_Action.HasValue)
+        {
+            PlayEffect(m_Action.Value.StartEffectId, m_Owner);
+            PlayEffect(m_Action.Value.RunEffectId, m_Owner);
+            PlayEffect(m_Action.Value.TargetStartEffectId, m_Target);
+            PlayEffect(m_Action.Value.TargetRunEffectId, m_Target);
+            PlaySound(m_Action.Value.StartSoundId);
+        }
+        if (Ani == null || AniName == null)
+        {
+            EndSkill(false);
+            return;
+        }
+        Ani.Play(ActionId, WrapMode.Once);
+        // its callbacks are set after Play; a later play of this unit makes them stale
+        Ani.SetAniEndEvent(ActionId,
+            (uint Id, string Name, EAniEventType Type) => { if (PlayNo == m_PlayNo) EndSkill(Type == EAniEventType.Complete); },
+            (uint Id, string Name, EAniEventType Type) => { if (PlayNo == m_PlayNo && Type == EAniEventType.Return) Hit(); });
+    }
+
+    /// <summary>The clip reached its hit: the target's hit effect and the hit sound.</summary>
+    void Hit()
+    {
+        if (!m_Action.HasValue)
+            return;
+        PlayEffect(m_Action.Value.TargetHitEffectId, m_Target);
+        PlaySound(m_Action.Value.HitSoundId);
+    }
+
+    /// <summary>The attack is over; a clip that ran to its end goes back to running or standing.</summary>
+    void EndSkill(bool BackToIdle)
+    {
+        ClearData();
+        if (!BackToIdle || m_Owner == null || m_Owner.Unit == null || m_Owner.Unit.m_AniContorl == null || m_Owner.ObjectState.IsDie)
+            return;
+        CAniControl Ani = m_Owner.Unit.m_AniContorl;
+        Ani.CrossFade(Ani[m_Owner.IsMove() ? EAnimationType.Run : EAnimationType.Idle], WrapMode.Loop);
+    }
+
+    /// <summary>Effect FileId of this play hung on On's model; kept until the skill ends.</summary>
+    void PlayEffect(uint FileId, CBaseObject On)
+    {
+        if (FileId == 0 || On == null || On.Unit == null)
+            return;
+        int PlayNo = m_PlayNo;
+        ushort SkillId = m_SkillId;
+        Global.EffectMgr.CreateEffect(FileId, On.Unit.AttachTransform, (CEffect Eff) =>
+        {
+            if (Eff == null)
+                return;
+            if (this == null || PlayNo != m_PlayNo || On.Unit == null)
+            {
+                Eff.EffectEnd();
+                return;
+            }
+            Eff.transform.localRotation = On.Unit.GetModelLocalRotation();
+            Eff.Play();
+            AddEffect(Eff);
+            Debug.Log("skill " + SkillId + " effect " + FileId + " " + Eff.name + " on " + On.Unit.name);
+        });
+    }
+
+    /// <summary>A sound of the skill: the hero's always, another unit's while its sounds are on.</summary>
+    void PlaySound(uint FileId)
+    {
+        if (FileId != 0 && (m_Owner == Global.HERO || Global.GameMgr.m_Option.SEOtherUser))
+            IGlobal.SoundAction.PlaySFXFromSkill(FileId);
     }
 
     public void AddEffect(CEffect Effect)
@@ -70,6 +155,8 @@ public class CSkillAction : MonoBehaviour
     {
         StopEffect();
         m_SkillId = 0;
+        m_Target = null;
+        m_Action = null;
         if (m_Owner != null)
             m_Owner.ObjectState.IsAttack = false;
     }
@@ -150,7 +237,7 @@ public class CSkillManager
 
     /// <summary>
     /// Another object (a character or a monster) uses SkillId on Target, or at Pos without one:
-    /// it stops, turns toward it, and the skill's start effect plays on it (SYN_*_USE_SKILL).
+    /// it stops, turns toward it, and the skill's action plays on it (SYN_*_USE_SKILL).
     /// </summary>
     public void Net_SynUseSkill(CBaseObject Caster, ushort SkillId, CBaseObject Target, Vector3 Pos)
     {
@@ -162,18 +249,8 @@ public class CSkillManager
         Caster.Unit.LookAt(At - Caster.Unit.GetPathFinderPos());
         if (Target != null && Caster != Global.HERO)
             Caster.SetTarget(Target);
-        Caster.ObjectState.IsAttack = true;
-        if (Caster.SkillAct == null)
-            return;
-        Caster.SkillAct.StartSkill(SkillId);
-
-        SSkillDEF? Def = IGlobal.DataMgr.GetSkillDef(SkillId);
-        SSkillAction? Action = Def.HasValue ? IGlobal.DataMgr.GetSkillAction(Def.Value.ActionId) : null;
-        if (Action.HasValue && Action.Value.StartEffectId != 0)
-        {
-            CSkillAction Act = Caster.SkillAct;
-            Global.InfluenceMgr.SetInfluenceEffect(Action.Value.StartEffectId, Caster, delegate(CEffect Effect) { Act.AddEffect(Effect); });
-        }
+        if (Caster.SkillAct != null)
+            Caster.SkillAct.StartSkill(SkillId, Target);
     }
 
     /// <summary>True when the skill is ready (not cooling down).</summary>
@@ -213,9 +290,8 @@ public class CSkillManager
         if (!Global.NetworkMgr.ReqUseSkill(SkillId, Target != null ? Target.GetObjectType() : EOBJECT_TYPE.OBJECT_NONE, Target != null ? Target.GetId() : 0, Pos.x, Pos.z))
             return false;
 
-        Caster.ObjectState.IsAttack = true;
         if (Caster.SkillAct != null)
-            Caster.SkillAct.StartSkill(SkillId);
+            Caster.SkillAct.StartSkill(SkillId, Target);
         return true;
     }
 

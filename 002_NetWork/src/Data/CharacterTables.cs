@@ -209,7 +209,8 @@ public struct SSkillLearn
     public uint Money;
 }
 
-// SkillAction: effect file ids (FileList) of a skill; LinkId chains to the next action.
+// SkillAction: effect and sound file ids (FileList) of a skill; LinkId chains to the next action.
+// Its Id is also the animationdef id of the clip the skill plays.
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
 public struct SSkillAction
 {
@@ -220,6 +221,8 @@ public struct SSkillAction
     public uint TargetStartEffectId;
     public uint TargetRunEffectId;
     public uint TargetHitEffectId;
+    public uint StartSoundId;
+    public uint HitSoundId;
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
