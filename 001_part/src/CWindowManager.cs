@@ -796,6 +796,7 @@ public class CWindowManager : IMark {
 
 		ShowWindow ( EWINDOW_ID.EWINDOW_9, true );
 		ShowWindow ( EWINDOW_ID.EWINDOW_8, true );
+		ShowWindow ( EWINDOW_ID.WINDOW_HERO_STATE, true );
 		ShowWindow ( EWINDOW_ID.EWINDOW_26, true );
 
         if (!CSystemMenuWindow.s_bQuickBattleMode)
@@ -837,6 +838,7 @@ public class CWindowManager : IMark {
 		HideWindow ( EWINDOW_ID.EWINDOW_12 );
 		HideWindow ( EWINDOW_ID.EWINDOW_9 );
 		HideWindow ( EWINDOW_ID.EWINDOW_8 );
+		HideWindow ( EWINDOW_ID.WINDOW_HERO_STATE );
 		HideWindow ( EWINDOW_ID.EWINDOW_26 );
 		HideWindow ( EWINDOW_ID.EWINDOW_11 );
 		HideWindow ( EWINDOW_ID.EWINDOW_15 );
@@ -855,6 +857,7 @@ public class CWindowManager : IMark {
 		DestroyDynamicWindow ( EWINDOW_ID.EWINDOW_12 );
 		DestroyDynamicWindow ( EWINDOW_ID.EWINDOW_9 );
 		DestroyDynamicWindow ( EWINDOW_ID.EWINDOW_8 );
+		DestroyDynamicWindow ( EWINDOW_ID.WINDOW_HERO_STATE );
 		DestroyDynamicWindow ( EWINDOW_ID.EWINDOW_26 );
 		DestroyDynamicWindow ( EWINDOW_ID.EWINDOW_11 );
 		DestroyDynamicWindow ( EWINDOW_ID.EWINDOW_15 );

@@ -182,9 +182,14 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
+            // its icon shows on the hero state window while it lasts
+            GameObject Buffs = Global.WindowMgr.GetActiveWindow<CHeroStateWindow>(EWINDOW_ID.WINDOW_HERO_STATE).m_BuffRoot;
+            Assert.Empty(Buffs.GetComponentsInChildren<CIcon2D>());
             Assert.True(Global.NetworkMgr.ReqUseSkill(102, EOBJECT_TYPE.OBJECT_NONE, 0, 0f, 0f));
             Assert.True(Wait(() => Global.HERO.ObjectInfluence.GetInfluenceInfo(1) != null));
+            Assert.Single(Buffs.GetComponentsInChildren<CIcon2D>());
             Assert.True(Wait(() => Global.HERO.ObjectInfluence.GetInfluenceInfo(1) == null));
+            Assert.Empty(Buffs.GetComponentsInChildren<CIcon2D>());
         }
         finally { S.Stop(); }
     }

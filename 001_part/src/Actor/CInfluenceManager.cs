@@ -55,6 +55,7 @@ public class CInfluenceManager : MonoBehaviour
             Ids.Add(Id);
         else
             Ids.Remove(Id);
+        UpdateHeroStateUI(Obj);
         return Info;
     }
 
@@ -80,6 +81,7 @@ public class CInfluenceManager : MonoBehaviour
         HashSet<ushort> Ids;
         if (m_Timed.TryGetValue(Obj, out Ids))
             Ids.Remove(Id);
+        UpdateHeroStateUI(Obj);
     }
 
     /// <summary>Every influence of Obj goes (the object left view or its model is rebuilt).</summary>
@@ -89,6 +91,17 @@ public class CInfluenceManager : MonoBehaviour
             return;
         Obj.ObjectInfluence.Clear();
         m_Timed.Remove(Obj);
+        UpdateHeroStateUI(Obj);
+    }
+
+    /// <summary>The hero's influences changed: the hero state window shows its buff icons again.</summary>
+    static void UpdateHeroStateUI(CBaseObject Obj)
+    {
+        if (Obj != Global.HERO)
+            return;
+        CHeroStateWindow Win = Global.WindowMgr.GetActiveWindow<CHeroStateWindow>(EWINDOW_ID.WINDOW_HERO_STATE);
+        if (Win != null)
+            Win.UpdateBuffIcon();
     }
 
     /// <summary>The effect of an influence (file list id), hung on the object's model.</summary>

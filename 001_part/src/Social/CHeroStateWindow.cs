@@ -1,9 +1,10 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// The hero's portrait at the top left of the HUD: face, level and name, gear score, PvP mode,
-/// the rest-exp booster mark, the server event mark and the link button (to the hero menu), which
-/// the tutorial can point at.
+/// the rest-exp booster mark, the server event mark, the icons of the hero's buffs and the link
+/// button (to the hero menu), which the tutorial can point at.
 /// </summary>
 public class CHeroStateWindow : CWindow
 {
@@ -15,6 +16,9 @@ public class CHeroStateWindow : CWindow
     public GameObject m_ExpBooster;
     public GameObject m_ServerEvent;
     public UIButton m_LinkBtn;
+    public GameObject m_BuffRoot;                   // the buff icons hang here
+
+    readonly List<CBaseIcon> m_BuffIcons = new List<CBaseIcon>();
 
     MonoBehaviour m_GuideTarget = null;
     string m_GuideFunction = null;
@@ -28,6 +32,32 @@ public class CHeroStateWindow : CWindow
             UpdateExpBooster();
             UpdateGearScore();
             UpdatePkMode();
+            UpdateBuffIcon();
+        }
+    }
+
+    /// <summary>
+    /// One buff icon per influence of the hero shown on its state: its time left runs down as the
+    /// icon's cool time and a stacking one counts its stacks; icons of gone influences hide.
+    /// </summary>
+    public void UpdateBuffIcon()
+    {
+        List<CInfluenceInfo> Buffs = Global.HERO != null ? Global.HERO.ObjectInfluence.GetUpdateUIType(EINFLUENCE_UI_UPDATE.HERO_STATE) : null;
+        int Count = Buffs != null ? Buffs.Count : 0;
+        while (m_BuffIcons.Count < Count)
+        {
+            CBaseIcon Icon = Global.WindowMgr.CreateBuffIcon2D(m_BuffRoot).GetComponent<CBaseIcon>();
+            Icon.Reset(true);
+            m_BuffIcons.Add(Icon);
+        }
+        for (int i = 0; i < m_BuffIcons.Count; ++i)
+        {
+            GlobalUtill.GameObjectActive(m_BuffIcons[i].gameObject, i < Count);
+            if (i >= Count)
+                continue;
+            m_BuffIcons[i].Data = Buffs[i];
+            m_BuffIcons[i].SetCount(Buffs[i].GetOverlapCount());
+            m_BuffIcons[i].SetCoolTime(Buffs[i].m_ApplyTime);
         }
     }
 
