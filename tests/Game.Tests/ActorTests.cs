@@ -48,6 +48,14 @@ public class ActorTests
         return false;
     }
 
+    // The mount shown under the rider's foot bone (null: none).
+    static string Mount(CBaseObject Rider)
+    {
+        GameObject Foot = Rider.Unit.GetBaseParts(ECHAR_PARTS.foot_Dummy);
+        CVehicleAniEvent[] Horses = Foot.GetComponentsInChildren<CVehicleAniEvent>();
+        return Horses.Length == 1 ? Horses[0].name : null;
+    }
+
     [Fact]
     public void AnotherCharacterFromItsRecordGetsItsNameSpeedAndEquipment()
     {
@@ -185,17 +193,23 @@ public class ActorTests
 
         ChangeState(20);
         Assert.True(Me.Vehicle.IsVehicle);
+        // the horse shows under the rider's foot bone, and the summon effect (69) plays and ends
+        Assert.True(EngineHost.RunUntil(() => Mount(Me) == "mount_horse(Clone)" && HasEffect(Me, "fx_vehiclesummon"), 300));
+        Assert.True(EngineHost.RunUntil(() => !HasEffect(Me, "fx_vehiclesummon"), 90));
         ChangeState(0);
         Assert.False(Me.Vehicle.IsVehicle);
+        Assert.Null(Mount(Me));
 
         // Without a mount equipped, state 20 rides nothing.
         Me.ItemRemoveEquip(EITEM_EQUIP.EQUIP_SLOT_PET, false);
         ChangeState(20);
         Assert.False(Me.Vehicle.IsVehicle);
 
-        // A mount whose model file is not in the list is equipped without loading anything.
+        // The Gray Horse rides its own model.
         Me.ItemEquip(EITEM_EQUIP.EQUIP_SLOT_PET, true, true, true, 0, IGlobal.DataMgr.GetItemDef(903), false);
         Assert.True(Me.Vehicle.IsSetVehicle);
+        ChangeState(20);
+        Assert.True(EngineHost.RunUntil(() => Mount(Me) == "mount_horse_gray(Clone)", 300));
     }
 
     [Fact]
