@@ -1,9 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Issue 13: the locale branches of the start that the first commit wrote.
+// Issue 13: the locale branches of the start that the first commit wrote. Issue 26: the texts the
+// window prefabs carry follow the chosen language.
 public class LocaleTests
 {
     [Fact]
@@ -26,5 +29,59 @@ public class LocaleTests
         EngineHost.RunFrames(3);
         Assert.Null(GameObject.Find("WindowRoot/m_SystemUIRoot/TOS"));
         Directory.Delete(Dir, true);
+    }
+
+    [Fact]
+    public void TheWindowsPrefabTextsShowInTheChosenLanguage()
+    {
+        World.GameScene();
+        try
+        {
+            // Thai chosen, as the language window does it in the game
+            GlobalLocal.SetSelectLanguage((int)ELANGUAGE_TYPE.tha);
+            IGlobal.DataMgr.LoadAssetDynamicText_All();
+            Assert.True(EngineHost.RunUntil(() => IGlobal.DataMgr.GetInterFaceText(2) != "Cancel", 300));
+
+            GameObject Root = new GameObject("UI Root");
+            Func<EWINDOW_ID, string[], GameObject[]> Open = (Id, Paths) =>
+            {
+                Transform Window = ((GameObject)IGlobal.ResMgr.LoadWindow(Id, Root)).transform;
+                return Paths.Length == 0 ? new[] { Window.gameObject } : Paths.Select(Path => Window.Find(Path).gameObject).ToArray();
+            };
+            GameObject Notices = Open(EWINDOW_ID.EWINDOW_27, new string[0])[0];
+            GameObject[] Market = Open(EWINDOW_ID.ITEM_MARKET, new[] { "m_Sell/m_SellInfoLabel", "m_Info/m_InfoErrLabel", "m_Buy/m_Popup_Grade" });
+            GameObject[] Places = new[] { Notices, Market[0], Market[1] }
+                .Concat(Open(EWINDOW_ID.WINDOW_HERO_MENU, new[] { "WindowBack/MainMenuBtns", "m_BtnBack" }))
+                .Concat(Open(EWINDOW_ID.ID_SYSTEMMENU_WINDOW, new string[0]))
+                .Concat(Open(EWINDOW_ID.RevivalWindow, new string[0]))
+                .Concat(Open(EWINDOW_ID.ID_PURCHASINGGUIDANCE_WINDOW, new[] { "m_ExplainLabel", "m_ToggleToday/Label" }))
+                .Concat(Open(EWINDOW_ID.EVENT, new[] { "m_ViewEventBtn/Label", "m_CouponWin/m_SendBtn/Label" }))
+                .Concat(Open(EWINDOW_ID.EWINDOW_9, new[] { "m_PotionNotice/Label" }))
+                .Concat(Open(EWINDOW_ID.WINDOW_MONSTER_COLLECT, new[] { "m_HelpPanel/Label" }))
+                .Concat(Open(EWINDOW_ID.MessengerWindow, new[] { "m_UseBtn/Label", "m_FaceBookBack/m_FaceBookRefreshBtn/Label", "m_FaceBookBack/m_ListInfo" }))
+                .ToArray();
+            // the windows' code shows these (the notice alarms, the potion notice, the help panel, the Facebook page)
+            foreach (GameObject Place in Places)
+                for (Transform T = Place.transform; T != Root.transform; T = T.parent)
+                    T.gameObject.SetActive(true);
+            foreach (Transform Alarm in Notices.transform)
+                Alarm.gameObject.SetActive(true);
+            EngineHost.RunFrames(3);
+
+            // every label there but the close buttons' "X" (a button's caption is the label its CButtonControl took)
+            UILabel[] Labels = Places.SelectMany(Place => Place.GetComponentsInChildren<UILabel>())
+                .Where(Label => Label.text != "X" && (Label.transform.parent.GetComponent<CButtonControl>() == null || Label.transform.parent.GetComponent<CButtonControl>().m_Label == Label))
+                .ToArray();
+            Assert.True(Labels.Length > 60);
+            Assert.All(Labels, Label => Assert.Matches(@"\p{IsThai}", Label.text ?? ""));
+
+            // a market filter's label hides with its filter
+            Market[2].SetActive(false);
+            Assert.False(Market[2].transform.parent.parent.GetComponent<CItemMarketWindow>().m_Popup_Grade_Label.gameObject.activeInHierarchy);
+        }
+        finally
+        {
+            GlobalLocal.SetSelectLanguage((int)ELANGUAGE_TYPE.eng);
+        }
     }
 }
