@@ -24,8 +24,14 @@ namespace GameServer
         /// <summary>What the client gets after entering the map: achievements, quests, attendance, friends, events, territories, its guild.</summary>
         void SendEnterLists(Connection C)
         {
-            SendAchieveList(C);
             Character Ch = C.Character;
+            AchieveDeed(Ch, "level", Ch.Lev);
+            if (Ch.LoginDay != DateTime.UtcNow.Date)
+            {
+                Ch.LoginDay = DateTime.UtcNow.Date;
+                AchieveDeed(Ch, "login", 1);
+            }
+            SendAchieveList(C);
             List<QUEST_INFO> Quests = new List<QUEST_INFO>(Ch.Quests.Values);
             List<COMPLETEQUEST_INFO> Done = Ch.CompletedQuests.ConvertAll(q => new COMPLETEQUEST_INFO { QuestId = q });
             Send(C, new ANS_QUESTLIST { Header = H(EPAKCETCMD.ANS_QUESTLIST), QuestNum = (ushort)Quests.Count, CompleteQuestNum = (ushort)Done.Count }, Quests, Done);
@@ -161,6 +167,34 @@ namespace GameServer
             Ans.Header = H(EPAKCETCMD.ANS_REWARDACHIEVE);
             Ans.ItemNum = (ushort)Items.Count; Ans.PointNum = (ushort)Points.Count; Ans.BootyNum = (ushort)Booty.Count;
             Send(C, Ans, Items, Points, Booty);
+        }
+
+        /// <summary>
+        /// A deed of Ch moves the achievements the server's achievement table (World/achieve.tsv)
+        /// ties to it (and to Value, where the row names one): "level" sets the progress to Amount,
+        /// any other deed adds Amount. An achievement of an event (EACHIEVE_ATTRIB.EVENT) moves only
+        /// while its event runs. Each record that moved goes to the client on line (SYN_ACHIEVEINFO).
+        /// </summary>
+        void AchieveDeed(Character Ch, string Deed, uint Amount, long Value = 0)
+        {
+            foreach (Dictionary<string, string> R in State.AchieveDeeds.Rows)
+            {
+                ushort Id = (ushort)Table.Num(R, "AchieveId");
+                ACHIEVE_INFO Info;
+                if (R["Deed"] != Deed || (Table.Num(R, "Value") != 0 && Table.Num(R, "Value") != Value) || !Ch.Achieves.TryGetValue(Id, out Info))
+                    continue;
+                if ((Table.Num(State.AchieveDef.Find("Id", Id), "Attrib") & (long)EACHIEVE_ATTRIB.EVENT) != 0 && !EventsOn("achieve").Exists(e => e.Type == Id))
+                    continue;
+                uint Progress = Deed == "level" ? Amount : Info.Progress + Amount;
+                if (Progress == Info.Progress)
+                    continue;
+                Info.Progress = Progress;
+                Ch.Achieves[Id] = Info;
+                Log(Ch.Name + ": achievement " + Id + " (" + Deed + ") at " + Progress);
+                Connection C = ConnectionOf(Ch.Idx);
+                if (C != null)
+                    Send(C, new SYN_ACHIEVEINFO { Header = H(EPAKCETCMD.SYN_ACHIEVEINFO), AchieveInfo = Info });
+            }
         }
 
         /// <summary>Gives a reward: Type 1 an item, 2 a currency (Id = EPOINT_TYPE), 3 a booty; the changed records are added to the lists.</summary>
@@ -306,6 +340,7 @@ namespace GameServer
                     Pay(Ch, new[] { 0, 0, 2, 1, 3 }[Math.Min(4, Table.Num(R, "Type"))], (ushort)Table.Num(R, "ObjectId"), Table.Num(R, "Value"), Items, Points, Booty);
             }
             Send(C, new ANS_QUESTREWARD { Header = H(EPAKCETCMD.ANS_QUESTREWARD), QuestId = Req.QuestId, ItemNum = (ushort)Items.Count, PointNum = (ushort)Points.Count, BootyNum = (ushort)Booty.Count }, Items, Points, Booty);
+            AchieveDeed(Ch, "quest", 1);
             if (Exp > 0)
                 GainExp(C, Exp);
         }

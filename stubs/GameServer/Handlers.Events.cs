@@ -133,7 +133,7 @@ namespace GameServer
             Send(C, new SYN_SERVEREVENTLIST { Header = H(EPAKCETCMD.SYN_SERVEREVENTLIST), EventInfoNum = (byte)L.Count }, L);
         }
 
-        /// <summary>The achievement events running: each is its achievement's steps in order (its achieveprocess chain).</summary>
+        /// <summary>The achievement events running: each is a stage, its achievement from the first step of its achieveprocess chain (the client follows the chain from there, CAchieveEventWindow).</summary>
         void AchieveEvents(out List<ACHIEVEEVENT_INFO> Events, out List<ACHIEVEEVENTPROCESS_INFO> Stages)
         {
             Events = new List<ACHIEVEEVENT_INFO>();
@@ -142,11 +142,8 @@ namespace GameServer
             {
                 Events.Add(new ACHIEVEEVENT_INFO { EventIdx = E.Id, EventId = E.Type, Banner = E.Banner, LeftTime = E.LeftSeconds });
                 long Step = Table.Num(State.AchieveDef.Find("Id", E.Type), "ProcessId");
-                for (int n = 0; Step != 0 && n < 32; ++n)
-                {
+                if (Step != 0)
                     Stages.Add(new ACHIEVEEVENTPROCESS_INFO { EventIdx = E.Id, AchieveId = E.Type, ProcessId = (ushort)Step });
-                    Step = Table.Num(State.AchieveProcess.Find("ProcessId", Step), "NextProcessId");
-                }
             }
         }
 

@@ -1,6 +1,7 @@
 // Stands in for the game's server: guilds kept in memory (founded through CreateGuild from the
 // console line "guild <character> <name>", since the client sends no founding request), invitations
-// into them and the guild bosses (the guildboss table's rows, each recalled once per guild). The
+// into them and the guild bosses (the guildboss table's rows, each recalled once per guild, fought
+// where it was recalled and paying the guild at its death). The
 // client asks for neither its guild nor the boss list: both are sent at map entry and on joining.
 using System;
 using System.Collections.Generic;
@@ -22,8 +23,9 @@ namespace GameServer
         public readonly Dictionary<ulong, ushort> Members = new Dictionary<ulong, ushort>();
         /// <summary>Invitations not answered yet: invited character Idx -> inviter Idx.</summary>
         public readonly Dictionary<ulong, ulong> Invited = new Dictionary<ulong, ulong>();
-        /// <summary>The bosses recalled (MonsterId).</summary>
+        /// <summary>The bosses recalled, and those whose reward the guild got (MonsterId).</summary>
         public readonly List<ushort> RecalledBosses = new List<ushort>();
+        public readonly List<ushort> RewardedBosses = new List<ushort>();
     }
 
     public partial class Server
@@ -32,6 +34,8 @@ namespace GameServer
         public const ushort GUILD_POSITION_MEMBER = 5;
         public const ushort GUILD_MEMBER_BASE = 20;     // members at level 1; 5 more per level
         public const long GUILD_BOSS_PRICE = 1000;      // gold a recall costs
+        public const float GUILD_BOSS_DISTANCE = 3f;    // a recalled boss appears this far east of the one who recalled it
+        public const ushort GUILD_BOSS_EFFECT = 61;     // the recall effect (filelist: Effect/FX_Teleport)
 
         public readonly Dictionary<ulong, Guild> Guilds = new Dictionary<ulong, Guild>();
         ulong m_NextGuildIdx = 1;
@@ -105,10 +109,11 @@ namespace GameServer
             Send(C, new ANS_GUILDINFO { Header = H(EPAKCETCMD.ANS_GUILDINFO), GuildInfo = GuildInfo(G), Position = G.Members[Ch.Idx], Ranking = GuildRank(G), MemberNum = (ushort)Rows.Count, SkillNum = 0 }, Rows);
         }
 
-        /// <summary>ANS_GUILDBOSSLIST: every boss of the guildboss table; none has given the guild a reward (no boss is fought here).</summary>
+        /// <summary>ANS_GUILDBOSSLIST: every boss of the guildboss table, and whether it has given the character's guild its reward.</summary>
         void SendGuildBossList(Connection C)
         {
-            List<GUILDBOSS_INFO> Rows = State.GuildBoss.Rows.ConvertAll(R => new GUILDBOSS_INFO { MonsterId = (ushort)Table.Num(R, "MonsterId"), bRewardRecv = 0 });
+            Guild G = GuildOf(C.Character.Idx);
+            List<GUILDBOSS_INFO> Rows = State.GuildBoss.Rows.ConvertAll(R => new GUILDBOSS_INFO { MonsterId = (ushort)Table.Num(R, "MonsterId"), bRewardRecv = (byte)(G != null && G.RewardedBosses.Contains((ushort)Table.Num(R, "MonsterId")) ? 1 : 0) });
             Send(C, new ANS_GUILDBOSSLIST { Header = H(EPAKCETCMD.ANS_GUILDBOSSLIST), BossNum = (byte)Rows.Count }, Rows);
         }
 
@@ -201,7 +206,8 @@ namespace GameServer
 
         /// <summary>
         /// REQ_RECALLGUILDBOSS: a member recalls the boss MonsterId (a guildboss row) once per guild
-        /// for GUILD_BOSS_PRICE of its gold; the guild hears who recalled it.
+        /// for GUILD_BOSS_PRICE of its gold: the boss appears GUILD_BOSS_DISTANCE beside it in its
+        /// field (the recall effect plays there) to be fought, and the guild hears who recalled it.
         /// </summary>
         void RecallGuildBoss(Connection C, byte[] P)
         {
@@ -220,6 +226,40 @@ namespace GameServer
             G.RecalledBosses.Add(Req.MonsterId);
             Send(C, new ANS_RECALLGUILDBOSS { Header = H(EPAKCETCMD.ANS_RECALLGUILDBOSS), MonsterId = Req.MonsterId, PointNum = 1 }, Ch.PointInfo(Gold));
             SendToGuild(G, Pack(new SYN_RECALLGUILDBOSS { Header = H(EPAKCETCMD.SYN_RECALLGUILDBOSS), MonsterId = Req.MonsterId, FieldId = Ch.FieldId, szName = Ch.Name }));
+            Monster M = NewMonster(new Spawn { FieldId = Ch.FieldId, MonsterId = Req.MonsterId, PosX = Ch.PosX + GUILD_BOSS_DISTANCE, PosY = Ch.PosY, Count = 1 });
+            M.GuildIdx = G.Idx;
+            FieldOf(Ch.FieldId).Monsters.Add(M);
+            SendToField(Ch.FieldId, MonsterIn(M));
+            SendToField(Ch.FieldId, Pack(new SYN_GUILDBOSSRECALLEFFECT { Header = H(EPAKCETCMD.SYN_GUILDBOSSRECALLEFFECT), EffectId = GUILD_BOSS_EFFECT, PosX = M.PosX, PosY = M.PosY }));
+            Log("guild " + G.Idx + ": boss " + Req.MonsterId + "#" + M.Id + " recalled by " + Ch.Name + " on field " + Ch.FieldId + " at " + M.PosX + "," + M.PosY);
+        }
+
+        /// <summary>
+        /// The guild's recalled boss fell: the boss has given its reward, the PointBalance of the
+        /// guildboss row's PointType (what the boss cell shows), which every member gets; those on
+        /// line hear it (SYN_GUILDBOSSREWARD).
+        /// </summary>
+        void GuildBossDown(Monster M)
+        {
+            Guild G;
+            Dictionary<string, string> Row = State.GuildBoss.Find("MonsterId", M.Spawn.MonsterId);
+            if (!Guilds.TryGetValue(M.GuildIdx, out G) || Row == null)
+                return;
+            G.RewardedBosses.Add(M.Spawn.MonsterId);
+            foreach (ulong Idx in G.Members.Keys)
+            {
+                Character X;
+                if (!State.Characters.TryGetValue(Idx, out X))
+                    continue;
+                List<ITEM_INFO> Items = new List<ITEM_INFO>();
+                List<POINT_INFO> Points = new List<POINT_INFO>();
+                List<BOOTY_INFO> Booty = new List<BOOTY_INFO>();
+                Pay(X, 2, (ushort)Table.Num(Row, "PointType"), Table.Num(Row, "PointBalance"), Items, Points, Booty);
+                Connection O = ConnectionOf(Idx);
+                if (O != null)
+                    Send(O, new SYN_GUILDBOSSREWARD { Header = H(EPAKCETCMD.SYN_GUILDBOSSREWARD), MonsterId = M.Spawn.MonsterId, PointNum = (ushort)Points.Count }, Points);
+            }
+            Log("guild " + G.Idx + ": boss " + M.Spawn.MonsterId + " down, " + Table.Num(Row, "PointBalance") + " of point " + Table.Num(Row, "PointType") + " to each member");
         }
     }
 }

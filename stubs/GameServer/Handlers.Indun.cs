@@ -17,6 +17,9 @@ namespace GameServer
         public ushort FieldId;
         public ushort ReturnFieldId;
         public DateTime Since;
+        /// <summary>The monsters killed towards the dungeon's goal, and when it was cleared (default: not yet).</summary>
+        public uint Kills;
+        public DateTime ClearedAt;
         /// <summary>Entries per dungeon.</summary>
         public readonly Dictionary<ushort, uint> EnterCount = new Dictionary<ushort, uint>();
         /// <summary>Runs finished (left through REQ_EXITINDUN) per dungeon, and the fastest in seconds.</summary>
@@ -42,6 +45,7 @@ namespace GameServer
         public const float ARENA_SECONDS = 5f;          // an arena fight lasts this long
         public const float ARENA_RESULT_SECONDS = 5f;   // the result shows this long, then the arena closes
         public const uint ARENA_WIN_SCORE = 10;
+        public const float INDUN_RESULT_SECONDS = 5f;   // a cleared dungeon's result shows this long, then it closes
 
         public readonly Dictionary<ulong, IndunPlay> Plays = new Dictionary<ulong, IndunPlay>();
 
@@ -324,7 +328,7 @@ namespace GameServer
             Send(C, new ANS_INDUNENTER { Header = H(EPAKCETCMD.ANS_INDUNENTER), IndunId = Req.IndunId, EnterCount = Pl.EnterCount[Req.IndunId], bMatching = 0, Server = Srv, PointNum = 0 });
         }
 
-        /// <summary>Ch goes into IndunId: the entry counts, it stands in the dungeon's field (the server's dungeon table), and the session server it hops to.</summary>
+        /// <summary>Ch goes into IndunId: the entry counts, it stands at the start point of the dungeon's field (the server's dungeon table), and the session server it hops to.</summary>
         INDUNSERVER_INFO OpenDungeon(Character Ch, ushort IndunId)
         {
             IndunPlay Pl = PlayOf(Ch);
@@ -335,10 +339,14 @@ namespace GameServer
             Pl.FieldId = (ushort)Table.Num(State.IndunFields.Find("IndunId", IndunId), "FieldId", IndunId);
             Pl.ReturnFieldId = Ch.FieldId;
             Pl.Since = DateTime.UtcNow;
+            Pl.Kills = 0;
+            Pl.ClearedAt = default(DateTime);
             Pl.MatchingIndunId = 0;
             Pl.Match = 0;
             Pl.Ready = false;
             Ch.FieldId = Pl.FieldId;
+            Ch.PosX = Character.START_X; Ch.PosY = Character.START_Y;
+            AchieveDeed(Ch, "enter", 1, IndunId);
             return new INDUNSERVER_INFO { ServerInfo = Channels()[0], Token = Ch.Id, FieldId = Pl.FieldId };
         }
 
@@ -364,7 +372,7 @@ namespace GameServer
             Character Ch = C.Character;
             ushort Id = Pl.IndunId;
             Pl.ArenaOpponent = 0;
-            Pl.ArenaEnd = Pl.ArenaResultAt = default(DateTime);
+            Pl.ArenaEnd = Pl.ArenaResultAt = Pl.ClearedAt = default(DateTime);
             uint Runs;
             Pl.Runs.TryGetValue(Id, out Runs);
             Pl.Runs[Id] = Runs + 1;
@@ -374,6 +382,60 @@ namespace GameServer
             Pl.FieldId = 0;
             Ch.FieldId = Pl.ReturnFieldId == 0 ? Ch.FieldId : Pl.ReturnFieldId;
             Send(C, new SYN_INDUNSTATE { Header = H(EPAKCETCMD.SYN_INDUNSTATE), IndunId = Id, State = 4 /* EINDUN_STATE.CLOSE */, Time = 0f });
+        }
+
+        /// <summary>
+        /// A monster killed in a dungeon's field counts for each character playing that dungeon
+        /// there towards its goal (Kills of the server's dungeon table; 0: none): the client hears
+        /// the progress (SYN_INDUNSTATUS), and at the goal the dungeon is cleared.
+        /// </summary>
+        void IndunKill(Connection C)
+        {
+            IndunPlay Killer = PlayOf(C.Character);
+            uint Goal = (uint)Table.Num(State.IndunFields.Find("IndunId", Killer.IndunId), "Kills");
+            if (Killer.IndunId == 0 || C.Character.FieldId != Killer.FieldId || Goal == 0)
+                return;
+            foreach (KeyValuePair<ulong, IndunPlay> E in new List<KeyValuePair<ulong, IndunPlay>>(Plays))
+            {
+                IndunPlay Pl = E.Value;
+                Connection O = ConnectionOf(E.Key);
+                if (O == null || Pl.IndunId != Killer.IndunId || O.Character.FieldId != Killer.FieldId || Pl.ClearedAt != default(DateTime))
+                    continue;
+                Pl.Kills++;
+                Send(O, new SYN_INDUNSTATUS { Header = H(EPAKCETCMD.SYN_INDUNSTATUS), IndunId = Pl.IndunId, Progress = Pl.Kills, MaxProgress = Goal });
+                if (Pl.Kills >= Goal)
+                    ClearIndun(O, Pl);
+            }
+        }
+
+        /// <summary>
+        /// The character's dungeon is cleared: its indunreward rows (EINDUN_REWARDTYPE item, booty,
+        /// point or exp, MinAmount of it) are paid; the client shows the result (SYN_INDUNCLEAR with
+        /// the rewards, Score the seconds the run took) and takes the reward in (ANS_INDUNREWARD);
+        /// INDUN_RESULT_SECONDS later the dungeon closes (TickArena).
+        /// </summary>
+        void ClearIndun(Connection C, IndunPlay Pl)
+        {
+            Character Ch = C.Character;
+            List<INDUNREWARD_INFO> Rewards = new List<INDUNREWARD_INFO>();
+            List<ITEM_INFO> Items = new List<ITEM_INFO>();
+            List<POINT_INFO> Points = new List<POINT_INFO>();
+            List<BOOTY_INFO> Booty = new List<BOOTY_INFO>();
+            long Exp = 0;
+            foreach (Dictionary<string, string> R in State.IndunReward.Rows.FindAll(r => Table.Num(r, "Id") == Pl.IndunId))
+            {
+                INDUNREWARD_INFO I = new INDUNREWARD_INFO { Type = (byte)Table.Num(R, "Type"), Id = (ushort)Table.Num(R, "ItemId"), Amount = Table.Num(R, "MinAmount") };
+                Rewards.Add(I);
+                if (I.Type == (byte)EINDUN_REWARDTYPE.EXP) Exp += I.Amount;
+                else Pay(Ch, new[] { 0, 1, 3, 2 }[Math.Min(3, (int)I.Type)], I.Id, I.Amount, Items, Points, Booty); // item, booty, point: as Pay's 1, 3, 2
+            }
+            Pl.ClearedAt = DateTime.UtcNow;
+            uint Took = (uint)(Pl.ClearedAt - Pl.Since).TotalSeconds;
+            Log(Ch.Name + " cleared dungeon " + Pl.IndunId + " in " + Took + " s: " + Items.Count + " items, " + Points.Count + " points, " + Booty.Count + " booty, " + Exp + " exp");
+            Send(C, new SYN_INDUNCLEAR { Header = H(EPAKCETCMD.SYN_INDUNCLEAR), IndunId = Pl.IndunId, bClear = 1, TimeOut = INDUN_RESULT_SECONDS, Score = Took, RewardNum = (byte)Rewards.Count }, Rewards);
+            Send(C, new ANS_INDUNREWARD { Header = H(EPAKCETCMD.ANS_INDUNREWARD), IndunId = Pl.IndunId, ItemNum = (ushort)Items.Count, PointNum = (ushort)Points.Count, BootyNum = (ushort)Booty.Count }, Items, Points, Booty);
+            if (Exp > 0)
+                GainExp(C, Exp);
         }
 
         /// <summary>REQ_INDUNEVENTRANKING: the characters by runs finished in IndunId (Score = runs), the first RANKING_PAGE, and the asker's line.</summary>
@@ -527,12 +589,19 @@ namespace GameServer
         /// score, then level; the challenger on a tie): the challenger's record counts the fight
         /// (ARENA_WIN_SCORE for a win), the client hears the result (SYN_INDUNCLEAR, the points
         /// won) and its record (SYN_ARENAEVENTSCORE), and ARENA_RESULT_SECONDS later the arena closes.
+        /// A dungeon cleared closes INDUN_RESULT_SECONDS after its result.
         /// </summary>
         void TickArena()
         {
             foreach (KeyValuePair<ulong, IndunPlay> E in new List<KeyValuePair<ulong, IndunPlay>>(Plays))
             {
                 IndunPlay Pl = E.Value;
+                if (Pl.ClearedAt != default(DateTime) && (DateTime.UtcNow - Pl.ClearedAt).TotalSeconds >= INDUN_RESULT_SECONDS)
+                {
+                    Connection Player = ConnectionOf(E.Key);
+                    if (Player != null && Pl.IndunId != 0) CloseIndun(Player, Pl); else Pl.ClearedAt = default(DateTime);
+                    continue;
+                }
                 if (Pl.ArenaOpponent == 0 || Pl.ArenaEnd == default(DateTime) || DateTime.UtcNow < Pl.ArenaEnd)
                     continue;
                 Connection C = ConnectionOf(E.Key);
@@ -548,6 +617,7 @@ namespace GameServer
                 uint[] R = ArenaRecord(Ch, Pl.IndunId);
                 uint Won = bWin ? ARENA_WIN_SCORE : 0;
                 R[0] += Won; R[1] += bWin ? 1u : 0u; R[2] += 1;
+                if (bWin) AchieveDeed(Ch, "duel", 1);
                 Pl.ArenaResultAt = DateTime.UtcNow;
                 Log("arena " + Pl.IndunId + ": " + Ch.Name + (bWin ? " beats " : " loses to ") + O.Name + ", score " + R[0]);
                 Send(C, new SYN_INDUNCLEAR { Header = H(EPAKCETCMD.SYN_INDUNCLEAR), IndunId = Pl.IndunId, bClear = (byte)(bWin ? 1 : 0), TimeOut = ARENA_RESULT_SECONDS, Score = Won, RewardNum = 0 });

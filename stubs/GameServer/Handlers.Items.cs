@@ -200,23 +200,36 @@ namespace GameServer
             Send(C, new ANS_USEBOXITEM { Header = H(EPAKCETCMD.ANS_USEBOX_ITEM), ItemNum = (ushort)Got.Count }, Got);
         }
 
+        /// <summary>REQ_REMOVEITEM: the item in Pos, in the bag or worn, is thrown away; a worn one changes the gear score and the map sees it taken off.</summary>
         void RemoveItem(Connection C, byte[] P)
         {
             REQ_REMOVEITEM Req = Read<REQ_REMOVEITEM>(P);
             Character Ch = C.Character;
             Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
-            if (I == null || !IsBagPos(Ch, Req.Pos))
+            if (I == null || !(IsBagPos(Ch, Req.Pos) || IsWornPos(Req.Pos)))
             {
                 Send(C, new ANS_REMOVEITEM { Header = H(EPAKCETCMD.ANS_REMOVE_ITEM, ERR_NOT_FOUND), Pos = Req.Pos });
                 return;
             }
             Ch.Items.Remove(Req.Pos);
             Send(C, new ANS_REMOVEITEM { Header = H(EPAKCETCMD.ANS_REMOVE_ITEM), Idx = I.Idx, Pos = Req.Pos });
+            TakenOff(C, Req.Pos);
+        }
+
+        /// <summary>A worn item at Pos is gone: the new gear score, and the map sees the slot empty.</summary>
+        void TakenOff(Connection C, ushort Pos)
+        {
+            if (!IsEquipPos(Pos))
+                return;
+            SendGearScore(C);
+            if (C.InMap)
+                SendToMap(C, Pack(new SYN_EQUIPITEM { Header = H(EPAKCETCMD.SYN_EQUIP_ITEM), Id = C.Character.Id, EquipInfo = new EQUIPITEM_INFO { Pos = Pos } }), false);
         }
 
         /// <summary>
         /// REQ_EXTRACTING_ITEM: a worn-type item, in the bag or worn (the client offers it from the
-        /// worn item's tooltip; the map sees it taken off), is broken down for half its price in gold.
+        /// worn item's tooltip; the gear score changes and the map sees it taken off), is broken down
+        /// for half its price in gold.
         /// </summary>
         void ExtractingItem(Connection C, byte[] P)
         {
@@ -233,8 +246,7 @@ namespace GameServer
             ushort Gold = (ushort)EPOINT_TYPE.GOLD;
             Ch.Points[Gold] = Ch.Point(Gold) + Math.Max(1, State.Row(I.ItemId).Price / 2) * I.Amount;
             Send(C, new ANS_EXTRACTINGITEM { Header = H(EPAKCETCMD.ANS_EXTRACTING_ITEM), ItemNum = 1, PointNum = 1 }, Gone, Ch.PointInfo(Gold));
-            if (IsEquipPos(Req.Pos) && C.InMap)
-                SendToMap(C, Pack(new SYN_EQUIPITEM { Header = H(EPAKCETCMD.SYN_EQUIP_ITEM), Id = Ch.Id, EquipInfo = new EQUIPITEM_INFO { Pos = Req.Pos } }), false);
+            TakenOff(C, Req.Pos);
         }
 
         /// <summary>How many of ItemId the bag holds.</summary>
@@ -369,6 +381,7 @@ namespace GameServer
                 Points.Add(Ch.PointInfo(Type));
             }
             I.Enhanced++;
+            AchieveDeed(Ch, "enhance", 1);
             Send(C, new ANS_ENHANCEITEM { Header = H(EPAKCETCMD.ANS_ENHANCE_ITEM), bSuccess = 1, ItemInfo = I.Info(), PointNum = (ushort)Points.Count }, Points);
             if (!IsEquipPos(Req.Pos))
                 return;

@@ -194,19 +194,36 @@ namespace GameServer
             if (C.InMap) SendToMap(C, Pack(new SYN_TRANSFORM { Header = H(EPAKCETCMD.SYN_TRANSFORM), Id = Ch.Id, TransformId = Ch.TransformId, TransformLev = 1 }), false);
         }
 
-        /// <summary>REQ_REVIVE: back at the field's start point with full HP and MP (its HP pushed as any HP change); the map sees it.</summary>
+        /// <summary>
+        /// REQ_REVIVE: back with full HP and MP (its HP pushed as any HP change); the map sees it.
+        /// Type REVIVE_HERE: where the character fell. REVIVE_TOWN: at the start point of the town
+        /// field (the client loads it when it is another); in a dungeon at the start point of its
+        /// field, and the dungeon then closes (SYN_INDUNSTATE CLOSE takes the client back to its town).
+        /// </summary>
         void Revive(Connection C, byte[] P)
         {
+            REQ_REVIVE Req = Read<REQ_REVIVE>(P);
             Character Ch = C.Character;
             if (Ch == null)
             {
                 Send(C, new ANS_REVIVE { Header = H(EPAKCETCMD.ANS_REVIVE, ERR_FAIL) });
                 return;
             }
-            Ch.PosX = Character.START_X; Ch.PosY = Character.START_Y; Ch.Hp = Ch.MaxHp; Ch.Mp = Ch.MaxMp;
+            IndunPlay Pl = PlayOf(Ch);
+            bool bTown = Req.Type != CRevivalWindow.REVIVE_HERE, bDungeon = Pl.IndunId != 0 && Ch.FieldId == Pl.FieldId;
+            if (bTown && !bDungeon && Ch.FieldId != Character.TOWN_FIELD)
+            {
+                LeaveMap(C);
+                Ch.FieldId = Character.TOWN_FIELD;
+            }
+            if (bTown) { Ch.PosX = Character.START_X; Ch.PosY = Character.START_Y; }
+            Ch.Hp = Ch.MaxHp; Ch.Mp = Ch.MaxMp;
+            Log(Ch.Name + " revives " + (bTown ? "in town" : "here") + ": field " + Ch.FieldId + " at " + Ch.PosX + "," + Ch.PosY);
             Send(C, new ANS_REVIVE { Header = H(EPAKCETCMD.ANS_REVIVE), FieldId = Ch.FieldId, PosX = Ch.PosX, PosY = Ch.PosY, CurHp = Ch.Hp, CurMp = Ch.Mp });
             Send(C, new SYN_CHARACTERHP { Header = H(EPAKCETCMD.SYN_UPDATE_CHARACTER_HP), Id = Ch.Id, CurHp = Ch.Hp, MaxHp = Ch.MaxHp });
             if (C.InMap) SendToMap(C, Pack(new SYN_REVIVE { Header = H(EPAKCETCMD.SYN_REVIVE), Id = Ch.Id, PosX = Ch.PosX, PosY = Ch.PosY, CurHp = Ch.Hp, CurMp = Ch.Mp }), false);
+            if (bTown && bDungeon)
+                CloseIndun(C, Pl);
         }
 
         /// <summary>REQ_VIEWCHARACTERINFO: another character's card and worn items (bCharacter 0: no such character).</summary>
@@ -219,7 +236,7 @@ namespace GameServer
                 Send(C, new ANS_VIEWCHARACTERINFO { Header = H(EPAKCETCMD.ANS_VIEWCHARACTERINFO, C.Character == null ? ERR_FAIL : (short)0), bCharacter = 0 });
                 return;
             }
-            VIEWCHARACTER_INFO V = new VIEWCHARACTER_INFO { Idx = Ch.Idx, szName = Ch.Name, Race = Ch.Race, Class = Ch.Class, Gender = Ch.Gender, Hair = Ch.Hair, Country = Ch.Country, Lev = Ch.Lev, GearScore = Ch.GearScore, Options = Ch.Options, szGuildName = "" };
+            VIEWCHARACTER_INFO V = new VIEWCHARACTER_INFO { Idx = Ch.Idx, szName = Ch.Name, Race = Ch.Race, Class = Ch.Class, Gender = Ch.Gender, Hair = Ch.Hair, Country = Ch.Country, Lev = Ch.Lev, GearScore = Ch.GearScore, Options = Ch.Options, szGuildName = GuildOf(Ch.Idx) == null ? "" : GuildOf(Ch.Idx).Name };
             List<ITEM_INFO> Worn = new List<ITEM_INFO>();
             foreach (Item I in Ch.Items.Values) if (IsEquipPos(I.Pos)) Worn.Add(I.Info());
             Send(C, new ANS_VIEWCHARACTERINFO { Header = H(EPAKCETCMD.ANS_VIEWCHARACTERINFO), bCharacter = 1, EquipItemNum = (byte)Worn.Count }, V, Worn);
@@ -310,6 +327,7 @@ namespace GameServer
                     if (Table.Num(R, "State") == ToolState)
                         Pay(Ch, (int)Table.Num(R, "Type"), (ushort)Table.Num(R, "Id"), Table.Num(R, "Amount") * (Ch.LivingBait ? 2 : 1), Items, Points, Booty);
                 Ch.LivingItemId = 0;
+                AchieveDeed(Ch, "gather", 1);
                 Log(Ch.Name + " caught " + Items.Count + " items, " + Points.Count + " points, " + Booty.Count + " booty");
                 Send(C, new ANS_ENDCHARACTERLIVINGCONTENTS { Header = H(EPAKCETCMD.ANS_END_CHARACTERLIVINGCONTENTS), ItemNum = (ushort)Items.Count, PointNum = (ushort)Points.Count, BootyNum = (ushort)Booty.Count }, Items, Points, Booty);
                 if (C.InMap) SendToMap(C, Pack(new SYN_ENDCHARACTERLIVINGCONTENTS { Header = H(EPAKCETCMD.SYN_END_CHARACTERLIVINGCONTENTS), Id = Ch.Id, Rtn = 0 }), false);

@@ -169,13 +169,14 @@ namespace GameServer
             Send(C, new ANS_UPDATESOCIALLINK { Header = H(EPAKCETCMD.ANS_UPDATESOCIALLINK, Rtn) });
         }
 
+        /// <summary>REQ_SOCIALFRIENDLIST: Page (from 1, as the client asks) of PageSize of the SNS friends added.</summary>
         void SocialFriendList(Connection C, byte[] P)
         {
             REQ_SOCIALFRIENDLIST Req = Read<REQ_SOCIALFRIENDLIST>(P);
             Account A = C.Account;
             List<USER_SOCIALFRIENDINFO> All = A == null ? new List<USER_SOCIALFRIENDINFO>() : new List<USER_SOCIALFRIENDINFO>(A.SocialFriends.Values);
-            int Size = Math.Max(1, (int)Req.PageSize);
-            List<USER_SOCIALFRIENDINFO> Page = All.GetRange(Math.Min(All.Count, Req.Page * Size), Math.Max(0, Math.Min(Size, All.Count - Req.Page * Size)));
+            int Size = Math.Max(1, (int)Req.PageSize), First = Math.Max(0, Req.Page - 1) * Size;
+            List<USER_SOCIALFRIENDINFO> Page = All.GetRange(Math.Min(All.Count, First), Math.Max(0, Math.Min(Size, All.Count - First)));
             Send(C, new ANS_SOCIALFRIENDLIST { Header = H(EPAKCETCMD.ANS_SOCIALFRIENDLIST, A == null ? ERR_FAIL : (short)0), MaxFriendNum = MAX_SOCIAL_FRIENDS, Page = Req.Page, PageSize = (ushort)Size, FriendInfoNum = (ushort)Page.Count }, Page);
         }
 

@@ -44,6 +44,7 @@ namespace GameServer
         public bool Dead, Gone;
         public DateTime DiedAt, LastHit, NextMove, NextAttack;
         public ulong TargetIdx;         // the character it fights (the last to hit it), 0: none
+        public ulong GuildIdx;          // the guild whose recalled boss it is (0: none): its death pays the guild, and it does not come back
         public readonly Dictionary<ushort, Buff> Buffs = new Dictionary<ushort, Buff>();
     }
 
@@ -214,7 +215,11 @@ namespace GameServer
             Log(Ch.Name + " killed monster " + M.Id + " (" + M.Spawn.MonsterId + ")");
             GainExp(C, (long)(MONSTER_EXP_PER_LEV * M.Lev * EventBonus(ESERVEREVENT_TYPE.EXP)));
             QuestEvent(C, EQUEST_SUBJECTTYPE.QUEST_SUBJECTTYPE_KILL, 0);
+            AchieveDeed(Ch, "kill", 1);
             DropBooty(C, M);
+            IndunKill(C);
+            if (M.GuildIdx != 0)
+                GuildBossDown(M);
         }
 
         /// <summary>Experience for Ch; each MaxExp reached is a level (SYN_UPDATE_CHARACTER_LEVELUP to the field).</summary>
@@ -230,6 +235,7 @@ namespace GameServer
                 SYN_CHARACTERLEVELUP Up = new SYN_CHARACTERLEVELUP { Header = H(EPAKCETCMD.SYN_UPDATE_CHARACTER_LEVELUP), Id = Ch.Id, Lev = Ch.Lev, Exp = Ch.Exp, MaxExp = Ch.MaxExp };
                 if (C.InMap) SendToMap(C, Pack(Up), true); else Send(C, Up);
                 QuestEvent(C, EQUEST_SUBJECTTYPE.QUEST_SUBJECTTYPE_LEVEL, 0);
+                AchieveDeed(Ch, "level", Ch.Lev);
                 SendGearScore(C);
             }
             Send(C, new SYN_CHARACTEREXP { Header = H(EPAKCETCMD.SYN_UPDATE_CHARACTER_EXP), Id = Ch.Id, Exp = Exp, CurExp = Ch.Exp });
@@ -237,7 +243,8 @@ namespace GameServer
 
         /// <summary>
         /// The booty table's monster card of the field (SBootyDEF LinkId = the field, ModelId = the
-        /// monster's model) and GOLD_DROP_PER_LEV x level gold fall where the monster died, the killer's.
+        /// monster's model) with the items of its row in the server's booty table (World/booty.tsv),
+        /// and GOLD_DROP_PER_LEV x level gold fall where the monster died, the killer's.
         /// </summary>
         void DropBooty(Connection C, Monster M)
         {
@@ -251,7 +258,11 @@ namespace GameServer
             };
             foreach (Dictionary<string, string> B in State.BootyDef.Rows)
                 if (Table.Num(B, "Type") == (long)EBOOTY_TYPE.EBOOTY_TYPE_MONSTER_COLLECT && Table.Num(B, "LinkId") == F.FieldId && Table.Num(B, "ModelId") == M.ModelId)
+                {
                     Add((ushort)EPROPERTY_TYPE.BOOTY, (ushort)Table.Num(B, "Id"), 1);
+                    foreach (Dictionary<string, string> I in State.BootyItems.Rows.FindAll(r => Table.Num(r, "BootyId") == Table.Num(B, "Id")))
+                        Add((ushort)EPROPERTY_TYPE.ITEM, (ushort)Table.Num(I, "ItemId"), (int)Table.Num(I, "Amount", 1));
+                }
             Add((ushort)EPROPERTY_TYPE.POINT, (ushort)EPOINT_TYPE.GOLD, (int)(GOLD_DROP_PER_LEV * M.Lev));
             Send(C, new SYN_SPAWNDROPITEMLIST { Header = H(EPAKCETCMD.SYN_SPAWN_DROPITEMLIST), MonsterId = M.Id, DropItemNum = (ushort)Fell.Count }, Fell);
             Log("monster " + M.Id + " dropped " + string.Join(",", Fell.ConvertAll(d => "type " + d.Type + " id " + d.ItemId + " x" + d.Amount + " (#" + d.Id + ")")));
@@ -406,7 +417,9 @@ namespace GameServer
                             M.Gone = true;
                             SendToField(F.FieldId, Pack(new SYN_DESTROYMONSTER { Header = H(EPAKCETCMD.SYN_DESTROY_MONSTER), Id = M.Id }));
                         }
-                        if ((Now - M.DiedAt).TotalSeconds >= Math.Max(BODY_SECONDS, M.Spawn.RespawnSec))
+                        if (M.Gone && M.GuildIdx != 0)
+                            F.Monsters.RemoveAt(i--);
+                        else if ((Now - M.DiedAt).TotalSeconds >= Math.Max(BODY_SECONDS, M.Spawn.RespawnSec))
                         {
                             F.Monsters[i] = M = NewMonster(M.Spawn);
                             Log("field " + F.FieldId + ": monster " + M.Spawn.MonsterId + "#" + M.Id + " respawned at " + M.PosX.ToString("0.0") + "," + M.PosY.ToString("0.0"));

@@ -52,7 +52,9 @@ namespace GameServer
         public byte Gender, Hair, Country;
         public ushort Lev = 1;
         public long Exp;
-        public ushort FieldId = 1000;
+        /// <summary>The town: where a character starts, and where "Town" revives it outside a dungeon.</summary>
+        public const ushort TOWN_FIELD = 1000;
+        public ushort FieldId = TOWN_FIELD;
         /// <summary>Where a character stands on entering a field it moved to (and where it is revived).</summary>
         public const float START_X = 30f, START_Y = 30f;
         public float PosX = START_X, PosY = START_Y, DirX = 0f, DirY = 1f;
@@ -103,6 +105,8 @@ namespace GameServer
         public Dictionary<ushort, ushort> TerritoryCount = new Dictionary<ushort, ushort>();
         /// <summary>The influences on the character (by InfluenceId) until they run out.</summary>
         public Dictionary<ushort, Buff> Buffs = new Dictionary<ushort, Buff>();
+        /// <summary>The day of its last map entry: a new day counts for the login achievements.</summary>
+        public DateTime LoginDay;
 
         public long Point(ushort Type)
         {
@@ -342,6 +346,9 @@ namespace GameServer
         public readonly List<Spawn> Spawns = new List<Spawn>();
         public Table AchieveDef, AchieveProcess, AchieveReward, CashProduct, ItemMaking, ItemBox, ItemMarket, BootyDef, BootyExpTable, BootyExpPrice;
         public Table ItemMakingRecipe, ItemDecompose, ItemAlchemy, ItemEnhance, ItemEnhanceMaterial;
+        /// <summary>The server's achievement table (World/achieve.tsv): the deed that moves each achievement; its booty table (World/booty.tsv): the items that fall with a bootydef row's card.</summary>
+        public Table AchieveDeeds, BootyItems;
+        public Table IndunReward;
 
         void LoadTables(string DataDir)
         {
@@ -352,6 +359,7 @@ namespace GameServer
             QuestProcess = Table.Load(DataDir, "questprocess");
             QuestReward = Table.Load(DataDir, "questreward");
             IndunDef = Table.Load(DataDir, "indundef");
+            IndunReward = Table.Load(DataDir, "indunreward");
             ArenaEvent = Table.Load(DataDir, "arenaevent");
             CharacterEvent = Table.Load(DataDir, "characterevent");
             TerritoryDef = Table.Load(DataDir, "territorydef");
@@ -365,6 +373,8 @@ namespace GameServer
             Influences = Table.Load(WorldDir, "influence");
             Catches = Table.Load(WorldDir, "catch");
             IndunFields = Table.Load(WorldDir, "indun");
+            AchieveDeeds = Table.Load(WorldDir, "achieve");
+            BootyItems = Table.Load(WorldDir, "booty");
             foreach (Dictionary<string, string> R in Table.Load(WorldDir, "regen").Rows)
                 Spawns.Add(new Spawn
                 {
@@ -547,17 +557,9 @@ namespace GameServer
             foreach (ushort SkillId in C.Skills.Keys)
                 if (SkillSlot < (byte)EQUICK_SLOT.QUICK_HP)
                     C.QuickSlots[SkillSlot++] = SkillId;
-            // achievements: none claimed; the first one's first step is reached, so its reward waits
-            bool bFirst = true;
+            // achievements: none claimed, no progress yet (the deeds move it, Server.AchieveDeed)
             foreach (AchieveDef A in AchieveDefs)
-            {
-                ACHIEVE_INFO I = new ACHIEVE_INFO();
-                I.AchieveId = A.AchieveId;
-                I.ProcessId = 0;
-                I.Progress = bFirst ? (uint)Table.Num(AchieveProcess.Find("ProcessId", A.FirstProcessId), "Progress") : 0;
-                bFirst = false;
-                C.Achieves[A.AchieveId] = I;
-            }
+                C.Achieves[A.AchieveId] = new ACHIEVE_INFO { AchieveId = A.AchieveId };
             Characters[C.Idx] = C;
             Owner.Characters.Add(C);
             return C;

@@ -80,7 +80,7 @@ public class GroupTests
     }
 
     [Fact]
-    public void AGuildsPagesShowItAndItsBossIsRecalledOnceForGold()
+    public void AGuildsPagesShowItAndItsBossIsRecalledOnceForGoldFoughtAndPaysTheGuild()
     {
         GameServer.Server S = ServerTests.World_();
         try
@@ -104,14 +104,22 @@ public class GroupTests
             Assert.True(EngineHost.Click(BOSS + "m_RecallBtn"));
             Assert.True(Wait(() => Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD) == Gold - GameServer.Server.GUILD_BOSS_PRICE));
 
-            // once per guild: the second recall is refused
+            // the boss appears beside the hero in town; beaten, it pays the guild the row's 100 guild points, marked received
+            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_MONSTER).Any(m => !m.ObjectState.IsDie)));
+            WorldTests.Kill(Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_MONSTER).First(m => !m.ObjectState.IsDie));
+            Assert.True(Wait(() => Global.HERO.Money.GetCurrency(EPOINT_TYPE.GUILD_POINT) == 100 && Global.GuildMgr.BossRewardRecv[1]));
+            Assert.True(Wait(() => !Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_MONSTER).Any()));     // it does not come back
+
+            // once per guild: its reward received, the boss's recall button is off, and a recall asked all the same is refused
             HeroMenu().OnShowGuild();
             EngineHost.Frame();
             Assert.True(EngineHost.Click(GUILD + "m_Toggle[2]"));
             Assert.True(EngineHost.Click(BOSS + "m_BossGrid/Cell0/SelectBtn"));
-            Assert.True(EngineHost.Click(BOSS + "m_RecallBtn"));
+            Assert.False(GameObject.Find(BOSS + "m_RecallBtn").GetComponent<UIButton>().isEnabled);
+            Gold = Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD);
+            Assert.True(Global.NetworkMgr.ReqRecallGuildBoss(1));
             Assert.True(Wait(() => EngineHost.Dump(true).Contains(IGlobal.DataMgr.GetErrorText(GameServer.Server.ERR_EXISTS))));
-            Assert.Equal(Gold - GameServer.Server.GUILD_BOSS_PRICE, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));
+            Assert.Equal(Gold, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));
         }
         finally { S.Stop(); }
     }

@@ -157,15 +157,67 @@ public class ServerTests
     }
 
     [Fact]
+    public void AWornItemExtractedOrThrownAwayLeavesItsSlotAndTheGearScore()
+    {
+        GameServer.Server S = World_();
+        try
+        {
+            ushort Body = (ushort)EITEM_EQUIP.EQUIP_SLOT_BODY, Weapon = (ushort)EITEM_EQUIP.EQUIP_SLOT_RWEAPON;
+            Assert.True(Global.NetworkMgr.ReqEquipItem(FindBag(I => I.m_ItemDefID == 901).m_SlotPos, Body));
+            Assert.True(Wait(() => Global.HERO.ObjectStatus.ItemScore == 40 && !Global.NetworkMgr.IsNetLock(ENET_LOCK.ITEM)));      // 20 a worn item
+            Assert.True(Global.NetworkMgr.ReqExtractingItem(Body));
+            Assert.True(Wait(() => Global.ItemMgr.FindItem(Body) == null && Global.HERO.ObjectStatus.ItemScore == 20 && !Global.NetworkMgr.IsNetLock(ENET_LOCK.ITEM)));
+            Assert.True(Global.NetworkMgr.ReqRemoveItem(Weapon));
+            Assert.True(Wait(() => Global.ItemMgr.FindItem(Weapon) == null && Global.HERO.ObjectStatus.ItemScore == 0));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void ACharactersCardShowsItsGuild()
+    {
+        GameServer.Server S = World_();
+        try
+        {
+            Assert.Contains("founded", S.Command("guild Hero Fellows"));
+            Assert.True(Global.NetworkMgr.ReqViewCharacterInfo(Global.HERO.ObjectIdentity.m_Idx));
+            Assert.True(Wait(() => Global.WindowMgr.GetActiveWindow<CCharacterInfoWindow>(EWINDOW_ID.CharacterInfoWindow) != null));
+            Assert.Contains("Fellows", Global.WindowMgr.GetActiveWindow<CCharacterInfoWindow>(EWINDOW_ID.CharacterInfoWindow).m_InfoLabel.text);
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void TheSnsFriendsInvitedComeOnTheFirstPageTheClientAsksFor()
+    {
+        GameServer.Server S = World_();
+        try
+        {
+            Assert.True(Global.NetworkMgr.ReqInsertSocialFriend(EACCOUNT_TYPE.FACEBOOK, "fb2003"));
+            bool bDone = false;
+            Global.FriendMgr.ReqSocialFriendInfo(b => bDone = b);
+            Assert.True(Wait(() => bDone));
+            Assert.Equal(1, Global.FriendMgr.GetSocialFriendCount());
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
     public void ClaimAchievementReward()
     {
         GameServer.Server S = World_();
         try
         {
-            Assert.Equal(0, Global.AchieveMgr.GetAchieve(1).Value.ProcessId);
+            // the day's first entry counts for the running event's login achievement (6): its first step (61) is paid
+            Assert.Equal(1u, Global.AchieveMgr.GetAchieve(6).Value.Progress);
+            Assert.True(Global.NetworkMgr.ReqRewardAchieve(61, 6));
+            Assert.True(Unlocked(ENET_LOCK.ACHIEVE));
+            Assert.Equal(61, Global.AchieveMgr.GetAchieve(6).Value.ProcessId);
+            // a step not reached is not: "Reach level 10" at level 1
+            Assert.Equal(1u, Global.AchieveMgr.GetAchieve(1).Value.Progress);
             Assert.True(Global.NetworkMgr.ReqRewardAchieve(11, 1));
             Assert.True(Unlocked(ENET_LOCK.ACHIEVE));
-            Assert.Equal(11, Global.AchieveMgr.GetAchieve(1).Value.ProcessId);
+            Assert.Equal(0, Global.AchieveMgr.GetAchieve(1).Value.ProcessId);
         }
         finally { S.Stop(); }
     }

@@ -11,7 +11,7 @@ using Xunit;
 // the client's own requests and handlers.
 public class WorldTests
 {
-    const ushort CAPTAIN = 10, FERRYMAN = 20, WOLF_DEN = 1;
+    const ushort CAPTAIN = 10, FERRYMAN = 20, WOLF_DEN = 1, WOLF_PELT = 50, HEALING_POTION = 2;
 
     /// <summary>Frames run while the server's clock (real time) moves on, until Cond or Seconds pass.</summary>
     internal static bool Wait(Func<bool> Cond, double Seconds = 10)
@@ -53,7 +53,7 @@ public class WorldTests
     }
 
     /// <summary>The hero targets the monster and uses its three skills in turn until the client has it dead.</summary>
-    static void Kill(CBaseObject Monster)
+    internal static void Kill(CBaseObject Monster)
     {
         ushort[] Skills = { 101, 102, 103 };
         Global.HERO.SetTarget(Monster);
@@ -101,8 +101,33 @@ public class WorldTests
             Kill(Living(EOBJECT_TYPE.OBJECT_MONSTER)[0]);
             // 10 per level of the level 3 wolf, 1.5 times in the running experience event
             Assert.True(Wait(() => Global.HERO.ObjectInfo.m_Exp == 45));
-            // the wolf's card of the booty table falls, lands and is picked up
+            // the wolf's card of the booty table falls, lands and is picked up, and its pelt (the server's booty table) lands in the bag
             Assert.True(Wait(() => Global.BootyMgr.GetBooty(4) != null && Global.BootyMgr.GetBooty(4).GetAmount() == 1));
+            Assert.True(Wait(() => ServerTests.BagCount(WOLF_PELT) == 1));
+            // the kill moves "Defeat 5 monsters" (achievement 2)
+            Assert.Equal(1u, Global.AchieveMgr.GetAchieve(2).Value.Progress);
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void TheWolfDenClearsWhenItsWolvesFallPaysItsRewardAndClosesIntoTown()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            ToTheWolves();
+            // the hero stands at the den's start point, not where it stood in town
+            Assert.True(Vector3.Distance(new Vector3(30f, 0f, 30f), Global.HERO.Unit.GetPathFinderMovePos()) < 0.5f);
+            long Potions = ServerTests.BagCount(HEALING_POTION);
+            foreach (CBaseObject Wolf in Living(EOBJECT_TYPE.OBJECT_MONSTER))
+                Kill(Wolf);
+            // its goal (3 wolves) reached: the result panel and the reward (indunreward 1: a Healing Potion)
+            Assert.True(Wait(() => Global.WindowMgr.GetActiveWindow<CDungeonWindow>(EWINDOW_ID.DungeonWindow) != null && Global.WindowMgr.GetActiveWindow<CDungeonWindow>(EWINDOW_ID.DungeonWindow).bShowResult));
+            Assert.Equal(3u, Global.InDungeonMgr.MaxProgress);
+            Assert.True(Wait(() => ServerTests.BagCount(HEALING_POTION) == Potions + 1));
+            // the result shows a while, then the den closes and the hero is back in town
+            Assert.True(Wait(() => !Global.InDungeonMgr.IsInDun && Global.HERO != null && Global.SceneMgr.CurrentFieldID == 1000, 20));
         }
         finally { S.Stop(); }
     }
@@ -125,7 +150,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void AWolfTheHeroHitsBitesBackUntilTheHeroFallsAndTheRevivalWindowBringsItBack()
+    public void AWolfTheHeroHitsBitesBackUntilTheHeroFallsAndIsRevivedWhereItFellOrInTown()
     {
         GameServer.Server S = ServerTests.World_();
         try
@@ -142,10 +167,16 @@ public class WorldTests
             // the bites outlast the potions: at 0 the hero falls and the revival window opens
             Assert.True(Wait(() => Global.HERO.ObjectState.IsDie, 30));
             Assert.True(Global.WindowMgr.GetActiveWindow<CFilterWindow>(EWINDOW_ID.EWINDOW_16).IsActive());
-            Assert.True(EngineHost.Click("PopUpRoot/m_PopUpUI/RevivalWindow/m_TownBtn"));
+            Vector3 Fell = Global.HERO.Unit.GetPathFinderMovePos();
+            Assert.True(EngineHost.Click("PopUpRoot/m_PopUpUI/RevivalWindow/m_HereBtn"));
             Assert.True(Wait(() => !Global.HERO.ObjectState.IsDie && Global.HERO.ObjectStatus.m_HP == MaxHp));
             Assert.False(CRevivalWindow.IsOpen());
             Assert.False(Global.WindowMgr.GetActiveWindow<CFilterWindow>(EWINDOW_ID.EWINDOW_16).IsActive());
+            Assert.True(Global.InDungeonMgr.IsInDun);
+            Assert.True(Vector3.Distance(Fell, Global.HERO.Unit.GetPathFinderMovePos()) < 0.5f);
+            // "Town" in a dungeon: revived there, then the dungeon closes and the hero is back in town
+            Assert.True(Global.NetworkMgr.ReqRevive(CRevivalWindow.REVIVE_TOWN));
+            Assert.True(Wait(() => !Global.InDungeonMgr.IsInDun && Global.HERO != null && Global.SceneMgr.CurrentFieldID == 1000));
         }
         finally { S.Stop(); }
     }
@@ -252,6 +283,9 @@ public class WorldTests
             List<EEVENT_WIN_TYPE> Tabs = ContentTests.Tabs(Win);
             foreach (EEVENT_WIN_TYPE T in new[] { EEVENT_WIN_TYPE.GIFT_EVENT_CASH, EEVENT_WIN_TYPE.GIFT_EVENT_CASH_DOUBLE, EEVENT_WIN_TYPE.ACHIEVE })
                 Assert.Contains(T, Tabs);
+            // the achievement event (7) lists the steps of its chain once each: 61 (1 day) and 62 (2 days)
+            Assert.True(Win.m_AchieveEventWin.SetAchieveData(7));
+            Assert.Equal(2, Win.m_AchieveEventWin.m_Grid.DataList.Count);
         }
         finally { S.Stop(); }
     }
