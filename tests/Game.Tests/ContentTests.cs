@@ -178,7 +178,7 @@ public class ContentTests
             Assert.Equal(0, Global.HERO.Money.GetCurrency(Daily));
             Assert.Equal(Cristal, Global.HERO.Money.GetCurrency(EPOINT_TYPE.CRISTAL));
 
-            Assert.True(Global.NetworkMgr.ReqRewardAchieve(11, 1));
+            Assert.True(Global.NetworkMgr.ReqRewardAchieve(61, 6));
             Assert.True(ServerTests.Wait(() => Global.HERO.Money.GetCurrency(Daily) == 50));
             CAchieveWindow Win = Global.WindowMgr.GetDynamicWindow<CAchieveWindow>(EWINDOW_ID.AchieveWindow);
             EngineHost.Frame();
