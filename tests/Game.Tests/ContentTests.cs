@@ -233,6 +233,24 @@ public class ContentTests
         Assert.Equal("", Win.m_MissionInfo[1].m_TitleLabel.text);
     }
 
+    [Fact]
+    public void AMissionClaimCoversTheScreenUntilTheAnswer()
+    {
+        Scene();
+        Hero();
+        ANS_QUESTLIST Quests = new ANS_QUESTLIST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_QUESTLIST), QuestNum = 1 };
+        World.Answer(Quests, new QUEST_INFO() { QuestId = 101, State = (byte)EQUEST_STATE.QUEST_STATE_COMPLETE, Progress = 3 });
+        Global.WindowMgr.GetDynamicWindow<CMissionWindow>(EWINDOW_ID.MISSION);
+        using (World.Peer Srv = new World.Peer())
+        {
+            Assert.True(EngineHost.Click("m_MissionInfo[0]/m_TypeObject[2]"));
+            Assert.Equal((ushort)101, Srv.Read<REQ_QUESTREWARD>(EPAKCETCMD.REQ_QUESTREWARD).QuestId);
+            Assert.True(Global.WindowMgr.WaitingWindow.gameObject.activeSelf);
+        }
+        World.Answer(new ANS_QUESTREWARD() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_QUESTREWARD), QuestId = 101 });
+        Assert.False(Global.WindowMgr.WaitingWindow.gameObject.activeSelf);
+    }
+
     const ushort Inven = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS;
     const ushort ToolSlot = (ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS;
 

@@ -158,6 +158,7 @@ public class CRecvParser_Quest
 	public bool AnsQuestReward(CBuffer PacketBuff)
 	{
 		Global.NetworkMgr.NetUnLock(ENET_LOCK.QUEST);
+		Global.WindowMgr.WaitingWindow.Stop();
 
 		CPacketReader reader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);
 		ANS_QUESTREWARD Ans = reader.Read<ANS_QUESTREWARD>();
