@@ -82,6 +82,9 @@ namespace GameServer
             });
             On(EPAKCETCMD.REQ_CHARACTEREVENT, CharacterEvent);
             On(EPAKCETCMD.REQ_CHARACTERINDUNRANKINGLIST, CharacterIndunRankingList);
+            On(EPAKCETCMD.REQ_TERRITORY, StartTerritory);
+            On(EPAKCETCMD.REQ_TERRITORYREWARD, TerritoryReward);
+            On(EPAKCETCMD.REQ_UPGRADETERRITORY, UpGradeTerritory);
         }
 
         //==================================================================================
@@ -199,7 +202,8 @@ namespace GameServer
         /// <summary>
         /// Every second: events of the calendar that start or end are told to everyone in the map
         /// (server events inserted and erased, achievement events by SYN_ACHIEVEEVENTLIST, gifts and
-        /// cash item events by their lists); at midnight the territory counts start again.
+        /// cash item events by their lists); at midnight the territory counts start again; a started
+        /// territory whose time is over is told (SYN_NOTICETERRITORY).
         /// </summary>
         void TickEvents()
         {
@@ -241,6 +245,10 @@ namespace GameServer
                     SendAttendList(C);
                 }
             }
+            foreach (Connection C in InMap)
+                foreach (ushort Type in new List<ushort>(C.Character.Territories.Keys))
+                    if (C.Character.Territories[Type].State == 1 && TerritoryOf(C.Character, Type).State == 2)
+                        Send(C, new SYN_NOTICETERRITORY { Header = H(EPAKCETCMD.SYN_NOTICETERRITORY), Type = Type });
         }
 
         //==================================================================================
@@ -295,25 +303,129 @@ namespace GameServer
             Send(C, new ANS_CHARACTERINDUNRANKINGLIST { Header = H(EPAKCETCMD.ANS_CHARACTERINDUNRANKINGLIST, C.Character == null ? ERR_FAIL : (short)0), RankingType = Req.RankingType, Page = Req.Page, PageSize = RANKING_PAGE, Rank = Mine, RankingNum = (uint)Page.Count }, Page);
         }
 
-        /// <summary>ANS_TERRITORYLIST: a territory per territorydef type, at the highest grade the character's level reaches, with today's count.</summary>
+        /// <summary>ANS_TERRITORYLIST: a territory per territorydef type, at the grade the character built, with today's count.</summary>
         void SendTerritoryList(Connection C)
         {
-            Character Ch = C.Character;
-            SortedDictionary<ushort, ushort> Grades = new SortedDictionary<ushort, ushort>();
+            SortedSet<ushort> Types = new SortedSet<ushort>();
             foreach (Dictionary<string, string> R in State.TerritoryDef.Rows)
-            {
-                ushort Type = (ushort)Table.Num(R, "Type"), Grade = (ushort)Table.Num(R, "Grade");
-                if (!Grades.ContainsKey(Type)) Grades[Type] = 0;
-                if (Table.Num(R, "Lev") <= Ch.Lev && Grade > Grades[Type]) Grades[Type] = Grade;
-            }
+                Types.Add((ushort)Table.Num(R, "Type"));
             List<CHARACTER_TERRITORY> L = new List<CHARACTER_TERRITORY>();
-            foreach (KeyValuePair<ushort, ushort> T in Grades)
-            {
-                ushort Count;
-                Ch.TerritoryCount.TryGetValue(T.Key, out Count);
-                L.Add(new CHARACTER_TERRITORY { Type = T.Key, Grade = T.Value, State = 0, LeftTime = 0f, Count = Count });
-            }
+            foreach (ushort Type in Types)
+                L.Add(TerritoryOf(C.Character, Type));
             Send(C, new ANS_TERRITORYLIST { Header = H(EPAKCETCMD.ANS_TERRITORYLIST), TerritoryNum = (ushort)L.Count }, L);
+        }
+
+        /// <summary>The character's territory of Type with today's count; a started one whose time is over waits for its reward now.</summary>
+        CHARACTER_TERRITORY TerritoryOf(Character Ch, ushort Type)
+        {
+            CHARACTER_TERRITORY T;
+            if (!Ch.Territories.TryGetValue(Type, out T))
+                T = new CHARACTER_TERRITORY { Type = Type };
+            if (T.State == 1)
+            {
+                T.LeftTime = (float)Math.Max(0, (Ch.TerritoryDone[Type] - DateTime.UtcNow).TotalSeconds);
+                if (T.LeftTime == 0)
+                    T.State = 2;
+                Ch.Territories[Type] = T;
+            }
+            Ch.TerritoryCount.TryGetValue(Type, out T.Count);
+            return T;
+        }
+
+        /// <summary>The territorydef row of Type at Grade (null: no such grade).</summary>
+        Dictionary<string, string> TerritoryDefOf(ushort Type, long Grade)
+        {
+            return State.TerritoryDef.Rows.Find(R => Table.Num(R, "Type") == Type && Table.Num(R, "Grade") == Grade);
+        }
+
+        /// <summary>REQ_TERRITORY: a built, idle territory starts; after its grade's Time (seconds) its reward waits. Not built: ERR_NOT_FOUND; not idle: ERR_EXISTS.</summary>
+        void StartTerritory(Connection C, byte[] P)
+        {
+            REQ_TERRITORY Req = Read<REQ_TERRITORY>(P);
+            Character Ch = C.Character;
+            CHARACTER_TERRITORY T = Ch == null ? new CHARACTER_TERRITORY() : TerritoryOf(Ch, Req.Type);
+            Dictionary<string, string> Def = Ch == null || T.Grade == 0 ? null : TerritoryDefOf(Req.Type, T.Grade);
+            short Rtn = Def == null ? ERR_NOT_FOUND : (T.State != 0 ? ERR_EXISTS : (short)0);
+            ANS_TERRITORY Ans = new ANS_TERRITORY { Header = H(EPAKCETCMD.ANS_TERRITORY, Rtn), Type = Req.Type };
+            if (Rtn == 0)
+            {
+                T.State = 1;
+                Ans.LeftTime = T.LeftTime = Table.Num(Def, "Time");
+                Ch.Territories[Req.Type] = T;
+                Ch.TerritoryDone[Req.Type] = DateTime.UtcNow.AddSeconds(T.LeftTime);
+            }
+            Send(C, Ans);
+        }
+
+        /// <summary>REQ_TERRITORYREWARD: a territory whose reward waits gives its grade's territoryrewardlist row and is idle again. No reward waiting: ERR_NOT_FOUND; an item with the bag full: ERR_FULL.</summary>
+        void TerritoryReward(Connection C, byte[] P)
+        {
+            REQ_TERRITORY Req = Read<REQ_TERRITORY>(P);
+            Character Ch = C.Character;
+            CHARACTER_TERRITORY T = Ch == null ? new CHARACTER_TERRITORY() : TerritoryOf(Ch, Req.Type);
+            Dictionary<string, string> Reward = State.TerritoryReward.Find("RewardListId", Table.Num(TerritoryDefOf(Req.Type, T.Grade), "RewardListId"));
+            short Rtn = Ch == null || T.State != 2 ? ERR_NOT_FOUND
+                : (Table.Num(Reward, "Type") == (long)EPROPERTY_TYPE.ITEM && State.FreeSlot(Ch) == 0 ? ERR_FULL : (short)0);
+            List<ITEM_INFO> Items = new List<ITEM_INFO>();
+            List<POINT_INFO> Points = new List<POINT_INFO>();
+            List<BOOTY_INFO> Booty = new List<BOOTY_INFO>();
+            if (Rtn == 0)
+            {
+                if (Reward != null)
+                    Pay(Ch, (int)Table.Num(Reward, "Type"), (ushort)Table.Num(Reward, "Id"), Table.Num(Reward, "Amount"), Items, Points, Booty);
+                T.State = 0;
+                T.LeftTime = 0f;
+                Ch.Territories[Req.Type] = T;
+            }
+            Send(C, new ANS_TERRITROYREWARD { Header = H(EPAKCETCMD.ANS_TERRITROYREWARD, Rtn), Type = Req.Type, ItemNum = (ushort)Items.Count, PointNum = (ushort)Points.Count, BootyNum = (ushort)Booty.Count }, Items, Points, Booty);
+        }
+
+        /// <summary>What the character holds of a territorymateriallist row: items in the bag, a point balance or a booty.</summary>
+        long Held(Character Ch, Dictionary<string, string> Material)
+        {
+            ushort Id = (ushort)Table.Num(Material, "Id");
+            BOOTY_INFO B;
+            switch ((EPROPERTY_TYPE)Table.Num(Material, "Type"))
+            {
+                case EPROPERTY_TYPE.ITEM: return HeldInBag(Ch, Id);
+                case EPROPERTY_TYPE.POINT: return Ch.Point(Id);
+                case EPROPERTY_TYPE.BOOTY: return Ch.Booty.TryGetValue(Id, out B) ? B.Amount : 0;
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// REQ_UPGRADETERRITORY: an idle territory goes a grade up: the next grade's territorydef row
+        /// names the level it needs and its materials (territorymateriallist), which are paid. No next
+        /// grade: ERR_FULL; not idle: ERR_EXISTS; level or a material short: ERR_NOT_ENOUGH.
+        /// </summary>
+        void UpGradeTerritory(Connection C, byte[] P)
+        {
+            REQ_TERRITORY Req = Read<REQ_TERRITORY>(P);
+            Character Ch = C.Character;
+            CHARACTER_TERRITORY T = Ch == null ? new CHARACTER_TERRITORY() : TerritoryOf(Ch, Req.Type);
+            Dictionary<string, string> Next = Ch == null ? null : TerritoryDefOf(Req.Type, T.Grade + 1);
+            List<Dictionary<string, string>> Materials = Next == null ? null
+                : State.TerritoryMaterial.Rows.FindAll(R => Table.Num(R, "MaterialListId") == Table.Num(Next, "MaterialListId"));
+            short Rtn = Ch == null ? ERR_FAIL : (Next == null ? ERR_FULL : (T.State != 0 ? ERR_EXISTS
+                : (Ch.Lev < Table.Num(Next, "Lev") || Materials.Exists(R => Held(Ch, R) < Table.Num(R, "Amount")) ? ERR_NOT_ENOUGH : (short)0)));
+            List<ITEM_INFO> Items = new List<ITEM_INFO>();
+            List<POINT_INFO> Points = new List<POINT_INFO>();
+            List<BOOTY_INFO> Booty = new List<BOOTY_INFO>();
+            if (Rtn == 0)
+            {
+                foreach (Dictionary<string, string> R in Materials)
+                {
+                    int Type = (int)Table.Num(R, "Type");
+                    if (Type == (int)EPROPERTY_TYPE.ITEM)
+                        Items.AddRange(TakeFromBag(Ch, (ushort)Table.Num(R, "Id"), Table.Num(R, "Amount")));
+                    else
+                        Pay(Ch, Type, (ushort)Table.Num(R, "Id"), -Table.Num(R, "Amount"), Items, Points, Booty);
+                }
+                T.Grade++;
+                Ch.Territories[Req.Type] = T;
+            }
+            Send(C, new ANS_UPGRADETERRITORY { Header = H(EPAKCETCMD.ANS_UPGRADETERRITORY, Rtn), Type = Req.Type, Grade = T.Grade, ItemNum = (ushort)Items.Count, PointNum = (ushort)Points.Count, BootyNum = (ushort)Booty.Count }, Items, Points, Booty);
         }
     }
 }

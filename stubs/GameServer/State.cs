@@ -101,6 +101,9 @@ namespace GameServer
         public Dictionary<string, int> EventBuys = new Dictionary<string, int>();
         /// <summary>Territories run today, by type.</summary>
         public Dictionary<ushort, ushort> TerritoryCount = new Dictionary<ushort, ushort>();
+        /// <summary>The territories by type (Grade 0: none built yet; State 0 idle, 1 started, 2 its reward waits) and when each started one is done.</summary>
+        public Dictionary<ushort, CHARACTER_TERRITORY> Territories = new Dictionary<ushort, CHARACTER_TERRITORY>();
+        public Dictionary<ushort, DateTime> TerritoryDone = new Dictionary<ushort, DateTime>();
         /// <summary>The influences on the character (by InfluenceId) until they run out.</summary>
         public Dictionary<ushort, Buff> Buffs = new Dictionary<ushort, Buff>();
 
@@ -337,7 +340,7 @@ namespace GameServer
         }
 
         public Table SkillDef, MonsterDef, Influences, QuestDef, QuestProcess, QuestReward;
-        public Table IndunDef, ArenaEvent, CharacterEvent, TerritoryDef, GuildBoss, AttendDef, AttendReward, LivingContents, LivingBait, Catches, IndunFields;
+        public Table IndunDef, ArenaEvent, CharacterEvent, TerritoryDef, TerritoryMaterial, TerritoryReward, GuildBoss, AttendDef, AttendReward, LivingContents, LivingBait, Catches, IndunFields;
         /// <summary>The regen table of the server (World/regen.tsv): where NPCs and monsters stand.</summary>
         public readonly List<Spawn> Spawns = new List<Spawn>();
         public Table AchieveDef, AchieveProcess, AchieveReward, CashProduct, ItemMaking, ItemBox, ItemMarket, BootyDef, BootyExpTable, BootyExpPrice;
@@ -355,6 +358,8 @@ namespace GameServer
             ArenaEvent = Table.Load(DataDir, "arenaevent");
             CharacterEvent = Table.Load(DataDir, "characterevent");
             TerritoryDef = Table.Load(DataDir, "territorydef");
+            TerritoryMaterial = Table.Load(DataDir, "territorymateriallist");
+            TerritoryReward = Table.Load(DataDir, "territoryrewardlist");
             GuildBoss = Table.Load(DataDir, "guildboss");
             AttendDef = Table.Load(DataDir, "attenddef");
             AttendReward = Table.Load(DataDir, "attendrewardlist");

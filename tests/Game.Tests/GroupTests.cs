@@ -125,15 +125,56 @@ public class GroupTests
         World.Hero(new[] { new ITEM_INFO { Idx = 1, ItemId = 2, Pos = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS, Amount = 30 } });
         Global.TerritoryMgr.Set(new CHARACTER_TERRITORY { Type = 0, Grade = 1, Count = 2 });
         CTerritoryWindow Win = Global.WindowMgr.GetDynamicWindow<CTerritoryWindow>(EWINDOW_ID.TerritoryWindow);
-        Assert.Equal("Territory 1  Grade 1/3  Today 2  Can be upgraded", Win.m_ListLabel.text);
+        Func<string> Line = () => ((CTerritoryCell)Win.m_Grid.CellListData[0]).m_Label.text;
+        Assert.Equal("Territory 1  Grade 1/3  Today 2  Can be upgraded", Line());
 
         // grade 3 needs level 50; a running territory tells its time
         Global.TerritoryMgr.Set(new CHARACTER_TERRITORY { Type = 0, Grade = 2 });
         Win.UpdateLevelUp();
-        Assert.Equal("Territory 1  Grade 2/3  Today 0", Win.m_ListLabel.text);
+        Assert.Equal("Territory 1  Grade 2/3  Today 0", Line());
         Global.TerritoryMgr.Start(0, 90f);
         Win.UpdateLevelUp();
-        Assert.EndsWith("In progress, 90s left", Win.m_ListLabel.text);
+        Assert.EndsWith("In progress, 90s left", Line());
+    }
+
+    [Fact]
+    public void ATerritoryIsBuiltForItsPriceStartedAndPaysItsRewardWhenDone()
+    {
+        const string CELL = "WindowRoot/m_SystemUIRoot/TerritoryWindow/m_Grid/Cell0/";
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            HeroMenu().OnShowTerritory();
+            Assert.True(Wait(() => Label(CELL + "m_Label") == "Territory 1  Grade 0/3  Today 0  Can be upgraded"));
+            long Gold = Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD);
+
+            // nothing built yet starts nothing
+            Assert.True(EngineHost.Click(CELL + "StartBtn"));
+            Assert.True(Wait(() => EngineHost.Dump(true).Contains(IGlobal.DataMgr.GetErrorText(GameServer.Server.ERR_NOT_FOUND))));
+            // grade 1 for the 100 gold of its material list; grade 2 asks for level 5
+            Assert.True(EngineHost.Click(CELL + "UpgradeBtn"));
+            Assert.True(Wait(() => Label(CELL + "m_Label") == "Territory 1  Grade 1/3  Today 0"));
+            Assert.Equal(Gold - 100, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));
+            Assert.True(EngineHost.Click(CELL + "UpgradeBtn"));
+            Assert.True(Wait(() => EngineHost.Dump(true).Contains(IGlobal.DataMgr.GetErrorText(GameServer.Server.ERR_NOT_ENOUGH))));
+            Assert.Equal(Gold - 100, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));
+
+            // started for its 10 s; no reward before it is done
+            Assert.True(EngineHost.Click(CELL + "StartBtn"));
+            Assert.True(Wait(() => Label(CELL + "m_Label").EndsWith("In progress, 10s left")));
+            uint Potions = Global.ItemMgr.GetItemCount_Inven(2);
+            Assert.True(EngineHost.Click(CELL + "RewardBtn"));
+            Assert.True(Wait(() => !Global.NetworkMgr.IsNetLock(ENET_LOCK.TERRITORY)));
+            Assert.Equal(Potions, Global.ItemMgr.GetItemCount_Inven(2));
+
+            // its time passes: the server tells, and the reward (10 healing potions) comes into the bag
+            lock (S.Lock) S.State.Characters.Values.Single(c => c.Name == "Hero").TerritoryDone[0] = DateTime.UtcNow;
+            Assert.True(Wait(() => Label(CELL + "m_Label").EndsWith("Reward waiting")));
+            Assert.True(EngineHost.Click(CELL + "RewardBtn"));
+            Assert.True(Wait(() => Global.ItemMgr.GetItemCount_Inven(2) == Potions + 10));
+            Assert.Equal("Territory 1  Grade 1/3  Today 0", Label(CELL + "m_Label"));
+        }
+        finally { S.Stop(); }
     }
 
     [Fact]

@@ -257,17 +257,6 @@ public class WorldTests
     }
 
     [Fact]
-    public void TheTerritoriesComeAtTheGradeTheHerosLevelReaches()
-    {
-        GameServer.Server S = ServerTests.World_();
-        try
-        {
-            Assert.True(Wait(() => Global.TerritoryMgr.Get(0).Value.Grade == 1));
-        }
-        finally { S.Stop(); }
-    }
-
-    [Fact]
     public void TheHeroMenusRankingAsksTheServerAndListsTheHeroWithItsGearScore()
     {
         GameServer.Server S = ServerTests.World_();

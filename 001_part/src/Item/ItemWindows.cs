@@ -1150,7 +1150,7 @@ public class CTerritoryWindow : CWindow
     const uint TEXT_REWARD = 945;       // "Reward waiting"
 
     public UILabel m_LevelLabel;
-    public UILabel m_ListLabel;
+    public UIReuseGrid m_Grid;
 
     public override void OnActive(bool bActive)
     {
@@ -1168,18 +1168,17 @@ public class CTerritoryWindow : CWindow
         Global.TerritoryMgr.CheckUpgradeNew();
     }
 
-    /// <summary>A line per territory with grades in the table.</summary>
+    /// <summary>A cell per territory with grades in the table: its line and its buttons.</summary>
     void UpdateList()
     {
-        StringBuilder Str = new StringBuilder();
+        m_Grid.ClearItem(false);
         for (int i = 0; i < IGlobal.DataMgr.GetTerritoryMax(); i++)
         {
             PacketDataDef.CHARACTER_TERRITORY Row = Global.TerritoryMgr.Get((ushort)i).Value;
             int Max = IGlobal.DataMgr.GetTerritoryMax(Row.Type);
             if (Max == 0)
                 continue;
-            if (Str.Length > 0)
-                Str.AppendLine();
+            StringBuilder Str = new StringBuilder();
             Str.AppendFormat(IGlobal.DataMgr.GetInterFaceText(TEXT_ROW), Row.Type + 1, Row.Grade, Max, Row.Count);
             if (Row.State == 1)
                 Str.Append("  ").AppendFormat(IGlobal.DataMgr.GetInterFaceText(TEXT_RUNNING), Row.LeftTime);
@@ -1187,9 +1186,44 @@ public class CTerritoryWindow : CWindow
                 Str.Append("  ").Append(IGlobal.DataMgr.GetInterFaceText(TEXT_REWARD));
             else if (Global.HERO != null && Global.TerritoryMgr.IsUpGrade(Row.Type))
                 Str.Append("  ").Append(IGlobal.DataMgr.GetInterFaceText(TEXT_UPGRADE));
+            m_Grid.AddItem(new CTerritoryCellData { m_Type = Row.Type, m_Text = Str.ToString() });
         }
-        m_ListLabel.text = Str.ToString();
+        m_Grid.UpdateAllCellData();
     }
+}
+
+/// <summary>A territory of the territory page: its line, and the buttons that start it, take its reward and upgrade it.</summary>
+public class CTerritoryCell : UIReuseScrollViewCell
+{
+    public UILabel m_Label;
+
+    CTerritoryCellData m_Data;
+
+    public override void UpdateData(IReuseCellData CellData)
+    {
+        base.UpdateData(CellData);
+        m_Data = CellData as CTerritoryCellData;
+        if (m_Data != null)
+            m_Label.text = m_Data.m_Text;
+    }
+
+    public void OnStartBtn() { Request(PacketDef.EPAKCETCMD.REQ_TERRITORY); }
+    public void OnRewardBtn() { Request(PacketDef.EPAKCETCMD.REQ_TERRITORYREWARD); }
+    public void OnUpgradeBtn() { Request(PacketDef.EPAKCETCMD.REQ_UPGRADETERRITORY); }
+
+    /// <summary>Asks the server about this territory; the waiting cover stays up until the answer.</summary>
+    void Request(PacketDef.EPAKCETCMD Cmd)
+    {
+        if (m_Data != null && Global.NetworkMgr.ReqTerritory(Cmd, m_Data.m_Type))
+            Global.WindowMgr.WaitingWindow.Play(true, true, false, null);
+    }
+}
+
+public class CTerritoryCellData : IReuseCellData
+{
+    public ushort m_Type;
+    public string m_Text;
+    public int Index { get; set; }
 }
 
 /// <summary>The transform page: the transform booty the hero holds.</summary>

@@ -691,6 +691,15 @@ public class CNetworkManager : CTcp
         return Request(ENET_LOCK.TERRITORY, Packet);
     }
 
+    /// <summary>A territory request (REQ_TERRITORY start, REQ_TERRITORYREWARD, REQ_UPGRADETERRITORY) for the territory Type (TERRITORY lock, freed by its answer).</summary>
+    public bool ReqTerritory(EPAKCETCMD Cmd, ushort Type)
+    {
+        REQ_TERRITORY Packet = new REQ_TERRITORY();
+        Packet.Header = Header(Cmd);
+        Packet.Type = Type;
+        return Request(ENET_LOCK.TERRITORY, Packet);
+    }
+
     public bool ReqGiftList()
     {
         REQ_GIFTLIST Packet = new REQ_GIFTLIST();

@@ -954,6 +954,7 @@ public class CRecvParser_Item
 	/// <summary>A territory started (or was skipped to its end); its cost is paid.</summary>
 	public bool AnsTerritory(CBuffer PacketBuff)
 	{
+		Global.NetworkMgr.NetUnLock(ENET_LOCK.TERRITORY);
 		Global.WindowMgr.WaitingWindow.Stop();
 
 		CPacketReader reader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);
@@ -980,6 +981,7 @@ public class CRecvParser_Item
 	/// <summary>A territory's reward was taken: the territory is idle again, the reward comes in.</summary>
 	public bool AnsTerritoryReward(CBuffer PacketBuff)
 	{
+		Global.NetworkMgr.NetUnLock(ENET_LOCK.TERRITORY);
 		Global.WindowMgr.WaitingWindow.Stop();
 
 		CPacketReader reader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);
@@ -1012,6 +1014,7 @@ public class CRecvParser_Item
 	/// <summary>A territory was upgraded; what it cost is spent.</summary>
 	public bool AnsUpGradeTerritory(CBuffer PacketBuff)
 	{
+		Global.NetworkMgr.NetUnLock(ENET_LOCK.TERRITORY);
 		Global.WindowMgr.WaitingWindow.Stop();
 
 		CPacketReader reader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);
@@ -1019,10 +1022,12 @@ public class CRecvParser_Item
 		if (IsError(Ans.Header))
 			return true;
 
+		ITEM_INFO[] Items = ReadArray<ITEM_INFO>(reader, Ans.ItemNum);
 		POINT_INFO[] Points = ReadArray<POINT_INFO>(reader, Ans.PointNum);
 		BOOTY_INFO[] Booty = ReadArray<BOOTY_INFO>(reader, Ans.BootyNum);
 
 		Global.TerritoryMgr.LevelUp(Ans.Type, Ans.Grade);
+		ApplyItemInfo(Items);
 		ApplyPointInfo(Points);
 		ApplyBootyInfo(Booty);
 		RedrawTerritory();

@@ -146,6 +146,8 @@ public struct STerritoryDef
     public ushort Grade;
     public ushort Lev;
     public ushort MaterialListId;
+    public uint Time;               // seconds a start of the territory at this grade takes
+    public ushort RewardListId;     // STerritoryRewardList: what it gives then
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
@@ -161,4 +163,7 @@ public struct STerritoryMaterialList
 public struct STerritoryRewardList
 {
     public ushort RewardListId;
+    public byte Type;               // EPROPERTY_TYPE
+    public ushort Id;
+    public uint Amount;
 }

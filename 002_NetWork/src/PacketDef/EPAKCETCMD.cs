@@ -262,6 +262,9 @@ namespace PacketDef
     REQ_DECOMPOSE_ITEM                       = 3070,    // the workshop's decompose (answered by ANS_DECOMPOSE_ITEM)
     REQ_ALCHEMY_ITEM                         = 3071,    // the alchemy window's exchange (answered by ANS_ALCHEMY_ITEM)
     REQ_ENHANCE_ITEM                         = 3072,    // the workshop's enhance (answered by ANS_ENHANCE_ITEM)
+    REQ_TERRITORY                            = 3077,    // the territory window's start (answered by ANS_TERRITORY)
+    REQ_TERRITORYREWARD                      = 3078,    // the territory window's reward (answered by ANS_TERRITROYREWARD)
+    REQ_UPGRADETERRITORY                     = 3079,    // the territory window's upgrade (answered by ANS_UPGRADETERRITORY)
 
     // cheat
     ANS_CHEATMOVEMAP                         = 4000,

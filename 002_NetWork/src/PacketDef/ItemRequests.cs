@@ -125,6 +125,14 @@ namespace PacketDef
     public Byte PriceType;
   }
 
+  /// <summary>REQ_TERRITORY (start), REQ_TERRITORYREWARD and REQ_UPGRADETERRITORY: the territory Type they act on.</summary>
+  [StructLayout(LayoutKind.Sequential, Pack = 1)]
+  public struct REQ_TERRITORY
+  {
+    public USERPACKET_HEADER Header;
+    public UInt16 Type;
+  }
+
   [StructLayout(LayoutKind.Sequential, Pack = 1)]
   public struct REQ_GIFTLIST
   {

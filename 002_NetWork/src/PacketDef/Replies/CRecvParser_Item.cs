@@ -406,13 +406,14 @@ namespace PacketDef
     public UInt16 Type;
   }
 
-  /// <summary>ANS_UPGRADETERRITORY: territory Type is now Grade; then PointNum POINT_INFO, BootyNum BOOTY_INFO spent.</summary>
+  /// <summary>ANS_UPGRADETERRITORY: territory Type is now Grade; then ItemNum ITEM_INFO, PointNum POINT_INFO, BootyNum BOOTY_INFO spent.</summary>
   [StructLayout(LayoutKind.Sequential, Pack = 1)]
   public struct ANS_UPGRADETERRITORY
   {
     public USERPACKET_HEADER Header;
     public UInt16 Type;
     public UInt16 Grade;
+    public UInt16 ItemNum;
     public UInt16 PointNum;
     public UInt16 BootyNum;
   }
