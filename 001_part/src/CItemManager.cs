@@ -1279,6 +1279,14 @@ public class CItemManager
                     }
                 }
                 break;
+            // Special items worn in a slot of their own: the living-contents tool (its limit names
+            // EQUIP_SLOT_LIVING_CONTENTS) and the VIP item (EQUIP_SLOT_VIP).
+            case EITEM_TYPE.ITEM_TYPE_SPECIAL:
+                {
+                    if (Item.ItemLimit.HasValue && (Item.ItemLimit.Value.Equip < (int)EITEM_EQUIP.EQUIP_SLOT_END || Item.ItemLimit.Value.Equip == (int)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS))
+                        Result = UseEquip(Item);
+                }
+                break;
             // 소비품
             case EITEM_TYPE.ITEM_TYPE_POTION:
                 {

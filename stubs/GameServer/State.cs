@@ -484,7 +484,7 @@ namespace GameServer
             ItemRow Def = Row(ItemId);
             if (Def.Vehicle)
                 return (int)EITEM_EQUIP.EQUIP_SLOT_PET;   // a mount is ridden from the pet slot
-            if (Def.LimitEquip >= 0 && Def.LimitEquip < (int)EITEM_EQUIP.EQUIP_SLOT_END && Def.Type >= 1 && Def.Type <= 11)
+            if (Def.LimitEquip >= 0 && Def.LimitEquip < (int)EITEM_EQUIP.EQUIP_SLOT_END && (Def.Type >= 1 && Def.Type <= 11 || Def.Type == (ushort)EITEM_TYPE.ITEM_TYPE_SPECIAL))
                 return Def.LimitEquip;
             switch ((EITEM_TYPE)Def.Type)
             {

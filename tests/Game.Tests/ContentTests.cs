@@ -313,6 +313,25 @@ public class ContentTests
     }
 
     [Fact]
+    public void ThePicksTooltipEquipsItInTheToolSlotInPlaceOfTheRod()
+    {
+        Scene();
+        ContentTests.Hero(Item(1, 950, ToolSlot, 1), Item(2, 951, Inven, 1));
+        using (World.Peer Srv = new World.Peer())
+        {
+            Global.ItemMgr.ShowToolTip(Global.ItemMgr.FindItem(Inven), EITEM_TOOL_TIP_TYPE.ITEM_TIP_BASIC);
+            Assert.True(EngineHost.Click("PopUpRoot/m_PopUpUI/WINDOW_ITEM_INFO/m_CenterPos/ItemToolTip/m_TipButtons[3]"));
+            REQ_EQUIPITEM Req = Srv.Read<REQ_EQUIPITEM>(EPAKCETCMD.REQ_EQUIP_ITEM);
+            Assert.Equal(ToolSlot, Req.SrcPos);
+            Assert.Equal(Inven, Req.DestPos);
+        }
+        World.Answer(new ANS_EQUIPITEM { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_EQUIP_ITEM), SrcPos = ToolSlot, DestPos = Inven });
+        EngineHost.RunFrames(5);
+        Assert.Equal((ushort)951, Global.ItemMgr.FindItem(ToolSlot).m_ItemDefID);
+        Assert.Equal((ushort)950, Global.ItemMgr.FindItem(Inven).m_ItemDefID);
+    }
+
+    [Fact]
     public void TheGuideStartsAtItsSavedStepAndASkipSavesItComplete()
     {
         Scene();

@@ -98,6 +98,26 @@ public class ItemTests
     }
 
     [Fact]
+    public void TheVipBadgeWornMakesTheHeroAVipWhosePotionNoticeOpensThePotionShop()
+    {
+        World.GameScene();
+        Hero(Info(1, 61, Inven, 1));
+        const ushort Vip = (ushort)EITEM_EQUIP.EQUIP_SLOT_VIP;
+        using (World.Peer Srv = new World.Peer())
+        {
+            Assert.True(Global.ItemMgr.ItemUse(Inven));
+            REQ_EQUIPITEM Req = Srv.Read<REQ_EQUIPITEM>(EPAKCETCMD.REQ_EQUIP_ITEM);
+            Assert.Equal(Vip, Req.SrcPos);
+            Assert.Equal(Inven, Req.DestPos);
+            World.Answer(new ANS_EQUIPITEM() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_EQUIP_ITEM), SrcPos = Vip, DestPos = Inven });
+            Assert.True(Global.VipMgr.IsVip());
+
+            Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.WINDOW_BOTTOM).OnPotionAlarmMoveClick();
+            Assert.Equal((ushort)203, Srv.Read<REQ_NPCSHOPITEMLIST>(EPAKCETCMD.REQ_NPC_SHOP_ITEMLIST).ShopId);
+        }
+    }
+
+    [Fact]
     public void TheTooltipShowsNameGradeAndTheButtonsOfTheItemsType()
     {
         World.GameScene();

@@ -72,7 +72,7 @@ public class WorldTests
         try
         {
             // the town: its NPCs, the nearest of which the bottom bar's next-target button picks
-            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 3));
+            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 4));
             Assert.Empty(Living(EOBJECT_TYPE.OBJECT_MONSTER));
             Assert.True(EngineHost.Click("WindowRoot/m_BaseUIRoot/EWINDOW_9/NextTarget"));
             Assert.Equal("Camp Captain", Global.WindowMgr.GetActiveWindow<CTargetWindow>(EWINDOW_ID.TARGET).m_NameLabel.text);
@@ -195,7 +195,7 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
-            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 3));
+            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 4));
             // the captain's quests are taken only after talking to it
             Assert.True(Global.NetworkMgr.ReqAddQuest(101));
             Assert.True(Global.NetworkMgr.ReqNpcTalk(Npc(CAPTAIN).GetId()));
@@ -223,7 +223,7 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
-            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 3));
+            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 4));
             Global.NetworkMgr.ReqNpcTalk(Npc(CAPTAIN).GetId());
             TakeQuest(101);
             Assert.True(Global.NetworkMgr.ReqQuestReward(101));
