@@ -535,5 +535,6 @@ public class CSoundAction : MonoBehaviour
 /// <summary>File ids (file list) of the sound effects the windows play by name.</summary>
 public enum SOUND_EFFECT : uint
 {
-    OTHER_03 = 9103,        // item extracted (CExtractWindow)
+    OTHER_03 = 9103,        // item extracted (CExtractWindow), enhanced (ANS_ENHANCE_ITEM)
+    OTHER_04 = 9104,        // an enhance that failed (ANS_ENHANCE_ITEM)
 }

@@ -133,6 +133,9 @@ public class ItemWindowTests
             Assert.Equal(1, Global.ItemMgr.FindItem(Worn).GetEnhanced());
             Assert.Equal(900, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));
             Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.ITEM));
+            // its sound, by its file id
+            Assert.True(EngineHost.RunUntil(() => IGlobal.SoundAction.m_SESource != null && IGlobal.SoundAction.m_SESource.lastPlayedClip != null
+                && IGlobal.SoundAction.m_SESource.lastPlayedClip.name == "sfx_item_success", 100));
         }
     }
 

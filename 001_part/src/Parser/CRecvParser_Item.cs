@@ -521,7 +521,7 @@ public class CRecvParser_Item
 		Global.ItemMgr.UIReset(Ans.ItemInfo.Pos < (ushort)EITEM_EQUIP.EQUIP_SLOT_END, true);
 		RedrawWorkshop(Item);
 
-		IGlobal.SoundAction.PlaySFX(Ans.bSuccess != 0 ? "OTHER_03" : "OTHER_04");
+		IGlobal.SoundAction.PlaySFX((uint)(Ans.bSuccess != 0 ? SOUND_EFFECT.OTHER_03 : SOUND_EFFECT.OTHER_04));
 		return true;
 	}
 
