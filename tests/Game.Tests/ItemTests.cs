@@ -131,7 +131,7 @@ public class ItemTests
         Assert.Equal("Iron Sword", Tip.m_ItemName.text);
         Assert.Equal("Rare", Tip.m_ItemGrade.text);
         // A weapon: level up, enhance, equip and drop; no decompose without its attribute.
-        Assert.Equal(new[] { "Level Up", null, "Enhance", "Equip" }, Shown(Tip));
+        Assert.Equal(new[] { "Level Up", null, "Enhance", "Equip/Unequip" }, Shown(Tip));
         Assert.True(Tip.m_Delete.gameObject.activeSelf);
 
         // A box has no grade line, and use and drop buttons.

@@ -38,9 +38,12 @@ public class ItemWindowTests
         {
             Click("WindowRoot/m_SystemUIRoot/EquipmentWindow/m_SlotPos[4]/ItemIcon2D");
             Center = Global.WindowMgr.GetActiveWindow<CItemInfoWindow>(EWINDOW_ID.WINDOW_ITEM_INFO).CToolTip;
-            Click(Tip + "m_Tap/Tab1");
         }));
+        // the All tab it opens on lists the stats of the item, never polished
         Assert.Equal("Stats", Center.m_AbilityTitle.text);
+        Assert.StartsWith("Physical attack +12", Center.m_AbilityLabel.text);
+        Click(Tip + "m_Tap/Tab1");
+        Assert.Equal("Base stats", Center.m_AbilityTitle.text);
         Assert.StartsWith("Physical attack +12", Center.m_AbilityLabel.text);
         Click(Tip + "m_Tap/Tab4");
         Assert.False(Center.m_TabBtn[1].value);

@@ -162,7 +162,17 @@ public class CItem
     {
         m_PolishingAbilityId = Ability;
         m_PolishingCount = Count;
-        m_PolishingAbility = (Ability != 0) ? IGlobal.DataMgr.GetItemAbilitybyDic(Ability) : null;
+        // never polished: every ability at 0, so the tooltip's All tab still lists the item's stats
+        m_PolishingAbility = (Ability != 0) ? IGlobal.DataMgr.GetItemAbilitybyDic(Ability) : ZeroAbility();
+    }
+
+    /// <summary>A table with every ability type at 0 (the sums index every key).</summary>
+    static Dictionary<EITEMABILITY_TYPE, float> ZeroAbility()
+    {
+        Dictionary<EITEMABILITY_TYPE, float> Table = new Dictionary<EITEMABILITY_TYPE, float>(ItemAbilityComparer.Instance);
+        for (int t = 0; t < (int)EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_MAX; ++t)
+            Table[(EITEMABILITY_TYPE)t] = 0;
+        return Table;
     }
 
     public Dictionary<EITEMABILITY_TYPE, float> GetItemPolishingAbility() { return m_PolishingAbility; }
@@ -184,11 +194,7 @@ public class CItem
             if (m_Options[i].HasValue == false || m_Options[i].Value.Ability == null)
                 continue;
             if (m_CraftAbility == null)
-            {
-                m_CraftAbility = new Dictionary<EITEMABILITY_TYPE, float>(ItemAbilityComparer.Instance);
-                for (int t = 0; t < (int)EITEMABILITY_TYPE.ITEM_ABILITY_TYPE_MAX; ++t)
-                    m_CraftAbility[(EITEMABILITY_TYPE)t] = 0;
-            }
+                m_CraftAbility = ZeroAbility();
             foreach (KeyValuePair<EITEMABILITY_TYPE, float> Pair in m_Options[i].Value.Ability)
                 m_CraftAbility[Pair.Key] += Pair.Value;
         }
