@@ -102,8 +102,10 @@ public class ServerTests
             lock (S.Lock) Assert.Contains(S.State.Characters.Values, c => c.Name == "Maker");
 
             EngineHost.Click(SELECT + "m_Grid/Character0");
+            Assert.Equal("Dawn Village", Text(SELECT + "m_MapLabel"));
             EngineHost.Click(SELECT + "m_DeleteBtn");
             Assert.True(Wait(() => GameObject.Find("PopUpRoot/m_PopUpUI/MsgBox/m_YesButton") != null));
+            Assert.Equal(string.Format(IGlobal.DataMgr.GetInterFaceText(3181), "Maker"), Text("PopUpRoot/m_PopUpUI/MsgBox/m_TextLabel"));
             EngineHost.Click("PopUpRoot/m_PopUpUI/MsgBox/m_YesButton");
             Assert.True(Wait(() => GameObject.Find(SELECT + "m_Grid/Character0") == null));
             lock (S.Lock) Assert.DoesNotContain(S.State.Characters.Values, c => c.Name == "Maker");

@@ -368,6 +368,18 @@ public class WorldTests
     }
 
     [Fact]
+    public void ACancelledFacebookSignInSaysSo()
+    {
+        World.GameScene();
+        bool? bSigned = null;
+        Global.AccountManager.Init(EACCOUNT_TYPE.FACEBOOK);
+        Global.AccountManager.SignIn(b => bSigned = b);          // no GAME_SIGNIN_USER: the stand-in cancels
+        Assert.True(Wait(() => bSigned.HasValue));
+        Assert.False(bSigned.Value);
+        Assert.Equal("Facebook sign-in was cancelled.", GameObject.Find("PopUpRoot/m_PopUpUI/MsgBox/m_TextLabel").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
     public void TheFacebookFriendsAreThoseTheSettingNames()
     {
         World.GameScene();

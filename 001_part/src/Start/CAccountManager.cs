@@ -10,6 +10,8 @@ using UnityEngine;
 /// </summary>
 public class CAccountManager
 {
+    const uint TEXT_FACEBOOK_CANCELLED = 3180;     // "Facebook sign-in was cancelled."
+
     EACCOUNT_TYPE m_AccountType = EACCOUNT_TYPE.NONE;
     IAccountObject m_Account = null;
     /// <summary>A step of the account flow (sign-in results, server answers) for the log.</summary>
@@ -65,7 +67,8 @@ public class CAccountManager
                         GlobalValue.AccountID = Global.FacebookMgr.GetUserID;
                         GlobalValue.EMail = string.Empty;
                     }
-                    SignInResult(bLogin && !string.IsNullOrEmpty(GlobalValue.AccountID), null, CallBack);
+                    bool bSignIn = bLogin && !string.IsNullOrEmpty(GlobalValue.AccountID);
+                    SignInResult(bSignIn, bSignIn ? null : IGlobal.DataMgr.GetInterFaceText(TEXT_FACEBOOK_CANCELLED), CallBack);
                 });
                 break;
 

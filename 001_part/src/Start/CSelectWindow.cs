@@ -20,6 +20,8 @@ public class CSelectWindow : CWindow
     public UIButton m_DeleteBtn;
     public UIButton m_BackBtn;
 
+    const uint TEXT_DELETE = 3181;      // "Delete {0}?"
+
     CHARACTERLIST_INFO[] m_Characters = null;
     ushort m_NextMap = 0;
 
@@ -82,6 +84,9 @@ public class CSelectWindow : CWindow
         m_NameLabel.text = Name;
         m_ClassLabel.text = CCreateWindow.RaceClassText(Race, Class);
         m_LevLabel.text = string.Format("Lv.{0}", Lev);
+        ulong Idx = Global.SelectMgr.GetSelectCharacterIdx();
+        int Index = m_Characters == null ? -1 : System.Array.FindIndex(m_Characters, c => c.Idx == Idx);
+        m_MapLabel.text = Index < 0 ? string.Empty : MapName(m_Characters[Index].FieldId);
         m_StartBtn.SetEnabled(true, true);
         m_DeleteBtn.isEnabled = true;
     }
@@ -102,8 +107,13 @@ public class CSelectWindow : CWindow
     public void SetNextMap(ushort FieldId)
     {
         m_NextMap = FieldId;
+        m_MapLabel.text = MapName(FieldId);
+    }
+
+    static string MapName(ushort FieldId)
+    {
         SFieldDEF? Def = IGlobal.DataMgr.GetFieldDef(FieldId);
-        m_MapLabel.text = Def != null ? IGlobal.DataMgr.GetNameText(Def.Value.NameId) : FieldId.ToString();
+        return Def != null ? IGlobal.DataMgr.GetNameText(Def.Value.NameId) : FieldId.ToString();
     }
 
     /// <summary>The hero is loaded: keeps its data and enters its field.</summary>
@@ -135,7 +145,7 @@ public class CSelectWindow : CWindow
             return;
 
         string Name = m_NameLabel.text;
-        Global.WindowMgr.CreateMsgBox(string.Format("Delete {0}?", Name), EMSG_BOX_STYLE.EMSG_BOX_STYLE_YESNO, this, (bool bResult) =>
+        Global.WindowMgr.CreateMsgBox(string.Format(IGlobal.DataMgr.GetInterFaceText(TEXT_DELETE), Name), EMSG_BOX_STYLE.EMSG_BOX_STYLE_YESNO, this, (bool bResult) =>
         {
             if (!bResult)
                 return;
@@ -155,6 +165,7 @@ public class CSelectWindow : CWindow
         m_NameLabel.text = string.Empty;
         m_ClassLabel.text = string.Empty;
         m_LevLabel.text = string.Empty;
+        m_MapLabel.text = string.Empty;
         m_StartBtn.SetEnabled(false, true);
         m_DeleteBtn.isEnabled = false;
     }
