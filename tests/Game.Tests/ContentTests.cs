@@ -261,6 +261,24 @@ public class ContentTests
         Assert.Equal("", Win.m_MissionInfo[1].m_TitleLabel.text);
     }
 
+    [Fact]
+    public void AMissionClaimCoversTheScreenUntilTheAnswer()
+    {
+        Scene();
+        Hero();
+        ANS_QUESTLIST Quests = new ANS_QUESTLIST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_QUESTLIST), QuestNum = 1 };
+        World.Answer(Quests, new QUEST_INFO() { QuestId = 101, State = (byte)EQUEST_STATE.QUEST_STATE_COMPLETE, Progress = 3 });
+        Global.WindowMgr.GetDynamicWindow<CMissionWindow>(EWINDOW_ID.MISSION);
+        using (World.Peer Srv = new World.Peer())
+        {
+            Assert.True(EngineHost.Click("m_MissionInfo[0]/m_TypeObject[2]"));
+            Assert.Equal((ushort)101, Srv.Read<REQ_QUESTREWARD>(EPAKCETCMD.REQ_QUESTREWARD).QuestId);
+            Assert.True(Global.WindowMgr.WaitingWindow.gameObject.activeSelf);
+        }
+        World.Answer(new ANS_QUESTREWARD() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_QUESTREWARD), QuestId = 101 });
+        Assert.False(Global.WindowMgr.WaitingWindow.gameObject.activeSelf);
+    }
+
     const ushort Inven = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS;
     const ushort ToolSlot = (ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS;
 
@@ -320,6 +338,25 @@ public class ContentTests
         EngineHost.Frame();
         Assert.False(Hero.ObjectState.IsLivingContents);
         Assert.False(Global.WindowMgr.IsActiveWindow(EWINDOW_ID.eWINDOW_ID_LIVING_CONTENTS));
+    }
+
+    [Fact]
+    public void ThePicksTooltipEquipsItInTheToolSlotInPlaceOfTheRod()
+    {
+        Scene();
+        ContentTests.Hero(Item(1, 950, ToolSlot, 1), Item(2, 951, Inven, 1));
+        using (World.Peer Srv = new World.Peer())
+        {
+            Global.ItemMgr.ShowToolTip(Global.ItemMgr.FindItem(Inven), EITEM_TOOL_TIP_TYPE.ITEM_TIP_BASIC);
+            Assert.True(EngineHost.Click("PopUpRoot/m_PopUpUI/WINDOW_ITEM_INFO/m_CenterPos/ItemToolTip/m_TipButtons[3]"));
+            REQ_EQUIPITEM Req = Srv.Read<REQ_EQUIPITEM>(EPAKCETCMD.REQ_EQUIP_ITEM);
+            Assert.Equal(ToolSlot, Req.SrcPos);
+            Assert.Equal(Inven, Req.DestPos);
+        }
+        World.Answer(new ANS_EQUIPITEM { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_EQUIP_ITEM), SrcPos = ToolSlot, DestPos = Inven });
+        EngineHost.RunFrames(5);
+        Assert.Equal((ushort)951, Global.ItemMgr.FindItem(ToolSlot).m_ItemDefID);
+        Assert.Equal((ushort)950, Global.ItemMgr.FindItem(Inven).m_ItemDefID);
     }
 
     [Fact]

@@ -38,9 +38,12 @@ public class ItemWindowTests
         {
             Click("WindowRoot/m_SystemUIRoot/EquipmentWindow/m_SlotPos[4]/ItemIcon2D");
             Center = Global.WindowMgr.GetActiveWindow<CItemInfoWindow>(EWINDOW_ID.WINDOW_ITEM_INFO).CToolTip;
-            Click(Tip + "m_Tap/Tab1");
         }));
+        // the All tab it opens on lists the stats of the item, never polished
         Assert.Equal("Stats", Center.m_AbilityTitle.text);
+        Assert.StartsWith("Physical attack +12", Center.m_AbilityLabel.text);
+        Click(Tip + "m_Tap/Tab1");
+        Assert.Equal("Base stats", Center.m_AbilityTitle.text);
         Assert.StartsWith("Physical attack +12", Center.m_AbilityLabel.text);
         Click(Tip + "m_Tap/Tab4");
         Assert.False(Center.m_TabBtn[1].value);
@@ -133,6 +136,9 @@ public class ItemWindowTests
             Assert.Equal(1, Global.ItemMgr.FindItem(Worn).GetEnhanced());
             Assert.Equal(900, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));
             Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.ITEM));
+            // its sound, by its file id
+            Assert.True(EngineHost.RunUntil(() => IGlobal.SoundAction.m_SESource != null && IGlobal.SoundAction.m_SESource.lastPlayedClip != null
+                && IGlobal.SoundAction.m_SESource.lastPlayedClip.name == "sfx_item_success", 100));
         }
     }
 

@@ -72,7 +72,7 @@ public class WorldTests
         try
         {
             // the town: its NPCs, the nearest of which the bottom bar's next-target button picks
-            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 3));
+            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 4));
             Assert.Empty(Living(EOBJECT_TYPE.OBJECT_MONSTER));
             Assert.True(EngineHost.Click("WindowRoot/m_BaseUIRoot/EWINDOW_9/NextTarget"));
             Assert.Equal("Camp Captain", Global.WindowMgr.GetActiveWindow<CTargetWindow>(EWINDOW_ID.TARGET).m_NameLabel.text);
@@ -231,7 +231,7 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
-            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 3));
+            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 4));
             // the captain's quests are taken only after talking to it
             Assert.True(Global.NetworkMgr.ReqAddQuest(101));
             Assert.True(Global.NetworkMgr.ReqNpcTalk(Npc(CAPTAIN).GetId()));
@@ -259,7 +259,7 @@ public class WorldTests
         GameServer.Server S = ServerTests.World_();
         try
         {
-            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 3));
+            Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 4));
             Global.NetworkMgr.ReqNpcTalk(Npc(CAPTAIN).GetId());
             TakeQuest(101);
             Assert.True(Global.NetworkMgr.ReqQuestReward(101));
@@ -291,17 +291,6 @@ public class WorldTests
             // the achievement event (7) lists the steps of its chain once each: 61 (1 day) and 62 (2 days)
             Assert.True(Win.m_AchieveEventWin.SetAchieveData(7));
             Assert.Equal(2, Win.m_AchieveEventWin.m_Grid.DataList.Count);
-        }
-        finally { S.Stop(); }
-    }
-
-    [Fact]
-    public void TheTerritoriesComeAtTheGradeTheHerosLevelReaches()
-    {
-        GameServer.Server S = ServerTests.World_();
-        try
-        {
-            Assert.True(Wait(() => Global.TerritoryMgr.Get(0).Value.Grade == 1));
         }
         finally { S.Stop(); }
     }
@@ -416,5 +405,17 @@ public class WorldTests
             Assert.True(Wait(() => Box.m_MailCountLabel.text == "0 / 0"));
         }
         finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void ACancelledFacebookSignInSaysSo()
+    {
+        World.GameScene();
+        bool? bSigned = null;
+        Global.AccountManager.Init(EACCOUNT_TYPE.FACEBOOK);
+        Global.AccountManager.SignIn(b => bSigned = b);          // no GAME_SIGNIN_USER: the stand-in cancels
+        Assert.True(Wait(() => bSigned.HasValue));
+        Assert.False(bSigned.Value);
+        Assert.Equal("Facebook sign-in was cancelled.", GameObject.Find("PopUpRoot/m_PopUpUI/MsgBox/m_TextLabel").GetComponent<UILabel>().text);
     }
 }

@@ -521,7 +521,7 @@ public class CRecvParser_Item
 		Global.ItemMgr.UIReset(Ans.ItemInfo.Pos < (ushort)EITEM_EQUIP.EQUIP_SLOT_END, true);
 		RedrawWorkshop(Item);
 
-		IGlobal.SoundAction.PlaySFX(Ans.bSuccess != 0 ? "OTHER_03" : "OTHER_04");
+		IGlobal.SoundAction.PlaySFX((uint)(Ans.bSuccess != 0 ? SOUND_EFFECT.OTHER_03 : SOUND_EFFECT.OTHER_04));
 		return true;
 	}
 
@@ -962,6 +962,7 @@ public class CRecvParser_Item
 	/// <summary>A territory started (or was skipped to its end); its cost is paid.</summary>
 	public bool AnsTerritory(CBuffer PacketBuff)
 	{
+		Global.NetworkMgr.NetUnLock(ENET_LOCK.TERRITORY);
 		Global.WindowMgr.WaitingWindow.Stop();
 
 		CPacketReader reader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);
@@ -988,6 +989,7 @@ public class CRecvParser_Item
 	/// <summary>A territory's reward was taken: the territory is idle again, the reward comes in.</summary>
 	public bool AnsTerritoryReward(CBuffer PacketBuff)
 	{
+		Global.NetworkMgr.NetUnLock(ENET_LOCK.TERRITORY);
 		Global.WindowMgr.WaitingWindow.Stop();
 
 		CPacketReader reader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);
@@ -1020,6 +1022,7 @@ public class CRecvParser_Item
 	/// <summary>A territory was upgraded; what it cost is spent.</summary>
 	public bool AnsUpGradeTerritory(CBuffer PacketBuff)
 	{
+		Global.NetworkMgr.NetUnLock(ENET_LOCK.TERRITORY);
 		Global.WindowMgr.WaitingWindow.Stop();
 
 		CPacketReader reader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);
@@ -1027,10 +1030,12 @@ public class CRecvParser_Item
 		if (IsError(Ans.Header))
 			return true;
 
+		ITEM_INFO[] Items = ReadArray<ITEM_INFO>(reader, Ans.ItemNum);
 		POINT_INFO[] Points = ReadArray<POINT_INFO>(reader, Ans.PointNum);
 		BOOTY_INFO[] Booty = ReadArray<BOOTY_INFO>(reader, Ans.BootyNum);
 
 		Global.TerritoryMgr.LevelUp(Ans.Type, Ans.Grade);
+		ApplyItemInfo(Items);
 		ApplyPointInfo(Points);
 		ApplyBootyInfo(Booty);
 		RedrawTerritory();

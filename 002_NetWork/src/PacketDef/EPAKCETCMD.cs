@@ -266,6 +266,9 @@ namespace PacketDef
     REQ_CRAFT_ITEM                           = 3074,    // the workshop's craft (answered by ANS_CRAFT_ITEM)
     REQ_POLISHING_ITEM                       = 3075,    // the workshop's polishing (answered by ANS_POLISHING_ITEM)
     REQ_DESCENT_ITEM                         = 3076,    // the workshop's descent (answered by ANS_DESCENT_ITEM)
+    REQ_TERRITORY                            = 3077,    // the territory window's start (answered by ANS_TERRITORY)
+    REQ_TERRITORYREWARD                      = 3078,    // the territory window's reward (answered by ANS_TERRITROYREWARD)
+    REQ_UPGRADETERRITORY                     = 3079,    // the territory window's upgrade (answered by ANS_UPGRADETERRITORY)
 
     // cheat
     ANS_CHEATMOVEMAP                         = 4000,
