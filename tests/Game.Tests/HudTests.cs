@@ -203,6 +203,10 @@ public class HudTests
         // quest 101 waits to be taken from the captain (NPC 10)
         Assert.True(EngineHost.Click("WINDOW_LEFT_QUEST/m_WindowBack/Grid/CLeftQuestCell"));
         Assert.Equal(40u, Global.HERO.GetTarget().GetId());
+        // it walks there by itself: the bottom bar shows Auto move until the walk ends
+        EngineHost.RunFrames(2);
+        Assert.True(Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.WINDOW_BOTTOM).m_AutoMove.gameObject.activeSelf);
+        Assert.True(EngineHost.RunUntil(() => !Global.HERO.ObjectState.IsAutoMove, 300));
     }
 
     [Fact]

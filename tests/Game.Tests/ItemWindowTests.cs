@@ -33,6 +33,7 @@ public class ItemWindowTests
     public void TheTooltipOpensWithoutAFaultAndItsTabsShowStatsAndDescription()
     {
         HeroWithBag(World.Item(1, 1, Worn, 1));
+        Assert.Equal("Hero", Global.WindowMgr.GetActiveWindow<CEquipmentWindow>(EWINDOW_ID.EquipmentWindow).m_NameLabel.text);
         CItemToolTip Center = null;
         Assert.Empty(World.Exceptions(() =>
         {

@@ -142,6 +142,9 @@ public class CAutoManager : MonoBehaviour
                 m_MoveNpcId = 0;
                 m_Hero.SetTarget(Npc);
                 m_Hero.SetFollowTarget(Npc);
+                // the hero walks to it by itself: Auto move until that walk ends
+                m_Hero.ObjectState.IsAutoMove = m_Hero.IsMove();
+                m_Hero.ClearMovePotionCallBack(true);
                 return;
             }
         }

@@ -253,7 +253,10 @@ public class CEquipmentWindow : CWindow
     {
         base.OnActive(bActive);
         if (bActive)
+        {
             UIReset();
+            SetHeroName();
+        }
     }
 
     public override void OnIconClick(CBaseIcon Icon)
