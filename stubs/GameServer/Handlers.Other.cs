@@ -82,6 +82,11 @@ namespace GameServer
             On(EPAKCETCMD.REQ_START_CHARACTERLIVINGCONTENTS, StartLivingContents);
             On(EPAKCETCMD.REQ_END_CHARACTERLIVINGCONTENTS, EndLivingContents);
             On(EPAKCETCMD.REQ_USE_SKILL, UseSkill);
+            On(EPAKCETCMD.REQ_LEARN_SKILL, (C, P) =>
+            {
+                if (C.Character == null) { Send(C, new ANS_LEARNSKILL { Header = H(EPAKCETCMD.ANS_LEARN_SKILL, ERR_FAIL) }); return; }
+                LearnSkill(C.Character.Idx, Read<REQ_LEARNSKILL>(P).SkillId);
+            });
             On(EPAKCETCMD.REQ_CHARACTERRANKINGLIST, CharacterRankingList);
             On(EPAKCETCMD.REQ_JOINPARTY, JoinParty);
             On(EPAKCETCMD.ANS_JOINPARTY, AnswerParty);

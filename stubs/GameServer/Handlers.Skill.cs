@@ -1,5 +1,5 @@
-// Stands in for the game's server: skills per character (learnt through LearnSkill, since the
-// client sends no learning request; shown in ANS_CHARACTERINFO) and their use with cool-downs.
+// Stands in for the game's server: skills per character (learnt through LearnSkill, the skills
+// page's REQ_LEARN_SKILL; shown in ANS_CHARACTERINFO) and their use with cool-downs.
 using System;
 using System.Collections.Generic;
 using PacketDataDef;
@@ -10,7 +10,6 @@ namespace GameServer
     public partial class Server
     {
         public const byte SKILL_LEV_MAX = 10;
-        public const long SKILL_PRICE_PER_LEV = 100;    // gold per level reached
         public const float SKILL_COOLTIME_MS = 1000f;   // skilldef.tsv has no cool-time column
 
         List<SKILL_INFO> SkillInfos(Character Ch)
@@ -29,8 +28,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The character learns SkillId (a row of skilldef.tsv) or raises it one level, for
-        /// SKILL_PRICE_PER_LEV gold per level reached; the character, when on line, gets
+        /// The character learns SkillId, a skill of its class (skilllearn.tsv), or raises it one
+        /// level, for the row's Money per level reached; the character, when on line, gets
         /// ANS_LEARN_SKILL with the gold left. Returns the result code (0 learnt).
         /// </summary>
         public short LearnSkill(ulong CharacterIdx, ushort SkillId)
@@ -38,13 +37,14 @@ namespace GameServer
             lock (Lock)
             {
                 Character Ch;
-                if (!State.Characters.TryGetValue(CharacterIdx, out Ch) || State.SkillDef.Find("Id", SkillId) == null)
-                    return ERR_NOT_FOUND;
-                byte Lev;
-                Ch.Skills.TryGetValue(SkillId, out Lev);
+                State.Characters.TryGetValue(CharacterIdx, out Ch);
+                Dictionary<string, string> Learn = Ch == null ? null : State.SkillLearn.Rows.Find(R => Table.Num(R, "SkillId") == SkillId && Table.Num(R, "Class") == Ch.Class);
+                byte Lev = 0;
+                if (Ch != null)
+                    Ch.Skills.TryGetValue(SkillId, out Lev);
                 ushort G = (ushort)EPOINT_TYPE.GOLD;
-                long Price = SKILL_PRICE_PER_LEV * (Lev + 1);
-                short Rtn = Lev >= SKILL_LEV_MAX ? ERR_FULL : (Ch.Point(G) < Price ? ERR_NOT_ENOUGH : (short)0);
+                long Price = Table.Num(Learn, "Money") * (Lev + 1);
+                short Rtn = Learn == null ? ERR_NOT_FOUND : (Lev >= SKILL_LEV_MAX ? ERR_FULL : (Ch.Point(G) < Price ? ERR_NOT_ENOUGH : (short)0));
                 Connection C = ConnectionOf(CharacterIdx);
                 if (Rtn < 0)
                 {
@@ -55,6 +55,7 @@ namespace GameServer
                 Ch.Skills[SkillId] = (byte)(Lev + 1);
                 if (C != null)
                     Send(C, new ANS_LEARNSKILL { Header = H(EPAKCETCMD.ANS_LEARN_SKILL), SkillInfo = new SKILL_INFO { SkillId = SkillId, Lev = (byte)(Lev + 1), CoolTime = SkillLeftMs(Ch, SkillId) }, PointNum = 1 }, Ch.PointInfo(G));
+                Log(Ch.Name + " learnt skill " + SkillId + " Lv " + (Lev + 1) + " for " + Price + " gold");
                 return 0;
             }
         }

@@ -336,7 +336,7 @@ namespace GameServer
             Coupons.Add("WELCOME");
         }
 
-        public Table SkillDef, MonsterDef, Influences, QuestDef, QuestProcess, QuestReward;
+        public Table SkillDef, SkillLearn, MonsterDef, Influences, QuestDef, QuestProcess, QuestReward;
         public Table IndunDef, ArenaEvent, CharacterEvent, TerritoryDef, GuildBoss, AttendDef, AttendReward, LivingContents, LivingBait, Catches, IndunFields;
         /// <summary>The regen table of the server (World/regen.tsv): where NPCs and monsters stand.</summary>
         public readonly List<Spawn> Spawns = new List<Spawn>();
@@ -347,6 +347,7 @@ namespace GameServer
         {
             AchieveDef = Table.Load(DataDir, "achievedef");
             SkillDef = Table.Load(DataDir, "skilldef");
+            SkillLearn = Table.Load(DataDir, "skilllearn");
             MonsterDef = Table.Load(DataDir, "monsterdef");
             QuestDef = Table.Load(DataDir, "questdef");
             QuestProcess = Table.Load(DataDir, "questprocess");
@@ -538,10 +539,14 @@ namespace GameServer
                 if (Quick <= (byte)EQUICK_SLOT.QUICK_SP && P.Type == (ushort)EITEM_TYPE.ITEM_TYPE_POTION && (P.LimitClass == 0 || P.LimitClass == Class) && P.LimitMinLev <= 1 && !C.QuickSlots.ContainsValue(I.ItemId))
                     C.QuickSlots[Quick++] = I.ItemId;
             }
-            // the skills it starts with: the first step of each skill group
-            foreach (Dictionary<string, string> S in SkillDef.Rows)
-                if (Table.Num(S, "GroupStep") <= 1)
+            // the skills it starts with: the first step of each skill group of its class (skilllearn),
+            // but for those of Type 0, which are learnt for gold
+            foreach (Dictionary<string, string> L in SkillLearn.Rows)
+            {
+                Dictionary<string, string> S = SkillDef.Find("Id", Table.Num(L, "SkillId"));
+                if (Table.Num(L, "Class") == Class && S != null && Table.Num(S, "Type") != 0 && Table.Num(S, "GroupStep") <= 1)
                     C.Skills[(ushort)Table.Num(S, "Id")] = 1;
+            }
             // and on the bottom bar's skill slots (EQUICK_SLOT 0, 1, ... below the potions)
             byte SkillSlot = 0;
             foreach (ushort SkillId in C.Skills.Keys)

@@ -138,6 +138,39 @@ public class ItemWindowTests
     }
 
     [Fact]
+    public void TheSkillsPageListsTheClassSkillsAndItsConfirmationLearnsTheChosenOne()
+    {
+        const string Page = "WindowRoot/m_SystemUIRoot/WINDOW_SKILL_LEARN/";
+        Global.WindowMgr.ClearWindowID();
+        World.GameScene();
+        World.Hero(null, new[] { new SKILL_INFO() { SkillId = 101, Lev = 1 } });
+        Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
+        EngineHost.RunFrames(2);
+        Click("WindowRoot/m_SystemUIRoot/WINDOW_HERO_MENU/WindowBack/MainMenuBtns/Btns/SkillButton");
+        // the fighter's four skills, not the other classes'
+        Assert.Equal(4, Global.WindowMgr.GetActiveWindow<CSkilllearnWindow>(EWINDOW_ID.WINDOW_SKILL_LEARN).m_SkillGrid.MaxCellData);
+        Assert.Equal("Lv.1", ServerTests.Text(Page + "m_SkillGrid/Cell0/m_LevLabel"));
+        Assert.Equal("Skill 104", ServerTests.Text(Page + "m_SkillGrid/Cell3/m_NameLabel"));
+        Assert.Equal("Not learned", ServerTests.Text(Page + "m_SkillGrid/Cell3/m_LevLabel"));
+        using (World.Peer Srv = new World.Peer())
+        {
+            Click(Page + "m_SkillGrid/Cell3");
+            Click(Page + "m_LearnButton");
+            Assert.Equal("Skill 104: Lv.1 for 500 Gold", ServerTests.Text(Page + "m_SkillBuiltIn/m_BuiltInLabel"));
+            Click(Page + "m_SkillBuiltIn/m_OkButton");
+            Assert.Equal((ushort)104, Srv.Read<REQ_LEARNSKILL>(EPAKCETCMD.REQ_LEARN_SKILL).SkillId);
+
+            ANS_LEARNSKILL Ans = new ANS_LEARNSKILL();
+            Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_LEARN_SKILL);
+            Ans.SkillInfo = new SKILL_INFO() { SkillId = 104, Lev = 1 };
+            Ans.PointNum = 1;
+            World.Answer(Ans, new POINT_INFO() { Type = (ushort)EPOINT_TYPE.GOLD, Balance = 9500 });
+            Assert.Equal("Lv.1", ServerTests.Text(Page + "m_SkillGrid/Cell3/m_LevLabel"));
+            Assert.Equal(9500, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));
+        }
+    }
+
+    [Fact]
     public void AlchemyListsItsRecipesAndARowPutsInTheSmallestStackThatItsButtonExchanges()
     {
         HeroWithBag(World.Item(1, 5, Inven, 5), World.Item(2, 5, (ushort)(Inven + 1), 3));

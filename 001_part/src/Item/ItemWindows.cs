@@ -691,16 +691,117 @@ public class CGrowthPlanWindow : CWindow
     }
 }
 
-/// <summary>Skill learning: the built-in skill panel and its confirmation.</summary>
+/// <summary>A skill of the hero's class on the skills page: its level (0: not learnt).</summary>
+public class CSkillLearnCellData : IReuseCellData
+{
+    public SSkillDEF m_SkillDef;
+    public byte m_Lev;
+    public bool m_Select;
+    public CSkilllearnWindow m_Win;
+    public int Index { get; set; }
+}
+
+/// <summary>A skill row of the skills page; a click chooses it for the Learn button.</summary>
+public class CSkillLearnCell : UIReuseScrollViewCell
+{
+    public UILabel m_NameLabel;
+    public UILabel m_LevLabel;
+    public UISprite m_Select;
+
+    CSkillLearnCellData m_Data;
+
+    public override void UpdateData(IReuseCellData CellData)
+    {
+        m_Data = CellData as CSkillLearnCellData;
+        if (m_Data == null)
+            return;
+        m_NameLabel.text = string.Format(IGlobal.DataMgr.GetInterFaceText(CSkilllearnWindow.TEXT_SKILL), m_Data.m_SkillDef.Id);
+        m_LevLabel.text = m_Data.m_Lev > 0 ? string.Format(IGlobal.DataMgr.GetInterFaceText(241), m_Data.m_Lev) : IGlobal.DataMgr.GetInterFaceText(CSkilllearnWindow.TEXT_NOT_LEARNT);
+        GlobalUtill.GameObjectActive(m_Select.gameObject, m_Data.m_Select);
+    }
+
+    public void OnClick()
+    {
+        if (m_Data != null && m_Data.m_Win != null)
+            m_Data.m_Win.SelectSkill(m_Data.m_SkillDef.Id);
+    }
+}
+
+/// <summary>
+/// The skills page of the hero menu: the skills of the hero's class with their levels. Learn shows
+/// the built-in confirmation panel with the chosen skill's next level and its price (skilllearn
+/// Money a level); its OK learns or raises the skill through the server.
+/// </summary>
 public class CSkilllearnWindow : CWindow
 {
-    public GameObject m_SkillBuiltIn;       // the built-in skill confirmation panel
-    public UIButton m_LearnButton;
+    public const uint TEXT_SKILL = 3250;        // "Skill {0}"
+    public const uint TEXT_NOT_LEARNT = 3251;   // "Not learnt"
+    const uint TEXT_LEARN = 3252;               // "Skill {0}: Lv.{1} for {2:n0} gold"
 
+    public GameObject m_SkillBuiltIn;       // the built-in skill confirmation panel
+    public UILabel m_BuiltInLabel;          // what its OK learns, and the price
+    public UIReuseGrid m_SkillGrid;
+    public UIButton m_LearnButton;
+    ushort m_SelectId;
+
+    protected override void InitWindow()
+    {
+        m_SkillGrid.InitData(null);
+    }
+
+    public override void OnActive(bool bActive)
+    {
+        base.OnActive(bActive);
+        if (bActive)
+            UpdateSkillList();
+    }
+
+    /// <summary>Lists the class's skills (again after a skill was learnt); the first is chosen until another is.</summary>
+    public void UpdateSkillList()
+    {
+        List<SSkillLearnList> List;
+        Global.SkillMgr.GetSkillLearnList(out List);
+        if (m_SelectId == 0 && List.Count > 0)
+            m_SelectId = List[0].m_SkillDef.Value.Id;
+        m_SkillGrid.ClearItem(false);
+        foreach (SSkillLearnList Entry in List)
+        {
+            CSkill Skill = Global.SkillMgr.GetHeroSkillLearnList(Entry.m_SkillDef.Value.Id);
+            CSkillLearnCellData Cell = new CSkillLearnCellData();
+            Cell.m_SkillDef = Entry.m_SkillDef.Value;
+            Cell.m_Lev = Skill != null ? Skill.m_Lev : (byte)0;
+            Cell.m_Select = Cell.m_SkillDef.Id == m_SelectId;
+            Cell.m_Win = this;
+            m_SkillGrid.AddItem(Cell, false);
+        }
+        m_SkillGrid.UpdateAllCellData();
+    }
+
+    public void SelectSkill(ushort SkillId)
+    {
+        m_SelectId = SkillId;
+        UpdateSkillList();
+    }
+
+    /// <summary>Learn: the confirmation panel shows the chosen skill's next level and its price.</summary>
+    public void OnBtnLearn()
+    {
+        SSkillLearn? Learn = IGlobal.DataMgr.GetSkillLearn(m_SelectId);
+        if (Learn.HasValue == false || m_SkillBuiltIn == null)
+            return;
+        CSkill Skill = Global.SkillMgr.GetHeroSkillLearnList(m_SelectId);
+        int Lev = (Skill != null ? Skill.m_Lev : 0) + 1;
+        m_BuiltInLabel.text = string.Format(IGlobal.DataMgr.GetInterFaceText(TEXT_LEARN), m_SelectId, Lev, (long)Learn.Value.Money * Lev);
+        m_SkillBuiltIn.SetActive(true);
+    }
+
+    /// <summary>The confirmation's OK: the chosen skill is learnt or raised (ANS_LEARN_SKILL redraws the page).</summary>
     public void OnBtnBuiltinOk()
     {
         if (m_SkillBuiltIn != null)
             m_SkillBuiltIn.SetActive(false);
+        if (m_SelectId != 0)
+            Global.NetworkMgr.ReqLearnSkill(m_SelectId);
     }
 
     public bool EnableGuide(EGUIDE_STEP Step, MonoBehaviour Target, string FunctionName, out UIWidget widget, out GameObject go)

@@ -551,6 +551,15 @@ public class CNetworkManager : CTcp
         return Request(Packet);
     }
 
+    /// <summary>Learns SkillId of the hero's class or raises it a level (ANS_LEARN_SKILL).</summary>
+    public bool ReqLearnSkill(ushort SkillId)
+    {
+        REQ_LEARNSKILL Packet = new REQ_LEARNSKILL();
+        Packet.Header = Header(EPAKCETCMD.REQ_LEARN_SKILL);
+        Packet.SkillId = SkillId;
+        return Request(Packet);
+    }
+
     //==================================================================================
     // NPC, items, booty, gifts and market (ITEM lock: the item handlers free it)
     //==================================================================================

@@ -48,9 +48,12 @@ public class CRecvParser_Skill
 		return null;
 	}
 
-	/// <summary>The skill-learn badge: on while a skill of the hero's class is still to learn.</summary>
+	/// <summary>The skills page, and the skill-learn badge: on while a skill of the hero's class is still to learn.</summary>
 	static void RedrawSkillWindows()
 	{
+		CSkilllearnWindow Page = Global.WindowMgr.GetActiveWindow<CSkilllearnWindow>(EWINDOW_ID.WINDOW_SKILL_LEARN);
+		if (Page != null && Page.IsActive())
+			Page.UpdateSkillList();
 		List<SSkillLearnList> LearnList;
 		Global.SkillMgr.GetSkillLearnList(out LearnList);
 		bool bNew = false;

@@ -187,6 +187,7 @@ namespace PacketDef
     SYN_INSERT_MONSTERINFLUENCE              = 2213,
     SYN_UPDATE_MONSTERINFLUENCE              = 2214,
     SYN_DELETE_MONSTERINFLUENCE              = 2215,
+    REQ_LEARN_SKILL                          = 2216,
 
     // item, booty, territory, gift and market
     REQ_EQUIP_ITEM                           = 3000,

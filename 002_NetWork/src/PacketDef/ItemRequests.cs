@@ -197,6 +197,14 @@ namespace PacketDef
     public Single PosX;
     public Single PosY;
   }
+
+  /// <summary>REQ_LEARN_SKILL: learn SkillId, a skill of the hero's class, or raise it a level (ANS_LEARN_SKILL).</summary>
+  [StructLayout(LayoutKind.Sequential, Pack = 1)]
+  public struct REQ_LEARNSKILL
+  {
+    public USERPACKET_HEADER Header;
+    public UInt16 SkillId;
+  }
   //==================================================================================
   // NPC
   //==================================================================================
