@@ -1408,8 +1408,8 @@ public class CRecvParser_Character
 	{
 		CPacketReader packetReader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);
 		SYN_CHARACTERTP sYN_CHARACTERTP = packetReader.Read<SYN_CHARACTERTP>();
-		// TP (transform points) is stored only for characters in view.
-		CBaseObject @object = Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, sYN_CHARACTERTP.Id);
+		// TP (transform points) of the hero (its transform gauge) or of a character in view.
+		CBaseObject @object = CRecvParser_Skill.FindCharacter(sYN_CHARACTERTP.Id);
 		if (@object != null)
 		{
 			@object.ObjectStatus.m_TP = sYN_CHARACTERTP.CurTp;
@@ -1902,6 +1902,11 @@ public class CRecvParser_Character
 		{
 			Global.HERO.TransformMgr.UnTransform();
 		}
+		// the bottom bar: the form's skills and its countdown, or the TP gauge again
+		CBottomWindow bottom = Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.WINDOW_BOTTOM);
+		STransformDEF? def = Global.HERO.TransformMgr.TransformDef;
+		if (bottom != null)
+			bottom.SetTransform(def, def.HasValue ? IGlobal.DataMgr.GetTransformExDef(def.Value.Id, Global.HERO.ObjectInfo.m_Race, Global.HERO.ObjectInfo.m_Class) : null, def.HasValue ? def.Value.LifeTime : 0u);
 		Global.HERO.ObjectStatus.m_TP = anS_TRANSFORM.CurTp;
 		Global.HERO.ObjectStatus.m_MaxTP = anS_TRANSFORM.MaxTp;
 		return true;

@@ -14,6 +14,7 @@ namespace GameServer
         public const long CHARGE_PRICE = 10;        // diamonds for a full action-point charge
         public const long ACTION_POINT_MAX = 100;
         public const int TRANSFORM_TP = 100;
+        public const int TP_PER_HIT = 10;           // TP a hit on a monster gives, while not transformed
         public const int RANKING_PAGE = 20;
         public const int PARTY_MAX = 4;
 
@@ -183,20 +184,55 @@ namespace GameServer
             Send(C, new ANS_USEPOINT { Header = H(EPAKCETCMD.ANS_USEPOINT, Rtn), Type = Req.Type, Balance = Ch == null ? 0 : Ch.Point(Req.Type) });
         }
 
-        /// <summary>REQ_TRANSFORM: into the registered transform, when the TP gauge is full; the map sees it.</summary>
+        /// <summary>
+        /// REQ_TRANSFORM: back when transformed; else into the registered form, the transformdef
+        /// row of that booty at the level the character holds it, when the TP gauge is full: TP
+        /// goes to 0 and the form lasts its LifeTime (ms). The map sees it.
+        /// </summary>
         void Transform(Connection C, byte[] P)
         {
             Character Ch = C.Character;
-            short Rtn = Ch == null || Ch.RegisterTransformId == 0 ? ERR_NOT_FOUND : (Ch.Tp < TRANSFORM_TP ? ERR_NOT_ENOUGH : (short)0);
+            if (Ch != null && Ch.TransformId != 0)
+            {
+                EndTransform(C);
+                return;
+            }
+            BOOTY_INFO B = new BOOTY_INFO();
+            Dictionary<string, string> Def = Ch != null && Ch.Booty.TryGetValue(Ch.RegisterTransformId, out B) ? State.TransformDef.Rows.Find(R => Table.Num(R, "Id") == B.BootyId && Table.Num(R, "Lev") == B.Lev) : null;
+            short Rtn = Def == null ? ERR_NOT_FOUND : (Ch.Tp < TRANSFORM_TP ? ERR_NOT_ENOUGH : (short)0);
             if (Rtn < 0)
             {
                 Send(C, new ANS_TRANSFORM { Header = H(EPAKCETCMD.ANS_TRANSFORM, Rtn), CurTp = Ch == null ? 0 : Ch.Tp, MaxTp = TRANSFORM_TP });
                 return;
             }
+            long LifeTime = Table.Num(Def, "LifeTime");
             Ch.Tp = 0;
-            Ch.TransformId = Ch.RegisterTransformId;
-            Send(C, new ANS_TRANSFORM { Header = H(EPAKCETCMD.ANS_TRANSFORM), TransformId = Ch.TransformId, TransformLev = 1, TransformTime = 30f, CurTp = 0, MaxTp = TRANSFORM_TP });
-            if (C.InMap) SendToMap(C, Pack(new SYN_TRANSFORM { Header = H(EPAKCETCMD.SYN_TRANSFORM), Id = Ch.Id, TransformId = Ch.TransformId, TransformLev = 1 }), false);
+            Ch.TransformId = B.BootyId;
+            Ch.TransformUntil = DateTime.UtcNow.AddMilliseconds(LifeTime);
+            Log(Ch.Name + " transformed into " + B.BootyId + " Lv " + B.Lev + " for " + LifeTime + " ms");
+            Send(C, new ANS_TRANSFORM { Header = H(EPAKCETCMD.ANS_TRANSFORM), TransformId = Ch.TransformId, TransformLev = B.Lev, TransformTime = LifeTime / 1000f, CurTp = 0, MaxTp = TRANSFORM_TP });
+            if (C.InMap) SendToMap(C, Pack(new SYN_TRANSFORM { Header = H(EPAKCETCMD.SYN_TRANSFORM), Id = Ch.Id, TransformId = Ch.TransformId, TransformLev = B.Lev }), false);
+        }
+
+        /// <summary>The character takes its own shape again (asked, or its form's time ran out in TickWorld).</summary>
+        void EndTransform(Connection C)
+        {
+            Character Ch = C.Character;
+            Ch.TransformId = 0;
+            Log(Ch.Name + " transformed back");
+            Send(C, new ANS_TRANSFORM { Header = H(EPAKCETCMD.ANS_TRANSFORM), CurTp = Ch.Tp, MaxTp = TRANSFORM_TP });
+            if (C.InMap) SendToMap(C, Pack(new SYN_TRANSFORM { Header = H(EPAKCETCMD.SYN_TRANSFORM), Id = Ch.Id }), false);
+        }
+
+        /// <summary>A hit on a monster fills the TP gauge by TP_PER_HIT up to TRANSFORM_TP (not while transformed); the map sees it.</summary>
+        void RaiseTp(Connection C)
+        {
+            Character Ch = C.Character;
+            if (Ch.TransformId != 0 || Ch.Tp >= TRANSFORM_TP)
+                return;
+            Ch.Tp = Math.Min(TRANSFORM_TP, Ch.Tp + TP_PER_HIT);
+            SYN_CHARACTERTP Syn = new SYN_CHARACTERTP { Header = H(EPAKCETCMD.SYN_UPDATE_CHARACTER_TP), Id = Ch.Id, CurTp = Ch.Tp, MaxTp = TRANSFORM_TP };
+            if (C.InMap) SendToMap(C, Pack(Syn), true); else Send(C, Syn);
         }
 
         /// <summary>REQ_REVIVE: back at the field's start point with full HP and MP (its HP pushed as any HP change); the map sees it.</summary>

@@ -206,6 +206,7 @@ namespace GameServer
                 AttackerId = Ch.Id, SkillId = SkillId, Damage = Damage, DamageType = 0, CurHp = M.Hp,
             }));
             Log(Ch.Name + " hit monster " + M.Id + " with skill " + SkillId + " for " + Damage + ", HP " + M.Hp + "/" + M.MaxHp);
+            RaiseTp(C);
             if (M.Hp > 0)
                 return;
             M.Dead = true;
@@ -382,6 +383,8 @@ namespace GameServer
                 Character Ch = C.Character;
                 if (Ch == null)
                     continue;
+                if (Ch.TransformId != 0 && Ch.TransformUntil <= Now)
+                    EndTransform(C);
                 foreach (Buff B in new List<Buff>(Ch.Buffs.Values))
                 {
                     if (B.Until > Now)

@@ -62,6 +62,7 @@ namespace GameServer
         public byte PvpState;
         public uint Options;
         public ushort TransformId;
+        public DateTime TransformUntil;         // when the form's LifeTime runs out
         public ushort RegisterTransformId;
         /// <summary>The end of the bag: its slots run from SLOT_INVEN_POS up to here (24 slots), as the client reads it.</summary>
         public ushort InvenMaxSize = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS + 24;
@@ -336,7 +337,7 @@ namespace GameServer
             Coupons.Add("WELCOME");
         }
 
-        public Table SkillDef, SkillLearn, MonsterDef, Influences, QuestDef, QuestProcess, QuestReward;
+        public Table SkillDef, SkillLearn, TransformDef, MonsterDef, Influences, QuestDef, QuestProcess, QuestReward;
         public Table IndunDef, ArenaEvent, CharacterEvent, TerritoryDef, GuildBoss, AttendDef, AttendReward, LivingContents, LivingBait, Catches, IndunFields;
         /// <summary>The regen table of the server (World/regen.tsv): where NPCs and monsters stand.</summary>
         public readonly List<Spawn> Spawns = new List<Spawn>();
@@ -348,6 +349,7 @@ namespace GameServer
             AchieveDef = Table.Load(DataDir, "achievedef");
             SkillDef = Table.Load(DataDir, "skilldef");
             SkillLearn = Table.Load(DataDir, "skilllearn");
+            TransformDef = Table.Load(DataDir, "transformdef");
             MonsterDef = Table.Load(DataDir, "monsterdef");
             QuestDef = Table.Load(DataDir, "questdef");
             QuestProcess = Table.Load(DataDir, "questprocess");

@@ -210,6 +210,46 @@ public class HudTests
     }
 
     [Fact]
+    public void AHeldFormRegisteredOnTheTransformPageTransformsTheHeroOnceItsTpIsFull()
+    {
+        Scene();
+        World.Hero();
+        Global.BootyMgr.AddBooty(new BOOTY_INFO() { BootyId = 4, Amount = 1, Lev = 1 });
+        Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
+        EngineHost.Frame();
+        Assert.True(EngineHost.Click("MainMenuBtns/Btns/TransformButton"));
+        CTransformWindow Page = Global.WindowMgr.GetActiveWindow<CTransformWindow>(EWINDOW_ID.TransformWindow);
+        Assert.Equal("No form is registered.", Page.m_TransformLabel.text);
+        using (World.Peer Srv = new World.Peer())
+        {
+            Assert.True(EngineHost.Click("TransformWindow/m_FormGrid/Cell0"));
+            Assert.Equal((ushort)4, Srv.Read<REQ_REGISTERTRANSFORM>(EPAKCETCMD.REQ_REGISTERTRANSFORM).TransformId);
+            World.Answer(new ANS_REGISTERTRANSFORM() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_REGISTERTRANSFORM), TransformId = 4 });
+            Assert.Equal("Registered form: Grey Wolf Lv.1", Page.m_TransformLabel.text);
+            Assert.True(EngineHost.Click("WindowBack/Top/CloseButton"));
+
+            // the gauge empty, Transform asks nothing; the server's push fills it, and the answer transforms the hero
+            CBottomWindow Bottom = Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.WINDOW_BOTTOM);
+            SYN_CHARACTERTP Tp = new SYN_CHARACTERTP() { Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_UPDATE_CHARACTER_TP), Id = Global.HERO.GetId(), MaxTp = 100 };
+            World.Answer(Tp);
+            Bottom.OnTransform();
+            Assert.True(Srv.Quiet());
+            Tp.CurTp = 100;
+            World.Answer(Tp);
+            Bottom.OnTransform();
+            Srv.Read<REQ_TRANSFORM>(EPAKCETCMD.REQ_TRANSFORM);
+            World.Answer(new ANS_TRANSFORM() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_TRANSFORM), TransformId = 4, TransformLev = 1, TransformTime = 30f, MaxTp = 100 });
+            Assert.True(Global.HERO.ObjectState.IsTransform);
+
+            // its time over, the server turns it back; the empty gauge asks nothing again
+            World.Answer(new ANS_TRANSFORM() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_TRANSFORM), MaxTp = 100 });
+            Assert.False(Global.HERO.ObjectState.IsTransform);
+            Bottom.OnTransform();
+            Assert.True(Srv.Quiet());
+        }
+    }
+
+    [Fact]
     public void TalkingToTheCaptainOpensItsWindowWhoseQuestButtonTakesAndHandsInItsQuest()
     {
         Scene();

@@ -1296,10 +1296,53 @@ public class CTerritoryWindow : CWindow
     }
 }
 
-/// <summary>The transform page: the transform booty the hero holds.</summary>
+/// <summary>A transform form the hero holds: a booty with a transformdef row at its level.</summary>
+public class CTransformCellData : IReuseCellData
+{
+    public CBooty m_Booty;
+    public int Index { get; set; }
+}
+
+/// <summary>A form of the transform page; a click registers it for the bottom bar's Transform button.</summary>
+public class CTransformCell : UIReuseScrollViewCell
+{
+    public UILabel m_NameLabel;
+    public UILabel m_LevLabel;
+
+    CTransformCellData m_Data;
+
+    public override void UpdateData(IReuseCellData CellData)
+    {
+        m_Data = CellData as CTransformCellData;
+        if (m_Data == null)
+            return;
+        m_NameLabel.text = IGlobal.DataMgr.GetNameText(m_Data.m_Booty.Def.Value.NameId);
+        m_LevLabel.text = string.Format(IGlobal.DataMgr.GetInterFaceText(241), m_Data.m_Booty.GetLevel());
+    }
+
+    public void OnClick()
+    {
+        if (m_Data != null && Global.NetworkMgr.IsNetLock(ENET_LOCK.TRANSFORM) == false)
+            Global.NetworkMgr.ReqRegisterTransform(m_Data.m_Booty.m_BootyId);
+    }
+}
+
+/// <summary>
+/// The transform page: the registered form, and the forms the hero holds (booty with transform
+/// data at its level), one of which a click registers (ANS_REGISTERTRANSFORM redraws the page).
+/// </summary>
 public class CTransformWindow : CWindow
 {
+    const uint TEXT_NONE = 3253;            // "No form is registered."
+    const uint TEXT_REGISTERED = 3254;      // "Registered form: {0} Lv.{1}"
+
     public UILabel m_TransformLabel;
+    public UIReuseGrid m_FormGrid;
+
+    protected override void InitWindow()
+    {
+        m_FormGrid.InitData(null);
+    }
 
     public override void OnActive(bool bActive)
     {
@@ -1313,8 +1356,19 @@ public class CTransformWindow : CWindow
     {
         if (m_TransformLabel == null || Global.HERO == null)
             return;
-        STransformDEF? Def = Global.HERO.TransformMgr.TransformDef;
-        m_TransformLabel.text = Def.HasValue ? string.Format("{0} Lv{1}", Def.Value.Id, Def.Value.Lev) : string.Empty;
+        SBootyDEF? Def = IGlobal.DataMgr.GetBootyDef(Global.HERO.ObjectInfo.m_TransformId);
+        m_TransformLabel.text = Def.HasValue ? string.Format(IGlobal.DataMgr.GetInterFaceText(TEXT_REGISTERED), IGlobal.DataMgr.GetNameText(Def.Value.NameId), Global.HERO.ObjectInfo.m_TransformLev) : IGlobal.DataMgr.GetInterFaceText(TEXT_NONE);
+        m_FormGrid.ClearItem(false);
+        foreach (ushort Id in IGlobal.DataMgr.GetTransformDef().Keys)
+        {
+            CBooty Booty = Global.BootyMgr.GetBooty(Id);
+            if (Booty == null || Booty.Def.HasValue == false || IGlobal.DataMgr.GetTransformDef(Id, Booty.GetLevel()).HasValue == false)
+                continue;
+            CTransformCellData Cell = new CTransformCellData();
+            Cell.m_Booty = Booty;
+            m_FormGrid.AddItem(Cell, false);
+        }
+        m_FormGrid.UpdateAllCellData();
     }
 }
 
