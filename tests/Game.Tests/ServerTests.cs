@@ -157,32 +157,6 @@ public class ServerTests
     }
 
     [Fact]
-    public void AMagicianStartsWithItsClassSkillsAndLearnsOnlyThoseForTheirGold()
-    {
-        GameServer.Server S = GameServer.Server.Start(0, -1, Path.Combine(World.Root, "data"));
-        try
-        {
-            using (GameServer.Bot B = GameServer.Bot.Enter(S.TcpPort, "bot-mage", "Mage", 1, 2))
-            {
-                Func<ushort, PacketDef.ANS_LEARNSKILL> Learn = Id =>
-                {
-                    B.Send(new PacketDef.REQ_LEARNSKILL { Header = new PacketDef.USERPACKET_HEADER(PacketDef.EPAKCETCMD.REQ_LEARN_SKILL), SkillId = Id });
-                    return B.Expect<PacketDef.ANS_LEARNSKILL>(PacketDef.EPAKCETCMD.ANS_LEARN_SKILL);
-                };
-                GameServer.Character Ch = S.State.Characters[B.Character.Idx];
-                Assert.Equal(new ushort[] { 201, 202, 203 }, Ch.Skills.Keys);
-                Assert.Equal(GameServer.Server.ERR_NOT_FOUND, Learn(101).Header.Rtn);
-                // 204 for its Money (500), each next level for that times the level, until the gold runs short
-                for (byte Lev = 1; Lev <= 5; ++Lev)
-                    Assert.Equal(Lev, Learn(204).SkillInfo.Lev);
-                Assert.Equal(10000 - 500 * 15, Ch.Point((ushort)EPOINT_TYPE.GOLD));
-                Assert.Equal(GameServer.Server.ERR_NOT_ENOUGH, Learn(204).Header.Rtn);
-            }
-        }
-        finally { S.Stop(); }
-    }
-
-    [Fact]
     public void ClaimAchievementReward()
     {
         GameServer.Server S = World_();

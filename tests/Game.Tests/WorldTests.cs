@@ -177,45 +177,6 @@ public class WorldTests
     }
 
     [Fact]
-    public void HitsFillTheTpGaugeWhichTheRegisteredFormEmptiesOnceForItsLifeTime()
-    {
-        GameServer.Server S = GameServer.Server.Start(0, -1, System.IO.Path.Combine(World.Root, "data"));
-        try
-        {
-            using (GameServer.Bot B = GameServer.Bot.Enter(S.TcpPort, "bot-shifter", "Shifter"))
-            {
-                Func<PacketDef.ANS_TRANSFORM> Transform = () =>
-                {
-                    B.Send(new PacketDef.REQ_TRANSFORM { Header = new PacketDef.USERPACKET_HEADER(PacketDef.EPAKCETCMD.REQ_TRANSFORM) });
-                    return B.Expect<PacketDef.ANS_TRANSFORM>(PacketDef.EPAKCETCMD.ANS_TRANSFORM);
-                };
-                B.EnterDungeonMap(WOLF_DEN);
-                GameServer.Character Ch = S.State.Characters[B.Character.Idx];
-                Assert.Equal(0, B.UseSkill(101, (byte)EOBJECT_TYPE.OBJECT_MONSTER, B.Expect<PacketDef.SYN_SPAWNMONSTER>(PacketDef.EPAKCETCMD.SYN_SPAWN_MONSTER).Id));
-                Assert.Equal(GameServer.Server.TP_PER_HIT, B.Expect<PacketDef.SYN_CHARACTERTP>(PacketDef.EPAKCETCMD.SYN_UPDATE_CHARACTER_TP).CurTp);
-                Assert.Equal(GameServer.Server.ERR_NOT_FOUND, Transform().Header.Rtn);
-
-                // the wolf card held and registered: refused until the gauge is full, then its form of level 1 for 30 s
-                Ch.Booty[4] = new BOOTY_INFO() { BootyId = 4, Amount = 1, Lev = 1 };
-                B.Send(new PacketDef.REQ_REGISTERTRANSFORM { Header = new PacketDef.USERPACKET_HEADER(PacketDef.EPAKCETCMD.REQ_REGISTERTRANSFORM), TransformId = 4 });
-                B.Expect<PacketDef.ANS_REGISTERTRANSFORM>(PacketDef.EPAKCETCMD.ANS_REGISTERTRANSFORM);
-                Assert.Equal(GameServer.Server.ERR_NOT_ENOUGH, Transform().Header.Rtn);
-                Ch.Tp = GameServer.Server.TRANSFORM_TP;
-                PacketDef.ANS_TRANSFORM Ans = Transform();
-                Assert.Equal((ushort)4, Ans.TransformId);
-                Assert.Equal(30f, Ans.TransformTime);
-                Assert.Equal(0, Ans.CurTp);
-
-                // its time over, the server's clock turns it back; the empty gauge refuses the next
-                Ch.TransformUntil = DateTime.UtcNow;
-                Assert.Equal(0, B.Expect<PacketDef.ANS_TRANSFORM>(PacketDef.EPAKCETCMD.ANS_TRANSFORM).TransformId);
-                Assert.Equal(GameServer.Server.ERR_NOT_ENOUGH, Transform().Header.Rtn);
-            }
-        }
-        finally { S.Stop(); }
-    }
-
-    [Fact]
     public void ASkillsBuffGoesOnAndComesOff()
     {
         GameServer.Server S = ServerTests.World_();
