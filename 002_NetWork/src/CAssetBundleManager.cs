@@ -408,22 +408,6 @@ public class CAssetBundleManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Releases the atlas textures nobody shows any more: the marks are cleared, the windows mark
-    /// again what they show, and the texture bundles left unmarked are unloaded.
-    /// </summary>
-    public void CollectMarkTexture()
-    {
-        List<uint> Marked = new List<uint>(m_TextureMark);
-        m_TextureMark.Clear();
-        if (m_CollectMarkTexture != null)
-            m_CollectMarkTexture();
-
-        foreach (uint AtlasId in Marked)
-            if (!m_TextureMark.Contains(AtlasId))
-                UnloadAtlasTexture(AtlasId);
-    }
-
-    /// <summary>
     /// A window is done with the atlas texture AtlasId: its mark goes and its bundle is unloaded.
     /// False when the texture was not marked.
     /// </summary>

@@ -67,7 +67,7 @@ public class FieldTests
         World.GameScene();
         CHero Me = World.Hero();
         CNpc Npc = Global.ObjectMgr.Net_CreateNpc(9, 1, new Vector3(3f, 0f, 3f), Vector3.forward);
-        Assert.True(EngineHost.RunUntil(() => Npc.Unit.IsShadow && Me.Unit.IsShadow, 300));
+        Assert.True(EngineHost.RunUntil(() => Shows(Npc) && Shows(Me), 300));
         GameObject Shadow = Npc.Unit.transform.Find("Shadow").gameObject;
 
         Global.SceneMgr.LoadLevel_Scene(1000, true);       // the same field again, as a channel change loads it
@@ -75,7 +75,13 @@ public class FieldTests
         EngineHost.RunFrames(2);
         Assert.Null(Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_NPC, 9));
         Assert.True(Shadow != null && !Shadow.activeSelf);
-        Assert.True(Me.Unit.IsShadow);
+        Assert.True(Shows(Me));
+    }
+
+    static bool Shows(CBaseObject Unit)
+    {
+        Transform Shadow = Unit.Unit.transform.Find("Shadow");
+        return Shadow != null && Shadow.gameObject.activeSelf;
     }
 
     [Fact]

@@ -57,8 +57,8 @@ public class GroupTests
                 Assert.True(Wait(() => Global.InDungeonMgr.Arena.IsArenaStart));
                 CArenaResultWindow Result = null;
                 Assert.True(Wait(() => (Result = Global.WindowMgr.GetActiveWindow<CArenaResultWindow>(EWINDOW_ID.ARENARESULT)) != null, 20));
-                Assert.True(Result.IsWin);
-                Assert.Equal(10u, Result.Score);
+                Assert.True(Result.m_WinObj.activeSelf);
+                Assert.Equal("10", Result.m_ScoreLabel.text);
                 Assert.True(Wait(() => !Global.InDungeonMgr.IsInDun && (Arena = Global.WindowMgr.GetActiveWindow<CArenaWindow>(EWINDOW_ID.ARENA)) != null
                     && Arena.m_RecordLabel.text == "1/1" && Arena.m_MatchingGrid.CellListData.Any(c => c.gameObject.activeSelf), 20));
             }

@@ -83,15 +83,6 @@ public class CRevivalWindow : CWindow
     {
         Global.NetworkMgr.ReqRevive(Type);
     }
-
-    /// <summary>The hero lives again: auto hunting resumes if it was on.</summary>
-    public void OnRevive()
-    {
-        if (IsAutoHero && Global.HERO != null && Global.HERO.AutoManager != null)
-            Global.HERO.AutoManager.AutoHunting();
-        IsAutoHero = false;
-        SetActiveWindow(false);
-    }
 }
 
 /// <summary>
@@ -240,21 +231,11 @@ public class CArenaResultWindow : CWindow
     public UILabel m_ScoreLabel;
     public UILabel m_TimeLabel;
 
-    bool m_bWin;
-    uint m_Score;
     float m_CloseAt;
-    INDUNREWARD_INFO[] m_Reward;
-
-    public bool IsWin { get { return m_bWin; } }
-    public uint Score { get { return m_Score; } }
-    public INDUNREWARD_INFO[] Reward { get { return m_Reward; } }
 
     /// <summary>Shows the result; the window closes by itself after TimeOut seconds.</summary>
     public void ShowResult(bool Result, float TimeOut, INDUNREWARD_INFO[] Info, uint Score)
     {
-        m_bWin = Result;
-        m_Score = Score;
-        m_Reward = Info;
         m_CloseAt = Time.time + TimeOut;
         GlobalUtill.GameObjectActive(m_WinObj, Result);
         GlobalUtill.GameObjectActive(m_LoseObj, !Result);
@@ -283,7 +264,6 @@ public class CTimerWindow : CWindow
     ETIMERWIN_TYPE m_Type = ETIMERWIN_TYPE.NONE;
     float m_EndTime;
 
-    public ETIMERWIN_TYPE TimerType { get { return m_Type; } }
     public float LeftTime { get { return m_Type == ETIMERWIN_TYPE.NONE ? 0f : Mathf.Max(0f, m_EndTime - Time.time); } }
 
     public void SetTime(ETIMERWIN_TYPE Type, float Seconds)

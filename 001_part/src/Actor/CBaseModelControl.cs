@@ -44,7 +44,6 @@ public class CBaseModelControl : MonoBehaviour
 
     // Part loads still in flight: (gender, model id) -> cancelled when ClearAsync drops them.
     readonly List<KeyValuePair<ECHARACTER_GENDER, uint>> m_AsyncLoads = new List<KeyValuePair<ECHARACTER_GENDER, uint>>();
-    readonly Dictionary<ECHAR_PARTS, bool> m_BasePartsActive = new Dictionary<ECHAR_PARTS, bool>();
 
     public ESHADOW_ATTACH_TYPE ShadowAttachType = ESHADOW_ATTACH_TYPE.Default;
 
@@ -419,8 +418,6 @@ public class CBaseModelControl : MonoBehaviour
         }
     }
 
-    public bool IsShadow { get { return m_Shadow != null && m_Shadow.activeSelf; } }
-
     /// <summary>Shows or hides the model (and with Force the parts too).</summary>
     public void SetVisibleMeshRenderer(bool Visible, bool Force)
     {
@@ -472,19 +469,12 @@ public class CBaseModelControl : MonoBehaviour
 
     public void SetBasePartsActive(ECHAR_PARTS Parts, bool Active)
     {
-        m_BasePartsActive[Parts] = Active;
         GameObject Go = GetBaseParts(Parts);
         if (Go != null)
         {
             foreach (Renderer r in Go.GetComponents<Renderer>())
                 r.enabled = Active;
         }
-    }
-
-    public bool GetBasePartsActive(ECHAR_PARTS Parts)
-    {
-        bool Active;
-        return m_BasePartsActive.TryGetValue(Parts, out Active) ? Active : true;
     }
 
     /// <summary>

@@ -19,10 +19,6 @@ public class CEffect : MonoBehaviour
     CallBackEffectEnd m_EndCallBack;
     object m_CallBackRtn;
 
-    public bool IsPlay { get { return m_bPlay; } }
-    public float ParticleScale { get { return m_ParticleScale; } }
-    public float AttachScale { get { return m_AttachScale; } }
-
     /// <summary>Starts the effect (its life time counts from now); whether it shows is the owner's call.</summary>
     public void Play()
     {

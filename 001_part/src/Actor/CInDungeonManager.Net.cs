@@ -137,14 +137,6 @@ public partial class CInDungeonManager
     // Missions
     public void SetMission(INDUNMISSION_INFO Info) { m_Missions[Info.MissionId] = Info; }
 
-    public INDUNMISSION_INFO? GetMission(ushort MissionId)
-    {
-        INDUNMISSION_INFO Info;
-        if (m_Missions.TryGetValue(MissionId, out Info))
-            return Info;
-        return null;
-    }
-
     public void ClearMission() { m_Missions.Clear(); }
 
     public IEnumerable<INDUNMISSION_INFO> Missions { get { return m_Missions.Values; } }
@@ -153,29 +145,9 @@ public partial class CInDungeonManager
     // Scores and objects
     public void SetTeamScore(byte Team, uint Score) { m_TeamScore[Team] = Score; }
 
-    public uint GetTeamScore(byte Team)
-    {
-        uint Score;
-        return m_TeamScore.TryGetValue(Team, out Score) ? Score : 0;
-    }
-
     public void SetMemberScore(INDUNMEMBERSCORE_INFO Info) { m_MemberScore[Info.Idx] = Info; }
 
-    public INDUNMEMBERSCORE_INFO? GetMemberScore(ulong Idx)
-    {
-        INDUNMEMBERSCORE_INFO Info;
-        if (m_MemberScore.TryGetValue(Idx, out Info))
-            return Info;
-        return null;
-    }
-
     public void SetObjectState(uint Id, byte State) { m_ObjectState[Id] = State; }
-
-    public byte GetObjectState(uint Id)
-    {
-        byte State;
-        return m_ObjectState.TryGetValue(Id, out State) ? State : (byte)0;
-    }
 }
 
 public partial class CPvp
@@ -191,10 +163,4 @@ public partial class CSiegeWar
     readonly Dictionary<ushort, string> m_OwnerGuildName = new Dictionary<ushort, string>();
 
     public void SetOwnerGuildName(ushort IndunId, string Name) { m_OwnerGuildName[IndunId] = Name; }
-
-    public string GetOwnerGuildName(ushort IndunId)
-    {
-        string Name;
-        return m_OwnerGuildName.TryGetValue(IndunId, out Name) ? Name : string.Empty;
-    }
 }

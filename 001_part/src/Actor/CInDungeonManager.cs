@@ -15,9 +15,6 @@ public partial class CInDungeonManager
         public ushort IndunId;
         public int State;
         public float LeftTime;
-        public float SetAt;             // Time.time when LeftTime was received
-
-        public float RemainTime { get { return Mathf.Max(0f, LeftTime - (Time.time - SetAt)); } }
     }
 
     readonly CPvp m_Pvp = new CPvp();
@@ -181,14 +178,6 @@ public partial class CInDungeonManager
         }
         Event.State = State;
         Event.LeftTime = LeftTime;
-        Event.SetAt = Time.time;
-    }
-
-    public CEventDungeon GetEventDungeon(ushort IndunId)
-    {
-        CEventDungeon Event;
-        m_EventDungeon.TryGetValue(IndunId, out Event);
-        return Event;
     }
 
     public List<INDUNEVENTRANK_INFO> GetDungeonRanking(ushort IndunId)
@@ -336,12 +325,6 @@ public partial class CSiegeWar
     public void AddTaxRate(ushort IndunId, int TaxRate)
     {
         m_TaxRate[IndunId] = TaxRate;
-    }
-
-    public int GetTaxRate(ushort IndunId)
-    {
-        int Rate;
-        return m_TaxRate.TryGetValue(IndunId, out Rate) ? Rate : 0;
     }
 }
 

@@ -129,7 +129,6 @@ public class CMiniMap : MonoBehaviour
 
     public EMinimpMode MinimapMode { get { return m_Mode; } set { m_Mode = value; } }
     public bool IsEnable { get { return m_bEnable; } }
-    public int UnitCount { get { return m_Units.Count; } }
 
     void Awake()
     {
@@ -166,11 +165,6 @@ public class CMiniMap : MonoBehaviour
         if (Obj == null)
             return;
         m_Units[new KeyValuePair<EOBJECT_TYPE, uint>(Obj.GetObjectType(), Obj.GetId())] = Pos;
-    }
-
-    public bool GetUnitPos(EOBJECT_TYPE Type, uint Id, out Vector3 Pos)
-    {
-        return m_Units.TryGetValue(new KeyValuePair<EOBJECT_TYPE, uint>(Type, Id), out Pos);
     }
 
     public void RemoveUnit(EOBJECT_TYPE Type, uint Id)
@@ -267,9 +261,6 @@ public class CCameraControl : MonoBehaviour
 /// </summary>
 public class CCameraAction : MonoBehaviour
 {
-    bool m_bMainUI;
-
-    public bool IsMainUI { get { return m_bMainUI; } }
 
     void Awake()
     {
@@ -284,7 +275,6 @@ public class CCameraAction : MonoBehaviour
 
     public void SetMainUI(bool bActive)
     {
-        m_bMainUI = bActive;
         Camera Cam = GetComponent<Camera>();
         if (Cam != null)
             Cam.enabled = !bActive;

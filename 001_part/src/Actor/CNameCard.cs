@@ -16,7 +16,6 @@ public class CNameCard : MonoBehaviour
 
     uint m_IconId;
     bool m_bIconShow;
-    Vector2 m_IconSize;
 
     int m_SliderCount;
     readonly float[] m_SliderValue = new float[SLIDER_MAX];
@@ -29,8 +28,6 @@ public class CNameCard : MonoBehaviour
     public float Height { get { return m_Height; } set { m_Height = value; } }
     public float Hp { get { return m_Hp; } }
     public uint IconId { get { return m_bIconShow ? m_IconId : 0; } }
-    public Vector2 IconSize { get { return m_IconSize; } }
-    public int SliderCount { get { return m_SliderCount; } }
 
     public void SetEnable(bool Enable)
     {
@@ -53,7 +50,6 @@ public class CNameCard : MonoBehaviour
     {
         m_IconId = IconId;
         m_bIconShow = Show;
-        m_IconSize = Size;
     }
 
     /// <summary>Shows Count sliders (0 hides them), all full.</summary>
@@ -73,13 +69,6 @@ public class CNameCard : MonoBehaviour
         if (Index < 0 || Index >= SLIDER_MAX)
             return;
         m_SliderValue[Index] = Mathf.Clamp01(Value);
-    }
-
-    public float GetSliderValue(int Index)
-    {
-        if (Index < 0 || Index >= m_SliderCount)
-            return 0f;
-        return m_SliderValue[Index];
     }
 
     /// <summary>Slider Index counts LeftSec down to 0 over a full length of TotalSec.</summary>

@@ -136,12 +136,6 @@ public class CObjectStatusEx
     {
         m_Status[Type] = Value;
     }
-
-    public float GetStatus(ESTATUS_TYPE Type)
-    {
-        float Value;
-        return m_Status.TryGetValue(Type, out Value) ? Value : 0f;
-    }
 }
 
 /// <summary>What an object needs to build its model: filled by the object manager, and

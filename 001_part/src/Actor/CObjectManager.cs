@@ -14,7 +14,6 @@ public class CObjectManager
     readonly List<CCharacter> m_PvpTeam = new List<CCharacter>();
     readonly List<CCharacter> m_GuildMembers = new List<CCharacter>();
 
-    public List<CCharacter> PvpTeamMembers { get { return m_PvpTeam; } }
     public List<CCharacter> GuildMembers { get { return m_GuildMembers; } }
 
     Dictionary<uint, CBaseObject> Table(EOBJECT_TYPE Type)

@@ -448,7 +448,6 @@ public class CSkillManager
     }
 
     bool m_bNewSkill;
-    public bool IsNewSkill { get { return m_bNewSkill; } }
 }
 
 /// <summary>A skill slot of the bottom bar: the bound skill, its cool time and lock.</summary>

@@ -60,7 +60,6 @@ namespace Navigation
         public CNaviCell Cell { get { return m_Cell; } }
         public CNaviCell MoveCell { get { return m_MoveCell; } }
         public bool IsMove { get { return m_bMove; } }
-        public bool IsPause { get { return m_bPause; } }
 
         public float Speed
         {

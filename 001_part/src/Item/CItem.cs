@@ -302,8 +302,6 @@ public class CItem
 
     public void SetStartCoolTime(float Time) { m_StartCoolTime = Time; }
     public void SetEndCoolTime(float Time) { m_EndCoolTime = Time; }
-    public float GetStartCoolTime() { return m_StartCoolTime; }
-    public float GetEndCoolTime() { return m_EndCoolTime; }
 
     /// <summary>Starts the item's own cool time (SItemDEF.CoolTime) from now.</summary>
     public void SetCoolTime()

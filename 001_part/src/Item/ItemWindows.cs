@@ -381,22 +381,18 @@ public class CNpcStoreWindow : CWindow
     List<CItem> m_SellList = new List<CItem>();
 
     public ENPCSTORE_TYPE StoreType { get { return m_StoreType; } }
-    public List<CItem> SellList { get { return m_SellList; } }
 
     uint m_NpcId;
     ushort m_ShopId;
-    PacketDataDef.NPCSHOPITEM_INFO[] m_ShopItems;
 
     public uint NpcId { get { return m_NpcId; } }
     public ushort ShopId { get { return m_ShopId; } }
-    public PacketDataDef.NPCSHOPITEM_INFO[] ShopItems { get { return m_ShopItems; } }
 
     /// <summary>The goods the shop ShopId of the NPC NpcId sells (ANS_NPC_SHOP_ITEMLIST).</summary>
     public void SetShopItems(uint NpcId, ushort ShopId, PacketDataDef.NPCSHOPITEM_INFO[] Items)
     {
         m_NpcId = NpcId;
         m_ShopId = ShopId;
-        m_ShopItems = Items ?? new PacketDataDef.NPCSHOPITEM_INFO[0];
     }
 
     public void SetNpcStoreType(ENPCSTORE_TYPE Type)
@@ -1125,8 +1121,6 @@ public class CAstraWindow : CWindow
             m_Popup.SetActive(true);
         m_ToolTip.show(Def, this);
     }
-
-    public void SetEquipAstra(ushort BootyId) { m_EquipId = BootyId; }
 
     /// <summary>An astra can be equipped when it is held and not the one equipped.</summary>
     public bool IsTryEquip(ushort BootyId)

@@ -28,9 +28,6 @@ public class CBlockArea : MonoBehaviour
     Bounds m_Hole;
     bool m_HasHole = false;
 
-    public bool HasHole { get { return m_HasHole; } }
-    public Bounds Hole { get { return m_Hole; } }
-
     /// <summary>Cuts the hole around widget (in this area's space) and dims the rest when activeBlackScreen.</summary>
     public void CalcBoxCorners(UIWidget widget, bool activeBlackScreen)
     {

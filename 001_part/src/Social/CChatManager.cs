@@ -21,8 +21,6 @@ public class CChatManager
     List<SChatLine> m_ChatList = new List<SChatLine>();
     List<string> m_BookmarkUserList = new List<string>();
 
-    public List<string> BookmarkUserList { get { return m_BookmarkUserList; } }
-
     /// <summary>Starts a new session: the chat log is emptied.</summary>
     public void Init()
     {

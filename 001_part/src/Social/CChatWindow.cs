@@ -35,7 +35,6 @@ public class CChatWindow : CWindow
 
     public ECAHTWIN_SIZE_TYPE WinType { get { return m_WinType; } }
     public EChatTab CurTab { get { return m_CurTab; } }
-    public string WhisperName { get { return m_WhisperName; } }
 
     protected override void InitWindow()
     {

@@ -14,11 +14,6 @@ public class CAutoQuality : MonoBehaviour
     float m_Elapsed = 0f;
     int m_Frames = 0;
 
-    public bool IsRunning
-    {
-        get { return m_bRun; }
-    }
-
     public void SetStart()
     {
         m_bRun = true;

@@ -263,11 +263,6 @@ public class CSystemMsgWindow : CWindow
     readonly Queue<string> m_Queue = new Queue<string>();
     bool m_bShowing = false;
 
-    public int QueueCount
-    {
-        get { return m_Queue.Count; }
-    }
-
     public void AddMsgHeadLine(string Msg)
     {
         if (string.IsNullOrEmpty(Msg))
@@ -340,11 +335,6 @@ public class CNoticeWindow : CWindow
     readonly List<SLine> m_Lines = new List<SLine>();
     readonly List<string> m_ItemQueue = new List<string>();
     readonly List<string> m_BootyQueue = new List<string>();
-
-    public int LineCount
-    {
-        get { return m_Lines.Count; }
-    }
 
     void AddLine(string Text)
     {
@@ -474,13 +464,5 @@ public class CBattleWindow : CWindow
         GlobalUtill.GameObjectActive(m_ResultPanel, true);
         if (m_ResultLabel != null)
             m_ResultLabel.text = Text ?? string.Empty;
-    }
-
-    public void CloseResult()
-    {
-        bShowResult = false;
-        GlobalUtill.GameObjectActive(m_ResultPanel, false);
-        if (Global.NoticeMgr.IsShowNoticeAlarms())
-            Global.NoticeMgr.UpdateNoticeAlarm();
     }
 }

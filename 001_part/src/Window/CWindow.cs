@@ -174,15 +174,6 @@ public class CWindow : MonoBehaviour
             Box.m_BoxParent = null;
     }
 
-    public int BoxCount
-    {
-        get
-        {
-            m_BoxList.RemoveAll(b => b == null || b.bDestroy);
-            return m_BoxList.Count;
-        }
-    }
-
     /// <summary>Closes every message box opened for this window.</summary>
     public void CloseBoxAll()
     {

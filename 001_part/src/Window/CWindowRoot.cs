@@ -98,16 +98,6 @@ public class CNameCardRoot : MonoBehaviour
             Global.WindowMgr.NameCard_Root = null;
     }
 
-    /// <summary>Adds an entry cloned from Prefab under the root.</summary>
-    public GameObject AddHUDEntry(GameObject Prefab)
-    {
-        if (Prefab == null)
-            return null;
-        GameObject entry = NGUITools.AddChild(gameObject, Prefab);
-        NGUITools.SetChildLayer(transform, gameObject.layer);
-        return entry;
-    }
-
     /// <summary>
     /// Removes every entry (a level is being left): name cards go back to the render object pool
     /// they came from (CResourceManager.LoadNameCard), other entries are destroyed.

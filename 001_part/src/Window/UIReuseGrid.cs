@@ -39,11 +39,6 @@ public class UIReuseScrollView : MonoBehaviour
     int m_TargetIndex = -1;
     float m_Position = 0f;
 
-    public bool IsScrolling
-    {
-        get { return m_TargetIndex >= 0; }
-    }
-
     /// <summary>Scrolls smoothly until Index is the first row shown.</summary>
     public void ScrollTo(int Index)
     {
@@ -51,14 +46,6 @@ public class UIReuseScrollView : MonoBehaviour
             return;
         m_Position = m_Grid.FirstIndex;
         m_TargetIndex = Mathf.Max(0, Index);
-    }
-
-    /// <summary>Moves the rows by Rows at once (a drag).</summary>
-    public void ScrollBy(int Rows)
-    {
-        StopScroll();
-        if (m_Grid != null)
-            m_Grid.SetPostion(m_Grid.FirstIndex + Rows);
     }
 
     public void StopScroll()

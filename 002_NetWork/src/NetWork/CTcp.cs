@@ -39,10 +39,6 @@ namespace NetWork
       /// <summary>A received packet or a pseudo-command; the receiver owns the buffer (and frees it to CBufferPool).</summary>
       protected abstract void OnPacket(CBuffer Packet);
       //----------------------------------------------------------------------------------
-      public bool IsConnecting
-      {
-        get { return 0 != Volatile.Read(ref m_Connecting); }
-      }
       //----------------------------------------------------------------------------------
       /// <summary>
       /// Starts a connect attempt; its end arrives as ECA_ONCONNECT. A closed socket keeps its
