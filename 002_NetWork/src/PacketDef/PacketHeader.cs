@@ -80,10 +80,11 @@ public enum EINDUNRANKING_TYPE : byte
 namespace PACKET
 {
   /// <summary>
-  /// Price kinds of a dungeon entry (SIndunDEF.PriceType, a byte): TYPE_TIME buys play time.
+  /// Price kinds of a dungeon entry (SIndunDEF.PriceType, a byte, the EPOINT_TYPE the entry is
+  /// paid in): TYPE_TIME, paid in time points, is a timed challenge.
   /// </summary>
   public static class PRICE_TYPE
   {
-    public const byte TYPE_TIME = 1;
+    public const byte TYPE_TIME = (byte)EPOINT_TYPE.TIME_POINT;
   }
 }
