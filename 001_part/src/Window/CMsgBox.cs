@@ -333,7 +333,7 @@ public class CMsgBoxTime : CMsgBox
     }
 }
 
-/// <summary>A box with three buttons (left, center, right); the close button answers as SetClose says.</summary>
+/// <summary>A box with three buttons (left, center, right); the close button answers as SetClose says, or only closes.</summary>
 public class CMsgBox3Btn : CPopupBox
 {
     public UILabel m_TextLabel;
@@ -345,8 +345,8 @@ public class CMsgBox3Btn : CPopupBox
 
     Action<EMsgBox3Btn_Result> m_BoxEvent;
     bool[] m_bCloses = { true, true, true };    // by EMsgBox3Btn_Result: the button closes the box
-    EMsgBox3Btn_Result m_CloseResult = EMsgBox3Btn_Result.RIGHT;
-    EMsgBox3Btn_Result m_Result = EMsgBox3Btn_Result.RIGHT;
+    EMsgBox3Btn_Result? m_CloseResult = null;  // what the close button answers (SetClose); none: it only closes
+    EMsgBox3Btn_Result? m_Result = null;
 
     public override void Initialization()
     {
@@ -411,8 +411,8 @@ public class CMsgBox3Btn : CPopupBox
 
     protected override void OnAnswer(bool bResult)
     {
-        if (m_BoxEvent != null)
-            m_BoxEvent(m_Result);
+        if (m_BoxEvent != null && m_Result.HasValue)
+            m_BoxEvent(m_Result.Value);
     }
 }
 

@@ -32,7 +32,7 @@ public enum EMSG_BOX_STYLE
     TWO_BUTTON_NO_X,                // yes and no buttons, no close button
 }
 
-/// <summary>The button pressed in a CMsgBox3Btn (close counts as RIGHT).</summary>
+/// <summary>The button pressed in a CMsgBox3Btn (close gives the result SetClose names, none without it).</summary>
 public enum EMsgBox3Btn_Result
 {
     LEFT = 0,
