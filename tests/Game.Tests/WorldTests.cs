@@ -368,6 +368,8 @@ public class WorldTests
             Assert.False(Box.m_DeleteBtn.activeSelf);
             Assert.True(EngineHost.Click(Box.m_GetItemBtn));
             Assert.True(Wait(() => Global.ItemMgr.GetItemCount_Inven(2) == Potions + 3 && Box.m_DeleteBtn.activeSelf));
+            // the bottom bar's potion slot counts them as the bag does
+            Assert.Equal((Potions + 3).ToString(), Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.WINDOW_BOTTOM).m_QuickItemIcon[0].GetLabel(CIcon2D.ELABEL.COUNT).text);
             Assert.True(EngineHost.Click(Box.m_DeleteBtn));
             Assert.True(Wait(() => Box.m_MailCountLabel.text == "1 / 1"));
 
