@@ -449,15 +449,29 @@ namespace GameServer
             SendToMap(C, Pack(Syn), false);
         }
 
-        /// <summary>REQ_MOVE_MAP: to another field; the old field's characters see it leave.</summary>
+        /// <summary>
+        /// REQ_MOVE_MAP: to another field, paying the pointuse row UseType names (its PointType an
+        /// EPOINT_TYPE, PointBalance the price; none for a walk) with the new balance pushed
+        /// (SYN_UPDATE_POINT); the old field's characters see it leave.
+        /// </summary>
         void MoveMap(Connection C, byte[] P)
         {
             REQ_MOVEMAP Req = Read<REQ_MOVEMAP>(P);
             Character Ch = C.Character;
-            if (Ch == null || Req.FieldId == 0)
+            Dictionary<string, string> Use = Req.UseType == 0 ? null : State.PointUse.Find("Type", Req.UseType);
+            ushort PointType = (ushort)Table.Num(Use, "PointType");
+            long Cost = Table.Num(Use, "PointBalance");
+            short Rtn = Ch == null || Req.FieldId == 0 ? ERR_FAIL : (Ch.Point(PointType) < Cost ? ERR_NOT_ENOUGH : (short)0);
+            if (Rtn < 0)
             {
-                Send(C, new ANS_MOVEMAP { Header = H(EPAKCETCMD.ANS_MOVE_MAP, ERR_FAIL), FieldId = Req.FieldId });
+                Send(C, new ANS_MOVEMAP { Header = H(EPAKCETCMD.ANS_MOVE_MAP, Rtn), FieldId = Req.FieldId });
                 return;
+            }
+            if (Cost > 0)
+            {
+                Ch.Points[PointType] = Ch.Point(PointType) - Cost;
+                Send(C, new SYN_UPDATEPOINT { Header = H(EPAKCETCMD.SYN_UPDATE_POINT), Type = PointType, Balance = Ch.Point(PointType) });
+                Log(Ch.Name + " paid " + Cost + " of point " + PointType + " to move to field " + Req.FieldId);
             }
             LeaveMap(C);
             Ch.FieldId = Req.FieldId;

@@ -372,7 +372,7 @@ namespace GameServer
         public Table IndunDef, ArenaEvent, CharacterEvent, TerritoryDef, GuildBoss, AttendDef, AttendReward, LivingContents, LivingBait, Catches, IndunFields;
         /// <summary>The regen table of the server (World/regen.tsv): where NPCs and monsters stand.</summary>
         public readonly List<Spawn> Spawns = new List<Spawn>();
-        public Table AchieveDef, AchieveProcess, AchieveReward, PointDef, CashProduct, ItemMaking, ItemBox, ItemMarket, BootyDef, BootyExpTable, BootyExpPrice;
+        public Table AchieveDef, AchieveProcess, AchieveReward, PointDef, PointUse, CashProduct, ItemMaking, ItemBox, ItemMarket, BootyDef, BootyExpTable, BootyExpPrice;
         public Table ItemMakingRecipe, ItemDecompose, ItemAlchemy, ItemEnhance, ItemEnhanceMaterial;
         public Table ItemReforge, ItemReforgeExp, ItemCraft, ItemCraftPrice, ItemPolishing, ItemPolishingPrice, ItemDescent;
 
@@ -408,6 +408,7 @@ namespace GameServer
             AchieveProcess = Table.Load(DataDir, "achieveprocess");
             AchieveReward = Table.Load(DataDir, "achievereward");
             PointDef = Table.Load(DataDir, "pointdef");
+            PointUse = Table.Load(DataDir, "pointuse");
             CashProduct = Table.Load(DataDir, "cashproduct");
             ItemMaking = Table.Load(DataDir, "itemmaking");
             ItemMakingRecipe = Table.Load(DataDir, "itemmakingrecipe");

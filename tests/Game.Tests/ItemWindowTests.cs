@@ -154,7 +154,7 @@ public class ItemWindowTests
         return Gold;
     }
 
-    static string LastNotice()
+    internal static string LastNotice()
     {
         UILabel[] Shown = Global.WindowMgr.GetActiveWindow<CPopUpNoticeWindow>(EWINDOW_ID.POPUP_NOTICE).m_PopUpNoticePos.GetComponentsInChildren<UILabel>();
         return Shown.Length == 0 ? null : Shown[Shown.Length - 1].text;

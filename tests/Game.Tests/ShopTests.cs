@@ -184,6 +184,48 @@ public class ShopTests
     }
 
     [Fact]
+    public void AMapMoveCostsWhatItsBoxShowsWalkingIsFreeAndTooLittleIsRefused()
+    {
+        const string W = SYS + "WINDOW_MONSTER_COLLECT/";
+        const string BOX = POP + "MsgBox3Btn/";
+        ushort Crystal = (ushort)EPOINT_TYPE.CRISTAL;
+        GameServer.Server S = Menu("Category/MissionButton", "Btns/Mission/MonsterCollectButton");
+        try
+        {
+            GameServer.Character Ch;
+            lock (S.Lock) Ch = S.State.FindByName("Hero");
+            int Had = Cristal();
+
+            // Teleport: the price the box shows is taken and the counter follows
+            Click(W + "m_MapGrid/Cell1/m_MoveBtn");
+            Assert.Equal("Crystal 10", Text(BOX + "m_LeftPointLabel"));
+            Click(BOX + "m_LeftButton");
+            Click(POP + "MsgBoxPoint/m_OkButton");
+            Assert.True(Wait(() => Global.SceneMgr.CurrentFieldID == 1001 && Cristal() == Had - 10));
+            lock (S.Lock) Assert.Equal(Had - 10, Ch.Point(Crystal));
+
+            // the server holds too little: the close button only closes, the teleport is refused
+            // with the server's error, walking there is free
+            lock (S.Lock) Ch.Points[Crystal] = 5;
+            Click("WindowRoot/m_BaseUIRoot/EWINDOW_8/WindowBack/TopButtons/Home Button");
+            Click(MENU + "Category/MissionButton");
+            Click(MENU + "Btns/Mission/MonsterCollectButton");
+            Click(W + "m_MapGrid/Cell0/m_MoveBtn");
+            Click(BOX + "m_CloseButton");
+            Click(W + "m_MapGrid/Cell0/m_MoveBtn");
+            Click(BOX + "m_LeftButton");
+            Click(POP + "MsgBoxPoint/m_OkButton");
+            Assert.True(Wait(() => ItemWindowTests.LastNotice() == IGlobal.DataMgr.GetErrorText(GameServer.Server.ERR_NOT_ENOUGH)));
+            Assert.Equal(1001, Global.SceneMgr.CurrentFieldID);
+            Click(W + "m_MapGrid/Cell0/m_MoveBtn");
+            Click(BOX + "m_RightButton");
+            Assert.True(Wait(() => Global.SceneMgr.CurrentFieldID == 1000));
+            lock (S.Lock) Assert.Equal(5, Ch.Point(Crystal));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
     public void AnAstraOfTheListShowsItsGiverAndSkills()
     {
         const string W = SYS + "WINDOW_ASTRA/";

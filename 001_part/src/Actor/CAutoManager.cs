@@ -129,7 +129,7 @@ public class CAutoManager : MonoBehaviour
         QuestMapMove = true;
         m_MoveFieldId = FieldId;
         m_FieldArrive = Arrive;
-        Global.NetworkMgr.ReqMoveWorldMap(FieldId);
+        Global.NetworkMgr.ReqMoveWorldMap(FieldId, 0);
     }
 
     void FollowNpc()

@@ -378,12 +378,13 @@ public class CNetworkManager : CTcp
         return Request(Packet);
     }
 
-    /// <summary>Travels to the world-map field FieldId (ANS_MOVE_MAP).</summary>
-    public bool ReqMoveWorldMap(ushort FieldId)
+    /// <summary>Travels to the world-map field FieldId (ANS_MOVE_MAP), paying the point-use row UseType (0: walking there, free).</summary>
+    public bool ReqMoveWorldMap(ushort FieldId, EPOINTUSE_TYPE UseType = EPOINTUSE_TYPE.EPOINTUSE_TYPE_CHANNEL)
     {
         REQ_MOVEMAP Packet = new REQ_MOVEMAP();
         Packet.Header = Header(EPAKCETCMD.REQ_MOVE_MAP);
         Packet.FieldId = FieldId;
+        Packet.UseType = (byte)UseType;
         return Request(Packet);
     }
 

@@ -211,6 +211,7 @@ namespace PacketDef
   {
     public USERPACKET_HEADER Header;
     public UInt16 FieldId;
+    public Byte UseType; // EPOINTUSE_TYPE of the move's price; 0: a walk, free
   }
 
   [StructLayout(LayoutKind.Sequential, Pack = 1)]
