@@ -39,6 +39,7 @@ namespace GameServer
         public Spawn Spawn;
         public ushort Lev;
         public uint ModelId;
+        public ushort SkillId;          // the skill it bites with (monsterdef)
         public float PosX, PosY, DirX = 0f, DirY = 1f, MoveSpeed, AttackSpeed, Size;
         public int Hp, MaxHp;
         public bool Dead, Gone;
@@ -119,7 +120,7 @@ namespace GameServer
         Monster NewMonster(Spawn S)
         {
             Dictionary<string, string> Def = State.MonsterDef.Find("Id", S.MonsterId);
-            Monster M = new Monster { Id = State.NewObjectId(), Spawn = S, Lev = (ushort)Math.Max(1, Table.Num(Def, "Lev", 1)), ModelId = (uint)Table.Num(Def, "ModelId") };
+            Monster M = new Monster { Id = State.NewObjectId(), Spawn = S, Lev = (ushort)Math.Max(1, Table.Num(Def, "Lev", 1)), ModelId = (uint)Table.Num(Def, "ModelId"), SkillId = (ushort)Table.Num(Def, "SkillId") };
             M.MaxHp = M.Hp = MONSTER_HP_PER_LEV * M.Lev;
             M.MoveSpeed = (float)Table.Real(Def, "MoveSpeed", 1.0);
             M.AttackSpeed = (float)Math.Max(0.1, Table.Real(Def, "AttackSpeed", 1.0));
@@ -312,7 +313,7 @@ namespace GameServer
         /// <summary>
         /// A monster bites the character it fights while that one lives in its field within
         /// MONSTER_REACH + its size, every MONSTER_ATTACK_SECONDS / its attack speed: the field sees the bite
-        /// (SYN_MONSTER_USE_SKILL) and the damage DAMAGE_BASE + DAMAGE_PER_LEV x its level
+        /// (SYN_MONSTER_USE_SKILL with its skill) and the damage DAMAGE_BASE + DAMAGE_PER_LEV x its level
         /// (SYN_UPDATE_CHARACTER_DAMAGE); at 0 HP the character falls. It lets go of a character
         /// that left, fell, or stays out of reach while it calms down (CALM_SECONDS unhit).
         /// </summary>
@@ -336,7 +337,7 @@ namespace GameServer
             M.NextAttack = Now.AddSeconds(MONSTER_ATTACK_SECONDS / M.AttackSpeed);
             int Damage = Math.Min(Ch.Hp, DAMAGE_BASE + DAMAGE_PER_LEV * M.Lev);
             Ch.Hp -= Damage;
-            SendToField(F.FieldId, Pack(new SYN_USESKILL { Header = H(EPAKCETCMD.SYN_MONSTER_USE_SKILL), Id = M.Id, TargetType = (byte)EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, TargetId = Ch.Id, PosX = Ch.PosX, PosY = Ch.PosY }));
+            SendToField(F.FieldId, Pack(new SYN_USESKILL { Header = H(EPAKCETCMD.SYN_MONSTER_USE_SKILL), Id = M.Id, SkillId = M.SkillId, TargetType = (byte)EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, TargetId = Ch.Id, PosX = Ch.PosX, PosY = Ch.PosY }));
             SendToField(F.FieldId, Pack(new SYN_CHARACTERDAMAGE
             {
                 Header = H(EPAKCETCMD.SYN_UPDATE_CHARACTER_DAMAGE), Id = Ch.Id, AttackerType = (byte)EOBJECT_TYPE.OBJECT_MONSTER,

@@ -270,16 +270,18 @@ public class ActorTests
         Assert.True(Other.ObjectState.IsAttack);
         Assert.True(EngineHost.RunUntil(() => !Other.ObjectState.IsAttack, 30));
 
-        // A monster's bite names no skill: no clip plays and its attack ends at once.
+        // A monster's bite (the skill its monsterdef row names, 1001): its clip, the hit effect on the hero, and the clip's end ends its attack.
         CMonster Wolf = Global.ObjectMgr.Net_CreateMonster(30, 1, Vector3.zero, Vector3.forward, 100, 100, 0f, 0f, 0f, 0, new PARENT_INFO(), 0f);
         Assert.True(EngineHost.RunUntil(() => Wolf.Unit.LoadModelComplete, 300));
         Use.Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_MONSTER_USE_SKILL);
         Use.Id = 30;
-        Use.SkillId = 0;
+        Use.SkillId = IGlobal.DataMgr.GetMonsterDef(1).Value.SkillId;
         Use.TargetType = (byte)EOBJECT_TYPE.OBJECT_TYPE_CHARACTER;
         Use.TargetId = Global.HERO.GetId();
         World.Answer(Use);
-        Assert.False(Wolf.ObjectState.IsAttack);
+        Assert.Equal(1001u, Wolf.Unit.m_AniContorl.PlayAnimationID);
+        Assert.True(EngineHost.RunUntil(() => HasEffect(Global.HERO, "fx_skillhit"), 30));
+        Assert.True(EngineHost.RunUntil(() => !Wolf.ObjectState.IsAttack, 30));
     }
 
     [Fact]

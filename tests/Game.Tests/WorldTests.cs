@@ -164,6 +164,7 @@ public class WorldTests
             Assert.True(Global.SkillMgr.ExecuteSkill(Global.HERO, 101));
             int MaxHp = Global.HERO.ObjectStatus.m_MaxHP;
             Assert.True(Wait(() => Global.HERO.ObjectStatus.m_HP == MaxHp - 35, 5));
+            Assert.Equal(1001u, Wolf.Unit.m_AniContorl.PlayAnimationID);  // the bite plays the clip of its skill (monsterdef 1's 1001)
             // the bites outlast the potions: at 0 the hero falls and the revival window opens
             Assert.True(Wait(() => Global.HERO.ObjectState.IsDie, 30));
             Assert.True(Global.WindowMgr.GetActiveWindow<CFilterWindow>(EWINDOW_ID.EWINDOW_16).IsActive());

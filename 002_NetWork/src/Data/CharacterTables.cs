@@ -129,6 +129,7 @@ public struct SMonsterDEF
     public uint LifeTime;           // ms
     public uint HurtSoundId;
     public uint ModelId;            // ModelList id of the monster's model
+    public ushort SkillId;          // the skill it attacks with (the game server names it in SYN_MONSTER_USE_SKILL)
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
