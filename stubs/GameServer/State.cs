@@ -169,6 +169,9 @@ namespace GameServer
             C.CurTp = Tp; C.MaxTp = 100; C.MoveSpeed = MoveSpeed; C.AttackSpeed = 1f; C.Size = 1f;
             C.State = State; C.PvpState = PvpState; C.Options = Options; C.TransformId = TransformId;
             C.RegisterTransformId = RegisterTransformId; C.GearScore = GearScore;
+            // the level the registered form is held at (the form it is in is that one)
+            BOOTY_INFO Form;
+            C.TransformLev = Booty.TryGetValue(RegisterTransformId, out Form) ? Form.Lev : (ushort)0;
             return C;
         }
 

@@ -247,6 +247,16 @@ public class HudTests
             Bottom.OnTransform();
             Assert.True(Srv.Quiet());
         }
+
+        // logged in again (the character select): the entry answer names the registered form, and the page shows it
+        Global.GameMgr.ExitSelect();
+        CHARACTER_INFO Again = new CHARACTER_INFO() { Id = 1, szName = "Hero", Race = 1, Class = 1, Lev = 5, FieldId = 1000, MoveSpeed = 7.5f, CurHp = 100, MaxHp = 100, RegisterTransformId = 4, TransformLev = 1 };
+        Assert.True(Global.ObjectMgr.Net_CreateHero(Again, null, null, null, null, new[] { new BOOTY_INFO() { BootyId = 4, Amount = 1, Lev = 1 } }, null, null, null, null, null));
+        Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU).SetActiveWindow(true);
+        EngineHost.Frame();
+        Assert.True(EngineHost.Click("MainMenuBtns/Btns/TransformButton"));
+        Page = Global.WindowMgr.GetActiveWindow<CTransformWindow>(EWINDOW_ID.TransformWindow);
+        Assert.Equal("Registered form: Grey Wolf Lv.1", Page.m_TransformLabel.text);
     }
 
     [Fact]

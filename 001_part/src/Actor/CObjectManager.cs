@@ -70,7 +70,8 @@ public class CObjectManager
         Obj.ObjectInfo.m_MoveSpeed = Info.MoveSpeed;
         Obj.ObjectInfo.m_AttackSpeed = Info.AttackSpeed;
         Obj.ObjectInfo.m_Size = Info.Size;
-        Obj.ObjectInfo.m_TransformId = Info.TransformId;
+        // the form it is in, else the one registered for the Transform button (the transform page shows it)
+        Obj.ObjectInfo.m_TransformId = Info.TransformId != 0 ? Info.TransformId : Info.RegisterTransformId;
         Obj.ObjectInfo.m_TransformLev = Info.TransformLev;
         Obj.ObjectStatus.m_HP = Info.CurHp;
         Obj.ObjectStatus.m_MaxHP = Info.MaxHp;
