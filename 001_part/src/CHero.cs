@@ -1669,8 +1669,9 @@ public class CHero : CCharacter
                         if (Npc != null)
                         {
                             // Only NPCs with a FuncTrigger start a talk on contact. Any NPC
-                            // collider still ends the trigger chain.
-                            if (Npc.m_NpcDef.Value.FuncTrigger != 0 && !ObjectState.IsMapchange && Global.SkillMgr.CheckObjectFriendlyState(Npc))
+                            // collider still ends the trigger chain. The NPC the hero follows
+                            // is talked to on arrival (FollowTargetComplete), not twice.
+                            if (Npc.m_NpcDef.Value.FuncTrigger != 0 && Npc != m_FollowTarget && !ObjectState.IsMapchange && Global.SkillMgr.CheckObjectFriendlyState(Npc))
                             {
                                 Global.NetworkMgr.ReqNpcTalk(BaseModel.BaseObject.GetId());
                             }

@@ -200,13 +200,19 @@ public class HudTests
         World.Hero();
         World.Answer(new SYN_SPAWNNPC() { Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_SPAWN_NPC), Id = 40, NpcId = 10, PosX = 3f, PosY = 3f, DirY = 1f });
         Global.WindowMgr.GetActiveWindow<CLeftQuestWindow>(EWINDOW_ID.WINDOW_LEFT_QUEST).UpdateLeftQuest();
-        // quest 101 waits to be taken from the captain (NPC 10)
-        Assert.True(EngineHost.Click("WINDOW_LEFT_QUEST/m_WindowBack/Grid/CLeftQuestCell"));
-        Assert.Equal(40u, Global.HERO.GetTarget().GetId());
-        // it walks there by itself: the bottom bar shows Auto move until the walk ends
-        EngineHost.RunFrames(2);
-        Assert.True(Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.WINDOW_BOTTOM).m_AutoMove.gameObject.activeSelf);
-        Assert.True(EngineHost.RunUntil(() => !Global.HERO.ObjectState.IsAutoMove, 300));
+        using (World.Peer Srv = new World.Peer())
+        {
+            // quest 101 waits to be taken from the captain (NPC 10)
+            Assert.True(EngineHost.Click("WINDOW_LEFT_QUEST/m_WindowBack/Grid/CLeftQuestCell"));
+            Assert.Equal(40u, Global.HERO.GetTarget().GetId());
+            // it walks there by itself: the bottom bar shows Auto move until the walk ends
+            EngineHost.RunFrames(2);
+            Assert.True(Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.WINDOW_BOTTOM).m_AutoMove.gameObject.activeSelf);
+            Assert.True(EngineHost.RunUntil(() => !Global.HERO.ObjectState.IsAutoMove, 300));
+            // there it talks to the captain once (it touches it too)
+            EngineHost.RunFrames(30);
+            Assert.Single(Srv.Sent(), c => c == EPAKCETCMD.REQ_NPC_TALK);
+        }
     }
 
     [Fact]

@@ -152,7 +152,7 @@ static class World
             return Data;
         }
 
-        public T Read<T>(EPAKCETCMD Cmd) where T : struct
+        byte[] ReadBody()
         {
             int HeaderSize = Marshal.SizeOf(typeof(TCP_HEADER));
             TCP_HEADER Header = CPacket.BytesToStruct<TCP_HEADER>(ReadExactly(HeaderSize));
@@ -162,8 +162,23 @@ static class World
             Assert.True(Compression.CLHA.Decompress(Packed, Packed.Length, Plain, 0, ref PlainSize));
             byte[] Body = new byte[PlainSize];
             Buffer.BlockCopy(Plain, 0, Body, 0, PlainSize);
+            return Body;
+        }
+
+        public T Read<T>(EPAKCETCMD Cmd) where T : struct
+        {
+            byte[] Body = ReadBody();
             Assert.Equal((ushort)Cmd, CPacket.BytesToStruct<USERPACKET_HEADER>(Body).Cmd);
             return CPacket.BytesToStruct<T>(Body);
+        }
+
+        /// <summary>The commands of every request sent and not read yet, in order.</summary>
+        public System.Collections.Generic.List<EPAKCETCMD> Sent()
+        {
+            System.Collections.Generic.List<EPAKCETCMD> Cmds = new System.Collections.Generic.List<EPAKCETCMD>();
+            while (Quiet() == false)
+                Cmds.Add((EPAKCETCMD)CPacket.BytesToStruct<USERPACKET_HEADER>(ReadBody()).Cmd);
+            return Cmds;
         }
 
         /// <summary>True when nothing more has been sent.</summary>
