@@ -7,6 +7,9 @@ public class CTerritoryManager
 {
     // 현재 영지 별 진행 상황을 저장한 배열
     PacketDataDef.CHARACTER_TERRITORY[] m_ProgressTerritory;   
+
+    // when each territory's LeftTime came (realtimeSinceStartup): Get counts it down from there
+    float[] m_SetTime;
  
     // 신규 영지 표시기능    
     bool m_bNewNewTerritory;   
@@ -21,6 +24,7 @@ public class CTerritoryManager
     {
         // 배열 저장 공간 생성
         m_ProgressTerritory = new PacketDataDef.CHARACTER_TERRITORY[IGlobal.DataMgr.GetTerritoryMax()];
+        m_SetTime = new float[m_ProgressTerritory.Length];
     }
 
     public bool NewTerritory
@@ -73,6 +77,7 @@ public class CTerritoryManager
     {
         // Territory.Type must be below the array length, or this throws.
         m_ProgressTerritory[Territory.Type] = Territory;
+        m_SetTime[Territory.Type] = UnityEngine.Time.realtimeSinceStartup;
     }
 
     /// <summary>
@@ -80,8 +85,11 @@ public class CTerritoryManager
     /// </summary>
     public PacketDataDef.CHARACTER_TERRITORY? Get(ushort idx)
     {
-        // Always returns a value; out-of-range idx throws rather than returning null.
-        return m_ProgressTerritory[idx];
+        // Always returns a value; out-of-range idx throws rather than returning null. The time
+        // left is what the server gave less the time since.
+        PacketDataDef.CHARACTER_TERRITORY Territory = m_ProgressTerritory[idx];
+        Territory.LeftTime = System.Math.Max(0f, Territory.LeftTime - (UnityEngine.Time.realtimeSinceStartup - m_SetTime[idx]));
+        return Territory;
     }
 
     /// <summary>
@@ -114,6 +122,7 @@ public class CTerritoryManager
     {
         // 시작하는 순간 남은 시간을 설정
         m_ProgressTerritory[Idx].LeftTime = Time;
+        m_SetTime[Idx] = UnityEngine.Time.realtimeSinceStartup;
         // State 1 means in progress, 2 finished and awaiting reward, 0 idle.
         m_ProgressTerritory[Idx].State = 1;
     }

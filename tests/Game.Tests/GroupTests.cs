@@ -130,6 +130,9 @@ public class GroupTests
         Global.TerritoryMgr.Start(0, 90f);
         Win.UpdateLevelUp();
         Assert.EndsWith("In progress, 90s left", Line());
+        // and counts down with the clock
+        EngineHost.RunFrames(75);
+        Assert.EndsWith("In progress, 88s left", Line());
     }
 
     [Fact]

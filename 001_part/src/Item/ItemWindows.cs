@@ -1368,11 +1368,22 @@ public class CTerritoryWindow : CWindow
     public UILabel m_LevelLabel;
     public UIReuseGrid m_Grid;
 
+    float m_NextRedraw;
+
     public override void OnActive(bool bActive)
     {
         base.OnActive(bActive);
         if (bActive)
             UpdateLevelUp();
+    }
+
+    /// <summary>While a territory runs, its time left counts down on the page (redrawn once a second).</summary>
+    void Update()
+    {
+        if (Time.realtimeSinceStartup < m_NextRedraw || Global.TerritoryMgr.IsRunningTimer() == false)
+            return;
+        m_NextRedraw = Time.realtimeSinceStartup + 1f;
+        UpdateList();
     }
 
     /// <summary>The hero levelled up or a territory changed: the level, the lines and the upgrade marks follow.</summary>
