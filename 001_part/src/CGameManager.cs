@@ -976,6 +976,9 @@ public class CGameManager : MonoBehaviour
         Global.ChannelMgr.Init();
         Global.ChatMgr.Init();
         Global.TerritoryMgr.Init();
+        Global.ItemMgr.Init();
+        Global.BootyMgr.Init();
+        Global.VipMgr.Init();
         Global.InDungeonMgr.Reset();
         Global.CashShopMgr.Init();
         Global.FriendMgr.Clear();

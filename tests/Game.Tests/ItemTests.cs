@@ -115,6 +115,10 @@ public class ItemTests
             Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.WINDOW_BOTTOM).OnPotionAlarmMoveClick();
             Assert.Equal((ushort)203, Srv.Read<REQ_NPCSHOPITEMLIST>(EPAKCETCMD.REQ_NPC_SHOP_ITEMLIST).ShopId);
         }
+        // the character select (system menu): the next character is no VIP and holds nothing of this one
+        Global.GameMgr.ExitSelect();
+        Assert.False(Global.VipMgr.IsVip());
+        Assert.Null(Global.ItemMgr.FindItem(Vip));
     }
 
     [Fact]
