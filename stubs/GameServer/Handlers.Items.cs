@@ -307,26 +307,7 @@ namespace GameServer
             {
                 ushort Id = (ushort)Table.Num(R, "RewardId");
                 long Min = Table.Num(R, "MinAmount"), Max = Math.Max(Min, Table.Num(R, "MaxAmount"));
-                uint Amount = (uint)Rng.NextInt64(Min, Max + 1);
-                switch ((EPROPERTY_TYPE)Table.Num(R, "RewardType"))
-                {
-                    case EPROPERTY_TYPE.ITEM:
-                        List<Item> Made = State.AddItem(Ch, Id, Amount);
-                        if (Made != null) Items.AddRange(Made.ConvertAll(x => x.Info()));
-                        break;
-                    case EPROPERTY_TYPE.POINT:
-                        Ch.Points[Id] = Ch.Point(Id) + Amount;
-                        Points.Add(Ch.PointInfo(Id));
-                        break;
-                    case EPROPERTY_TYPE.BOOTY:
-                        BOOTY_INFO B;
-                        Ch.Booty.TryGetValue(Id, out B);
-                        B.BootyId = Id;
-                        B.Amount = (short)(B.Amount + Amount);
-                        Ch.Booty[Id] = B;
-                        Booty.Add(B);
-                        break;
-                }
+                Pay(Ch, (int)Table.Num(R, "RewardType"), Id, Rng.NextInt64(Min, Max + 1), Items, Points, Booty);
             }
             Send(C, new ANS_DECOMPOSEITEM { Header = H(EPAKCETCMD.ANS_DECOMPOSE_ITEM), ItemNum = (ushort)Items.Count, PointNum = (ushort)Points.Count, BootyNum = (ushort)Booty.Count }, Items, Points, Booty);
         }
