@@ -531,13 +531,13 @@ public class CBottomWindow : CWindow
                 {
                     m_Exp = Global.HERO.ObjectInfo.m_Exp;       
                     // Fraction of the level filled. For example, 250 of 1000 exp gives 0.25 on the
-                    // bar and "Exp 25%" in the label.
+                    // bar and "Experience 25%" (interface text 13, in the chosen language) in the label.
                     float RateExp = (float)Global.HERO.ObjectInfo.m_Exp / (float)Global.HERO.ObjectInfo.m_MaxExp;
                     m_ExpBar.value = RateExp;
 
                     RateExp *= 100;
                     SB.Clear();
-                    SB.AppendFormat("Exp {0:0.##}%", RateExp);
+                    SB.AppendFormat("{0} {1:0.##}%", IGlobal.DataMgr.GetInterFaceText(13), RateExp);
                     m_ExpLabel.text = SB.ToString();
                 }
             }
