@@ -307,10 +307,14 @@ public class WindowTests
         try
         {
             CGameOptionWindow Option = Global.WindowMgr.GetDynamicWindow<CGameOptionWindow>(EWINDOW_ID.GameOptionWindow);
+            Assert.False(Option.m_TerrainLow.gameObject.activeInHierarchy);
             Assert.True(EngineHost.Click(Option.m_EnableMinimapOFF.gameObject));
             Assert.True(EngineHost.Click(Option.m_BtnGameOption2.gameObject));
             Assert.True(Option.m_TabGameOption2.activeSelf);
             Assert.False(Option.m_TabGameOption.activeSelf);
+            // the second tab holds what LoadDetail reads, the first what LoadNormal reads
+            Assert.True(Option.m_TerrainLow.gameObject.activeInHierarchy);
+            Assert.False(Option.m_EnableMinimapOFF.gameObject.activeInHierarchy);
             Assert.True(EngineHost.Click(Option.transform.Find("CloseBtn").gameObject));
             EngineHost.Frame();
 
