@@ -401,6 +401,9 @@ public class CItemInfoWindow : CWindow
             case EITEM_TOOL_TIP_TYPE.ITEM_TIP_DESCENT:
             case EITEM_TOOL_TIP_TYPE.ITEM_TIP_REFORGE:
         case EITEM_TOOL_TIP_TYPE.ITEM_TOOL_TIP_ITEM_COLLECT:
+		case EITEM_TOOL_TIP_TYPE.ETT_CRAFT_COSTUME:
+		case EITEM_TOOL_TIP_TYPE.ETT_CRAFT:
+		case EITEM_TOOL_TIP_TYPE.ETT_EQUIP_UNLECK:
 			m_CenterTip.SetActiveWindow( true );
 			m_CenterTip.SetItemToolTip( Item, ItemOwner, Type );
 			break;

@@ -432,8 +432,9 @@ namespace GameServer
         /// <summary>
         /// REQ_CRAFT_ITEM: the first empty socket of the item in Pos (worn or in the bag) that the
         /// SItemCraftPrice rows of its CraftId price takes that row's Amount of its ItemId from the bag
-        /// (the socket holds that item then) for its Price. Its grade without an SItemCraft row: ERR_FAIL;
-        /// no socket left: ERR_FULL; too few materials or too little of the price: ERR_NOT_ENOUGH.
+        /// material put in (MaterialPos; the socket holds that item then) for its Price. Its grade without
+        /// an SItemCraft row, or a material of another item or not in the bag: ERR_FAIL; no socket left:
+        /// ERR_FULL; no material put in, too few of it or too little of the price: ERR_NOT_ENOUGH.
         /// </summary>
         void CraftItem(Connection C, byte[] P)
         {
@@ -443,18 +444,19 @@ namespace GameServer
             ItemRow Def = State.Row(I == null ? (ushort)0 : I.ItemId);
             int Socket = I == null ? -1 : Array.IndexOf(I.Options, (ushort)0);
             Dictionary<string, string> Row = Socket < 0 ? null : State.ItemCraftPrice.Find("Id", Def.CraftId, "Pos", Socket);
+            Item M = I == null ? null : Ch.ItemAt(Req.MaterialPos);
             short Err = I == null ? ERR_NOT_FOUND : Def.CraftId == 0 || State.ItemCraft.Find("Id", Def.CraftId, "Grade", Def.Grade) == null ? ERR_FAIL
                 : Row == null ? ERR_FULL
-                : HeldInBag(Ch, (ushort)Table.Num(Row, "ItemId")) < Table.Num(Row, "Amount") || !CanPay(Ch, Row) ? ERR_NOT_ENOUGH : (short)0;
+                : M != null && (M.ItemId != Table.Num(Row, "ItemId") || !IsBagPos(Ch, M.Pos)) ? ERR_FAIL
+                : M == null || M.Amount < Table.Num(Row, "Amount") || !CanPay(Ch, Row) ? ERR_NOT_ENOUGH : (short)0;
             if (Err != 0)
             {
                 Send(C, new ANS_CRAFTITEM { Header = H(EPAKCETCMD.ANS_CRAFT_ITEM, Err) });
                 return;
             }
-            I.Options[Socket] = (ushort)Table.Num(Row, "ItemId");
-            List<ITEM_INFO> Items = new List<ITEM_INFO> { I.Info() };
-            Items.AddRange(TakeFromBag(Ch, I.Options[Socket], Table.Num(Row, "Amount")));
-            Send(C, new ANS_CRAFTITEM { Header = H(EPAKCETCMD.ANS_CRAFT_ITEM), ItemNum = (ushort)Items.Count, PointNum = 1 }, Items, Pay(Ch, Row));
+            I.Options[Socket] = M.ItemId;
+            TakeFromSlot(Ch, M.Pos, (uint)Table.Num(Row, "Amount"));
+            Send(C, new ANS_CRAFTITEM { Header = H(EPAKCETCMD.ANS_CRAFT_ITEM), ItemNum = 2, PointNum = 1 }, I.Info(), M.Info(), Pay(Ch, Row));
         }
 
         /// <summary>
@@ -483,8 +485,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// REQ_DESCENT_ITEM: the item in Pos (worn or in the bag) devours a bag item of its kind (the one in
-        /// MaterialPos, or the first other one) and takes the higher of their two levels, one up, for the
+        /// REQ_DESCENT_ITEM: the item in Pos (worn or in the bag) devours the bag item of its kind put in
+        /// (MaterialPos) and takes the higher of their two levels, one up, for the
         /// SItemDescent row of its EnhanceId at that level. No EnhanceId: ERR_FAIL; the material put in
         /// worn or of another kind: ERR_FAIL; no row for the level: ERR_FULL; no material or too little of
         /// the price: ERR_NOT_ENOUGH.
@@ -494,8 +496,7 @@ namespace GameServer
             REQ_DESCENTITEM Req = Read<REQ_DESCENTITEM>(P);
             Character Ch = C.Character;
             Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
-            Item M = I == null ? null : Req.MaterialPos != (ushort)EITEM_SLOT_POS.SLOT_TOTAL_CNT ? Ch.ItemAt(Req.MaterialPos)
-                : new List<Item>(Ch.Items.Values).Find(X => X != I && X.ItemId == I.ItemId && IsBagPos(Ch, X.Pos));
+            Item M = I == null ? null : Ch.ItemAt(Req.MaterialPos);
             long EnhanceId = I == null ? 0 : State.Row(I.ItemId).EnhanceId;
             Dictionary<string, string> Row = M == null ? null : State.ItemDescent.Find("EnhanceId", EnhanceId, "Enhance", Math.Max(I.Enhanced, M.Enhanced));
             short Err = I == null ? ERR_NOT_FOUND : EnhanceId == 0 || (M != null && (M == I || M.ItemId != I.ItemId || !IsBagPos(Ch, M.Pos))) ? ERR_FAIL

@@ -586,7 +586,7 @@ namespace GameServer
                     break;
                 }
             }
-            // the workshop's pieces past the kit: two of each item that reforges (a descent devours one for the other) and two of each reforge and craft material
+            // the workshop's pieces past the kit: two of each item that reforges and two of each reforge and craft material
             foreach (ItemRow R in ItemTable.Values)
                 if (R.ReforgeId != 0)
                     AddItem(C, R.Id, 2);

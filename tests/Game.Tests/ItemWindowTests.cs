@@ -196,6 +196,13 @@ public class ItemWindowTests
         }
     }
 
+    // The section's list of bag materials: the n-th listed item's tooltip, then its Button.
+    static void PutMaterialIn(string Section, int n, int Button)
+    {
+        Click("WindowRoot/m_SystemUIRoot/WINDOW_ITEM_WORK_SHOP/" + Section + "/m_ListRoot/ItemIcon2D#" + n);
+        Click(Tip + "m_TipButtons[" + Button + "]");
+    }
+
     [Fact]
     public void TheBucklersCraftAsksForItAndTheAnswerSetsTheGemIntoItsSocket()
     {
@@ -203,8 +210,12 @@ public class ItemWindowTests
         using (World.Peer Srv = new World.Peer())
         {
             PutIn("CraftButton");
+            // the gem, the one material the Buckler's sockets take, is listed; its tooltip attaches it
+            PutMaterialIn("Craft", 1, 2);
             Click(Work);
-            Assert.Equal(Inven, Srv.Read<REQ_CRAFTITEM>(EPAKCETCMD.REQ_CRAFT_ITEM).Pos);
+            REQ_CRAFTITEM Req = Srv.Read<REQ_CRAFTITEM>(EPAKCETCMD.REQ_CRAFT_ITEM);
+            Assert.Equal(Inven, Req.Pos);
+            Assert.Equal((ushort)(Inven + 1), Req.MaterialPos);
 
             ANS_CRAFTITEM Ans = new ANS_CRAFTITEM();
             Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_CRAFT_ITEM);
@@ -248,32 +259,34 @@ public class ItemWindowTests
     }
 
     [Fact]
-    public void TheBucklersDescentAsksForItAndTheAnswerRaisesItAndTakesTheOtherBuckler()
+    public void TheSwordsDescentAsksForItAndTheAnswerRaisesItAndTakesTheOtherSword()
     {
-        HeroWithBag(World.Item(1, 20, Inven, 1), World.Item(2, 20, (ushort)(Inven + 1), 1));
+        HeroWithBag(World.Item(1, 1, Inven, 1), World.Item(2, 1, (ushort)(Inven + 1), 1));
         using (World.Peer Srv = new World.Peer())
         {
             PutIn("DescentButton");
+            // the other sword is listed (a shield is not: the tooltip offers no descent for it); its tooltip's Material button puts it in
+            PutMaterialIn("Descent", 1, 1);
             Click(Work);
             REQ_DESCENTITEM Req = Srv.Read<REQ_DESCENTITEM>(EPAKCETCMD.REQ_DESCENT_ITEM);
             Assert.Equal(Inven, Req.Pos);
-            Assert.Equal((ushort)EITEM_SLOT_POS.SLOT_TOTAL_CNT, Req.MaterialPos);
+            Assert.Equal((ushort)(Inven + 1), Req.MaterialPos);
 
             ANS_DESCENTITEM Ans = new ANS_DESCENTITEM();
             Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_DESCENT_ITEM);
-            Ans.ItemInfo = World.Item(1, 20, Inven, 1);
+            Ans.ItemInfo = World.Item(1, 1, Inven, 1);
             Ans.ItemInfo.Enhanced = 1;
             Ans.ItemNum = 1;
             Ans.PointNum = 1;
-            World.Answer(Ans, World.Item(2, 20, (ushort)(Inven + 1), 0), Gold(9900));
+            World.Answer(Ans, World.Item(2, 1, (ushort)(Inven + 1), 0), Gold(9900));
             Assert.Equal(1, Global.ItemMgr.FindItem(Inven).GetEnhanced());
             Assert.Null(Global.ItemMgr.FindItem((ushort)(Inven + 1)));
             Assert.Equal(9900, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));
             Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.ITEM));
 
-            // nothing left to devour: the refusal says so, the item stays as it is and free
+            // no material put in (the devoured one is gone): the refusal says so, the item stays as it is and free
             Click(Work);
-            Srv.Read<REQ_DESCENTITEM>(EPAKCETCMD.REQ_DESCENT_ITEM);
+            Assert.Equal((ushort)EITEM_SLOT_POS.SLOT_TOTAL_CNT, Srv.Read<REQ_DESCENTITEM>(EPAKCETCMD.REQ_DESCENT_ITEM).MaterialPos);
             Ans = new ANS_DESCENTITEM();
             Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_DESCENT_ITEM);
             Ans.Header.Rtn = -4;

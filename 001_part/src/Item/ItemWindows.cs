@@ -806,14 +806,24 @@ public class CSkilllearnWindow : CWindow
     }
 }
 
-/// <summary>A workshop section (enhance, reforge, polishing, descent, ...): the item placed in it.</summary>
+/// <summary>
+/// A workshop section (enhance, reforge, polishing, descent, ...): the item placed in it, and (Craft,
+/// Descent) the material put in, chosen from the bag items listed under m_ListRoot: a listed item's
+/// click opens its tooltip of the type ListTip names, whose buttons put it in or take it out.
+/// </summary>
 public class CWorkshopPanel : CWindow
 {
     public GameObject m_ItemPos;
+    public GameObject m_ListRoot;
     protected CItem m_Item;
+    protected CItem m_Material;
     CItemIcon2D m_Icon;
+    List<CItemIcon2D> m_List = new List<CItemIcon2D>();
 
     public CItem Item { get { return m_Item; } }
+
+    /// <summary>The slot of the material put in; SLOT_TOTAL_CNT when none is.</summary>
+    public ushort MaterialPos { get { return m_Material != null ? m_Material.m_SlotPos : (ushort)EITEM_SLOT_POS.SLOT_TOTAL_CNT; } }
 
     public virtual void SetItem(CItem Item)
     {
@@ -825,24 +835,61 @@ public class CWorkshopPanel : CWindow
             if (Item != null) m_Icon.BindItem(Item, true);
             else m_Icon.Reset(true);
         }
+        // a material the work spent is gone from its slot
+        if (m_Material != null && Global.ItemMgr.FindItem(m_Material.m_SlotPos) != m_Material)
+            m_Material = null;
+        UpdateList();
+    }
+
+    public override void OnActive(bool bActive)
+    {
+        base.OnActive(bActive);
+        if (bActive)
+            UpdateList();
+    }
+
+    /// <summary>The tooltip a bag item of the list opens; null: the section does not list it.</summary>
+    protected virtual EITEM_TOOL_TIP_TYPE? ListTip(CItem Item) { return null; }
+
+    /// <summary>Lists the bag items ListTip names a tooltip for, the material put in selected.</summary>
+    protected void UpdateList()
+    {
+        if (m_ListRoot == null)
+            return;
+        for (int i = 0; i < m_List.Count; ++i)
+            Destroy(m_List[i].gameObject);
+        m_List.Clear();
+        for (ushort Slot = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS; Slot < (ushort)EITEM_SLOT_POS.SLOT_TOTAL_INVEN; ++Slot)
+        {
+            CItem Bag = Global.ItemMgr.FindItem(Slot);
+            if (Bag == null || Bag.ItemDef.HasValue == false || ListTip(Bag) == null)
+                continue;
+            CItemIcon2D Icon = Global.WindowMgr.CreateItemIcon2D(m_ListRoot, this).GetComponent<CItemIcon2D>();
+            Icon.BindItem(Bag, true);
+            Icon.SetSelect(Bag == m_Material);
+            m_List.Add(Icon);
+        }
     }
 
     public override void OnIconClick(CBaseIcon Icon)
     {
-        SetItem(null);
+        CItemIcon2D Listed = Icon as CItemIcon2D;
+        if (Listed != null && m_List.Contains(Listed))
+            Global.ItemMgr.ShowToolTip(Listed.m_Item, ListTip(Listed.m_Item).Value);
+        else
+            SetItem(null);
     }
 }
 
 /// <summary>Crafting into sockets: the craft material attached from its tooltip.</summary>
 public class CWorkshopCraftPanel : CWorkshopPanel
 {
-    CItem m_Material;
-
     public CItem Material { get { return m_Material; } }
 
     public void ToolTipAttach(ref CItem Item)
     {
         m_Material = Item;
+        UpdateList();
         Global.ItemMgr.HideToolTip();
     }
 
@@ -850,7 +897,17 @@ public class CWorkshopCraftPanel : CWorkshopPanel
     {
         if (m_Material == Item)
             m_Material = null;
+        UpdateList();
         Global.ItemMgr.HideToolTip();
+    }
+
+    /// <summary>The materials the item's craft sockets take (its SItemCraftPrice rows): Attach, or Detach for the one put in.</summary>
+    protected override EITEM_TOOL_TIP_TYPE? ListTip(CItem Item)
+    {
+        List<SItemCraftPrice> Rows = m_Item == null ? null : IGlobal.DataMgr.GetItemCraftPriceList(m_Item.ItemDef.Value.CraftId);
+        if (Rows == null || Rows.Exists(Row => Row.ItemId == Item.m_ItemDefID) == false)
+            return null;
+        return Item == m_Material ? EITEM_TOOL_TIP_TYPE.ETT_CRAFT : EITEM_TOOL_TIP_TYPE.ETT_CRAFT_COSTUME;
     }
 
     /// <summary>The costume-craft tooltip action: the item becomes the craft target.</summary>
@@ -905,8 +962,6 @@ public class CWorkshopDecomposePanel : CWorkshopPanel
 /// <summary>Descent: the item to raise and the material item it devours.</summary>
 public class CWorkshopDescentPanel : CWorkshopPanel
 {
-    CItem m_Material;
-
     public bool IsDescentItem(CItem Item) { return Item != null && m_Item == Item; }
     public bool IsMaterialItem(CItem Item) { return Item != null && m_Material == Item; }
 
@@ -914,16 +969,30 @@ public class CWorkshopDescentPanel : CWorkshopPanel
     {
         if (m_Material == Item) m_Material = null;
         SetItem(Item);
+        Global.ItemMgr.HideToolTip();
     }
 
     public void SetMaterialItem(CItem Item)
     {
         if (m_Item == Item) SetItem(null);
         m_Material = Item;
+        UpdateList();
+        Global.ItemMgr.HideToolTip();
     }
 
-    /// <summary>The slot of the material put in; SLOT_TOTAL_CNT when none is (the server takes one of the item's kind).</summary>
-    public ushort MaterialPos { get { return m_Material != null ? m_Material.m_SlotPos : (ushort)EITEM_SLOT_POS.SLOT_TOTAL_CNT; } }
+    /// <summary>
+    /// The bag items with descent rows (of the kind of the item put in) that the tooltip offers as the
+    /// material or the item: weapons, armor and accessories but rings.
+    /// </summary>
+    protected override EITEM_TOOL_TIP_TYPE? ListTip(CItem Item)
+    {
+        EITEM_TYPE Type = (EITEM_TYPE)Item.ItemDef.Value.Type;
+        bool bKind = Type == EITEM_TYPE.ITEM_TYPE_WEAPON || Type == EITEM_TYPE.ITEM_TYPE_ARMOR
+            || (Type == EITEM_TYPE.ITEM_TYPE_ACC && Item.ItemDef.Value.SubType != (ushort)EITEM_SUBTYPE.EMON_RING);
+        if (bKind == false || Item == m_Item || Item.ItemDef.Value.EnhanceId == 0 || (m_Item != null && Item.m_ItemDefID != m_Item.m_ItemDefID))
+            return null;
+        return EITEM_TOOL_TIP_TYPE.ETT_EQUIP_UNLECK;
+    }
 }
 
 /// <summary>
@@ -985,15 +1054,11 @@ public class CItemWorkshopWindow : CWindow
         else if (Choose != 0 && Panel == Reforge)
             bSent = Global.NetworkMgr.ReqReforgeItem(Panel.Item.m_SlotPos);
         else if (Choose != 0 && Panel == Craft)
-            bSent = Global.NetworkMgr.ReqCraftItem(Panel.Item.m_SlotPos);
+            bSent = Global.NetworkMgr.ReqCraftItem(Panel.Item.m_SlotPos, Craft.MaterialPos);
         else if (Choose != 0 && Panel == Polishing)
             bSent = Global.NetworkMgr.ReqPolishingItem(Panel.Item.m_SlotPos);
-        else if (Choose != 0 && Panel == Descent && Global.NetworkMgr.ReqDescentItem(Panel.Item.m_SlotPos, Descent.MaterialPos))
-        {
-            // the material is devoured
-            Descent.SetMaterialItem(null);
-            bSent = true;
-        }
+        else if (Choose != 0 && Panel == Descent)
+            bSent = Global.NetworkMgr.ReqDescentItem(Panel.Item.m_SlotPos, Descent.MaterialPos);
         else if (m_Current != null && m_Current == Decompose)
             Decompose.Work();
         else if (m_Current != null && m_Current == Extract)

@@ -681,11 +681,12 @@ public class CNetworkManager : CTcp
         return Request(ENET_LOCK.ITEM, Packet);
     }
 
-    public bool ReqCraftItem(ushort Pos)
+    public bool ReqCraftItem(ushort Pos, ushort MaterialPos)
     {
         REQ_CRAFTITEM Packet = new REQ_CRAFTITEM();
         Packet.Header = Header(EPAKCETCMD.REQ_CRAFT_ITEM);
         Packet.Pos = Pos;
+        Packet.MaterialPos = MaterialPos;
         return Request(ENET_LOCK.ITEM, Packet);
     }
 

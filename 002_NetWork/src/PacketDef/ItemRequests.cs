@@ -105,12 +105,13 @@ namespace PacketDef
     public UInt16 Pos;
   }
 
-  /// <summary>REQ_CRAFT_ITEM: set the material of the next socket (SItemCraftPrice of its CraftId) into the item in Pos.</summary>
+  /// <summary>REQ_CRAFT_ITEM: set the bag material in MaterialPos (the one SItemCraftPrice of its CraftId names for the next socket) into the item in Pos.</summary>
   [StructLayout(LayoutKind.Sequential, Pack = 1)]
   public struct REQ_CRAFTITEM
   {
     public USERPACKET_HEADER Header;
     public UInt16 Pos;
+    public UInt16 MaterialPos;
   }
 
   /// <summary>REQ_POLISHING_ITEM: polish the item in Pos (a new ability from the SItemPolishing rows of its PolishingId).</summary>
@@ -121,7 +122,7 @@ namespace PacketDef
     public UInt16 Pos;
   }
 
-  /// <summary>REQ_DESCENT_ITEM: the item in Pos devours the bag item of its kind in MaterialPos (SLOT_TOTAL_CNT: any) and takes its level up one.</summary>
+  /// <summary>REQ_DESCENT_ITEM: the item in Pos devours the bag item of its kind in MaterialPos and takes its level up one.</summary>
   [StructLayout(LayoutKind.Sequential, Pack = 1)]
   public struct REQ_DESCENTITEM
   {
