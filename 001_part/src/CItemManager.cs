@@ -827,6 +827,9 @@ public class CItemManager
             MenuWindow.UIReset(bUpdateViewModel, bWingAsync);
             MenuWindow.UpdateItem();
         }
+
+        // the bottom bar's potion slots count the bag again (every item gain, use and loss redraws through here)
+        Global.SlotMgr.UpdateSkillUI();
         
         // Always runs, even when no window is open.
         Global.TerritoryMgr.CheckUpgradeNew(false);

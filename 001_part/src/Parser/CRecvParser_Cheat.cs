@@ -240,7 +240,6 @@ public class CRecvParser_Cheat
 		}
 		Global.ItemMgr.HideToolTip();
 		Global.ItemMgr.UIReset(false, true);
-		Global.SlotMgr.UpdateSkillUI();
 		return true;
 	}
 

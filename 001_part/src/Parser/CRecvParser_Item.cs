@@ -416,7 +416,6 @@ public class CRecvParser_Item
 			Global.ItemMgr.Net_GetBoxItem(Items, Points, Booty, false, true, false);
 		else
 			Global.ItemMgr.UIReset(false, true);
-		Global.SlotMgr.UpdateSkillUI();
 		return true;
 	}
 

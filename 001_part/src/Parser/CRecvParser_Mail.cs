@@ -69,7 +69,6 @@ public class CRecvParser_Mail
 		BOOTY_INFO[] Booty = CRecvParser_Item.ReadArray<BOOTY_INFO>(reader, Ans.BootyNum);
 
 		Global.ItemMgr.Net_GetBoxItem(Items, Points, Booty, true, true, false);
-		Global.SlotMgr.UpdateSkillUI();
 		Global.MailMgr.RecvMailItem(Ans.Idx);
 		return true;
 	}
