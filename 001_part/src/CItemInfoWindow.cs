@@ -404,6 +404,8 @@ public class CItemInfoWindow : CWindow
 		case EITEM_TOOL_TIP_TYPE.ETT_CRAFT_COSTUME:
 		case EITEM_TOOL_TIP_TYPE.ETT_CRAFT:
 		case EITEM_TOOL_TIP_TYPE.ETT_EQUIP_UNLECK:
+		case EITEM_TOOL_TIP_TYPE.ETT_SOLD:
+		case EITEM_TOOL_TIP_TYPE.ETT_MASONRY_WEAPON:
 			m_CenterTip.SetActiveWindow( true );
 			m_CenterTip.SetItemToolTip( Item, ItemOwner, Type );
 			break;

@@ -29,6 +29,7 @@ namespace GameServer
             On(EPAKCETCMD.REQ_UPDATE_ITEM_LIFETIME, UpdateItemLifeTime);
             On(EPAKCETCMD.REQ_LEVELUPBOOTY, LevelUpBooty);
             On(EPAKCETCMD.REQ_NPC_SHOP_ITEMLIST, NpcShopItemList);
+            On(EPAKCETCMD.REQ_SELL_ITEM, SellItem);
         }
 
         static bool IsEquipPos(ushort Pos) { return Pos < (ushort)EITEM_EQUIP.EQUIP_SLOT_END; }
@@ -627,6 +628,23 @@ namespace GameServer
             foreach (ItemRow R in State.ItemTable.Values)
                 Goods.Add(new NPCSHOPITEM_INFO { ItemId = R.Id, Amount = 1, PriceType = (ushort)EPOINT_TYPE.GOLD, Price = Math.Max(1, R.Price) });
             Send(C, new ANS_NPCSHOPITEMLIST { Header = H(EPAKCETCMD.ANS_NPC_SHOP_ITEMLIST, C.Character == null ? ERR_FAIL : (short)0), NpcId = Req.NpcId, ShopId = Req.ShopId, ItemNum = (ushort)Goods.Count }, Goods);
+        }
+
+        /// <summary>REQ_SELL_ITEM: the NPC store buys the whole stack in the bag slot Pos for its price (itemdef Price) a piece in gold.</summary>
+        void SellItem(Connection C, byte[] P)
+        {
+            REQ_SELLITEM Req = Read<REQ_SELLITEM>(P);
+            Character Ch = C.Character;
+            Item I = Ch == null ? null : Ch.ItemAt(Req.Pos);
+            long Pay = I == null ? 0 : (long)State.Row(I.ItemId).Price * I.Amount;
+            if (I == null || TakeFromSlot(Ch, Req.Pos, I.Amount) == null)
+            {
+                Send(C, new ANS_SELLITEM { Header = H(EPAKCETCMD.ANS_SELL_ITEM, ERR_NOT_FOUND) });
+                return;
+            }
+            ushort Gold = (ushort)EPOINT_TYPE.GOLD;
+            Ch.Points[Gold] = Ch.Point(Gold) + Pay;
+            Send(C, new ANS_SELLITEM { Header = H(EPAKCETCMD.ANS_SELL_ITEM), ItemNum = 1, PointNum = 1 }, I.Info(), Ch.PointInfo(Gold));
         }
     }
 }

@@ -411,6 +411,29 @@ public class WorldTests
     }
 
     [Fact]
+    public void ThePotionShopOpensBesideTheBagWhoseTooltipSellsAnItemForItsPriceInGold()
+    {
+        const string TIP = "PopUpRoot/m_PopUpUI/WINDOW_ITEM_INFO/m_CenterPos/ItemToolTip/";
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            CItem Potions = Global.ItemMgr.Find_Inven_DefID(HEALING_POTION);
+            long Pay = 10 * Potions.GetItemCount(), Gold = Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD);
+            Assert.True(Global.NetworkMgr.ReqNpcShopItemList(0, 203));
+            Assert.True(Wait(() => Global.WindowMgr.GetActiveWindow<CNpcStoreWindow>(EWINDOW_ID.EWID_NPC_STORE) != null && Potions.LinkIcon != null));
+            Assert.True(EngineHost.Click(Potions.LinkIcon.gameObject));
+            Assert.Equal("Sell", ServerTests.Text(TIP + "m_TipButtons[2]"));
+            Assert.True(EngineHost.Click(TIP + "m_TipButtons[2]"));
+            Assert.Equal(Pay.ToString(), ServerTests.Text("WindowRoot/m_SystemUIRoot/EWID_NPC_STORE/m_SellPriceLabel"));
+            Assert.True(EngineHost.Click("WindowRoot/m_SystemUIRoot/EWID_NPC_STORE/m_SellBtn"));
+            Assert.True(Wait(() => Global.ItemMgr.GetItemCount_Inven(HEALING_POTION) == 0 && Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD) == Gold + Pay));
+            // the bottom bar's potion slot counts none left (the sell answer redraws it through the bag's redraw)
+            Assert.Equal("", Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.WINDOW_BOTTOM).m_QuickItemIcon[0].GetLabel(CIcon2D.ELABEL.COUNT).text);
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
     public void ACancelledFacebookSignInSaysSo()
     {
         World.GameScene();

@@ -277,7 +277,7 @@ public enum EINVENTORY_TAB
 public enum EINVENTORY_MODE
 {
     ALL = 0,
-    POTION,             // NPC store: items to sell
+    POTION,             // the warehouse (OnShowWarehouse): items to store; the NPC store opens the bag in ALL
     PART_ALCHEMY,       // alchemy ingredients
     ITEM_MARKET,        // market: items to list for sale
 }

@@ -32,7 +32,8 @@ public static class CGuideHook
 
 /// <summary>
 /// The hero's bag: one icon per inventory item the current mode and tab show. A click opens the
-/// item's tooltip, or hands the item to the NPC store, alchemy or market, by mode.
+/// item's tooltip: Sell beside the NPC store, Store beside the warehouse (POTION mode), or it hands
+/// the item to alchemy or market, by mode.
 /// </summary>
 public class CInventoryWindow : CWindow
 {
@@ -68,8 +69,6 @@ public class CInventoryWindow : CWindow
 
         switch (m_Mode)
         {
-            case EINVENTORY_MODE.POTION:
-                return Item.ItemDef.Value.Price > 0;
             case EINVENTORY_MODE.PART_ALCHEMY:
                 return IGlobal.DataMgr.GetItemAlchemy(Item.m_ItemDefID).HasValue || IsAlchemyIngredient(Item.m_ItemDefID);
             case EINVENTORY_MODE.ITEM_MARKET:
@@ -169,10 +168,18 @@ public class CInventoryWindow : CWindow
             return;
         CItem Item = ItemIcon.m_Item;
 
+        // the hero menu opens the bag in ALL mode beside the NPC store (OnShowStore): there an item is offered for sale
+        CNpcStoreWindow Store = Global.WindowMgr.GetActiveWindow<CNpcStoreWindow>(EWINDOW_ID.EWID_NPC_STORE);
+        if (m_Mode == EINVENTORY_MODE.ALL && Store != null && Store.IsActive())
+        {
+            Global.ItemMgr.ShowToolTip(Item, EITEM_TOOL_TIP_TYPE.ETT_SOLD);
+            return;
+        }
+
         switch (m_Mode)
         {
             case EINVENTORY_MODE.POTION:
-                Global.ItemMgr.ShowToolTip(Item, EITEM_TOOL_TIP_TYPE.ETT_SOLD);
+                Global.ItemMgr.ShowToolTip(Item, EITEM_TOOL_TIP_TYPE.ETT_MASONRY_WEAPON);
                 return;
             case EINVENTORY_MODE.PART_ALCHEMY:
                 {
@@ -408,6 +415,18 @@ public class CNpcStoreWindow : CWindow
         if (Item == null || Item.IsLock() || m_SellList.Contains(Item))
             return;
         m_SellList.Add(Item);
+        UpdateSellPrice();
+    }
+
+    /// <summary>The sell button: each listed item is sold (REQ_SELL_ITEM, locked until ANS_SELL_ITEM pays it) and the list empties.</summary>
+    public void OnBtnSell()
+    {
+        for (int i = 0; i < m_SellList.Count; ++i)
+        {
+            if (Global.NetworkMgr.ReqSellItem(m_SellList[i].m_SlotPos))
+                m_SellList[i].SetLock(true, true);
+        }
+        m_SellList.Clear();
         UpdateSellPrice();
     }
 

@@ -582,6 +582,15 @@ public class CNetworkManager : CTcp
         return Request(Packet);
     }
 
+    /// <summary>Sells the whole stack in the bag slot Pos to the open NPC store.</summary>
+    public bool ReqSellItem(ushort Pos)
+    {
+        REQ_SELLITEM Packet = new REQ_SELLITEM();
+        Packet.Header = Header(EPAKCETCMD.REQ_SELL_ITEM);
+        Packet.Pos = Pos;
+        return Request(Packet);
+    }
+
     /// <summary>Moves the item in SrcPos to DestPos (equip or take off).</summary>
     public bool ReqEquipItem(ushort SrcPos, ushort DestPos)
     {

@@ -192,7 +192,7 @@ public class CRecvParser_Npc
 		return true;
 	}
 
-	/// <summary>The goods of a fixed NPC shop (a guild shop sells for contribution): the store window opens with them.</summary>
+	/// <summary>The goods of a fixed NPC shop (a guild shop sells for contribution): the hero menu opens the store window with them, beside the bag.</summary>
 	public bool AnsNpcShopItemList(CBuffer PacketBuff)
 	{
 		CPacketReader reader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);
@@ -201,13 +201,16 @@ public class CRecvParser_Npc
 		if (CRecvParser_Item.IsError(Ans.Header))
 			return true;
 
-		CNpcStoreWindow Store = Global.WindowMgr.GetDynamicWindow<CNpcStoreWindow>(EWINDOW_ID.EWID_NPC_STORE);
-		if (Store == null)
+		// the hero menu lays the store out beside the bag (OnShowStore), whose items the store buys
+		CHeroMenuWindow Menu = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
+		if (Menu == null)
 			return true;
-		Store.SetNpcStoreType((ENPCSTORE_TYPE)Ans.StoreType);
-		Store.SetShopItems(Ans.NpcId, Ans.ShopId, Goods);
-		if (!Store.IsActive())
-			Store.SetActiveWindow(true);
+		if (!Menu.IsActive())
+			Menu.SetActiveWindow(true);
+		Menu.OnShowStore((ENPCSTORE_TYPE)Ans.StoreType);
+		CNpcStoreWindow Store = Global.WindowMgr.GetActiveWindow<CNpcStoreWindow>(EWINDOW_ID.EWID_NPC_STORE);
+		if (Store != null)
+			Store.SetShopItems(Ans.NpcId, Ans.ShopId, Goods);
 		return true;
 	}
 }

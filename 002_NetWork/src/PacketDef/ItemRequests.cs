@@ -266,5 +266,13 @@ namespace PacketDef
     public UInt32 NpcId;
     public UInt16 ShopId;
   }
+
+  /// <summary>REQ_SELL_ITEM: sell the whole stack in the bag slot Pos to the open NPC store.</summary>
+  [StructLayout(LayoutKind.Sequential, Pack = 1)]
+  public struct REQ_SELLITEM
+  {
+    public USERPACKET_HEADER Header;
+    public UInt16 Pos;
+  }
   //==================================================================================
 }
