@@ -1,3 +1,4 @@
+using System.Linq;
 using PacketDef;
 using PacketDataDef;
 using UnityEngine;
@@ -183,9 +184,13 @@ public class HudTests
     {
         Scene();
         World.Hero(new[] { Item(3, 902, (ushort)EITEM_SLOT_POS.SLOT_PET_POS) });
-        Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
+        CHeroMenuWindow Menu = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
         EngineHost.Frame();
+        // each content's lock lands on its named button; a category shows its panel alone
+        Assert.Equal((int)ECONTENTS_LIMIT_TYPE.MAX - 1, Menu.m_ContentsBtn.Length);
+        Assert.All(Menu.m_ContentsBtn, Button => Assert.EndsWith("Button", Button.name));
         Assert.True(EngineHost.Click("MainMenuBtns/Category/SummonButton"));
+        Assert.Equal(new[] { false, true, false, false, false, false }, Menu.m_Category.Select(Panel => Panel.activeSelf));
         Assert.True(EngineHost.Click("MainMenuBtns/Btns/Summon/PetButton"));
 
         CPetWindow Pet = Global.WindowMgr.GetActiveWindow<CPetWindow>(EWINDOW_ID.PET_INVENTORY);
@@ -223,7 +228,8 @@ public class HudTests
         Global.BootyMgr.AddBooty(new BOOTY_INFO() { BootyId = 4, Amount = 1, Lev = 1 });
         Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
         EngineHost.Frame();
-        Assert.True(EngineHost.Click("MainMenuBtns/Btns/TransformButton"));
+        Assert.True(EngineHost.Click("MainMenuBtns/Category/MagicButton"));
+        Assert.True(EngineHost.Click("MainMenuBtns/Btns/Magic/TransformButton"));
         CTransformWindow Page = Global.WindowMgr.GetActiveWindow<CTransformWindow>(EWINDOW_ID.TransformWindow);
         Assert.Equal("No form is registered.", Page.m_TransformLabel.text);
         using (World.Peer Srv = new World.Peer())
@@ -260,7 +266,8 @@ public class HudTests
         Assert.True(Global.ObjectMgr.Net_CreateHero(Again, null, null, null, null, new[] { new BOOTY_INFO() { BootyId = 4, Amount = 1, Lev = 1 } }, null, null, null, null, null));
         Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU).SetActiveWindow(true);
         EngineHost.Frame();
-        Assert.True(EngineHost.Click("MainMenuBtns/Btns/TransformButton"));
+        Assert.True(EngineHost.Click("MainMenuBtns/Category/MagicButton"));
+        Assert.True(EngineHost.Click("MainMenuBtns/Btns/Magic/TransformButton"));
         Page = Global.WindowMgr.GetActiveWindow<CTransformWindow>(EWINDOW_ID.TransformWindow);
         Assert.Equal("Registered form: Grey Wolf Lv.1", Page.m_TransformLabel.text);
     }

@@ -355,6 +355,7 @@ public class ItemWindowTests
     public void AlchemyListsItsRecipesAndARowPutsInTheSmallestStackThatItsButtonExchanges()
     {
         HeroWithBag(World.Item(1, 5, Inven, 5), World.Item(2, 5, (ushort)(Inven + 1), 3));
+        Click("WindowRoot/m_SystemUIRoot/WINDOW_HERO_MENU/m_BtnBack");
         Click("WindowRoot/m_SystemUIRoot/WINDOW_HERO_MENU/WindowBack/MainMenuBtns/Btns/AlchemyButton");
         CAlchemyWindow Alchemy = Global.WindowMgr.GetActiveWindow<CAlchemyWindow>(EWINDOW_ID.EWID_ALCHEMY);
         Assert.Single(Alchemy.m_Grid.DataList);

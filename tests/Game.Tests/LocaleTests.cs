@@ -53,12 +53,14 @@ public class LocaleTests
             GameObject Notices = Open(EWINDOW_ID.EWINDOW_27, new string[0])[0];
             GameObject[] Market = Open(EWINDOW_ID.ITEM_MARKET, new[] { "m_Sell/m_SellInfoLabel", "m_Info/m_InfoErrLabel", "m_Buy/m_Popup_Grade", "m_Tab[0]", "m_Tab[1]", "m_Tab[2]" });
             // the options window whole, its Option 2 tab shown too, but for the labels its code writes (values, ON/OFF)
-            GameObject Option2 = Open(EWINDOW_ID.GameOptionWindow, new[] { "m_TabGameOption2" })[0];
+            GameObject[] OptionTabs = Open(EWINDOW_ID.GameOptionWindow, new[] { "m_TabGameOption2", "m_TabAccount", "m_TabRestore" });
+            GameObject Option2 = OptionTabs[0];
             CGameOptionWindow Options = Option2.transform.parent.GetComponent<CGameOptionWindow>();
             UILabel[] Written = typeof(CGameOptionWindow).GetFields().Where(Field => Field.FieldType == typeof(UILabel))
                 .Select(Field => (UILabel)Field.GetValue(Options)).ToArray();
-            GameObject[] Places = new[] { Notices, Market[0], Market[1], Market[3], Market[4], Market[5], Options.gameObject, Option2 }
-                .Concat(Open(EWINDOW_ID.WINDOW_HERO_MENU, new[] { "WindowBack/MainMenuBtns", "m_BtnBack" }))
+            GameObject[] Places = new[] { Notices, Market[0], Market[1], Market[3], Market[4], Market[5], Options.gameObject }.Concat(OptionTabs)
+                .Concat(Open(EWINDOW_ID.WINDOW_HERO_MENU, new[] { "WindowBack/MainMenuBtns", "m_BtnBack" }.Concat(new[] { "Summon", "Factory", "Magic", "Community", "Blacksmith" }.Select(Panel => "WindowBack/MainMenuBtns/Btns/" + Panel)).ToArray()))
+                .Concat(Open(EWINDOW_ID.WINDOW_DUNGEON_ENTER, new[] { "m_DungeonTabRoot", "m_ChallengeTabRoot", "m_EnterBtn" }))
                 .Concat(Open(EWINDOW_ID.ID_SYSTEMMENU_WINDOW, new string[0]))
                 .Concat(Open(EWINDOW_ID.RevivalWindow, new string[0]))
                 .Concat(Open(EWINDOW_ID.ID_PURCHASINGGUIDANCE_WINDOW, new[] { "m_ExplainLabel", "m_ToggleToday/Label" }))

@@ -300,7 +300,7 @@ public class WindowTests
     }
 
     [Fact]
-    public void MinimapOffIsKeptAndTheOption2ButtonShowsItsTab()
+    public void MinimapOffIsKeptAndEachTabButtonShowsItsOwnTab()
     {
         GameScene();
         World.Hero();
@@ -315,6 +315,12 @@ public class WindowTests
             // the second tab holds what LoadDetail reads, the first what LoadNormal reads
             Assert.True(Option.m_TerrainLow.gameObject.activeInHierarchy);
             Assert.False(Option.m_EnableMinimapOFF.gameObject.activeInHierarchy);
+            // the account's controls show on its tab alone, read from the options
+            Assert.False(Option.m_EnableViewTimeNetworkON.gameObject.activeInHierarchy);
+            Assert.True(EngineHost.Click(Option.m_BtnAccount.gameObject));
+            Assert.False(Option.m_TerrainLow.gameObject.activeInHierarchy);
+            Assert.True(Option.m_EnableViewTimeNetworkOFF.value);
+            Assert.Equal(GlobalValue.AppVersion.ToString(), Option.m_GameVersion.text);
             Assert.True(EngineHost.Click(Option.transform.Find("CloseBtn").gameObject));
             EngineHost.Frame();
 
@@ -325,6 +331,28 @@ public class WindowTests
         {
             PlayerPrefs.DeleteAll();
         }
+    }
+
+    [Fact]
+    public void TheDungeonPageShowsItsModesTabsAndTheChallengePageNamesNoDungeonWhereItHasNone()
+    {
+        GameScene();
+        World.Hero();
+        CHeroMenuWindow Menu = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
+        EngineHost.Frame();
+        Menu.OnShowDungeon();
+        CDungeonEnterWindow Enter = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.WINDOW_DUNGEON_ENTER);
+        Assert.Equal(new[] { true, true, true, false, false }, Enter.m_Tabs.Select(Tab => Tab.gameObject.activeInHierarchy));
+        Assert.Equal(IGlobal.DataMgr.GetNameText(62001), Enter.m_NameLabel.text);
+        Assert.True(Enter.m_EnterBtn.isEnabled);
+
+        // the data holds no challenge dungeon: its two tabs show, no name, no entry
+        Menu.OnBack();
+        Menu.OnShowChallenge();
+        Enter = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.WINDOW_DUNGEON_ENTER);
+        Assert.Equal(new[] { false, false, false, true, true }, Enter.m_Tabs.Select(Tab => Tab.gameObject.activeInHierarchy));
+        Assert.False(Enter.m_NameLabel.gameObject.activeSelf);
+        Assert.False(Enter.m_EnterBtn.isEnabled);
     }
 
     [Fact]

@@ -145,6 +145,9 @@ public class CDungeonEnterWindow : CWindow
         m_DungeonGrid.UpdateAllCellData();
 
         m_RewardGrid.ClearItem(false);
+        // a tab without dungeons shows no name or level
+        GlobalUtill.GameObjectActive(m_NameLabel.gameObject, Def.HasValue);
+        GlobalUtill.GameObjectActive(m_LevLabel.gameObject, Def.HasValue);
         if (Def.HasValue)
         {
             m_NameLabel.text = IGlobal.DataMgr.GetNameText(Def.Value.NameId);
@@ -160,8 +163,6 @@ public class CDungeonEnterWindow : CWindow
         }
         else
         {
-            m_NameLabel.text = string.Empty;
-            m_LevLabel.text = string.Empty;
             m_EnterBtn.isEnabled = false;
         }
         m_RewardGrid.UpdateAllCellData();
