@@ -406,6 +406,7 @@ public class CItemInfoWindow : CWindow
 		case EITEM_TOOL_TIP_TYPE.ETT_EQUIP_UNLECK:
 		case EITEM_TOOL_TIP_TYPE.ETT_SOLD:
 		case EITEM_TOOL_TIP_TYPE.ETT_MASONRY_WEAPON:
+		case EITEM_TOOL_TIP_TYPE.ETT_MASONRY_ARMOR:
 			m_CenterTip.SetActiveWindow( true );
 			m_CenterTip.SetItemToolTip( Item, ItemOwner, Type );
 			break;

@@ -30,6 +30,7 @@ namespace GameServer
             On(EPAKCETCMD.REQ_LEVELUPBOOTY, LevelUpBooty);
             On(EPAKCETCMD.REQ_NPC_SHOP_ITEMLIST, NpcShopItemList);
             On(EPAKCETCMD.REQ_SELL_ITEM, SellItem);
+            On(EPAKCETCMD.REQ_BUY_ITEM, BuyItem);
         }
 
         static bool IsEquipPos(ushort Pos) { return Pos < (ushort)EITEM_EQUIP.EQUIP_SLOT_END; }
@@ -620,14 +621,45 @@ namespace GameServer
             Send(C, new ANS_LEVELUPBOOTY { Header = H(EPAKCETCMD.ANS_LEVELUPBOOTY), BootyInfo = B, PointNum = 1 }, Ch.PointInfo(PriceType));
         }
 
-        /// <summary>REQ_NPC_SHOP_ITEMLIST: the shop sells every item of the table for its price in gold.</summary>
+        /// <summary>The goods of the shop ShopId (World/shop.tsv), each one a buy for its item's price in gold.</summary>
+        List<NPCSHOPITEM_INFO> ShopGoods(ushort ShopId)
+        {
+            List<NPCSHOPITEM_INFO> Goods = new List<NPCSHOPITEM_INFO>();
+            foreach (Dictionary<string, string> R in State.Shops.Rows.FindAll(r => Table.Num(r, "ShopId") == ShopId))
+                Goods.Add(new NPCSHOPITEM_INFO { ItemId = (ushort)Table.Num(R, "ItemId"), Amount = 1, PriceType = (ushort)EPOINT_TYPE.GOLD, Price = Math.Max(1, State.Row((ushort)Table.Num(R, "ItemId")).Price) });
+            return Goods;
+        }
+
+        /// <summary>REQ_NPC_SHOP_ITEMLIST: the goods of the shop.</summary>
         void NpcShopItemList(Connection C, byte[] P)
         {
             REQ_NPCSHOPITEMLIST Req = Read<REQ_NPCSHOPITEMLIST>(P);
-            List<NPCSHOPITEM_INFO> Goods = new List<NPCSHOPITEM_INFO>();
-            foreach (ItemRow R in State.ItemTable.Values)
-                Goods.Add(new NPCSHOPITEM_INFO { ItemId = R.Id, Amount = 1, PriceType = (ushort)EPOINT_TYPE.GOLD, Price = Math.Max(1, R.Price) });
+            List<NPCSHOPITEM_INFO> Goods = ShopGoods(Req.ShopId);
             Send(C, new ANS_NPCSHOPITEMLIST { Header = H(EPAKCETCMD.ANS_NPC_SHOP_ITEMLIST, C.Character == null ? ERR_FAIL : (short)0), NpcId = Req.NpcId, ShopId = Req.ShopId, ItemNum = (ushort)Goods.Count }, Goods);
+        }
+
+        /// <summary>
+        /// REQ_BUY_ITEM: Count buys of a good of the shop go into the bag for Count times its price.
+        /// Not a good of the shop: ERR_NOT_FOUND; too little of its currency: ERR_NOT_ENOUGH; the bag
+        /// cannot hold them: ERR_FULL.
+        /// </summary>
+        void BuyItem(Connection C, byte[] P)
+        {
+            REQ_BUYITEM Req = Read<REQ_BUYITEM>(P);
+            Character Ch = C.Character;
+            NPCSHOPITEM_INFO Good = ShopGoods(Req.ShopId).Find(g => g.ItemId == Req.ItemId);
+            uint Amount = (uint)Good.Amount * Req.Count;
+            long Cost = Good.Price * Req.Count;
+            short Rtn = Ch == null || Good.ItemId == 0 || Req.Count == 0 ? ERR_NOT_FOUND
+                : Ch.Point(Good.PriceType) < Cost ? ERR_NOT_ENOUGH : !State.Fits(Ch, Good.ItemId, Amount) ? ERR_FULL : (short)0;
+            if (Rtn < 0)
+            {
+                Send(C, new ANS_BUYITEM { Header = H(EPAKCETCMD.ANS_BUY_ITEM, Rtn) });
+                return;
+            }
+            Ch.Points[Good.PriceType] = Ch.Point(Good.PriceType) - Cost;
+            List<ITEM_INFO> Items = State.AddItem(Ch, Good.ItemId, Amount).ConvertAll(x => x.Info());
+            Send(C, new ANS_BUYITEM { Header = H(EPAKCETCMD.ANS_BUY_ITEM), ItemNum = (ushort)Items.Count, PointNum = 1 }, Items, Ch.PointInfo(Good.PriceType));
         }
 
         /// <summary>REQ_SELL_ITEM: the NPC store buys the whole stack in the bag slot Pos for its price (itemdef Price) a piece in gold.</summary>

@@ -451,14 +451,16 @@ namespace GameServer
 
         /// <summary>
         /// REQ_MOVE_MAP: to another field, paying the pointuse row UseType names (its PointType an
-        /// EPOINT_TYPE, PointBalance the price; none for a walk) with the new balance pushed
-        /// (SYN_UPDATE_POINT); the old field's characters see it leave.
+        /// EPOINT_TYPE, PointBalance the price; none for a walk, nor for a VIP: one wearing an item
+        /// in the VIP slot, whose move the client offers without the price) with the new balance
+        /// pushed (SYN_UPDATE_POINT); the old field's characters see it leave.
         /// </summary>
         void MoveMap(Connection C, byte[] P)
         {
             REQ_MOVEMAP Req = Read<REQ_MOVEMAP>(P);
             Character Ch = C.Character;
-            Dictionary<string, string> Use = Req.UseType == 0 ? null : State.PointUse.Find("Type", Req.UseType);
+            bool bVip = Ch != null && Ch.ItemAt((ushort)EITEM_EQUIP.EQUIP_SLOT_VIP) != null;
+            Dictionary<string, string> Use = Req.UseType == 0 || bVip ? null : State.PointUse.Find("Type", Req.UseType);
             ushort PointType = (ushort)Table.Num(Use, "PointType");
             long Cost = Table.Num(Use, "PointBalance");
             short Rtn = Ch == null || Req.FieldId == 0 ? ERR_FAIL : (Ch.Point(PointType) < Cost ? ERR_NOT_ENOUGH : (short)0);

@@ -388,6 +388,8 @@ namespace GameServer
         public Table ItemReforge, ItemReforgeExp, ItemCraft, ItemCraftPrice, ItemPolishing, ItemPolishingPrice, ItemDescent;
         /// <summary>The server's achievement table (World/achieve.tsv): the deed that moves each achievement; its booty table (World/booty.tsv): the items that fall with a bootydef row's card.</summary>
         public Table AchieveDeeds, BootyItems;
+        /// <summary>The server's shop table (World/shop.tsv): the goods of each NPC shop.</summary>
+        public Table Shops;
         public Table IndunReward;
 
         void LoadTables(string DataDir)
@@ -419,6 +421,7 @@ namespace GameServer
             IndunFields = Table.Load(WorldDir, "indun");
             AchieveDeeds = Table.Load(WorldDir, "achieve");
             BootyItems = Table.Load(WorldDir, "booty");
+            Shops = Table.Load(WorldDir, "shop");
             foreach (Dictionary<string, string> R in Table.Load(WorldDir, "regen").Rows)
                 Spawns.Add(new Spawn
                 {
@@ -648,6 +651,20 @@ namespace GameServer
                 if (!C.Items.ContainsKey(p))
                     return p;
             return 0;
+        }
+
+        /// <summary>Whether Amount of ItemId fits in the bag: the room left on its stacks and in the empty slots.</summary>
+        public bool Fits(Character C, ushort ItemId, uint Amount)
+        {
+            uint Stack = Row(ItemId).Stack;
+            long Room = 0;
+            for (ushort p = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS; p < C.InvenMaxSize; ++p)
+            {
+                Item I;
+                if (!C.Items.TryGetValue(p, out I)) Room += Stack;
+                else if (I.ItemId == ItemId) Room += Math.Max(0, (long)Stack - I.Amount);
+            }
+            return Room >= Amount;
         }
 
         /// <summary>Puts Amount of ItemId into the bag (stacking first); returns the slots changed, null when it does not fit.</summary>

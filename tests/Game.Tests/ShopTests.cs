@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -221,6 +222,104 @@ public class ShopTests
             Click(BOX + "m_RightButton");
             Assert.True(Wait(() => Global.SceneMgr.CurrentFieldID == 1000));
             lock (S.Lock) Assert.Equal(5, Ch.Point(Crystal));
+
+            // a VIP (the VIP Badge, product 6 of the Sale tab, worn) moves from its plain box for nothing: 5 crystals do
+            lock (S.Lock) Ch.Points[Crystal] = 505;
+            Assert.True(Global.NetworkMgr.ReqBuyCashItem(6, 6));
+            Assert.True(Wait(() => Global.ItemMgr.Find_Inven_DefID(61) != null));
+            Assert.True(Global.ItemMgr.ItemUse(Global.ItemMgr.Find_Inven_DefID(61).m_SlotPos));
+            Assert.True(Wait(() => Global.VipMgr.IsVip()));
+            Click("WindowRoot/m_BaseUIRoot/EWINDOW_8/WindowBack/TopButtons/Home Button");
+            Click(MENU + "Category/MissionButton");
+            Click(MENU + "Btns/Mission/MonsterCollectButton");
+            Click(W + "m_MapGrid/Cell1/m_MoveBtn");
+            Click(POP + "MsgBox/m_YesButton");
+            Assert.True(Wait(() => Global.SceneMgr.CurrentFieldID == 1001));
+            lock (S.Lock) Assert.Equal(5, Ch.Point(Crystal));
+        }
+        finally { S.Stop(); }
+    }
+
+    /// <summary>In the field with the guidance closed, the talk window of the NPC NpcId open.</summary>
+    static GameServer.Server Talk(ushort NpcId)
+    {
+        GameServer.Server S = ServerTests.World_();
+        Click(POP + "ID_PURCHASINGGUIDANCE_WINDOW/CloseBtn");
+        Assert.True(Wait(() => Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 4));
+        Assert.True(Global.NetworkMgr.ReqNpcTalk(WorldTests.Npc(NpcId).GetId()));
+        Assert.True(Shown(POP + "WINDOW_NPC"));
+        return S;
+    }
+
+    static long Gold() { return Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD); }
+
+    /// <summary>A good of the store bought: its Buy, the count box's Button (none: one), OK.</summary>
+    static void Buy(int Cell, string Button)
+    {
+        Click(SYS + "EWID_NPC_STORE/m_Grid/Cell" + Cell + "/m_BuyBtn");
+        if (Button != null)
+            Click(POP + "NumberBox/" + Button);
+        Click(POP + "NumberBox/m_OkButton");
+    }
+
+    [Fact]
+    public void ThePotionMerchantsShopSellsItsGoodsForTheirPriceWhileTheBagHoldsThemAndTheGoldLasts()
+    {
+        GameServer.Server S = Talk(203);
+        try
+        {
+            // the merchant's npcfunclist row is a shop: its button opens the store with the goods
+            Assert.Null(GameObject.Find(POP + "WINDOW_NPC/m_WarehouseBtn"));
+            Click(POP + "WINDOW_NPC/m_ShopBtn");
+            Assert.True(Shown(SYS + "EWID_NPC_STORE/m_Grid/Cell4"));
+            Assert.Equal("Healing Potion", Text(SYS + "EWID_NPC_STORE/m_Grid/Cell0/m_NameLabel"));
+            Assert.Equal("Gold 10", Text(SYS + "EWID_NPC_STORE/m_Grid/Cell0/m_PriceLabel"));
+
+            // two: into the bag for twice the price
+            long Had = Gold(), Potions = ServerTests.BagCount(2);
+            Buy(0, "m_PlusButton");
+            Assert.True(Wait(() => ServerTests.BagCount(2) == Potions + 2 && Gold() == Had - 20));
+            // a stack a buy until the bag is full; then one more is refused as the bag refuses items, before it is asked for
+            while (Global.ItemMgr.EmptySlotCount_Inven() > 0)
+            {
+                Had = Gold();
+                Buy(0, "m_MaxButton");
+                Assert.True(Wait(() => Gold() == Had - 990));
+            }
+            Buy(0, "m_MaxButton");
+            Assert.Equal(IGlobal.DataMgr.GetErrorText(101), ItemWindowTests.LastNotice());
+            GameServer.Character Ch;
+            lock (S.Lock) { Ch = S.State.FindByName("Hero"); Assert.Equal(Gold(), Ch.Point((ushort)EPOINT_TYPE.GOLD)); }
+
+            // one that fits, with too little gold: the server's Not enough, nothing bought
+            lock (S.Lock) Ch.Points[(ushort)EPOINT_TYPE.GOLD] = 5;
+            Potions = ServerTests.BagCount(2);
+            Buy(0, null);
+            Assert.True(Wait(() => ItemWindowTests.LastNotice() == IGlobal.DataMgr.GetErrorText(GameServer.Server.ERR_NOT_ENOUGH)));
+            Assert.Equal(Potions, ServerTests.BagCount(2));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void TheFerrymansWarehouseKeepsABagItemAndGivesItBack()
+    {
+        const string TIP = POP + "WINDOW_ITEM_INFO/m_CenterPos/ItemToolTip/m_TipButtons[2]";
+        GameServer.Server S = Talk(20);
+        try
+        {
+            Click(POP + "WINDOW_NPC/m_WarehouseBtn");
+            CItem Potions = Global.ItemMgr.Find_Inven_DefID(2);
+            long Held = ServerTests.BagCount(2);
+            Assert.True(Wait(() => Potions.LinkIcon != null && Text(SYS + "EWID_WAREHOUSE/m_CountLabel") == "0 / 20"));
+            Assert.True(EngineHost.Click(Potions.LinkIcon.gameObject));
+            Assert.Equal("Store", Text(TIP));
+            Click(TIP);
+            Assert.True(Wait(() => ServerTests.BagCount(2) == 0 && Text(SYS + "EWID_WAREHOUSE/m_CountLabel") == "1 / 20"));
+            Click(SYS + "EWID_WAREHOUSE/m_IconRoot/ItemIcon2D");
+            Assert.Equal("Withdraw", Text(TIP));
+            Click(TIP);
+            Assert.True(Wait(() => ServerTests.BagCount(2) == Held && Text(SYS + "EWID_WAREHOUSE/m_CountLabel") == "0 / 20"));
         }
         finally { S.Stop(); }
     }

@@ -32,7 +32,7 @@ public class WorldTests
         return Global.ObjectMgr.GetObjects(Type).Where(o => !o.ObjectState.IsDie).ToList();
     }
 
-    static CBaseObject Npc(ushort NpcId)
+    internal static CBaseObject Npc(ushort NpcId)
     {
         return Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).First(n => ((CNpc)n).m_NpcDef.Value.Id == NpcId);
     }

@@ -295,7 +295,10 @@ public class CEquipmentWindow : CWindow
     }
 }
 
-/// <summary>The warehouse of an NPC: stored items; moving items in and out goes to the server.</summary>
+/// <summary>
+/// The warehouse of an NPC: stored items; moving items in and out goes to the server. A stored
+/// item's click opens its ETT_MASONRY_ARMOR tooltip, whose button takes it back into the bag.
+/// </summary>
 public class CWarehouseWindow : CWindow
 {
     public GameObject m_IconRoot;
@@ -334,7 +337,7 @@ public class CWarehouseWindow : CWindow
     {
         CIcon2D ItemIcon = Icon as CIcon2D;
         if (ItemIcon != null && ItemIcon.m_Item != null)
-            Global.ItemMgr.ShowToolTip(ItemIcon.m_Item, EITEM_TOOL_TIP_TYPE.ITEM_TIP_BASIC);
+            Global.ItemMgr.ShowToolTip(ItemIcon.m_Item, EITEM_TOOL_TIP_TYPE.ETT_MASONRY_ARMOR);
     }
 }
 
@@ -378,11 +381,13 @@ public class CPetWindow : CWindow
 }
 
 /// <summary>
-/// The NPC store (normal or guild). Items the player sells are gathered in a sell list and sold
-/// together.
+/// The NPC store (normal or guild): a row per good the shop sells (m_Grid), whose Buy asks for a
+/// count and buys it (REQ_BUY_ITEM, answered by ANS_BUY_ITEM). Items the player sells are
+/// gathered in a sell list and sold together.
 /// </summary>
 public class CNpcStoreWindow : CWindow
 {
+    public UIReuseGrid m_Grid;
     public UILabel m_SellPriceLabel;
     ENPCSTORE_TYPE m_StoreType = ENPCSTORE_TYPE.NORMAL;
     List<CItem> m_SellList = new List<CItem>();
@@ -400,6 +405,36 @@ public class CNpcStoreWindow : CWindow
     {
         m_NpcId = NpcId;
         m_ShopId = ShopId;
+        m_Grid.ClearItem(false);
+        foreach (PacketDataDef.NPCSHOPITEM_INFO Good in Items ?? new PacketDataDef.NPCSHOPITEM_INFO[0])
+            m_Grid.AddItem(new CNpcStoreCellData { m_Good = Good });
+        m_Grid.UpdateAllCellData();
+    }
+
+    /// <summary>
+    /// A good's Buy: how many (up to a stack of the item) at its price; a count the bag cannot hold
+    /// is refused as the item manager refuses it, else the buy goes to the server (the waiting
+    /// cover stays until ANS_BUY_ITEM).
+    /// </summary>
+    public void OnBuy(PacketDataDef.NPCSHOPITEM_INFO Good)
+    {
+        SItemDEF? Def = IGlobal.DataMgr.GetItemDef(Good.ItemId);
+        if (Def.HasValue == false)
+            return;
+        ushort Max = (ushort)Math.Max(1, Def.Value.Amount / Math.Max(1, Good.Amount));
+        Global.WindowMgr.CreateNumberBox(Def, (EPOINT_TYPE)Good.PriceType, Good.Price, Max, null, ENUMBER_BOX_STYLE.BUY, this, (bool bResult, ushort Count, object ReturnObject) =>
+        {
+            if (bResult == false)
+                return;
+            if (Global.ItemMgr.IsEmptySlotPos(Def, (uint)(Count * Math.Max(1, Good.Amount))) == false)
+            {
+                Global.NoticeMgr.AddPopUpNotice(IGlobal.DataMgr.GetErrorText((uint)Math.Abs((int)EResultCode.RESULT_ERROR_NOT_ENOUGH_INVENTORY)));
+                return;
+            }
+            Global.WindowMgr.WaitingWindow.Play(true, true, false, null);
+            if (Global.NetworkMgr.ReqBuyItem(m_NpcId, m_ShopId, Good.ItemId, Count) == false)
+                Global.WindowMgr.WaitingWindow.Stop(0f);
+        });
     }
 
     public void SetNpcStoreType(ENPCSTORE_TYPE Type)
@@ -441,6 +476,34 @@ public class CNpcStoreWindow : CWindow
         if (m_SellPriceLabel != null)
             m_SellPriceLabel.text = string.Format("{0:n0}", Price);
     }
+}
+
+/// <summary>A good of the NPC store: its name (times the amount one buy gives), its price, and Buy.</summary>
+public class CNpcStoreCell : UIReuseScrollViewCell
+{
+    public UILabel m_NameLabel;
+    public UILabel m_PriceLabel;
+
+    public override void UpdateData(IReuseCellData CellData)
+    {
+        base.UpdateData(CellData);
+        PacketDataDef.NPCSHOPITEM_INFO Good = ((CNpcStoreCellData)CellData).m_Good;
+        m_NameLabel.text = CPopupBox.ItemName(Good.ItemId) + (Good.Amount > 1 ? " x" + Good.Amount : string.Empty);
+        m_PriceLabel.text = string.Format("{0} {1:n0}", CPopupBox.PointName((EPOINT_TYPE)Good.PriceType), Good.Price);
+    }
+
+    public void OnBuyBtn()
+    {
+        CNpcStoreWindow Store = Global.WindowMgr.GetActiveWindow<CNpcStoreWindow>(EWINDOW_ID.EWID_NPC_STORE);
+        if (Store != null && m_CellData != null)
+            Store.OnBuy(((CNpcStoreCellData)m_CellData).m_Good);
+    }
+}
+
+public class CNpcStoreCellData : IReuseCellData
+{
+    public PacketDataDef.NPCSHOPITEM_INFO m_Good;
+    public int Index { get; set; }
 }
 
 /// <summary>Alchemy: the item put in (an ingredient) and the list of the alchemy recipes (m_Grid).</summary>

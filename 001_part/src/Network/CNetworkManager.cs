@@ -591,6 +591,18 @@ public class CNetworkManager : CTcp
         return Request(Packet);
     }
 
+    /// <summary>Buys Count times the good ItemId of the NPC shop ShopId.</summary>
+    public bool ReqBuyItem(uint NpcId, ushort ShopId, ushort ItemId, ushort Count)
+    {
+        REQ_BUYITEM Packet = new REQ_BUYITEM();
+        Packet.Header = Header(EPAKCETCMD.REQ_BUY_ITEM);
+        Packet.NpcId = NpcId;
+        Packet.ShopId = ShopId;
+        Packet.ItemId = ItemId;
+        Packet.Count = Count;
+        return Request(Packet);
+    }
+
     /// <summary>Moves the item in SrcPos to DestPos (equip or take off).</summary>
     public bool ReqEquipItem(ushort SrcPos, ushort DestPos)
     {

@@ -202,11 +202,9 @@ public class CRecvParser_Npc
 			return true;
 
 		// the hero menu lays the store out beside the bag (OnShowStore), whose items the store buys
-		CHeroMenuWindow Menu = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
+		CHeroMenuWindow Menu = CNpcWindow.HeroMenu();
 		if (Menu == null)
 			return true;
-		if (!Menu.IsActive())
-			Menu.SetActiveWindow(true);
 		Menu.OnShowStore((ENPCSTORE_TYPE)Ans.StoreType);
 		CNpcStoreWindow Store = Global.WindowMgr.GetActiveWindow<CNpcStoreWindow>(EWINDOW_ID.EWID_NPC_STORE);
 		if (Store != null)

@@ -4,8 +4,9 @@ using UnityEngine;
 /// The NPC talk window (Windows/WINDOW_NPC), opened by the talk answer: the NPC's name, its job,
 /// the quest it gives or takes back (CQuestManager.NpcQuestState, as its marker shows) and the
 /// quest button the tutorial arrow points at, which accepts the quest (REQ_ADDQUEST) or hands it
-/// in (REQ_QUESTREWARD). NpcWinType tells whether it was opened for an NPC or for an item
-/// (emblem). Its id is above the loadable ranges, so it loads itself under the popup root and
+/// in (REQ_QUESTREWARD); a button for each of the NPC's npcfunclist functions the hero menu shows
+/// (SHOP: its store, WAREHOUSE: its warehouse). NpcWinType tells whether it was opened for an NPC
+/// or for an item (emblem). Its id is above the loadable ranges, so it loads itself under the popup root and
 /// registers with the window manager; it sits on the display stack, so the back key closes it.
 /// </summary>
 public class CNpcWindow : CWindow
@@ -15,9 +16,12 @@ public class CNpcWindow : CWindow
     public UILabel m_QuestLabel;
     public GameObject m_QuestBtn;
     public UILabel m_QuestBtnLabel;
+    public GameObject m_ShopBtn;
+    public GameObject m_WarehouseBtn;
 
     ENPC_WIN_TYPE m_NpcWinType = ENPC_WIN_TYPE.NONE;
     ushort m_NpcId = 0;
+    ushort m_ShopId = 0;
     ushort m_QuestId = 0;
     ENPCQUEST_STATE m_QuestState = ENPCQUEST_STATE.NONE;
 
@@ -52,6 +56,18 @@ public class CNpcWindow : CWindow
         m_NameLabel.text = def.HasValue ? IGlobal.DataMgr.GetNameText(def.Value.NameId) : string.Empty;
         m_JobLabel.text = def.HasValue ? IGlobal.DataMgr.GetNameText(def.Value.JobNameId) : string.Empty;
         UpdateQuest();
+
+        // the shop is asked for by its function's Id, as the bottom bar's potion shop is (GetNpcFuncByType)
+        m_ShopId = 0;
+        bool bWarehouse = false;
+        foreach (SNpcFunc Func in (def.HasValue ? IGlobal.DataMgr.GetNpcFuncList(def.Value.FuncListId) : null) ?? new System.Collections.Generic.List<SNpcFunc>())
+        {
+            if (Func.FuncId == (ushort)ENPC_MENU_TYPE.SHOP && m_ShopId == 0)
+                m_ShopId = Func.Id;
+            bWarehouse |= Func.FuncId == (ushort)ENPC_MENU_TYPE.WAREHOUSE;
+        }
+        GlobalUtill.GameObjectActive(m_ShopBtn, m_ShopId != 0);
+        GlobalUtill.GameObjectActive(m_WarehouseBtn, bWarehouse);
     }
 
     /// <summary>The NPC's quest and the button for it: Accept for a quest to give, Reward for one to hand in, none else.</summary>
@@ -74,6 +90,32 @@ public class CNpcWindow : CWindow
             Global.NetworkMgr.ReqAddQuest(m_QuestId);
         else if (m_QuestState == ENPCQUEST_STATE.ENPCQUEST_REWARDRECV)
             Global.NetworkMgr.ReqQuestReward(m_QuestId);
+    }
+
+    /// <summary>The NPC's shop: its goods are asked for, and their answer opens the store in the hero menu.</summary>
+    public void OnShopBtn()
+    {
+        Global.NetworkMgr.ReqNpcShopItemList(m_NpcId, m_ShopId);
+        Close();
+    }
+
+    /// <summary>The NPC's warehouse: the hero menu shows it beside the bag.</summary>
+    public void OnWarehouseBtn()
+    {
+        uint NpcId = m_NpcId;
+        Close();
+        CHeroMenuWindow Menu = HeroMenu();
+        if (Menu != null)
+            Menu.OnShowWarehouse(NpcId);
+    }
+
+    /// <summary>The hero menu, opened, where the store and the warehouse are shown.</summary>
+    public static CHeroMenuWindow HeroMenu()
+    {
+        CHeroMenuWindow Menu = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
+        if (Menu != null && !Menu.IsActive())
+            Menu.SetActiveWindow(true);
+        return Menu;
     }
 
     /// <summary>Where the tutorial arrow points: the quest button, in UI root space.</summary>

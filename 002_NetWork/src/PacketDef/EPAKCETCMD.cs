@@ -271,6 +271,7 @@ namespace PacketDef
     REQ_TERRITORYREWARD                      = 3078,    // the territory window's reward (answered by ANS_TERRITROYREWARD)
     REQ_UPGRADETERRITORY                     = 3079,    // the territory window's upgrade (answered by ANS_UPGRADETERRITORY)
     REQ_SELL_ITEM                            = 3080,    // the NPC store's sell button (answered by ANS_SELL_ITEM)
+    REQ_BUY_ITEM                             = 3081,    // the NPC store's buy of a good (answered by ANS_BUY_ITEM)
 
     // cheat
     ANS_CHEATMOVEMAP                         = 4000,

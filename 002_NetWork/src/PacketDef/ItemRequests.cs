@@ -274,5 +274,16 @@ namespace PacketDef
     public USERPACKET_HEADER Header;
     public UInt16 Pos;
   }
+
+  /// <summary>REQ_BUY_ITEM: buy Count times the good ItemId of the shop ShopId of the NPC NpcId (as its list named them).</summary>
+  [StructLayout(LayoutKind.Sequential, Pack = 1)]
+  public struct REQ_BUYITEM
+  {
+    public USERPACKET_HEADER Header;
+    public UInt32 NpcId;
+    public UInt16 ShopId;
+    public UInt16 ItemId;
+    public UInt16 Count;
+  }
   //==================================================================================
 }
