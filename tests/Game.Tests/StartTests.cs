@@ -49,6 +49,28 @@ public class StartTests
     }
 
     [Fact]
+    public void AfterTheSystemMenusCharacterSelectTheNextCharacterShowsItsChannel()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            Func<CRightTopWIndow> RightTop = () => Global.WindowMgr.GetActiveWindow<CRightTopWIndow>(EWINDOW_ID.WINDOW_ID_RIGHTTOPMENU);
+            Assert.True(ServerTests.Wait(() => RightTop() != null && RightTop().m_ChannelLabel.text == "1ch"));
+            EngineHost.Click(BASE + "EWINDOW_8/m_SysMenuBtn");
+            Assert.True(Shown(SYSTEM + "ID_SYSTEMMENU_WINDOW/CharacterSelectBtn"));
+            EngineHost.Click(SYSTEM + "ID_SYSTEMMENU_WINDOW/CharacterSelectBtn");
+            Assert.True(Shown(POPUP + "MsgBox/m_YesButton"));
+            EngineHost.Click(POPUP + "MsgBox/m_YesButton");
+            Assert.True(ServerTests.Wait(() => GameObject.Find(SYSTEM + "ID_SELECT_WINDOW/m_Grid/Character0") != null));
+            EngineHost.Click(SYSTEM + "ID_SELECT_WINDOW/m_Grid/Character0");
+            EngineHost.Click(SYSTEM + "ID_SELECT_WINDOW/m_StartBtn");
+            Assert.True(ServerTests.Wait(() => Global.SceneMgr.IsGameScene() && RightTop() != null && RightTop().m_ChannelLabel.text == "1ch"));
+            Assert.True(RightTop().m_ChannelBtn.gameObject.activeSelf);
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
     public void PatchLoginCreateAndEnterTheWorld_BackKeyAsksToQuit()
     {
         GameServer.Server S = GameServer.Server.Start(0, 0, Path.Combine(World.Root, "data"));

@@ -36,10 +36,12 @@ public class CChannelManager
         Init();
     }
 
-    /// <summary>Forgets the server and any hop (a new login starts from here).</summary>
+    /// <summary>
+    /// Forgets any hop and the channel's number, which the next map entry asks for again. The
+    /// session server stays: a character switch keeps it, and a new login sets it (ANS_ENTERSERVER).
+    /// </summary>
     public void Init()
     {
-        m_CurServerInfo = null;
         m_TargetServerInfo = null;
         m_CurChannelNum = 0;
         m_bCheckChannel = false;
