@@ -292,18 +292,21 @@ namespace GameServer
             Send(C, Ans);
         }
 
+        /// <summary>REQ_DELETECHARACTER: one of the account's characters goes (out of its guild too); a guild's master is refused.</summary>
         void DeleteCharacter(Connection C, byte[] P)
         {
             REQ_DELETECHARACTER Req = Read<REQ_DELETECHARACTER>(P);
             ANS_DELETECHARACTER Ans = new ANS_DELETECHARACTER { Idx = Req.Idx };
             Character Ch = OwnCharacter(C, Req.Idx);
-            if (Ch == null)
+            Guild G = Ch == null ? null : GuildOf(Ch.Idx);
+            if (Ch == null || (G != null && G.MasterIdx == Ch.Idx))
             {
-                Ans.Header = H(EPAKCETCMD.ANS_DELETECHARACTER, ERR_NOT_FOUND);
+                Ans.Header = H(EPAKCETCMD.ANS_DELETECHARACTER, Ch == null ? ERR_NOT_FOUND : ERR_FAIL);
                 Send(C, Ans);
                 return;
             }
             if (C.Character == Ch) { LeaveMap(C); C.Character = null; }
+            if (G != null) G.Members.Remove(Ch.Idx);
             C.Account.Characters.Remove(Ch);
             State.Characters.Remove(Ch.Idx);
             foreach (Character O in State.Characters.Values) O.Friends.Remove(Ch.Idx);

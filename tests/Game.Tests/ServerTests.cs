@@ -11,6 +11,7 @@ public class ServerTests
     const string SELECT = "WindowRoot/m_SystemUIRoot/ID_SELECT_WINDOW/";
     const string CREATE = "WindowRoot/m_SystemUIRoot/CreateWindow/";
     const string SERVERS = "WindowRoot/m_MainUIRoot/ID_SERVERSELECT_WINDOW/";
+    const string MSGBOX = "PopUpRoot/m_PopUpUI/MsgBox/";
 
     internal static bool Wait(Func<bool> Cond) { return EngineHost.RunUntil(Cond, 10000); }
     static bool Unlocked(ENET_LOCK Lock) { return Wait(() => !Global.NetworkMgr.IsNetLock(Lock)); }
@@ -100,15 +101,33 @@ public class ServerTests
             Create("Maker");
             Assert.StartsWith("Maker", Text(SELECT + "m_Grid/Character0"));
             lock (S.Lock) Assert.Contains(S.State.Characters.Values, c => c.Name == "Maker");
+            // the name again is refused, and the box says so with the code; then Boss, who founds a guild
+            EngineHost.Click(SELECT + "m_CreateBtn");
+            Assert.True(Wait(() => GameObject.Find(CREATE + "m_NameInput") != null));
+            GameObject.Find(CREATE + "m_NameInput").GetComponent<UIInput>().value = "Maker";
+            EngineHost.Click(CREATE + "m_CreateBtn");
+            Assert.True(Wait(() => GameObject.Find(MSGBOX + "m_OkButton") != null));
+            Assert.Equal("The character could not be created; the name may already be in use. (-5)", Text(MSGBOX + "m_TextLabel"));
+            EngineHost.Click(MSGBOX + "m_OkButton");
+            Create("Boss");
+            Assert.Contains("founded", S.Command("guild Boss Bosses"));
 
             EngineHost.Click(SELECT + "m_Grid/Character0");
             Assert.Equal("Dawn Village", Text(SELECT + "m_MapLabel"));
             EngineHost.Click(SELECT + "m_DeleteBtn");
-            Assert.True(Wait(() => GameObject.Find("PopUpRoot/m_PopUpUI/MsgBox/m_YesButton") != null));
-            Assert.Equal(string.Format(IGlobal.DataMgr.GetInterFaceText(3181), "Maker"), Text("PopUpRoot/m_PopUpUI/MsgBox/m_TextLabel"));
-            EngineHost.Click("PopUpRoot/m_PopUpUI/MsgBox/m_YesButton");
-            Assert.True(Wait(() => GameObject.Find(SELECT + "m_Grid/Character0") == null));
+            Assert.True(Wait(() => GameObject.Find(MSGBOX + "m_YesButton") != null));
+            Assert.Equal(string.Format(IGlobal.DataMgr.GetInterFaceText(3181), "Maker"), Text(MSGBOX + "m_TextLabel"));
+            EngineHost.Click(MSGBOX + "m_YesButton");
+            Assert.True(Wait(() => GameObject.Find(SELECT + "m_Grid/Character1") == null && GameObject.Find(SELECT + "m_Grid/Character0") != null));
             lock (S.Lock) Assert.DoesNotContain(S.State.Characters.Values, c => c.Name == "Maker");
+            // a guild's master is not deleted: the box says so with the error text
+            EngineHost.Click(SELECT + "m_Grid/Character0");
+            EngineHost.Click(SELECT + "m_DeleteBtn");
+            Assert.True(Wait(() => GameObject.Find(MSGBOX + "m_YesButton") != null));
+            EngineHost.Click(MSGBOX + "m_YesButton");
+            Assert.True(Wait(() => GameObject.Find(MSGBOX + "m_OkButton") != null));
+            Assert.Equal("The character could not be deleted. (The request could not be carried out.)", Text(MSGBOX + "m_TextLabel"));
+            lock (S.Lock) Assert.Contains(S.State.Characters.Values, c => c.Name == "Boss");
         }
         finally { S.Stop(); }
     }

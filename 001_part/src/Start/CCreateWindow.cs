@@ -78,7 +78,7 @@ public class CCreateWindow : CWindow
         string Name = m_NameInput.value == null ? string.Empty : m_NameInput.value.Trim();
         if (Name.Length == 0 || Name.Length > PacketDef.Def.CHARACTER_NAME_SIZE / 2)
         {
-            Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(101), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this, null);
+            Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(9100), EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, this, null);
             return;
         }
 

@@ -226,7 +226,7 @@ public class CSystemMenuWindow : CWindow
     public void OnCharacterSelectBtn()
     {
         Close();
-        Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(102), EMSG_BOX_STYLE.EMSG_BOX_STYLE_YESNO, null, (bool b) =>
+        Global.WindowMgr.CreateMsgBox(IGlobal.DataMgr.GetInterFaceText(9101), EMSG_BOX_STYLE.EMSG_BOX_STYLE_YESNO, null, (bool b) =>
         {
             if (b)
                 Global.GameMgr.ExitSelect();
