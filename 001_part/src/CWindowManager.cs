@@ -1768,7 +1768,11 @@ public class CWindowManager : IMark {
 		// The bottom bar shows the hero's quick slots (skills, potions).
 		Global.SlotMgr.UpdateSkillUI();
         if(Global.MiniMap != null)
+        {
+            // the minimap, and the right-top buttons with it, follow the saved option on every field
+            Global.MiniMap.EnableMinimap(Global.GameMgr.m_Option.EnableMinimap);
             Global.MiniMap.StartUpdateTerrain();
+        }
 	}
 
     // Loading Window

@@ -467,8 +467,9 @@ namespace UnityEngine
         }
 
         // ---------------- the screen ----------------
-        /// <summary>Every active root object's tree: "name [Components]" per object, and for each component
-        /// with a public string "text" field or property, its value.</summary>
+        /// <summary>Every active root object's tree: "name [Components]" per object (a disabled one marked "(off)",
+        /// then "at" its local position when not zero), and for each component with a public string "text"
+        /// field or property, its value.</summary>
         public static string Dump() { return Dump(false); }
         /// <param name="textOnly">Only the objects that carry text and the objects above them.</param>
         public static string Dump(bool textOnly)
@@ -487,11 +488,12 @@ namespace UnityEngine
             foreach (Component c in go.m_Components)
             {
                 if (c is Transform) continue;
-                comps.Add(c.GetType().Name);
+                comps.Add(c.GetType().Name + (!textOnly && c is Behaviour && !((Behaviour)c).enabled ? "(off)" : ""));
                 string t = TextOf(c);
                 if (t != null) texts.Add("\"" + t.Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\"", "\\\"") + "\"");
             }
             if (comps.Count > 0) line.Append(" [").Append(string.Join(", ", comps)).Append(']');
+            if (!textOnly && go.transform.localPosition != Vector3.zero) line.Append(" at ").Append(go.transform.localPosition);
             if (texts.Count > 0) line.Append(" text: ").Append(string.Join(" | ", texts));
             StringBuilder children = new StringBuilder();
             bool childText = false;

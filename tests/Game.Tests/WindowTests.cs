@@ -320,6 +320,10 @@ public class WindowTests
 
             GameScene();
             Assert.False(Global.GameMgr.m_Option.EnableMinimap);
+            // the field entry after the restart: the minimap stays off, the right-top buttons take its room
+            World.Hero();
+            Assert.False(Global.MiniMap.IsEnable);
+            Assert.Equal(new Vector3(0f, 69f, 0f), Global.WindowMgr.GetActiveWindow<CRightTopWIndow>(EWINDOW_ID.WINDOW_ID_RIGHTTOPMENU).m_BottomBtns.localPosition);
         }
         finally
         {

@@ -141,11 +141,15 @@ public class CMiniMap : MonoBehaviour
             Global.MiniMap = null;
     }
 
+    /// <summary>Shows or hides the minimap; the right-top buttons take the layout that goes with it.</summary>
     public void EnableMinimap(bool Enable)
     {
         m_bEnable = Enable;
         m_Mode = Enable ? EMinimpMode.eMini : EMinimpMode.eNone;
         EnableCamera(Enable);
+        CRightTopWIndow RightTop = Global.WindowMgr.GetActiveWindow<CRightTopWIndow>(EWINDOW_ID.WINDOW_ID_RIGHTTOPMENU);
+        if (RightTop != null)
+            RightTop.EnableMinimap(Enable);
     }
 
     public void EnableCamera(bool Enable)
