@@ -89,7 +89,7 @@ namespace GameServer
             Send(C, new ANS_FRIENDLIST { Header = H(EPAKCETCMD.ANS_FRIENDLIST, Ch == null ? ERR_FAIL : (short)0), FriendInfoNum = (ushort)L.Count }, L);
         }
 
-        /// <summary>Tells the online friends of Ch that it came (or went).</summary>
+        /// <summary>Tells the online friends of Ch, and the other online members of its guild, that it came (or went).</summary>
         void NotifyFriends(Character Ch, bool bConnect)
         {
             foreach (ulong F in Ch.Friends)
@@ -98,6 +98,13 @@ namespace GameServer
                 if (O != null && O.InMap)
                     Send(O, new SYN_FRIENDINFO { Header = H(EPAKCETCMD.SYN_FRIENDINFO), FriendInfo = Ch.FriendInfo(bConnect) });
             }
+            Guild G = GuildOf(Ch.Idx);
+            if (G == null)
+                return;
+            byte[] Body = bConnect ? Pack(new SYN_GUILDIN { Header = H(EPAKCETCMD.SYN_GUILDIN), CharacterIdx = Ch.Idx })
+                : Pack(new SYN_GUILDOUT { Header = H(EPAKCETCMD.SYN_GUILDOUT), CharacterIdx = Ch.Idx });
+            foreach (ulong M in G.Members.Keys)
+                if (M != Ch.Idx && IsOnline(M)) ConnectionOf(M).SendBody(Body);
         }
 
         /// <summary>REQ_INSERTFRIEND: the named character, when online, is asked (the same command pushed to it).</summary>

@@ -112,6 +112,36 @@ public class GroupTests
     }
 
     [Fact]
+    public void AGuildMembersRowTurnsOfflineWhenItLeavesAndOnlineWhenItComesBack()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            Assert.Contains("founded", S.Command("guild Hero Fellows"));
+            Assert.True(Wait(() => Global.GuildMgr.GuildInfo.HasValue));
+            HeroMenu().OnShowGuild();
+            CGuildWindow Guild = Global.WindowMgr.GetActiveWindow<CGuildWindow>(EWINDOW_ID.GUILD_WIN);
+            EngineHost.Frame();
+            Assert.True(EngineHost.Click(GUILD + "m_Toggle[1]"));
+            for (int i = 0; i < 2; ++i)
+            {
+                using (GameServer.Bot B = GameServer.Bot.Enter(S.TcpPort, "bot-member", "Member"))
+                {
+                    if (i == 0)     // invited, it joins
+                    {
+                        Assert.True(Global.NetworkMgr.ReqInviteGuild(B.Character.Idx));
+                        REQ_INVITEGUILD Ask = B.Expect<REQ_INVITEGUILD>(EPAKCETCMD.REQ_INVITEGUILD);
+                        B.Send(new ANS_INVITEGUILD { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_INVITEGUILD), CharacterIdx = Ask.CharacterIdx, GuildIdx = Ask.GuildIdx, bAccept = 1 });
+                    }
+                    Assert.True(Wait(() => Guild.m_MemberLabel.text == "Hero  Lv.1  Online\nMember  Lv.1  Online"));
+                }
+                Assert.True(Wait(() => Guild.m_MemberLabel.text == "Hero  Lv.1  Online\nMember  Lv.1  Offline"));
+            }
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
     public void TheTerritoryWindowListsTheManagersRowsAndMarksTheOnesThatCanBeUpgraded()
     {
         Global.WindowMgr.ClearWindowID();
