@@ -234,7 +234,7 @@ public class ItemWindowTests
     }
 
     [Fact]
-    public void TheBucklersPolishingAsksForItAndTheAnswerGivesItsAbility()
+    public void TheBucklersPolishingAsksForItAndTheAnswerGivesItsAbilityThatItsTooltipListsBeforeItIsWorn()
     {
         HeroWithBag(World.Item(1, 20, Inven, 1));
         using (World.Peer Srv = new World.Peer())
@@ -255,6 +255,18 @@ public class ItemWindowTests
             Assert.Equal(4f, Buckler.GetItemPolishingAbility()[EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYATT]);
             Assert.Equal(9900, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));
             Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.ITEM));
+
+            // worn gear (armor, its left-hand limit): its tooltip's Added tab lists the polishing, its Equip asks to wear it
+            Click("PopUpRoot/m_PopUpUI/EWID_ITEM_WORKSHOP_MENU/CloseButton");
+            Click("WindowRoot/m_SystemUIRoot/WINDOW_HERO_MENU/m_BtnBack");
+            Click("WindowRoot/m_SystemUIRoot/WINDOW_HERO_MENU/WindowBack/MainMenuBtns/Btns/BagButton");
+            Click("WindowRoot/m_SystemUIRoot/EWID_INVENTORY/m_IconRoot/ItemIcon2D");
+            Click(Tip + "m_Tap/Tab2");
+            Assert.StartsWith("Physical attack +4", Global.WindowMgr.GetActiveWindow<CItemInfoWindow>(EWINDOW_ID.WINDOW_ITEM_INFO).CToolTip.m_AbilityLabel.text);
+            Click(Tip + "m_TipButtons[3]");
+            REQ_EQUIPITEM Wear = Srv.Read<REQ_EQUIPITEM>(EPAKCETCMD.REQ_EQUIP_ITEM);
+            Assert.Equal((ushort)EITEM_EQUIP.EQUIP_SLOT_LWEAPON, Wear.SrcPos);
+            Assert.Equal(Inven, Wear.DestPos);
         }
     }
 
@@ -265,7 +277,7 @@ public class ItemWindowTests
         using (World.Peer Srv = new World.Peer())
         {
             PutIn("DescentButton");
-            // the other sword is listed (a shield is not: the tooltip offers no descent for it); its tooltip's Material button puts it in
+            // the other sword is listed (only items of its kind are); its tooltip's Material button puts it in
             PutMaterialIn("Descent", 1, 1);
             Click(Work);
             REQ_DESCENTITEM Req = Srv.Read<REQ_DESCENTITEM>(EPAKCETCMD.REQ_DESCENT_ITEM);
