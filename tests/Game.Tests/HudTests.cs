@@ -219,7 +219,7 @@ public class HudTests
     public void AHeldFormRegisteredOnTheTransformPageTransformsTheHeroOnceItsTpIsFull()
     {
         Scene();
-        World.Hero();
+        World.Hero(null, new[] { new SKILL_INFO() { SkillId = 101, Lev = 1 }, new SKILL_INFO() { SkillId = 102, Lev = 1 }, new SKILL_INFO() { SkillId = 103, Lev = 1 } });
         Global.BootyMgr.AddBooty(new BOOTY_INFO() { BootyId = 4, Amount = 1, Lev = 1 });
         Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
         EngineHost.Frame();
@@ -246,10 +246,15 @@ public class HudTests
             Srv.Read<REQ_TRANSFORM>(EPAKCETCMD.REQ_TRANSFORM);
             World.Answer(new ANS_TRANSFORM() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_TRANSFORM), TransformId = 4, TransformLev = 1, TransformTime = 30f, MaxTp = 100 });
             Assert.True(Global.HERO.ObjectState.IsTransform);
+            // the form's active skills (the fighter's list: 102, 103) show on the bar, and a tap uses one
+            Assert.True(Bottom.m_TransformSkill[1].gameObject.activeSelf);
+            Assert.True(EngineHost.Click("EWINDOW_9/m_TransformSkill[0]"));
+            Assert.Equal((ushort)102, Srv.Read<REQ_USESKILL>(EPAKCETCMD.REQ_USE_SKILL).SkillId);
 
             // its time over, the server turns it back; the empty gauge asks nothing again
             World.Answer(new ANS_TRANSFORM() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_TRANSFORM), MaxTp = 100 });
             Assert.False(Global.HERO.ObjectState.IsTransform);
+            Assert.False(Bottom.m_TransformSkill[0].gameObject.activeSelf);
             Bottom.OnTransform();
             Assert.True(Srv.Quiet());
         }
