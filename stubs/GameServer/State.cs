@@ -586,12 +586,16 @@ namespace GameServer
                     break;
                 }
             }
-            // the workshop's pieces past the kit: two of each item that reforges and two of each reforge and craft material
+            // the workshop's pieces past the kit: two of each item that reforges and two of each reforge and craft material,
+            // then one of each costume that crafts (costume craft)
             foreach (ItemRow R in ItemTable.Values)
                 if (R.ReforgeId != 0)
                     AddItem(C, R.Id, 2);
             foreach (Dictionary<string, string> M in ItemReforgeExp.Rows.Concat(ItemCraftPrice.Rows).DistinctBy(M => Table.Num(M, "ItemId")))
                 AddItem(C, (ushort)Table.Num(M, "ItemId"), 2);
+            foreach (ItemRow R in ItemTable.Values)
+                if (R.Type == (ushort)EITEM_TYPE.ITEM_TYPE_EQUIP_COSTUME && R.CraftId != 0)
+                    AddItem(C, R.Id, 1);
             // the kit's first living-contents tool (the fishing rod) is held in the tool slot
             foreach (Item I in new List<Item>(C.Items.Values))
             {

@@ -203,6 +203,24 @@ public class ItemWindowTests
         Click(Tip + "m_TipButtons[" + Button + "]");
     }
 
+    // Work asks to craft the first bag item (ItemId) with the material put in from the second slot; the answer sets
+    // the Material into its first socket, Left of it stays, Balance gold is left.
+    static void Crafted(World.Peer Srv, ushort ItemId, ushort Material, uint Left, long Balance)
+    {
+        Click(Work);
+        REQ_CRAFTITEM Req = Srv.Read<REQ_CRAFTITEM>(EPAKCETCMD.REQ_CRAFT_ITEM);
+        Assert.Equal(Inven, Req.Pos);
+        Assert.Equal((ushort)(Inven + 1), Req.MaterialPos);
+
+        ANS_CRAFTITEM Ans = new ANS_CRAFTITEM();
+        Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_CRAFT_ITEM);
+        Ans.ItemNum = 2;
+        Ans.PointNum = 1;
+        ITEM_INFO Item = World.Item(1, ItemId, Inven, 1);
+        Item.Option0 = Material;
+        World.Answer(Ans, Item, World.Item(2, Material, (ushort)(Inven + 1), Left), Gold(Balance));
+    }
+
     [Fact]
     public void TheBucklersCraftAsksForItAndTheAnswerSetsTheGemIntoItsSocket()
     {
@@ -212,18 +230,7 @@ public class ItemWindowTests
             PutIn("CraftButton");
             // the gem, the one material the Buckler's sockets take, is listed; its tooltip attaches it
             PutMaterialIn("Craft", 1, 2);
-            Click(Work);
-            REQ_CRAFTITEM Req = Srv.Read<REQ_CRAFTITEM>(EPAKCETCMD.REQ_CRAFT_ITEM);
-            Assert.Equal(Inven, Req.Pos);
-            Assert.Equal((ushort)(Inven + 1), Req.MaterialPos);
-
-            ANS_CRAFTITEM Ans = new ANS_CRAFTITEM();
-            Ans.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_CRAFT_ITEM);
-            Ans.ItemNum = 2;
-            Ans.PointNum = 1;
-            ITEM_INFO Crafted = World.Item(1, 20, Inven, 1);
-            Crafted.Option0 = 22;
-            World.Answer(Ans, Crafted, World.Item(2, 22, (ushort)(Inven + 1), 0), Gold(9800));
+            Crafted(Srv, 20, 22, 0, 9800);
             CItem Buckler = Global.ItemMgr.FindItem(Inven);
             Assert.Equal(1, Buckler.GetOptionCount());
             Assert.Equal(4f, Buckler.GetCraftAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYATT, 0));
@@ -267,6 +274,28 @@ public class ItemWindowTests
             REQ_EQUIPITEM Wear = Srv.Read<REQ_EQUIPITEM>(EPAKCETCMD.REQ_EQUIP_ITEM);
             Assert.Equal((ushort)EITEM_EQUIP.EQUIP_SLOT_LWEAPON, Wear.SrcPos);
             Assert.Equal(Inven, Wear.DestPos);
+        }
+    }
+
+    [Fact]
+    public void TheCoatsCostumeCraftListsTheKitsAndAsksForItWithTheKitPutInAndTheAnswerSetsTheKitIntoItsSocket()
+    {
+        CHeroMenuWindow Menu = HeroWithBag(World.Item(1, 30, Inven, 1), World.Item(2, 31, (ushort)(Inven + 1), 2));
+        using (World.Peer Srv = new World.Peer())
+        {
+            // the costume's tooltip: Costume craft opens the workshop's costume section with it put in
+            Click("WindowRoot/m_SystemUIRoot/EWID_INVENTORY/m_IconRoot/ItemIcon2D");
+            Click(Tip + "m_TipButtons[1]");
+            Assert.Equal("Costume craft", Menu.m_TitleLabel.text);
+            // the kit, the one material its sockets take, is listed: its tooltip attaches it, then offers to detach it
+            PutMaterialIn("CraftCos", 1, 2);
+            Click("WindowRoot/m_SystemUIRoot/WINDOW_ITEM_WORK_SHOP/CraftCos/m_ListRoot/ItemIcon2D");
+            Assert.Equal("Detach", GameObject.Find(Tip + "m_TipButtons[2]").GetComponent<CButtonControl>().m_Label.text);
+            Click(Tip + "CloseButton");
+            Crafted(Srv, 30, 31, 1, 5000);
+            Assert.Equal(2f, Global.ItemMgr.FindItem(Inven).GetCraftAbility(EITEMABILITY_TYPE.ITEMABILITY_TYPE_PHYATT, 0));
+            Assert.Equal(5000, Global.HERO.Money.GetCurrency(EPOINT_TYPE.GOLD));
+            Assert.False(Global.ItemMgr.FindItem(Inven).IsLock());
         }
     }
 

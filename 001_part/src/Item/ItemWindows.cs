@@ -937,6 +937,17 @@ public class CWorkshopCraftPanel : CWorkshopPanel
     }
 }
 
+/// <summary>Costume craft: the kits the costume's sockets take, put in (ETT_CRAFT_KIT Attach) and taken out (ETT_CRAFT_COSKIT Detach) from their tooltips.</summary>
+public class CWorkshopCraftCosPanel : CWorkshopCraftPanel
+{
+    protected override EITEM_TOOL_TIP_TYPE? ListTip(CItem Item)
+    {
+        if (base.ListTip(Item) == null)
+            return null;
+        return Item == m_Material ? EITEM_TOOL_TIP_TYPE.ETT_CRAFT_COSKIT : EITEM_TOOL_TIP_TYPE.ETT_CRAFT_KIT;
+    }
+}
+
 /// <summary>
 /// Decompose: the item put in, what it may give (its SItemDecompose rows as CDecomposeResultData in
 /// m_ResultGrid), and the request that breaks it down (the workshop's work button).
@@ -1053,13 +1064,14 @@ public class CItemWorkshopWindow : CWindow
     public void OnSetExtract() { Show(Extract); }
 
     /// <summary>
-    /// The work button: the section shown does its work (enhance, reforge, craft, polishing, descent,
-    /// decompose, extract); one of the first five with no item put in asks for one.
+    /// The work button: the section shown does its work (enhance, reforge, craft, costume craft (a craft
+    /// with the kit put in), polishing, descent, decompose, extract); one of the first six with no item
+    /// put in asks for one.
     /// </summary>
     public void OnBtnWork()
     {
         CWorkshopPanel Panel = m_Current as CWorkshopPanel;
-        uint Choose = Panel == null ? 0u : Panel == Enhanced ? 3120u : Panel == Reforge ? 3121u : Panel == Craft ? 232u
+        uint Choose = Panel == null ? 0u : Panel == Enhanced ? 3120u : Panel == Reforge ? 3121u : Panel == Craft || Panel == CraftCos ? 232u
             : Panel == Polishing ? 3122u : Panel == Descent ? 3123u : 0u;
         if (Choose != 0 && Panel.Item == null)
         {
@@ -1072,8 +1084,8 @@ public class CItemWorkshopWindow : CWindow
             bSent = Global.NetworkMgr.ReqEnhanceItem(Panel.Item.m_SlotPos);
         else if (Choose != 0 && Panel == Reforge)
             bSent = Global.NetworkMgr.ReqReforgeItem(Panel.Item.m_SlotPos);
-        else if (Choose != 0 && Panel == Craft)
-            bSent = Global.NetworkMgr.ReqCraftItem(Panel.Item.m_SlotPos, Craft.MaterialPos);
+        else if (Choose != 0 && (Panel == Craft || Panel == CraftCos))
+            bSent = Global.NetworkMgr.ReqCraftItem(Panel.Item.m_SlotPos, Panel.MaterialPos);
         else if (Choose != 0 && Panel == Polishing)
             bSent = Global.NetworkMgr.ReqPolishingItem(Panel.Item.m_SlotPos);
         else if (Choose != 0 && Panel == Descent)
