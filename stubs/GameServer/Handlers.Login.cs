@@ -364,6 +364,9 @@ namespace GameServer
             List<CHARACTEREVENT_INFO> Events = EventInfos(Ch);
             Ans.EventNum = (byte)Events.Count;
             Send(C, Ans, Items, Points, new List<BOOTY_INFO>(Ch.Booty.Values), Skills, Buffs, Quick, Events);
+            // the character info carries no warehouse: what it holds follows as a move into it (ANS_MOVE_ITEM)
+            if (Ch.Warehouse.Count > 0)
+                Send(C, new ANS_MOVEITEM { Header = H(EPAKCETCMD.ANS_MOVE_ITEM), Type = 1, WarehouseItemNum = (ushort)Ch.Warehouse.Count }, new List<ITEM_INFO>(), Ch.Warehouse.ConvertAll(I => I.Info()));
         }
 
         /// <summary>REQ_ENTERMAP: the hero stands in its field; it and the characters already there see each other.</summary>

@@ -302,7 +302,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void TheFerrymansWarehouseKeepsABagItemAndGivesItBack()
+    public void TheFerrymansWarehouseKeepsABagItemAcrossACharacterSwitchAndGivesItBack()
     {
         const string TIP = POP + "WINDOW_ITEM_INFO/m_CenterPos/ItemToolTip/m_TipButtons[2]";
         GameServer.Server S = Talk(20);
@@ -316,6 +316,15 @@ public class ShopTests
             Assert.Equal("Store", Text(TIP));
             Click(TIP);
             Assert.True(Wait(() => ServerTests.BagCount(2) == 0 && Text(SYS + "EWID_WAREHOUSE/m_CountLabel") == "1 / 20"));
+            // the character select and back in: the warehouse still shows what it keeps
+            Global.GameMgr.ExitSelect();
+            Assert.True(ServerTests.Wait(() => GameObject.Find(SYS + "ID_SELECT_WINDOW/m_Grid/Character0") != null));
+            Click(SYS + "ID_SELECT_WINDOW/m_Grid/Character0");
+            Click(SYS + "ID_SELECT_WINDOW/m_StartBtn");
+            Assert.True(ServerTests.Wait(() => Global.SceneMgr.IsGameScene() && Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).Count() == 4));
+            Assert.True(Global.NetworkMgr.ReqNpcTalk(WorldTests.Npc(20).GetId()));
+            Click(POP + "WINDOW_NPC/m_WarehouseBtn");
+            Assert.True(Wait(() => Text(SYS + "EWID_WAREHOUSE/m_CountLabel") == "1 / 20"));
             Click(SYS + "EWID_WAREHOUSE/m_IconRoot/ItemIcon2D");
             Assert.Equal("Withdraw", Text(TIP));
             Click(TIP);
