@@ -213,6 +213,25 @@ public class ActorTests
     }
 
     [Fact]
+    public void AnElfAndABeastStandInTheirRacesBodyAndTheHorseSitsOnIt()
+    {
+        World.GameScene();
+        CHARACTER_INFO Elf = Character(7, "Elf"), Beast = Character(8, "Beast");
+        Elf.Race = 2;
+        Elf.Gender = 1;
+        Beast.Race = 3;
+        CCharacter ElfUnit = Global.ObjectMgr.Net_CreateCharacter(Elf, null, null, null, null);
+        CCharacter BeastUnit = Global.ObjectMgr.Net_CreateCharacter(Beast, null, null, null, null);
+        Assert.True(EngineHost.RunUntil(() => ElfUnit.Unit.LoadModelComplete && BeastUnit.Unit.LoadModelComplete, 300));
+        Assert.Equal("Body_EW(Clone)", ElfUnit.Unit.m_ModelTransform.name);
+        Assert.Equal("Body_DM(Clone)", BeastUnit.Unit.m_ModelTransform.name);
+
+        BeastUnit.ItemEquip(EITEM_EQUIP.EQUIP_SLOT_PET, true, true, true, 0, IGlobal.DataMgr.GetItemDef(902), false);
+        BeastUnit.Vehicle.VehicleStart();
+        Assert.True(EngineHost.RunUntil(() => Mount(BeastUnit) == "mount_horse(Clone)", 300));
+    }
+
+    [Fact]
     public void ASkillPlaysItsClipAndEffectsAndTheClipsEndEndsTheAttack()
     {
         World.GameScene();
