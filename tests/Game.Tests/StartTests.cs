@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Reflection;
+using PacketDef;
+using PacketDataDef;
 using UnityEngine;
 using Xunit;
 
@@ -68,6 +70,30 @@ public class StartTests
             Assert.True(RightTop().m_ChannelBtn.gameObject.activeSelf);
         }
         finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void TheCharacterListStandsTheSelectedCharacterInItsRacesBodyAndItemsUntilItIsDeleted()
+    {
+        World.GameScene();
+        ANS_SELECTCHARACTERLIST List = new ANS_SELECTCHARACTERLIST();
+        List.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_CHARACTERLIST);
+        List.CharacterNum = 1;
+        List.CharacterItemNum = 1;
+        CHARACTERLIST_INFO Beast = new CHARACTERLIST_INFO { Idx = 5, szName = "Beasty", Race = 3, Class = 3, Gender = 1, Lev = 1 };
+        CHARACTERITEMLIST_INFO Bow = new CHARACTERITEMLIST_INFO { Idx = 5, ItemId = 9, Pos = (ushort)EITEM_EQUIP.EQUIP_SLOT_RWEAPON };
+        World.Answer(List, Beast, Bow);
+        Assert.True(EngineHost.RunUntil(() => GameObject.Find("SelectModel/Body_DW(Clone)/Weapon_Bow(Clone)") != null, 300));
+
+        using (World.Peer Srv = new World.Peer())
+        {
+            ANS_DELETECHARACTER Deleted = new ANS_DELETECHARACTER();
+            Deleted.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_DELETECHARACTER);
+            Deleted.Idx = 5;
+            World.Answer(Deleted);
+            EngineHost.Frame();
+            Assert.Null(GameObject.Find("SelectModel"));
+        }
     }
 
     [Fact]

@@ -15,7 +15,7 @@ public class CSelectManager
 
     ulong m_SelectIdx = 0;
     ulong m_PrevSelectIdx = 0;
-    GameObject m_Model = null;
+    CCharacter m_Model = null;
 
     /// <summary>Set when the player leaves the game for login, so the select screen starts afresh.</summary>
     public bool IsExitSelect { get; set; }
@@ -70,16 +70,39 @@ public class CSelectManager
         if (Info == null)
             return;
 
-        m_Model = new GameObject("SelectModel");
-        m_Model.transform.position = Vector3.zero;
+        // Made as the view model is (the race is its model list id, the gender picks the body),
+        // wearing its items as another player's character does.
+        m_Model = new CCharacter();
+        CreateModelData Data = new CreateModelData();
+        Data.m_Name = Info.Value.szName;
+        Data.m_ModelId = Info.Value.Race;
+        Data.m_Gender = (ECHARACTER_GENDER)Info.Value.Gender;
+        Data.m_ModelType = EMODEL_TYPE.MODEL_PLAYER;
+        Data.m_Pos = Vector3.zero;
+        m_Model.Init(ref Data);
+        m_Model.ObjectInfo.m_Race = Info.Value.Race;
+        m_Model.ObjectInfo.m_Class = Info.Value.Class;
+        m_Model.ObjectInfo.m_Gender = Info.Value.Gender;
+        m_Model.ObjectInfo.m_Hair = Info.Value.Hair;
+        if (m_Items != null && m_Items[Index] != null)
+        {
+            foreach (CHARACTERITEMLIST_INFO Item in m_Items[Index])
+            {
+                SItemDEF? Def = IGlobal.DataMgr.GetItemDef(Item.ItemId);
+                if (!Def.HasValue)
+                    continue;
+                bool Active = IGlobal.DataMgr.GetModelBasePartsActive((uint)Def.Value.ModelId, Data.m_Gender);
+                m_Model.ItemEquip((EITEM_EQUIP)Item.Pos, Active, true, true, Item.Enhanced, Def, false);
+            }
+        }
+        CBaseModelControl.Create(m_Model, Data, ELayerName.Character.ToString());
+        m_Model.Unit.gameObject.name = "SelectModel";
     }
 
     public void DeleteModel()
     {
-        if (m_Model != null)
-        {
-            Object.Destroy(m_Model);
-            m_Model = null;
-        }
+        if (m_Model != null && m_Model.Unit != null)
+            m_Model.Unit.Release();
+        m_Model = null;
     }
 }
