@@ -199,6 +199,15 @@ public class ContentTests
         return Types;
     }
 
+    static void AchieveEvent()
+    {
+        ANS_ACHIEVELIST List = new ANS_ACHIEVELIST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ACHIEVELIST) };
+        List.AchieveEventNum = 1;
+        List.AchieveEventProcessNum = 1;
+        World.Answer(List, new ACHIEVEEVENT_INFO() { EventIdx = 7, Process = 1, Banner = 3 },
+                     new ACHIEVEEVENTPROCESS_INFO() { EventIdx = 7, AchieveId = 6, ProcessId = 61 });
+    }
+
     [Fact]
     public void TheEventWindowBuildsItsTabsNewFirstAndOpensTheChosenOne()
     {
@@ -208,11 +217,7 @@ public class ContentTests
         // stages 1 then 2) has its first stage reached.
         ANS_ATTENDLIST Attend = new ANS_ATTENDLIST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ATTEND), AttendInfoNum = 2 };
         World.Answer(Attend, new ATTEND_INFO() { Id = 1, Attend = 1, Recv = 0 }, new ATTEND_INFO() { Id = 2, Attend = 1, Recv = 1 });
-        ANS_ACHIEVELIST List = new ANS_ACHIEVELIST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ACHIEVELIST) };
-        List.AchieveEventNum = 1;
-        List.AchieveEventProcessNum = 1;
-        World.Answer(List, new ACHIEVEEVENT_INFO() { EventIdx = 7, Process = 1, Banner = 3 },
-                     new ACHIEVEEVENTPROCESS_INFO() { EventIdx = 7, AchieveId = 6, ProcessId = 61 });
+        AchieveEvent();
 
         CEventWindow Win = Global.WindowMgr.GetDynamicWindow<CEventWindow>(EWINDOW_ID.EVENT);
         Assert.Equal(new List<EEVENT_WIN_TYPE> { EEVENT_WIN_TYPE.ATTENDANCE_WEEK, EEVENT_WIN_TYPE.ACHIEVE,
@@ -229,6 +234,34 @@ public class ContentTests
         Assert.True(Win.m_AttendanceWin.IsActive());
         Assert.False(Win.m_AchieveEventWin.IsActive());
         Assert.Equal(2, Array.FindAll(Win.m_AttendanceWin.m_Days, d => d.gameObject.activeSelf).Length);
+    }
+
+    static string Tip()
+    {
+        CGameToolTip Tip = Global.WindowMgr.GetActiveWindow<CGameToolTip>(EWINDOW_ID.GAME_TOOLTIP);
+        return Tip != null && Tip.IsActive() ? Tip.m_Text.text : null;
+    }
+
+    // Reward 1 is the Iron Sword and 50 daily points: a row's third slot is empty.
+    [Fact]
+    public void ARewardIconOpensItsTooltipAndAnEmptySlotTakesNoTap()
+    {
+        Scene();
+        Hero();
+        AchieveList(Record(2, 0, 3));
+        HeroTab();
+        const string Row = "m_HeroAhcieve_Grid/Cell0/m_AchieveRwdIconPos";
+        Assert.Empty(World.Exceptions(() => EngineHost.Click(Row + "[2]/Icon2D")));
+        Assert.Null(Tip());
+        EngineHost.Click(Row + "[0]/Icon2D");
+        Assert.StartsWith("Iron Sword", Tip());
+
+        // An event stage's icons, made with their handler and then given the cell as parent.
+        AchieveEvent();
+        CEventWindow Win = Global.WindowMgr.GetDynamicWindow<CEventWindow>(EWINDOW_ID.EVENT);
+        Assert.True(EngineHost.Click("m_TabGrid/Cell" + Tabs(Win).IndexOf(EEVENT_WIN_TYPE.ACHIEVE)));
+        Assert.True(EngineHost.Click("m_AchieveEventWin/m_Grid/Cell1/m_IconBack[1]/Icon2D"));
+        Assert.Contains("50", Tip());
     }
 
     [Fact]

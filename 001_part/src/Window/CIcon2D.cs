@@ -216,15 +216,17 @@ public class CBaseIcon : MonoBehaviour
         sound.trigger = Trigger;
     }
 
-    /// <summary>The icon's click goes to OnIconClick of the window or cell on Parent.</summary>
+    /// <summary>
+    /// The window or cell on Parent owns the icon: the handler its creator named keeps the click;
+    /// an icon made with none sends it to OnIconClick of Parent.
+    /// </summary>
     public void SetEventParent(GameObject Parent)
     {
         m_EventParent = Parent;
         if (m_Button == null)
             m_Button = GetComponent<UIButton>();
-        if (m_Button == null || Parent == null)
+        if (m_Button == null || Parent == null || m_Button.onClick.Count > 0)
             return;
-        m_Button.onClick.Clear();
         EventDelegate.Add(m_Button.onClick, OnClickIcon);
     }
 
@@ -234,9 +236,11 @@ public class CBaseIcon : MonoBehaviour
             m_EventParent.SendMessage("OnIconClick", this, SendMessageOptions.DontRequireReceiver);
     }
 
-    /// <summary>Shows the icon sprite IconId of the icon atlas.</summary>
+    /// <summary>Shows the icon sprite IconId of the icon atlas; an icon that shows one takes taps.</summary>
     public void SetBackSprite(uint IconId)
     {
+        if (m_Button != null)
+            m_Button.enabled = IconId != 0;
         if (m_Icon == null)
             return;
         m_Icon.spriteName = IconId.ToString();
@@ -248,9 +252,11 @@ public class CBaseIcon : MonoBehaviour
         SetBackSprite((uint)SpriteId);
     }
 
-    /// <summary>The empty slot look: no icon, no labels, the plain frame.</summary>
+    /// <summary>The empty slot look: no icon, no labels, the plain frame; it takes no tap.</summary>
     public void SetDefaultSprite()
     {
+        if (m_Button != null)
+            m_Button.enabled = false;
         if (m_Icon != null)
         {
             m_Icon.spriteName = string.Empty;
