@@ -304,7 +304,8 @@ public class ItemTests
             Assert.True(Shop.m_ShopBtns[1].gameObject.activeSelf);
             Assert.Equal("Bundles", Shop.m_ShopBtns[1].m_Label.text);
             Assert.True(Shop.m_ShopBtns[2].gameObject.activeSelf);
-            Assert.False(Shop.m_ShopBtns[3].gameObject.activeSelf);
+            Assert.Equal("Gifts", Shop.m_ShopBtns[3].m_Label.text);
+            Assert.False(Shop.m_ShopBtns[4].gameObject.activeSelf);
 
             // A tab asks for the products of its shop type and category.
             Assert.True(EngineHost.Click(Shop.m_ShopBtns[1].gameObject));

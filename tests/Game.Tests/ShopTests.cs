@@ -121,6 +121,30 @@ public class ShopTests
         finally { S.Stop(); }
     }
 
+    // The events window's gift Buy opens the shop on the gift event's goods, bought as any good.
+    [Fact]
+    public void TheGiftBuyOpensTheGiftEventsGoodsAndOneIsBought()
+    {
+        const string G = SYS + "SHOP/m_ScrollObj/m_Grid/";
+        GameServer.Server S = Menu("Btns/EventButton");
+        try
+        {
+            CEventWindow Win = Global.WindowMgr.GetActiveWindow<CEventWindow>(EWINDOW_ID.EVENT);
+            Click(SYS + "EVENT/m_TabGrid/Cell" + ContentTests.Tabs(Win).IndexOf(EEVENT_WIN_TYPE.GIFT_EVENT_CASH));
+            Click(SYS + "EVENT/m_ViewEvent/m_ViewEventBtn");
+            Assert.True(Wait(() => Text(G + "Cell0/m_NameLabel") == "Supply Gift Pack"));
+            Assert.Equal("Crystal Gift Pack", Text(G + "Cell1/m_NameLabel"));
+
+            int Had = Cristal();
+            uint Boxes = Global.ItemMgr.Find_Inven_DefID(6).GetItemCount();
+            Click(G + "Cell0/m_BuyBtn");
+            Click(POP + "MsgCashShopBox/m_BuyButton");
+            Assert.True(Wait(() => Cristal() == Had - 300));
+            Assert.Equal(Boxes + 5, Global.ItemMgr.Find_Inven_DefID(6).GetItemCount());
+        }
+        finally { S.Stop(); }
+    }
+
     [Fact]
     public void TheMonthlyPassTabShowsBothPassesAndASoldOutPassAsksForItsOwnTab()
     {

@@ -107,14 +107,14 @@ public enum ECASHSHOP_CATEGORY_TYPE : ushort
     NORMAL,
     ITEM_MALL,
     ECASHSHOP_CATEGORY_TYPE_GOODS,      // goods bought with points
-    GIFT_ALL,
-    AVATAR_ITEM,
+    AVATAR_ITEM = 5,
 
     ECSCT_FEATURED_ITEMS,
     ECSCT_DAILY_TOP_DEALS,
     ECSCT_WEEKLY_TOP_DEALS,
     ECSCT_ALL_OCCASION_BUNDLE,
     ECSCT_SPECIALPACK_TAB,
+    GIFT_ALL = ECSCT_SPECIALPACK_TAB,   // the gift event's goods (its Buy in the events window): a pack page the shop lists
     ECSCT_SPECIALPACK_TAB_FIXED_DATE_YEAR,
     ECSCT_ENCHANT,
     ECSCT_EVOLUTION,
