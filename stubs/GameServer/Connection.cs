@@ -77,7 +77,9 @@ namespace GameServer
                 }
                 catch (Exception)
                 {
-                    Close();
+                    // the read loop closes it (Server.OnClosed): a close here would take it out of the
+                    // connection list under a loop over that list (SendToMap's)
+                    try { m_Sock.Shutdown(SocketShutdown.Both); } catch (Exception) { }
                     return false;
                 }
             }

@@ -86,14 +86,14 @@ namespace GameServer
 
         /// <summary>
         /// REQ_GETPOSTITEM: what the mail carries is paid (the records it changed are answered) and
-        /// the mail is emptied; a mail carrying nothing is ERR_NOT_FOUND, an item with no free bag
-        /// slot ERR_FULL.
+        /// the mail is emptied; a mail carrying nothing is ERR_NOT_FOUND, an item the bag's stacks and
+        /// free slots cannot hold ERR_FULL.
         /// </summary>
         void GetPostItem(Connection C, byte[] P)
         {
             ulong Idx = Read<REQ_POST>(P).Idx;
             Mail M = MailOf(C, Idx);
-            short Rtn = M == null || M.Attach.Count == 0 ? ERR_NOT_FOUND : (M.Attach.Exists(a => a.Type == 1) && State.FreeSlot(C.Character) == 0 ? ERR_FULL : (short)0);
+            short Rtn = M == null || M.Attach.Count == 0 ? ERR_NOT_FOUND : (M.Attach.Exists(a => a.Type == 1 && !State.Fits(C.Character, a.Id, (uint)Math.Max(1, a.Amount))) ? ERR_FULL : (short)0);
             List<ITEM_INFO> Items = new List<ITEM_INFO>();
             List<POINT_INFO> Points = new List<POINT_INFO>();
             List<BOOTY_INFO> Booty = new List<BOOTY_INFO>();

@@ -289,7 +289,8 @@ namespace GameServer
         /// <summary>
         /// REQ_START_CHARACTERLIVINGCONTENTS: the tool (a characterlivingcontents row the character
         /// holds) is cast; a bait (BaitPos - 1 of the tool's bait list) is used up. The catch comes
-        /// after the tool's CastingTime (TickLiving).
+        /// after the tool's CastingTime (TickLiving). A held tool worn down to no durability is
+        /// refused (ERR_WORN_OUT).
         /// </summary>
         void StartLivingContents(Connection C, byte[] P)
         {
@@ -300,7 +301,9 @@ namespace GameServer
             if (Ch != null) foreach (Item I in Ch.Items.Values) if (I.ItemId == Req.ItemId) bTool = true;
             Dictionary<string, string> Bait = Req.BaitPos == 0 || Tool == null ? null
                 : State.LivingBait.Rows.Find(r => Table.Num(r, "ListId") == Table.Num(Tool, "BaitListId") && Table.Num(r, "Pos") == Req.BaitPos - 1);
-            short Rtn = Ch == null || Tool == null || !bTool || (Req.BaitPos != 0 && Bait == null) ? ERR_NOT_FOUND : (Ch.LivingItemId != 0 ? ERR_EXISTS : (short)0);
+            Item Held = Ch == null ? null : Ch.ItemAt(TOOL_POS);
+            short Rtn = Ch == null || Tool == null || !bTool || (Req.BaitPos != 0 && Bait == null) ? ERR_NOT_FOUND : (Ch.LivingItemId != 0 ? ERR_EXISTS
+                : (Held != null && Held.ItemId == Req.ItemId && Held.Durability == 0 && State.Row(Held.ItemId).Durability > 0 ? ERR_WORN_OUT : (short)0));
             List<ITEM_INFO> Items = new List<ITEM_INFO>();
             List<BOOTY_INFO> Booty = new List<BOOTY_INFO>();
             if (Rtn == 0 && Bait != null && !UseBait(Ch, (int)Table.Num(Bait, "ItemType"), (ushort)Table.Num(Bait, "ItemId"), Items, Booty))
@@ -354,7 +357,7 @@ namespace GameServer
         /// <summary>
         /// Every second: a cast whose casting time is over ends with its catch, the rows of the
         /// server's catch table (World/catch.tsv) for the tool's State (10 fishing, 11 mining),
-        /// twice as much with a bait.
+        /// twice as much with a bait; the held tool loses a point of durability (SYN_UPDATE_ITEM_DURABILITY).
         /// </summary>
         void TickLiving()
         {
@@ -370,6 +373,12 @@ namespace GameServer
                 foreach (Dictionary<string, string> R in State.Catches.Rows)
                     if (Table.Num(R, "State") == ToolState)
                         Pay(Ch, (int)Table.Num(R, "Type"), (ushort)Table.Num(R, "Id"), Table.Num(R, "Amount") * (Ch.LivingBait ? 2 : 1), Items, Points, Booty);
+                Item Tool = Ch.ItemAt(TOOL_POS);
+                if (Tool != null && Tool.ItemId == Ch.LivingItemId && Tool.Durability > 0)
+                {
+                    Tool.Durability--;
+                    Send(C, new SYN_UPDATEITEMDURABILITY { Header = H(EPAKCETCMD.SYN_UPDATE_ITEM_DURABILITY), Idx = Tool.Idx, Pos = Tool.Pos, Durability = Tool.Durability });
+                }
                 Ch.LivingItemId = 0;
                 AchieveDeed(Ch, "gather", 1);
                 Log(Ch.Name + " caught " + Items.Count + " items, " + Points.Count + " points, " + Booty.Count + " booty");

@@ -283,7 +283,7 @@ namespace GameServer
             List<POINT_INFO> Points = new List<POINT_INFO>();
             List<BOOTY_INFO> Booty = new List<BOOTY_INFO>();
             short Rtn = D == null || D.OwnerIdx != Ch.Idx ? ERR_NOT_FOUND : (short)0;
-            if (Rtn == 0 && D.Type == (ushort)EPROPERTY_TYPE.ITEM && State.FreeSlot(Ch) == 0)
+            if (Rtn == 0 && D.Type == (ushort)EPROPERTY_TYPE.ITEM && !State.Fits(Ch, D.ItemId, (uint)Math.Max(1, D.Amount)))
                 Rtn = ERR_FULL;
             if (Rtn < 0)
             {

@@ -235,6 +235,8 @@ namespace GameServer
         public const short ERR_NOT_ENOUGH = -4;
         public const short ERR_EXISTS = -5;
         public const short ERR_FULL = -6;
+        /// <summary>A living-contents tool worn down to no durability (its error text 9370).</summary>
+        public const short ERR_WORN_OUT = -9370;
 
         void On(EPAKCETCMD Cmd, Handler H)
         {

@@ -179,6 +179,8 @@ public class FieldTests
             // the starter kit's rod is held in the tool slot, and the hero wears it as it comes in
             Assert.Empty(World.Exceptions(() => S = ServerTests.World_()));
             long Rations = ServerTests.BagCount(7);
+            const ushort TOOL = (ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS;
+            lock (S.Lock) S.State.FindByName("Hero").ItemAt(TOOL).Durability = 1;      // the rod's last point
             Vector3 Near = new Vector3(20f, 0f, 16f);                   // near enough for the spot to show
             Global.HERO.MoveToPosition(Near);
             Assert.True(ServerTests.Wait(() => Vector3.Distance(Global.HERO.Unit.GetPathFinderPos(), Near) < 0.1f));
@@ -186,6 +188,10 @@ public class FieldTests
             // the rod takes bait: the bait window offers a ration (two caught, one spent)
             Assert.True(ServerTests.Wait(() => EngineHost.Click("PopUpRoot/m_PopUpUI/EWINDOW_85/OkButton")));
             Assert.True(ServerTests.Wait(() => ServerTests.BagCount(7) == Rations + 1));
+            // the cast wore the rod out: the loop's next cast is refused
+            Assert.True(ServerTests.Wait(() => Global.ItemMgr.FindItem(TOOL).GetDurability() == 0));
+            Assert.True(ServerTests.Wait(() => EngineHost.Dump(true).Contains("The tool is worn out.")));
+            Assert.Equal(Rations + 1, ServerTests.BagCount(7));
         }
         finally { S?.Stop(); }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -242,6 +243,34 @@ public class ServerTests
                 Assert.Equal("Visitor", Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, Id).ObjectIdentity.m_Name);
             }
             Assert.True(Wait(() => Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, Id) == null));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void ASendThatFailsInALoopOverTheMapLeavesTheServerServingAndTellsTheOthers()
+    {
+        GameServer.Server S = GameServer.Server.Start(0, -1, Path.Combine(World.Root, "data"));
+        try
+        {
+            using (GameServer.Bot Stayer = GameServer.Bot.Enter(S.TcpPort, "bot-stayer", "Stayer"))
+            using (GameServer.Bot Leaver = GameServer.Bot.Enter(S.TcpPort, "bot-leaver", "Leaver"))
+            {
+                GameServer.Connection Gone = S.ConnectionOf(Leaver.Character.Idx);
+                byte[] Beat = GameServer.Server.Pack(new PacketDef.SYN_HEARTBEAT { Header = new PacketDef.USERPACKET_HEADER(PacketDef.EPAKCETCMD.SYN_HEARTBEAT) });
+                lock (S.Lock)
+                {
+                    // the leaver's packet waits for the lock, so the server reads its close only later
+                    Leaver.Send(new PacketDef.SYN_HEARTBEAT { Header = new PacketDef.USERPACKET_HEADER(PacketDef.EPAKCETCMD.SYN_HEARTBEAT) });
+                    Thread.Sleep(200);
+                    Leaver.Close();
+                    S.SendToMap(Gone, Beat, true);          // answered by a reset
+                    Thread.Sleep(200);
+                    S.SendToMap(Gone, Beat, true);          // its send fails
+                }
+                Assert.Equal(Leaver.Character.Id, GameServer.Server.Read<PacketDef.SYN_CHARACTEROUT>(Stayer.WaitFor(PacketDef.EPAKCETCMD.SYN_EXIT_CHARACTER)).Id);
+                using (GameServer.Bot Third = GameServer.Bot.Enter(S.TcpPort, "bot-third", "Third")) { }
+            }
         }
         finally { S.Stop(); }
     }

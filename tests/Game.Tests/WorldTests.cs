@@ -37,6 +37,16 @@ public class WorldTests
         return Global.ObjectMgr.GetObjects(EOBJECT_TYPE.OBJECT_NPC).First(n => ((CNpc)n).m_NpcDef.Value.Id == NpcId);
     }
 
+    /// <summary>A rod in each free slot of the hero's bag on the server (the client is not told): room is left only on its stacks.</summary>
+    static void FillBag(GameServer.Server S)
+    {
+        lock (S.Lock)
+        {
+            GameServer.Character Ch = S.State.FindByName("Hero");
+            while (S.State.FreeSlot(Ch) != 0) S.State.AddItem(Ch, 950, 1);
+        }
+    }
+
     /// <summary>The talk window of the NPC talked to offers QuestId: its quest button takes it.</summary>
     static void TakeQuest(ushort QuestId)
     {
@@ -106,6 +116,10 @@ public class WorldTests
             Assert.True(Wait(() => ServerTests.BagCount(WOLF_PELT) == 1));
             // the kill moves "Defeat 5 monsters" (achievement 2)
             Assert.Equal(1u, Global.AchieveMgr.GetAchieve(2).Value.Progress);
+            // with no slot free, the next wolf's pelt joins the pelt's stack
+            FillBag(S);
+            Kill(Living(EOBJECT_TYPE.OBJECT_MONSTER)[0]);
+            Assert.True(Wait(() => ServerTests.BagCount(WOLF_PELT) == 2));
         }
         finally { S.Stop(); }
     }
@@ -397,9 +411,10 @@ public class WorldTests
             Assert.True(EngineHost.Click(Box.m_DeleteBtn));
             Assert.True(Wait(() => Box.m_MailCountLabel.text == "1 / 1"));
 
-            // clearing keeps a mail still to read; once read and emptied it goes
+            // clearing keeps a mail still to read; once read and emptied it goes (with no slot free, its potion joins the potions' stack)
             Assert.True(EngineHost.Click(BOX + "m_ClearBtn"));
             Assert.False(Wait(() => Global.MailMgr.Count == 0, 1));
+            FillBag(S);
             Assert.True(EngineHost.Click(BOX + "m_Grid/Cell0"));
             Assert.True(Wait(() => Box.m_GetItemBtn.activeSelf));
             Assert.True(EngineHost.Click(Box.m_GetItemBtn));
