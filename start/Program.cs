@@ -11,7 +11,8 @@
 //   pause, resume         the app goes to the background and comes back (OnApplicationPause)
 //   quit                  the app quits (Application.Quit: OnApplicationQuit, then the program ends)
 // Settings: GAME_SERVER (the game server's address, default 127.0.0.1:10100), GAME_LOCALE
-// (default SouthEastAsia_Test), GAME_STORE (the build's store, an EPAYMENT_STORE name with or
+// (an ELOCAL name the patch system has a server type of: SouthEastAsia_Test, the default, or
+// SouthEastAsia), GAME_STORE (the build's store, an EPAYMENT_STORE name with or
 // without the EPAYMENT_STORE_ prefix, default GOOGLE), and the engine stand-in's GAME_HOST_MAP
 // and GAME_RESOURCES.
 using System;
@@ -31,6 +32,13 @@ public static class Program
         if (!Enum.TryParse(StoreName, true, out Store) && !Enum.TryParse("EPAYMENT_STORE_" + StoreName, true, out Store))
         {
             Console.Error.WriteLine("GAME_STORE: no store " + StoreName + " (" + string.Join(", ", Enum.GetNames(typeof(EPAYMENT_STORE))) + ")");
+            return 1;
+        }
+        // the patch system's server type (Scene.PatchSystem) is the locale's name
+        string[] Locales = Array.FindAll(Enum.GetNames(typeof(ELOCAL)), n => Enum.IsDefined(typeof(ECONNECT_PATCH_SERVER_TYPE), n));
+        if (Array.IndexOf(Locales, Locale) < 0)
+        {
+            Console.Error.WriteLine("GAME_LOCALE: no locale " + Locale + " with a patch server (" + string.Join(", ", Locales) + ")");
             return 1;
         }
         EngineHost.LogToConsole = Environment.GetEnvironmentVariable("GAME_LOG") == "1";
