@@ -304,11 +304,13 @@ public static class InterfaceList
     public const uint ET_1602 = 1602;   // companion experience event ended
 }
 
-/// <summary>Ordinal rank texts: 1st, 2nd, 3rd, 4th ... 11th, 12th, 13th, 21st.</summary>
+/// <summary>Ordinal rank texts: 1st, 2nd, 3rd, 4th ... 11th, 12th, 13th, 21st; "-" for no rank (0), as the dungeon ranking shows it.</summary>
 public static class CRankSuffix
 {
     public static string DisplayWithSuffix(this long num)
     {
+        if (num <= 0)
+            return "-";
         long n = num % 100;
         if (n >= 11 && n <= 13)
             return num + "th";
