@@ -72,10 +72,24 @@ namespace NetWork
         return bStarted;
       }
       //----------------------------------------------------------------------------------
-      /// <summary>Closes without ECA_ONCLOSE: the caller chose to leave, so nobody is told the connection was lost.</summary>
+      /// <summary>
+      /// Closes without ECA_ONCLOSE: the caller chose to leave, so nobody is told the connection was
+      /// lost. An open connection is shut down and its receive, completing with nothing, closes it
+      /// (CloseIf), as when the server ends it: a close here would dispose the socket under a receive
+      /// that is still completing, whose RecvPost then throws.
+      /// </summary>
       public virtual void Disconnect()
       {
-        CloseSilently();
+        Volatile.Write(ref m_Connecting, 0);
+        lock (m_SockLock) {
+          if (1 == Interlocked.Exchange(ref m_Open, 0) && IsConnected) {
+            try {
+              m_Sock.Shutdown(System.Net.Sockets.SocketShutdown.Both);
+            } catch (System.Net.Sockets.SocketException E) { m_LastError = E.Message; }
+            return;
+          }
+        }
+        Close();
       }
       //----------------------------------------------------------------------------------
       /// <summary>Ends a connect attempt or an open connection without posting anything.</summary>
