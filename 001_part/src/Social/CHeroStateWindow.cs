@@ -91,11 +91,12 @@ public class CHeroStateWindow : CWindow
         m_GearScoreLabel.text = string.Format("{0}: {1:N0}", IGlobal.DataMgr.GetInterFaceText(4036), score);
     }
 
+    /// <summary>The PvP mode: interface text 9320 (peace) or 9321 (PvP).</summary>
     public void UpdatePkMode()
     {
         if (Global.HERO == null)
             return;
-        m_PkModeLabel.text = Global.HERO.ObjectState.PVPState.ToString();
+        m_PkModeLabel.text = IGlobal.DataMgr.GetInterFaceText(9320u + (uint)Global.HERO.ObjectState.PVPState);
     }
 
     /// <summary>Shows the server event mark while a server event runs.</summary>

@@ -85,7 +85,7 @@ public class CMounthPayInfo : MonoBehaviour
         }
 
         System.TimeSpan Span = System.TimeSpan.FromSeconds(Left);
-        m_LeftTimeLabel.text = string.Format("{0}d {1:00}:{2:00}", (int)Span.TotalDays, Span.Hours, Span.Minutes);
+        m_LeftTimeLabel.text = string.Format(IGlobal.DataMgr.GetInterFaceText(9322), (int)Span.TotalDays, Span.Hours, Span.Minutes);
     }
 
     public void OnBuyBtn()
