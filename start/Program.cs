@@ -7,7 +7,8 @@
 //   type <path> <text>    text typed into the input field at that path
 //   dump                  prints the active windows and the text of their labels and buttons
 //   dump all              prints every active object, those without text too (e.g. the screen filters),
-//                         its disabled components marked (off) and its local position when not zero
+//                         its disabled components marked (off), an audio source's clip ("playing"
+//                         while it plays) and its local position when not zero
 //   pause, resume         the app goes to the background and comes back (OnApplicationPause)
 //   quit                  the app quits (Application.Quit: OnApplicationQuit, then the program ends)
 // Settings: GAME_SERVER (the game server's address, default 127.0.0.1:10100), GAME_LOCALE

@@ -467,7 +467,7 @@ namespace UnityEngine
         }
 
         // ---------------- the screen ----------------
-        /// <summary>Every active root object's tree: "name [Components]" per object (a disabled one marked "(off)",
+        /// <summary>Every active root object's tree: "name [Components]" per object (a disabled one marked "(off)", an audio source with its clip,
         /// then "at" its local position when not zero), and for each component with a public string "text"
         /// field or property, its value.</summary>
         public static string Dump() { return Dump(false); }
@@ -488,7 +488,7 @@ namespace UnityEngine
             foreach (Component c in go.m_Components)
             {
                 if (c is Transform) continue;
-                comps.Add(c.GetType().Name + (!textOnly && c is Behaviour && !((Behaviour)c).enabled ? "(off)" : ""));
+                comps.Add(c.GetType().Name + (!textOnly && c is Behaviour && !((Behaviour)c).enabled ? "(off)" : "") + ClipOf(c));
                 string t = TextOf(c);
                 if (t != null) texts.Add("\"" + t.Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\"", "\\\"") + "\"");
             }
@@ -502,6 +502,12 @@ namespace UnityEngine
             bool has = texts.Count > 0 || childText;
             if (!textOnly || has) sb.Append(line).Append('\n').Append(children);
             return has;
+        }
+        // An audio source's clip, and whether it plays.
+        static string ClipOf(Component c)
+        {
+            AudioSource a = c as AudioSource;
+            return a == null || a.clip == null ? "" : " clip " + a.clip.name + (a.isPlaying ? " playing" : "");
         }
         static readonly Dictionary<Type, MemberInfo> s_TextMembers = new Dictionary<Type, MemberInfo>();
         static string TextOf(Component c)

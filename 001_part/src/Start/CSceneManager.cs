@@ -153,7 +153,7 @@ public class CSceneManager
 
             SFieldDEF? Def = CurrentDef;
             if (Def != null && IGlobal.SoundAction != null && !IGlobal.SoundAction.IsBGMPlay)
-                IGlobal.SoundAction.PlayBGM(IGlobal.DataMgr.GetFileListPath(Def.Value.SoundFileId));
+                IGlobal.SoundAction.PlayBGMFromAssetBundle(IGlobal.DataMgr.GetFileListPath(Def.Value.SoundFileId));
 
             ChangeTerrian();
             Global.GameMgr.EndLoadLevel_ReqNetNetwork();
