@@ -525,7 +525,7 @@ public class CGameOptionWindow : CWindow
 
 			// The label is filled only for 1 to 100 percent. Outside that range, for example 0
 			// from an unset config, only a warning is logged and the label keeps its old text.
-			int nPercent = (int)(m_AutoBattle.value * 100.0f);
+			int nPercent = Mathf.RoundToInt(m_AutoBattle.value * 100.0f);
 			if (0 < nPercent && 100 >= nPercent)
 			{
 				m_AutoBattleText.text = string.Format(IGlobal.DataMgr.GetInterFaceText(12007), nPercent);
@@ -1231,8 +1231,7 @@ public class CGameOptionWindow : CWindow
 	//-------------------------------------------
 	public void OnDefaultSetting()
 	{
-		// The local screen user ratio is reset together with the options, or OnDestroy would write
-		// the old slider value back over the default.
+		// The local screen user ratio goes back to the option's, which SetDefault leaves as it was.
 		Global.GameMgr.m_Option.SetDefault();
 		m_ScreenUserCNTPercent = Global.GameMgr.m_Option.ScreenUserCNTPercent;
 
@@ -1244,7 +1243,7 @@ public class CGameOptionWindow : CWindow
 		// 배경음 Enable 중지했을 경우에만 재시작 함.
 		if (IGlobal.SoundAction.m_EnableBGM == false)
 		{
-			IGlobal.SoundAction.m_EnableBGM = true;
+			IGlobal.SoundAction.IsBGM = true;
 
 			string szPath = null;
 			if (Global.SceneMgr.CurrentDef != null)

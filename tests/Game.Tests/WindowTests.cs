@@ -378,4 +378,52 @@ public class WindowTests
             PlayerPrefs.DeleteAll();
         }
     }
+
+    [Fact]
+    public void TheFieldsMusicPlaysItsClipAndTheOptionsBgmOffStopsIt()
+    {
+        GameScene();
+        World.Hero();
+        try
+        {
+            AudioSource Music = null;
+            Assert.True(EngineHost.RunUntil(() => (Music = IGlobal.SoundAction.m_BGMSource) != null && Music.isPlaying, 300));
+            Assert.Equal("bgm_field", Music.clip.name);
+            CGameOptionWindow Option = Global.WindowMgr.GetDynamicWindow<CGameOptionWindow>(EWINDOW_ID.GameOptionWindow);
+            Assert.True(EngineHost.Click(Option.m_BGMOnOffBtn.gameObject));
+            Assert.False(Music.isPlaying);
+            Assert.True(EngineHost.Click(Option.m_BGMOnOffBtn.gameObject));
+            Assert.True(Music.isPlaying);
+        }
+        finally
+        {
+            PlayerPrefs.DeleteAll();
+        }
+    }
+
+    [Fact]
+    public void DefaultResetsTheGameTabAndTheGraphicsTabKeepsItsToggles()
+    {
+        GameScene();
+        World.Hero();
+        CGameOptionWindow Option = Global.WindowMgr.GetDynamicWindow<CGameOptionWindow>(EWINDOW_ID.GameOptionWindow);
+        try
+        {
+            Assert.True(EngineHost.Click(Option.m_BtnGameOption2.gameObject));
+            EngineHost.Frame();
+            Assert.True(EngineHost.Click(Option.m_EffectOff.gameObject));
+            Assert.True(EngineHost.Click(Option.m_BtnGameOption.gameObject));
+            EngineHost.Frame();
+            Assert.True(EngineHost.Click(Option.m_EnableMinimapOFF.gameObject));
+            Assert.True(EngineHost.Click(Option.transform.Find("DefaultBtn").gameObject));
+            Assert.True(Global.GameMgr.m_Option.EnableMinimap && Option.m_EnableMinimapON.value && !Option.m_EnableMinimapOFF.value);
+            Assert.True(!Global.GameMgr.m_Option.Effect && Option.m_EffectOff.value);
+            // the potion line reads the 30 % the slider shows
+            Assert.Equal(string.Format(IGlobal.DataMgr.GetInterFaceText(12007), 30), Option.m_AutoBattleText.text);
+        }
+        finally
+        {
+            PlayerPrefs.DeleteAll();
+        }
+    }
 }

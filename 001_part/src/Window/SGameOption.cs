@@ -64,25 +64,22 @@ public struct SGameOption
     static bool GetBool(string Key, bool Default) { return PlayerPrefs.GetInt(Key, Default ? 1 : 0) != 0; }
     static void SetBool(string Key, bool Value) { PlayerPrefs.SetInt(Key, Value ? 1 : 0); }
 
-    /// <summary>Settings back to the defaults (the account, push and language stay).</summary>
+    /// <summary>
+    /// The settings the option window's Default shows again back to the defaults: the game tab's
+    /// (sound, touch move, minimap) and the graphic quality. The Graphics tab's others, the
+    /// account, push and language stay.
+    /// </summary>
     public void SetDefault()
     {
         SGameOption def = new SGameOption();
         BGM = def.BGM; SE = def.SE; SEOtherUser = def.SEOtherUser; BGMVolume = def.BGMVolume; SEVolume = def.SEVolume;
-        Effect = def.Effect; EffectOtherUser = def.EffectOtherUser; EffectMonster = def.EffectMonster; EffectDamage = def.EffectDamage;
-        PP_Bloom = def.PP_Bloom; PP_Color = def.PP_Color; PP_Vignette = def.PP_Vignette;
-        TerrainViewLevel = def.TerrainViewLevel; FrameRateIdx = def.FrameRateIdx; GraphicQualityPercent = def.GraphicQualityPercent;
-        autoQuality = def.autoQuality; ScreenUserCNTPercent = def.ScreenUserCNTPercent;
-        EnableMapTouchMove = def.EnableMapTouchMove; EnableMinimap = def.EnableMinimap; ViewTimeNetwork = def.ViewTimeNetwork;
-        if (!IsSystemMemory1G)
-        {
-            EffectOtherUser = false;
-            ScreenUserCNTPercent = 0.1f;
-            GraphicQualityPercent = 0f;
-        }
+        EnableMapTouchMove = def.EnableMapTouchMove; EnableMinimap = def.EnableMinimap;
+        GraphicQualityPercent = IsSystemMemory1G ? def.GraphicQualityPercent : 0f;
+        autoQuality = def.autoQuality;
         CalcGraphicQuality();
-        CalcScreenUserCNT();
-        CalcFrameRate();
+        // The sound effects come back on at once; the window restarts the music itself.
+        if (IGlobal.SoundAction != null)
+            IGlobal.SoundAction.IsSE = SE;
     }
 
     public void CameraDefault()
