@@ -1240,6 +1240,9 @@ public class CGameOptionWindow : CWindow
 			Global.GameMgr.m_GameConfig.m_CharacterOption.SetDefault();
 		}
 
+		// The sound effects come back on at once, as the SE toggle's ON does.
+		IGlobal.SoundAction.IsSE = Global.GameMgr.m_Option.SE;
+
 		// 배경음 Enable 중지했을 경우에만 재시작 함.
 		if (IGlobal.SoundAction.m_EnableBGM == false)
 		{

@@ -177,16 +177,8 @@ public class CObjectManager
         SetGuild(Character, Guild);
 
         if (Equips != null)
-        {
             for (int i = 0; i < Equips.Length; i++)
-            {
-                SItemDEF? Def = IGlobal.DataMgr.GetItemDef(Equips[i].ItemId);
-                if (!Def.HasValue)
-                    continue;
-                bool Active = IGlobal.DataMgr.GetModelBasePartsActive((uint)Def.Value.ModelId, (ECHARACTER_GENDER)Info.Gender);
-                Character.ItemEquip((EITEM_EQUIP)Equips[i].Pos, Active, true, true, Equips[i].Enhanced, Def, false);
-            }
-        }
+                Wear(Character, Equips[i].ItemId, Equips[i].Pos, Equips[i].Enhanced, (ECHARACTER_GENDER)Info.Gender);
         SetWing(Character, Wings);
         if (Influences != null)
             for (int i = 0; i < Influences.Length; i++)
@@ -195,6 +187,16 @@ public class CObjectManager
         Add(Character);
         CBaseModelControl.Create(Character, Data, ELayerName.Character.ToString());
         return Character;
+    }
+
+    /// <summary>A character of Gender wears item ItemId (enhanced Enhanced) in slot Pos; an item with no definition is skipped.</summary>
+    public static void Wear(CCharacter Character, ushort ItemId, ushort Pos, byte Enhanced, ECHARACTER_GENDER Gender)
+    {
+        SItemDEF? Def = IGlobal.DataMgr.GetItemDef(ItemId);
+        if (!Def.HasValue)
+            return;
+        bool Active = IGlobal.DataMgr.GetModelBasePartsActive((uint)Def.Value.ModelId, Gender);
+        Character.ItemEquip((EITEM_EQUIP)Pos, Active, true, true, Enhanced, Def, false);
     }
 
     // ------------------------------------------------------------------

@@ -85,16 +85,8 @@ public class CSelectManager
         m_Model.ObjectInfo.m_Gender = Info.Value.Gender;
         m_Model.ObjectInfo.m_Hair = Info.Value.Hair;
         if (m_Items != null && m_Items[Index] != null)
-        {
             foreach (CHARACTERITEMLIST_INFO Item in m_Items[Index])
-            {
-                SItemDEF? Def = IGlobal.DataMgr.GetItemDef(Item.ItemId);
-                if (!Def.HasValue)
-                    continue;
-                bool Active = IGlobal.DataMgr.GetModelBasePartsActive((uint)Def.Value.ModelId, Data.m_Gender);
-                m_Model.ItemEquip((EITEM_EQUIP)Item.Pos, Active, true, true, Item.Enhanced, Def, false);
-            }
-        }
+                CObjectManager.Wear(m_Model, Item.ItemId, Item.Pos, Item.Enhanced, Data.m_Gender);
         CBaseModelControl.Create(m_Model, Data, ELayerName.Character.ToString());
         m_Model.Unit.gameObject.name = "SelectModel";
     }

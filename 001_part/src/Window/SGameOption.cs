@@ -77,9 +77,6 @@ public struct SGameOption
         GraphicQualityPercent = IsSystemMemory1G ? def.GraphicQualityPercent : 0f;
         autoQuality = def.autoQuality;
         CalcGraphicQuality();
-        // The sound effects come back on at once; the window restarts the music itself.
-        if (IGlobal.SoundAction != null)
-            IGlobal.SoundAction.IsSE = SE;
     }
 
     public void CameraDefault()
