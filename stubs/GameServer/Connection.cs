@@ -24,6 +24,8 @@ namespace GameServer
         public readonly int Id = Interlocked.Increment(ref s_NextId);
         /// <summary>ENTRYSERVER or SESSIONSERVER: which listener took the connection.</summary>
         public readonly ESERVER_TYPE Role;
+        /// <summary>The channel (server group Idx) whose session port took the connection; 0 on the entry server.</summary>
+        public ushort Channel;
         /// <summary>The signed-in account (after REQ_SERVERINFO or REQ_LOGIN).</summary>
         public Account Account;
         /// <summary>The character in play (after REQ_CHARACTERINFO), null before.</summary>

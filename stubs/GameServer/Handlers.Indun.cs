@@ -328,7 +328,7 @@ namespace GameServer
             Send(C, new ANS_INDUNENTER { Header = H(EPAKCETCMD.ANS_INDUNENTER), IndunId = Req.IndunId, EnterCount = Pl.EnterCount[Req.IndunId], bMatching = 0, Server = Srv, PointNum = 0 });
         }
 
-        /// <summary>Ch goes into IndunId: the entry counts, it stands at the start point of the dungeon's field (the server's dungeon table), and the session server it hops to.</summary>
+        /// <summary>Ch goes into IndunId: the entry counts, the field it leaves sees it go, it stands at the start point of the dungeon's field (the server's dungeon table), and the session server it hops to.</summary>
         INDUNSERVER_INFO OpenDungeon(Character Ch, ushort IndunId)
         {
             IndunPlay Pl = PlayOf(Ch);
@@ -344,6 +344,7 @@ namespace GameServer
             Pl.MatchingIndunId = 0;
             Pl.Match = 0;
             Pl.Ready = false;
+            LeaveMap(ConnectionOf(Ch.Idx));
             Ch.FieldId = Pl.FieldId;
             Ch.PosX = Character.START_X; Ch.PosY = Character.START_Y;
             AchieveDeed(Ch, "enter", 1, IndunId);
@@ -366,7 +367,7 @@ namespace GameServer
             CloseIndun(C, Pl);
         }
 
-        /// <summary>The character's dungeon (an arena fight with it) closes: the run counts and the client goes back (SYN_INDUNSTATE CLOSE).</summary>
+        /// <summary>The character's dungeon (an arena fight with it) closes: the run counts, the dungeon's field sees it go and the client goes back (SYN_INDUNSTATE CLOSE).</summary>
         void CloseIndun(Connection C, IndunPlay Pl)
         {
             Character Ch = C.Character;
@@ -380,6 +381,7 @@ namespace GameServer
             if (!Pl.BestTime.TryGetValue(Id, out Best) || Took < Best) Pl.BestTime[Id] = Took;
             Pl.IndunId = 0;
             Pl.FieldId = 0;
+            LeaveMap(C);
             Ch.FieldId = Pl.ReturnFieldId == 0 ? Ch.FieldId : Pl.ReturnFieldId;
             Send(C, new SYN_INDUNSTATE { Header = H(EPAKCETCMD.SYN_INDUNSTATE), IndunId = Id, State = 4 /* EINDUN_STATE.CLOSE */, Time = 0f });
         }

@@ -116,7 +116,7 @@ namespace GameServer
             Send(C, Ans, Groups, Chars);
         }
 
-        /// <summary>The session servers (channels) of the group: this stand-in's one session port, twice, as channels 1 and 2.</summary>
+        /// <summary>The session servers (channels) of the group: one per server group, each on its own session port with the characters on it.</summary>
         List<SERVER_INFO> Channels()
         {
             List<SERVER_INFO> L = new List<SERVER_INFO>();
@@ -124,8 +124,8 @@ namespace GameServer
             foreach (KeyValuePair<ushort, string> G in State.ServerGroups)
             {
                 int Users = 0;
-                foreach (Connection O in m_Conns) if (O.Role == ESERVER_TYPE.SESSIONSERVER && O.Character != null) Users++;
-                L.Add(new SERVER_INFO { Idx = G.Key, GroupIdx = 1, szName = G.Value + " " + (++n), szIp = "127.0.0.1", Port = (ushort)SessionPort, State = 0, UserNum = (ushort)Users, MaxUserNum = 1000 });
+                foreach (Connection O in m_Conns) if (O.Channel == G.Key && O.Character != null) Users++;
+                L.Add(new SERVER_INFO { Idx = G.Key, GroupIdx = 1, szName = G.Value + " " + (++n), szIp = "127.0.0.1", Port = (ushort)ChannelPorts[G.Key], State = 0, UserNum = (ushort)Users, MaxUserNum = 1000 });
             }
             return L;
         }
@@ -369,7 +369,7 @@ namespace GameServer
                 Send(C, new ANS_MOVEITEM { Header = H(EPAKCETCMD.ANS_MOVE_ITEM), Type = 1, WarehouseItemNum = (ushort)Ch.Warehouse.Count }, new List<ITEM_INFO>(), Ch.Warehouse.ConvertAll(I => I.Info()));
         }
 
-        /// <summary>REQ_ENTERMAP: the hero stands in its field; it and the characters already there see each other.</summary>
+        /// <summary>REQ_ENTERMAP: the hero stands in its field; it and the characters already there on its channel see each other.</summary>
         void EnterMap(Connection C, byte[] P)
         {
             REQ_ENTERMAP Req = Read<REQ_ENTERMAP>(P);
@@ -389,7 +389,7 @@ namespace GameServer
             byte[] Me = CharacterIn(Ch);
             foreach (Connection O in m_Conns)
             {
-                if (O == C || !O.InMap || O.Character == null || O.Character.FieldId != Ch.FieldId)
+                if (O == C || !O.InMap || O.Character == null || O.Character.FieldId != Ch.FieldId || O.Channel != C.Channel)
                     continue;
                 O.SendBody(Me);
                 C.SendBody(CharacterIn(O.Character));

@@ -412,14 +412,15 @@ namespace GameServer
             return L;
         }
 
-        void SendParty(ulong Owner)
+        /// <summary>The party's list (each member on line or not) to its members on line, or only to To.</summary>
+        void SendParty(ulong Owner, Character To = null)
         {
             List<Character> Members = PartyOf(Owner);
             List<PARTYMEMBER_INFO> Infos = Members.ConvertAll(m => m.PartyInfo(IsOnline(m.Idx)));
             foreach (Character M in Members)
             {
                 Connection O = ConnectionOf(M.Idx);
-                if (O != null) Send(O, new SYN_PARTYMEMBER { Header = H(EPAKCETCMD.SYN_PARTYMEMBER), OwnerIdx = Owner, MemberNum = (byte)Infos.Count }, Infos);
+                if (O != null && (To == null || M == To)) Send(O, new SYN_PARTYMEMBER { Header = H(EPAKCETCMD.SYN_PARTYMEMBER), OwnerIdx = Owner, MemberNum = (byte)Infos.Count }, Infos);
             }
         }
 

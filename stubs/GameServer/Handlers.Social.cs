@@ -89,7 +89,10 @@ namespace GameServer
             Send(C, new ANS_FRIENDLIST { Header = H(EPAKCETCMD.ANS_FRIENDLIST, Ch == null ? ERR_FAIL : (short)0), FriendInfoNum = (ushort)L.Count }, L);
         }
 
-        /// <summary>Tells the online friends of Ch, and the other online members of its guild, that it came (or went).</summary>
+        /// <summary>
+        /// Tells the online friends of Ch, and the other online members of its party (its row) and of
+        /// its guild, that it came (or went); coming, it gets its party's list again.
+        /// </summary>
         void NotifyFriends(Character Ch, bool bConnect)
         {
             foreach (ulong F in Ch.Friends)
@@ -98,6 +101,11 @@ namespace GameServer
                 if (O != null && O.InMap)
                     Send(O, new SYN_FRIENDINFO { Header = H(EPAKCETCMD.SYN_FRIENDINFO), FriendInfo = Ch.FriendInfo(bConnect) });
             }
+            foreach (Character M in PartyOf(Ch.PartyOwner))
+                if (M != Ch && IsOnline(M.Idx))
+                    Send(ConnectionOf(M.Idx), new SYN_PARTYMEMBERINFO { Header = H(EPAKCETCMD.SYN_PARTYMEMBERINFO), MemberInfo = Ch.PartyInfo(bConnect) });
+            if (bConnect && Ch.PartyOwner != 0)
+                SendParty(Ch.PartyOwner, Ch);
             Guild G = GuildOf(Ch.Idx);
             if (G == null)
                 return;

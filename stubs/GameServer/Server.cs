@@ -14,9 +14,10 @@ namespace GameServer
 {
     /// <summary>
     /// The game server stand-in. Start(tcpPort, httpPort, dataDir) listens on 127.0.0.1: the entry
-    /// server on TcpPort (server list, SYN_CONNECT ENTRYSERVER), the session server on SessionPort
-    /// (login and play, SYN_CONNECT SESSIONSERVER; ANS_ENTERSERVER sends the client there), and the
-    /// patch host on HttpPort. Port 0 takes a free port. Stop() ends all three.
+    /// server on TcpPort (server list, SYN_CONNECT ENTRYSERVER), a session server per channel (login
+    /// and play, SYN_CONNECT SESSIONSERVER; ANS_ENTERSERVER sends the client there), channel 1's on
+    /// SessionPort and each other on a free port (ChannelPorts), and the patch host on HttpPort. Port
+    /// 0 takes a free port. Stop() ends them all.
     /// </summary>
     public partial class Server
     {
@@ -26,6 +27,8 @@ namespace GameServer
         public readonly ServerState State;
         public int TcpPort { get; private set; }
         public int SessionPort { get; private set; }
+        /// <summary>The session port of each channel (its server group's Idx).</summary>
+        public readonly Dictionary<ushort, int> ChannelPorts = new Dictionary<ushort, int>();
         public int HttpPort { get { return m_Patch == null ? 0 : m_Patch.Port; } }
         /// <summary>The value for the engine stand-in's GAME_HOST_MAP that sends the patch and web hosts here.</summary>
         public string HostMap { get { return m_Patch == null ? "" : m_Patch.HostMap; } }
@@ -34,7 +37,8 @@ namespace GameServer
 
         readonly Dictionary<ushort, Handler> m_Handlers = new Dictionary<ushort, Handler>();
         readonly List<Connection> m_Conns = new List<Connection>();
-        TcpListener m_Entry, m_Session;
+        TcpListener m_Entry;
+        readonly List<TcpListener> m_Sessions = new List<TcpListener>();
         PatchHost m_Patch;
         Timer m_Tick;
         volatile bool m_Running;
@@ -60,12 +64,17 @@ namespace GameServer
             S.m_Entry = new TcpListener(IPAddress.Loopback, tcpPort);
             S.m_Entry.Start();
             S.TcpPort = ((IPEndPoint)S.m_Entry.LocalEndpoint).Port;
-            S.m_Session = new TcpListener(IPAddress.Loopback, sessionPort);
-            S.m_Session.Start();
-            S.SessionPort = ((IPEndPoint)S.m_Session.LocalEndpoint).Port;
             S.m_Running = true;
-            S.Accept(S.m_Entry, ESERVER_TYPE.ENTRYSERVER);
-            S.Accept(S.m_Session, ESERVER_TYPE.SESSIONSERVER);
+            S.Accept(S.m_Entry, ESERVER_TYPE.ENTRYSERVER, 0);
+            foreach (KeyValuePair<ushort, string> G in S.State.ServerGroups)
+            {
+                TcpListener L = new TcpListener(IPAddress.Loopback, S.m_Sessions.Count == 0 ? sessionPort : 0);
+                L.Start();
+                S.m_Sessions.Add(L);
+                S.ChannelPorts[G.Key] = ((IPEndPoint)L.LocalEndpoint).Port;
+                if (S.m_Sessions.Count == 1) S.SessionPort = S.ChannelPorts[G.Key];
+                S.Accept(L, ESERVER_TYPE.SESSIONSERVER, G.Key);
+            }
             if (httpPort >= 0)
                 S.m_Patch = PatchHost.Start(httpPort, dataDir, patchDir, "127.0.0.1:" + S.TcpPort, S.Log);
             S.m_Tick = new Timer(delegate { S.Tick(); }, null, 1000, 1000);
@@ -77,7 +86,8 @@ namespace GameServer
             m_Running = false;
             if (m_Tick != null) m_Tick.Dispose();
             try { m_Entry.Stop(); } catch (Exception) { }
-            try { m_Session.Stop(); } catch (Exception) { }
+            foreach (TcpListener L in m_Sessions)
+                try { L.Stop(); } catch (Exception) { }
             Connection[] All;
             lock (Lock) All = m_Conns.ToArray();
             foreach (Connection C in All)
@@ -97,7 +107,7 @@ namespace GameServer
                 Console.WriteLine("[server] " + Line);
         }
 
-        void Accept(TcpListener L, ESERVER_TYPE Role)
+        void Accept(TcpListener L, ESERVER_TYPE Role, ushort Channel)
         {
             new Thread(() =>
             {
@@ -107,9 +117,9 @@ namespace GameServer
                     try { Sock = L.AcceptSocket(); }
                     catch (Exception) { return; }
                     Sock.NoDelay = true;
-                    Connection C = new Connection(this, Sock, Role);
+                    Connection C = new Connection(this, Sock, Role) { Channel = Channel };
                     lock (Lock) m_Conns.Add(C);
-                    Log("client " + C.Id + " connected to the " + (Role == ESERVER_TYPE.ENTRYSERVER ? "entry" : "session") + " server");
+                    Log("client " + C.Id + " connected to the " + (Role == ESERVER_TYPE.ENTRYSERVER ? "entry" : "session") + " server" + (Channel == 0 ? "" : " of channel " + Channel));
                     C.Start();
                     SYN_CONNECT Syn = new SYN_CONNECT();
                     Syn.Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_CONNECT);
@@ -297,7 +307,7 @@ namespace GameServer
             C.SendBody(Pack(Parts));
         }
 
-        /// <summary>Sends a body to every other connection whose character is in C's map.</summary>
+        /// <summary>Sends a body to every other connection whose character is in C's map and channel.</summary>
         public void SendToMap(Connection From, byte[] Body, bool bSelf)
         {
             foreach (Connection O in m_Conns)
@@ -306,7 +316,7 @@ namespace GameServer
                     continue;
                 if (O == From && !bSelf)
                     continue;
-                if (O.Character.FieldId != From.Character.FieldId)
+                if (O.Character.FieldId != From.Character.FieldId || O.Channel != From.Channel)
                     continue;
                 O.SendBody(Body);
             }
@@ -326,7 +336,7 @@ namespace GameServer
         /// <summary>
         /// Console program. Arguments: [tcpPort [httpPort [dataDir]]]; settings GAME_SERVER_PORT,
         /// GAME_SERVER_HTTP_PORT, GAME_SERVER_DATA, GAME_SERVER_SESSION_PORT, GAME_SERVER_PATCH_DIR
-        /// (defaults 10100, a free port, ./data, a free port, a temp folder removed at exit) and
+        /// (defaults 10100, a free port, ./data, a free port for channel 1's session server, a temp folder removed at exit) and
         /// GAME_SERVER_LOG=0 to keep the request log off the console.
         /// </summary>
         public static int Main(string[] args)
@@ -337,7 +347,7 @@ namespace GameServer
             int Session = ArgOrEnv(new string[0], 0, "GAME_SERVER_SESSION_PORT", 0);
             Server S = Start(Tcp, Http, Path.GetFullPath(Data), Session, Environment.GetEnvironmentVariable("GAME_SERVER_PATCH_DIR"));
             S.LogToConsole = Environment.GetEnvironmentVariable("GAME_SERVER_LOG") != "0";
-            Console.WriteLine("game server stand-in: entry 127.0.0.1:" + S.TcpPort + ", session 127.0.0.1:" + S.SessionPort + ", patch http://127.0.0.1:" + S.HttpPort + "/");
+            Console.WriteLine("game server stand-in: entry 127.0.0.1:" + S.TcpPort + ", session (per channel) 127.0.0.1:" + string.Join(", ", S.ChannelPorts.Values) + ", patch http://127.0.0.1:" + S.HttpPort + "/");
             Console.WriteLine("GAME_HOST_MAP=" + S.HostMap);
             Console.WriteLine("GAME_SERVER=127.0.0.1:" + S.TcpPort);
             Console.WriteLine("Ctrl+C stops it. Console lines: guild <character> <name>, mail <character> <itemId> <count>");
