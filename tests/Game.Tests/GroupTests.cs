@@ -142,6 +142,32 @@ public class GroupTests
     }
 
     [Fact]
+    public void APartyMembersRowTurnsOfflineWhenItLeavesAndOnlineWhenItComesBackWithItsParty()
+    {
+        const string ROW = "WindowRoot/m_BaseUIRoot/WINDOW_LEFTPARTY/m_Grid/Cell1/m_UserLevel";
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            for (int i = 0; i < 2; ++i)
+            {
+                using (GameServer.Bot B = GameServer.Bot.Enter(S.TcpPort, "bot-member", "Member"))
+                {
+                    if (i == 0)     // invited, it joins
+                    {
+                        Assert.True(Global.NetworkMgr.ReqJoinParty(B.Character.Idx));
+                        REQ_JOINPARTY Ask = B.Expect<REQ_JOINPARTY>(EPAKCETCMD.REQ_JOINPARTY);
+                        B.Send(new ANS_JOINPARTY { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_JOINPARTY), MemberInfo = Ask.MemberInfo, bAccept = 1 });
+                    }
+                    Assert.Equal(2, B.Expect<SYN_PARTYMEMBER>(EPAKCETCMD.SYN_PARTYMEMBER).MemberNum);
+                    Assert.True(Wait(() => GameObject.Find(ROW) != null && Label(ROW) == "Lv.1 (Online)"));
+                }
+                Assert.True(Wait(() => Label(ROW) == "Lv.1 (Offline)"));
+            }
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
     public void TheTerritoryWindowListsTheManagersRowsAndMarksTheOnesThatCanBeUpgraded()
     {
         Global.WindowMgr.ClearWindowID();

@@ -248,6 +248,22 @@ public class ServerTests
     }
 
     [Fact]
+    public void AnotherCharacterGoingIntoADungeonLeavesTheTownsView()
+    {
+        GameServer.Server S = World_();
+        try
+        {
+            using (GameServer.Bot B = GameServer.Bot.Enter(S.TcpPort, "bot-diver", "Diver"))
+            {
+                Assert.True(Wait(() => Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, B.Character.Id) is CCharacter));
+                B.EnterDungeonMap(1);   // the wolf den
+                Assert.True(Wait(() => Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, B.Character.Id) == null));
+            }
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
     public void ASendThatFailsInALoopOverTheMapLeavesTheServerServingAndTellsTheOthers()
     {
         GameServer.Server S = GameServer.Server.Start(0, -1, Path.Combine(World.Root, "data"));
