@@ -1040,6 +1040,7 @@ public class CItemToolTip : CWindow
 			m_TipButtons[(int)ETOOLTIP_BTN.EBTN_4].SetText(IGlobal.DataMgr.GetInterFaceText(114));
 			m_TipButtons[(int)ETOOLTIP_BTN.EBTN_4].m_TempData = EBUTTON_FUNC.EBUTTON_FUNC_USE;
 		}break;
+		case EITEM_TYPE.ITEM_TYPE_PET:
 		case EITEM_TYPE.ITEM_TYPE_PET_BADGE:
 		{
 			m_Delete.gameObject.SetActive(true);

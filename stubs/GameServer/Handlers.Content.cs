@@ -21,7 +21,7 @@ namespace GameServer
             On(EPAKCETCMD.REQ_ATTENDREWARD, AttendReward);
         }
 
-        /// <summary>What the client gets after entering the map: achievements, quests, attendance, friends, events, territories, its guild, its mail count.</summary>
+        /// <summary>What the client gets after entering the map: achievements, quests, attendance, friends, events (the cash events: the client asks for their list), territories, its guild, its mail count.</summary>
         void SendEnterLists(Connection C)
         {
             Character Ch = C.Character;
@@ -39,6 +39,7 @@ namespace GameServer
             SendFriendList(C);
             SendEventList(C);
             SendServerEventList(C);
+            Send(C, new SYN_CASHITEMEVENTLIST { Header = H(EPAKCETCMD.SYN_CASHITEMEVENTLIST) });
             SendTerritoryList(C);
             SendGuildLists(C);
             SendPostCount(C);

@@ -45,6 +45,7 @@ namespace GameServer
         public const float ARENA_SECONDS = 5f;          // an arena fight lasts this long
         public const float ARENA_RESULT_SECONDS = 5f;   // the result shows this long, then the arena closes
         public const uint ARENA_WIN_SCORE = 10;
+        const ushort ARENA_POINT = (ushort)EPOINT_TYPE.ARENA_POINT;    // one a challenge
         public const float INDUN_RESULT_SECONDS = 5f;   // a cleared dungeon's result shows this long, then it closes
 
         public readonly Dictionary<ulong, IndunPlay> Plays = new Dictionary<ulong, IndunPlay>();
@@ -564,8 +565,9 @@ namespace GameServer
 
         /// <summary>
         /// REQ_SELECTARENACHARACTER: the asker, in no dungeon, fights Idx, another character taking
-        /// part in the open arena ArenaId: the arena opens on its field (the server's dungeon table)
-        /// and the client hops in (ANS_SELECTARENACHARACTER).
+        /// part in the open arena ArenaId, for one of its arena points (none left: not enough; the
+        /// balance is pushed, SYN_UPDATE_POINT): the arena opens on its field (the server's dungeon
+        /// table) and the client hops in (ANS_SELECTARENACHARACTER).
         /// </summary>
         void SelectArenaCharacter(Connection C, byte[] P)
         {
@@ -573,10 +575,12 @@ namespace GameServer
             Character Ch = C.Character;
             IndunPlay Pl = Ch == null ? null : PlayOf(Ch);
             short Rtn = Pl == null || State.ArenaEvent.Find("Id", Req.ArenaId) == null || Req.Idx == Ch.Idx || !ArenaTable(Req.ArenaId).Exists(E => E.Key.Idx == Req.Idx) || Channels().Count == 0 ? ERR_NOT_FOUND
-                : (Pl.IndunId != 0 || Pl.MatchingIndunId != 0 ? ERR_EXISTS : (short)0);
+                : (Pl.IndunId != 0 || Pl.MatchingIndunId != 0 ? ERR_EXISTS : (Ch.Point(ARENA_POINT) < 1 ? ERR_NOT_ENOUGH : (short)0));
             ANS_SELECTARENACHARACTER Ans = new ANS_SELECTARENACHARACTER { Header = H(EPAKCETCMD.ANS_SELECTARENACHARACTER, Rtn), ArenaId = Req.ArenaId, Idx = Req.Idx };
             if (Rtn == 0)
             {
+                Ch.Points[ARENA_POINT] = Ch.Point(ARENA_POINT) - 1;
+                Send(C, new SYN_UPDATEPOINT { Header = H(EPAKCETCMD.SYN_UPDATE_POINT), Type = ARENA_POINT, Balance = Ch.Point(ARENA_POINT) });
                 Ans.Server = OpenDungeon(Ch, Req.ArenaId);
                 Pl.ArenaOpponent = Req.Idx;
                 Log(Ch.Name + " challenges " + State.Characters[Req.Idx].Name + " in arena " + Req.ArenaId);

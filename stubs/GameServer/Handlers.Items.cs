@@ -40,6 +40,9 @@ namespace GameServer
             return Pos >= (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS && Pos < Ch.InvenMaxSize;
         }
 
+        /// <summary>A slot of the pet slots, where a pet (a horse) is kept when not worn.</summary>
+        static bool IsPetPos(ushort Pos) { return Pos >= (ushort)EITEM_SLOT_POS.SLOT_PET_POS && Pos < (ushort)EITEM_SLOT_POS.SLOT_TOTAL_PET; }
+
         /// <summary>The slot where a living-contents tool (fishing rod, pick) is held.</summary>
         const ushort TOOL_POS = (ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS;
 
@@ -55,7 +58,7 @@ namespace GameServer
             return State.EquipSlotOf(I.ItemId) == Pos;
         }
 
-        /// <summary>REQ_EQUIP_ITEM: the items in SrcPos and DestPos swap (put on, take off, or change; a living-contents tool into the tool slot); the map sees the change of what is worn.</summary>
+        /// <summary>REQ_EQUIP_ITEM: the items in SrcPos and DestPos swap (put on, take off, or change, a pet from and to the pet slots; a living-contents tool into the tool slot); the map sees the change of what is worn.</summary>
         void EquipItem(Connection C, byte[] P)
         {
             REQ_EQUIPITEM Req = Read<REQ_EQUIPITEM>(P);
@@ -65,8 +68,8 @@ namespace GameServer
             if (Ch == null) Rtn = ERR_FAIL;
             else
             {
-                bool SrcOk = IsWornPos(Req.SrcPos) || IsBagPos(Ch, Req.SrcPos);
-                bool DestOk = IsWornPos(Req.DestPos) || IsBagPos(Ch, Req.DestPos);
+                bool SrcOk = IsWornPos(Req.SrcPos) || IsBagPos(Ch, Req.SrcPos) || IsPetPos(Req.SrcPos);
+                bool DestOk = IsWornPos(Req.DestPos) || IsBagPos(Ch, Req.DestPos) || IsPetPos(Req.DestPos);
                 Item Src = Ch.ItemAt(Req.SrcPos), Dest = Ch.ItemAt(Req.DestPos);
                 if (!SrcOk || !DestOk || Req.SrcPos == Req.DestPos || (Src == null && Dest == null)) Rtn = ERR_FAIL;
                 else if (!IsWornPos(Req.SrcPos) && !IsWornPos(Req.DestPos)) Rtn = ERR_FAIL; // not an equip move

@@ -571,7 +571,8 @@ namespace GameServer
             C.Points[(ushort)EPOINT_TYPE.GOLD] = 10000;
             C.Points[(ushort)EPOINT_TYPE.CRISTAL] = 1000;
             C.Points[(ushort)EPOINT_TYPE.ACTION_POINT] = 100;
-            // the starting kit: one of each item of the table (up to 12), and a weapon worn
+            C.Points[(ushort)EPOINT_TYPE.ARENA_POINT] = 10;     // maxpointlist's ARENA_POINT: one an arena challenge
+            // the starting kit: one of each item of the table (up to 12; a pet in the pet slots), and the first weapon its class may use worn
             int Kit = 0;
             foreach (ItemRow R in ItemTable.Values)
             {
@@ -581,7 +582,7 @@ namespace GameServer
             }
             foreach (ItemRow R in ItemTable.Values)
             {
-                if (EquipSlotOf(R.Id) == (int)EITEM_EQUIP.EQUIP_SLOT_RWEAPON)
+                if (EquipSlotOf(R.Id) == (int)EITEM_EQUIP.EQUIP_SLOT_RWEAPON && (R.LimitClass == 0 || R.LimitClass == Class))
                 {
                     Item W = NewItem(R.Id, 1);
                     W.Pos = (ushort)EITEM_EQUIP.EQUIP_SLOT_RWEAPON;
@@ -649,20 +650,24 @@ namespace GameServer
             return I;
         }
 
-        public ushort FreeSlot(Character C)
+        /// <summary>The first free slot for ItemId (0: none): a pet's (ITEM_TYPE_PET) in the pet slots, anything else's in the bag.</summary>
+        public ushort FreeSlot(Character C, ushort ItemId = 0)
         {
-            for (ushort p = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS; p < C.InvenMaxSize; ++p)
+            for (ushort p = FirstSlot(ItemId); p < EndSlot(C, ItemId); ++p)
                 if (!C.Items.ContainsKey(p))
                     return p;
             return 0;
         }
 
-        /// <summary>Whether Amount of ItemId fits in the bag: the room left on its stacks and in the empty slots.</summary>
+        ushort FirstSlot(ushort ItemId) { return Row(ItemId).Type == (ushort)EITEM_TYPE.ITEM_TYPE_PET ? (ushort)EITEM_SLOT_POS.SLOT_PET_POS : (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS; }
+        ushort EndSlot(Character C, ushort ItemId) { return Row(ItemId).Type == (ushort)EITEM_TYPE.ITEM_TYPE_PET ? (ushort)EITEM_SLOT_POS.SLOT_TOTAL_PET : C.InvenMaxSize; }
+
+        /// <summary>Whether Amount of ItemId fits in the bag (a pet: the pet slots): the room left on its stacks and in the empty slots.</summary>
         public bool Fits(Character C, ushort ItemId, uint Amount)
         {
             uint Stack = Row(ItemId).Stack;
             long Room = 0;
-            for (ushort p = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS; p < C.InvenMaxSize; ++p)
+            for (ushort p = FirstSlot(ItemId); p < EndSlot(C, ItemId); ++p)
             {
                 Item I;
                 if (!C.Items.TryGetValue(p, out I)) Room += Stack;
@@ -671,7 +676,7 @@ namespace GameServer
             return Room >= Amount;
         }
 
-        /// <summary>Puts Amount of ItemId into the bag (stacking first); returns the slots changed, null when it does not fit.</summary>
+        /// <summary>Puts Amount of ItemId into the bag (a pet: a pet slot; stacking first); returns the slots changed, null when it does not fit.</summary>
         public List<Item> AddItem(Character C, ushort ItemId, uint Amount)
         {
             List<Item> Changed = new List<Item>();
@@ -692,7 +697,7 @@ namespace GameServer
             }
             while (Amount > 0)
             {
-                ushort Slot = FreeSlot(C);
+                ushort Slot = FreeSlot(C, ItemId);
                 if (Slot == 0)
                     return Changed.Count == 0 ? null : Changed;
                 Item I = NewItem(ItemId, Math.Min(Amount, Stack));

@@ -286,6 +286,34 @@ public class WorldTests
     }
 
     [Fact]
+    public void TheKitsHorsesAreOnThePetPageWhereOneIsWornAndIsTakenOffBackIntoAPetSlot()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            const string Use = "PopUpRoot/m_PopUpUI/WINDOW_ITEM_INFO/m_CenterPos/ItemToolTip/m_TipButtons[3]";
+            Assert.Null(Global.ItemMgr.Find_Inven_DefID(902));
+            Assert.True(EngineHost.Click("WindowRoot/m_BaseUIRoot/EWINDOW_8/WindowBack/TopButtons/Home Button"));
+            Assert.True(EngineHost.Click("MainMenuBtns/Category/SummonButton"));
+            Assert.True(EngineHost.Click("MainMenuBtns/Btns/Summon/PetButton"));
+            CPetWindow Page = Global.WindowMgr.GetActiveWindow<CPetWindow>(EWINDOW_ID.PET_INVENTORY);
+            Assert.Equal(2, Page.m_Grid.MaxCellData);      // the Brown Horse and the Gray Horse
+            // the first one's tooltip puts it on: the vehicle button rides it
+            Assert.True(EngineHost.Click("PET_INVENTORY/m_Grid/Cell0/m_IconPos/ItemIcon2D"));
+            Assert.True(EngineHost.Click(Use));
+            Assert.True(Wait(() => Global.ItemMgr.FindItem((ushort)EITEM_EQUIP.EQUIP_SLOT_PET) != null && Page.m_Grid.MaxCellData == 1));
+            Assert.True(Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.WINDOW_BOTTOM).m_VehicleBtn.gameObject.activeSelf);
+            // the worn horse's tooltip takes it off, back into a pet slot
+            Assert.True(EngineHost.Click("WINDOW_HERO_MENU/m_BtnBack"));
+            Assert.True(EngineHost.Click("MainMenuBtns/Btns/BagButton"));
+            Assert.True(EngineHost.Click("WindowRoot/m_SystemUIRoot/EquipmentWindow/m_SlotPos[12]/ItemIcon2D"));
+            Assert.True(EngineHost.Click(Use));
+            Assert.True(Wait(() => Global.ItemMgr.FindItem((ushort)EITEM_EQUIP.EQUIP_SLOT_PET) == null && Global.ItemMgr.EmptySlotCount_Pet() == 28));
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
     public void TheEventsOpenTheArenaAndFillTheEventWindowsTabs()
     {
         GameServer.Server S = ServerTests.World_();
@@ -294,7 +322,7 @@ public class WorldTests
             Assert.True(Wait(() => Global.InDungeonMgr.Arena.IsActiveArena));
             Assert.Equal(4, Global.InDungeonMgr.Arena.ArenaId);
             Assert.Equal(1.5f, Global.EventMgr.GetServerEventBonus(ESERVEREVENT_TYPE.EXP));
-            Assert.True(Global.NetworkMgr.ReqCashItemEventList(ushort.MaxValue));
+            // the cash events' list comes at the map entry, the cash shop never opened
             Assert.True(Wait(() => Global.CashShopMgr.GetCashItemEventInfo(0) != null));
             Assert.Equal(2, Global.CashShopMgr.GetCashItemEventInfo(0).Value.MaxCount);
 
