@@ -235,7 +235,8 @@ public class CAchieveHeroListCell : UIReuseScrollViewCell
             return;
 
         List<SAchieveReward> RewardList = IGlobal.DataMgr.GetAchieveRewardList(data.Value.RewardId);
-        // iIdx comes from the icon slot; the list is not checked for null or length here.
+        if (RewardList == null || iIdx >= RewardList.Count)
+            return;
         Global.ItemMgr.ShowSimpleToolTip((EPROPERTY_TYPE)RewardList[iIdx].Type, RewardList[iIdx].ItemId, RewardList[iIdx].Amount);
     }
 }

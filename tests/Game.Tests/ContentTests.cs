@@ -244,7 +244,7 @@ public class ContentTests
 
     // Reward 1 is the Iron Sword and 50 daily points: a row's third slot is empty.
     [Fact]
-    public void ARewardIconOpensItsTooltipAndAnEmptySlotTakesNoTap()
+    public void ARewardIconOpensItsTooltipAndAnEmptySlotOpensNothing()
     {
         Scene();
         Hero();

@@ -132,6 +132,29 @@ public class FieldTests
         }
     }
 
+    // Job 31: a cast without bait (the chosen ration taken back); the gathering window's empty bait icon opens the choice again.
+    [Fact]
+    public void TheGatheringWindowsEmptyBaitIconOpensTheBaitChoiceAgain()
+    {
+        const string Select = "PopUpRoot/m_PopUpUI/EWINDOW_85/";
+        Global.WindowMgr.ClearWindowID();
+        World.GameScene();
+        CHero Me = World.Hero(new[] { World.Item(1, 950, (ushort)EITEM_EQUIP.EQUIP_SLOT_LIVING_CONTENTS, 1), World.Item(2, 7, (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS, 2) });
+        using (World.Peer Srv = new World.Peer())
+        {
+            Me.LivingContentsMgr.SetLivingContents(new Vector3(20f, 0f, 10f), CLivingContentsManager.EType.Fishing);
+            EngineHost.RunFrames(2);
+            Assert.True(EngineHost.Click(Select + "m_Grid/Cell0/m_Back/Icon2D"));
+            Assert.True(EngineHost.Click(Select + "OkButton"));
+            Assert.Equal((ushort)0, Srv.Read<REQ_STARTCHARACTERLIVINGCONTENTS>(EPAKCETCMD.REQ_START_CHARACTERLIVINGCONTENTS).BaitPos);
+        }
+        World.Answer(new ANS_STARTCHARACTERLIVINGCONTENTS { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_START_CHARACTERLIVINGCONTENTS) });
+        EngineHost.Frame();
+        Assert.Null(GameObject.Find(Select));
+        Assert.True(EngineHost.Click("WindowRoot/m_SystemUIRoot/eWINDOW_ID_LIVING_CONTENTS/m_IconBack/Icon2D"));
+        Assert.NotNull(GameObject.Find(Select));
+    }
+
     [Fact]
     public void AnItemAFullBagLeftOnTheGroundIsPickedUpWhenTheHeroWalksOverIt()
     {

@@ -236,11 +236,9 @@ public class CBaseIcon : MonoBehaviour
             m_EventParent.SendMessage("OnIconClick", this, SendMessageOptions.DontRequireReceiver);
     }
 
-    /// <summary>Shows the icon sprite IconId of the icon atlas; an icon that shows one takes taps.</summary>
+    /// <summary>Shows the icon sprite IconId of the icon atlas.</summary>
     public void SetBackSprite(uint IconId)
     {
-        if (m_Button != null)
-            m_Button.enabled = IconId != 0;
         if (m_Icon == null)
             return;
         m_Icon.spriteName = IconId.ToString();
@@ -252,11 +250,9 @@ public class CBaseIcon : MonoBehaviour
         SetBackSprite((uint)SpriteId);
     }
 
-    /// <summary>The empty slot look: no icon, no labels, the plain frame; it takes no tap.</summary>
+    /// <summary>The empty slot look: no icon, no labels, the plain frame.</summary>
     public void SetDefaultSprite()
     {
-        if (m_Button != null)
-            m_Button.enabled = false;
         if (m_Icon != null)
         {
             m_Icon.spriteName = string.Empty;
