@@ -109,6 +109,8 @@ public class CLanguageSelectWindow : CWindow
 
             // 설정창 닫기
             Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.GameOptionWindow);
+            // the windows built in the old language are built again in the new one
+            Global.WindowMgr.DestroyDynamicWindowAll();
         }
         else
         {

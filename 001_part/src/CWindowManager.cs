@@ -498,6 +498,19 @@ public class CWindowManager : IMark {
         m_MarkWindows.Clear();
     }
 
+    /// <summary>
+    /// Destroys every window built through the manager, shown or hidden, and forgets them
+    /// (ClearWindowID), so each is built afresh when next asked for: after a language change the
+    /// labels and buttons, which take their texts when built, show the new language.
+    /// </summary>
+    public void DestroyDynamicWindowAll()
+    {
+        foreach (CWindow Win in m_Windows.Values)
+            if (Win != null)
+                UnityEngine.Object.Destroy(Win.gameObject);
+        ClearWindowID();
+    }
+
     public CWindowRoot Win_Root
     {
         set { m_WindowRoot = value; }

@@ -274,6 +274,34 @@ public class WindowTests
         }
     }
 
+    // Job 6: Korean chosen in the field (back to the login); the hero menu built before is built again in Korean.
+    [Fact]
+    public void AWindowBuiltBeforeALanguageChangeIsBuiltAgainInTheNewLanguage()
+    {
+        GameScene();
+        World.Hero();
+        const string Bag = "WindowBack/MainMenuBtns/Btns/BagButton";
+        try
+        {
+            CWindow Menu = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
+            Assert.Equal("Bag", Menu.transform.Find(Bag).GetComponent<CButtonControl>().m_Label.text);
+            CLanguageSelectWindow Win = Global.WindowMgr.GetDynamicWindow<CLanguageSelectWindow>(EWINDOW_ID.Window_Language);
+            Assert.True(EngineHost.Click(Win.m_Grid.transform.Find("Cell" + Array.IndexOf(GlobalLocal.GetLanguageList(), ELANGUAGE_TYPE.kor)).gameObject));
+            Assert.True(EngineHost.Click(Global.WindowMgr.PopUp_Root.m_PopUpUI.GetComponentsInChildren<CMsgBox>().Single().m_YesButton));
+            Assert.True(EngineHost.RunUntil(() => IGlobal.DataMgr.GetInterFaceText(911) == "가방", 300));
+
+            World.Hero();
+            CWindow Again = Global.WindowMgr.GetDynamicWindow<CHeroMenuWindow>(EWINDOW_ID.WINDOW_HERO_MENU);
+            Assert.NotSame(Menu, Again);
+            Assert.Equal("가방", Again.transform.Find(Bag).GetComponent<CButtonControl>().m_Label.text);
+        }
+        finally
+        {
+            GlobalLocal.SetSelectLanguage((int)ELANGUAGE_TYPE.eng);
+            PlayerPrefs.DeleteAll();
+        }
+    }
+
     [Fact]
     public void OptionsSavedOnCloseComeBackAfterARestart()
     {
