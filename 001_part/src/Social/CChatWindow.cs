@@ -49,11 +49,21 @@ public class CChatWindow : CWindow
             UpdateChat();
     }
 
-    /// <summary>Switches between the small and the big chat.</summary>
+    /// <summary>
+    /// Switches between the small and the big chat. The big chat is on the back-button history,
+    /// so the back key closes it first (PopDisplayStack calls AndroidBackBtn for EWINDOW_18).
+    /// </summary>
     public void SetChatWin(ECAHTWIN_SIZE_TYPE Type)
     {
-        m_WinType = Type;
         bool big = Type == ECAHTWIN_SIZE_TYPE.eCHATWIN_SIZE_BIG;
+        if (big != (m_WinType == ECAHTWIN_SIZE_TYPE.eCHATWIN_SIZE_BIG))
+        {
+            if (big)
+                Global.WindowMgr.AddDisplayPopup(EWINDOW_ID.const_eWindow_Chat, this);
+            else
+                Global.WindowMgr.RemoveDisplayPopup(this);
+        }
+        m_WinType = Type;
         GlobalUtill.GameObjectActive(m_Small, !big);
         GlobalUtill.GameObjectActive(m_Big, big);
         UpdateChat();
