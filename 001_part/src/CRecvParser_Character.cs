@@ -74,11 +74,12 @@ public class CRecvParser_Character
 	}
 
 	/// <summary>
-	/// Result of a delete-character request. On success it wipes every per-character manager so
-	/// nothing from the deleted character carries over.
+	/// Result of a delete-character request: the waiting cover ends either way. On success it
+	/// wipes every per-character manager so nothing from the deleted character carries over.
 	/// </summary>
 	public bool AnsDeleteCharacter(CBuffer PacketBuff)
 	{
+		Global.WindowMgr.WaitingWindow.Stop(0f);
 		CPacketReader packetReader = new CPacketReader(PacketBuff.Buff, PacketBuff.BuffSize);
 		ANS_DELETECHARACTER anS_DELETECHARACTER = packetReader.Read<ANS_DELETECHARACTER>();
 		if (anS_DELETECHARACTER.Header.Rtn < 0)
