@@ -47,6 +47,8 @@ public class CChatWindow : CWindow
         base.OnActive(bActive);
         if (bActive)
             UpdateChat();
+        else
+            Close();
     }
 
     /// <summary>
