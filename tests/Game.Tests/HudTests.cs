@@ -350,4 +350,33 @@ public class HudTests
         }
         finally { S.Stop(); }
     }
+
+    [Fact]
+    public void ATapOnThePvpModeAsksForTheOtherModeAndAnotherPlayerSeesIt()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            const string LABEL = "WindowRoot/m_BaseUIRoot/WINDOW_HERO_STATE/m_PkModeLabel";
+            CHeroStateWindow Win = Global.WindowMgr.GetActiveWindow<CHeroStateWindow>(EWINDOW_ID.WINDOW_HERO_STATE);
+            Assert.Equal(IGlobal.DataMgr.GetInterFaceText(9320), Win.m_PkModeLabel.text);
+            using (GameServer.Bot B = GameServer.Bot.Enter(S.TcpPort, "bot-duelist", "Duelist"))
+            {
+                Assert.True(EngineHost.Click(LABEL));
+                SYN_CHANGEPVPSTATE Seen = B.Expect<SYN_CHANGEPVPSTATE>(EPAKCETCMD.SYN_CHANGE_PVPSTATE);
+                Assert.Equal((Global.HERO.ObjectIdentity.m_Id, (byte)EOBJECT_PVPSTATE.PVP), (Seen.Id, Seen.PvpState));
+                Assert.True(ServerTests.Wait(() => Win.m_PkModeLabel.text == IGlobal.DataMgr.GetInterFaceText(9321)));
+
+                // the other player's change reaches its character in the hero's world
+                B.Send(new REQ_CHANGEPVPSTATE() { Header = new USERPACKET_HEADER(EPAKCETCMD.REQ_CHANGE_PVPSTATE), PvpState = (byte)EOBJECT_PVPSTATE.PVP });
+                Assert.True(ServerTests.Wait(() => Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, B.Character.Id).ObjectState.PVPState == EOBJECT_PVPSTATE.PVP));
+
+                // a second tap goes back to peace
+                Assert.True(EngineHost.Click(LABEL));
+                Assert.Equal((byte)EOBJECT_PVPSTATE.PEACE, B.Expect<SYN_CHANGEPVPSTATE>(EPAKCETCMD.SYN_CHANGE_PVPSTATE).PvpState);
+                Assert.True(ServerTests.Wait(() => Win.m_PkModeLabel.text == IGlobal.DataMgr.GetInterFaceText(9320)));
+            }
+        }
+        finally { S.Stop(); }
+    }
 }

@@ -458,6 +458,15 @@ public class CNetworkManager : CTcp
         return Request(ENET_LOCK.STATE, Packet);
     }
 
+    /// <summary>Changes the hero's PvP mode (PKMODE lock, freed by ANS_CHANGE_PVPSTATE).</summary>
+    public bool ReqChangePvpState(EOBJECT_PVPSTATE State)
+    {
+        REQ_CHANGEPVPSTATE Packet = new REQ_CHANGEPVPSTATE();
+        Packet.Header = Header(EPAKCETCMD.REQ_CHANGE_PVPSTATE);
+        Packet.PvpState = (byte)State;
+        return Request(ENET_LOCK.PKMODE, Packet);
+    }
+
     /// <summary>Puts Id (item or skill def id, 0 clears) in the quick slot Slot (EQUICK_SLOT).</summary>
     public bool ReqRegisterQuickSlot(int Slot, ushort Id)
     {

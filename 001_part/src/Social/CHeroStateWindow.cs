@@ -99,6 +99,14 @@ public class CHeroStateWindow : CWindow
         m_PkModeLabel.text = IGlobal.DataMgr.GetInterFaceText(9320u + (uint)Global.HERO.ObjectState.PVPState);
     }
 
+    /// <summary>A tap on the PvP mode asks for the other mode; the label follows the answer (UpdatePkMode).</summary>
+    public void OnPkModeBtn()
+    {
+        if (Global.HERO == null)
+            return;
+        Global.NetworkMgr.ReqChangePvpState(Global.HERO.ObjectState.PVPState == EOBJECT_PVPSTATE.PEACE ? EOBJECT_PVPSTATE.PVP : EOBJECT_PVPSTATE.PEACE);
+    }
+
     /// <summary>Shows the server event mark while a server event runs.</summary>
     public void UpdateServerEvent(bool bVisible)
     {
