@@ -50,7 +50,7 @@ public class CLeftQuestWindow : CWindow
         foreach (CQuest quest in Global.QuestMgr.GetQuestList(EQUEST_TYPE.EQUEST_TYPE_MAIN))
         {
             ids.Add(quest.m_QuestID);
-            states.Add(quest.State == EQUEST_STATE.QUEST_STATE_COMPLETE ? IGlobal.DataMgr.GetInterFaceText(QuestCompleteTextId) : string.Empty);
+            states.Add(IGlobal.DataMgr.GetInterFaceText(quest.State == EQUEST_STATE.QUEST_STATE_COMPLETE ? QuestCompleteTextId : QuestDoingTextId));
         }
         if (ids.Count == 0)
         {
@@ -90,8 +90,9 @@ public class CLeftQuestWindow : CWindow
         }
     }
 
-    /// <summary>Interface text shown on a finished quest (the reward waits) and on a quest to receive.</summary>
+    /// <summary>Interface text shown on a finished quest (the reward waits), on a quest in progress and on a quest to receive.</summary>
     public const uint QuestCompleteTextId = (uint)ETEXT_ID.LEFT_QUEST_COMPLETE;
+    public const uint QuestDoingTextId = (uint)ETEXT_ID.LEFT_QUEST_DOING;
     public const uint QuestRecvTextId = (uint)ETEXT_ID.LEFT_QUEST_RECV;
 
     CLeftQuestCell FindCell(ushort QuestId)

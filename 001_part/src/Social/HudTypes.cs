@@ -17,6 +17,7 @@ public enum ETEXT_ID : uint
     VEHICLE_OFF_TXT = 7311,             // dismount
     LEFT_QUEST_COMPLETE = 7312,         // left quest cell: the reward waits
     LEFT_QUEST_RECV = 7313,             // left quest cell: the quest waits to be received
+    LEFT_QUEST_DOING = 6104,            // left quest cell: the quest is in progress
 }
 
 /// <summary>NPC function types (SNpcFunc.FuncId).</summary>
