@@ -942,7 +942,7 @@ public class CGameOptionWindow : CWindow
 	{
 		// The slider is rounded to two decimals and kept within 10 to 99 percent. For example,
 		// 0.05 becomes 10 and 1.0 becomes 99.
-		int nValue = (int)(System.Math.Round(m_AutoBattle.value, 2) * 100.0f);
+		int nValue = Mathf.RoundToInt(m_AutoBattle.value * 100.0f);
 
 		if (nValue < 10)
 			nValue = 10;
@@ -996,7 +996,7 @@ public class CGameOptionWindow : CWindow
 	{
 		// Each arrow press moves the value by one percent. The left arrow stops at 10 and the
 		// right arrow stops at 99, the same limits as the slider.
-		int nValue = (int)(System.Math.Round(m_AutoBattle.value, 2) * 100.0f);
+		int nValue = Mathf.RoundToInt(m_AutoBattle.value * 100.0f);
 
 		--nValue;
 		if (nValue < 10)
@@ -1014,7 +1014,7 @@ public class CGameOptionWindow : CWindow
 	//-------------------------------------------
 	public void OnAutoPotionRightArrow()
 	{
-		int nValue = (int)(System.Math.Round(m_AutoBattle.value, 2) * 100.0f);
+		int nValue = Mathf.RoundToInt(m_AutoBattle.value * 100.0f);
 
 		++nValue;
 		if (nValue > 99)

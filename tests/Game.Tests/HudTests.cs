@@ -141,6 +141,29 @@ public class HudTests
     }
 
     [Fact]
+    public void ThePotionLineArrowsMoveItOnePercentEachWay()
+    {
+        Scene();
+        World.Hero();
+        try
+        {
+            CGameOptionWindow Option = Global.WindowMgr.GetDynamicWindow<CGameOptionWindow>(EWINDOW_ID.GameOptionWindow);
+            Assert.Equal(string.Format(IGlobal.DataMgr.GetInterFaceText(12007), 30), Option.m_AutoBattleText.text);
+            Assert.True(EngineHost.Click("GameOptionWindow/m_TabGameOption/m_AutoPotionLeftBtn"));
+            Assert.Equal(string.Format(IGlobal.DataMgr.GetInterFaceText(12007), 29), Option.m_AutoBattleText.text);
+            Assert.Equal(0.29f, Global.GameMgr.m_GameConfig.m_CharacterOption.m_AutoBattlePotionPercent);
+            Assert.True(EngineHost.Click("GameOptionWindow/m_TabGameOption/m_AutoPotionRightBtn"));
+            Assert.True(EngineHost.Click("GameOptionWindow/m_TabGameOption/m_AutoPotionRightBtn"));
+            Assert.Equal(string.Format(IGlobal.DataMgr.GetInterFaceText(12007), 31), Option.m_AutoBattleText.text);
+            Assert.Equal("31%", Option.m_AutoBattle.text);
+        }
+        finally
+        {
+            PlayerPrefs.DeleteAll();
+        }
+    }
+
+    [Fact]
     public void TheFieldEntryStartsTheGuideWhichALevelUpChecksAndItsStartQuestBegins()
     {
         Scene();
