@@ -141,6 +141,29 @@ public class HudTests
     }
 
     [Fact]
+    public void ThePotionLineArrowsMoveItOnePercentEachWay()
+    {
+        Scene();
+        World.Hero();
+        try
+        {
+            CGameOptionWindow Option = Global.WindowMgr.GetDynamicWindow<CGameOptionWindow>(EWINDOW_ID.GameOptionWindow);
+            Assert.Equal(string.Format(IGlobal.DataMgr.GetInterFaceText(12007), 30), Option.m_AutoBattleText.text);
+            Assert.True(EngineHost.Click("GameOptionWindow/m_TabGameOption/m_AutoPotionLeftBtn"));
+            Assert.Equal(string.Format(IGlobal.DataMgr.GetInterFaceText(12007), 29), Option.m_AutoBattleText.text);
+            Assert.Equal(0.29f, Global.GameMgr.m_GameConfig.m_CharacterOption.m_AutoBattlePotionPercent);
+            Assert.True(EngineHost.Click("GameOptionWindow/m_TabGameOption/m_AutoPotionRightBtn"));
+            Assert.True(EngineHost.Click("GameOptionWindow/m_TabGameOption/m_AutoPotionRightBtn"));
+            Assert.Equal(string.Format(IGlobal.DataMgr.GetInterFaceText(12007), 31), Option.m_AutoBattleText.text);
+            Assert.Equal("31%", Option.m_AutoBattle.text);
+        }
+        finally
+        {
+            PlayerPrefs.DeleteAll();
+        }
+    }
+
+    [Fact]
     public void TheFieldEntryStartsTheGuideWhichALevelUpChecksAndItsStartQuestBegins()
     {
         Scene();
@@ -347,6 +370,35 @@ public class HudTests
             Chat.m_ChatInput.Submit();
             Assert.True(ServerTests.Wait(() => EngineHost.Dump(true).Contains("Not found.")));
             Assert.Equal("[To Pal] psst", Chat.m_BigChatLabel.text);
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void ATapOnThePvpModeAsksForTheOtherModeAndAnotherPlayerSeesIt()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            const string LABEL = "WindowRoot/m_BaseUIRoot/WINDOW_HERO_STATE/m_PkModeLabel";
+            CHeroStateWindow Win = Global.WindowMgr.GetActiveWindow<CHeroStateWindow>(EWINDOW_ID.WINDOW_HERO_STATE);
+            Assert.Equal(IGlobal.DataMgr.GetInterFaceText(9320), Win.m_PkModeLabel.text);
+            using (GameServer.Bot B = GameServer.Bot.Enter(S.TcpPort, "bot-duelist", "Duelist"))
+            {
+                Assert.True(EngineHost.Click(LABEL));
+                SYN_CHANGEPVPSTATE Seen = B.Expect<SYN_CHANGEPVPSTATE>(EPAKCETCMD.SYN_CHANGE_PVPSTATE);
+                Assert.Equal((Global.HERO.ObjectIdentity.m_Id, (byte)EOBJECT_PVPSTATE.PVP), (Seen.Id, Seen.PvpState));
+                Assert.True(ServerTests.Wait(() => Win.m_PkModeLabel.text == IGlobal.DataMgr.GetInterFaceText(9321)));
+
+                // the other player's change reaches its character in the hero's world
+                B.Send(new REQ_CHANGEPVPSTATE() { Header = new USERPACKET_HEADER(EPAKCETCMD.REQ_CHANGE_PVPSTATE), PvpState = (byte)EOBJECT_PVPSTATE.PVP });
+                Assert.True(ServerTests.Wait(() => Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, B.Character.Id).ObjectState.PVPState == EOBJECT_PVPSTATE.PVP));
+
+                // a second tap goes back to peace
+                Assert.True(EngineHost.Click(LABEL));
+                Assert.Equal((byte)EOBJECT_PVPSTATE.PEACE, B.Expect<SYN_CHANGEPVPSTATE>(EPAKCETCMD.SYN_CHANGE_PVPSTATE).PvpState);
+                Assert.True(ServerTests.Wait(() => Win.m_PkModeLabel.text == IGlobal.DataMgr.GetInterFaceText(9320)));
+            }
         }
         finally { S.Stop(); }
     }
