@@ -1777,9 +1777,11 @@ public class CWindowManager : IMark {
 
 	public void AnsEnterMap()
 	{
-		ShowBaseWindow();
-		// The bottom bar shows the hero's quick slots (skills, potions).
+		// The bottom bar shows the hero's quick slots (skills, potions), bound before it shows: its
+		// showing checks the potions once, so the low-potion notice it opens stands.
+		GetDynamicWindow<CWindow>(EWINDOW_ID.EWINDOW_9, false);
 		Global.SlotMgr.UpdateSkillUI();
+		ShowBaseWindow();
         if(Global.MiniMap != null)
         {
             // the minimap, and the right-top buttons with it, follow the saved option on every field

@@ -490,4 +490,22 @@ public class ContentTests
         Assert.False(Win.m_Grid.gameObject.activeInHierarchy);
         Assert.True(Win.m_FaceBookFriendGrid.gameObject.activeInHierarchy);
     }
+
+    [Fact]
+    public void TheMatchingButtonOpensTheDungeonPageWithTheWaitedDungeonChosen()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            // the Captain's Trial (dungeon 2, a NORMAL kind) waits for a second player
+            Assert.True(Global.NetworkMgr.ReqIndunEnter(2));
+            Assert.True(ServerTests.Wait(() => Global.InDungeonMgr.IsMatching));
+            Assert.True(EngineHost.Click("WindowRoot/m_BaseUIRoot/EWINDOW_8/m_DungeonMatchingBtn"));
+            CDungeonEnterWindow Win = Global.WindowMgr.GetActiveWindow<CDungeonEnterWindow>(EWINDOW_ID.WINDOW_DUNGEON_ENTER);
+            Assert.True(Win != null && Win.IsActive());
+            Assert.True(Win.m_Tabs[(int)CDungeonEnterWindow.ETAB.NORMAL].value);
+            Assert.Equal("Captain's Trial", Win.m_NameLabel.text);
+        }
+        finally { S.Stop(); }
+    }
 }

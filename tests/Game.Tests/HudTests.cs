@@ -402,4 +402,18 @@ public class HudTests
         }
         finally { S.Stop(); }
     }
+
+    [Fact]
+    public void ANewCharactersFewPotionsShowTheLowPotionNoticeAtFieldEntry()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            // 5 Healing Potions on the HP slot, under the notice count of 11: the notice shows by itself, the alarm icon with it
+            CBottomWindow Bottom = Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.WINDOW_BOTTOM);
+            Assert.True(Bottom.m_PotionNotice.activeSelf);
+            Assert.True(Bottom.m_PotionAlarm.activeSelf);
+        }
+        finally { S.Stop(); }
+    }
 }

@@ -125,10 +125,10 @@ public enum EINDUN_TYPE : ushort
     HARD,
     CHAOS,
     CHALLENGE_NORMAL,           // challenge dungeons (PriceType TYPE_TIME: the timed tab)
-    INDUN_MAPOPEN_NORMAL,       // field-opened dungeons of each difficulty
-    INDUN_MAPOPEN_HARD,
-    INDUN_MAPOPEN_CHAOS,
-    GODRUNE,
+    INDUN_MAPOPEN_NORMAL = NORMAL,  // field-opened dungeons of each difficulty: the same kinds as NORMAL, HARD, CHAOS
+    INDUN_MAPOPEN_HARD = HARD,
+    INDUN_MAPOPEN_CHAOS = CHAOS,
+    GODRUNE = 8,
     SOLORAID,
     TEAMRAID,
     WORLD_BOSS,
