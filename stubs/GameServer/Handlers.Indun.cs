@@ -12,10 +12,11 @@ namespace GameServer
     /// <summary>A character's dungeon and matching state on the stand-in.</summary>
     public class IndunPlay
     {
-        /// <summary>The dungeon the character is in (0: none), its field and when it went in.</summary>
+        /// <summary>The dungeon the character is in (0: none), its field, the field and position it went in from, and when it went in.</summary>
         public ushort IndunId;
         public ushort FieldId;
         public ushort ReturnFieldId;
+        public float ReturnX, ReturnY;
         public DateTime Since;
         /// <summary>The monsters killed towards the dungeon's goal, and when it was cleared (default: not yet).</summary>
         public uint Kills;
@@ -339,6 +340,7 @@ namespace GameServer
             Pl.IndunId = IndunId;
             Pl.FieldId = (ushort)Table.Num(State.IndunFields.Find("IndunId", IndunId), "FieldId", IndunId);
             Pl.ReturnFieldId = Ch.FieldId;
+            Pl.ReturnX = Ch.PosX; Pl.ReturnY = Ch.PosY;
             Pl.Since = DateTime.UtcNow;
             Pl.Kills = 0;
             Pl.ClearedAt = default(DateTime);
@@ -368,7 +370,7 @@ namespace GameServer
             CloseIndun(C, Pl);
         }
 
-        /// <summary>The character's dungeon (an arena fight with it) closes: the run counts, the dungeon's field sees it go and the client goes back (SYN_INDUNSTATE CLOSE).</summary>
+        /// <summary>The character's dungeon (an arena fight with it) closes: the run counts, the dungeon's field sees it go, it stands where it went in and the client goes back (SYN_INDUNSTATE CLOSE).</summary>
         void CloseIndun(Connection C, IndunPlay Pl)
         {
             Character Ch = C.Character;
@@ -383,7 +385,7 @@ namespace GameServer
             Pl.IndunId = 0;
             Pl.FieldId = 0;
             LeaveMap(C);
-            Ch.FieldId = Pl.ReturnFieldId == 0 ? Ch.FieldId : Pl.ReturnFieldId;
+            if (Pl.ReturnFieldId != 0) { Ch.FieldId = Pl.ReturnFieldId; Ch.PosX = Pl.ReturnX; Ch.PosY = Pl.ReturnY; }
             Send(C, new SYN_INDUNSTATE { Header = H(EPAKCETCMD.SYN_INDUNSTATE), IndunId = Id, State = 4 /* EINDUN_STATE.CLOSE */, Time = 0f });
         }
 

@@ -10,7 +10,8 @@ namespace GameServer
     public partial class Server
     {
         public const ushort MARKET_MAX_ITEMS = 10;
-        public const uint MARKET_REG_SECONDS = 24 * 3600;
+        /// <summary>How long a listing is on sale (the console program's GAME_SERVER_MARKET_SECONDS); after it the seller takes it back.</summary>
+        public uint MarketRegSeconds = 24 * 3600;
         public const int MARKET_PAGE = 20;
         /// <summary>A listing is priced in its item's SItemMarket PriceId (gold when the item has no row).</summary>
         ushort PriceType(Listing L)
@@ -43,19 +44,19 @@ namespace GameServer
 
         MARKETITEM_INFO MarketInfo(Listing L)
         {
-            double Left = MARKET_REG_SECONDS - (DateTime.UtcNow - L.RegDt).TotalSeconds;
+            double Left = MarketRegSeconds - (DateTime.UtcNow - L.RegDt).TotalSeconds;
             return new MARKETITEM_INFO
             {
                 Idx = L.Idx, CharacterIdx = L.BuyerIdx, ItemId = L.Item.ItemId, Amount = L.Item.Amount, Enhanced = L.Item.Enhanced,
                 Lev = L.Item.Lev, PriceId = (byte)PriceType(L), Price = (int)L.Price, RegDt = Date(L.RegDt),
-                LeftTime = L.State == 0 ? (uint)Math.Max(0, Left) : 0
+                LeftTime = L.State == 0 ? (int)Math.Floor(Left) : 0
             };
         }
 
         void ItemMarket(Connection C, byte[] P)
         {
             Character Ch = C.Character;
-            ANS_ITEMMARKET Ans = new ANS_ITEMMARKET { MaxItemCount = MARKET_MAX_ITEMS, RegTime = MARKET_REG_SECONDS };
+            ANS_ITEMMARKET Ans = new ANS_ITEMMARKET { MaxItemCount = MARKET_MAX_ITEMS, RegTime = (MarketRegSeconds + 59) / 60 };
             if (Ch == null)
             {
                 Ans.Header = H(EPAKCETCMD.ANS_ITEMMARKET, ERR_FAIL);

@@ -336,8 +336,8 @@ namespace GameServer
         /// <summary>
         /// Console program. Arguments: [tcpPort [httpPort [dataDir]]]; settings GAME_SERVER_PORT,
         /// GAME_SERVER_HTTP_PORT, GAME_SERVER_DATA, GAME_SERVER_SESSION_PORT, GAME_SERVER_PATCH_DIR
-        /// (defaults 10100, a free port, ./data, a free port for channel 1's session server, a temp folder removed at exit) and
-        /// GAME_SERVER_LOG=0 to keep the request log off the console.
+        /// (defaults 10100, a free port, ./data, a free port for channel 1's session server, a temp folder removed at exit),
+        /// GAME_SERVER_MARKET_SECONDS (a market listing's time, default 86400) and GAME_SERVER_LOG=0 to keep the request log off the console.
         /// </summary>
         public static int Main(string[] args)
         {
@@ -347,6 +347,7 @@ namespace GameServer
             int Session = ArgOrEnv(new string[0], 0, "GAME_SERVER_SESSION_PORT", 0);
             Server S = Start(Tcp, Http, Path.GetFullPath(Data), Session, Environment.GetEnvironmentVariable("GAME_SERVER_PATCH_DIR"));
             S.LogToConsole = Environment.GetEnvironmentVariable("GAME_SERVER_LOG") != "0";
+            S.MarketRegSeconds = (uint)ArgOrEnv(new string[0], 0, "GAME_SERVER_MARKET_SECONDS", 24 * 3600);
             Console.WriteLine("game server stand-in: entry 127.0.0.1:" + S.TcpPort + ", session (per channel) 127.0.0.1:" + string.Join(", ", S.ChannelPorts.Values) + ", patch http://127.0.0.1:" + S.HttpPort + "/");
             Console.WriteLine("GAME_HOST_MAP=" + S.HostMap);
             Console.WriteLine("GAME_SERVER=127.0.0.1:" + S.TcpPort);

@@ -108,7 +108,7 @@ public class ServerTests
             GameObject.Find(CREATE + "m_NameInput").GetComponent<UIInput>().value = "Maker";
             EngineHost.Click(CREATE + "m_CreateBtn");
             Assert.True(Wait(() => GameObject.Find(MSGBOX + "m_OkButton") != null));
-            Assert.Equal("The character could not be created; the name may already be in use. (-5)", Text(MSGBOX + "m_TextLabel"));
+            Assert.Equal("The character could not be created. (-5)", Text(MSGBOX + "m_TextLabel"));
             EngineHost.Click(MSGBOX + "m_OkButton");
             Create("Boss");
             Assert.Contains("founded", S.Command("guild Boss Bosses"));
@@ -259,6 +259,28 @@ public class ServerTests
                 B.EnterDungeonMap(1);   // the wolf den
                 Assert.True(Wait(() => Global.ObjectMgr.GetObject(EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, B.Character.Id) == null));
             }
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
+    public void AHeroLeavingTheWolfDenStandsInTownWhereItWentIn()
+    {
+        GameServer.Server S = World_();
+        try
+        {
+            Vector3 Near = new Vector3(28f, 0f, 26f);
+            Global.HERO.MoveToPosition(Near);
+            Assert.True(Wait(() => Vector3.Distance(Global.HERO.Unit.GetPathFinderPos(), Near) < 0.1f && !Global.HERO.IsMove()));
+            Assert.True(Global.NetworkMgr.ReqIndunEnter(1));    // the wolf den: the hero stands at its start (30, 30)
+            Assert.True(Wait(() => Global.InDungeonMgr.IsInDun && Global.HERO != null && Global.SceneMgr.CurrentFieldID == 2001));
+            EngineHost.RunFrames(10);
+            // left from the back key
+            EngineHost.InjectKey(KeyCode.Escape);
+            Assert.True(Wait(() => EngineHost.Click(MSGBOX + "m_YesButton")));
+            Assert.True(Wait(() => !Global.InDungeonMgr.IsInDun && Global.HERO != null && Global.SceneMgr.CurrentFieldID == 1000 && Global.SceneMgr.IsGameScene()));
+            EngineHost.RunFrames(5);
+            Assert.True(Vector3.Distance(Global.HERO.Unit.GetPathFinderPos(), Near) < 0.1f, Global.HERO.Unit.GetPathFinderPos().ToString());
         }
         finally { S.Stop(); }
     }

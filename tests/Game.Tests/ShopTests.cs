@@ -80,6 +80,38 @@ public class ShopTests
     }
 
     [Fact]
+    public void AMarketListingLeftUnsoldPastItsTimeShowsExpiredAndIsTakenBackIntoTheBag()
+    {
+        const string M = SYS + "ITEM_MARKET/";
+        GameServer.Server S = Menu("Btns/ItemMarketButton");
+        try
+        {
+            Assert.Equal(24u * 60, Global.ItemMarketMgr.RegTime);   // minutes
+            lock (S.Lock) S.MarketRegSeconds = 1;
+            Click(M + "m_Tab[1]");
+            uint Swords = Global.ItemMgr.GetItemCount_Inven(1);
+            Click(SYS + "EWID_INVENTORY/m_IconRoot/ItemIcon2D");
+            GameObject.Find(M + "m_ToolTip/m_PirceAddInput").GetComponent<UIInput>().value = "500";
+            Click(M + "m_ToolTip/m_Ok");
+            Click(POP + "MsgBox/m_OkButton");
+            Assert.True(Wait(() => Text(M + "m_Sell/m_SellGrid/Cell0/m_Btn") == "Cancel"));
+            Assert.Equal(Swords - 1, Global.ItemMgr.GetItemCount_Inven(1));
+
+            // its second over, the sell tab asked again shows it expired; taken back, it is in the bag again
+            System.Threading.Thread.Sleep(1100);
+            Click(M + "m_Tab[0]");
+            Click(M + "m_Tab[1]");
+            Assert.True(Wait(() => Text(M + "m_Sell/m_SellGrid/Cell0/m_Btn") == "Take back"));
+            Click(M + "m_Sell/m_SellGrid/Cell0/m_Btn");
+            Assert.Equal("Iron Sword: take it back from the market?", Text(POP + "MsgBox/m_TextLabel"));
+            Click(POP + "MsgBox/m_YesButton");
+            Assert.True(Wait(() => Global.ItemMgr.GetItemCount_Inven(1) == Swords));
+            lock (S.Lock) Assert.Empty(S.State.Market);
+        }
+        finally { S.Stop(); }
+    }
+
+    [Fact]
     public void TheCashShopListsAfterItsTabDataAndBuysByPriceKind()
     {
         const string G = SYS + "SHOP/m_ScrollObj/m_Grid/";

@@ -21,7 +21,8 @@ namespace PacketDataDef
 
   /// <summary>
   /// A listing of the item market: Idx is the listing, CharacterIdx its seller, Price in the
-  /// currency PriceId; the item's enhancement, reforge (Lev, Exp), polishing Ability and option count.
+  /// currency PriceId; the item's enhancement, reforge (Lev, Exp), polishing Ability and option count;
+  /// LeftTime the seconds its sale has left (below 0: its time is over, the seller takes it back).
   /// </summary>
   [StructLayout(LayoutKind.Sequential, Pack = 1)]
   public struct MARKETITEM_INFO
@@ -38,7 +39,7 @@ namespace PacketDataDef
     public Byte PriceId;
     public Int32 Price;
     public DATETIME_INFO RegDt;
-    public UInt32 LeftTime;
+    public Int32 LeftTime;
   }
 
   /// <summary>A past sale or purchase of the hero in the market; State tells which and whether it was collected.</summary>

@@ -479,7 +479,7 @@ namespace PacketDef
   //==================================================================================
   // market
   //==================================================================================
-  /// <summary>ANS_ITEMMARKET: the hero's listings (ItemCount of MaxItemCount, SoldCount sold) and its register time.</summary>
+  /// <summary>ANS_ITEMMARKET: the hero's listings (ItemCount of MaxItemCount, SoldCount sold) and a listing's time in minutes.</summary>
   [StructLayout(LayoutKind.Sequential, Pack = 1)]
   public struct ANS_ITEMMARKET
   {
