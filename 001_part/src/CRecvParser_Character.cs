@@ -86,8 +86,8 @@ public class CRecvParser_Character
 		{
 			string text = string.Format("{0} ({1})", IGlobal.DataMgr.GetInterFaceText(102u), IGlobal.DataMgr.GetErrorText(anS_DELETECHARACTER.Header.Rtn));
 			Global.WindowMgr.CreateMsgBox(text, EMSG_BOX_STYLE.EMSG_BOX_STYLE_OK, null, null);
-			// On failure the selection is rolled back to the previously selected character,
-			// because the UI may already have moved the selection.
+			// On failure the selection is rolled back to the character the delete was asked for
+			// (CSelectWindow.OnDeleteBtnClick), because the UI may already have moved the selection.
 			Global.SelectMgr.RevertSelectCharacterIdx();
 			return true;
 		}

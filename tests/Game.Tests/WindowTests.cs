@@ -454,4 +454,36 @@ public class WindowTests
             PlayerPrefs.DeleteAll();
         }
     }
+
+    [Fact]
+    public void AfterARefusedDeleteStartEntersTheCharacterTheSelectWindowShows()
+    {
+        const string SELECT = "WindowRoot/m_SystemUIRoot/ID_SELECT_WINDOW/", MSGBOX = "PopUpRoot/m_PopUpUI/MsgBox/";
+        GameServer.Server S = ServerTests.Boot();
+        try
+        {
+            ServerTests.SignIn();
+            ServerTests.EnterServer();
+            ServerTests.Create("Alpha");
+            EngineHost.Click(SELECT + "m_CreateBtn");
+            ServerTests.Create("Gamma");
+            Assert.True(ServerTests.Wait(() => GameObject.Find(SELECT + "m_Grid/Character1") != null));
+            Assert.Contains("founded", S.Command("guild Gamma Wolves"));
+
+            // Alpha, then Gamma; Gamma's delete is refused (a guild's master)
+            EngineHost.Click(SELECT + "m_Grid/Character0");
+            EngineHost.Click(SELECT + "m_Grid/Character1");
+            EngineHost.Click(SELECT + "m_DeleteBtn");
+            Assert.True(ServerTests.Wait(() => GameObject.Find(MSGBOX + "m_YesButton") != null));
+            EngineHost.Click(MSGBOX + "m_YesButton");
+            Assert.True(ServerTests.Wait(() => GameObject.Find(MSGBOX + "m_OkButton") != null));
+            EngineHost.Click(MSGBOX + "m_OkButton");
+            Assert.Equal("Gamma", ServerTests.Text(SELECT + "m_NameLabel"));
+
+            EngineHost.Click(SELECT + "m_StartBtn");
+            Assert.True(ServerTests.Wait(() => Global.HERO != null && Global.SceneMgr.IsGameScene()));
+            Assert.Equal("Gamma", Global.HERO.ObjectIdentity.m_Name);
+        }
+        finally { S.Stop(); }
+    }
 }

@@ -150,6 +150,7 @@ public class CSelectWindow : CWindow
             if (!bResult)
                 return;
             Global.WindowMgr.WaitingWindow.Play(true, true);
+            Global.SelectMgr.SelectCharacterIdx(Idx);   // kept as the previous selection: a refused delete rolls back to it
             Global.NetworkMgr.ReqDeleteCharacter(Idx);
         });
     }
