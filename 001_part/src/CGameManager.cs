@@ -967,6 +967,10 @@ public class CGameManager : MonoBehaviour
         }
 
         Global.WindowMgr.HideWindowAll( null );
+        // the NPC talk window's id is above HideWindowAll's scan (below EWINDOW_100)
+        CNpcWindow Npc = Global.WindowMgr.GetActiveWindow<CNpcWindow>( EWINDOW_ID.WINDOW_NPC );
+        if( Npc != null )
+            Npc.Close();
         Global.WindowMgr.DestroyBaseWindow();
         
         Global.ChatMgr.DeleteBookmarkUserList();
