@@ -42,9 +42,12 @@ namespace GameServer
             return new DATETIME_INFO { Year = (ushort)T.Year, Month = (byte)T.Month, Day = (byte)T.Day, Hour = (byte)T.Hour, Min = (byte)T.Minute, Sec = (byte)T.Second };
         }
 
+        /// <summary>The seconds a listing's sale has left (below 0: its time is over, it is no longer for sale).</summary>
+        double LeftSeconds(Listing L) { return MarketRegSeconds - (DateTime.UtcNow - L.RegDt).TotalSeconds; }
+
         MARKETITEM_INFO MarketInfo(Listing L)
         {
-            double Left = MarketRegSeconds - (DateTime.UtcNow - L.RegDt).TotalSeconds;
+            double Left = LeftSeconds(L);
             return new MARKETITEM_INFO
             {
                 Idx = L.Idx, CharacterIdx = L.BuyerIdx, ItemId = L.Item.ItemId, Amount = L.Item.Amount, Enhanced = L.Item.Enhanced,
@@ -91,7 +94,7 @@ namespace GameServer
                     {
                         if (M.SellerIdx == Ch.Idx && M.State < 2) L.Add(MarketInfo(M));
                     }
-                    else if (M.State == 0 && M.Item.ItemId == Req.ItemId && (Req.Lev == 0 || M.Item.Lev == Req.Lev) && (Req.Enhanced == 0 || M.Item.Enhanced == Req.Enhanced))
+                    else if (M.State == 0 && LeftSeconds(M) >= 0 && M.Item.ItemId == Req.ItemId && (Req.Lev == 0 || M.Item.Lev == Req.Lev) && (Req.Enhanced == 0 || M.Item.Enhanced == Req.Enhanced))
                         L.Add(MarketInfo(M));
                 }
             }
@@ -126,7 +129,7 @@ namespace GameServer
             Character Ch = C.Character;
             Listing L;
             short Rtn = 0;
-            if (Ch == null || !State.Market.TryGetValue(Req.Idx, out L) || L.State != 0) { Rtn = ERR_NOT_FOUND; L = null; }
+            if (Ch == null || !State.Market.TryGetValue(Req.Idx, out L) || L.State != 0 || LeftSeconds(L) < 0) { Rtn = ERR_NOT_FOUND; L = null; }
             else if (L.SellerIdx == Ch.Idx) Rtn = ERR_FAIL;
             else if (Ch.Point(PriceType(L)) < L.Price) Rtn = ERR_NOT_ENOUGH;
             else if (State.FreeSlot(Ch) == 0) Rtn = ERR_FULL;
