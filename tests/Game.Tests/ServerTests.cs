@@ -275,7 +275,9 @@ public class ServerTests
             Assert.True(Global.NetworkMgr.ReqIndunEnter(1));    // the wolf den: the hero stands at its start (30, 30)
             Assert.True(Wait(() => Global.InDungeonMgr.IsInDun && Global.HERO != null && Global.SceneMgr.CurrentFieldID == 2001));
             EngineHost.RunFrames(10);
-            // left from the back key
+            // left from the back key, once the new character's low-potion notice (the first back key's) has closed
+            CBottomWindow Bar = Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.EWINDOW_9);
+            Assert.True(Wait(() => !Bar.m_PotionNotice.activeSelf));
             EngineHost.InjectKey(KeyCode.Escape);
             Assert.True(Wait(() => EngineHost.Click(MSGBOX + "m_YesButton")));
             Assert.True(Wait(() => !Global.InDungeonMgr.IsInDun && Global.HERO != null && Global.SceneMgr.CurrentFieldID == 1000 && Global.SceneMgr.IsGameScene()));
