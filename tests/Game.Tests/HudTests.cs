@@ -406,14 +406,9 @@ public class HudTests
     [Fact]
     public void ANewCharactersFewPotionsShowTheLowPotionNoticeAtFieldEntry()
     {
-        GameServer.Server S = ServerTests.Boot();
+        GameServer.Server S = ServerTests.StartHero();
         try
         {
-            ServerTests.SignIn();
-            ServerTests.EnterServer();
-            ServerTests.Create("Hero");
-            EngineHost.Click("WindowRoot/m_SystemUIRoot/ID_SELECT_WINDOW/m_Grid/Character0");
-            EngineHost.Click("WindowRoot/m_SystemUIRoot/ID_SELECT_WINDOW/m_StartBtn");
             // 5 Healing Potions on the HP slot, under the notice count of 11: at entry (before the notice's time is up) it shows by itself, the alarm icon with it
             CBottomWindow Bottom = null;
             Assert.True(ServerTests.Wait(() => (Bottom = Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.WINDOW_BOTTOM)) != null && Bottom.IsActive()));

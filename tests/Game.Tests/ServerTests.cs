@@ -54,7 +54,8 @@ public class ServerTests
     }
 
     /// <summary>Logs in, makes a character and enters the map through the windows.</summary>
-    internal static GameServer.Server World_()
+    /// <summary>A new character, Hero, started from the select window (the field is still on its way).</summary>
+    internal static GameServer.Server StartHero()
     {
         GameServer.Server S = Boot();
         SignIn();
@@ -62,6 +63,12 @@ public class ServerTests
         Create("Hero");
         EngineHost.Click(SELECT + "m_Grid/Character0");
         EngineHost.Click(SELECT + "m_StartBtn");
+        return S;
+    }
+
+    internal static GameServer.Server World_()
+    {
+        GameServer.Server S = StartHero();
         // in the field, the loading window closed
         Assert.True(Wait(() => Global.HERO != null && Global.SceneMgr.IsGameScene() && GameObject.Find("WindowRoot/m_MainUIRoot/EWINDOW_14") == null));
         // the event list (its arena opens) asks for the PvP matching state under the dungeon lock: settled once answered
