@@ -370,7 +370,7 @@ namespace GameServer
             CloseIndun(C, Pl);
         }
 
-        /// <summary>The character's dungeon (an arena fight with it) closes: the run counts, the dungeon's field sees it go, it stands where it went in and the client goes back (SYN_INDUNSTATE CLOSE).</summary>
+        /// <summary>The character's dungeon (an arena fight with it) closes: the run counts, one who fell there is revived first, the dungeon's field sees it go, it stands where it went in and the client goes back (SYN_INDUNSTATE CLOSE).</summary>
         void CloseIndun(Connection C, IndunPlay Pl)
         {
             Character Ch = C.Character;
@@ -384,6 +384,8 @@ namespace GameServer
             if (!Pl.BestTime.TryGetValue(Id, out Best) || Took < Best) Pl.BestTime[Id] = Took;
             Pl.IndunId = 0;
             Pl.FieldId = 0;
+            // one who fell (in PvP, the guild war, the siege or the battle the client leaves a death to the server) is revived where it fell before it goes
+            if (Ch.Hp <= 0) { Log(Ch.Name + " revives on leaving: field " + Ch.FieldId + " at " + Ch.PosX + "," + Ch.PosY); SendRevive(C); }
             LeaveMap(C);
             if (Pl.ReturnFieldId != 0) { Ch.FieldId = Pl.ReturnFieldId; Ch.PosX = Pl.ReturnX; Ch.PosY = Pl.ReturnY; }
             Send(C, new SYN_INDUNSTATE { Header = H(EPAKCETCMD.SYN_INDUNSTATE), IndunId = Id, State = 4 /* EINDUN_STATE.CLOSE */, Time = 0f });

@@ -261,13 +261,20 @@ namespace GameServer
                 Ch.FieldId = Character.TOWN_FIELD;
             }
             if (bTown) { Ch.PosX = Character.START_X; Ch.PosY = Character.START_Y; }
-            Ch.Hp = Ch.MaxHp; Ch.Mp = Ch.MaxMp;
             Log(Ch.Name + " revives " + (bTown ? "in town" : "here") + ": field " + Ch.FieldId + " at " + Ch.PosX + "," + Ch.PosY);
+            SendRevive(C);
+            if (bTown && bDungeon)
+                CloseIndun(C, Pl);
+        }
+
+        /// <summary>The character is back with full HP and MP where it stands: the client hears it (ANS_REVIVE, its HP pushed as any HP change) and so does the map.</summary>
+        void SendRevive(Connection C)
+        {
+            Character Ch = C.Character;
+            Ch.Hp = Ch.MaxHp; Ch.Mp = Ch.MaxMp;
             Send(C, new ANS_REVIVE { Header = H(EPAKCETCMD.ANS_REVIVE), FieldId = Ch.FieldId, PosX = Ch.PosX, PosY = Ch.PosY, CurHp = Ch.Hp, CurMp = Ch.Mp });
             Send(C, new SYN_CHARACTERHP { Header = H(EPAKCETCMD.SYN_UPDATE_CHARACTER_HP), Id = Ch.Id, CurHp = Ch.Hp, MaxHp = Ch.MaxHp });
             if (C.InMap) SendToMap(C, Pack(new SYN_REVIVE { Header = H(EPAKCETCMD.SYN_REVIVE), Id = Ch.Id, PosX = Ch.PosX, PosY = Ch.PosY, CurHp = Ch.Hp, CurMp = Ch.Mp }), false);
-            if (bTown && bDungeon)
-                CloseIndun(C, Pl);
         }
 
         /// <summary>REQ_VIEWCHARACTERINFO: another character's card and worn items (bCharacter 0: no such character).</summary>

@@ -231,46 +231,81 @@ public class GroupTests
         finally { S.Stop(); }
     }
 
-    [Fact]
-    public void AHeroFallenInPvPWatchesTheOneStillFightingUntilRevived()
+    /// <summary>The hero and a duelist go into the duel grounds, the duelist's skills bring the hero down, then Then runs.</summary>
+    static void DownedInTheDuel(Action<GameServer.Bot> Then)
     {
         GameServer.Server S = ServerTests.World_();
         try
         {
             using (GameServer.Bot B = GameServer.Bot.Enter(S.TcpPort, "bot-duel", "Duelist"))
             {
-                // both are matched for the duel grounds and go in
-                Assert.True(Global.NetworkMgr.ReqIndunEnter(DUEL));
-                Assert.Equal(1, B.EnterIndun(DUEL).bMatching);
-                Assert.True(Wait(() => Global.WindowMgr.GetActiveWindow<CDungeonReadyWindow>(EWINDOW_ID.LOGINDUNGEON) != null));
-                B.Ready(true);
-                Global.WindowMgr.GetActiveWindow<CDungeonReadyWindow>(EWINDOW_ID.LOGINDUNGEON).OnBtnReady();
-                SYN_MATCHINGINDUN Done = B.Expect<SYN_MATCHINGINDUN>(EPAKCETCMD.SYN_MATCHINGINDUN);
-                Assert.True(Wait(() => Global.InDungeonMgr.Pvp.IsPvp && Global.HERO != null));
-                Global.HERO.AutoManager.StopAutoHunting();              // the hero only takes the blows
-                B.Send(new REQ_ENTERMAP { Header = new USERPACKET_HEADER(EPAKCETCMD.REQ_ENTERMAP), Token = Done.Server.Token, FieldId = Done.Server.FieldId });
-                B.Expect<ANS_ENTERMAP>(EPAKCETCMD.ANS_ENTERMAP);
-                Assert.True(Wait(() => Global.ObjectMgr.GetObjectByCharacterIdx(B.Character.Idx) != null));
-
-                // outside a fight between players a skill hurts nobody; here the duelist's skills bring the hero down
-                for (int i = 0; !Global.HERO.ObjectState.IsDie && i < 12; i++)
-                {
-                    B.UseSkill((ushort)(101 + i % 3), (byte)EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, Global.HERO.GetId());
-                    Wait(() => false, i % 3 == 2 ? 1.1 : 0.1);
-                }
-                Assert.True(Global.HERO.ObjectState.IsDie);
-                CPlayerViewWindow View = Global.WindowMgr.GetActiveWindow<CPlayerViewWindow>(EWINDOW_ID.EWINDOW_28);
-                Assert.True(View != null && View.IsActive());
-                Assert.True(Global.HERO.ObjectState.IsPlayerView);
-                Assert.Equal(Global.ObjectMgr.GetObjectByCharacterIdx(B.Character.Idx).Unit.UnitTransform, Global.CurrentCamera.Target);
-
-                Assert.True(Global.NetworkMgr.ReqRevive(CRevivalWindow.REVIVE_HERE));
-                Assert.True(Wait(() => !Global.HERO.ObjectState.IsDie));
-                Assert.Null(Global.WindowMgr.GetActiveWindow<CPlayerViewWindow>(EWINDOW_ID.EWINDOW_28));
-                Assert.False(Global.HERO.ObjectState.IsPlayerView);
+                DownedInTheDuel(B);
+                Then(B);
             }
         }
         finally { S.Stop(); }
+    }
+
+    static void DownedInTheDuel(GameServer.Bot B)
+    {
+        // both are matched for the duel grounds and go in
+        Assert.True(Global.NetworkMgr.ReqIndunEnter(DUEL));
+        Assert.Equal(1, B.EnterIndun(DUEL).bMatching);
+        Assert.True(Wait(() => Global.WindowMgr.GetActiveWindow<CDungeonReadyWindow>(EWINDOW_ID.LOGINDUNGEON) != null));
+        B.Ready(true);
+        Global.WindowMgr.GetActiveWindow<CDungeonReadyWindow>(EWINDOW_ID.LOGINDUNGEON).OnBtnReady();
+        SYN_MATCHINGINDUN Done = B.Expect<SYN_MATCHINGINDUN>(EPAKCETCMD.SYN_MATCHINGINDUN);
+        Assert.True(Wait(() => Global.InDungeonMgr.Pvp.IsPvp && Global.HERO != null));
+        Global.HERO.AutoManager.StopAutoHunting();              // the hero only takes the blows
+        B.Send(new REQ_ENTERMAP { Header = new USERPACKET_HEADER(EPAKCETCMD.REQ_ENTERMAP), Token = Done.Server.Token, FieldId = Done.Server.FieldId });
+        B.Expect<ANS_ENTERMAP>(EPAKCETCMD.ANS_ENTERMAP);
+        Assert.True(Wait(() => Global.ObjectMgr.GetObjectByCharacterIdx(B.Character.Idx) != null));
+
+        // outside a fight between players a skill hurts nobody; here the duelist's skills bring the hero down
+        for (int i = 0; !Global.HERO.ObjectState.IsDie && i < 12; i++)
+        {
+            B.UseSkill((ushort)(101 + i % 3), (byte)EOBJECT_TYPE.OBJECT_TYPE_CHARACTER, Global.HERO.GetId());
+            Wait(() => false, i % 3 == 2 ? 1.1 : 0.1);
+        }
+        Assert.True(Global.HERO.ObjectState.IsDie);
+    }
+
+    [Fact]
+    public void AHeroFallenInPvPWatchesTheOneStillFightingUntilRevived()
+    {
+        DownedInTheDuel(B =>
+        {
+            CPlayerViewWindow View = Global.WindowMgr.GetActiveWindow<CPlayerViewWindow>(EWINDOW_ID.EWINDOW_28);
+            Assert.True(View != null && View.IsActive());
+            Assert.True(Global.HERO.ObjectState.IsPlayerView);
+            Assert.Equal(Global.ObjectMgr.GetObjectByCharacterIdx(B.Character.Idx).Unit.UnitTransform, Global.CurrentCamera.Target);
+
+            Assert.True(Global.NetworkMgr.ReqRevive(CRevivalWindow.REVIVE_HERE));
+            Assert.True(Wait(() => !Global.HERO.ObjectState.IsDie));
+            Assert.Null(Global.WindowMgr.GetActiveWindow<CPlayerViewWindow>(EWINDOW_ID.EWINDOW_28));
+            Assert.False(Global.HERO.ObjectState.IsPlayerView);
+        });
+    }
+
+    [Fact]
+    public void AFighterDownedInTheDuelGroundsLeavesAndStandsInTownNotDead()
+    {
+        DownedInTheDuel(B =>
+        {
+            // left from the back key, once the low-potion notice (the first back key's) has closed
+            CBottomWindow Bar = Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.EWINDOW_9);
+            Assert.True(Wait(() => !Bar.m_PotionNotice.activeSelf));
+            EngineHost.InjectKey(KeyCode.Escape);
+            Assert.True(Wait(() => EngineHost.Click("PopUpRoot/m_PopUpUI/MsgBox/m_YesButton")));
+            Assert.True(Wait(() => !Global.InDungeonMgr.IsInDun && Global.HERO != null && Global.SceneMgr.CurrentFieldID == 1000 && Global.SceneMgr.IsGameScene()));
+            EngineHost.RunFrames(5);
+            Assert.False(Global.HERO.ObjectState.IsDie);
+            Assert.Equal(Global.HERO.ObjectStatus.m_MaxHP, Global.HERO.ObjectStatus.m_HP);
+            Assert.False(Global.WindowMgr.GetActiveWindow<CFilterWindow>(EWINDOW_ID.EWINDOW_16).m_SpriteList[(int)EFILTER_ID.LOW_HP].gameObject.activeSelf);
+            Vector3 To = new Vector3(28f, 0f, 26f);
+            Global.HERO.MoveToPosition(To);
+            Assert.True(Wait(() => Vector3.Distance(Global.HERO.Unit.GetPathFinderPos(), To) < 0.1f));
+        });
     }
 
     [Fact]
