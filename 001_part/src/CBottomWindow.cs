@@ -914,6 +914,12 @@ public class CBottomWindow : CWindow
             if (m_fNoticeOffTime < Time2 - StartTime)
             {
                 GlobalUtill.GameObjectActive(m_PotionNotice, false);
+                // the notice leaves the back-key history with it, as when it is closed otherwise
+                if (isPopupOpen)
+                {
+                    isPopupOpen = false;
+                    Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.WINDOW_BOTTOM);
+                }
                 yield break;
             }
 

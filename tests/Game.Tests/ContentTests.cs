@@ -508,4 +508,31 @@ public class ContentTests
         }
         finally { S.Stop(); }
     }
+
+    [Fact]
+    public void TheSiegeWindowFromItsEventIconGoesWithTheBackKeyAndTheNextBackKeyOpensTheSystemMenu()
+    {
+        GameServer.Server S = ServerTests.World_();
+        try
+        {
+            Assert.True(ServerTests.Wait(() => EngineHost.Click("PopUpRoot/m_PopUpUI/ID_PURCHASINGGUIDANCE_WINDOW/CloseBtn")));
+            // once the new character's low-potion notice has closed on its own, it is off the back-key history too
+            CBottomWindow Bar = Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.EWINDOW_9);
+            Assert.True(ServerTests.Wait(() => !Bar.m_PotionNotice.activeSelf));
+            Assert.True(EngineHost.Click("WindowRoot/m_BaseUIRoot/EWINDOW_8/m_EventBtn"));
+            Assert.True(EngineHost.Click("WindowRoot/m_BaseUIRoot/EWINDOW_8/m_EventIcons/CEventIndunIcon#2"));
+            CSiegeWindow Siege = Global.WindowMgr.GetActiveWindow<CSiegeWindow>(EWINDOW_ID.SIEGE);
+            Assert.True(Siege != null && Siege.IsActive());
+            EngineHost.RunFrames(1);
+            Assert.Equal("Apply", ServerTests.Text("WindowRoot/m_BaseUIRoot/SIEGE/m_ApplyBtn"));
+            EngineHost.InjectKey(KeyCode.Escape);
+            EngineHost.RunFrames(3);
+            Assert.Null(Global.WindowMgr.GetActiveWindow<CSiegeWindow>(EWINDOW_ID.SIEGE));
+            Assert.Null(Global.WindowMgr.GetActiveWindow<CSystemMenuWindow>(EWINDOW_ID.ID_SYSTEMMENU_WINDOW));
+            EngineHost.InjectKey(KeyCode.Escape);
+            EngineHost.RunFrames(3);
+            Assert.NotNull(Global.WindowMgr.GetActiveWindow<CSystemMenuWindow>(EWINDOW_ID.ID_SYSTEMMENU_WINDOW));
+        }
+        finally { S.Stop(); }
+    }
 }

@@ -293,7 +293,11 @@ public class CBossRankingWindow : CWindow
     }
 }
 
-/// <summary>The siege war screen: the siege dungeon's name and entry level, and the apply button.</summary>
+/// <summary>
+/// The siege war screen over the field: the siege dungeon's name and entry level, the apply button
+/// and the close button. Shown, it stands on the back-key history (SIEGE_POPUP); hidden, it leaves
+/// it and is destroyed, so the event icon builds it afresh.
+/// </summary>
 public class CSiegeWindow : CWindow
 {
     public UILabel m_NameLabel;
@@ -324,5 +328,26 @@ public class CSiegeWindow : CWindow
         if (m_IndunId == 0 || Global.GuildMgr.IsGuild == false)
             return;
         Global.NetworkMgr.ReqSiegeWarEventMatchingState(m_IndunId);
+    }
+
+    public override void SetActiveWindow(bool bActive)
+    {
+        base.SetActiveWindow(bActive);
+        if (bActive)
+            Global.WindowMgr.AddDisplayPopup(EWINDOW_ID.SIEGE_POPUP, this);
+        else
+            Global.WindowMgr.PopDisplayStack(false, EWINDOW_ID.SIEGE_POPUP);
+    }
+
+    public override void OnActive(bool bActive)
+    {
+        base.OnActive(bActive);
+        if (bActive == false)
+            Global.WindowMgr.DestroyDynamicWindow(EWINDOW_ID.SIEGE);
+    }
+
+    public void OnBtnClose()
+    {
+        SetActiveWindow(false);
     }
 }

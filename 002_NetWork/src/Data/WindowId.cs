@@ -147,6 +147,7 @@ public enum EWINDOW_ID
     EWINDOW_105 = 105,
     EWINDOW_106 = 106,
     EWINDOW_107 = 107,
+    SIEGE_POPUP = 107,                      // back-key history entry of CSiegeWindow (SIEGE)
     WINDOW_NPC = 108,
     BATTLE = 109,
     const_eWindow_PopupNotice = 110,        // open notice of CNoticeListWindow
