@@ -292,13 +292,7 @@ public class GroupTests
     {
         DownedInTheDuel(B =>
         {
-            // left from the back key, once the low-potion notice (the first back key's) has closed
-            CBottomWindow Bar = Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.EWINDOW_9);
-            Assert.True(Wait(() => !Bar.m_PotionNotice.activeSelf));
-            EngineHost.InjectKey(KeyCode.Escape);
-            Assert.True(Wait(() => EngineHost.Click("PopUpRoot/m_PopUpUI/MsgBox/m_YesButton")));
-            Assert.True(Wait(() => !Global.InDungeonMgr.IsInDun && Global.HERO != null && Global.SceneMgr.CurrentFieldID == 1000 && Global.SceneMgr.IsGameScene()));
-            EngineHost.RunFrames(5);
+            ServerTests.LeaveTheDungeonByTheBackKey();
             Assert.False(Global.HERO.ObjectState.IsDie);
             Assert.Equal(Global.HERO.ObjectStatus.m_MaxHP, Global.HERO.ObjectStatus.m_HP);
             Assert.False(Global.WindowMgr.GetActiveWindow<CFilterWindow>(EWINDOW_ID.EWINDOW_16).m_SpriteList[(int)EFILTER_ID.LOW_HP].gameObject.activeSelf);

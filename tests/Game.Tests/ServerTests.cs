@@ -53,7 +53,6 @@ public class ServerTests
         Assert.True(Wait(() => GameObject.Find(SELECT + "m_Grid/Character0") != null));
     }
 
-    /// <summary>Logs in, makes a character and enters the map through the windows.</summary>
     /// <summary>A new character, Hero, started from the select window (the field is still on its way).</summary>
     internal static GameServer.Server StartHero()
     {
@@ -66,6 +65,7 @@ public class ServerTests
         return S;
     }
 
+    /// <summary>Logs in, makes a character and enters the map through the windows.</summary>
     internal static GameServer.Server World_()
     {
         GameServer.Server S = StartHero();
@@ -75,6 +75,22 @@ public class ServerTests
         Assert.True(Wait(() => Global.InDungeonMgr.Arena.IsActiveArena && !Global.NetworkMgr.IsNetLock(ENET_LOCK.INDUNGEON)));
         EngineHost.RunFrames(5);
         return S;
+    }
+
+    /// <summary>
+    /// The hero leaves its dungeon from the back key and the box's Yes, once the new character's
+    /// low-potion notice (the first back key's) has closed, and stands in town (field 1000), the
+    /// loading window closed.
+    /// </summary>
+    internal static void LeaveTheDungeonByTheBackKey()
+    {
+        CBottomWindow Bar = Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.EWINDOW_9);
+        Assert.True(Wait(() => !Bar.m_PotionNotice.activeSelf));
+        EngineHost.InjectKey(KeyCode.Escape);
+        Assert.True(Wait(() => EngineHost.Click(MSGBOX + "m_YesButton")));
+        Assert.True(Wait(() => !Global.InDungeonMgr.IsInDun && Global.HERO != null && Global.SceneMgr.CurrentFieldID == 1000 && Global.SceneMgr.IsGameScene()
+            && GameObject.Find("WindowRoot/m_MainUIRoot/EWINDOW_14") == null));
+        EngineHost.RunFrames(5);
     }
 
     internal static string Text(string Path) { return GameObject.Find(Path).GetComponentInChildren<UILabel>().text; }
@@ -282,13 +298,7 @@ public class ServerTests
             Assert.True(Global.NetworkMgr.ReqIndunEnter(1));    // the wolf den: the hero stands at its start (30, 30)
             Assert.True(Wait(() => Global.InDungeonMgr.IsInDun && Global.HERO != null && Global.SceneMgr.CurrentFieldID == 2001));
             EngineHost.RunFrames(10);
-            // left from the back key, once the new character's low-potion notice (the first back key's) has closed
-            CBottomWindow Bar = Global.WindowMgr.GetActiveWindow<CBottomWindow>(EWINDOW_ID.EWINDOW_9);
-            Assert.True(Wait(() => !Bar.m_PotionNotice.activeSelf));
-            EngineHost.InjectKey(KeyCode.Escape);
-            Assert.True(Wait(() => EngineHost.Click(MSGBOX + "m_YesButton")));
-            Assert.True(Wait(() => !Global.InDungeonMgr.IsInDun && Global.HERO != null && Global.SceneMgr.CurrentFieldID == 1000 && Global.SceneMgr.IsGameScene()));
-            EngineHost.RunFrames(5);
+            LeaveTheDungeonByTheBackKey();
             Assert.True(Vector3.Distance(Global.HERO.Unit.GetPathFinderPos(), Near) < 0.1f, Global.HERO.Unit.GetPathFinderPos().ToString());
         }
         finally { S.Stop(); }
