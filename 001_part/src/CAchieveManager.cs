@@ -205,7 +205,11 @@ public class CAchieveManager
 
         // Returns the first entry for the achievement. It is null when none matches or the event
         // is unknown.
-        return m_AchieveEventProcessList[EventIdx].Find(x => x.AchieveId == AchieveId);
+        int index = m_AchieveEventProcessList[EventIdx].FindIndex(x => x.AchieveId == AchieveId);
+        if (index < 0)
+            return null;
+
+        return m_AchieveEventProcessList[EventIdx][index];
     }
 
     // 이벤트 업적 진행 정보 반환 코드 확인용
