@@ -518,7 +518,16 @@ public class CAniControl : MonoBehaviour
             float DelayTime = CastingTime;
             // Count - 1 extra events are added, spaced by CountDelayTime in milliseconds. For
             // example, CastingTime 200, Count 3 and delay 100 gives events at 0.3 s and 0.4 s.
-            // Each one is added again on every call, since no list guards them.
+            // Multi events left on the clip by an earlier call are removed first.
+            AnimationClip Clip = m_Animation[Def.Value.AniName].clip;
+            List<AnimationEvent> KeptEvents = new List<AnimationEvent>();
+            foreach (AnimationEvent OldEvent in Clip.events)
+            {
+                if (OldEvent.functionName != "CallBackMultiAniReturn")
+                    KeptEvents.Add(OldEvent);
+            }
+            Clip.events = KeptEvents.ToArray();
+
             for (uint Array = 1; Array < Count; ++Array)
             {
                 DelayTime += CountDelayTime;
@@ -683,8 +692,9 @@ public class CAniControl : MonoBehaviour
             m_WaitingAniID = AniID;
             m_WaitingAniName = m_CurAniName;
 
-            // Unlike the Play overload, this does not stop an earlier wait, so two waits can be
-            // pending at once. Whichever fires first consumes m_AniEndEvent.
+            // As in the Play overload, an earlier wait is stopped first, so only one end wait is
+            // pending at a time.
+            StopCoroutine("Co_WaitingAniEndEvent");
             StartCoroutine("Co_WaitingAniEndEvent", wait);
         }
 
@@ -730,6 +740,7 @@ public class CAniControl : MonoBehaviour
             m_WaitingAniID = AniID;
             m_WaitingAniName = m_CurAniName;
 
+            StopCoroutine("Co_WaitingAniEndEvent");
             StartCoroutine("Co_WaitingAniEndEvent", wait);
         }
 
@@ -808,6 +819,7 @@ public class CAniControl : MonoBehaviour
     {
         m_AniUnconditionalEndEvent = AniEndEvent;
 
+        StopCoroutine("Co_UnconditionalEndAnimation");
         StartCoroutine("Co_UnconditionalEndAnimation");
     }
 

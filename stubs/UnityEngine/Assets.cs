@@ -256,8 +256,12 @@ namespace UnityEngine
         public float length { get; set; } = 1f;
         public WrapMode wrapMode { get; set; }
         public bool legacy { get; set; } = true;
-        /// <summary>The clip's events, in time order (a copy, as in Unity).</summary>
-        public AnimationEvent[] events { get { return m_Events.ToArray(); } }
+        /// <summary>The clip's events, in time order (a copy, as in Unity); set replaces them all.</summary>
+        public AnimationEvent[] events
+        {
+            get { return m_Events.ToArray(); }
+            set { m_Events.Clear(); foreach (AnimationEvent evt in value) AddEvent(evt); }
+        }
         /// <summary>Adds an event; Animation sends it when playback passes its time.</summary>
         public void AddEvent(AnimationEvent evt)
         {
