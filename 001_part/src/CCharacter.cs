@@ -1816,7 +1816,10 @@ public class CCharacter : CBaseObject
 				// updates the other restriction effects.
 				return false;
 			}
-			// No null check on m_UnitControl here, unlike the other restriction effects.
+			if ( m_UnitControl == null )
+			{
+				return false;
+			}
 			Global.EffectMgr.CreateEffect(83, m_UnitControl.AttachTransform,
 			// 이펙트 콜백 함수 처리
 			delegate(CEffect eff)
