@@ -217,8 +217,8 @@ public class CCharacterInfoWindow : CWindow
 			SB.AppendLine();
 		}
 
-		// The name is used as a format string, so a brace in it would throw a FormatException.
-		SB.AppendFormat( Info.Value.szName );
+		// The name is appended as plain text, so braces in it are kept as they are.
+		SB.Append( Info.Value.szName );
 		SB.AppendLine();
 		SB.AppendFormat( "Lv.{0}", Info.Value.Lev );
 		SB.AppendLine();

@@ -65,6 +65,11 @@ public class HudTests
         Assert.True(EngineHost.Click("CharacterInfoWindow/m_Toggle"));
         Assert.Equal((ushort)8, IconItem("CharacterInfoWindow/m_IconPos[7]").m_ItemDefID);   // the costume weapon's
         Assert.Null(IconItem("CharacterInfoWindow/m_IconPos[9]"));
+
+        // A name with braces is shown as it is.
+        Ans.EquipItemNum = 0;
+        World.Answer(Ans, new VIEWCHARACTER_INFO() { Idx = 13, szName = "{Kit}", Race = 1, Class = 1, Lev = 3, GearScore = 10, szGuildName = "" });
+        Assert.Contains("{Kit}", Win.m_InfoLabel.text);
     }
 
     [Fact]
