@@ -744,9 +744,7 @@ public class CGameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Picks the next server address round robin; the first pick is random. Random.Range with ints
-    /// excludes the upper bound, so the first pick never lands on the last entry. With 3 entries it
-    /// starts at 0 or 1.
+    /// Picks the next server address round robin; the first pick is random among all entries.
     /// </summary>
     public SConnectServerInfo GetIPAndPort()
     {
@@ -758,7 +756,7 @@ public class CGameManager : MonoBehaviour
             m_AddrIdCnt = Token.Length;
             if( m_AddrId < 0 )
             {
-                m_AddrId = UnityEngine.Random.Range( 0, m_AddrIdCnt-1 );
+                m_AddrId = UnityEngine.Random.Range( 0, m_AddrIdCnt );
             }
             else
             {
@@ -777,7 +775,7 @@ public class CGameManager : MonoBehaviour
             // m_ConServerInfo must have been set through SetIPAndPort before this is called.
             m_AddrIdCnt = m_ConServerInfo.Count;
             if(m_AddrId < 0)
-                m_AddrId = UnityEngine.Random.Range(0, m_AddrIdCnt - 1);
+                m_AddrId = UnityEngine.Random.Range(0, m_AddrIdCnt);
             else
                 m_AddrId = (++m_AddrId) % m_AddrIdCnt;
 
