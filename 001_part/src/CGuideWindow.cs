@@ -541,7 +541,7 @@ public class CGuideWindow : CWindow
 
         // Each *_COMPLETE_1 value is a saved first step. When the guide's start quest is the
         // current main quest, the guide resumes right away. Otherwise quest detection begins. If
-        // m_CurMainQuest is null at this point, the quest id comparison throws.
+        // m_CurMainQuest is null at this point, quest detection begins as well.
         switch (Global.GameMgr.m_GuideData.GuideStep)
         {
             case EGUIDE_STEP.ENHANCE_1:
@@ -565,7 +565,7 @@ public class CGuideWindow : CWindow
                 {
                     if (m_NextGuideDef.Value.StartQuestId != 0)
                     {
-                        if (m_NextGuideDef.Value.StartQuestId == m_CurMainQuest.m_QuestID)
+                        if (m_CurMainQuest != null && m_NextGuideDef.Value.StartQuestId == m_CurMainQuest.m_QuestID)
                         {
                             StartGuideType(bCheck);
 
@@ -2325,6 +2325,7 @@ public class CGuideWindow : CWindow
                     }
                     else
                     {
+                        m_OldDepth = GetComponent<UIPanel>().depth;
                         m_CurStep = EGUIDE_STEP.THIRD_COMPLETE_7;
                         NextStep(true);
                     }
