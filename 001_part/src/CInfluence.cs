@@ -56,7 +56,7 @@ public class CInfluence
                 // calling this again does not duplicate effects.
                 if (InfluenceInfo.m_InfluenceEffect == null)
                 {
-                    if (InfluenceInfo.m_InfluenceDEF.Value.FileListId != 0)
+                    if (InfluenceInfo.m_InfluenceDEF != null && InfluenceInfo.m_InfluenceDEF.Value.FileListId != 0)
         {
                         Global.InfluenceMgr.SetInfluenceEffect(InfluenceInfo.m_InfluenceDEF.Value.FileListId,
                                                                m_BaseObjcet, (CEffect eff) =>
