@@ -488,9 +488,9 @@ public class CItemInfoWindow : CWindow
 	/// </summary>
 	public void DisableGuide()
 	{
-		if (CToolTip.m_TipButtons[2].m_Button.onClick.Count != 1)
+		if (CToolTip.m_TipButtons[1].m_Button.onClick.Count != 1)
 		{
-			CToolTip.m_TipButtons[2].m_Button.onClick.RemoveAt(1);
+			CToolTip.m_TipButtons[1].m_Button.onClick.RemoveAt(1);
 		}
 
 		if (CToolTip.m_TipButtons[3].m_Button.onClick.Count != 1)
