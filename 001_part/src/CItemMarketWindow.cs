@@ -504,6 +504,8 @@ public class CItemMarketWindow : CWindow
 
         // A new item search always starts unfiltered (level and enhancement 0) with index 0 and a
         // reset, although the popups are rebuilt afterwards.
+        m_SearchEnhanced = 0;
+        m_SearchLev = 0;
         ReqItemListInMarket(Def, 0, 0, 0, true);
 
         SetEnhanced(Def);
