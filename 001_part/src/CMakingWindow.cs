@@ -397,6 +397,7 @@ public class CMakingWindow : CWindow
 		// the subtype list.
 		m_FilterType = Type;
 		m_FilterSubType = SubType;
+		m_MakingId = 0;
 
 		SetMakeList(m_FilterType, m_FilterSubType);
 

@@ -222,6 +222,15 @@ public class ItemTests
 
             // Seven held: two crafts at most, and the count goes no higher.
             Global.ItemMgr.CreatItem(Info(2, 2, (ushort)(Inven + 1), 5));
+            // A filter picked after the recipe empties the choice with the list: Make asks for nothing.
+            Making.OnCellClick(Recipe);
+            Making.OnFilterBtnClick();
+            Assert.True(EngineHost.Click(Making.m_FilterTypeGrid.CellListData[0].gameObject));
+            Assert.True(EngineHost.Click(Making.m_FilterSubTypeGrid.CellListData[0].gameObject));
+            Making.OnBtnMake();
+            EngineHost.RunFrames(120);
+            Assert.False(Global.NetworkMgr.IsNetLock(ENET_LOCK.ITEM));
+
             Making.OnCellClick(Recipe);
             Making.OnBtnMakeCountUp();
             Making.OnBtnMakeCountUp();
