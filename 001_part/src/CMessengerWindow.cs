@@ -48,8 +48,8 @@ public class CMessengerWindow : CWindow
 	bool m_StopLoadPictUrl;
 
 	/// <summary>
-	/// Guards against a second friend request while one is still in flight; cleared only by that
-	/// request's final callback.
+	/// Guards against a second friend request while one is still in flight; cleared by that
+	/// request's final callback or when the window is hidden.
 	/// </summary>
 	bool m_ReqFriends;
 
@@ -85,6 +85,10 @@ public class CMessengerWindow : CWindow
 			// Drops pending friend callbacks so they cannot add rows to grids that were just
 			// cleared.
 			Global.FacebookMgr.ReqFriendCallBackReset();
+
+			m_ReqFriends = false;
+			m_StartLoadPictUrl = false;
+			m_StopLoadPictUrl = false;
 		}
 	}
 
@@ -494,8 +498,8 @@ public class CMessengerWindow : CWindow
 			yield return null;
 		}
 
-		// Both flags are reset only on a normal exit; StopCoroutine skips this, leaving
-		// m_StartLoadPictUrl set.
+		// Both flags are reset here on a normal exit and in OnActive on hide; StopCoroutine skips
+		// this, leaving m_StartLoadPictUrl set.
 		m_StartLoadPictUrl = false;
 		m_StopLoadPictUrl = false;
     }
