@@ -40,6 +40,7 @@ public class CNetTextureManager : MonoBehaviour
         // Stops any running download coroutine. The pending list is cleared as well, so requests
         // in flight are dropped without their callbacks.
         StopCoroutine("CO_LoadWWWTexture");
+		m_bDown = false;
 
 		Dictionary<string, Texture2D>.Enumerator IE = m_ListTexture.GetEnumerator();
 		while( IE.MoveNext() )
@@ -130,10 +131,10 @@ public class CNetTextureManager : MonoBehaviour
 
 			yield return Wait;
 
-            Dictionary<string, CTextureDown>.Enumerator IE = m_DownListTexture.GetEnumerator();
+            List<CTextureDown>.Enumerator IE = new List<CTextureDown>(m_DownListTexture.Values).GetEnumerator();
 			while( IE.MoveNext() )
 			{
-				CTextureDown Down = IE.Current.Value;
+				CTextureDown Down = IE.Current;
 				if(Down == null || Down.www == null )
 					continue;
 				if(Down.www.isDone == false)
@@ -171,8 +172,7 @@ public class CNetTextureManager : MonoBehaviour
 				// again. Its waiters are never notified.
 				RemoveList.Add(Down.url);
 			}
-			// Removal happens after the loop, because the dictionary can't change while it is
-			// enumerated.
+			// Removal happens after the loop, once every finished request has been handled.
 			for (int i =0; i<RemoveList.Count;++i) 
 			{
 				if(m_DownListTexture[RemoveList[i]].www != null)
