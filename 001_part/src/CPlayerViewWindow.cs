@@ -80,7 +80,7 @@ public class CPlayerViewWindow :CWindow
 			m_ViewCount  = 0;
 		}
 
-		bool bSearchOk = false;				// 카메라의 타겟을 못 찾았나?
+		bool bSearchOk = true;				// 카메라의 타겟을 못 찾았나?
 		for( int i = m_ViewCount; i < m_ViewIdx.Count; ++i)
 		{
 			ulong Character = m_ViewIdx[i];
@@ -103,7 +103,7 @@ public class CPlayerViewWindow :CWindow
 			}
 		}
 
-		// Set only when the last non-zero entry checked had no viewable character, so the next
+		// Set when no entry from the current index onward gave a viewable character, so the next
 		// call restarts from the first slot instead of leaving the camera targetless at the tail.
 		if( bSearchOk == true)
 		{
