@@ -101,7 +101,7 @@ public class CRecvParser_Achieve
 
 
 				// 업적 완료 되었을때(다음단계 목표진행도에 도달했을때)
-				if( ExistAchieveInfo.Value.Progress > stAchieveProcessNext.Value.Progress )
+				if( ExistAchieveInfo != null && ExistAchieveInfo.Value.Progress > stAchieveProcessNext.Value.Progress )
 				{
 					// 업적 타입 구분
 					uint iNoticeID = 0;
@@ -318,7 +318,7 @@ public class CRecvParser_Achieve
 			if ( ExistAchieve )
 			{					
 				// 이벤트 
-				PacketDataDef.ACHIEVE_INFO stInfo = new PacketDataDef.ACHIEVE_INFO(){ AchieveId = Packet.AchieveId , ProcessId = 0 ,Progress = (uint) Mathf.Max( 0, AchieveEventInfo.Value.Process )  };
+				PacketDataDef.ACHIEVE_INFO stInfo = new PacketDataDef.ACHIEVE_INFO(){ AchieveId = Packet.AchieveId , ProcessId = 0 ,Progress = (uint) Mathf.Max( 0, AchieveEventInfo != null ? AchieveEventInfo.Value.Process : 0 )  };
 				Global.AchieveMgr.AddAchieveInfo( stInfo );			
 			}		
 		}
@@ -539,7 +539,7 @@ public class CRecvParser_Achieve
 			if ( ExistAchieve )
 			{					
 				// 이벤트 
-				PacketDataDef.ACHIEVE_INFO stInfo = new PacketDataDef.ACHIEVE_INFO(){ AchieveId = Packet.AchieveId , ProcessId = 0 ,Progress = (uint) Mathf.Max( 0, AchieveEventInfo.Value.Process )  };
+				PacketDataDef.ACHIEVE_INFO stInfo = new PacketDataDef.ACHIEVE_INFO(){ AchieveId = Packet.AchieveId , ProcessId = 0 ,Progress = (uint) Mathf.Max( 0, AchieveEventInfo != null ? AchieveEventInfo.Value.Process : 0 )  };
 				Global.AchieveMgr.AddAchieveInfo( stInfo );			
 			}		
 		}
