@@ -563,8 +563,11 @@ public partial class CRecvParser
 			// AutoHunting End, MoveStart
             if (Global.HERO != null)
             {
-                Global.HERO.AutoManager.StopAutoUseItem();
-                Global.HERO.AutoManager.StopAutoHunting();
+                if (Global.HERO.AutoManager != null)
+                {
+                    Global.HERO.AutoManager.StopAutoUseItem();
+                    Global.HERO.AutoManager.StopAutoHunting();
+                }
                 Global.HERO.MoveStop();
             }
 
@@ -880,9 +883,8 @@ public partial class CRecvParser
             {
 				PacketDataDef.ARENAEVENT_INFO Info = Reader.Read<PacketDataDef.ARENAEVENT_INFO>();
 
-				// Only the first arena record is used. The loop breaks after it, so any further
-				// arena records stay unread, and the reads for the later sections begin at those
-				// unread records.
+				// Only the first arena record is used. Any further arena records are still read
+				// and skipped, so the reads for the later sections begin after them.
 				if( i == 0)
 				{
 					Global.InDungeonMgr.AddEventDungeon(Info.IndunId, Info.State, Info.LeftTime);
@@ -906,8 +908,6 @@ public partial class CRecvParser
 						Global.InDungeonMgr.Arena.IsActiveArena = false;
 						Global.InDungeonMgr.Arena.ArenaLifeTime = Info.LeftTime;
 					}
-
-					break;
 				}
             }
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using PacketDef;
 using PacketDataDef;
 using UnityEngine;
 using Xunit;
@@ -322,6 +323,11 @@ public class WorldTests
             Assert.True(Wait(() => Global.InDungeonMgr.Arena.IsActiveArena));
             Assert.Equal(4, Global.InDungeonMgr.Arena.ArenaId);
             Assert.Equal(1.5f, Global.EventMgr.GetServerEventBonus(ESERVEREVENT_TYPE.EXP));
+            // With two arenas listed the second is read past, and the siege (3) after them keeps its id.
+            Global.InDungeonMgr.SiegeWar.SiegeWarIndunId = 0;
+            World.Answer(new SYN_EVENTLIST() { Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_EVENTLIST), ArenaEventInfoNum = 2, SiegeWarEventInfoNum = 1 },
+                         new ARENAEVENT_INFO() { IndunId = 4, State = 1 }, new ARENAEVENT_INFO() { IndunId = 4, State = 1 }, new SIEGEWAREVENT_INFO() { IndunId = 3, State = 1 });
+            Assert.Equal(3, Global.InDungeonMgr.SiegeWar.SiegeWarIndunId);
             // the cash events' list comes at the map entry, the cash shop never opened
             Assert.True(Wait(() => Global.CashShopMgr.GetCashItemEventInfo(0) != null));
             Assert.Equal(2, Global.CashShopMgr.GetCashItemEventInfo(0).Value.MaxCount);
