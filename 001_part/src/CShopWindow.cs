@@ -625,7 +625,7 @@ public class CShopWindow : CWindow
 		for(int i = 0; i < m_Grid.MaxCellList; ++i)
 		{
 			CCashShopCell Cell = cellData[i].GetComponent<CCashShopCell>();
-			if( Cell != null && Cell.m_Data.Index == tmpIndex)
+			if( Cell != null && Cell.m_Data != null && Cell.m_Data.Index == tmpIndex)
 			{
 				Cell.OnBtnClick_();
 				break;
