@@ -349,7 +349,7 @@ public class CVehicle
             if (m_ModelAniEvent != null)
                 m_ModelAniEvent.StopSFXLoop();
 
-            if (IsSummonSFXLoop)
+            if (IsSummonSFXLoop || m_IsPlaySummonSFXLoop)
             {
                 if (m_IsPlaySummonSFXLoop)
                 {
@@ -514,7 +514,7 @@ public class CVehicle
 
         if (IsHero)
         {
-            if (IsSummonSFXLoop)
+            if (IsSummonSFXLoop || m_IsPlaySummonSFXLoop)
             {
                 // The summon loop is stopped when running starts and restarted by MoveEndCall when
                 // the mount stops.
