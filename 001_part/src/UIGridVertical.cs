@@ -69,8 +69,9 @@ public class CAstraToolTip : MonoBehaviour
         m_BootyExp =  IGlobal.DataMgr.GetBootyExpTable(m_BootyDef.Value.ExpTableId, m_CurLev); 
         if(false == m_BootyExp.HasValue) { return false; } 
         // SetNpcDef fills both m_NpcDef and m_FriendshipInfoData, so both are checked here.
-        // Neither is reset at the start, so values from an earlier show call can remain when no
-        // match is found.
+        // Both are reset first, so values from an earlier show call do not remain when no match
+        // is found.
+        m_NpcDef = null; m_FriendshipInfoData = null;
         SetNpcDef(); if(false == m_NpcDef.HasValue) { return false; } 
         if(false == (m_FriendshipInfoData.HasValue)) { return false; }
         m_Grid.InitData(null); return true; } 
@@ -171,9 +172,9 @@ public class CAstraToolTip : MonoBehaviour
 
       // Next-level entries beyond the length of the current list have no partner to pair with, so
       // they are appended at the end as locked.
-      if (nextUnlockData != null && m_Bty != null && m_Bty.GetAmount() > 0 && nextUnlockData.Count > UnlockData.Count)
+      if (nextUnlockData != null && m_Bty != null && m_Bty.GetAmount() > 0 && nextUnlockData.Count > (UnlockData == null ? 0 : UnlockData.Count))
       {
-        for (int skillIndex = UnlockData.Count; skillIndex < nextUnlockData.Count; ++skillIndex)
+        for (int skillIndex = (UnlockData == null ? 0 : UnlockData.Count); skillIndex < nextUnlockData.Count; ++skillIndex)
         {
           SSkillDEF? tempSkillDef = IGlobal.DataMgr.GetSkillDef(nextUnlockData[skillIndex].SkillId);
           if (tempSkillDef.HasValue == false)
