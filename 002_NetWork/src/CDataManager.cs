@@ -630,19 +630,17 @@ public partial class CDataManager
     /// </summary>
     public static object ByteArrToStruct(byte[] arr, Type type)
     {
+        if (Marshal.SizeOf(type) != arr.Length)
+        {
+            return null;
+        }
+
         IntPtr buffer = Marshal.AllocHGlobal(arr.Length);
         Marshal.Copy(arr, 0, buffer, arr.Length);
         object obj = Marshal.PtrToStructure(buffer, type);
         // PtrToStructure has already built a managed copy, so the unmanaged buffer can be freed
         // here. The returned object does not depend on it.
         Marshal.FreeHGlobal(buffer);
-
-        // The length check runs after marshalling, so it compares against the size of the object
-        // actually produced.
-        if (Marshal.SizeOf(obj) != arr.Length)
-        {
-            return null;
-        }
 
         return obj;
     }
