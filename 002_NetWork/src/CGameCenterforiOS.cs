@@ -38,7 +38,7 @@ public class CGameCenterforiOS : AccountObject<CGameCenterforiOS>, IAccountObjec
         else
         {
             if (null != bCallBack)
-                bCallBack(true);
+                bCallBack(false);
         }
     }
     void HandleOnLeaderboardSetsInfoLoaded(SA.Common.Models.Result obj)
