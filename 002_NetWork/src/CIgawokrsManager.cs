@@ -163,7 +163,7 @@ public class CIgawokrsManager
             case ELANGUAGE_TYPE.idn:
                 return IgaworksUnityPluginAOS.Adbrix.Currency.ID_IDR;
             case ELANGUAGE_TYPE.tha:
-                return IgaworksUnityPluginAOS.Adbrix.Currency.TW_TWD;
+                return IgaworksUnityPluginAOS.Adbrix.Currency.TH_THB;
             case ELANGUAGE_TYPE.vnm:
                 return IgaworksUnityPluginAOS.Adbrix.Currency.VN_VND;
             default:

@@ -51,7 +51,7 @@ namespace IgaworksUnityAOS
                 public const string US_USD = "USD";
                 public const string CH_CNY = "CNY";
                 public const string ID_IDR = "IDR";
-                public const string TW_TWD = "TWD";
+                public const string TH_THB = "THB";
                 public const string VN_VND = "VND";
             }
 
