@@ -15,7 +15,7 @@ public partial class Global
     private static CIAPManager          g_IAPManager = null;
     private static CVipManager          g_VipMgr = null;
     private static CGCM                 g_GCM = null;
-    private static CIgawokrsManager     g_IgawMgr = null;
+    private static CIgaworksManager     g_IgawMgr = null;
     private static CIronSourceManager   g_IronSourceMgr = null;
     private static GooglePG             g_GPG = null;
 
@@ -60,9 +60,9 @@ public partial class Global
     }
 
     /// <summary>The analytics bridge (IGAWorks).</summary>
-    public static CIgawokrsManager IgawMgr
+    public static CIgaworksManager IgawMgr
     {
-        get { if (g_IgawMgr == null) g_IgawMgr = new CIgawokrsManager(); return g_IgawMgr; }
+        get { if (g_IgawMgr == null) g_IgawMgr = new CIgaworksManager(); return g_IgawMgr; }
     }
 
     public static CIronSourceManager IronSourceMgr

@@ -3,7 +3,7 @@ using System.Xml.Serialization;
 using IgaworksUnityAOS;
 using UnityEngine;
 
-public class CIgawokrsManager
+public class CIgaworksManager
 {
     private bool m_bFirstLoginInGame = true;
     private bool m_bIgaworksInit;
@@ -13,7 +13,7 @@ public class CIgawokrsManager
     private double m_price;
     private string m_priceCode;
 
-    public CIgawokrsManager()
+    public CIgaworksManager()
     {
 
     }
