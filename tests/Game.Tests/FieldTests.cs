@@ -4,7 +4,7 @@ using PacketDataDef;
 using UnityEngine;
 using Xunit;
 
-// Issue 12: the field as a build holds it (the hero through the field load, the field scene's
+// The field as a build holds it (the hero through the field load, the field scene's
 // objects), the loading progress, the select list and the login's quit box.
 public class FieldTests
 {
@@ -132,7 +132,7 @@ public class FieldTests
         }
     }
 
-    // Job 31: a cast without bait (the chosen ration taken back); the gathering window's empty bait icon opens the choice again.
+    // A cast without bait (the chosen ration taken back); the gathering window's empty bait icon opens the choice again.
     [Fact]
     public void TheGatheringWindowsEmptyBaitIconOpensTheBaitChoiceAgain()
     {

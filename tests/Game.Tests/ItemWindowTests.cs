@@ -3,7 +3,7 @@ using PacketDataDef;
 using UnityEngine;
 using Xunit;
 
-// Issue 16: the tooltip's tabs, the workshop (enhance, decompose, extract, alchemy) and the low-HP filter,
+// The tooltip's tabs, the workshop (enhance, decompose, extract, alchemy) and the low-HP filter,
 // as the first scene joins them.
 public class ItemWindowTests
 {

@@ -5,9 +5,9 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Issue 13: the locale branches of the start that the first commit wrote. Issue 26: the texts the
-// window prefabs carry follow the chosen language. Issue 34: their buttons' words too, and a window's
-// tabs show one at a time.
+// The locale branches of the start that the first commit wrote. The texts the window prefabs
+// carry follow the chosen language, their buttons' words too, and a window's tabs show one at a
+// time.
 public class LocaleTests
 {
     [Fact]

@@ -5,7 +5,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Issue 8: the client's own requests, handlers, windows and managers against the game server
+// The client's own requests, handlers, windows and managers against the game server
 // stand-in in-process on free loopback ports.
 public class ServerTests
 {

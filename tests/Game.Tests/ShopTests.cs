@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 16, items 6-10: the item market, the cash shop with its monthly passes, the purchase
+// The item market, the cash shop with its monthly passes, the purchase
 // guidance, the monster collection and the astras, through their windows against the server
 // stand-in in-process.
 public class ShopTests

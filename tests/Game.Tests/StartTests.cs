@@ -6,7 +6,7 @@ using PacketDataDef;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: the first scene as the start builds it, with the patch step, against the game server
+// The first scene as the start builds it, with the patch step, against the game server
 // stand-in in-process (patch host, entry and session servers on free loopback ports).
 public class StartTests
 {

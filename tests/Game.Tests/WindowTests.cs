@@ -274,7 +274,7 @@ public class WindowTests
         }
     }
 
-    // Job 6: Korean chosen in the field (back to the login); the hero menu built before is built again in Korean.
+    // Korean chosen in the field (back to the login); the hero menu built before is built again in Korean.
     [Fact]
     public void AWindowBuiltBeforeALanguageChangeIsBuiltAgainInTheNewLanguage()
     {

@@ -7,7 +7,7 @@ using PacketDataDef;
 using UnityEngine;
 using Xunit;
 
-// Issue 15: the world the server stand-in keeps and pushes (monsters, NPCs, drops, buffs, quests,
+// The world the server stand-in keeps and pushes (monsters, NPCs, drops, buffs, quests,
 // events, territories, attendance, gathering, dungeon matching, guilds from its console), through
 // the client's own requests and handlers.
 public class WorldTests
