@@ -1119,8 +1119,11 @@ public class CHeroMenuWindow : CWindow
 	}
 
     /// <summary>
-    /// Returning true means the back press is handled here; false means the window closed itself.
-    /// An empty history returns true and leaves the screen as it is.
+    /// The window manager takes the menu's back-key entry off only when this returns true. Outside
+    /// the store, a page that goes back to an earlier page returns false, so the menu keeps its
+    /// entry for the next back key; closing from the main page returns false too, as
+    /// SetActiveWindow(false) has taken the entry off already. An empty history returns true and
+    /// leaves the screen as it is.
     /// </summary>
     public override bool AndroidBackBtn()
     {

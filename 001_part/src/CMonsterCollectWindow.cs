@@ -37,7 +37,8 @@ public class CMonsterCollectWindow : CWindow
     {
         if (isOpenPopup)
         {
-            // Setting the flag false here stops OnCloseSlot from popping the display stack.
+            // The back key's PopDisplayStack has taken the popup's entry off already, so the flag
+            // is cleared here to keep OnCloseSlot from popping the display stack again.
             isOpenPopup = false;          
         }
         // Back always closes the level-up slot and reports the key as handled, also when no popup
