@@ -349,13 +349,10 @@ public class CVehicle
             if (m_ModelAniEvent != null)
                 m_ModelAniEvent.StopSFXLoop();
 
-            if (IsSummonSFXLoop || m_IsPlaySummonSFXLoop)
+            if (m_IsPlaySummonSFXLoop)
             {
-                if (m_IsPlaySummonSFXLoop)
-                {
-                    m_IsPlaySummonSFXLoop = false;
-                    IGlobal.SoundAction.StopSFXLoop();
-                }
+                m_IsPlaySummonSFXLoop = false;
+                IGlobal.SoundAction.StopSFXLoop();
             }
         }
 
@@ -514,15 +511,12 @@ public class CVehicle
 
         if (IsHero)
         {
-            if (IsSummonSFXLoop || m_IsPlaySummonSFXLoop)
+            // The summon loop is stopped when running starts and restarted by MoveEndCall when the
+            // mount stops.
+            if (m_IsPlaySummonSFXLoop)
             {
-                // The summon loop is stopped when running starts and restarted by MoveEndCall when
-                // the mount stops.
-                if (m_IsPlaySummonSFXLoop)
-                {
-                    m_IsPlaySummonSFXLoop = false;
-                    IGlobal.SoundAction.StopSFXLoop();
-                }
+                m_IsPlaySummonSFXLoop = false;
+                IGlobal.SoundAction.StopSFXLoop();
             }
         }
 
