@@ -172,9 +172,10 @@ public class CAstraToolTip : MonoBehaviour
 
       // Next-level entries beyond the length of the current list have no partner to pair with, so
       // they are appended at the end as locked.
-      if (nextUnlockData != null && m_Bty != null && m_Bty.GetAmount() > 0 && nextUnlockData.Count > (UnlockData == null ? 0 : UnlockData.Count))
+      int UnlockCount = UnlockData == null ? 0 : UnlockData.Count;
+      if (nextUnlockData != null && m_Bty != null && m_Bty.GetAmount() > 0 && nextUnlockData.Count > UnlockCount)
       {
-        for (int skillIndex = (UnlockData == null ? 0 : UnlockData.Count); skillIndex < nextUnlockData.Count; ++skillIndex)
+        for (int skillIndex = UnlockCount; skillIndex < nextUnlockData.Count; ++skillIndex)
         {
           SSkillDEF? tempSkillDef = IGlobal.DataMgr.GetSkillDef(nextUnlockData[skillIndex].SkillId);
           if (tempSkillDef.HasValue == false)
