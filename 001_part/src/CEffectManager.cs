@@ -770,10 +770,6 @@ public class CEffectManager
                     }
                     else
                     {
-                        // A second multiplication applies to effects that are not particle-only.
-                        // Such an effect is scaled by EffectScale twice, so 1.5 becomes 2.25 in
-                        // local terms.
-                        eff.transform.localScale *= EffectScale;
                         eff.UpdateParticleScale();
                     }
                 }
@@ -823,9 +819,6 @@ public class CEffectManager
                     }
                     else
                     {
-                        // Here too, a non-particle effect is multiplied by EffectScale a second
-                        // time.
-                        eff.transform.localScale *= EffectScale;
                         eff.UpdateParticleScale();
                     }
                 }

@@ -337,6 +337,7 @@ public class ActorTests
         Assert.True(EngineHost.RunUntil(() => Done, 300));
         Assert.NotNull(Made);
         Assert.Same(Parent.transform, Made.transform.parent);
+        Vector3 Plain = Made.transform.localScale;
 
         Made.EffectEnd();
         Assert.False(Made.gameObject.activeSelf);
@@ -349,6 +350,15 @@ public class ActorTests
         EngineHost.RunFrames(45);
         Assert.True(LevelUp != null);
         Assert.True(EngineHost.RunUntil(() => LevelUp == null, 30));
+
+        // Placed at a start point under its parent and scaled 2, an effect that is not only
+        // particles is twice its plain size, as the other scaled overloads make it.
+        CEffect Scaled = null;
+        Global.EffectMgr.CreateEffect(5101, Parent.transform, new Vector3(1, 0, 2), 2f, (CEffect Eff) => Scaled = Eff);
+        Assert.True(EngineHost.RunUntil(() => Scaled != null, 300));
+        Assert.False(Scaled.m_OnlyParticle);
+        Assert.True(Scaled.transform.position == new Vector3(1, 0, 2));
+        Assert.True(Scaled.transform.localScale == Plain * 2f, Scaled.transform.localScale.ToString());
 
         // An unknown file id answers null.
         bool Unknown = false;
