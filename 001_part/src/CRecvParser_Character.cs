@@ -1605,7 +1605,10 @@ public class CRecvParser_Character
 				if (Global.GameMgr.m_GuideData != null)
 				{
 					CGuideWindow activeWindow6 = Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM);
-					activeWindow6.CheckEndGuideLevel();
+					if (activeWindow6 != null)
+					{
+						activeWindow6.CheckEndGuideLevel();
+					}
 				}
 				Global.QuestMgr.AutoQuestReq();
 				Global.SkillMgr.UpdateSkillNoticeAlarm(true);

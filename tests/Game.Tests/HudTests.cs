@@ -208,6 +208,26 @@ public class HudTests
     }
 
     [Fact]
+    public void AFieldEntryOnAFieldMoveLeavesTheGuideForLaterAndALevelUpGoesOnWithoutIt()
+    {
+        Scene();
+        try
+        {
+            // the hero comes into the field on a move to another field: the guide waits
+            Global.GameMgr.LoadCharacterData(78);
+            World.Hero(null, null, null, () => Global.HERO.AutoManager.QuestMapMove = true);
+            Assert.Null(Global.WindowMgr.GetActiveWindow<CGuideWindow>(EWINDOW_ID.EWINDOW_ID_GUIDE_SYSTEM));
+            World.Answer(new SYN_CHARACTERLEVELUP() { Header = new USERPACKET_HEADER(EPAKCETCMD.SYN_UPDATE_CHARACTER_LEVELUP), Id = Global.HERO.GetId(), Lev = 6, MaxExp = 100 });
+            Assert.Equal(6, Global.HERO.ObjectInfo.m_Lev);
+            Assert.NotNull(Global.GameMgr.m_GuideData);
+        }
+        finally
+        {
+            PlayerPrefs.DeleteAll();
+        }
+    }
+
+    [Fact]
     public void TheHeroMenusPetButtonListsThePetsOfThePetSlots()
     {
         Scene();

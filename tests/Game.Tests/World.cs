@@ -98,9 +98,9 @@ static class World
     /// The hero (id 1, class 1, level 5) holding Items, Skills and cooling groups, as ANS_CHARACTERINFO
     /// makes it, then what the start does with it: the field load the select window starts and the
     /// map entry that ends it. The hero stands in field 1000, a new character's field, among the
-    /// field scene's objects.
+    /// field scene's objects. BeforeEntry runs between the load and the map entry.
     /// </summary>
-    public static CHero Hero(ITEM_INFO[] Items = null, SKILL_INFO[] Skills = null, ITEM_COOLTIME_INFO[] CoolTimes = null)
+    public static CHero Hero(ITEM_INFO[] Items = null, SKILL_INFO[] Skills = null, ITEM_COOLTIME_INFO[] CoolTimes = null, Action BeforeEntry = null)
     {
         Global.ItemMgr.Init();
         CHARACTER_INFO Info = new CHARACTER_INFO();
@@ -116,6 +116,8 @@ static class World
         Assert.True(Global.ObjectMgr.Net_CreateHero(Info, Items, CoolTimes, null, null, null, Skills, null, null, null, null));
         Global.SceneMgr.LoadLevel_Scene(Info.FieldId, false);
         Assert.True(EngineHost.RunUntil(() => Global.SceneMgr.CurrentFieldID == Info.FieldId, 300));
+        if (BeforeEntry != null)
+            BeforeEntry();
         ANS_ENTERMAP Enter = new ANS_ENTERMAP();
         Enter.Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_ENTERMAP);
         Answer(Enter);
