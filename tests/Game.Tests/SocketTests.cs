@@ -107,8 +107,12 @@ public class SocketTests
         Listener.Stop();
     }
 
-    [Fact]
-    public void AFrameOutOfSequenceCloses()
+    // A frame out of sequence, or one whose header says it is larger than the receive buffer
+    // (which can never hold it whole), closes the connection.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AFrameOutOfSequenceOrLargerThanTheBufferCloses(bool bTooLarge)
     {
         TcpListener Listener = new TcpListener(IPAddress.Loopback, 0);
         Listener.Start();
@@ -117,7 +121,13 @@ public class SocketTests
         using (TcpClient Peer = Listener.AcceptTcpClient())
         {
             Assert.True(Sock.Connected.Wait(5000));
-            byte[] Skipped = Frame(new byte[] { 1, 2, 3 }, 2, false);
+            byte[] Skipped = Frame(new byte[] { 1, 2, 3 }, bTooLarge ? 1u : 2u, false);
+            if (bTooLarge)
+            {
+                TCP_HEADER Header = CPacket.BytesToStruct<TCP_HEADER>(Skipped);
+                Header.Size = (uint)(CTcp.SOCKET_BUFF_SIZE * 2 + 1);
+                Buffer.BlockCopy(CPacket.PacketToBytes(Header), 0, Skipped, 0, HeaderSize);
+            }
             Peer.GetStream().Write(Skipped, 0, Skipped.Length);
             Assert.True(Sock.Closed.Wait(5000));
             Assert.False(Sock.Received.IsSet);

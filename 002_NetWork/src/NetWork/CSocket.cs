@@ -236,9 +236,9 @@ namespace NetWork
             if (Header.Ver != CPacket.TCP_PACKET_HEADER_VER) {
                 bProc = false;
             } else {
-              // An incomplete frame stays in the buffer and parsing resumes after the next
-              // receive.
-              if (BufSize < Header.Size) {
+              // An incomplete frame that fits the buffer stays in it and parsing resumes after
+              // the next receive.
+              if (BufSize < Header.Size && Header.Size <= m_Recv.BuffSize) {
                 break;
               }
               // A frame no larger than its header, or larger than the whole buffer, can never
