@@ -103,8 +103,9 @@ public class CItemToolTip : CWindow
 		}
 
 		// m_Item is nulled before the Clear* calls. Nothing below this line may read the previous
-		// item.
+		// item, nor may its lifetime countdown go on.
 		m_Item = null;
+		StopCoroutine("Coroutine_LifeTime");
 		ClearInfo();
 		ClearAbility(true);
 		ClearOther();

@@ -52,6 +52,24 @@ public class ItemWindowTests
     }
 
     [Fact]
+    public void ALimitedItemsCountdownEndsWhenTheTooltipShowsAnItemDefinitionInstead()
+    {
+        ITEM_INFO Rod = World.Item(1, 950, Inven, 1);
+        Rod.LifeTime = 3600;
+        HeroWithBag(Rod);
+        Click("WindowRoot/m_SystemUIRoot/EWID_INVENTORY/m_IconRoot/ItemIcon2D");
+        CItemToolTip Center = Global.WindowMgr.GetActiveWindow<CItemInfoWindow>(EWINDOW_ID.WINDOW_ITEM_INFO).CToolTip;
+        Assert.StartsWith(IGlobal.DataMgr.GetInterFaceText(118), Center.m_LifeTimeLabel.text);
+        Assert.Empty(World.Exceptions(() =>
+        {
+            Global.ItemMgr.ShowToolTipDef(IGlobal.DataMgr.GetItemDef(1));
+            EngineHost.RunFrames(60);
+        }));
+        Assert.Equal("Iron Sword", Center.m_ItemName.text);
+        Assert.Equal("", Center.m_LifeTimeLabel.text);
+    }
+
+    [Fact]
     public void DecomposeRefusesTheWornItemAndListsAndAsksForWhatABagItemGives()
     {
         CHeroMenuWindow Menu = HeroWithBag(World.Item(1, 1, Worn, 1), World.Item(2, 1, Inven, 1));
