@@ -219,8 +219,8 @@ public class CMissionWindow : CWindow
 
     public void UpdateUI()
     {
-        // Looks up quests by giver without the main-quest filter that SelectGroup uses.
-        var DefList = IGlobal.DataMgr.GetQuestDefNPC(m_Group);
+        // The giver's main quests, as SelectGroup lists them.
+        var DefList = IGlobal.DataMgr.GetQuestDefNPCType(m_Group, EQUEST_TYPE.EQUEST_TYPE_MAIN);
         SetQuest(DefList);
         m_TypeGrid.UpdateAllCellData();
     }

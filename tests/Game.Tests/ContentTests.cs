@@ -301,7 +301,7 @@ public class ContentTests
         Hero();
         ANS_QUESTLIST Quests = new ANS_QUESTLIST() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_QUESTLIST), QuestNum = 1 };
         World.Answer(Quests, new QUEST_INFO() { QuestId = 101, State = (byte)EQUEST_STATE.QUEST_STATE_COMPLETE, Progress = 3 });
-        Global.WindowMgr.GetDynamicWindow<CMissionWindow>(EWINDOW_ID.MISSION);
+        CMissionWindow Win = Global.WindowMgr.GetDynamicWindow<CMissionWindow>(EWINDOW_ID.MISSION);
         using (World.Peer Srv = new World.Peer())
         {
             Assert.True(EngineHost.Click("m_MissionInfo[0]/m_TypeObject[2]"));
@@ -310,6 +310,9 @@ public class ContentTests
         }
         World.Answer(new ANS_QUESTREWARD() { Header = new USERPACKET_HEADER(EPAKCETCMD.ANS_QUESTREWARD), QuestId = 101 });
         Assert.False(Global.WindowMgr.WaitingWindow.gameObject.activeSelf);
+        // Redrawn after the change, the giver's page still lists only its three main quests.
+        Assert.Equal("", Win.m_MissionInfo[3].m_TitleLabel.text);
+        Assert.Equal("Healing Potion", Win.m_RewardItemName.text);
     }
 
     const ushort Inven = (ushort)EITEM_SLOT_POS.SLOT_INVEN_POS;
