@@ -980,12 +980,12 @@ public class CShopWindow : CWindow
 			if( m_IsSyncCash )
 			{
 				// When a sync is flagged while the external store tab is current, the selection
-				// moves to a listable category. AnsCashItemEventList can then re-request it with
-				// SetShopUI.
+				// moves to the featured tab (the shop's first page, as the hero menu opens it).
+				// AnsCashItemEventList can then re-request it with SetShopUI.
 				if( m_eShopCategoryType == ECASHSHOP_CATEGORY_TYPE.ECSCT_TELTALIO )
 				{
 					m_eShopCategoryType = ECASHSHOP_CATEGORY_TYPE.ECSCT_FEATURED_ITEMS;
-					m_eShopType = ECASHSHOP_TYPE.ECST_ALL_OCCASION_BUNDLE;
+					m_eShopType = ECASHSHOP_TYPE.SALE;
 				}
 			}
 		}

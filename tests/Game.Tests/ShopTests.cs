@@ -124,6 +124,16 @@ public class ShopTests
             Assert.True(Shown(G + "Cell1"));
             Assert.Equal("Iron Sword Pack", Text(G + "Cell0/m_NameLabel"));
 
+            // A cash event that changes while the external store's page is chosen takes the shop
+            // back to its first tab, asked for and lit again.
+            CShopWindow Shop = Global.WindowMgr.GetActiveWindow<CShopWindow>(EWINDOW_ID.SHOP);
+            Shop.OnOpenTeltalio(ECASHSHOP_TYPE.SALE, ECASHSHOP_CATEGORY_TYPE.ECSCT_TELTALIO);
+            Shop.CloseTeltalioWindow();
+            World.Answer(new PacketDef.SYN_CASHITEMEVENTLIST { Header = new PacketDef.USERPACKET_HEADER(PacketDef.EPAKCETCMD.SYN_CASHITEMEVENTLIST) });
+            Assert.True(Wait(() => Shop.m_eShopCategoryType == ECASHSHOP_CATEGORY_TYPE.ECSCT_FEATURED_ITEMS && Shown(G + "Cell1")));
+            Assert.Equal(ECASHSHOP_TYPE.SALE, Shop.m_eShopType);
+            Assert.Equal(Color.white, Shop.m_ShopBtns[0].m_Label.color);
+
             // A crystal product is bought from the server after the confirm box.
             int Had = Cristal();
             Click(G + "Cell0/m_BuyBtn");
