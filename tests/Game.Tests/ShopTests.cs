@@ -130,9 +130,9 @@ public class ShopTests
             Shop.OnOpenTeltalio(ECASHSHOP_TYPE.SALE, ECASHSHOP_CATEGORY_TYPE.ECSCT_TELTALIO);
             Shop.CloseTeltalioWindow();
             World.Answer(new PacketDef.SYN_CASHITEMEVENTLIST { Header = new PacketDef.USERPACKET_HEADER(PacketDef.EPAKCETCMD.SYN_CASHITEMEVENTLIST) });
-            Assert.True(Wait(() => Shop.m_eShopCategoryType == ECASHSHOP_CATEGORY_TYPE.ECSCT_FEATURED_ITEMS && Shown(G + "Cell1")));
+            Assert.True(Wait(() => Shop.m_ShopBtns[0].m_Label.color == Color.white && Shown(G + "Cell1")));
             Assert.Equal(ECASHSHOP_TYPE.SALE, Shop.m_eShopType);
-            Assert.Equal(Color.white, Shop.m_ShopBtns[0].m_Label.color);
+            Assert.Equal(ECASHSHOP_CATEGORY_TYPE.ECSCT_FEATURED_ITEMS, Shop.m_eShopCategoryType);
 
             // A crystal product is bought from the server after the confirm box.
             int Had = Cristal();
