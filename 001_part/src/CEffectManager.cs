@@ -752,7 +752,7 @@ public class CEffectManager
                 eff.transform.position = StartPos;
                 if (EffectScale != 1f)
                 {
-                    // The first multiplication happens before parenting, so Target's scale then
+                    // The multiplication happens before parenting, so Target's scale then
                     // divides it as described above.
                     eff.transform.localScale *= EffectScale;
                 }
